@@ -1,0 +1,73 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Singleton cache of Ability entries; Init must run before Instance is used, otherwise Instance is
+/// null.
+/// </summary>
+public class AbilityCacheManager
+{
+	private static AbilityCacheManager instance;
+
+	private List<Ability> abilities = new List<Ability>();
+
+	public static AbilityCacheManager Instance => instance;
+
+	public static void Init()
+	{
+		if (instance == null)
+		{
+			instance = new AbilityCacheManager();
+			// Load runs only on the first Init call; later calls keep the existing list.
+			instance.Load();
+		}
+	}
+
+	public void Clear()
+	{
+		abilities.Clear();
+	}
+
+	public void Load()
+	{
+		// Clearing first means a reload replaces entries instead of appending duplicates.
+		abilities.Clear();
+		ResourcesHelper.cb2352b3123ed5cbfb84a8a9ded67bfe5();
+		abilities = ResourcesHelper.c6f692335b0975d101feca7ae534ea35e<Ability>("Json/Ability");
+	}
+
+	public void CacheAbility(Ability ability)
+	{
+		// Entries with UID zero or negative are skipped together with all their children.
+		if (ability.UID > 0)
+		{
+			abilities.Add(ability);
+			// Child abilities are cached recursively, so a cycle among children would never end.
+			foreach (Ability item in ability.c293fe2d2b8f656d59e9e61c10a4912e5())
+			{
+				CacheAbility(item);
+			}
+		}
+		else
+		{
+			DebugUtils.c39e3f0c381a313f6cceea87df2444e98("cache ability uid <= 0");
+		}
+	}
+
+	public Ability GetAbility(int uid)
+	{
+		// Linear scan returning the first match; duplicate UIDs shadow later entries.
+		foreach (Ability item in abilities)
+		{
+			if (item.UID == uid)
+			{
+				return item;
+			}
+		}
+		return null;
+	}
+
+	public bool HasAbility(int uid)
+	{
+		return GetAbility(uid) != null;
+	}
+}

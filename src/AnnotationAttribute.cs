@@ -1,0 +1,9 @@
+using System;
+
+[AttributeUsage(AttributeTargets.Assembly)]
+internal sealed class AnnotationAttribute : Attribute
+{
+	public AnnotationAttribute()
+	{
+	}
+}

@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class AtlasKeeper : MonoBehaviour
+{
+	private static AtlasKeeper instance;
+	public List<UIAtlas> atlases = new List<UIAtlas>();
+
+	public static AtlasKeeper Instance
+	{
+		get
+		{
+			if (instance == null)
+			{
+				// Created from the prefab on first access. FindAtlas returns null when no name
+				// matches exactly.
+				GameObject obj = (GameObject) Instantiate((ResourcesHelper.getResource("Prefabs/AtlasKeeper", typeof(GameObject)) as GameObject));
+				instance = obj.GetComponent<AtlasKeeper>();
+			}
+
+			return AtlasKeeper.instance;
+		}
+	}
+
+	public UIAtlas FindAtlas(string name)
+	{
+		return atlases.Find(it =>
+			{
+				return it.name.Equals(name);
+			}
+		);
+	}
+}

@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using System.Xml.Serialization;
+
+public class AvatarPack : BaseProductConfig
+{
+    /// <summary>
+    /// Field names map to XML element names, so renaming the attribute strings breaks loading
+    /// existing configs.
+    /// </summary>
+    [XmlElementAttribute("Icon")]
+    public string iconName;
+    [XmlElementAttribute("Description")]
+    public string description;
+    [XmlArrayItemAttribute("Avatar")]
+    [XmlArrayAttribute("Avatars")]
+    public List<Avatar> avatars = new List<Avatar>();
+}

@@ -1,0 +1,76 @@
+using UnityEngine;
+
+/// <summary>
+/// Fills the expired-challenge popup with both players' avatars, names and texts.
+/// </summary>
+public class BlitzChallengeExpiredPopup : MonoBehaviour
+{
+	private GameReference opponent;
+
+	public UITexture avatarMy;
+
+	public UITexture avatarOpponent;
+
+	public UILabel nicknameMy;
+
+	public UILabel nicknameOpponent;
+
+	public UILabel title;
+
+	public UILabel description;
+
+	private string randomNick = "RandomNick";
+
+	private string type = "RanksExpired";
+
+	private string description1 = "MyRandomNickChallengedYouTo";
+
+	public void ShowFor(GameReference opponent)
+	{
+		this.opponent = opponent;
+		this.avatarMy.mainTexture = AvatarsConfig.instance.GetCurrentAvatar().avatar;
+		// The material is created only on the first call. Later calls reuse it and only recolour
+		// it.
+		if (this.avatarMy.material == null)
+		{
+			Material material = new Material(this.avatarMy.shader);
+			material.mainTexture = this.avatarMy.mainTexture;
+			this.avatarMy.material = material;
+		}
+		this.avatarMy.material.SetColor("_InnerColor", TeamHelper.GetTeamColor(Team.TEAM_1));
+		// Level 0 is treated as an opponent without a profile: avatar UID -1, the localized
+		// placeholder nickname, and no inner colour set.
+		if (this.opponent.Level == 0)
+		{
+			this.avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID(-1).avatar;
+		}
+		else
+		{
+			this.avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID(this.opponent.Avatar).avatar;
+		}
+		if (this.avatarOpponent.material == null)
+		{
+			Material material2 = new Material(this.avatarOpponent.shader);
+			material2.mainTexture = this.avatarOpponent.mainTexture;
+			this.avatarOpponent.material = material2;
+		}
+		if (this.opponent.Level != 0)
+		{
+			Color teamColorByUID = TeamColorsConfig.instance.GetTeamColorByUID(this.opponent.TeamColor);
+			// A white result from GetTeamColorByUID is replaced by the TEAM_2 colour, so the
+			// opponent's inner colour is never white.
+			if (teamColorByUID != Color.white)
+			{
+				this.avatarOpponent.material.SetColor("_InnerColor", teamColorByUID);
+			}
+			else
+			{
+				this.avatarOpponent.material.SetColor("_InnerColor", TeamColorsConfig.instance.GetTeam(Team.TEAM_2).Color);
+			}
+		}
+		this.nicknameOpponent.text = (this.opponent.Level == 0) ? Localization.Get(this.randomNick) : this.opponent.Nickname;
+		this.nicknameMy.text = PlayerPrefsExt.GetString("CurrentPlayerName");
+		this.title.text = Localization.Get(this.type);
+		this.description.text = string.Format(Localization.Get(this.description1), this.opponent.Nickname);
+	}
+}

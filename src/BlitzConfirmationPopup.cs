@@ -1,0 +1,140 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Popup asking the player to accept a challenge. Team colours are the reverse of the sender's
+/// popups: the player gets TEAM_2, and the opponent falls back to TEAM_1.
+/// </summary>
+public class BlitzConfirmationPopup : MonoBehaviour
+{
+	private GameReference opponent;
+
+	public UITexture avatarMy;
+
+	public UITexture avatarOpponent;
+
+	public UILabel nicknameMy;
+
+	public UILabel nicknameOpponent;
+
+	public UILabel title;
+
+	public UILabel description;
+
+	public AudioClip soundBattle;
+
+	public GameObject timer;
+
+	public VersusIconsSwitcher versusIconsSwitcher;
+
+	public GameTypeIndicator gameTypeIndicator;
+
+	private string randomNick = "RandomNick";
+
+	private string type0 = "RanksYouAreAfraid";
+
+	private string description0 = "YourRandomNumberCloseBlitzSoOutYouChallenge";
+
+	private string type1 = "RanksYouAreChallenged";
+
+	private string description1 = "MyRandomNickChallengedYouTo";
+
+	private void Start()
+	{
+		// Played in Start, so once per component, not on every enable.
+		Audio.SoundManager.Instance.PlaySound(new Audio.Sound(this.soundBattle));
+	}
+
+	private void OnEnable()
+	{
+		// A failed accept closes this popup. OnDisable removes the same handler, since equal
+		// delegates match.
+		EventBus.Subscribe("ACCEPT_FAILED", new Callback(this.Close));
+	}
+
+	private void OnDisable()
+	{
+		EventBus.Unsubscribe("ACCEPT_FAILED", new Callback(this.Close));
+	}
+
+	private void Close()
+	{
+		base.GetComponent<ConfirmPopup>().SM_ClosePopup();
+	}
+
+	/// <summary>
+	/// Only hides the timer object. The popup's Lifetime is not changed here.
+	/// </summary>
+	public void HideTimer()
+	{
+		this.timer.SetActive(false);
+	}
+
+	public void ShowFor(GameReference opponent)
+	{
+		this.opponent = opponent;
+		this.avatarMy.mainTexture = AvatarsConfig.instance.GetCurrentAvatar().avatar;
+		if (this.avatarMy.material == null)
+		{
+			Material material = new Material(this.avatarMy.shader);
+			material.mainTexture = this.avatarMy.mainTexture;
+			this.avatarMy.material = material;
+		}
+		this.avatarMy.material.SetColor("_InnerColor", TeamHelper.GetTeamColor(Team.TEAM_2));
+		if (this.opponent.Level == 0)
+		{
+			this.avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID(-1).avatar;
+		}
+		else
+		{
+			this.avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID(this.opponent.Avatar).avatar;
+		}
+		if (this.avatarOpponent.material == null)
+		{
+			Material material2 = new Material(this.avatarOpponent.shader);
+			material2.mainTexture = this.avatarOpponent.mainTexture;
+			this.avatarOpponent.material = material2;
+		}
+		if (this.opponent.Level != 0)
+		{
+			Color teamColorByUID = TeamColorsConfig.instance.GetTeamColorByUID(this.opponent.TeamColor);
+			if (teamColorByUID != Color.white)
+			{
+				this.avatarOpponent.material.SetColor("_InnerColor", teamColorByUID);
+			}
+			else
+			{
+				this.avatarOpponent.material.SetColor("_InnerColor", TeamColorsConfig.instance.GetTeam(Team.TEAM_1).Color);
+			}
+		}
+		this.nicknameOpponent.text = (this.opponent.Level == 0) ? Localization.Get(this.randomNick) : this.opponent.Nickname;
+		this.nicknameMy.text = PlayerPrefsExt.GetString("CurrentPlayerName");
+		// Level 0 gets texts without the opponent's nickname. Both labels are null-checked, so a
+		// prefab may leave either one out.
+		if (this.opponent.Level == 0)
+		{
+			if (this.title != null)
+			{
+				this.title.text = Localization.Get(this.type0);
+			}
+			if (this.description != null)
+			{
+				this.description.text = Localization.Get(this.description0);
+			}
+		}
+		else
+		{
+			if (this.title != null)
+			{
+				this.title.text = Localization.Get(this.type1);
+			}
+			if (this.description != null)
+			{
+				this.description.text = string.Format(Localization.Get(this.description1), this.opponent.Nickname);
+			}
+		}
+		this.versusIconsSwitcher.IsRanked = this.opponent.IsRanked;
+		// The indicator colour depends on both the game context and whether the match is ranked.
+		this.gameTypeIndicator.SetColor(this.opponent.GameContext, this.opponent.IsRanked);
+	}
+}

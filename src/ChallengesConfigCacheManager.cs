@@ -1,0 +1,698 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public partial class ChallengesConfigCacheManager
+{
+	public enum Difficulty
+	{
+		easy,
+		medium,
+		hard
+	}
+
+	private static ChallengesConfigCacheManager _instance;
+
+    private List<ChallengePack> packsList = new List<ChallengePack>();
+
+
+    private Dictionary<string,string> _tutorialStars = new Dictionary<string, string>();
+
+	public ChallengesConfigCacheManager()
+	{
+	}
+
+
+    public static ChallengesConfigCacheManager Instance {
+        get { return _instance; }
+    }
+
+	public static void CreateInstance()
+	{
+        // Only the first call creates and loads the instance; Instance stays null until this is
+        // called.
+        if(_instance == null)
+		{
+			_instance = new ChallengesConfigCacheManager();
+			_instance.LoadCache();
+		}
+	}
+
+    public void ClearCache(){
+        packsList.Clear();
+    }
+   
+
+
+	public void LoadCache()
+	{
+		packsList.Clear();
+        ResourcesHelper.LoadConfigFromFile();
+		packsList = ResourcesHelper.LoadConfig<ChallengePack>("PackListDatabaseData");
+	}
+
+    public void AddPackToCache(ChallengePack pack)
+    {
+        packsList.Add(pack);
+    }
+
+
+    public int GetPacksCount(){
+        return packsList.Count;
+    }
+
+    public List<ChallengePack> GetAllPacks() {
+        return packsList;
+    }
+
+	public Challenge GetChallengeByUID(int id)
+	{
+		foreach(ChallengePack pck in packsList)
+		{
+			foreach(Challenge ch in pck.challengesList)
+			{
+                if (((Challenge)ch).uid == id)
+					return (Challenge)ch;
+			}
+		}
+
+        return null;
+	}
+
+    public List<Challenge> GetAllChallenges(){
+        List<Challenge> list = new List<Challenge>();
+        foreach (ChallengePack pck in packsList) {  
+            list.AddRange(pck.challengesList);
+        }
+
+        return list;
+       
+    }
+
+	public ChallengePack GetChallengePackByUID(int id)
+	{
+        foreach (ChallengePack pck in packsList)
+		{
+            if ((pck).uid == id)
+				return pck;
+		}
+
+		return null;
+	}
+
+	
+		
+	public bool IsChallengeFirstInPack(int uid, int packIdx)
+    {
+        ChallengePack chpack = GetChallengePackByUID(packIdx);
+        // Returns true only when uid is greater than or equal to the uid of the last list entry,
+        // so this depends on the list order of uids. Throws if no pack has packIdx.
+        if (uid < chpack.challengesList[chpack.challengesList.Count - 1].uid)
+            return false;
+
+        return true;
+	}
+
+	
+	
+	public bool IsChallengeLastInPack(int uid)
+	{
+		ChallengePack chpack = ChallengesForm.currentChallengePack;
+
+		int maxDif = -1;
+		int maxUid = -1;
+
+        foreach (Challenge ch in chpack.challengesList)
+        {
+			if (ch.difficulty > maxDif)
+			{
+				maxDif = ch.difficulty;
+				maxUid = ch.uid;
+			}
+		}
+
+		return (uid == maxUid);
+	}
+	
+
+	
+    public ChallengePack GetPrevChallengePack(ChallengePack currentChallengePack)
+    {
+        int idx = packsList.IndexOf(currentChallengePack);
+        // IndexOf gives -1 for a pack not in the list, which yields null here; in
+        // GetNextChallengePack it yields the first pack.
+        return idx > 0 ? packsList[idx - 1] : null;
+    }
+
+	public ChallengePack GetNextChallengePack(ChallengePack currentChallengePack)
+	{
+		int idx = packsList.IndexOf(currentChallengePack);
+		return idx + 1 < packsList.Count? packsList[idx + 1] : null;
+	}
+
+
+	public int ReturnNextChallengeUID(int currentChallengeID)
+    {
+		foreach(ChallengePack pck in packsList)
+		{
+			for (int i = 0; i < pck.challengesList.Count; i++)
+			{
+				if (pck.challengesList[i].uid == currentChallengeID)
+				{
+                    // The index past the end throws and is mapped to -1, so the last challenge in
+                    // a pack has no next challenge.
+                    try
+                    {
+					return pck.challengesList[i + 1].uid;
+                    }
+                    catch
+                    {
+                        return -1;
+                    }
+				}
+			}
+		}
+
+		return -1;
+    }
+
+	public int ReturnNextChallengeUIDNode(int currentChallengeID)
+	{
+		int charPackID = -1;
+		foreach(ChallengePack pck in packsList)
+		{
+			for (int i = 0; i < pck.challengesList.Count; i++)
+			{
+				if (pck.challengesList[i].uid == currentChallengeID)
+				{
+					charPackID = pck.uid;
+				}
+			}
+		}
+
+		// If the challenge is in no pack, -1 is passed on and GetChallengePackByUID returns null,
+		// so the loop there throws.
+		return ReturnNextChallengeUIDNodeByPackUID(charPackID);
+	}
+	
+	
+	public int ReturnNextChallengeUIDNodeByPackUID(int currentChallengeID )
+	{
+		int challengeId = -1;
+		
+		var currentPack = GetChallengePackByUID(currentChallengeID);
+		int maxDif = -1;
+		
+        // Among unlocked challenges, picks the one with the highest difficulty; returns -1 if none
+        // is unlocked.
+        foreach(Challenge ch in currentPack.challengesList)
+        {
+            if (IsChallengeUnlocked(ch.uid) == false)
+                continue;
+
+            if (ch.difficulty > maxDif)
+            {
+
+                maxDif = ch.difficulty;
+                challengeId = ch.uid;
+            }
+        }
+        return challengeId;
+	}
+
+
+
+	public bool IsChallengeUnlocked(int uidChallenge)
+	{
+		// Throws if uidChallenge matches no challenge. A null or empty requiredChallenges list
+		// means unlocked; otherwise one required challenge with any stars is enough.
+		int[] arr = GetChallengeByUID(uidChallenge).requiredChallenges;
+		
+		if (arr == null)
+			return true;
+		
+		if (arr.Length == 0)
+			return true;
+		
+
+		
+		foreach(int ch in GetChallengeByUID(uidChallenge).requiredChallenges)
+		{
+			if (GetGemsInChallenge(ch)> 0)
+			{
+				return true;
+			}
+		}
+		
+		return false;
+	}
+	
+	
+	
+	
+
+	
+   
+    public void SetTutorialStars(int uid, int stars)
+    {
+        // The message state is set only the first time this challenge gets a score.
+        if (!_tutorialStars.ContainsKey(uid.ToString()))
+        {
+            GameSettings.Instance.SetMessageState(Localization.GetString(GetChallengeByUID(uid).challengeText), FindPackIndexByChallengeUID(uid));
+        }
+
+        var packList = FindPackByChallengeUID(uid);
+
+		// Counted before the score is stored so it can be compared with the count after; the block
+		// event fires only on the play that crosses the threshold.
+		int applesBefore = GetChallengesWithGemsInPack(packList.uid);
+
+
+        var prevGemsInChallenge = GetGemsInChallenge(uid);
+
+		
+        // First store for a challenge takes the new value as is; later stores keep the higher of
+        // the old and new stars, so a replay never lowers a saved score.
+        _tutorialStars[uid.ToString()] = (!_tutorialStars.ContainsKey(uid.ToString())) ? stars.ToString() : Mathf.Max(prevGemsInChallenge,stars).ToString();
+
+        // Writes the whole map as one JSON object to device storage and saves at once, so a crash
+        // after a play still keeps the score.
+        PlayerPrefsExt.SetString(TutorialsStarsKey, MiniJSON.jsonEncode(_tutorialStars));
+        PlayerPrefsExt.Save();
+
+        GetChallengeByUID(uid).currentSessionAchievements.UpdateStarsRewards(prevGemsInChallenge, stars);
+
+
+		if (NetworkController.IsAuthenticated)
+		{
+			NetworkController.IsProfileDirty = true;
+		}
+
+        int challengePackId = ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(uid).uid; 
+		if(ChallengesConfigCacheManager.Instance.IsChallengePackPassed(challengePackId, true, true))
+		{
+			KontagentEventTracker.Instance.TrackEvent("tutorial_completed", new object[] {
+				ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(uid).uid
+			});
+		}
+
+        // Tutorial events and Tapjoy actions are sent on every three-star tutorial play, not only
+        // the first.
+        if (GameController.gameMode == GameMode.Tutorial && stars == 3) {
+			KontagentEventTracker.Instance.TrackEvent("challenge_complete", new object[] {
+				uid, Localization.GetString(ChallengesForm.currentChallengePack.challengeText)
+			});
+
+			TapjoyPlugin.ActionComplete(GameSettings.tapjoyTutorialComplete);
+
+			if(NetworkController.IsComplete)
+			{
+				TapjoyPlugin.ActionComplete(GameSettings.tapjoyGameComplete);
+			}
+        }
+
+
+		var applesAfter = GetChallengesWithGemsInPack(packList.uid);
+		
+		
+		// Achievement increments for challenge 100 are sent only on three stars and only while the
+		// user has no "TutorialProgress" event.
+		if (uid == 100 && stars == 3 && !UserController.Instance.EventManagerContains("TutorialProgress"))
+        {
+			AchievementsController.Instance.succesTutorials = 1;
+			SendAchievementIncrements();
+        }
+
+
+		// Threshold is half the pack rounded up: a pack of 5 challenges needs 3 scored challenges,
+		// a pack of 4 needs 2.
+		var apples = (int)Math.Ceiling(packList.challengesList.Count / 2.0);
+		
+		ChallengePack nextPack = GetNextChallengePack(packList);
+		if (applesBefore < apples && applesAfter >= apples && nextPack != null)
+		{
+			
+			KontagentEventTracker.Instance.TrackEvent("complete_block", new object[] {
+				Platform.GetPlatformStr(), Enum.GetName(typeof (Difficulty), packsList.IndexOf(nextPack))
+			});
+		}
+    }
+
+
+	public void SendAchievementIncrements(){
+		var request = NetworkController.Instance.GetDefaultServiceRequest();
+		request.AddParamaeter("Events", MiniJSON.jsonEncode(AchievementsController.registeredEvents));
+		NetworkController.Instance.SendAchievementProgressOnCompleteTutorial(request);
+	}
+
+    public int GetGemsInChallenge(int challengeID)
+    {
+        return _tutorialStars.ContainsKey(challengeID.ToString()) ? Convert.ToInt32(_tutorialStars[challengeID.ToString()]) : 0;
+    }
+
+
+    public bool IsChallengeCompleted(int uidIndex)
+	{
+		return GetChallengeStars(uidIndex) > 0;
+		
+	}
+
+	
+	public int GetChallengeStars(int challengeId)
+	{
+        return !_tutorialStars.ContainsKey(challengeId.ToString()) ? 0 : Convert.ToInt32(_tutorialStars[challengeId.ToString()]);
+	}
+
+	
+	public bool IsChallengePackCleared(int packId)
+	{
+		var pack = GetChallengePackByUID(packId);
+		
+		foreach(Challenge chal in pack.challengesList)
+		{
+			if (GetGemsInChallenge(chal.uid) < 1)
+				return false;
+		}
+		
+		return true;
+		
+	}
+	
+	public bool IsChallengePackPassed(int packId, bool bStars, bool isGemsOnNodeMap)
+	{
+		var pack = GetChallengePackByUID(packId);
+		int maxDif = -1;
+		int maxUid = -1;
+		
+		// The highest-difficulty challenge is the first one met with the largest difficulty; later
+		// ties do not replace it.
+		foreach(Challenge ch in pack.challengesList)
+		{
+			if (ch.difficulty > maxDif)
+			{
+				maxDif = ch.difficulty;
+				maxUid = ch.uid;
+			}
+		}
+		
+		foreach(Challenge chal in pack.challengesList)
+		{
+			// When isGemsOnNodeMap is true each challenge needs 3 stars, otherwise 1.
+			int need = (!isGemsOnNodeMap) ? 1 : 3;
+			
+			// With bStars false, the highest-difficulty challenge having any stars makes this
+			// return false, and every other challenge must reach the needed stars.
+			if (!bStars && chal.uid == maxUid && GetGemsInChallenge(chal.uid) > 0)
+				return false;
+			if (GetGemsInChallenge(chal.uid) < need)
+			{
+				if (chal.uid != maxUid  && !bStars)
+					return false;
+				if (bStars)
+					return false;
+			}
+		}
+		
+		return true;
+	}
+	
+	public bool IsCurrentChallengePackCompleted(){
+		var pack = GetChallengePackByUID(ChallengesForm.currentChallengePack.uid);
+		int maxDif = -1;
+		int maxUid = -1;
+		
+		foreach(Challenge ch in pack.challengesList)
+		{
+			if (ch.difficulty > maxDif)
+			{
+				maxDif = ch.difficulty;
+				maxUid = ch.uid;
+			}
+		}
+		
+		return (GetGemsInChallenge(maxUid) > 0);
+	}
+	
+	public int GetChallengesWithGemsInPack(int uid)
+	{
+		var pack = GetChallengePackByUID(uid);
+		int apples = 0;
+		if (pack != null)
+		foreach(Challenge chal in pack.challengesList)
+		{
+			if (GetGemsInChallenge(chal.uid) > 0)
+			{
+				apples++;
+			}
+		}
+		
+		return apples;
+	}
+
+    public List<Challenge> GetAllChallengesWithGems(int packUID)
+    {
+        var pack = GetChallengePackByUID(packUID);
+
+        return pack.challengesList.FindAll(challenge => GetGemsInChallenge(challenge.uid) > 0);
+    }
+
+	
+	
+	
+	public void LoadTutorialStars()
+	{
+		if(!string.IsNullOrEmpty(PlayerPrefsExt.GetString(TutorialsStarsKey)))
+		{
+			string stringjson = PlayerPrefsExt.GetString(TutorialsStarsKey);
+
+			if(!string.IsNullOrEmpty(stringjson))
+			{
+                try
+                {
+                    // Normal format is a JSON object of challenge uid to star count. If parsing
+                    // throws, the value is read as a JSON array of uids and each uid gets "10"
+                    // stars.
+                    _tutorialStars = MiniJsonExtensions.HashtableToDictionary<string, string>(MiniJsonExtensions.hashtableFromJson(stringjson));
+                }
+                catch
+                {
+                  List<int> keysList     = MiniJsonExtensions.asList<int>(MiniJsonExtensions.arrayListFromJson(stringjson));
+                    foreach (int key in keysList)
+                    {
+                        _tutorialStars[key.ToString()] = "10";
+                    }
+                }
+				
+			}
+
+
+		}
+		else
+		{
+			_tutorialStars = new Dictionary<string, string>();
+		}
+
+
+	}
+
+
+    public int FindPackIndexByChallengeUID(int uid)
+    {
+        // Pack index is 1-based; -1 means the uid is in no pack.
+        int index = 1;
+        foreach (ChallengePack ch in packsList)
+        {
+            for (int i = 0; i < ch.challengesList.Count; i++)
+            {
+                if (ch.challengesList[i].uid == uid)
+                    return index;
+            }
+            index ++;
+        }
+
+        return -1;
+    }
+
+    public ChallengePack FindPackByChallengeUID(int uid)
+    {
+        foreach (ChallengePack ch in packsList)
+        {
+            for (int i = 0; i < ch.challengesList.Count; i++)
+            {
+                if (ch.challengesList[i].uid == uid)
+                    return ch;
+            }
+        }
+
+        return null;
+    }
+
+
+	public void RefreshRewards(bool isForce)
+	{
+		RefreshRewards(null, isForce);
+	}
+
+	public void RefreshRewards(Callback onComplete, bool isForce)
+	{
+
+		NetworkController.Instance.CallChallengesRewards((response) => 
+		{
+			// A missing response or progress list is dropped silently with no log and no callback.
+			if(response == null || response.challengesProgress == null)
+				return;
+			
+			if(response.httpStatus == 200 && response.errorCode == 0)
+			{			
+				foreach(Challenge chal in GetAllChallenges())
+				{
+					for (int k=0; k < chal.currentSessionAchievements.rewards.Length; k++)
+					{
+						// Copies server rewards by slot index, so the server entry needs at least
+						// as many rewards as the local challenge.
+						var serverRewards = response.challengesProgress.items.Find(item => item.challengeID == chal.uid);
+						
+						if (serverRewards != null)
+						{
+							chal.currentSessionAchievements.rewards[k] = serverRewards.rewards[k];
+						}							
+					}
+				}
+				
+			}
+			else
+				Debug.LogError(response.errorDescription);
+			
+		}, isForce);
+	}
+	
+
+	public Challenge GetFirstChallenge()
+	{
+		// Throws when no packs are loaded or the first pack is empty.
+		return packsList[0].challengesList[0];
+	}
+
+    public bool IsPrevChallengeComplete(int uidIndex)
+    {
+        ChallengePack pckr = GetChallengePackByUID(uidIndex);
+
+		// 1000 is the start value for the lowest-difficulty search; a pack with no challenges
+		// leaves uid 1000, which is then looked up as a challenge.
+		int minDif = 1000;
+		int minUid = 1000;
+
+		foreach (Challenge ch in pckr.challengesList)
+		{
+			if (ch.difficulty < minDif)
+			{
+				minUid = ch.uid;
+				minDif = ch.difficulty;
+			}
+		}
+
+
+			return GetGemsInChallenge(minUid) > 0;
+    }
+	
+	
+	public bool IsAnyChallengeCompleted(){
+		
+		bool isCompleted = false;
+		foreach(ChallengePack pack in packsList)
+		{
+			if (IsPrevChallengeComplete(pack.uid))
+			{
+				isCompleted = true;
+			}
+		}
+		
+		return isCompleted;
+	}
+	
+	
+	
+	public bool CanCompleteCurrentChallengePack(int uidIndex)
+	{
+        ChallengePack pckr = GetChallengePackByUID(uidIndex);
+
+		int minDif = 1000;
+		int minUid = 1000;
+
+		foreach (Challenge ch in pckr.challengesList)
+		{
+			if (ch.difficulty < minDif)
+			{
+				minUid = ch.uid;
+				minDif = ch.difficulty;
+			}
+		}
+
+		foreach (Challenge ch in pckr.challengesList)
+		{
+            // True once any challenge other than the lowest-difficulty one has stars.
+            if (GetGemsInChallenge(ch.uid) > 0 && ch.uid != minUid )
+                return true;
+		}
+
+		return false;
+	}
+
+    public Challenge GetCurrentChallenge(){
+        int currUid = -1;
+        int maxDif = -1;
+        foreach(Challenge ch in ChallengesForm.currentChallengePack .challengesList)
+        {
+            if (ch.difficulty > maxDif)
+            {
+                currUid = ch.uid;
+                maxDif = ch.difficulty;     
+            }
+        }
+
+        return GetChallengeByUID(currUid);
+
+    }
+
+    public Challenge GetNextAvailableChallenge(){
+        int currUid = -1;
+        int maxDif = -1;
+        int currChallengePackCurrUID = GetCurrentChallenge().uid;
+        foreach(Challenge ch in ChallengesForm.currentChallengePack .challengesList)
+        {
+            // Picks the highest-difficulty challenge other than the one GetCurrentChallenge
+            // returns.
+            if (ch.difficulty > maxDif && ch.uid != currChallengePackCurrUID)
+            {
+                currUid = ch.uid;
+                maxDif = ch.difficulty;     
+            }
+        }
+
+        return GetChallengeByUID(currUid);
+
+    }
+
+    public int GetChallengePackLastElementUID(int uidChallPack)
+    {
+        // Example: a pack with 5 challenges gives (5 - 1) * 3 = 12.
+        return (GetChallengePackByUID(uidChallPack).challengesList.Count - 1) * 3;
+    }
+	
+	public int GetChallengePackStars(int uid)
+	{
+		var pack = GetChallengePackByUID(uid);
+
+	    int result = 0;
+		foreach(Challenge chal in pack.challengesList)
+		{
+            // Stars from challenges that IsChallengeFirstInPack reports as first are left out of
+            // the pack total.
+            if (IsChallengeFirstInPack(chal.uid, uid) == false)
+				result += GetGemsInChallenge(chal.uid);
+		}
+
+        return result;
+		
+	}
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Linq;
+using System.Collections;
+
+using P31RestKit;
+
+//==============================================================================================================================
+
+public class ChallengesRewardsResponse : CommonResponse
+{
+	public ChallengeRewardFull challengeCardsCache;
+	
+	public ChallengesRewardsResponse() : base() {}
+
+	/// <summary>
+	/// challengeCardsCache stays null when the key is absent, so readers must check it before use.
+	/// </summary>
+	public override void FromJson(Hashtable data)
+	{
+		base.FromJson(data);
+
+		if (data.Contains("challengeCardsCache"))
+		{
+			challengeCardsCache = MiniJsonExtensions.toObject<ChallengeRewardFull>((Hashtable)data["challengeCardsCache"]);
+		}
+	}
+}

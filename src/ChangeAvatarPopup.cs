@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Popup listing avatars from owned packs; the chosen UID is saved and sent to the server only on
+/// accept.
+/// </summary>
+public class ChangeAvatarPopup : MonoBehaviour
+{
+	public UITexture currentAvatar;
+
+	public GameObject smallAvatar;
+
+	public UIGrid grid;
+
+	private GUIController guiController;
+
+	private int selectedAvatarUID;
+
+	public void OnEnable()
+	{
+		GetAvatarsData();
+		// Registered on enable and removed on disable so a hidden popup never reacts to avatar
+		// selection.
+		Sollavia.RPCHandlersController.AddReaction("NotifySelectAvatar", OnNotifySelectAvatar);
+	}
+
+	public void OnDisable()
+	{
+		Sollavia.RPCHandlersController.RemoveReaction("NotifySelectAvatar", OnNotifySelectAvatar);
+	}
+
+	public void OnNotifySelectAvatar(int avatarUID)
+	{
+		currentAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(avatarUID).avatarBigTexture;
+		// Creates a material only when none is set, so the tint below always has a target; later
+		// calls reuse it.
+		if (currentAvatar.material == null)
+		{
+			Material material = new Material(currentAvatar.shader);
+			material.mainTexture = currentAvatar.mainTexture;
+			currentAvatar.material = material;
+		}
+		currentAvatar.material.SetColor("_TintColorTeam1", TeamHelper.TeamColor(Team.TEAM_1));
+		selectedAvatarUID = avatarUID;
+	}
+
+	private void GetAvatarsData()
+	{
+		AvatarsConfig.Instance.SaveAvatarToParties();
+		GameObject gameObject;
+		int i;
+		AvatarPack avatarPack = default(AvatarPack);
+		// UID of the currently selected avatar, used to pre-check its button in the grid.
+		int num = AvatarsConfig.Instance.GetSelectedAvatar().UID;
+		List<AvatarPack> avatarPacks = AvatarsConfig.Instance.GetAvatarPacks();
+		// Only packs known to the shop are listed.
+		List<AvatarPack> list = avatarPacks.FindAll((AvatarPack pack) => ShopController.Instance.HasProductByName(pack.package_name));
+		// Sorts descending on the inventory flag, so packs in inventory come before packs not in
+		// inventory.
+		list.Sort((AvatarPack first, AvatarPack second) => ShopController.Instance.HasInInventoryByName(second.package_name).CompareTo(ShopController.Instance.HasInInventoryByName(first.package_name)));
+		for (i = 0; i < list.Count; i++)
+		{
+			avatarPack = list[i];
+			foreach (Avatar item in avatarPack.avatars)
+			{
+				gameObject = (GameObject)UnityEngine.Object.Instantiate(smallAvatar);
+				gameObject.transform.parent = grid.transform;
+				// All buttons share the grid as radio root, so checking one unchecks the others.
+				gameObject.GetComponent<UICheckbox>().radioButtonRoot = grid.transform;
+				gameObject.GetComponent<AvatarProfileButton>().Init(item, true);
+				gameObject.GetComponent<UIDragScrollView>().scrollView = grid.transform.parent.GetComponent<UIScrollView>();
+				if (num == item.UID)
+				{
+					gameObject.GetComponent<UIToggle>().startsActive = true;
+				}
+				if (ShopController.Instance.HasInInventoryByName(avatarPack.package_name))
+				{
+					gameObject.GetComponent<AvatarProfileButton>().Select();
+				}
+				else
+				{
+					gameObject.GetComponent<AvatarProfileButton>().Deselect();
+				}
+			}
+		}
+		// The preview is filled here only for the default avatar; other avatars rely on a
+		// NotifySelectAvatar call.
+		if (num == AvatarsConfig.Instance.GetDefaultAvatarUID())
+		{
+			OnNotifySelectAvatar(num);
+		}
+		// Must run after all children are added so the grid lays out every button.
+		grid.Reposition();
+	}
+
+	public void OnAcceptChangesEvent()
+	{
+		// Saves selectedAvatarUID as it stands; if no NotifySelectAvatar call has set it, the
+		// field still holds zero.
+		PlayerPrefsExt.SetInt("Avatar", selectedAvatarUID);
+		PlayerPrefsExt.Save();
+		NetworkController.IsProfileDirty = true;
+		Sollavia.RPCHandlersController.ExecuteReaction("NotifyProfileChanged");
+		NetworkController.Instance.SendUpdateCharacterProfileData();
+		PopupStack.Instance.CloseLastUIPopup();
+	}
+
+	public void OnBuyAvatarsEvent()
+	{
+		PopupStack.Instance.CloseLastUIPopup();
+		Sollavia.RPCHandlersController.ExecuteReaction("NotifyGoToShop");
+	}
+}

@@ -1,0 +1,100 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Popup for choosing home (TEAM_1) and away (TEAM_2) colours.
+/// </summary>
+public class ChangeColorPopup : MonoBehaviour
+{
+	public TeamColorsConfig config;
+
+	public TeamColorProfileButton mainHostColorSprite;
+
+	public TeamColorProfileButton mainGuestColorSprite;
+
+	public List<TeamColorProfileButton> hostColorSprites = new List<TeamColorProfileButton>();
+
+	public List<TeamColorProfileButton> guestColorSprites = new List<TeamColorProfileButton>();
+
+	private TeamColor selectedHostColor;
+
+	private TeamColor selectedGuestColor;
+
+	private Product buyingProduct;
+
+	public void OnEnable()
+	{
+		Init(TeamColorsConfig.Instance);
+		Sollavia.RPCHandlersController.AddReaction("NotifySelectColor", OnNotifySelectColor);
+	}
+
+	public void OnDisable()
+	{
+		Sollavia.RPCHandlersController.RemoveReaction("NotifySelectColor", OnNotifySelectColor);
+	}
+
+	/// <summary>
+	/// A colour for any other team changes neither selection.
+	/// </summary>
+	public void OnNotifySelectColor(TeamColor teamColor)
+	{
+		if (teamColor.team == Team.TEAM_1)
+		{
+			selectedHostColor = teamColor;
+		}
+		if (teamColor.team == Team.TEAM_2)
+		{
+			selectedGuestColor = teamColor;
+		}
+	}
+
+	public void Init(TeamColorsConfig config)
+	{
+		this.config = config;
+		// A stored zero counts as unset, so the config's selected colour is written in its place.
+		if (PlayerPrefsExt.GetInt("TeamColor1") == 0)
+		{
+			PlayerPrefsExt.SetInt("TeamColor1", this.config.GetSelectedTeamColor(Team.TEAM_1).UID);
+		}
+		if (PlayerPrefsExt.GetInt("TeamColor2") == 0)
+		{
+			PlayerPrefsExt.SetInt("TeamColor2", this.config.GetSelectedTeamColor(Team.TEAM_2).UID);
+		}
+		InitControls();
+	}
+
+	private void InitControls()
+	{
+		mainHostColorSprite.TeamColor = config.GetSelectedTeamColor(Team.TEAM_1);
+		mainGuestColorSprite.TeamColor = config.GetSelectedTeamColor(Team.TEAM_2);
+		List<TeamColor> hostColors = config.GetTeamColorsByTeam(Team.TEAM_1);
+		List<TeamColor> guestColors = config.GetTeamColorsByTeam(Team.TEAM_2);
+		int num = 0;
+		// Fills buttons in list order; the config list needs at least as many colours as there are
+		// buttons.
+		foreach (TeamColorProfileButton hostColorSprite in hostColorSprites)
+		{
+			hostColorSprite.TeamColor = hostColors[num];
+			num++;
+		}
+		num = 0;
+		foreach (TeamColorProfileButton guestColorSprite in guestColorSprites)
+		{
+			guestColorSprite.TeamColor = guestColors[num];
+			num++;
+		}
+	}
+
+	public void OnAcceptChangesEvent()
+	{
+		// Each side left unselected still holds its field's default value, which is written here
+		// as is.
+		PlayerPrefsExt.SetInt("TeamColor2", selectedGuestColor.UID);
+		PlayerPrefsExt.SetInt("TeamColor1", selectedHostColor.UID);
+		PlayerPrefsExt.Save();
+		NetworkController.IsProfileDirty = true;
+		Sollavia.RPCHandlersController.ExecuteReaction("NotifyProfileChanged");
+		NetworkController.Instance.SendUpdateCharacterProfileData();
+		PopupStack.Instance.CloseLastUIPopup();
+	}
+}

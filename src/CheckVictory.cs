@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// <summary>
+/// Unit event that makes the game controller recount player units.
+/// </summary>
+public class CheckVictory : UnitEventAction
+{
+    protected override void DoAction(BaseUnit unit)
+    {
+        base.DoAction(unit);
+        if (GameController.Instance != null)
+            GameController.Instance.CheckPlayerUnits();
+    }
+}

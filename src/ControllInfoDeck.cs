@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class ControllInfoDeck : MonoBehaviour
+{
+	public UITexture teamTexture;
+
+    /// <summary>
+    /// The texture is loaded on each enable, so it matches the team at that moment.
+    /// </summary>
+    public void OnEnable()
+    {
+        TeamConfig teamConfig = TeamsConfig.Instance.GetTeamConfig(TeamHelper.GetGameTeamURLKey(GameController.Instance.OwnTeam));
+        teamTexture.mainTexture = (Texture2D)ResourcesHelper.GetResource(teamConfig.texture480x320, typeof(Texture2D));
+    }
+}

@@ -1,0 +1,501 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+using System;
+using Audio;
+
+public partial class CraftCardsForm : MonoBehaviour
+{
+	public List<GameObject> slots = new List<GameObject>();
+
+	public UIGrid gridCards;
+	public UIScrollView panel;
+	public GameObject buttonCraftCard;
+	public GameObject DragCardText;
+	public Animation animation;
+	public GameObject blikEffect;
+	public GameObject raysEffect;
+	public GameObject extraCardInfoPopup;
+	public UITexture craftedCard;
+	public UITexture craftedCardGlow;
+	public GameObject animationContainer;
+	public AudioClip craftSound;
+
+	public string ExcludeRarity = "epic";
+
+
+	private GameObject rays;
+	private NewExtraCardDescriptionPopup popupController;
+	private GameObject popupObject;
+
+	public GameObject cardPrefab;
+	public GameObject dragableCraftCard;
+	public GameObject enoughCardsObject;
+	public GameObject notEnoughCardsObject;
+
+	public BoxCollider craftingCollider;
+	private bool closeByCraft;
+
+	private BetterList<GameObject> items = new BetterList<GameObject>();
+	private string incomingIdCards = string.Empty;
+
+	public void OnEnable()
+	{
+		EventManager.Subscribe<string>("Select Craft Card", OnSelectCraftCard);
+		EventManager.Subscribe("Craft Card Completed", ca6fe9a1b504bb1b94b46e3008348ab22);
+		EventManager.Subscribe<CraftResponse>("Craft Response", OnCraftResponse);
+		EventManager.Subscribe<CraftCardPrefab>("CraftCardPrefab_Click", OnCraftCardPrefabClick);
+		EventManager.Subscribe("Shop Cards Updated", OnShopCardsUpdated);
+
+		// Slots are cleared and the card list rebuilt each time the form is enabled, so no state
+		// carries over from an earlier opening.
+		ClearSlots();
+
+		ResetAnimatedCards();
+
+		LoadCards();
+
+		HideButton(buttonCraftCard.transform);
+
+		DragCardText.SetActive(true);
+
+		UpdateCardsAvailability();
+
+
+		if (craftingCollider != null)
+			craftingCollider.enabled = false;
+	}
+
+	public void OnDisable()
+	{
+		EventManager.Unsubscribe<string>("Select Craft Card", OnSelectCraftCard);
+		EventManager.Unsubscribe("Craft Card Completed", ca6fe9a1b504bb1b94b46e3008348ab22);
+		EventManager.Unsubscribe<CraftResponse>("Craft Response", OnCraftResponse);
+		EventManager.Unsubscribe<CraftCardPrefab>("CraftCardPrefab_Click", OnCraftCardPrefabClick);
+		EventManager.Unsubscribe("Shop Cards Updated", OnShopCardsUpdated);
+
+		if (rays != null) Destroy(rays);
+
+		var color = craftedCard.color;
+		color.a = 0;
+		craftedCard.color = color;
+
+
+		// These stop by name, which only works because the coroutines were started with string
+		// names.
+		StopCoroutine("SC_AnimationCoroutine");
+		StopCoroutine("SC_RaysCoroutine");
+		StopCoroutine("SC_BlikCoroutine");
+
+	}
+
+	private void ResetAnimatedCards()
+	{
+		var dragableItems = animation.gameObject.GetComponentsInChildren<DragableCraftCard>();
+
+		foreach (var item in dragableItems)
+		{
+			item.c73432e673628676653b722056ca73322();
+		}
+	}
+
+	public void UpdateCardsAvailability()
+	{
+		if (items.size > 0)
+		{
+			enoughCardsObject.SetActive(true);
+			notEnoughCardsObject.SetActive(false);
+		}
+		else
+		{
+			enoughCardsObject.SetActive(false);
+			notEnoughCardsObject.SetActive(true);
+		}
+
+	}
+
+	public void OnCraftCardPrefabClick(CraftCardPrefab cardPrefab)
+	{
+		var slot = GetEmptySlot();
+
+		if (slot == null)
+			return;
+
+		var craftCardSlot = slot.GetComponent<CraftCardSlot>();
+
+		// A card can go into a slot only while copies remain outside the slots; the counter is
+		// raised before the drag copy is made.
+		if (cardPrefab.amount - cardPrefab.cardsInSlotsCount > 0)
+		{
+			cardPrefab.cardsInSlotsCount++;
+			var go = (GameObject)Instantiate(dragableCraftCard);
+
+			go.GetComponent<DragableCraftCard>().c99bdaa388b8cd7eb856a7d14f0d1fc37(cardPrefab);
+			craftCardSlot.PlaceCard(go);
+		}
+	}
+
+	public void OnCraftResponse(CraftResponse craftResponse)
+	{
+		incomingIdCards = craftResponse.idCard;
+
+		// Cards moved to the animation are named Card1, Card2 and so on in slot order, counting
+		// only filled slots.
+		var i = 1;
+		foreach (var slot in slots)
+		{
+			if (slot.GetComponentInChildren<DragableCraftCard>())
+			{
+				var item = slot.GetComponentInChildren<DragableCraftCard>().gameObject;
+				// Removing the card's own panel lets it render inside the animation panel.
+				Destroy(item.GetComponentInChildren<UIPanel>());
+				item.transform.parent = null;
+				item.transform.parent = animation.transform;
+				item.GetComponentInChildren<DragableCraftCard>().collider.enabled = false;
+				item.name = "Card" + i.ToString();
+				i++;
+			}
+		}
+
+		if (craftingCollider != null)
+			craftingCollider.enabled = true;
+
+		StartCoroutine("SC_AnimationCoroutine");
+		StartCoroutine("SC_RaysCoroutine");
+
+		DisableCraftButton();
+
+	}
+
+	IEnumerator SC_AnimationCoroutine()
+	{
+		animation.Play();
+
+		// Waits for the clip named "Alchemy Crafting" to finish; if Play starts a clip of another
+		// name, this loop ends at once.
+		while (animation.IsPlaying("Alchemy Crafting"))
+		{
+			yield return null;
+		}
+
+		ShowCraftedCard();
+
+		var widgets = animation.gameObject.GetComponentsInChildren<UIWidget>();
+		foreach (var widget in widgets)
+		{
+			var color = widget.color;
+			color.a = 0;
+			TweenColor.c15ecdb05f484e0ed83ac8a973fc41f55(widget.gameObject, 0.6f, color).method = UITweener.Method.EaseOut;
+		}
+
+		yield return new WaitForSeconds(1.5f);
+
+		ShowCraftedCardPopup();
+
+		// Raising the container five depths above the popup keeps the crafted card visible over
+		// the popup.
+		animationContainer.GetComponent<UIPanel>().depth = popupObject.GetComponent<UIPanel>().depth + 5;
+
+		var param = new Hashtable();
+		param.Add("position", new Vector3(-205, 62, 0));
+		param.Add("easeType", iTween.EaseType.easeInOutQuad);
+		param.Add("time", 0.5f);
+		param.Add("oncomplete", "eoq");
+		param.Add("oncompletetarget", gameObject);
+		iTween.MoveTo(animationContainer, param);
+
+	}
+
+	public void ShowCraftedCardPopup()
+	{
+		popupObject = Instantiate(extraCardInfoPopup) as GameObject;
+
+		popupController = popupObject.GetComponentInChildren<NewExtraCardDescriptionPopup>();
+
+		// While this is set, cancelling the popup does not pop the popup stack.
+		closeByCraft = true;
+
+		popupObject.GetComponent<Popup>().onCancel = OnPopupCancel;
+
+		popupController.c5fb3dffb2dad38651633bbe0624b3f97(incomingIdCards);
+		popupController.c9dad71fc8d342af5e9d2523505ccd212();
+
+		PopupStack.Instance.c7d3646f8e7c80559099e8940b0208413(popupObject, false, Vector3.zero);
+	}
+
+	public void ShowCraftedCard()
+	{
+		// The crafted card's image is looked up from the id in the last craft response, so a
+		// response must arrive before this runs.
+		var tag = ExtraCardsConfig.c440df2bcab8b1727146e8cec08f4f0ff.cac401af1b5c219529e6bd48c53b8c511(incomingIdCards);
+		craftedCard.material.mainTexture = ResourcesHelper.c41f4f79ba14d13ba221993766a788a0b(tag.c1b386b2e80bffa8b1a6d812b70fb9aa6) as Texture;
+
+		var color = craftedCard.color;
+		color.a = 1;
+		craftedCard.color = color;
+	}
+
+	IEnumerator SC_RaysCoroutine()
+	{
+		// The sound plays 0.2 s after the start and the rays appear 0.7 s later, 0.9 s in total.
+		yield return new WaitForSeconds(0.2f);
+		SoundManager.Instance.c0fe605fc930ee2595a15dd63a94cbd9d(new Sound(craftSound));
+
+		yield return new WaitForSeconds(0.7f);
+
+		rays = Instantiate(raysEffect) as GameObject;
+
+		rays.transform.parent = animation.gameObject.transform;
+		rays.transform.localPosition = new Vector3(0f, 0f, -25f);
+
+	}
+
+	public void SM_PlayBlikEffect()
+	{
+
+		if (craftingCollider != null)
+			craftingCollider.enabled = false;
+
+		StartCoroutine("SC_BlikCoroutine");
+	}
+
+	IEnumerator SC_BlikCoroutine()
+	{
+		StartCoroutine(eoq());
+
+		popupController.c984b2a57e0e3588cc04968a82683db0b();
+
+
+		var color = craftedCard.color;
+		color.a = 0;
+		craftedCard.color = color;
+
+		var blik = Instantiate(blikEffect) as GameObject;
+
+		blik.transform.parent = animation.gameObject.transform;
+		blik.transform.localPosition = new Vector3(0, 0f, 0f);
+		// One depth above the animation panel, so the flash draws over the animated cards.
+		blik.GetComponent<UIPanel>().depth = UIPanel.Find(animation.transform, false).depth + 1;
+
+		yield return new WaitForSeconds(0.7f);
+
+		Destroy(blik);
+
+		ResetAnimatedCards();
+
+		ca6fe9a1b504bb1b94b46e3008348ab22();
+
+		// Cleared only after the 0.7 s flash, so a cancel during the flash still leaves the popup
+		// stack alone.
+		closeByCraft = false;
+
+	}
+
+	IEnumerator eoq()
+	{
+		// The glow fades in to 0.7 alpha over 0.35 s and then fades out over another 0.35 s.
+		var color = craftedCardGlow.color;
+		color.a = 0.7f;
+		TweenColor.c15ecdb05f484e0ed83ac8a973fc41f55(craftedCardGlow.gameObject, 0.35f, color);
+
+		yield return new WaitForSeconds(0.35f);
+
+		color.a = 0f;
+		TweenColor.c15ecdb05f484e0ed83ac8a973fc41f55(craftedCardGlow.gameObject, 0.35f, color);
+	}
+
+	public void ClearSlots()
+	{
+		foreach (var slot in slots)
+		{
+			if (slot.GetComponentInChildren<DragableCraftCard>())
+			{
+				var item = slot.GetComponentInChildren<DragableCraftCard>().gameObject;
+				item.transform.parent = null;
+				Destroy(item);
+			}
+		}
+
+	}
+
+	public void OnSelectCraftCard(string id)
+	{
+		UpdateCraftButton();
+
+		c5408ab8a521611b2b53e8e1bf2a89f0f(id);
+	}
+
+	public void UpdateCraftButton()
+	{
+		// The button becomes active only when every slot is filled.
+		if (GetEmptySlot() == null)
+		{
+			EnableCraftButton();
+		}
+		else
+		{
+			DisableCraftButton();
+		}
+
+	}
+
+	public void EnableCraftButton()
+	{
+		ShowButton(buttonCraftCard.transform);
+		DragCardText.SetActive(false);
+	}
+
+	public void DisableCraftButton()
+	{
+		HideButton(buttonCraftCard.transform);
+		DragCardText.SetActive(true);
+	}
+
+	public GameObject GetEmptySlot()
+	{
+		var emptySlot = slots.Find(IsSlotEmpty);
+
+		return emptySlot;
+	}
+
+	private static bool IsSlotEmpty(GameObject go)
+	{
+		return go.GetComponentInChildren<DragableCraftCard>() == null;
+	}
+
+	public int GetOccupiedSlotsCount()
+	{
+		var occupySlotsCount = slots.FindAll(IsSlotOccupied).Count;
+		return occupySlotsCount;
+	}
+
+	private static bool IsSlotOccupied(GameObject go)
+	{
+		return go.GetComponentInChildren<DragableCraftCard>() != null;
+	}
+
+	public void OnShopCardsUpdated()
+	{
+		LoadCards();
+	}
+
+	public void LoadCards()
+	{
+		var cardProfiles = ShopController.Instance.currentCards;
+		// Only profiles whose count is above zero get an entry in the grid.
+		var  cardProfilesPredicate = System.Array.FindAll(cardProfiles, HasCards);
+		FillCards(cardProfilesPredicate);
+	}
+
+	private static bool HasCards(CardProfile cardProfile)
+	{
+		return cardProfile.c7e7705de809e1355c828c4c19b0832c7 > 0;
+	}
+
+	private void FillCards(CardProfile[] cardProfiles)
+	{
+		c07740279ed2fc8b2ca7d73fd9f303d85();
+
+		var cardProfilesCount = cardProfiles.Length;
+
+		// Profiles are added in reverse array order, so the last profile is added to the grid
+		// first.
+		for (int i = cardProfilesCount - 1; i >= 0; i--)
+		{
+			var cardPrefab = (GameObject)Instantiate(this.cardPrefab);
+			cardPrefab.transform.parent = gridCards.transform;
+			cardPrefab.transform.localPosition = Vector3.zero;
+			var cardData = cardPrefab.GetComponent<CraftCardPrefab>();
+			cardData.c5fb3dffb2dad38651633bbe0624b3f97(cardProfiles[i]);
+			cardPrefab.GetComponent<UIDragScrollView>().scrollView = panel;
+
+			if (!string.IsNullOrEmpty(ExcludeRarity))
+			{
+				// Cards of the excluded rarity are still listed, but go through an extra call; an
+				// empty or null ExcludeRarity skips this check.
+				if (cardData.c789f1bdbcd1d5562a3d9fef186369d27() == ExcludeRarity)
+				{
+					cardData.c6e7aecc135ea7ccaa12c4584f398754d();
+				}
+			}
+
+			items.c8b6cdd5e57b70d4b713d804388da59b3(cardPrefab);
+		}
+
+		gridCards.Reposition();
+
+		if (panel.GetComponent<ResetPosition>() != null && panel.GetComponent<ResetPosition>().Started)
+		{
+			panel.ResetPosition();
+		}
+	}
+
+	public void SM_CraftCard()
+	{
+		animationContainer.transform.localPosition = new Vector3(0, 0, 0);
+		var listOfCardsId = new ArrayList();
+		foreach (var slot in slots)
+		{
+			// Every slot must hold a card here; an empty slot gives a null from
+			// GetComponentInChildren and throws.
+			listOfCardsId.Add(slot.GetComponentInChildren<DragableCraftCard>().Card.c1d285dd033df666e25a454a6c0a8c8ba);
+		}
+		NetworkController.Instance.c096bfdd32e9fce4b19ad672b3b96eb9b(listOfCardsId);
+
+
+	}
+
+	private void ShowButton(Transform slot)
+	{
+
+		var widget = slot.GetComponentsInChildren<UIWidget>();
+
+		var color = new Color();
+
+		foreach (var w in widget)
+		{
+			// The button's tween target is faded out while all other widgets are faded in.
+			if (w != slot.GetComponent<UIButton>().tweenTarget.GetComponent<UIWidget>())
+			{
+				color = w.color;
+				color.a = 1;
+				TweenColor.c15ecdb05f484e0ed83ac8a973fc41f55(w.gameObject, 0.1f, color);
+			}
+
+		}
+
+		color = slot.GetComponent<UIButton>().tweenTarget.GetComponent<UIWidget>().color;
+		color.a = 0;
+		TweenColor.c15ecdb05f484e0ed83ac8a973fc41f55(slot.GetComponent<UIButton>().tweenTarget, 0.1f, color);
+
+		slot.collider.enabled = true;
+
+	}
+
+	private void HideButton(Transform slot)
+	{
+		var widget = slot.GetComponentsInChildren<UIWidget>();
+
+		foreach (var w in widget)
+		{
+			var color = w.color;
+			color.a = 0;
+			TweenColor.c15ecdb05f484e0ed83ac8a973fc41f55(w.gameObject, 0.1f, color);
+		}
+		slot.collider.enabled = false;
+
+	}
+
+	private void StopAnimation()
+	{
+		StopCoroutine("SC_AnimationCoroutine");
+	}
+
+	void OnPopupCancel()
+	{
+		// A manual cancel pops the stack; a cancel that comes from crafting does not.
+		if (!closeByCraft) PopupStack.Instance.c6e24e54ae6efa5084956dc1825840eb0();
+	}
+
+}

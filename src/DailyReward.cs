@@ -1,0 +1,2 @@
+using UnityEngine;using System;using System.Collections;using System.Collections.Generic;public class DailyReward:JsonInterface{public int coins;public int elo;public override void FromJson(Hashtable json){if(json.Contains(StringTable.Get(1168686445)))coins=(int)json[StringTable.Get(1168686445)];if(json.Contains(StringTable.Get(1168686452))){elo=(int)json[StringTable.Get(1168686452)];}}public override void
+ToJsonObject(Hashtable json){}}

@@ -1,0 +1,2 @@
+using UnityEngine;using System;using System.Collections;using System.Collections.Generic;public class DebugLog:UnitEventAction{public string message;protected override void Execute(BaseUnit unit){base.Execute(unit);if(!string.IsNullOrEmpty(message))DebugUtils.Log(message);}public override void FromJson(Hashtable json){base.FromJson(json);if(json.Contains(StringTable.Get(1168675260)))message=(string)json[StringTable.Get(1168675260)];}public override void
+ToJsonObject(Hashtable json){base.ToJsonObject(json);json[StringTable.Get(1168675260)]=message;}}

@@ -1,0 +1,27 @@
+using UnityEngine;
+
+/// <summary>
+/// Opening popup offering the tutorial or a login.
+/// </summary>
+public class FirstLaunchPopup : MonoBehaviour
+{
+	public GUIController guiController;
+
+	public void SM_StartTutorial()
+	{
+		SendMessage("HidePopup");
+
+		// The popup is hidden before the scene load starts.
+		Challenge challenge = ChallengesConfigCacheManager.Instance.AdvancedTutorialChallenge();
+		ChallengesForm.currentChallengePack = ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challenge.ChallengeUID);
+		guiController.ShowGuiObjects();
+		SceneLoader.LoadChallenge(challenge);
+	}
+
+	public void SM_LogIn()
+	{
+		SendMessage("HidePopup");
+		guiController.ShowGuiObjects();
+		GUIController.Instance.ShowLoginForm();
+	}
+}

@@ -1,0 +1,226 @@
+using System;
+
+/// <summary>
+/// One game session as read from server JSON. Most opponent getters read through DataJSON, so they
+/// throw if "GameDetails" was missing.
+/// </summary>
+public class GameReference : JsonInterface, IComparable<GameReference>
+{
+    public const int STATE_0 = 0;
+    public const int STATE_1 = 1;
+    public const int STATE_2 = 2;
+    public const int STATE_3 = 3;
+    public const int STATE_4 = 4;
+    public const int STATE_5 = 5;
+    public const int STATE_6 = 6;
+    public const int STATE_7 = 7;
+    public const int STATE_8 = 8;
+
+    private int _id;
+    private int _idModded;
+
+    #region gameplay type
+    public int PlayerUserUID;
+
+    public int OpponentUID;
+
+    public DateTime ts_created;
+
+    private int _ts_server;
+
+    public DateTime ts_server;
+
+    public string Name;
+
+    public int Result;
+
+    public GameDetails DataJSON;
+
+    public int BattlesWithThisOpponent;
+
+    public int OpponentAvatarUID;
+    #endregion
+
+    private int Player;
+
+    public bool Dirty;
+
+    public BlitzTimers Timers;
+
+    public int BlitzOnArena;
+
+    public int BlitzSearchOpponentFromPID;
+
+    public int DifficultyOnPlayer;
+
+    public string Info;
+
+    public bool IsRanked;
+
+    public bool IsChallenge;
+
+    public bool IsHidden;
+
+    public GameReference() { }
+
+    public GameReference(System.Collections.Hashtable jsonObject) : base(jsonObject) { }
+
+    #region sort interface
+
+    /// <summary>
+    /// Two references are equal when Id and Result match, even if their timestamps differ.
+    /// Otherwise they sort by raw server timestamp, then Id, then Result.
+    /// </summary>
+    public int CompareTo(GameReference other)
+    {
+        if (other == null) return 1;
+        if (Id == other.Id && Result == other.Result)
+            return 0;
+        if (_ts_server != other._ts_server)
+            return _ts_server.CompareTo(other._ts_server);
+        if (Id != other.Id)
+            return Id.CompareTo(other.Id);
+        return Result.CompareTo(other.Result);
+    }
+    #endregion
+
+    public int Ts_created
+    {
+        // The setter only converts the raw seconds value to a DateTime. The raw value is not kept.
+        set { ts_created = Utils.ToDateTime((double)value); }
+    }
+
+    public int Ts_server
+    {
+        set
+        {
+            // The raw integer is kept because CompareTo orders by it rather than by the DateTime.
+            _ts_server = value;
+            ts_server = Utils.ToDateTime((double)value);
+        }
+    }
+
+    public int Id
+    {
+        get { return _id; }
+        set { _id = value; }
+    }
+
+    public int IdModded
+    {
+        get
+        {
+            // The local id is reported only while the server Id is positive; until then the getter
+            // returns 0.
+            if (_id > 0)
+                return _idModded;
+            return 0;
+        }
+        set { _idModded = value; }
+    }
+
+    /// <summary>
+    /// True when the "GamePlayer" value read from the server is greater than zero.
+    /// </summary>
+    public bool WarVertual { get { return Player > 0; } }
+
+    #region status bar
+    public int Location
+    {
+        get
+        {
+            return DataJSON.Sync.Location;
+        }
+    }
+
+    public int GameType
+    {
+        get
+        {
+            return DataJSON.Sync.GameType;
+        }
+    }
+    #endregion
+
+    #region opponent getter
+
+    public string OpponentName
+    {
+        get
+        {
+            return DataJSON.OpponentProfile._Name;
+        }
+    }
+
+    public int AvatarUID
+    {
+        get
+        {
+            return DataJSON.OpponentProfile.AvatarUID;
+        }
+    }
+
+    public int OpponentTeamUID
+    {
+        get
+        {
+            return DataJSON.OpponentProfile.TeamUID;
+        }
+    }
+
+    public int OpponentElo
+    {
+        get
+        {
+            return DataJSON.OpponentProfile.CurrentElo;
+        }
+    }
+    #endregion
+
+    #region Json methods
+    /// <summary>
+    /// Only keys that are present are applied, so missing keys keep their earlier values. The
+    /// direct casts throw if the server sends a different type.
+    /// </summary>
+    public override void FromJson(System.Collections.Hashtable jsonObject)
+    {
+        if (jsonObject.Contains("GameProfileUID"))
+            PlayerUserUID = (int)jsonObject["GameProfileUID"];
+        if (jsonObject.Contains("OpponentUserUID"))
+            OpponentUID = (int)jsonObject["OpponentUserUID"];
+        if (jsonObject.Contains("ts_created"))
+            Ts_created = (int)jsonObject["ts_created"];
+        if (jsonObject.Contains("ts_server"))
+            Ts_server = (int)jsonObject["ts_server"];
+        if (jsonObject.Contains("Name"))
+            Name = (string)jsonObject["Name"];
+        if (jsonObject.Contains("Result"))
+            Result = (int)jsonObject["Result"];
+        if (jsonObject.Contains("GameDetails"))
+            DataJSON = MiniJsonExtensions.toObject<GameDetails>((System.Collections.Hashtable)jsonObject["GameDetails"]);
+        if (jsonObject.Contains("BattlesWithThisOpponent"))
+            BattlesWithThisOpponent = (int)jsonObject["BattlesWithThisOpponent"];
+        if (jsonObject.Contains("OpponentAvatar"))
+            OpponentAvatarUID = (int)jsonObject["OpponentAvatar"];
+        if (jsonObject.Contains("IdGame"))
+            Id = (int)jsonObject["IdGame"];
+        if (jsonObject.Contains("LocalId"))
+            IdModded = (int)jsonObject["LocalId"];
+        if (jsonObject.Contains("GamePlayer"))
+            Player = (int)jsonObject["GamePlayer"];
+        // The server sends these flags as integers, and only 1 counts as true.
+        if (jsonObject.Contains("IsDirty"))
+            Dirty = (int)jsonObject["IsDirty"] == 1;
+        if (jsonObject.Contains("Timer"))
+            Timers = MiniJsonExtensions.toObject<BlitzTimers>((System.Collections.Hashtable)jsonObject["Timer"]);
+        if (jsonObject.Contains("BlitzOnArena"))
+            BlitzOnArena = (int)jsonObject["BlitzOnArena"];
+        if (jsonObject.Contains("BlitzSearchOpponentFromPID"))
+            BlitzSearchOpponentFromPID = (int)jsonObject["BlitzSearchOpponentFromPID"];
+        if (jsonObject.Contains("IsRanked"))
+            IsRanked = (int)jsonObject["IsRanked"] == 1;
+        if (jsonObject.Contains("IsChallenge"))
+            IsChallenge = (int)jsonObject["IsChallenge"] == 1;
+    }
+    #endregion
+}

@@ -1,0 +1,321 @@
+/// <summary>
+/// Battle and session response. FromJson maps short server keys onto the fields, and several keys
+/// do not match the field they fill (for example, Location fills TotalDraw).
+/// </summary>
+public class GameResponse : CommonResponse
+{
+    private string _rewardJSON;
+    private int _totalWins;
+    private int _totalDraw;
+    private string _winnerName;
+    private string _G;
+    private string _J;
+    private string _RJC;
+    private bool _Vir;
+    public int G2SN;
+    public int R;
+    public string H;
+    public string S;
+    public int W;
+    public int L;
+    public int D;
+    public int P;
+    public int Q;
+    public int M;
+    public CardProfile[] CardProfileDeckSelection;
+    public CardProfile[] CardProfileDeck;
+    public PlayerToken[] OpponentCards;
+    public PlayerToken[] Cards;
+    public int ANB;
+    public int EIT;
+    public BlitzTimers Timers;
+    public int CSSTotal;
+    public int CSSPlaced;
+    public int CSSDeck;
+    public GameActionData[] Actions;
+    public int CSSLast;
+    public int FEC;
+    public int AEB;
+
+    private TrophyDetails[] trophies;
+
+    public GameResponse() { }
+    public GameResponse(System.Collections.Hashtable o): base(o) { }
+
+    public string WinnerName
+    {
+        get { return _winnerName; }
+        set { _winnerName = value; }
+    }
+
+    public int TotalWins
+    {
+        get { return _totalWins; }
+        set { _totalWins = value; }
+    }
+
+    public int TotalDraw
+    {
+        get { return _totalDraw; }
+        set { _totalDraw = value; }
+    }
+
+    public string Battle_result_type
+    {
+        get { return _G; }
+        set { _G = value; }
+    }
+
+    public string Battle_result_subtype
+    {
+        get { return _J; }
+        set { _J = value; }
+    }
+
+    public string ReturnToCampaign
+    {
+        get { return _RJC; }
+        set { _RJC = value; }
+    }
+
+    public bool vip
+    {
+        get { return _Vir; }
+        set { _Vir = value; }
+    }
+
+    public Card[] CardDeckSelection
+    {
+        get
+        {
+            System.Collections.Generic.List<Card> list = new System.Collections.Generic.List<Card>();
+            // These getters throw if the deck array was never parsed, or if an instance id has no
+            // matching config, because cfg is used without a null check.
+            foreach (CardProfile cp in this.CardProfileDeckSelection)
+            {
+                ExtraCardConfig cfg = ExtraCardsConfig.Instance.GetConfigByInstanceId(cp.InstanceId);
+                list.Add(ExtraCardsConfig.Instance.GetCardByUID(cfg.UID));
+            }
+            return list.ToArray();
+        }
+    }
+
+    public Card[] CardDeck
+    {
+        get
+        {
+            System.Collections.Generic.List<Card> list = new System.Collections.Generic.List<Card>();
+            foreach (CardProfile cp in this.CardProfileDeck)
+            {
+                ExtraCardConfig cfg = ExtraCardsConfig.Instance.GetConfigByInstanceId(cp.InstanceId);
+                list.Add(ExtraCardsConfig.Instance.GetCardByUID(cfg.UID));
+            }
+            return list.ToArray();
+        }
+    }
+
+    private PlayerReward _RWD;//rewardJSON
+    private System.Collections.Hashtable rewardTable = new System.Collections.Hashtable();
+    public PlayerReward ReceivedReward
+    {
+        // Never returns null. When no reward was parsed, a fresh empty PlayerReward is returned
+        // each time, so changes made to it are not kept.
+        get { return ( this._RWD == null ) ? new PlayerReward() : this._RWD; }
+        // Assigning a reward clears the cached trophy list so that NewTrophies rebuilds it from
+        // the new reward.
+        set { this._RWD = value; trophies = null; }
+    }
+
+    public int CoinsOfSessionReward
+    {
+        get
+        {
+            if( this._RWD != null && !string.IsNullOrEmpty( this._RWD.SessionJson ) )
+            {
+                // The session JSON is parsed again on every read. It must contain the PlayerReward
+                // table with an integer "SC" entry, or the casts throw.
+                System.Collections.Hashtable ret = MiniJsonExtensions.hashtableFromJson( this._RWD.SessionJson );
+                return (int)( (System.Collections.Hashtable)ret[ParseKeys.PlayerReward] )["SC"];
+            }
+            return 0;
+        }
+    }
+
+    public int Gold
+    {
+        get
+        {
+            return ( this._RWD != null && this._RWD.Currency != null ) ? this._RWD.Currency.Gold : 0;
+        }
+    }
+
+    public System.Collections.ArrayList RewardCardProfile
+    {
+        get
+        {
+            return ( this._RWD == null || this._RWD.CardProfileDeck == null ) ? new System.Collections.ArrayList() : this._RWD.CardProfileDeck;
+        }
+    }
+
+    public System.Collections.ArrayList RewardChestProfile
+    {
+        get
+        {
+            return ( this._RWD == null || this._RWD.CardProfileDeckSelection == null ) ? new System.Collections.ArrayList() : this._RWD.CardProfileDeckSelection;
+        }
+    }
+
+    public RewardElo RewardPlayerElo
+    {
+        get
+        {
+            return ( this._RWD == null || this._RWD.Elo == null ) ? new RewardElo() : this._RWD.Elo;
+        }
+    }
+
+    public RewardExpirience RewardPlayerExpirience
+    {
+        get
+        {
+            return ( this._RWD == null || this._RWD.Expirience == null ) ? new RewardExpirience() : this._RWD.Expirience;
+        }
+    }
+
+    public TrophyDetails[] NewTrophies
+    {
+        get
+        {
+            // Built once and cached. Entries are shared objects returned by UserController, so
+            // setting their timestamp and count also changes them there.
+            if( trophies == null )
+            {
+                BetterList<TrophyDetails> details = new BetterList<TrophyDetails>();
+                if( _RWD != null && _RWD.NewTrophies != null )
+                {
+                    foreach( string uid in _RWD.NewTrophies.Keys )
+                    {
+                        TrophyDetails td = UserController.Instance.GetTrophyDatailByUID( uid );
+                        if( td != null )
+                        {
+                            td._LastTrophyTS = (string)_RWD.NewTrophies[uid];
+                            td.NewTrophiesCount = 1;
+                            details.Add( td );
+                        }
+                    }
+                }
+                var t = details.ToArray();
+                // Guards against ToArray giving null for an empty list, so callers always get an
+                // array.
+                trophies = ( t == null ) ? new TrophyDetails[0] : t;
+            }
+            return trophies;
+        }
+    }
+    #region Json methods
+
+    public override void FromJson(System.Collections.Hashtable o)
+    {
+        base.FromJson( o );
+
+        if( o.Contains( ParseKeys.HDB ) )
+            WinnerName = (string)o[ParseKeys.HDB];
+        if( o.Contains( ParseKeys.W ) )
+            TotalWins = (int)o[ParseKeys.W];
+        if( o.Contains( ParseKeys.Location ) )
+            TotalDraw = (int)o[ParseKeys.Location];
+        if( o.Contains( ParseKeys.HIM ) )
+            Battle_result_type = (string)o[ParseKeys.HIM];
+        if( o.Contains( ParseKeys.HMO ) )
+            Battle_result_subtype = (string)o[ParseKeys.HMO];
+        if( o.Contains( ParseKeys.HNI ) )
+            ReturnToCampaign = (string)o[ParseKeys.HNI];
+        if( o.Contains( ParseKeys.R ) )
+            vip = (bool)o[ParseKeys.R];
+
+        if( o.Contains( ParseKeys.O ) )
+            G2SN = (int)o[ParseKeys.O];
+        if( o.Contains( ParseKeys.P ) )
+            R = (int)o[ParseKeys.P];
+        if( o.Contains( ParseKeys.Q ) )
+            H = (string)o[ParseKeys.Q];
+        if( o.Contains( ParseKeys.S ) )
+            S = (string)o[ParseKeys.S];
+        if( o.Contains( ParseKeys.DEF ) )
+            FEC = (int)o[ParseKeys.DEF];
+
+        if( o.Contains( ParseKeys.x ) )
+        {
+            // The reward arrives as a JSON string inside the response and is decoded a second
+            // time. Setting the field directly bypasses the setter, so trophies built from an
+            // earlier reward stay cached.
+            this._RWD = MiniJsonExtensions.toObject<PlayerReward>( MiniJSON.jsonDecode( (string)o[ParseKeys.x] ) as System.Collections.Hashtable );
+        }
+
+        if( o.Contains( ParseKeys.HDC ) )
+            AEB = (int)o[ParseKeys.HDC];
+        if( o.Contains( ParseKeys.V ) )
+            L = (int)o[ParseKeys.V];
+        if( o.Contains( ParseKeys.HDD ) )
+            D = (int)o[ParseKeys.HDD];
+        if( o.Contains( ParseKeys.HGB ) )
+            Q = (int)o[ParseKeys.HGB];
+        if( o.Contains( "B" ) )
+            P = (int)o["B"];
+
+        if( o.Contains( ParseKeys.ProfileUID ) )
+            CardProfileDeckSelection = MiniJsonExtensions.toArray<CardProfile>((System.Collections.ArrayList)o[ParseKeys.ProfileUID]);
+        if( o.Contains( ParseKeys.F8 ) )
+            M = (int)o[ParseKeys.F8];
+        if( o.Contains( ParseKeys.HEA ) )
+            CardProfileDeck = MiniJsonExtensions.toArray<CardProfile>( (System.Collections.ArrayList)o[ParseKeys.HEA] );
+
+        if( o.Contains( ParseKeys.J ) )
+            OpponentCards = MiniJsonExtensions.toArray<PlayerToken>( (System.Collections.ArrayList)o[ParseKeys.J] );
+        if( o.Contains( ParseKeys.E ) )
+            Cards = MiniJsonExtensions.toArray<PlayerToken>((System.Collections.ArrayList)o[ParseKeys.E]);
+
+        if( o.Contains( ParseKeys.HNC ) )
+            ANB = (int)o[ParseKeys.HNC];
+        if( o.Contains( ParseKeys.Teller ) )
+            CSSDeck = (int)o[ParseKeys.Teller];
+        if( o.Contains( ParseKeys.TOF ) )
+            EIT = (int)o[ParseKeys.TOF];
+        if( o.Contains( ParseKeys.TMH ) )
+            Timers = MiniJsonExtensions.toObject<BlitzTimers>( (System.Collections.Hashtable)o[ParseKeys.TMH] );
+        if( o.Contains( "CSSTotal" ) )
+            CSSTotal = (int)o["CSSTotal"];
+        if( o.Contains( ParseKeys.HCA ) )
+            CSSPlaced = (int)o[ParseKeys.HCA];
+        if( o.Contains( ParseKeys.BID ) )
+            Actions = MiniJsonExtensions.toArray<GameActionData>( (System.Collections.ArrayList)o[ParseKeys.BID] );
+        if( o.Contains( "HCS" ) )
+            CSSLast = (int)o["HCS"];
+        if( o.Contains( ParseKeys.U ) )
+            W = (int)o[ParseKeys.U];
+        // The server sends -1 to mean no limit, which is stored as int.MaxValue so comparisons
+        // with this value need no special case.
+        if( AEB == -1 )
+        {
+            AEB = int.MaxValue;
+        }
+    }
+
+    public bool isOpponentCard(string uid)
+    {
+        // With no opponent cards parsed, the answer is always false. Otherwise ids are compared by
+        // exact string match.
+        if( this.OpponentCards == null )
+        {
+            return false;
+        }
+        foreach( PlayerToken pt in this.OpponentCards )
+        {
+            if( pt.InstanceId == uid )
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+    #endregion
+}

@@ -1,0 +1,252 @@
+using Neon;
+using System.Collections.Generic;
+
+public class GameSubmitState : StateBase
+{
+    public enum SubmitStatus
+    {
+        Submiting,
+        Success,
+        Fail
+    }
+
+    private GameSubmitState.SubmitStatus currentStatus;
+
+    private List<Card> cardRestoreReference;
+
+    private bool isTopRankPlayer;
+
+    public Callback submitingCallback;
+
+    public Callback<GameSubmitState.SubmitStatus> submitingEndedCallback;
+
+    private Map _tempMap;
+
+    public GameSubmitState()
+    {
+    }
+
+    public override string GetStateName()
+    {
+        return this.ToString();
+    }
+
+    /// <summary>
+    /// Only top-rank players listen for server results. For others the status becomes Success
+    /// synchronously in OnStep.
+    /// </summary>
+    public override void Begin(FiniteStateAutomaton fsa)
+    {
+        base.Begin(fsa);
+        this.isTopRankPlayer = GameController.isTopRankPlayer();
+        if (this.isTopRankPlayer)
+        {
+            EventMessenger.AddListener(GameEvent.GAME_SUBMITED_SUCCESSFULLY, new Callback(this.OnGameSubmitSuccessfully));
+            EventMessenger.AddListener(GameEvent.GAME_SUBMITED_FAIL, new Callback(this.OnGameSubmitFail));
+            EventMessenger.AddListener(GameEvent.GAME_SUBMITED_FAIL_CONNECTION, new Callback(this.OnGameSubmitFailConnection));
+        }
+        if (this.submitingCallback != null)
+        {
+            this.submitingCallback();
+        }
+        // Set after the callback, so a callback that reads the status still sees the previous
+        // value.
+        this.currentStatus = GameSubmitState.SubmitStatus.Submiting;
+    }
+
+    public override void OnStep(FiniteStateAutomaton fsa)
+    {
+        base.OnStep(fsa);
+        GameController gameController = (GameController)fsa.Owner;
+        // The deck is snapshotted before sending so its cards can be healed in End if the submit
+        // fails.
+        this.cardRestoreReference = gameController.CurrentDeck.CloneCardList(true, false);
+        this._tempMap = gameController.CurrentMap.EncodeForJSON();
+        if (this.isTopRankPlayer)
+        {
+            GameResponse currentGame = NetworkController.Instance.currentGame;
+            Request request = NetworkController.Instance.NewRequest();
+            request.SetParameter("Hash", currentGame.gameHashID);
+            if (gameController.IsGameFinished() && !GameController.isHotSeat())
+            {
+                // The full grid is sent only when an online game has finished. Otherwise the map
+                // is sent without it.
+                this._tempMap.grid = GridManager.Instance.Grid.gridForJsonSerialization();
+            }
+            this._tempMap.turn = gameController.CurrentTurn.getIndexInList();
+            request.SetParameter("Map", MiniJSON.jsonEncode(this._tempMap));
+            Deck deck = Deck.cloneStringIDOnlyDeck(gameController.CurrentDeck);
+            Hand hand = new Hand();
+            hand.cards = deck.getStringIDList();
+            request.SetParameter("Turns", MiniJSON.jsonEncode(gameController.CurrentTurn.ToJson()));
+            request.SetParameter("Status", "submitted");
+            request.SetParameter("Deck", MiniJSON.jsonEncode(hand));
+            request.SetParameter("Players", currentGame.playerProfiles);
+            request.SetParameter("PlayerStat", MiniJSON.jsonEncode(StatsController.registeredEvents));
+            request.SetParameter("PlayerSelectedParams", currentGame.playerSelectedParams);
+            request.SetParameter("PlayerRank", currentGame.playerRank);
+            switch (gameController.CurrentGameState)
+            {
+                case GameState.Lost:
+                    {
+                        request.SetParameter("GameWonLostDraw", -1);
+                        break;
+                    }
+                case GameState.Won:
+                    {
+                        request.SetParameter("GameWonLostDraw", 1);
+                        break;
+                    }
+                default:
+                    {
+                        request.SetParameter("GameWonLostDraw", 0);
+                        break;
+                    }
+            }
+            request.SetParameter("Achievements", MiniJSON.jsonEncode(AchievementsController.registeredEvents));
+            if (GameController.onlineGameMode != 0)
+            {
+                request.SetParameter("TurnTimeUsed", gameController.TurnTimeUsed);
+            }
+            // A request that cannot be queued is treated as a failed submit, and a popup is shown
+            // right away.
+            if (!NetworkController.Instance.SubmitGameP31(request))
+            {
+                this.OnGameSubmitFail();
+            }
+            deck.CleanUp();
+        }
+        else
+        {
+            // Hot-seat and other non-top-rank paths never wait on the network, so OnTransition can
+            // leave at once.
+            this.currentStatus = GameSubmitState.SubmitStatus.Success;
+            if (GameController.gameMode == GameMode.HotSeat)
+            {
+                if (gameController.IsGameFinished() && !GameController.isHotSeat())
+                {
+                    this._tempMap.grid = GridManager.Instance.Grid.gridForJsonSerialization();
+                }
+                this._tempMap.turn = gameController.CurrentTurn.getIndexInList();
+                // A team other than TEAM_1 or TEAM_2 saves no cards but still advances the round
+                // and the saved map.
+                if (gameController.CurrentTeam != Team.TEAM_1)
+                {
+                    if (gameController.CurrentTeam == Team.TEAM_2)
+                    {
+                        HotSeatController.Instance.currentHotSeatData.player2Data.cards = gameController.CurrentDeck.getStringIDList();
+                    }
+                }
+                else
+                {
+                    HotSeatController.Instance.currentHotSeatData.player1Data.cards = gameController.CurrentDeck.getStringIDList();
+                }
+                HotSeatController.Instance.currentHotSeatData.round = GameController.Instance.numberCurrentTurn + 1;
+                GameData currentHotSeatData = HotSeatController.Instance.currentHotSeatData;
+                int team;
+                if (gameController.CurrentTeam == Team.TEAM_1)
+                {
+                    team = 0;
+                }
+                else
+                {
+                    team = 1;
+                }
+                // Any team other than TEAM_1 marks the next turn as P2's.
+                currentHotSeatData.nextTurnIsP2 = team != 0;
+                HotSeatController.Instance.currentHotSeatData.lastMap = this._tempMap;
+                PlayerPrefsExt.SetString("HotSeatGameData", MiniJSON.jsonEncode(HotSeatController.Instance.currentHotSeatData));
+                PlayerPrefsExt.Save();
+            }
+        }
+    }
+
+    /// <summary>
+    /// Stays busy until a server event or a synchronous path moves the status away from Submiting.
+    /// </summary>
+    public override StateResult OnTransition(FiniteStateAutomaton fsa)
+    {
+        if (this.currentStatus != GameSubmitState.SubmitStatus.Submiting)
+        {
+            return StateResult.TRANSITIONING;
+        }
+        return StateResult.STILL_BUSY;
+    }
+
+    /// <summary>
+    /// Listeners are removed with new delegates built from the same method and target; these
+    /// compare equal to the ones added in Begin.
+    /// </summary>
+    public override void End(FiniteStateAutomaton fsa)
+    {
+        base.End(fsa);
+        if (this.isTopRankPlayer)
+        {
+            EventMessenger.RemoveListener(GameEvent.GAME_SUBMITED_SUCCESSFULLY, new Callback(this.OnGameSubmitSuccessfully));
+            EventMessenger.RemoveListener(GameEvent.GAME_SUBMITED_FAIL, new Callback(this.OnGameSubmitFail));
+            EventMessenger.RemoveListener(GameEvent.GAME_SUBMITED_FAIL_CONNECTION, new Callback(this.OnGameSubmitFailConnection));
+        }
+        // On failure, healing the cards rolls back damage done during the turn.
+        if (this.currentStatus == GameSubmitState.SubmitStatus.Fail && this.cardRestoreReference != null)
+        {
+            using (List<Card>.Enumerator enumerator = this.cardRestoreReference.GetEnumerator())
+            {
+                while (enumerator.MoveNext())
+                {
+                    enumerator.Current.HealCard();
+                }
+            }
+        }
+        if (this.cardRestoreReference != null)
+        {
+            this.cardRestoreReference.Clear();
+            this.cardRestoreReference = null;
+        }
+        if (this.currentStatus == GameSubmitState.SubmitStatus.Success)
+        {
+            // Only a successful submit adopts the encoded map as the current map. On failure the
+            // live map is left as it was.
+            GameController.Instance.CurrentMap = this._tempMap;
+            this._tempMap = null;
+        }
+        if (this.submitingEndedCallback != null)
+        {
+            this.submitingEndedCallback(this.currentStatus);
+        }
+    }
+
+    private void OnGameSubmitSuccessfully()
+    {
+        this.currentStatus = GameSubmitState.SubmitStatus.Success;
+        // Clears the game hash once the server has the turn, and drops the stats that were sent so
+        // they are not sent again.
+        NetworkController.Instance.currentGame.gameHashID = 0;
+        if (StatsController.registeredEvents != null)
+        {
+            StatsController.registeredEvents.Clear();
+        }
+    }
+
+    private void OnGameSubmitFail()
+    {
+        this.currentStatus = GameSubmitState.SubmitStatus.Fail;
+        this.showConnectionLostMessage();
+    }
+
+    private void showConnectionLostMessage()
+    {
+        DebugUtils.showPopupMessage("CONNECTION_PROBLEM");
+    }
+
+    public override void OnExit(FiniteStateAutomaton fsa)
+    {
+    }
+
+    /// <summary>
+    /// Unlike OnGameSubmitFail, this shows no popup.
+    /// </summary>
+    private void OnGameSubmitFailConnection()
+    {
+        this.currentStatus = GameSubmitState.SubmitStatus.Fail;
+    }
+}

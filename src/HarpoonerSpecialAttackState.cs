@@ -1,0 +1,89 @@
+using UnityEngine;
+
+public class HarpoonerSpecialAttackState : SpecialAttackState
+{
+    BaseCharacter owner;
+    Vector3 targetDirection;
+    BaseCharacter target;
+    float pushOffset;
+
+    public HarpoonerSpecialAttackState()
+    {
+
+    }
+
+    override public string GetName()
+    {
+        return base.ToString();
+    }
+
+    override public void OnStart(FiniteStateAutomaton sm)
+    {
+        owner = (BaseCharacter)sm.Owner;
+        targetDirection = CurrentTile.getTileDirection(owner.getTile()).normalized;
+        // The chosen tile must hold a unit; target is used without a null check.
+        target = (BaseCharacter)CurrentTile.getUnit();
+        // Distance minus one leaves the target next to the owner, e.g. distance 3 gives (3 - 1) *
+        // 1.7 = 3.4.
+        pushOffset = (target.getTile().getCubeDistance(owner.getTile()) - 1) * 1.7f;
+
+        base.OnStart(sm);
+    }
+
+    override public StateResult Run(FiniteStateAutomaton sm)
+    {
+        // Returns on the first pass, so this acts as an if.
+        while (owner.animationController.getState(AnimationType.ATTACK))
+        {
+
+            // pull enemy
+            if (specialActive)
+            {
+                // Each frame moves pushOffset / specialDelay per second, about pushOffset in total
+                // over specialDelay seconds.
+                target.transform.position += targetDirection * Time.deltaTime * (pushOffset / specialDelay);
+            }
+
+            return StateResult.KeepCurrentStateResult;
+        }
+
+        return new StateResult(StateResult.Code.RunNewState, nextState);
+    }
+
+    override public void RunExitCallback(FiniteStateAutomaton sm)
+    {
+        // Cleared directly rather than through SetSpecialActive, so that method's move command is
+        // not queued here.
+        this.specialActive = false;
+
+        Tile targetTile = target.getTile();
+
+        TilePropertyChangeCommand command = new TilePropertyChangeCommand();
+        command.unitOnTile = target.getTile();
+        // Distance is measured again from the target's tile at exit time, not taken from
+        // pushOffset.
+        command.newTile = GridManager.Instance.Grid.getTileAt(targetTile.getCords() + ( targetDirection * (targetTile.getCubeDistance(owner.getTile()) - 1) * 1.7f));
+        command.OnTileMoveStarted(target.OnStartMovingTo);
+        GameController.Instance.AddCommandWithSnapshot(command);
+
+        base.RunExitCallback(sm);
+    }
+
+    override public void SetSpecialActive(bool active)
+    {
+        // A move command is queued only when the special goes from active to inactive; repeated
+        // false calls do nothing.
+        if (specialActive && !active)
+        {
+            Tile targetTile = target.getTile();
+
+            TilePropertyChangeCommand command = new TilePropertyChangeCommand();
+            command.unitOnTile = target.getTile();
+            command.newTile = GridManager.Instance.Grid.getTileAt(targetTile.getCords() + ( targetDirection * pushOffset ));
+            command.OnTileMoveStarted(target.OnStartMovingTo);
+            GameController.Instance.AddCommandWithSnapshot(command);
+        }
+
+        base.SetSpecialActive(active);
+    }   
+}

@@ -1,0 +1,9 @@
+using System;
+
+[AttributeUsage(AttributeTargets.All)]
+internal sealed class InternalMarkerAttribute : Attribute
+{
+	public InternalMarkerAttribute()
+	{
+	}
+}

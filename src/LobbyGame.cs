@@ -1,0 +1,186 @@
+using UnityEngine;
+
+/// <summary>
+/// One lobby row for a match. Set game before calling RefreshView, because every step reads it,
+/// including opponent.user.
+/// </summary>
+public class LobbyGame : MonoBehaviour
+{
+	public UILabel labelName;
+	public UILabel labelCreateAt;
+	public UILabel labelUpdateAt;
+	public UILabel labelGameId;
+	public GameReference game;
+
+	public GameObject iconMy;
+	public GameObject iconOpponent;
+
+	public UISprite myCrown;
+	public UISprite opponentCrown;
+	public UISprite iconWaiting;
+
+	public UITexture opponentAvatar;
+	public VersusIconsSwitcher versusIconsSwitcher;
+	public GameTypeIndicator gameTypeIndicator;
+
+	private string lastOppMoveOwn = "Your last move was %@";
+	private string lasOppMoveOpp = "Waiting for %@ to move since %@";
+	private string lastOppAccepted = "Accepted invitation - please make your first move";
+
+	public void RefreshView()
+	{
+		UpdateCreatedLabel();
+		UpdateUpdatedLabel();
+		UpdateNameLabel();
+		ConfigureIcons();
+		UpdateCrowns();
+		UpdateOpponentAvatar();
+		labelGameId.text = "" + this.game.gameId;
+		this.versusIconsSwitcher.IsRanked = this.game.ranked;
+
+		// The row's own UIPanel is destroyed after the first refresh, so later refreshes skip this
+		// step.
+		if (this.GetComponent<UIPanel>() != null) {
+			Destroy(this.GetComponent<UIPanel>());
+		}
+
+		this.gameTypeIndicator.UpdateState (this.game.garage, this.game.ranked);
+	}
+
+
+	public void UpdateCrowns()
+	{
+		this.myCrown.gameObject.SetActive(false);
+		this.opponentCrown.gameObject.SetActive(false);
+		this.iconWaiting.gameObject.SetActive(false);
+
+		// State 5 shows only my crown and 6 only the opponent's. States 0, 1 and 4 show the
+		// waiting icon, and every other state leaves all three hidden.
+		if(this.game.state == 5){
+			this.myCrown.gameObject.SetActive(true);
+			this.opponentCrown.gameObject.SetActive(false);
+		}
+		else if(this.game.state == 6){
+			this.myCrown.gameObject.SetActive(false);
+			this.opponentCrown.gameObject.SetActive(true);
+		}
+		else if (this.game.state == 1 || this.game.state == 4 || this.game.state == 0){
+			this.iconWaiting.gameObject.SetActive(true);
+		}
+	}
+
+	public void UpdateTimeLabels()
+	{
+		UpdateCreatedLabel();
+		UpdateUpdatedLabel();
+	}
+
+
+	private void ConfigureIcons()
+	{
+		// Team 0, or an id TeamsConfig does not know, falls back to the default sprite. Otherwise
+		// the id is looked up a second time for its Icon.
+		if (this.game.creatorTeam == 0 || TeamsConfig.Instance.GetById(this.game.creatorTeam) == null) {
+			this.iconMy.transform.Find("Icon").GetComponent<UISprite>().spriteName = "DefaultSliceMainIcon_icons";
+		} else {
+			this.iconMy.transform.Find("Icon").GetComponent<UISprite>().spriteName = TeamsConfig.Instance.GetById(this.game.creatorTeam).Icon;
+		}
+
+		if (this.game.opponentTeam == 0 || TeamsConfig.Instance.GetById(this.game.opponentTeam) == null) {
+			this.iconOpponent.transform.Find("Icon").GetComponent<UISprite>().spriteName = "DefaultSliceMainIcon_icons";
+		} else {
+			this.iconOpponent.transform.Find("Icon").GetComponent<UISprite>().spriteName = TeamsConfig.Instance.GetById(this.game.opponentTeam).Icon;
+		}
+		// Rotate adds to the current rotation, so each call tilts further by 0 to 8 degrees (the
+		// int Range excludes 9). Mine turns one way and the opponent's the other.
+		this.iconMy.transform.Rotate(new Vector3(0, 00, UnityEngine.Random.Range(0, 9)));
+		this.iconOpponent.transform.Rotate(new Vector3(0, 00, -UnityEngine.Random.Range(0, 9)));
+	}
+
+	public void UpdateCreatedLabel()
+	{
+		this.labelCreateAt.text = string.Format(Localization.Get(lastOppMoveOwn), StringFormatter.SecondsToVagueTime(this.game.createdAt));
+	}
+
+	public void UpdateUpdatedLabel()
+	{
+		switch (this.game.state) {
+		case 5:
+			this.labelUpdateAt.text = string.Format (Localization.Get(lasOppMoveOpp), StringFormatter.SecondsToVagueTime(this.game.updatedAt));
+			break;
+		case 6:
+			this.labelUpdateAt.text = string.Format (Localization.Get(lastOppAccepted), StringFormatter.SecondsToVagueTime(this.game.updatedAt));
+			break;
+		case 1:
+			this.labelUpdateAt.text = Localization.Get("YOUR TURN");
+			break;
+		case 2:
+			this.labelUpdateAt.text = Localization.Get("Game cancelled");
+			break;
+		case 0:
+			this.labelUpdateAt.text = Localization.Get("Game failed");
+			break;
+		case 7:
+			if(this.game.winnerTeam == 1){
+				this.labelUpdateAt.text = string.Format(Localization.Get ("You won. Moved %@"), StringFormatter.SecondsToVagueTime(this.game.updatedAt));
+			} else {
+				this.labelUpdateAt.text = string.Format (Localization.Get ("You lost. %@ moved %@"), this.game.opponent.user.name, StringFormatter.SecondsToVagueTime(this.game.updatedAt));
+			}
+			break;
+		case 8:
+			if(this.game.winnerTeam == 1){
+				this.labelUpdateAt.text = string.Format (Localization.Get ("You won. %@ moved %@"), this.game.opponent.user.name, StringFormatter.SecondsToVagueTime(this.game.updatedAt));
+			} else {
+				this.labelUpdateAt.text = string.Format (Localization.Get ("You lost. Moved %@"), StringFormatter.SecondsToVagueTime(this.game.updatedAt));
+			}
+			break;
+		default:
+			this.labelUpdateAt.text = string.Format (Localization.Get("Resigned. Moved %@"), StringFormatter.SecondsToVagueTime(game.updatedAt));
+			break;
+		}
+	}
+
+	public void UpdateNameLabel()
+	{
+		this.labelName.text = game.opponent.user.name;
+		// State 0 replaces the name, but the name is read first, so opponent.user must be set even
+		// for a new game.
+		if (this.game.state == 0) {
+			this.labelName.text = Localization.Get("A new game");
+		}
+	}
+
+	public void UpdateOpponentAvatar()
+	{
+		this.opponentAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(game.opponent.user.avatarId).Texture;
+
+		// The material is made once per row and reused. The texture is copied into it only at
+		// creation, and later calls change just the widget texture and the tint.
+		if (this.opponentAvatar.material == null) {
+			var newMaterial = new Material(this.opponentAvatar.shader);
+			newMaterial.mainTexture = this.opponentAvatar.mainTexture;
+			this.opponentAvatar.material = newMaterial;
+		}
+
+		if (this.game.opponent.user.teamId != 0) {
+			this.opponentAvatar.material.SetColor("_Color", TeamColorsConfig.Instance.GetTeamColorByUID(this.game.opponent.user.teamId));
+		} else {
+			// With no opponent team, any nonzero winnerTeam picks TEAM_2's color and zero picks
+			// TEAM_1's.
+			this.opponentAvatar.material.SetColor("_Color", this.game.winnerTeam != 0 ? (Color)TeamColorsConfig.Instance.GetTeamById(Team.TEAM_2).Color : (Color)TeamColorsConfig.Instance.GetTeamById(Team.TEAM_1).Color);
+		}
+	}
+
+	public void SM_PlayGame()
+	{
+		// The same string is the analytics event name and the EventBus message that opens the
+		// match.
+		KontagentEventTracker.Instance.LogDesignEvent("play_local_opponent_match", new object[]{"play_local_opponent_match"});
+		EventBus.Dispatch<GameReference>("play_local_opponent_match", game);
+	}
+	
+	public void OnShowUserProfilePopupEvent()
+	{
+		NetworkController.Instance.GetUserData(game.opponent.user.userId);
+	}
+}

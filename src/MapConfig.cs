@@ -1,0 +1,104 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+public class MapConfig : JsonInterface
+{
+	public string name;
+	public int idMapEnvironment;
+	public GridConfig gridConfig;
+	/// <summary>
+	/// This defaults to 1, so JSON without the key still resolves to an environment.
+	/// </summary>
+	public int idClientMapEnvironment = 1;
+	public int[] hints;
+	
+	public bool isActive;
+
+	public MapConfig()
+	{
+	}
+	
+	public MapConfig(Hashtable source) : base(source)
+	{
+	}
+
+	/// <summary>
+	/// This registers the config with every environment listed in hints. An unknown id is logged
+	/// and skipped, so loading continues.
+	/// </summary>
+	public void OnDownLoad()
+	{
+		if (hints != null && hints.Length > 0)
+        {
+            for (int i = 0; i < hints.Length; i++)
+            {
+                MapEnvironment mapEnv = GameMapCacheManager.Instance.GetMapEnvironment(hints[i]);
+                if (mapEnv != null)
+                {
+                    mapEnv.AddMapInfo(this);
+                }
+                else
+                {
+                    Debug.LogError("MapConfig[" + idMapEnvironment + "]: wrong id of map environment - " + hints[i]);
+                }
+            }
+        }
+	}
+
+	public MapEnvironment GetMapEnvironment(int idClientEnvType) 
+	{
+		// Zero means no environment was given and falls back to this config's own client
+		// environment, which defaults to 1.
+		if (idClientEnvType == 0)
+		{
+			idClientEnvType = idClientMapEnvironment;
+		}
+
+		return GameMapCacheManager.Instance.GetMapEnvironment(idClientEnvType);
+	}
+
+	public override void FromJson(Hashtable jsonObject)
+	{
+		if (jsonObject.Contains("name"))
+		{
+			name = (string)jsonObject["name"];
+		}
+
+		if (jsonObject.Contains("idMapEnvironment"))
+		{
+			idMapEnvironment = (int)jsonObject["idMapEnvironment"];
+		}
+
+		if (jsonObject.Contains("gridConfig"))
+		{
+			gridConfig = ((Hashtable)jsonObject["gridConfig"]).toObject<GridConfig>();
+		}
+
+		if (jsonObject.Contains("idClientMapEnvironment"))
+		{
+			idClientMapEnvironment = (int)jsonObject["idClientMapEnvironment"];
+		}
+
+		if (jsonObject.Contains("hints"))
+		{
+			hints = ((ArrayList)jsonObject["hints"]).asArray<int>();
+		}
+
+		if (jsonObject.Contains("isActive"))
+		{
+			// isActive travels as the integers 1 and 0, and any value other than 1 reads as false.
+			isActive = (int)jsonObject["isActive"] == 1;
+		}
+	}
+
+	public override void ToJsonObject(Hashtable jsonObject)
+	{
+		jsonObject["name"] = name;
+		jsonObject["idMapEnvironment"] = idMapEnvironment;
+		jsonObject["gridConfig"] = gridConfig;
+		jsonObject["idClientMapEnvironment"] = idClientMapEnvironment;
+		jsonObject["hints"] = hints;
+		jsonObject["isActive"] = isActive ? 1 : 0;
+	}
+}

@@ -1,0 +1,81 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Абстрактное окружение (типа лес, тундра, песок, пещеры и т.п.).
+/// В таком окружении генерируется игровая карта.
+/// 
+/// Атрибуты и используемые ресурсы (iso-объекты, биомы, картинки и т.п.)
+/// из этого окружения определяются здесь.
+/// 
+/// Одно окружение может иметь несколько детализаций (<see cref="MapConfig"/>).
+/// </summary>
+public class MapEnvironment : JsonInterface
+{
+	#region public properties
+	public static int DEFAULT_ENVIRONMENT_UID = 1;
+
+	public int idMapEnvironment;
+	public string shaderName;
+
+	#endregion
+
+	#region private variables
+
+	private List<MapConfig> hintMapInfoList = new List<MapConfig>();
+
+	#endregion
+
+	#region public methods
+
+	public MapConfig GetRandomHintMap()
+	{
+		// Only active configs are candidates. If none are active, the list is empty and indexing
+		// it throws.
+		List<MapConfig> list = hintMapInfoList.FindAll(x => x.isActive);
+		return list[UnityEngine.Random.Range(0, list.Count)];
+	}
+
+	public void AddMapInfo(MapConfig mapInfo)
+	{
+		// Duplicates are skipped, so calling OnDownLoad again does not make a config more likely
+		// to be picked.
+		if (!hintMapInfoList.Contains(mapInfo))
+		{
+			hintMapInfoList.Add(mapInfo);
+		}
+	}
+
+	#endregion
+
+	#region serialization
+
+	/// <summary>
+	/// Serialize from Hashtable
+	/// </summary>
+	public override void FromJson(Hashtable jsonObject)
+	{
+		if (jsonObject.Contains("idMapEnvironment"))
+		{
+			idMapEnvironment = (int)jsonObject["idMapEnvironment"];
+		}
+
+		if (jsonObject.Contains("shaderName"))
+		{
+			shaderName = (string)jsonObject["shaderName"];
+		}
+	}
+
+	/// <summary>
+	/// Serialize data in a hashtable as a member jsonObject.
+	/// </summary>
+	public override void ToJsonObject(Hashtable jsonObject)
+	{
+		jsonObject["idMapEnvironment"] = idMapEnvironment;
+		jsonObject["shaderName"] = shaderName;
+	}
+
+	#endregion
+}

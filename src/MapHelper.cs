@@ -1,0 +1,29 @@
+/// <summary>
+/// Хелпер для работы с картами.
+/// </summary>
+public static class MapHelper 
+{
+	/// <summary>
+	/// Возвращает случайную карту в окружении команды.
+	/// </summary>
+	/// <param name="team">Команда.</param>
+	public static Map GenerateRandomMapForTeam(TeamConfig team)
+	{
+		
+		Map map = new Map();
+		MapEnvironment mapEnv		= team.GetMapEnvironment();
+		MapConfig randomMapInfo	= mapEnv.GetRandomHintMap();
+		// The picked config's environment id is stored in idMapEnvironment, and the team
+		// environment's id is stored in idMapInfo.
+		map.idMapEnvironment = randomMapInfo.idMapEnvironment;
+		map.idMapInfo = mapEnv.idMapEnvironment;
+		
+		return map;
+	}
+	
+	public static string GetMultiMapJson(TeamConfig teamconfig)
+	{
+		Map map = MapHelper.GenerateRandomMapForTeam(teamconfig);
+		return MiniJSON.jsonEncode(map);
+	}
+}

@@ -1,0 +1,69 @@
+public class MoveCardToDeckAction : GameAction
+{
+    public const int UID = 2;
+    public Card card;
+
+    public MoveCardToDeckAction(Card c)
+    {
+        card = c;
+    }
+
+    public override void Perform()
+    {
+        inProgress = true;
+        // The card leaves the yard during live play and when replaying the player's own actions.
+        if (!ReplayMode() || GameController.Instance.IsMyActionsReplay)
+            card.deck.RemoveFromYard(card);
+
+        // While the replay dialog shows, inProgress stays true until its callback. Otherwise it is
+        // cleared at once.
+        if (ReplayMode() && !GameController.Instance.SkipReplay)
+        {
+            EventBus.SendEvent(EventBus.CARD_TO_DECK);
+            GameHud.Instance.MessageCardDeckPublicViewDialog(ResultCardToDeckAnimations);
+        }
+        else
+        {
+            inProgress = false;
+        }
+    }
+
+    void ResultCardToDeckAnimations()
+    {
+        inProgress = false;
+    }
+
+    public override void Finish()
+    {
+        base.Finish();
+        // Garbage-deck moves happen only outside replay.
+        if (!ReplayMode())
+        {
+            card.deck.AddCardToGarbageDeckPile(card);
+            card.deck.MoveCardToGarbageDeck(card);
+        }
+    }
+
+    public override GameActionData ToActionData()
+    {
+        GameActionData data = new GameActionData();
+        data.actionUID = UID;
+        data.cardUID = card.GetUID();
+        return data;
+    }
+
+    public override void ApplyActionData(GameActionData d)
+    {
+        // Live play looks the card up in hand and an own-actions replay looks it up in the yard.
+        // When both conditions hold, the yard lookup wins.
+        if (!ReplayMode())
+            card = CardUtils.GetWithUID(GameController.Instance.CurrentDeck.GetCardsInHand(), d.cardUID);
+        if (GameController.Instance.IsMyActionsReplay)
+            card = CardUtils.GetWithUID(GameController.Instance.CurrentDeck.GetCardsInYard(), d.cardUID);
+    }
+
+    bool ReplayMode()
+    {
+        return GameController.Instance.InReplay();
+    }
+}

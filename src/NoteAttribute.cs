@@ -1,0 +1,9 @@
+using System;
+
+[AttributeUsage(AttributeTargets.All)]
+internal sealed class NoteAttribute : Attribute
+{
+	public NoteAttribute()
+	{
+	}
+}

@@ -1,0 +1,61 @@
+using UnityEngine;
+
+
+public class Popup : MonoBehaviour {
+	
+	public int depthCounter;
+	
+	public bool isBubbling = true;
+	
+	public bool useSimpleShader = true;
+	
+	public bool freeToClose;
+	public bool stopBubble;
+	public Callback onCancel;
+	public Callback onTimeOut;
+	public virtual Callback onChoice1 { get; set; }
+	public virtual Callback onChoice2 { get; set; }
+	public virtual Callback onShow { get; set; }
+	public virtual Callback onHide { get; set; }
+	
+	/// <summary>
+	/// A set onCancel replaces the default pop, so that handler must close the popup itself.
+	/// </summary>
+	public void SM_ClosePopup()
+	{
+		if(onCancel != null)
+		{
+			onCancel();
+		}
+		else
+		{
+    	 	PopupStack.Instance.Pop();
+		}
+	}
+	
+	private void SM_Choice1()
+	{
+		if(onChoice1 != null)
+		{
+			onChoice1();
+		}
+	}
+	
+	public void SM_Choice2(){
+		if (onChoice2 != null) {
+			onChoice2();
+		}
+	}
+	
+	public void MC_OnShow(){
+		if (onShow != null){
+			onShow();			
+		}
+	}
+	
+	public void MC_OnHide(){
+		if (onHide != null){
+			onHide();			
+		}
+	}
+}

@@ -1,0 +1,59 @@
+using System.Xml.Serialization;
+using System.Collections;
+
+/// <summary>
+/// List of product defaults with the update stamp and UI order, read from XML or JSON.
+/// </summary>
+[XmlRoot("ProductDefaults")]
+public class ProductsData : JsonInterface
+{
+  #region Xml Serialized properties
+
+  [XmlElement(ElementName = "LastUpdate", DataType = "int")]
+  public int lastUpdate;
+
+  [XmlArray("Products")]
+  [XmlArrayItem("Product")]
+  public Product[] products;
+  #endregion
+
+
+  private int cacheUIOrder;
+
+  /// <summary>
+  /// Gets or sets the UI order.
+  /// </summary>
+  /// <value>The UI order.</value>
+  public int uiOrder
+  {
+    // Converted the same way as Product.coinCost.
+    get { return Utils.ApplyDecimal(cacheUIOrder); }
+    set { cacheUIOrder = Utils.ApplyXmlDecimal(value); }
+  }
+
+  #region serialized methods
+  public override void FromJson(Hashtable productJson)
+  {
+    if (productJson.Contains(CommonFields.LAST_UPDATE))
+    {
+      lastUpdate = ((int)productJson[CommonFields.LAST_UPDATE]);
+    }
+    if (productJson.Contains(CommonFields.PRODUCTS))
+    {
+      // Replaces the whole array when the key is present, not merging with existing products.
+      products = MiniJsonExtensions.toArray<Product>((ArrayList)productJson[CommonFields.PRODUCTS]);
+    }
+    if (productJson.Contains(CommonFields.UI_ORDER))
+    {
+      uiOrder = ((int)productJson[CommonFields.UI_ORDER]);
+    }
+  }
+  public override void ToJsonObject(Hashtable productJson)
+  {
+    productJson[CommonFields.LAST_UPDATE] = lastUpdate;
+    // Stored as a Product array, not as a list of hashtables.
+    productJson[CommonFields.PRODUCTS] =  products;
+    productJson[CommonFields.UI_ORDER] = uiOrder;
+  }
+  #endregion
+}

@@ -1,0 +1,147 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System.Collections;
+
+public static class ResourcesHelper
+{
+    private static Dictionary<string, object> resourceCache = new Dictionary<string, object>();
+
+    /// <summary>
+    /// A path with the team prefix is rewritten to that team's colour folder before loading. Other
+    /// paths load unchanged.
+    /// </summary>
+    public static GameObject LoadPrefab(Team team, string path)
+    {
+        if (path.StartsWith(E.lk(1168641596)))
+            path = path.Replace(E.lk(1168641596), E.lk(1168641548) + TeamHelper.GetTeamColorById(team) + E.lk(1168674634));
+        return GetGameObject(path);
+    }
+
+    public static GameObject LoadPrefab(int teamId, string path)
+    {
+        if (path.StartsWith(E.lk(1168641596)))
+            path = path.Replace(E.lk(1168641596), E.lk(1168641548) + TeamHelper.GetTeamColorById(teamId) + E.lk(1168674634));
+        return GetGameObject(path);
+    }
+    
+    /// <summary>
+    /// Logs and returns null when nothing is found. Otherwise it stamps the path onto a BaseUnit,
+    /// if the prefab has one.
+    /// </summary>
+    private static GameObject GetGameObject(string path)
+    {
+        GameObject prefab = GetObject(path, typeof(GameObject)) as GameObject;
+        if (prefab == null)
+        {
+            DebugUtils.LogError(E.lk(1168641563) + path + E.lk(1168641779));
+        }
+        else
+        {
+            BaseUnit prefabBase = prefab.GetComponent<BaseUnit>();
+            if (prefabBase != null)
+            {
+                prefabBase.path = path;
+            }
+        }
+        return prefab;
+
+    }
+
+    /// <summary>
+    /// Instantiates the prefab. A missing prefab reaches Instantiate as null.
+    /// </summary>
+    public static GameObject ReferencePrefab(string path)
+    {
+        GameObject prefab = GetGameObject(path);
+        GameObject newObject = Object.Instantiate(prefab) as GameObject;
+        BaseUnit prefabBase = newObject.GetComponent<BaseUnit>();
+        if (prefabBase != null)
+        {
+            prefabBase.path = path;
+        }
+        return newObject;
+
+    }
+
+    /// <summary>
+    /// Loads a JSON array from the data folder. A missing or empty file, or an array with no items,
+    /// gives an empty list and logs an error.
+    /// </summary>
+    public static List<T> LoadJsonToList<T>(string jsonPath) where T : JsonInterface, new()
+    {
+        TextAsset jsonText = GetObject(E.lk(1168641787) + jsonPath, typeof(TextAsset)) as TextAsset;
+        List<T> returnList = new List<T>();
+        if (jsonText != null && !string.IsNullOrEmpty(jsonText.text))
+        {
+            ArrayList items = MiniJsonExtensions.arrayListFromJson(jsonText.text);
+            returnList = items.toList<T>();
+            if (returnList.Count == 0)
+            {
+                DebugUtils.LogError(jsonPath + E.lk(1168641734));
+            }
+            else
+            {
+                DebugUtils.Log(jsonPath + E.lk(1168641753));
+            }
+        }
+        else
+        {
+            DebugUtils.LogError(E.lk(1168641724));
+        }
+        return returnList;
+    }
+
+    /// <summary>
+    /// Swaps the platform placeholder in the path for the mobile or desktop variant. During play a
+    /// bundle asset is used first, with Resources as the fallback.
+    /// </summary>
+    public static Object GetObject(string path)
+    {
+        path = path.Replace(E.lk(1168641690), Platform.IsMobile() ? E.lk(1168641905) : E.lk(1168641916));
+        if (Application.isPlaying)
+            return BundleManager.Instance.GetObject(path) ?? Resources.Load(path);
+        else
+            return Resources.Load(path);
+    }
+
+    /// <summary>
+    /// Does no placeholder swap, unlike the untyped overload.
+    /// </summary>
+    public static Object GetObject(string path, System.Type type)
+    {
+        if (Application.isPlaying)
+            return BundleManager.Instance.GetObject(path, type) ?? Resources.Load(path, type);
+        else
+            return Resources.Load(path, type);
+    }
+
+    public static void Unload(Object asset)
+    {
+        Resources.UnloadAsset(asset);
+    }
+
+    public static AsyncOperation UnloadUnusedAssets()
+    {
+        return Resources.UnloadUnusedAssets();
+    }
+
+    public static void UpdateTexture(this UITexture uiTexture, string textureResource)
+    {
+        if (uiTexture != null)
+        {
+            uiTexture.mainTexture = GetObject(textureResource) as Texture2D;
+        }
+    }
+    /// <summary>
+    /// Unloads the current texture and clears the reference, so the widget no longer points at the
+    /// unloaded asset.
+    /// </summary>
+    public static void TryUnloadTexture(this UITexture uiTexture)
+    {
+        if (uiTexture != null && uiTexture.mainTexture != null)
+        {
+            Unload(uiTexture.mainTexture);
+            uiTexture.mainTexture = null;
+        }
+    }
+}

@@ -1,0 +1,115 @@
+using AssemblyCSharp;
+using UnityEngine;
+
+public class RotateState : ApplicableState
+{
+    public float rotation;
+    public float rotationSpeed = 270f;
+    private float srcRot;
+    private bool rotationTweenStart;
+    private float rotationProgress;
+
+    public override string GetActionTitle()
+    {
+        return this.ToString();
+    }
+
+    public override void Enter(FiniteStateAutomaton fsm)
+    {
+        base.Enter(fsm);
+
+        // The start angle is captured once on entry; every later step and the final command are
+        // measured from it.
+        this.srcRot = ((BaseCharacter) fsm.Owner).Rotation;
+        ((BaseCharacter) fsm.Owner).animationController.Play(AnimationType.ROTATE);
+    }
+
+    public override void Execute(FiniteStateAutomaton fsm)
+    {
+        base.Execute(fsm);
+
+        BaseCharacter owner = (BaseCharacter) fsm.Owner;
+
+        // When the rotate clip has ended and replay is not being skipped, the idle pose takes over
+        // and the manual turn restarts from zero progress.
+        if (!owner.animationController.isPlaying(AnimationType.ROTATE) && !GameController.Instance.SkipReplay)
+        {
+            ((BaseCharacter) fsm.Owner).animationController.Play(AnimationType.IDLE_SELECTED);
+            this.rotationTweenStart = true;
+            this.rotationProgress = 0.0f;
+        }
+    }
+
+    public override StateResult Tick(FiniteStateAutomaton fsm)
+    {
+        BaseCharacter owner = (BaseCharacter) fsm.Owner;
+
+        // A zero rotation skips all animation and the change command and moves straight on.
+        if ((double) Mathf.Abs(this.rotation) > 0.0)
+        {
+            // Returns on the first pass, so it acts as an if: while the clip plays, the angle
+            // follows its normalized time (halfway through a 90 turn from 0 gives 45).
+            while (owner.animationController.isPlaying(AnimationType.ROTATE))
+            {
+                owner.Rotation = owner.animationController.GetNormalizedTime() * this.rotation + this.srcRot;
+                return StateResult.ReturnResult;
+            }
+
+            if (this.rotationTweenStart)
+            {
+                this.rotationProgress += Time.deltaTime * this.rotationSpeed;
+                BaseCharacter baseCharacter = owner;
+
+                // A manual step of speed times frame time, signed by the rotation direction; the
+                // sum of steps may pass the target by up to one frame.
+                baseCharacter.Rotation = baseCharacter.Rotation + ((double) this.rotation <= 0.0 
+                    ? Time.deltaTime * this.rotationSpeed * -1.0f
+                    : Time.deltaTime * this.rotationSpeed);
+
+                if (this.rotationProgress >= Mathf.Abs(this.rotation) - float.Epsilon)
+                {
+                    this.rotationTweenStart = false;
+                }
+
+                return StateResult.ReturnResult;
+            }
+
+            // The command records the start and target angles, so the end angle is set by the
+            // command and not by the summed steps.
+            FloatPropertyChangeCommand changeCommand = new FloatPropertyChangeCommand();
+
+            changeCommand.oldData = this.srcRot;
+            changeCommand.newData = this.srcRot + this.rotation;
+
+            changeCommand.OnFinishedEvent(new Callback<float>(owner.OnRotationChanged));
+            GameController.Instance.AddCommand(changeCommand);
+        }
+
+        return new StateResult(StateResult.Code.RunNewState, CurrentNode);
+    }
+
+    public override void Exit(FiniteStateAutomaton fsm)
+    {
+        base.Exit(fsm);
+
+        // Resets the per-action fields so the state can be reused for the next rotation.
+        this.rotation = 0.0f;
+        this.rotationTweenStart = false;
+        this.rotationProgress = 0.0f;
+    }
+
+    public override void Complete(FiniteStateAutomaton fsm)
+    {
+        BaseCharacter owner = (BaseCharacter) fsm.Owner;
+
+        FloatPropertyChangeCommand changeCommand = new FloatPropertyChangeCommand();
+
+        changeCommand.oldData = this.srcRot;
+        changeCommand.newData = this.srcRot + this.rotation;
+
+        changeCommand.OnFinishedEvent(new Callback<float>(owner.OnRotationChanged));
+        GameController.Instance.AddCommand(changeCommand);
+
+        base.Complete(fsm);
+    }
+}

@@ -1,0 +1,38 @@
+using UnityEngine;
+
+/// <summary>
+/// A game command that hands a variable to a callback; the server path passes newValue and the
+/// client path passes the earlier value.
+/// </summary>
+public class SetCustomVariable : GameCommand
+{
+    public string variable;
+    public object value;
+    public object newValue;
+
+    public Callback<string, object> onVariableSet;
+
+    public void SetOnVariableSetCallback(Callback<string, object> callback)
+    {
+        onVariableSet = callback;
+    }
+
+    protected override void InitializeServer(Callback callback)
+    {
+        if (onVariableSet != null)
+        {
+            onVariableSet(variable, newValue);
+        }
+        // callback runs whether or not a handler is set, so the command sequence always moves on.
+        callback();
+    }
+
+    protected override void InitializeClient(Callback callback)
+    {
+        if (onVariableSet != null)
+        {
+            onVariableSet(variable, value);
+        }
+        callback();
+    }
+}

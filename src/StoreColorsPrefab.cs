@@ -1,0 +1,141 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Shop entry for a team colour set with host and guest swatches, a price and a buy button.
+/// </summary>
+public class StoreColorsPrefab : MonoBehaviour
+{
+    public TeamColorsConfig config;
+    public PricingLabel labelPrice;
+    public GameObject buttonBuy;
+    public TeamColorButton mainHostColorSprite;
+    public TeamColorButton mainGuestColorSprite;
+    public List<TeamColorButton> hostColorSprites = new List<TeamColorButton>();
+    public List<TeamColorButton> guestColorSprites = new List<TeamColorButton>();
+    private Product product;
+
+    public void UpdatePanel()
+    {
+        if (config != null)
+        {
+            product = ShopController.Instance.GetProduct(config.productUID);
+            if (product != null)
+            {
+                // Unowned sets get a price and a buy button fed this product; owned ones are
+                // hidden when nothing is left, otherwise shown as owned.
+                if (product.numUnitsOwned == 0)
+                {
+                    Normal();
+                    BuyButton lBuyButton = buttonBuy.GetComponent<BuyButton>();
+                    lBuyButton.ApplyData(product, config);
+                    return;
+                }
+                else if (product.numUnitsAvailable == 0)
+                {
+                    this.gameObject.SetActive(false);
+                }
+                else
+                {
+                    labelPrice.Owned();
+                    buttonBuy.SetActive(false);
+                }
+            }
+            else
+            {
+                this.gameObject.SetActive(false);
+            }
+        }
+    }
+
+    public void Setup(TeamColorsConfig aConfig)
+    {
+        config = aConfig;
+
+        // Seeds the unselected host and guest colours from the first configured set only while the
+        // stored value is 0, so 0 counts as unset and later entries never overwrite it.
+        if (PlayerPrefsExt.GetInt("UNSELECTED_COLOR_HOST") == 0)
+            PlayerPrefsExt.SetInt("UNSELECTED_COLOR_HOST", config.GetTeamData(Team.TEAM_1).color);
+
+        if (PlayerPrefsExt.GetInt("UNSELECTED_COLOR_GUEST") == 0)
+            PlayerPrefsExt.SetInt("UNSELECTED_COLOR_GUEST", config.GetTeamData(Team.TEAM_2).color);
+
+        SetupIcons();
+        UpdatePanel();
+    }
+
+    private void SetupIcons()
+    {
+        mainHostColorSprite.TeamColor = config.GetTeamData(Team.TEAM_1);
+        mainGuestColorSprite.TeamColor = config.GetTeamData(Team.TEAM_2);
+
+        var lHostColors = config.GetTeamColors(Team.TEAM_1);
+        var lGuestColors = config.GetTeamColors(Team.TEAM_2);
+
+        int lIndex = 0;
+
+        // Swatches are filled by position; if the config has fewer colours than swatches, indexing
+        // throws.
+        foreach (TeamColorButton lTeamColorButton in hostColorSprites)
+        {
+            lTeamColorButton.TeamColor = lHostColors[lIndex];
+            lIndex++;
+        }
+
+        lIndex = 0;
+        foreach (TeamColorButton lTeamColorButton in guestColorSprites)
+        {
+            lTeamColorButton.TeamColor = lGuestColors[lIndex];
+            lIndex++;
+        }
+    }
+
+    public void Normal()
+    {
+        labelPrice.ApplyProduct(product);
+
+        // Consumable sets unlock every swatch and hide the buy button; others lock them and show
+        // the button's parent only while this entry's parent is active.
+        if (ShopController.Instance.IsConsumable(config.productUID))
+        {
+            int i = 0;
+            foreach (TeamColorButton lTeamColorButton in hostColorSprites)
+            {
+                lTeamColorButton.DisableLock();
+                i++;
+            }
+
+            i = 0;
+            foreach (TeamColorButton lTeamColorButton in guestColorSprites)
+            {
+                lTeamColorButton.DisableLock();
+                i++;
+            }
+
+            buttonBuy.transform.gameObject.SetActive(false);
+        }
+        else
+        {
+            buttonBuy.transform.parent.gameObject.SetActive(this.transform.parent.gameObject.activeInHierarchy);
+
+            if (this.transform.parent.gameObject.activeInHierarchy == true)
+            {
+                labelPrice.Owned();
+            }
+
+            int i = 0;
+            foreach (TeamColorButton lTeamColorButton in hostColorSprites)
+            {
+                lTeamColorButton.EnableLock();
+                i++;
+            }
+
+            i = 0;
+            foreach (TeamColorButton lTeamColorButton in guestColorSprites)
+            {
+                lTeamColorButton.EnableLock();
+                i++;
+            }
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using UnityEngine;
+
+public class TeacherChallenges : MonoBehaviour
+{
+	public UILabel title;
+
+	public UILabel description;
+
+	public UITexture icon;
+
+	public UITexture teacher;
+
+	private Challenge challenge;
+
+	/// <summary>
+	/// Challenge must be non-null with a non-null extraRequirement; its texts are localization keys
+	/// and its images are resource paths.
+	/// </summary>
+	public void UpdateView(Challenge challenge)
+	{
+		this.challenge = challenge;
+		this.title.text = Localization.Get(challenge.name);
+		this.description.text = Localization.Get(challenge.extraRequirement.description);
+		string path = challenge.teacherDeckroomPicture;
+		this.teacher.mainTexture = (ResourcesHelper.Load(path, typeof(Texture)) as Texture);
+		this.icon.mainTexture = (ResourcesHelper.Load(challenge.extraRequirement.gfx, typeof(Texture)) as Texture);
+	}
+
+	public void SM_EnterChallenge()
+	{
+		MessageController.SendMessage("ShowChallengeInfo", this.challenge);
+		PopupStack.Instance.Close();
+	}
+
+	/// <summary>
+	/// Releases the textures loaded in UpdateView when the view goes away.
+	/// </summary>
+	private void OnDestroy()
+	{
+		ResourcesHelper.Unload(this.teacher.mainTexture);
+		ResourcesHelper.Unload(this.icon.mainTexture);
+	}
+}

@@ -1,0 +1,127 @@
+using System.Collections.Generic;
+using System.Xml.Serialization;
+using UnityEngine;
+
+public class TeamConfig : BaseProductConfig
+{
+	[XmlElement("Id")]
+	public int teamId;
+
+	[XmlElement("ShortId")]
+	public int shortId;
+
+	[XmlElement("ShortName")]
+	public string shortName;
+
+	[XmlElement("Description")]
+	public string description;
+
+	[XmlElement("LongDescription")]
+	public string longDescription;
+
+	[XmlElement("TeamBonus")]
+	public string teamBonus;
+
+	[XmlElement("Icon")]
+	public string icon;
+
+	[XmlElement("LargeIcon")]
+	public string largeIcon;
+
+	[XmlElement("SetupIcon")]
+	public string setupIcon;
+
+	[XmlElement("StoreIcon")]
+	public string storeIcon;
+
+	[XmlElement("HUDIcon")]
+	public string hudIcon;
+
+	[XmlElement("StorePicture")]
+	public string storePicture;
+
+	[XmlElement("Path")]
+	public string path;
+
+	[XmlArray("Environments"), XmlArrayItem("Environment")]
+	public int[] environments;
+
+	[XmlElement("RingGirl")]
+	public string ringGirl;
+
+	[XmlElement("DefaultAvatarID")]
+	public int defaultAvatarID;
+
+	[XmlIgnore]
+	private GameObject ringGirlPrefab;
+
+	/// <summary>
+	/// Read from the "IsFullDeck" element as an int, defaulting to 25 when absent.
+	/// </summary>
+	[XmlElement("IsFullDeck")]
+	public int isFullDeck = 25;
+
+	[XmlArray("Units"), XmlArrayItem("Unit")]
+	public List<StoreUnitInfo> units = new List<StoreUnitInfo>(0);
+
+	/// <summary>
+	/// Loads the ring girl prefab on first access and keeps it until UnloadRingGirl is called.
+	/// </summary>
+	public GameObject RingGirlPrefab
+	{
+		get
+		{
+			if (this.ringGirlPrefab == null)
+			{
+				this.ringGirlPrefab = (ResourcesHelper.Load(this.ringGirl, typeof(GameObject)) as GameObject);
+			}
+			return this.ringGirlPrefab;
+		}
+	}
+
+	public void UnloadRingGirl()
+	{
+		if (this.ringGirlPrefab != null)
+		{
+			ResourcesHelper.Unload(this.ringGirlPrefab);
+			this.ringGirlPrefab = null;
+		}
+	}
+
+	/// <summary>
+	/// Picks one listed environment uniformly; a null or empty list falls back to
+	/// MapEnvironment.DEFAULT_ENVIRONMENT_UID.
+	/// </summary>
+	public MapEnvironment GetRandomEnvironment()
+	{
+		int environmentUid = MapEnvironment.DEFAULT_ENVIRONMENT_UID;
+		if (this.environments != null && this.environments.Length > 0)
+		{
+			// Random.Range with int arguments excludes the upper bound, so the index stays within
+			// 0..Length-1.
+			environmentUid = this.environments[Random.Range(0, this.environments.Length)];
+		}
+		return GameMapCacheManager.Instance.GetEnvironmentByUID(environmentUid);
+	}
+
+	/// <summary>
+	/// Copies only identity, text and some icon fields; largeIcon, setupIcon, environments,
+	/// ringGirl, units and others keep their current values.
+	/// </summary>
+	public void CopyFrom(TeamConfig other)
+	{
+		this.teamId = other.teamId;
+		this.isFullDeck = other.isFullDeck;
+		this.shortId = other.shortId;
+		this.name = other.name;
+		this.description = other.description;
+		this.longDescription = other.longDescription;
+		this.shortName = other.shortName;
+		this.icon = other.icon;
+		this.storeIcon = other.storeIcon;
+		this.hudIcon = other.hudIcon;
+		this.storePicture = other.storePicture;
+		this.path = other.path;
+		this.id = other.id;
+	}
+}

@@ -1,0 +1,137 @@
+using System.Collections.Generic;
+using System.Xml.Serialization;
+using UnityEngine;
+
+public class TeamsConfig
+{
+    private static TeamsConfig _Instance = null;
+
+    /// <summary>
+    /// Loaded lazily from XML on first access. Names are keyed with the suffixed sku, while the
+    /// skus themselves get the suffix only in play mode, so both stay matched at runtime.
+    /// </summary>
+    public static TeamsConfig Instance
+    {
+        get
+        {
+            if (_Instance == null)
+            {
+                _Instance = new TeamsConfig();
+                var load = ResourcesHelper.Load("Configs/Shop/Teams/TeamsConfig", typeof(TextAsset)) as TextAsset;
+
+                XmlSerializer serializer = new XmlSerializer(typeof(TeamsConfig), new XmlRootAttribute("Config"));
+                using (System.IO.TextReader reader = new System.IO.StringReader(load.text))
+                {
+                    _Instance = serializer.Deserialize(reader) as TeamsConfig;
+                }
+                _Instance.Teams.ForEach(x =>
+                {
+                    BaseProductConfig.ConfigNames[x.sku + ShopController.skuSuffix] = x.label;
+                });
+
+                // Outside play mode skus keep their raw value from the config.
+                if (Application.isPlaying)
+                {
+                    foreach (var x in _Instance.Teams)
+                    {
+                        x.sku = x.sku + ShopController.skuSuffix;
+                    }
+                }
+            }
+            return _Instance;
+        }
+    }
+
+    [XmlArray("Teams"), XmlArrayItem("Team")]
+    public List<TeamConfig> Teams = new List<TeamConfig>();
+
+    public TeamConfig getTeamById(int id)
+    {
+        for (int i = 0; i < Teams.Count; i++)
+        {
+            if (Teams[i].id == id)
+                return Teams[i];
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// For a non-consumable team, the first team whose bundle_id equals the id is returned, else
+    /// the team itself; null only when no team has the id.
+    /// </summary>
+    public TeamConfig getTeamByBundleId(int id)
+    {
+        TeamConfig teamConfig = getTeamById(id);
+        if (teamConfig != null && teamConfig.consumable == 0)
+        {
+            for (int i = 0; i < Teams.Count; i++)
+            {
+                if (Teams[i].bundle_id == id)
+                {
+                    return Teams[i];
+                }
+            }
+        }
+        return teamConfig;
+    }
+
+    public TeamConfig getTeamBySku(string sku)
+    {
+        for (int i = 0; i < Teams.Count; i++)
+        {
+            if (Teams[i].sku == sku)
+                return Teams[i];
+        }
+        return null;
+    }
+
+    public int GetRandomFreeTeam()
+    {
+        List<TeamConfig> configs = Teams.FindAll(x => ShopController.Instance.hasProductWithSku(x.sku));
+        // Returns 0 when no team is owned.
+        return configs.Count > 0 ? configs[UnityEngine.Random.Range(0, configs.Count)].id : 0;
+    }
+
+    public int NumberNotBoughtTeams()
+    {
+        // Counts consumable teams whose product is not used up; every such team must have a
+        // product, or the lookup throws.
+        List<TeamConfig> configs = Teams.FindAll(x => x.consumable == 1 && !(ShopController.Instance.getProductBySku(x.sku).amount == 0 && ShopController.Instance.getProductBySku(x.sku).consumable == 1));
+        return configs.Count;
+    }
+
+    public List<TeamConfig> BoughtTeams()
+    {
+        List<TeamConfig> configs = Teams.FindAll(x => x.consumable == 1);
+        return configs;
+    }
+
+    public int BoughtTeamsCount()
+    {
+        List<TeamConfig> configs = Teams.FindAll(x => x.consumable == 1);
+        return configs.Count;
+    }
+
+    public TeamConfig getTeamByNameKey(string name_key)
+    {
+        for (int i = 0; i < Teams.Count; i++)
+        {
+            if (Teams[i].fraction_name == name_key)
+                return Teams[i];
+        }
+        return null;
+    }
+
+    public int GetCount()
+    {
+        return Teams.Count;
+    }
+
+    public void UpdateTeams()
+    {
+        for (int i = 0; i < Teams.Count; i++)
+        {
+            Teams[i].UpdateData();
+        }
+    }
+}

@@ -1,0 +1,268 @@
+using ExpressionEvaluation;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UnitEventHandler : JsonInterface {
+
+    public List<UnitEventAction> actions = new List<UnitEventAction>();
+
+    public string eventNames;
+
+    public bool listenGlobally;
+
+    public string condition;
+
+    private BaseUnit owner;
+
+    private ExpressionEval conditionEval;
+
+    private string[] eventNameList;
+
+    /// <summary>
+    /// Returns before touching listeners when eventNames is null or empty, so an existing owner
+    /// stays subscribed. The list is re-split before RemoveListeners, so removal walks the current
+    /// names rather than the ones used when subscribing.
+    /// </summary>
+    public void SetOwner(BaseUnit unit) {
+        if (string.IsNullOrEmpty(eventNames)) {
+            DebugUtils.cd7cce5a5505df5b31e5a6fcf4c814101(ac.lk(1168650234));
+            return;
+        }
+        eventNameList = eventNames.Split(';');
+        // Passing the same unit again is a no-op; passing null only unsubscribes.
+        if (owner != unit) {
+            RemoveListeners();
+            owner = unit;
+            if (owner != null) {
+                AddListeners();
+                // The condition is compiled once per owner change, and the value variable starts
+                // at -1 until a value event supplies one.
+                if (!string.IsNullOrEmpty(condition)) {
+                    conditionEval = new ExpressionEval(condition);
+                    ExpressionEvalUtils.c18d4a72ee7fe4c1c8584821a51b7cefc(conditionEval);
+                    conditionEval.ceb0fb401a241b67e817caa79e84adefd(ac.lk(1168650149), -1);
+                    conditionEval.c128e91a9f82bef1096d104518d679424();
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Must mirror AddListeners branch for branch, or a handler stays subscribed after the owner
+    /// changes.
+    /// </summary>
+    private void RemoveListeners() {
+        if (owner == null) {
+            return;
+        }
+        for (int i = 0, count = eventNameList.Length; i < count; i++) {
+            string eventName = eventNameList[i].Trim();
+            if (eventName == ac.lk(1168673619)) {
+                ar.mh<Card>(ac.lk(1168673619), OnCardEvent);
+            } else if (eventName == ac.lk(1168673574)) {
+                ar.mh<Card>(ac.lk(1168673574), OnOtherCardEvent);
+            } else if (eventName == ac.lk(1168690412)) {
+                ar.mh(ac.lk(1168690412), OnNoArgEventC);
+            } else if (eventName == ac.lk(1168696263)) {
+                ar.mh(ac.lk(1168696263), OnNoArgEventD);
+            } else if (eventName == ac.lk(1168689156)) {
+                ar.mh<int>(ac.lk(1168689156), OnValueEvent);
+            } else if (eventName == ac.lk(1168675029)) {
+                ar.mh<GameAction>(ac.lk(1168675029), OnGameAction);
+            } else if (eventName == ac.lk(1168650164)) {
+                ar.mh(ac.lk(1168650164), OnNoArgEventA);
+            } else if (eventName == ac.lk(1168689994)) {
+                ar.mh(ac.lk(1168689994), OnNoArgEventB);
+            } else if (eventName.StartsWith(ac.lk(1168672256))) {
+                ar.mk<BaseUnit, BaseUnit>(eventName, OnUnitPairEvent);
+            } else if (!listenGlobally) {
+                owner.c6ba9f28601cc315fba2cba66b0c3a68f<BaseUnit>(eventName, OnUnitEvent);
+            } else {
+                ar.mh<BaseUnit>(eventName, OnUnitEvent);
+            }
+        }
+    }
+
+    private void AddListeners() {
+        for (int i = 0, count = eventNameList.Length; i < count; i++) {
+            string eventName = eventNameList[i].Trim();
+            if (eventName == ac.lk(1168673619)) {
+                ar.mg<Card>(ac.lk(1168673619), OnCardEvent);
+            } else if (eventName == ac.lk(1168673574)) {
+                ar.mg<Card>(ac.lk(1168673574), OnOtherCardEvent);
+            } else if (eventName == ac.lk(1168690412)) {
+                ar.mg(ac.lk(1168690412), OnNoArgEventC);
+            } else if (eventName == ac.lk(1168696263)) {
+                ar.mg(ac.lk(1168696263), OnNoArgEventD);
+            } else if (eventName == ac.lk(1168689156)) {
+                ar.mg<int>(ac.lk(1168689156), OnValueEvent);
+            } else if (eventName == ac.lk(1168675029)) {
+                ar.mg<GameAction>(ac.lk(1168675029), OnGameAction);
+            } else if (eventName == ac.lk(1168689994)) {
+                ar.mg(ac.lk(1168689994), OnNoArgEventB);
+            } else if (eventName.StartsWith(ac.lk(1168672256))) {
+                ar.mi<BaseUnit, BaseUnit>(eventName, OnUnitPairEvent);
+            } else if (eventName == ac.lk(1168650164)) {
+                ar.mg(ac.lk(1168650164), OnNoArgEventA);
+            } else if (!listenGlobally) {
+                owner.c57f264a276a655c396186119b2f2646a<BaseUnit>(eventName, OnUnitEvent);
+            } else {
+                ar.mg<BaseUnit>(eventName, OnUnitEvent);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Actions receive null units here, so subclasses that use the unit passed to them must handle
+    /// null.
+    /// </summary>
+    private void TriggerActions() {
+        // With no condition, or none compiled, every action runs.
+        if (!string.IsNullOrEmpty(condition) && conditionEval != null) {
+            ExpressionEvalUtils.c18d4a72ee7fe4c1c8584821a51b7cefc(conditionEval);
+            if (!conditionEval.cd0ddfa42e2e805711c1cd1932f37b0c1()) {
+                return;
+            }
+        }
+        for (int i = 0; i < actions.Count; i++) {
+            actions[i].Execute(null, null);
+        }
+    }
+
+    private void OnNoArgEventA() {
+        TriggerActions();
+    }
+
+    private void OnGameAction(GameAction gameAction) {
+        TriggerActions();
+    }
+
+    private void OnNoArgEventB() {
+        TriggerActions();
+    }
+
+    private void OnCardEvent(Card card) {
+        TriggerActions();
+    }
+
+    private void OnOtherCardEvent(Card card) {
+        TriggerActions();
+    }
+
+    private void OnNoArgEventC() {
+        TriggerActions();
+    }
+
+    private void OnNoArgEventD() {
+        TriggerActions();
+    }
+
+    /// <summary>
+    /// Stores the event value in the condition before evaluating, so the condition can test it.
+    /// </summary>
+    private void OnValueEvent(int value) {
+        if (conditionEval != null) {
+            conditionEval.ceb0fb401a241b67e817caa79e84adefd(ac.lk(1168650149), value);
+        }
+        TriggerActions();
+    }
+
+    /// <summary>
+    /// Here the owner is the initiator and the unit that raised the event is the target. Units are
+    /// refreshed only when the actions actually ran.
+    /// </summary>
+    private void OnUnitEvent(BaseUnit unit) {
+        if (!string.IsNullOrEmpty(condition) && conditionEval != null) {
+            ExpressionEvalUtils.c18d4a72ee7fe4c1c8584821a51b7cefc(conditionEval);
+            ExpressionEvalUtils.c557109910b35703c4e2ed90f0fb61367(conditionEval, unit.cb876384cc9875f4b28a819a9d45fddaf(), owner, 0);
+            ExpressionEvalUtils.c235f20f59cb5a77a7e844586d01107bd(conditionEval, unit, owner);
+            if (!conditionEval.cd0ddfa42e2e805711c1cd1932f37b0c1()) {
+                return;
+            }
+        }
+        for (int i = 0; i < actions.Count; i++) {
+            actions[i].Execute(owner, unit);
+        }
+        RefreshUnits(owner, unit);
+    }
+
+    /// <summary>
+    /// Same as OnUnitEvent, but both units come from the event instead of the owner.
+    /// </summary>
+    private void OnUnitPairEvent(BaseUnit initiator, BaseUnit target) {
+        if (!string.IsNullOrEmpty(condition) && conditionEval != null) {
+            ExpressionEvalUtils.c18d4a72ee7fe4c1c8584821a51b7cefc(conditionEval);
+            ExpressionEvalUtils.c557109910b35703c4e2ed90f0fb61367(conditionEval, target.cb876384cc9875f4b28a819a9d45fddaf(), initiator, 0);
+            ExpressionEvalUtils.c235f20f59cb5a77a7e844586d01107bd(conditionEval, target, initiator);
+            if (!conditionEval.cd0ddfa42e2e805711c1cd1932f37b0c1()) {
+                return;
+            }
+        }
+        for (int i = 0; i < actions.Count; i++) {
+            actions[i].Execute(initiator, target);
+        }
+        RefreshUnits(initiator, target);
+    }
+
+    private void RefreshUnits(BaseUnit initiator, BaseUnit target) {
+        BaseUnit.c4325e9ea22c836b2e0c619471ec20141(initiator);
+        BaseUnit.c4325e9ea22c836b2e0c619471ec20141(target);
+    }
+
+    /// <summary>
+    /// Keys that are absent keep their current values.
+    /// </summary>
+    public override void FromJson(Hashtable data) {
+        if (data.Contains(ac.lk(1168675314))) {
+            eventNames = (string)data[ac.lk(1168675314)];
+        }
+        if (data.Contains(ac.lk(1168675276))) {
+            listenGlobally = (bool)data[ac.lk(1168675276)];
+        }
+        if (data.Contains(ac.lk(1168675298))) {
+            condition = (string)data[ac.lk(1168675298)];
+        }
+        // Replaces the list only when the key is present. An entry whose type is not a
+        // UnitEventAction is still added as null, which keeps list positions in step with the
+        // data.
+        if (data.Contains(ac.lk(1168675090))) {
+            actions.Clear();
+            ArrayList actionList = (ArrayList)data[ac.lk(1168675090)];
+            for (int i = 0; i < actionList.Count; i++) {
+                Hashtable hashtable = (Hashtable)actionList[i];
+                var actionType = System.Type.GetType((string)hashtable[ac.lk(1168650227)]);
+                UnitEventAction action = System.Activator.CreateInstance(actionType) as UnitEventAction;
+                if (action != null) {
+                    action.FromJson(hashtable);
+                }
+                actions.Add(action);
+            }
+        }
+    }
+
+    public override void ToJsonObject(Hashtable data) {
+        data[ac.lk(1168675314)] = eventNames;
+        data[ac.lk(1168675276)] = listenGlobally;
+        data[ac.lk(1168675298)] = condition;
+        // Stores the action objects themselves, not hashtables, so each still has to be serialised
+        // through its own ToJsonObject.
+        data[ac.lk(1168675090)] = actions;
+    }
+
+    /// <summary>
+    /// Shallow copy: the clone shares the actions list, the compiled condition and the owner with
+    /// this handler, so changes made through one are seen by the other.
+    /// </summary>
+    public UnitEventHandler Clone() {
+        UnitEventHandler u = new UnitEventHandler();
+        u.actions = actions;
+        u.condition = condition;
+        u.eventNames = eventNames;
+        u.eventNameList = eventNameList;
+        u.conditionEval = conditionEval;
+        u.listenGlobally = listenGlobally;
+        u.owner = owner;
+        return u;
+    }
+}

@@ -1,0 +1,161 @@
+using Security;
+using ProtocolExtention;
+using com.evnelor.bmsprotocol_objects;
+using UnityEngine;
+using P31RestKit;
+
+public class UseCardAction : GameAction
+{
+    public Card card = null;
+
+    public const int UID = 3;
+
+    public UseCardAction(Card card, Tile tile)
+    {
+        this.card = card;
+        this.tile = tile;
+    }
+
+    /// <summary>
+    /// Cards that are hidden from the opponent or are extra cards are shown through an info popup
+    /// during a watched replay of the other team's turn, and the ability runs after the popup
+    /// closes. actionInRow stays true until the ability callback finishes.
+    /// </summary>
+    public override void DoAction()
+    {
+        if (card != null && card.ability != null)
+        {
+            actionInRow = true;
+            if(!card.IsVisibleForOpponent || card.IsExtra)
+            {
+                if (GameController.Instance.IsReplaying() && !GameController.Instance.SkipReplay && GameController.Instance.OwnTeam != GameController.Instance.CurrentTeam)
+                    HUD.Instance.ShowInformationPopUp(() => { DoAbility(); }, card.info.imagePath, card.InvisibleCardUsingMessage);
+                else
+                    card.ability.UseAbility(null, tile, () => 
+                        {
+                            actionInRow = false;
+                            StatsController.Instance.UseAbilityCardOnBoard(card);
+                        }
+                    );
+            }
+            else
+            {
+                card.ability.UseAbility(null, tile, () => 
+                    {
+                        actionInRow = false;
+                        StatsController.Instance.UseAbilityCardOnBoard(card);
+                    }
+                );
+            }
+            
+            
+
+            if (GameController.IsOnlineGame() && GameController.onlineGameMode == OnlineGameMode.Blitz && GameController.Instance.IsRealTimeReplaying)
+            {
+
+                if (!card.IsExtra)
+                {
+                    Debug.Log("Blitz move: card used");
+                }
+                else
+                {
+                    Debug.Log("Blitz move: extra card used");
+                }
+            }
+
+            // The extra-card count and the card counter change on every use except in Challenge
+            // mode; UndoAction reverses exactly this.
+            if (card.IsExtra && GameController.gameMode != GameMode.Challenge)
+            {
+                GameController.Instance.countUsedExtraCard += 1;
+                card.Counter -= 1;
+                if (card.viewObj != null)
+                    card.viewObj.GetComponent<CardViewExtraController>().Counter = card.Counter;
+            }
+
+            if(GameController.Instance.IsMyActionsReplay)
+            {
+                card.SetState(Card.CardState.USED);
+                card.ConfigureView();
+            }
+        }
+        else
+        {
+            if (card != null)
+                DebugUtils.LogError("Trying to use card that is null or has no ability! Name: " + card.gameObject.name);
+            else
+                DebugUtils.LogWarning("Trying to use card that is null or has no ability!");
+        }
+    }
+
+    void DoAbility()
+    {
+        card.ability.UseAbility(null, tile, () => 
+            {
+                actionInRow = false;
+                StatsController.Instance.UseAbilityCardOnBoard(card);
+            }
+        );
+    }
+
+    /// <summary>
+    /// During a replay the card is not returned to the hand and the counters are left unchanged.
+    /// </summary>
+    public override void UndoAction()
+    {
+        base.UndoAction();
+
+        if(!IsSelectorAction())
+        {
+            card.deck.AddCardToHand(card);
+      
+            if(card.IsExtra && GameController.gameMode != GameMode.Challenge)
+            {
+                GameController.Instance.countUsedExtraCard -= 1;
+                card.Counter += 1;
+                if(card.viewObj != null)
+                    card.viewObj.GetComponent<CardViewExtraController>().Counter = card.Counter;
+            }
+        }
+    }
+
+    public override GameActionData Serialize()
+    {
+        GameActionData gameAction = new GameActionData();
+
+        gameAction.actionType = UID;
+
+        gameAction.cardUID = card.GetUID();
+        gameAction.tilePosition = tile.Position;
+
+        return gameAction;
+    }
+
+    /// <summary>
+    /// Replays look in used cards first, then the hand, then used extras, because the card may
+    /// already have left the hand. Live play looks only in the hand. card can stay null here, and
+    /// DoAction then only logs.
+    /// </summary>
+    public override void Deserialize(GameActionData gameAction)
+    {
+        if(GameController.Instance.IsRealTimeReplaying || GameController.Instance.IsMyActionsReplay)
+        {
+            card = CardUtils.GetWithUID(GameController.Instance.CurrentDeck.GetUsedCards(), gameAction.cardUID);
+            if(card == null)
+                card = CardUtils.GetWithUID(GameController.Instance.CurrentDeck.GetHand(), gameAction.cardUID);
+            if(card == null)
+                card = CardUtils.GetWithUID(GameController.Instance.CurrentDeck.GetUsedExtraCards(), gameAction.cardUID);
+        }
+        else
+        {
+            card = CardUtils.GetWithUID(GameController.Instance.CurrentDeck.GetHand(), gameAction.cardUID);
+        }
+        
+        tile = GridManager.Instance.Grid.GetTile(gameAction.tilePosition);
+    }
+
+    private bool IsSelectorAction()
+    {
+        return GameController.Instance.IsReplaying();
+    }
+}

@@ -1,0 +1,7 @@
+using System.Xml.Serialization;
+
+public class WheelProduct : BaseProductConfig
+{
+  [XmlElement("Icon")]
+  public string Image;
+}
