@@ -1,4 +1,3 @@
-using Behave.Runtime;
 
 public class ApplicableState : StateBase
 {

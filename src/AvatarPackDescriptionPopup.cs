@@ -1,7 +1,5 @@
 using System.Xml.Serialization;
 using UnityEngine;
-using AdminPanel;
-using I2.Loc;
 
 public class AvatarPackDescriptionPopup : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Behave.Runtime;
 using UnityEngine;
 
 public class BaseUnitData : JsonInterface

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Behave.Runtime;
 using MiniJSON;
 using UnityEngine;
 

@@ -7,8 +7,6 @@ using System.Collections.Generic;
 
 using Random = UnityEngine.Random;
 
-using EnemyBehaveLibrary;
-using P31RestKit;
 
 //==============================================================================================================================
 

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using P31;
 
 public partial class GUIController : MonoBehaviour
 {

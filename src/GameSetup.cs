@@ -1,4 +1,3 @@
-using Neon;
 using System;
 using System.Collections;
 

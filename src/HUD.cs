@@ -3,7 +3,6 @@ using System.Collections;
 using System;
 using System.Linq;
 using UnityEngine;
-using Extensions;
 using Audio;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using EnumsAndStates;
 
 public class IdleState : StateBase
 {

@@ -1,4 +1,3 @@
-using P31.NetKit;
 using UnityEngine;
 
 public class RankColumn : MonoBehaviour {

@@ -1,7 +1,5 @@
-using BuildSettings;
 using UnityEngine;
 using System.Collections.Generic;
-using Utils;
 using System;
 
 public class ShopController : MonoBehaviour {

@@ -1,5 +1,4 @@
 using System.Collections;
-using TouchScript.Gestures;
 using UnityEngine;
 
 /// <summary>

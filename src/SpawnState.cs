@@ -1,4 +1,3 @@
-using Spine.Unity;
 
 /// <summary>
 /// Plays the spawn animation, then hands over to the owner's idle state.

@@ -1,5 +1,3 @@
-using Spine;
-using Spine.Unity;
 
 /// <summary>
 /// Attack state with a special-mode flag, set through SetSpecialActive, and a specialDelay of 0.4 s

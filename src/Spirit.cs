@@ -1,7 +1,4 @@
 using UnityEngine;
-using Spine;
-using Spine.Unity;
-using WXB;
 
 /// <summary>
 /// Character with no members of its own; all its behaviour comes from Character.

@@ -1,9 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using Behave.Runtime;
-using Behave.Runtime.Core;
 using System;
-using PlatformSupport.Collections.ObjectModel;
 
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Behave.Runtime.Core;
 using UnityEngine;
 
 /// <summary>

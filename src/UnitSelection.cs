@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Linq;
-using P31;
 using UnityEngine;
 
 public class UnitSelection : UnitEventAction

@@ -1,5 +1,3 @@
-using Security;
-using ProtocolExtention;
 using UnityEngine;
 
 

@@ -1,8 +1,4 @@
-using Security;
-using ProtocolExtention;
-using com.evnelor.bmsprotocol_objects;
 using UnityEngine;
-using P31RestKit;
 
 public class UseCardAction : GameAction
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.IO;
 using System.Xml.Serialization;
-using TreasureMatch;
 public class UserController : MonoBehaviour
 {
     public static string trophy_secret_locked = "trophy_secret_locked";

@@ -1,4 +1,3 @@
-using ServerClientCommon;
 using System.Collections;
 using System;
 

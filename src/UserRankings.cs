@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using ServerClientCommon;
 
 /// <summary>
 /// Ranking entry for one user. Keys missing on read leave their fields unchanged.

@@ -1,4 +1,3 @@
-using Assets.Scripts.Model;
 
 public class VictoryUnit : BaseCharacter
 {

@@ -1,4 +1,3 @@
-using GameScreenArchitecture;
 
 /// <summary>
 /// Pairs a view type with whether it covers the whole screen.

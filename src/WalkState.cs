@@ -1,9 +1,6 @@
 using UnityEngine;
 using System;
-using Assets.Scripts.Common.Interfaces;
 using System.Linq;
-using Assets.Scripts.Common.StateMachines;
-using Assets.Scripts.Model;
 
 /// <summary>
 /// Moves a unit along a Catmull-Rom curve through its path tiles, over a time window set when the

@@ -1,0 +1,105 @@
+// Stand-in for Unity's Bounds: computed for real.
+using System;
+
+namespace UnityEngine
+{
+    public struct Bounds : IEquatable<Bounds>
+    {
+        private Vector3 m_Center;
+        private Vector3 m_Extents;
+
+        public Bounds(Vector3 center, Vector3 size)
+        {
+            m_Center = center;
+            m_Extents = size * 0.5f;
+        }
+
+        public Vector3 center { get => m_Center; set => m_Center = value; }
+        public Vector3 extents { get => m_Extents; set => m_Extents = value; }
+
+        public Vector3 size
+        {
+            get => m_Extents * 2f;
+            set => m_Extents = value * 0.5f;
+        }
+
+        public Vector3 min
+        {
+            get => m_Center - m_Extents;
+            set => SetMinMax(value, max);
+        }
+
+        public Vector3 max
+        {
+            get => m_Center + m_Extents;
+            set => SetMinMax(min, value);
+        }
+
+        public void SetMinMax(Vector3 min, Vector3 max)
+        {
+            m_Extents = (max - min) * 0.5f;
+            m_Center = min + m_Extents;
+        }
+
+        public void Encapsulate(Vector3 point)
+        {
+            SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
+        }
+
+        public void Encapsulate(Bounds bounds)
+        {
+            Encapsulate(bounds.center - bounds.extents);
+            Encapsulate(bounds.center + bounds.extents);
+        }
+
+        public void Expand(float amount)
+        {
+            amount *= 0.5f;
+            m_Extents += new Vector3(amount, amount, amount);
+        }
+
+        public void Expand(Vector3 amount)
+        {
+            m_Extents += amount * 0.5f;
+        }
+
+        public bool Contains(Vector3 point)
+        {
+            Vector3 lo = min;
+            Vector3 hi = max;
+            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
+        }
+
+        public bool Intersects(Bounds bounds)
+        {
+            Vector3 lo = min;
+            Vector3 hi = max;
+            Vector3 otherLo = bounds.min;
+            Vector3 otherHi = bounds.max;
+            return lo.x <= otherHi.x && hi.x >= otherLo.x
+                && lo.y <= otherHi.y && hi.y >= otherLo.y
+                && lo.z <= otherHi.z && hi.z >= otherLo.z;
+        }
+
+        public Vector3 ClosestPoint(Vector3 point)
+        {
+            Vector3 lo = min;
+            Vector3 hi = max;
+            return new Vector3(
+                Mathf.Clamp(point.x, lo.x, hi.x),
+                Mathf.Clamp(point.y, lo.y, hi.y),
+                Mathf.Clamp(point.z, lo.z, hi.z));
+        }
+
+        public float SqrDistance(Vector3 point) => (ClosestPoint(point) - point).sqrMagnitude;
+
+        public static bool operator ==(Bounds lhs, Bounds rhs) => lhs.center == rhs.center && lhs.extents == rhs.extents;
+        public static bool operator !=(Bounds lhs, Bounds rhs) => !(lhs == rhs);
+
+        public bool Equals(Bounds other) => center.Equals(other.center) && extents.Equals(other.extents);
+        public override bool Equals(object other) => other is Bounds b && Equals(b);
+        public override int GetHashCode() => center.GetHashCode() ^ (extents.GetHashCode() << 2);
+
+        public override string ToString() => "Center: " + m_Center + ", Extents: " + m_Extents;
+    }
+}
