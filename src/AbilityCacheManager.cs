@@ -31,8 +31,8 @@ public class AbilityCacheManager
 	{
 		// Clearing first means a reload replaces entries instead of appending duplicates.
 		abilities.Clear();
-		ResourcesHelper.cb2352b3123ed5cbfb84a8a9ded67bfe5();
-		abilities = ResourcesHelper.c6f692335b0975d101feca7ae534ea35e<Ability>("Json/Ability");
+		ResourcesHelper.Init();
+		abilities = ResourcesHelper.LoadJsonToList<Ability>("Json/Ability");
 	}
 
 	public void CacheAbility(Ability ability)
@@ -42,14 +42,14 @@ public class AbilityCacheManager
 		{
 			abilities.Add(ability);
 			// Child abilities are cached recursively, so a cycle among children would never end.
-			foreach (Ability item in ability.c293fe2d2b8f656d59e9e61c10a4912e5())
+			foreach (Ability item in ability.FindAllEnabledAbilities())
 			{
 				CacheAbility(item);
 			}
 		}
 		else
 		{
-			DebugUtils.c39e3f0c381a313f6cceea87df2444e98("cache ability uid <= 0");
+			DebugUtils.LogError("cache ability uid <= 0");
 		}
 	}
 

@@ -60,7 +60,7 @@ public class ArtifactsDamagingAction : GameAction
 		}
 
 		// With no tile to mark, the action ends at once.
-		if (allyTiles.count > 0)
+		if (allyTiles.size > 0)
 		{
 			if (!GameController.Instance.SkipReplay && !GameController.Instance.isReplayGame() && NetworkController.Instance.currentGame.needDeadArtifacts > 0)
 			{
@@ -72,7 +72,7 @@ public class ArtifactsDamagingAction : GameAction
 				popup.onTimeOut = ShowDeadBody;
 				popup.onChoice1 = ShowDeadBody;
 				popup.onCancel = ShowDeadBody;
-				popup.timerText = Localization.get("YOU_DEAD");
+				popup.timerText = Localization.Localize("YOU_DEAD");
 				popup.Lifetime = 7f;
 
 				PopupStack.Instance.showPopup(confirmOb);
@@ -95,9 +95,9 @@ public class ArtifactsDamagingAction : GameAction
 			return;
 		}
 
-		for (int i = 0; i < allyTiles.count; i++)
+		for (int i = 0; i < allyTiles.size; i++)
 		{
-			DebugUtils.Log("Creating " + i + " of " + allyTiles.count);
+			DebugUtils.Log("Creating " + i + " of " + allyTiles.size);
 			CreateUnitCommand createUnitCommand = new CreateUnitCommand();
 			createUnitCommand.PrefabName = "DeadKing";
 			createUnitCommand.tile = allyTiles[i];
@@ -105,7 +105,7 @@ public class ArtifactsDamagingAction : GameAction
 
 			// StopAction is attached only to the last command's callback, so control unlocks after
 			// the final figure exists.
-			if (i == allyTiles.count - 1)
+			if (i == allyTiles.size - 1)
 			{
 				Completed += StopAction;
 				createUnitCommand.callback = Completed;

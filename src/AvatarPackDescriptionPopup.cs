@@ -79,8 +79,8 @@ public class AvatarPackDescriptionPopup : MonoBehaviour
     {
         avatarPack = item;
 
-        labelName.text = Localization.GetTranslation(item.name);
-        labelDescription.text = Localization.GetTranslation(item.description);
+        labelName.text = Localization.Localize(item.name);
+        labelDescription.text = Localization.Localize(item.description);
 
         GameObject go;
         int avatarsCount = item.avatars.Count;

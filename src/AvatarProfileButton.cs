@@ -25,7 +25,7 @@ public class AvatarProfileButton : MonoBehaviour
         }
         avatarSprite.material.SetColor("_OutlineColor", TeamHelper.GetTeamColor(Team.TEAM_1));
         // Only the button for the local player's current avatar starts checked.
-        gameObject.GetComponent<UICheckbox>().isChecked = this.avatar.uid == AvatarsConfig.Instance.GetLocalPlayerAvatar().uid;
+        gameObject.GetComponent<UIToggle>().value = this.avatar.uid == AvatarsConfig.Instance.GetLocalPlayerAvatar().uid;
     }
 
     public void Block()

@@ -319,9 +319,9 @@ public partial class BaseUnit : BaseMessenger
                 // The change goes through an undoable game command; the backing field updates only
                 // when the command runs OnKnockoutDeathTurnCounterChanged.
                 var command = new IntPropertyChangeCommand();
-                command.OldValue = _knockoutDeathTurnCounter;
-                command.NewValue = value;
-                command.OnExecuteCallback(OnKnockoutDeathTurnCounterChanged);
+                command.Previous = _knockoutDeathTurnCounter;
+                command.Current = value;
+                command.Setter(OnKnockoutDeathTurnCounterChanged);
                 GameController.Instance.AddGameCommand(command);
             }
         }
@@ -399,9 +399,9 @@ public partial class BaseUnit : BaseMessenger
     protected void Start()
     {
         //Create damage/heal indicator
-        if (HUDRoot.go != null && hudTextPrefab != null && hudTextTarget != null)
+        if (HUDRoot.RootObject != null && hudTextPrefab != null && hudTextTarget != null)
         {
-            GameObject obj = NGUITools.AddChild(HUDRoot.go, hudTextPrefab);
+            GameObject obj = NGUITools.AddChild(HUDRoot.RootObject, hudTextPrefab);
             damageHealthText = obj.GetComponentInChildren<HUDText>();
             UIFollowTarget follow = obj.AddComponent<UIFollowTarget>();
             follow.target = hudTextTarget;
@@ -1087,11 +1087,11 @@ public partial class BaseUnit : BaseMessenger
         // health command is built from it.
         OnBeforeReceiveDamage(unit, val);
         IntPropertyChangeCommand command = new IntPropertyChangeCommand();
-        command.OldValue = h;
+        command.Previous = h;
         // The new health is not clamped here; OnCurrentHealthChanged clamps it when the command
         // runs.
-        command.NewValue = h - (int) val.value;
-        command.OnExecuteCallback(OnCurrentHealthChanged);
+        command.Current = h - (int) val.value;
+        command.Setter(OnCurrentHealthChanged);
         GameController.Instance.AddGameCommand(command);
         // Stats read CurrentHealth right after the command is queued, so the value depends on
         // whether AddGameCommand executes at once.
@@ -1652,9 +1652,9 @@ public partial class BaseUnit : BaseMessenger
     public void MoveToTile(Tile tile)
     {
         TilePropertyChangeCommand command = new TilePropertyChangeCommand();
-        command.OldValue = GetTile();
-        command.NewValue = tile;
-        command.OnExecuteCallback(SetTile);
+        command.Previous = GetTile();
+        command.Current = tile;
+        command.Setter(SetTile);
         GameController.Instance.AddGameCommand(command);
     }
 
@@ -1681,9 +1681,9 @@ public partial class BaseUnit : BaseMessenger
             i = (int) (HealthBase*i/100.0);
         i = value.GetCounter(i);
         IntPropertyChangeCommand command = new IntPropertyChangeCommand();
-        command.OldValue = CurrentHealth;
-        command.NewValue = CurrentHealth + i;
-        command.OnExecuteCallback(UnitChangeHp);
+        command.Previous = CurrentHealth;
+        command.Current = CurrentHealth + i;
+        command.Setter(UnitChangeHp);
         GameController.Instance.AddGameCommand(command);
     }
 
@@ -1713,9 +1713,9 @@ public partial class BaseUnit : BaseMessenger
 
         var oldTile = GetTile();
         TilePropertyChangeCommand command = new TilePropertyChangeCommand();
-        command.OldValue = GetTile();
-        command.NewValue = tile;
-        command.OnExecuteCallback(SetTile);
+        command.Previous = GetTile();
+        command.Current = tile;
+        command.Setter(SetTile);
         GameController.Instance.AddGameCommand(command);
 		// The delegate is invoked after the move command is queued and before the knockback event
 		// is sent.
@@ -1825,11 +1825,11 @@ public partial class BaseUnit : BaseMessenger
             if (CurrentHealth > MaxHealth)
             {
                 IntPropertyChangeCommand command = new IntPropertyChangeCommand();
-                command.OldValue = CurrentHealth;
+                command.Previous = CurrentHealth;
                 // Old and new values are the same, so this only re-runs UnitChangeHp, which clamps
                 // health down to the new lower MaxHealth.
-                command.NewValue = CurrentHealth;
-                command.OnExecuteCallback(UnitChangeHp);
+                command.Current = CurrentHealth;
+                command.Setter(UnitChangeHp);
                 GameController.Instance.AddGameCommand(command);
             }
 	        if (healthbar != null)

@@ -4,14 +4,14 @@ using System.Diagnostics;
 using UnityEngine;
 
 /// <summary>
-/// Growable list that exposes its backing array. Only the first count slots of items hold entries,
+/// Growable list that exposes its backing array. Only the first size slots of items hold entries,
 /// and items is null until the first Add or Insert.
 /// </summary>
 public class BetterList<T>
 {
 	public T[] items;
 
-	public int count;
+	public int size;
 
 	[DebuggerStepThrough]
 	[DebuggerHidden]
@@ -19,7 +19,7 @@ public class BetterList<T>
 	{
 		if (this.items != null)
 		{
-			for (int i = 0; i < this.count; i++)
+			for (int i = 0; i < this.size; i++)
 			{
 				yield return this.items[i];
 			}
@@ -45,7 +45,7 @@ public class BetterList<T>
 		// The first allocation has 32 slots, and each later one doubles the length, e.g. 32, then
 		// 64, then 128.
 		T[] array = (this.items == null) ? new T[32] : new T[Mathf.Max(this.items.Length << 1, 32)];
-		if (this.items != null && this.count > 0)
+		if (this.items != null && this.size > 0)
 		{
 			this.items.CopyTo(array, 0);
 		}
@@ -54,12 +54,12 @@ public class BetterList<T>
 
 	private void Trim()
 	{
-		if (this.count > 0)
+		if (this.size > 0)
 		{
-			if (this.count < this.items.Length)
+			if (this.size < this.items.Length)
 			{
-				T[] array = new T[this.count];
-				for (int i = 0; i < this.count; i++)
+				T[] array = new T[this.size];
+				for (int i = 0; i < this.size; i++)
 				{
 					array[i] = this.items[i];
 				}
@@ -74,40 +74,40 @@ public class BetterList<T>
 
 	public void Clear()
 	{
-		// Only count is reset. The array and the references still in its slots stay allocated.
-		this.count = 0;
+		// Only size is reset. The array and the references still in its slots stay allocated.
+		this.size = 0;
 	}
 
 	public void ClearAndFree()
 	{
-		this.count = 0;
+		this.size = 0;
 		this.items = null;
 	}
 
 	public void Add(T item)
 	{
-		if (this.items == null || this.count == this.items.Length)
+		if (this.items == null || this.size == this.items.Length)
 		{
 			this.AllocateMore();
 		}
-		this.items[this.count++] = item;
+		this.items[this.size++] = item;
 	}
 
 	public void Insert(int index, T item)
 	{
-		if (this.items == null || this.count == this.items.Length)
+		if (this.items == null || this.size == this.items.Length)
 		{
 			this.AllocateMore();
 		}
-		// An index at or past count appends to the end instead of shifting.
-		if (index < this.count)
+		// An index at or past size appends to the end instead of shifting.
+		if (index < this.size)
 		{
-			for (int i = this.count; i > index; i--)
+			for (int i = this.size; i > index; i--)
 			{
 				this.items[i] = this.items[i - 1];
 			}
 			this.items[index] = item;
-			this.count++;
+			this.size++;
 		}
 		else
 		{
@@ -121,7 +121,7 @@ public class BetterList<T>
 		{
 			return false;
 		}
-		for (int i = 0; i < this.count; i++)
+		for (int i = 0; i < this.size; i++)
 		{
 			if (this.items[i].Equals(item))
 			{
@@ -136,19 +136,19 @@ public class BetterList<T>
 		if (this.items != null)
 		{
 			EqualityComparer<T> @default = EqualityComparer<T>.Default;
-			for (int i = 0; i < this.count; i++)
+			for (int i = 0; i < this.size; i++)
 			{
 				if (@default.Equals(this.items[i], item))
 				{
 					// Shifts the later entries left, then clears the freed last slot so it holds
 					// no stale reference.
-					this.count--;
+					this.size--;
 					this.items[i] = default(T);
-					for (int j = i; j < this.count; j++)
+					for (int j = i; j < this.size; j++)
 					{
 						this.items[j] = this.items[j + 1];
 					}
-					this.items[this.count] = default(T);
+					this.items[this.size] = default(T);
 					return true;
 				}
 			}
@@ -158,24 +158,24 @@ public class BetterList<T>
 
 	public void RemoveAt(int index)
 	{
-		if (this.items != null && index < this.count)
+		if (this.items != null && index < this.size)
 		{
-			this.count--;
+			this.size--;
 			this.items[index] = default(T);
-			for (int i = index; i < this.count; i++)
+			for (int i = index; i < this.size; i++)
 			{
 				this.items[i] = this.items[i + 1];
 			}
-			this.items[this.count] = default(T);
+			this.items[this.size] = default(T);
 		}
 	}
 
 	public T Pop()
 	{
-		if (this.items != null && this.count != 0)
+		if (this.items != null && this.size != 0)
 		{
-			T result = this.items[--this.count];
-			this.items[this.count] = default(T);
+			T result = this.items[--this.size];
+			this.items[this.size] = default(T);
 			return result;
 		}
 		return default(T);
@@ -183,7 +183,7 @@ public class BetterList<T>
 
 	public T[] ToArray()
 	{
-		// Trim shrinks items to exactly count, so the caller gets the list's own storage, not a
+		// Trim shrinks items to exactly size, so the caller gets the list's own storage, not a
 		// copy, or null when the list is empty.
 		this.Trim();
 		return this.items;
@@ -196,7 +196,7 @@ public class BetterList<T>
 		// In-place bubble sort. It swaps only when comparer returns > 0, so equal items keep their
 		// order.
 		int num = 0;
-		int num2 = this.count - 1;
+		int num2 = this.size - 1;
 		bool flag = true;
 		while (flag)
 		{

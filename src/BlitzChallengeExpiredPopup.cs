@@ -68,9 +68,9 @@ public class BlitzChallengeExpiredPopup : MonoBehaviour
 				this.avatarOpponent.material.SetColor("_InnerColor", TeamColorsConfig.instance.GetTeam(Team.TEAM_2).Color);
 			}
 		}
-		this.nicknameOpponent.text = (this.opponent.Level == 0) ? Localization.Get(this.randomNick) : this.opponent.Nickname;
+		this.nicknameOpponent.text = (this.opponent.Level == 0) ? Localization.Localize(this.randomNick) : this.opponent.Nickname;
 		this.nicknameMy.text = PlayerPrefsExt.GetString("CurrentPlayerName");
-		this.title.text = Localization.Get(this.type);
-		this.description.text = string.Format(Localization.Get(this.description1), this.opponent.Nickname);
+		this.title.text = Localization.Localize(this.type);
+		this.description.text = string.Format(Localization.Localize(this.description1), this.opponent.Nickname);
 	}
 }

@@ -101,10 +101,10 @@ public partial class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 				this.avatarOpponent.material.SetColor("_InnerColor", TeamColorsConfig.instance.GetTeam(Team.TEAM_2).Color);
 			}
 		}
-		this.nicknameOpponent.text = (this.opponent.Level == 0) ? Localization.Get(this.randomNick) : this.opponent.Nickname;
+		this.nicknameOpponent.text = (this.opponent.Level == 0) ? Localization.Localize(this.randomNick) : this.opponent.Nickname;
 		this.nicknameMy.text = PlayerPrefsExt.GetString("CurrentPlayerName");
-		this.title.text = Localization.Get(this.type1);
-		this.description.text = string.Format(Localization.Get(this.oppDenied), this.opponent.Nickname);
+		this.title.text = Localization.Localize(this.type1);
+		this.description.text = string.Format(Localization.Localize(this.oppDenied), this.opponent.Nickname);
 		// Starting layout: only withdraw is shown, while try-again, close and the versus icons
 		// stay hidden.
 		this.buttonWidthdraw.SetActive(true);
@@ -122,7 +122,7 @@ public partial class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 	{
 		if (time > 0)
 		{
-			this.description.text = Localization.Get("OppNeedsSomeTme");
+			this.description.text = Localization.Localize("OppNeedsSomeTme");
 			ConfirmPopup component = base.gameObject.GetComponent<ConfirmPopup>();
 			component.onCancel = new Callback(this.TryAgainPushed);
 			component.Lifetime = time;
@@ -133,8 +133,8 @@ public partial class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 			EventBus.TriggerEvent<GameReference>("BLITZ_INVITE_REFUSED_EVENT", this.opponent);
 			component2.onCancel = null;
 			component2.onChoice1 = new Callback(this.TimerTryAgainPressed);
-			this.title.text = Localization.Get(this.type);
-			this.description.text = string.Format(Localization.Get(this.description1), this.opponent.Nickname);
+			this.title.text = Localization.Localize(this.type);
+			this.description.text = string.Format(Localization.Localize(this.description1), this.opponent.Nickname);
 			this.ConnectionTimerUpdated(false);
 		}
 		else if (time == -1)
@@ -142,8 +142,8 @@ public partial class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 			ConfirmPopup component3 = base.gameObject.GetComponent<ConfirmPopup>();
 			component3.onCancel = null;
 			component3.onChoice1 = null;
-			this.title.text = Localization.Get(this.expired);
-			this.description.text = string.Format(Localization.Get(this.dExpired), this.opponent.Nickname);
+			this.title.text = Localization.Localize(this.expired);
+			this.description.text = string.Format(Localization.Localize(this.dExpired), this.opponent.Nickname);
 			this.ConnectionTimerUpdated(false);
 			// Must come after ConnectionTimerUpdated(false), which turns try-again back on.
 			this.burronTryAgain.SetActive(false);
@@ -162,8 +162,8 @@ public partial class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 		int num = (gameReference.preferences != null) ? gameReference.preferences.connectionTime : GameSettings.BLITZ_CONNECTION_TIMER;
 		confirmPopup.onCancel = new Callback(confirmState.Cancel);
 		confirmPopup.onChoice1 = new Callback(confirmState.TryAgain);
-		this.title.text = Localization.Get(this.type1);
-		this.description.text = string.Format(Localization.Get(this.oppDenied), this.opponent.Nickname);
+		this.title.text = Localization.Localize(this.type1);
+		this.description.text = string.Format(Localization.Localize(this.oppDenied), this.opponent.Nickname);
 		this.ConnectionTimerUpdated(true);
 		// Set after the layout switches to the waiting state, so the countdown starts with the
 		// timer visible.

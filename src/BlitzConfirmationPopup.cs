@@ -107,7 +107,7 @@ public class BlitzConfirmationPopup : MonoBehaviour
 				this.avatarOpponent.material.SetColor("_InnerColor", TeamColorsConfig.instance.GetTeam(Team.TEAM_1).Color);
 			}
 		}
-		this.nicknameOpponent.text = (this.opponent.Level == 0) ? Localization.Get(this.randomNick) : this.opponent.Nickname;
+		this.nicknameOpponent.text = (this.opponent.Level == 0) ? Localization.Localize(this.randomNick) : this.opponent.Nickname;
 		this.nicknameMy.text = PlayerPrefsExt.GetString("CurrentPlayerName");
 		// Level 0 gets texts without the opponent's nickname. Both labels are null-checked, so a
 		// prefab may leave either one out.
@@ -115,22 +115,22 @@ public class BlitzConfirmationPopup : MonoBehaviour
 		{
 			if (this.title != null)
 			{
-				this.title.text = Localization.Get(this.type0);
+				this.title.text = Localization.Localize(this.type0);
 			}
 			if (this.description != null)
 			{
-				this.description.text = Localization.Get(this.description0);
+				this.description.text = Localization.Localize(this.description0);
 			}
 		}
 		else
 		{
 			if (this.title != null)
 			{
-				this.title.text = Localization.Get(this.type1);
+				this.title.text = Localization.Localize(this.type1);
 			}
 			if (this.description != null)
 			{
-				this.description.text = string.Format(Localization.Get(this.description1), this.opponent.Nickname);
+				this.description.text = string.Format(Localization.Localize(this.description1), this.opponent.Nickname);
 			}
 		}
 		this.versusIconsSwitcher.IsRanked = this.opponent.IsRanked;

@@ -136,9 +136,9 @@ public class BlitzForm : MonoBehaviour
 		// With no tournament, the default timers fill the text, e.g. the setup and turn defaults
 		// from GameSettings.
 		if (gameReference == null || gameReference.tournament == null) {
-			NewBlitzDescriptionLabel.text = string.Format(Localization.Get(BlitzAvailableLocalizedText), GameSettings.SetupBasedTimerDefault, GameSettings.TurnBasedTimerDefault);
+			NewBlitzDescriptionLabel.text = string.Format(Localization.Localize(BlitzAvailableLocalizedText), GameSettings.SetupBasedTimerDefault, GameSettings.TurnBasedTimerDefault);
 		} else {
-			NewBlitzDescriptionLabel.text = string.Format(Localization.Get(BlitzAvailableLocalizedText), gameReference.tournament.SetupBasedTimer, gameReference.tournament.TurnBasedTimer);
+			NewBlitzDescriptionLabel.text = string.Format(Localization.Localize(BlitzAvailableLocalizedText), gameReference.tournament.SetupBasedTimer, gameReference.tournament.TurnBasedTimer);
 		}
 	}
 	
@@ -149,12 +149,12 @@ public class BlitzForm : MonoBehaviour
 	private void UpdateTabWaiting()
 	{
 		myTeamWaiting.spriteName = TeamsConfig.instance.GetTeamByUID(gameReference.myTeamUID).spriteName;
-		labelCreateAt.text = string.Format(Localization.Get(WaitForOpponentLocalizedText), StringFormatter.FormatDateLocalized(gameReference.createdAt));
+		labelCreateAt.text = string.Format(Localization.Localize(WaitForOpponentLocalizedText), StringFormatter.FormatDateLocalized(gameReference.createdAt));
 		versusIconsSwitcher.IsRanked = gameReference.event_battle;
 		if (gameReference.tournament != null) {
-			BlitzWaitingDescriptionLabel.text = string.Format(Localization.Get(DescriptionWaitingLocalizedText), gameReference.tournament.SessionTimeout.ToString());
+			BlitzWaitingDescriptionLabel.text = string.Format(Localization.Localize(DescriptionWaitingLocalizedText), gameReference.tournament.SessionTimeout.ToString());
 		} else {
-			BlitzWaitingDescriptionLabel.text = string.Format(Localization.Get(DescriptionWaitingLocalizedText), GameSettings.SessionTimeoutDefault);
+			BlitzWaitingDescriptionLabel.text = string.Format(Localization.Localize(DescriptionWaitingLocalizedText), GameSettings.SessionTimeoutDefault);
 		}
 
 		gameTypeIndicator.SetGameType(gameReference.setup_type, gameReference.event_battle);

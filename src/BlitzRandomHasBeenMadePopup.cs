@@ -67,10 +67,10 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 			}
 		}
 		
-		nicknameOpponent.text = this.gameRef.playerNew != 0 ? this.gameRef.rname : Localization.Get(waitingRandomPlayer);
+		nicknameOpponent.text = this.gameRef.playerNew != 0 ? this.gameRef.rname : Localization.Localize(waitingRandomPlayer);
 		nicknameMy.text = PlayerPrefsExt.GetString("player.username");
-		title.text = Localization.Get(titleBlitzRandom);
-		description.text = string.Format(Localization.Get(blitzWaitForAmount), this.gameRef.rname);
+		title.text = Localization.Localize(titleBlitzRandom);
+		description.text = string.Format(Localization.Localize(blitzWaitForAmount), this.gameRef.rname);
 		
 		buttonQueue.SetActive(false);
 		versusIconsSwitcher.gameObject.SetActive(false);
@@ -101,7 +101,7 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 		confirmPopup.onChoice2 = OnBlitzCancelEvent;
 		
 		buttonQueue.SetActive(true);
-		buttonQueue.GetComponentInChildren<UILabel>().text = !gameRef.hasAiming ? Localization.Get(buttonActionChallenge) : Localization.Get(buttonActionRandom);
+		buttonQueue.GetComponentInChildren<UILabel>().text = !gameRef.hasAiming ? Localization.Localize(buttonActionChallenge) : Localization.Localize(buttonActionRandom);
 		versusIconsSwitcher.gameObject.SetActive(true);
 		versusIconsSwitcher.IsRanked = gameRef.event_battle;
 		timer.SetActive(false);
@@ -110,8 +110,8 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 		buttonQueue.transform.localPosition = new Vector3(200, 0, 0);
 		
 		if (this.gameRef.hasAiming) {//challenge
-			title.text = Localization.Get(descriptionBlitzMatchInitExpire);
-			description.text = Localization.Get(descriptionChallengeRequest);
+			title.text = Localization.Localize(descriptionBlitzMatchInitExpire);
+			description.text = Localization.Localize(descriptionChallengeRequest);
 			confirmPopup.onChoice1 = OnBlitzChallengeCancelEvent;
 			// On first use, a challenge keeps cancel but sends it to the order-challenges
 			// tutorial.
@@ -119,8 +119,8 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 				confirmPopup.onChoice2 = OnBlitzCancelAllEvent;
 			}
 		} else {
-			title.text = Localization.Get(titleBlitzRandomExpire);
-			description.text = Localization.Get(blitzQueueForChallenge);
+			title.text = Localization.Localize(titleBlitzRandomExpire);
+			description.text = Localization.Localize(blitzQueueForChallenge);
 			confirmPopup.onChoice1 = OnBlitzQueueEvent;
 			// For a random match the tutorial opens right away.
 			if (ShowTutorialBlitzOrderChallenge()) {

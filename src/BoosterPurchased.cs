@@ -105,7 +105,7 @@ public class BoosterPurchased : MonoBehaviour
 	
 	void _AnimCardToUp()
 	{
-		for(int i = 0; i < _cardViews.count; i++)
+		for(int i = 0; i < _cardViews.size; i++)
 		{
 			Vector3 finalPos = _cardViews[i].transform.localPosition;
 			
@@ -123,7 +123,7 @@ public class BoosterPurchased : MonoBehaviour
 			v.Add("delay", 0.1f);
 			v.Add("easetype", "linear");
 			
-			if(i < _cardViews.count - 1)
+			if(i < _cardViews.size - 1)
 			{
 				v.Add("oncomplete", "_StartMoveCardToTable");
 				v.Add("oncompletetarget", gameObject);
@@ -133,7 +133,7 @@ public class BoosterPurchased : MonoBehaviour
 		}
 		Audio.SoundManager.Instance.PlaySoundOneShot(new Audio.Sound(soundUnpacking));
 		// 0.1 s per card, at least 1 s, plus 0.3 s: 5 cards give 1.3 s and 15 give 1.8 s.
-		Invoke("IM_UnpackFinished", Mathf.Max(0.1f*_cardViews.count, 1) + 0.3f);
+		Invoke("IM_UnpackFinished", Mathf.Max(0.1f*_cardViews.size, 1) + 0.3f);
 	}
 	void _StartMoveCardToTable(GameObject card)
 	{
@@ -226,7 +226,7 @@ public class BoosterPurchased : MonoBehaviour
 			{
 				var tweenAlpha = boosterIcon.gameObject.GetComponent<TweenAlpha>();
 				tweenAlpha.enabled = false;
-				tweenAlpha.value = 1;
+				tweenAlpha.alpha = 1;
 				boosterIcon.transform.parent.gameObject.SetActive(true);
 				spin.SetActive(false);
 			}

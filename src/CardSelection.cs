@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using MiniJSON;
 using UnityEngine;
 
 /// <summary>
@@ -12,9 +11,9 @@ public class CardSelection : UnitEventAction
 		public int[] cardSelectionUIDs = null;
 		public bool allowCardSelection = true;
 
-		protected override void c55ead24fff842d80cce22eb1c7c85e39(BaseUnit a)
+		protected override void Execute(BaseUnit a)
 		{
-				base.c55ead24fff842d80cce22eb1c7c85e39(a);
+				base.Execute(a);
 				GameController.Instance.AllowCardSelection = allowCardSelection;
 				GameController.Instance.cardSelectionUIDs = cardSelectionUIDs;
 		}

@@ -171,7 +171,7 @@ public class ChallengeForm : MonoBehaviour
 	public void SM_Unfriend ()
 	{
 		slidingPopup.SM_HidePopup();
-		PopupStack.Instance.ShowPopup( string.Format( Localization.text("action_unfriend_player"), clickedUser.nickname ), 
+		PopupStack.Instance.ShowPopup( string.Format( Localization.Localize("action_unfriend_player"), clickedUser.nickname ), 
 		                               "btn_yes", 
 		                               "btn_no", 
 		                               null, 
@@ -307,7 +307,7 @@ public class ChallengeForm : MonoBehaviour
 			Destroy( instListFB[i] );
 		}
 		
-		instListFB.Release();
+		instListFB.ClearAndFree();
 	}
 	
 	private void DestroyInstances()
@@ -317,7 +317,7 @@ public class ChallengeForm : MonoBehaviour
 			Destroy( instList[i] );
 		}
 		
-		instList.Release();
+		instList.ClearAndFree();
 	}
 
 	/// <summary>

@@ -68,7 +68,7 @@ public class ChallengePackPrefab : MonoBehaviour
 		
 		int maxChallenges = challengePack.challenges.Count;
 		
-		completedLabel.text = string.Format(Localization.text("challenge_complete"), completedChallenges, maxChallenges);
+		completedLabel.text = string.Format(Localization.Localize("challenge_complete"), completedChallenges, maxChallenges);
 
 		// The color changes only when every challenge is complete; otherwise the label keeps its
 		// current color.
@@ -87,7 +87,7 @@ public class ChallengePackPrefab : MonoBehaviour
 	/// </summary>
 	public void GreyOut(int neededStarsForChallengePack)
 	{
-		completedLabel.text = string.Format(Localization.text("label_unlock_needed_stars"), neededStarsForChallengePack);
+		completedLabel.text = string.Format(Localization.Localize("label_unlock_needed_stars"), neededStarsForChallengePack);
 		iconTexture.shader = greyScaleShader;
 		iconTexture.transform.parent.collider.enabled = false;
 	}

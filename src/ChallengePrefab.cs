@@ -14,7 +14,7 @@ public class ChallengePrefab : MonoBehaviour
 	public void Initialize( Challenge data )
 	{
 		this.challenge = data;
-		name.text = Localization.text( challenge.challengeKey );
+		name.text = Localization.Localize( challenge.challengeKey );
 		Initialize();
 	}
 

@@ -13,6 +13,9 @@ public partial class ChallengesConfigCacheManager
 
 	private static ChallengesConfigCacheManager _instance;
 
+	// The player preference the tutorials' stars are saved under, as JSON of uid to stars.
+	private const string TutorialsStarsKey = "TutorialsStarsKey";
+
     private List<ChallengePack> packsList = new List<ChallengePack>();
 
 
@@ -258,7 +261,7 @@ public partial class ChallengesConfigCacheManager
         // The message state is set only the first time this challenge gets a score.
         if (!_tutorialStars.ContainsKey(uid.ToString()))
         {
-            GameSettings.Instance.SetMessageState(Localization.GetString(GetChallengeByUID(uid).challengeText), FindPackIndexByChallengeUID(uid));
+            GameSettings.Instance.SetMessageState(Localization.Localize(GetChallengeByUID(uid).challengeText), FindPackIndexByChallengeUID(uid));
         }
 
         var packList = FindPackByChallengeUID(uid);
@@ -300,7 +303,7 @@ public partial class ChallengesConfigCacheManager
         // the first.
         if (GameController.gameMode == GameMode.Tutorial && stars == 3) {
 			KontagentEventTracker.Instance.TrackEvent("challenge_complete", new object[] {
-				uid, Localization.GetString(ChallengesForm.currentChallengePack.challengeText)
+				uid, Localization.Localize(ChallengesForm.currentChallengePack.challengeText)
 			});
 
 			TapjoyPlugin.ActionComplete(GameSettings.tapjoyTutorialComplete);

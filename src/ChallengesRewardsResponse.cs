@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Collections;
 
-using P31RestKit;
-
 //==============================================================================================================================
 
 public class ChallengesRewardsResponse : CommonResponse

@@ -23,12 +23,12 @@ public class ChangeAvatarPopup : MonoBehaviour
 		GetAvatarsData();
 		// Registered on enable and removed on disable so a hidden popup never reacts to avatar
 		// selection.
-		Sollavia.RPCHandlersController.AddReaction("NotifySelectAvatar", OnNotifySelectAvatar);
+		Sollavia.RPCHandlersController.AddReaction<int>("NotifySelectAvatar", OnNotifySelectAvatar);
 	}
 
 	public void OnDisable()
 	{
-		Sollavia.RPCHandlersController.RemoveReaction("NotifySelectAvatar", OnNotifySelectAvatar);
+		Sollavia.RPCHandlersController.RemoveReaction<int>("NotifySelectAvatar", OnNotifySelectAvatar);
 	}
 
 	public void OnNotifySelectAvatar(int avatarUID)
@@ -68,7 +68,7 @@ public class ChangeAvatarPopup : MonoBehaviour
 				gameObject = (GameObject)UnityEngine.Object.Instantiate(smallAvatar);
 				gameObject.transform.parent = grid.transform;
 				// All buttons share the grid as radio root, so checking one unchecks the others.
-				gameObject.GetComponent<UICheckbox>().radioButtonRoot = grid.transform;
+				gameObject.GetComponent<UIToggle>().group = grid.transform.GetInstanceID();
 				gameObject.GetComponent<AvatarProfileButton>().Init(item, true);
 				gameObject.GetComponent<UIDragScrollView>().scrollView = grid.transform.parent.GetComponent<UIScrollView>();
 				if (num == item.UID)

@@ -25,12 +25,12 @@ public class ChangeColorPopup : MonoBehaviour
 	public void OnEnable()
 	{
 		Init(TeamColorsConfig.Instance);
-		Sollavia.RPCHandlersController.AddReaction("NotifySelectColor", OnNotifySelectColor);
+		Sollavia.RPCHandlersController.AddReaction<TeamColor>("NotifySelectColor", OnNotifySelectColor);
 	}
 
 	public void OnDisable()
 	{
-		Sollavia.RPCHandlersController.RemoveReaction("NotifySelectColor", OnNotifySelectColor);
+		Sollavia.RPCHandlersController.RemoveReaction<TeamColor>("NotifySelectColor", OnNotifySelectColor);
 	}
 
 	/// <summary>

@@ -15,7 +15,7 @@ public class CraftCardSlot : MonoBehaviour
 		{
 			if (card.view != null)
 			{
-				card.view.cb354d4309066d5133ce659a4b00bf7ac();
+				card.view.PlayMoveSound();
 			}
 			var goTransform = card.transform;
 			goTransform.gameObject.collider.enabled = true;
@@ -29,7 +29,7 @@ public class CraftCardSlot : MonoBehaviour
 			goTransform.collider.GetComponent<BoxCollider>().size = new Vector3(120f, 160f, 18f);
 			goTransform.localScale = new Vector3(0.9f, 0.9f, 1);
 
-			card.cc55bebaebce608c281876757cefe3bc1();
+			card.DestoryFX();
 			EventManager.Send("Select Craft Card", card.Card.idCardLibrary);
 
 			// Lowering the panel depth by one draws a slotted card beneath cards that are still

@@ -96,7 +96,7 @@ public partial class CraftCardsForm : MonoBehaviour
 
 		foreach (var item in dragableItems)
 		{
-			item.c73432e673628676653b722056ca73322();
+			item.SM_Clean();
 		}
 	}
 
@@ -131,7 +131,7 @@ public partial class CraftCardsForm : MonoBehaviour
 			cardPrefab.cardsInSlotsCount++;
 			var go = (GameObject)Instantiate(dragableCraftCard);
 
-			go.GetComponent<DragableCraftCard>().c99bdaa388b8cd7eb856a7d14f0d1fc37(cardPrefab);
+			go.GetComponent<DragableCraftCard>().Init(cardPrefab);
 			craftCardSlot.PlaceCard(go);
 		}
 	}
@@ -186,7 +186,7 @@ public partial class CraftCardsForm : MonoBehaviour
 		{
 			var color = widget.color;
 			color.a = 0;
-			TweenColor.c15ecdb05f484e0ed83ac8a973fc41f55(widget.gameObject, 0.6f, color).method = UITweener.Method.EaseOut;
+			TweenColor.Begin(widget.gameObject, 0.6f, color).method = UITweener.Method.EaseOut;
 		}
 
 		yield return new WaitForSeconds(1.5f);
@@ -221,15 +221,15 @@ public partial class CraftCardsForm : MonoBehaviour
 		popupController.c5fb3dffb2dad38651633bbe0624b3f97(incomingIdCards);
 		popupController.c9dad71fc8d342af5e9d2523505ccd212();
 
-		PopupStack.Instance.c7d3646f8e7c80559099e8940b0208413(popupObject, false, Vector3.zero);
+		PopupStack.Instance.AddPopUp(popupObject, false, Vector3.zero);
 	}
 
 	public void ShowCraftedCard()
 	{
 		// The crafted card's image is looked up from the id in the last craft response, so a
 		// response must arrive before this runs.
-		var tag = ExtraCardsConfig.c440df2bcab8b1727146e8cec08f4f0ff.cac401af1b5c219529e6bd48c53b8c511(incomingIdCards);
-		craftedCard.material.mainTexture = ResourcesHelper.c41f4f79ba14d13ba221993766a788a0b(tag.c1b386b2e80bffa8b1a6d812b70fb9aa6) as Texture;
+		var tag = ExtraCardsConfig.Instance.GetConfigBySKU(incomingIdCards);
+		craftedCard.material.mainTexture = ResourcesHelper.GetObject(tag.c1b386b2e80bffa8b1a6d812b70fb9aa6) as Texture;
 
 		var color = craftedCard.color;
 		color.a = 1;
@@ -240,7 +240,7 @@ public partial class CraftCardsForm : MonoBehaviour
 	{
 		// The sound plays 0.2 s after the start and the rays appear 0.7 s later, 0.9 s in total.
 		yield return new WaitForSeconds(0.2f);
-		SoundManager.Instance.c0fe605fc930ee2595a15dd63a94cbd9d(new Sound(craftSound));
+		SoundManager.Instance.Play(new Sound(craftSound));
 
 		yield return new WaitForSeconds(0.7f);
 
@@ -297,12 +297,12 @@ public partial class CraftCardsForm : MonoBehaviour
 		// The glow fades in to 0.7 alpha over 0.35 s and then fades out over another 0.35 s.
 		var color = craftedCardGlow.color;
 		color.a = 0.7f;
-		TweenColor.c15ecdb05f484e0ed83ac8a973fc41f55(craftedCardGlow.gameObject, 0.35f, color);
+		TweenColor.Begin(craftedCardGlow.gameObject, 0.35f, color);
 
 		yield return new WaitForSeconds(0.35f);
 
 		color.a = 0f;
-		TweenColor.c15ecdb05f484e0ed83ac8a973fc41f55(craftedCardGlow.gameObject, 0.35f, color);
+		TweenColor.Begin(craftedCardGlow.gameObject, 0.35f, color);
 	}
 
 	public void ClearSlots()
@@ -390,7 +390,37 @@ public partial class CraftCardsForm : MonoBehaviour
 
 	private static bool HasCards(CardProfile cardProfile)
 	{
-		return cardProfile.c7e7705de809e1355c828c4c19b0832c7 > 0;
+		return cardProfile.Available > 0;
+	}
+
+	/// <summary>
+	/// Destroys the card objects FillCards put in the grid and empties the list, so a refill starts
+	/// from none and items.size counts only the current cards. Each card leaves the grid first,
+	/// because Destroy waits for the end of the frame and Reposition would still count it.
+	/// </summary>
+	private void c07740279ed2fc8b2ca7d73fd9f303d85()
+	{
+		for (int i = 0; i < items.size; i++)
+		{
+			if (items[i] != null)
+			{
+				items[i].transform.parent = null;
+				Destroy(items[i]);
+			}
+		}
+		items.Clear();
+	}
+
+	/// <summary>
+	/// A finished craft returns the form to its ready state: the slots are emptied, the craft
+	/// button hidden and the availability notice refreshed. The card list itself is rebuilt when
+	/// the shop reports its cards updated.
+	/// </summary>
+	private void ca6fe9a1b504bb1b94b46e3008348ab22()
+	{
+		ClearSlots();
+		DisableCraftButton();
+		UpdateCardsAvailability();
 	}
 
 	private void FillCards(CardProfile[] cardProfiles)
@@ -407,7 +437,7 @@ public partial class CraftCardsForm : MonoBehaviour
 			cardPrefab.transform.parent = gridCards.transform;
 			cardPrefab.transform.localPosition = Vector3.zero;
 			var cardData = cardPrefab.GetComponent<CraftCardPrefab>();
-			cardData.c5fb3dffb2dad38651633bbe0624b3f97(cardProfiles[i]);
+			cardData.SetProduct(cardProfiles[i]);
 			cardPrefab.GetComponent<UIDragScrollView>().scrollView = panel;
 
 			if (!string.IsNullOrEmpty(ExcludeRarity))
@@ -416,11 +446,11 @@ public partial class CraftCardsForm : MonoBehaviour
 				// empty or null ExcludeRarity skips this check.
 				if (cardData.c789f1bdbcd1d5562a3d9fef186369d27() == ExcludeRarity)
 				{
-					cardData.c6e7aecc135ea7ccaa12c4584f398754d();
+					cardData.DisableCard();
 				}
 			}
 
-			items.c8b6cdd5e57b70d4b713d804388da59b3(cardPrefab);
+			items.Add(cardPrefab);
 		}
 
 		gridCards.Reposition();
@@ -439,9 +469,9 @@ public partial class CraftCardsForm : MonoBehaviour
 		{
 			// Every slot must hold a card here; an empty slot gives a null from
 			// GetComponentInChildren and throws.
-			listOfCardsId.Add(slot.GetComponentInChildren<DragableCraftCard>().Card.c1d285dd033df666e25a454a6c0a8c8ba);
+			listOfCardsId.Add(slot.GetComponentInChildren<DragableCraftCard>().Card.sku);
 		}
-		NetworkController.Instance.c096bfdd32e9fce4b19ad672b3b96eb9b(listOfCardsId);
+		NetworkController.Instance.CraftCards(listOfCardsId);
 
 
 	}
@@ -460,14 +490,14 @@ public partial class CraftCardsForm : MonoBehaviour
 			{
 				color = w.color;
 				color.a = 1;
-				TweenColor.c15ecdb05f484e0ed83ac8a973fc41f55(w.gameObject, 0.1f, color);
+				TweenColor.Begin(w.gameObject, 0.1f, color);
 			}
 
 		}
 
 		color = slot.GetComponent<UIButton>().tweenTarget.GetComponent<UIWidget>().color;
 		color.a = 0;
-		TweenColor.c15ecdb05f484e0ed83ac8a973fc41f55(slot.GetComponent<UIButton>().tweenTarget, 0.1f, color);
+		TweenColor.Begin(slot.GetComponent<UIButton>().tweenTarget, 0.1f, color);
 
 		slot.collider.enabled = true;
 
@@ -481,7 +511,7 @@ public partial class CraftCardsForm : MonoBehaviour
 		{
 			var color = w.color;
 			color.a = 0;
-			TweenColor.c15ecdb05f484e0ed83ac8a973fc41f55(w.gameObject, 0.1f, color);
+			TweenColor.Begin(w.gameObject, 0.1f, color);
 		}
 		slot.collider.enabled = false;
 
@@ -495,7 +525,7 @@ public partial class CraftCardsForm : MonoBehaviour
 	void OnPopupCancel()
 	{
 		// A manual cancel pops the stack; a cancel that comes from crafting does not.
-		if (!closeByCraft) PopupStack.Instance.c6e24e54ae6efa5084956dc1825840eb0();
+		if (!closeByCraft) PopupStack.Instance.ClosePopUp();
 	}
 
 }

@@ -11,9 +11,9 @@ public class CreateUnitCommand : GameCommand
 
 	protected GameObject unitObject;
 
-	protected override void c8f5de7ad06619c3d73c18605a33bf048(Callback callback)
+	protected override void executeCommand(Callback callback)
 	{
-		this.unitObject = ResourcesHelper.c597fa431059eeff8ca4f931559ba5b56(this.unitName);
+		this.unitObject = ResourcesHelper.ReferencePrefab(this.unitName);
 
 		BaseUnit component = this.unitObject.GetComponent<BaseUnit>();
 		if (component == null)
@@ -47,7 +47,7 @@ public class CreateUnitCommand : GameCommand
 			component.team = Team.NONE;
 		}
 
-		component.c145eac59ee7267e01f7e0a927e050269(this.tile);
+		component.SetTile(this.tile);
 
 		if ((component as BaseCharacter) != null && component.team != Team.NONE)
 		{
@@ -62,27 +62,27 @@ public class CreateUnitCommand : GameCommand
 		EventManager.Send<BaseUnit>("On_Before_Create_Unit", component);
 		if (component is BaseCharacter)
 		{
-			(component as BaseCharacter).cd683df58a03268027ab0eaf79b14bff4(this.onStarted);
+			(component as BaseCharacter).Spawn(this.onStarted);
 		}
 		else if (component is BoostUnit || component is EntrancePoint)
 		{
-			component.cd683df58a03268027ab0eaf79b14bff4(this.onStarted);
+			component.Spawn(this.onStarted);
 		}
 		else
 		{
 			component.Started = this.onStarted;
 			if (GameController.Instance.SkipReplay)
 			{
-				component.cae9e13193ec4adc9bd4fc7643e0183ae();
+				component.MarkAsCreated();
 			}
 		}
 
-		StatsController.Instance.c78deef29b3317a77779d73a5746f51ff(component);
+		StatsController.Instance.TrackCharacterUnit(component);
 
 		callback();
 	}
 
-	protected override void ca1dcaf6f65933ea2d863eeae058de963(Callback callback)
+	protected override void undoCommand(Callback callback)
 	{
 		if (this.unitObject != null)
 		{

@@ -36,8 +36,8 @@ public class CreditsConfig
 
 	public List<Block> LoadBlocks()
 	{
-		var configFolder = string.Format("Configuration_{0}", GameSettings.Instance.cd4d124560e8ece254ee1b6a580e2cc0a());
-		var im = (ResourcesHelper.c41f4f79ba14d13ba221993766a788a0b(configFolder+"/credits", typeof(TextAsset))) as TextAsset;
+		var configFolder = string.Format("Configuration_{0}", GameSettings.Instance.getLanguage());
+		var im = (ResourcesHelper.GetObject(configFolder+"/credits", typeof(TextAsset))) as TextAsset;
 		// The XML root element is named "CheatConfig", not after this class.
 		var serializer = new XmlSerializer(typeof(CreditsConfig), new XmlRootAttribute("CheatConfig"));
 		// Loading replaces the shared instance that Current returns.

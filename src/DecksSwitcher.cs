@@ -47,11 +47,11 @@ public class DecksSwitcher : MonoBehaviour {
 		
 		for (int i = 0; i < cardGOList.size; i++){
 			if (i < extraCardsCount){
-				TweenAlpha.Tween(cardGOList[i].transform.Find(GameTag.CARD_UNAVAILABLE).gameObject, 0.2f, 0f);
-				TweenAlpha.Tween(cardGOList[i].transform.Find(GameTag.CARD_AVAILABLE).gameObject, 0.2f, 1f);
+				TweenAlpha.Begin(cardGOList[i].transform.Find(GameTag.CARD_UNAVAILABLE).gameObject, 0.2f, 0f);
+				TweenAlpha.Begin(cardGOList[i].transform.Find(GameTag.CARD_AVAILABLE).gameObject, 0.2f, 1f);
 			}else{
-				TweenAlpha.Tween(cardGOList[i].transform.Find(GameTag.CARD_UNAVAILABLE).gameObject, 0.2f, 1f);
-				TweenAlpha.Tween(cardGOList[i].transform.Find(GameTag.CARD_AVAILABLE).gameObject, 0.2f, 0f);
+				TweenAlpha.Begin(cardGOList[i].transform.Find(GameTag.CARD_UNAVAILABLE).gameObject, 0.2f, 1f);
+				TweenAlpha.Begin(cardGOList[i].transform.Find(GameTag.CARD_AVAILABLE).gameObject, 0.2f, 0f);
 			}
 		}
 		
@@ -164,8 +164,8 @@ public class DecksSwitcher : MonoBehaviour {
 	
 	public void DoSwitchDecks(GameObject from, GameObject to){
 		//Move Positions
-		TweenPosition.Tween(from, 0.1f, new Vector3(-13,30,0));
-		TweenPosition.Tween(to, 0.1f, new Vector3(8,7,0));
+		TweenPosition.Begin(from, 0.1f, new Vector3(-13,30,0));
+		TweenPosition.Begin(to, 0.1f, new Vector3(8,7,0));
 		
 		//Change Depths
 		from.GetComponent<UIPanel>().depth = 1;
@@ -182,7 +182,7 @@ public class DecksSwitcher : MonoBehaviour {
 			return;
 		}
 		
-		TweenPosition.Tween(cardsUsageObject, 0.1f, Vector3.zero);
+		TweenPosition.Begin(cardsUsageObject, 0.1f, Vector3.zero);
 	}
 	
     public void CloseGlowExtraEffect()
@@ -198,7 +198,7 @@ public class DecksSwitcher : MonoBehaviour {
             return;
         }
 
-        TweenPosition.Tween(cardsUsageObject, 0.1f, new Vector3(0, -90, 0));
+        TweenPosition.Begin(cardsUsageObject, 0.1f, new Vector3(0, -90, 0));
     }
 
 	public void AdjustCards() {

@@ -49,7 +49,7 @@ public partial class ExtraCardsScreen : MonoBehaviour
         Messenger.AddListener<int>(Events.SM_BroadcastBlitzAnowserProgress, new Callback<int>(Messenger_OnDescriptionUpdate));
         shop_OnCardsInfoUpdated();
         IM_UnlockInterface();
-        descriptionLabel.text = string.Format(Localization.Get(descriptionKey), PlayerPrefsExt.GetInt("ExtrasAmount").ToString());
+        descriptionLabel.text = string.Format(Localization.Localize(descriptionKey), PlayerPrefsExt.GetInt("ExtrasAmount").ToString());
         Messenger.AddListener(Events.SM_RequestServerCallback, new Callback(IM_RequestServerCallback));
     }
 
@@ -79,7 +79,7 @@ public partial class ExtraCardsScreen : MonoBehaviour
 
     public void Messenger_OnDescriptionUpdate(int extrasAmount)
     {
-        descriptionLabel.text = string.Format(Localization.Get(descriptionKey), extrasAmount.ToString());
+        descriptionLabel.text = string.Format(Localization.Localize(descriptionKey), extrasAmount.ToString());
     }
 
     private void SetStartedSetup()

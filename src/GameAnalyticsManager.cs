@@ -11,7 +11,7 @@ public class GameAnalyticsManager : MonoBehaviour {
     public string secretKey = "YOUR_SECRET_KEY";
 
     public void Start () {
-        GA.SettingsGA.SetKeys(gameKey,secretKey);
+        GA.Settings.SetKeys(gameKey,secretKey);
 	}
 
     /// <summary>
@@ -34,7 +34,7 @@ public class GameAnalyticsManager : MonoBehaviour {
     {
         // The user ID comes from the stored int preference read as a string, and it is set before
         // the sign-in event is queued so that the event carries it.
-        GA.SettingsGA.SetCustomUserID(PlayerPrefsExt.GetInt(PlayerPrefsExt.PLAYERPREFS_KEYS_JABBERID).ToString());
+        GA.Settings.SetCustomUserID(PlayerPrefsExt.GetInt(PlayerPrefsExt.PLAYERPREFS_KEYS_JABBERID).ToString());
         raiseEvent("Event.PlayerSignedIn", null);
     }
 

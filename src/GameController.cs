@@ -363,7 +363,7 @@ public partial class GameController : MonoBehaviour
 	/// </summary>
 	private List<HintsInfo> hintsInfoes = new List<HintsInfo>();
 
-	public static string defaultScene = SceneNames.DEFAULT_GAME;
+	public static string defaultScene = SceneLoader.SCENE_GAME;
 	public static int TeamId1 = 1;
 	public static int TeamId2 = 2;
 
@@ -889,9 +889,9 @@ public partial class GameController : MonoBehaviour
 			Challenge challengeByUID = ChallengesConfigCacheManager.Instance.GetChallengeByUID(MapUID);
 			// A challenge whose type is TUTORIAL is set up like a tutorial, taking its AI team and
 			// first turn from its own data.
-			if (gameMode == GameMode.Tutorial || (challengeByUID != null && challengeByUID.challengeType == ChallengeType.TUTORIAL))
+			if (gameMode == GameMode.Tutorial || (challengeByUID != null && challengeByUID.MissionType == TypeOfMission.Tutorial))
 			{
-				gameData2 = (challengeByUID != null && challengeByUID.challengeType == ChallengeType.TUTORIAL) ? challengeByUID.gameData2 : TutorialsConfigCacheManager.Instance.GetTutorialByUID(MapUID).gameData2;
+				gameData2 = (challengeByUID != null && challengeByUID.MissionType == TypeOfMission.Tutorial) ? challengeByUID.gameData2 : TutorialsConfigCacheManager.Instance.GetTutorialByUID(MapUID).gameData2;
 				aiTeam = gameData2.aiTeam;
 				currentTeam = gameData2.teamTurn;
 				gameData2.Init();
@@ -3432,7 +3432,7 @@ public partial class GameController : MonoBehaviour
 				Challenge challengeByUID = ChallengesConfigCacheManager.Instance.GetChallengeByUID(MapUID);
 				// Challenges score max(3 - turn/2, 1) using integer division. For example, turns
 				// 0-1 give 3 stars, 2-3 give 2, and 4 or more give 1. Tutorials always give 3.
-				int stars = (challengeByUID != null && challengeByUID.challengeType != ChallengeType.TUTORIAL) ? Mathf.Max(3 - numberCurrentTurn / 2, 1) : 3;
+				int stars = (challengeByUID != null && challengeByUID.MissionType != TypeOfMission.Tutorial) ? Mathf.Max(3 - numberCurrentTurn / 2, 1) : 3;
 				return stars;
 			}
 		}
@@ -3453,7 +3453,7 @@ public partial class GameController : MonoBehaviour
 				if (!IsAITurn && playerGoalReached)
 				{
 					Challenge challengeByUID = ChallengesConfigCacheManager.Instance.GetChallengeByUID(MapUID);
-					int stars = (challengeByUID != null && challengeByUID.challengeType != ChallengeType.TUTORIAL) ? Mathf.Max(3 - numberCurrentTurn / 2, 1) : 3;
+					int stars = (challengeByUID != null && challengeByUID.MissionType != TypeOfMission.Tutorial) ? Mathf.Max(3 - numberCurrentTurn / 2, 1) : 3;
 					if (gameMode == GameMode.Tutorial && challengeByUID == null)
 					{
 						TutorialsConfigCacheManager.Instance.SetComplete(MapUID);
@@ -3476,7 +3476,7 @@ public partial class GameController : MonoBehaviour
 				else if (IsAITurn && aiGoalReached)
 				{
 					Challenge challengeByUID = ChallengesConfigCacheManager.Instance.GetChallengeByUID(MapUID);
-					int stars = (challengeByUID != null && challengeByUID.challengeType != ChallengeType.TUTORIAL) ? Mathf.Max(3 - numberCurrentTurn / 2, 1) : 3;
+					int stars = (challengeByUID != null && challengeByUID.MissionType != TypeOfMission.Tutorial) ? Mathf.Max(3 - numberCurrentTurn / 2, 1) : 3;
 					if (gameMode == GameMode.Tutorial && challengeByUID == null)
 					{
 						TutorialsConfigCacheManager.Instance.SetComplete(MapUID);

@@ -53,19 +53,19 @@ public class GameQueuedPopup : U.MonoBehaviour
 
         // An empty opponent name means no invited opponent yet. The name shows the localized
         // placeholder, and below the title and description switch to their "without invite" texts.
-        nicknameOpponent.text = reference.OpponentName == string.Empty ? Localization.Get(UNIDENTIFIED) : reference.OpponentName;
+        nicknameOpponent.text = reference.OpponentName == string.Empty ? Localization.Localize(UNIDENTIFIED) : reference.OpponentName;
         nicknameMy.text = PlayerPrefsExt.GetString(PrefKeys.NICK);
         if (reference.OpponentName == string.Empty)
         {
-            title.text = Localization.Get(PANEL_TITLE_WITHOUT_INVITE);
-            description.text = Localization.Get(PANEL_DESCRIPTION_WITHOUT_INVITE);
+            title.text = Localization.Localize(PANEL_TITLE_WITHOUT_INVITE);
+            description.text = Localization.Localize(PANEL_DESCRIPTION_WITHOUT_INVITE);
         }
         else
         {
-            title.text = Localization.Get(PANEL_TITLE_WITH_INVITE);
+            title.text = Localization.Localize(PANEL_TITLE_WITH_INVITE);
             // The localized invite description must hold a {0} placeholder, which is filled with
             // the opponent name.
-            description.text = string.Format(Localization.Get(PANEL_DESCRIPTION_WITH_INVITE), reference.OpponentName);
+            description.text = string.Format(Localization.Localize(PANEL_DESCRIPTION_WITH_INVITE), reference.OpponentName);
         }
         versusIconsSwitcher.IsRanked = reference.IsRanked;
     }

@@ -387,8 +387,8 @@ public class GameSettings {
     {
         // Localized text is escaped so that characters like & or spaces do not split the query
         // string.
-        string url = System.Uri.EscapeDataString(Localization.getText("fbEpicArenaURL"));
-        string message = System.Uri.EscapeDataString(Localization.getText("iPlayedEA"));
+        string url = System.Uri.EscapeDataString(Localization.Localize("fbEpicArenaURL"));
+        string message = System.Uri.EscapeDataString(Localization.Localize("iPlayedEA"));
         string postToDialogURL = "https://www.facebook.com/dialog/feed?display=popup&" +
                                 "app_id=YOUR_FACEBOOK_APP_ID&" +
                                   "link=" + url + "&" +

@@ -3,16 +3,16 @@ public abstract class GridObject
     /// <summary>
     /// Public mutable field; changing it also changes X, Y and ToString.
     /// </summary>
-    public Point Point;
+    public Point Location;
     public GridObject(Point aPoint)
     {
-        Point = aPoint;
+        Location = aPoint;
     }
 
     public GridObject(int aX, int aY) : this(new Point(aX, aY)) { }
 
-    public int X { get { return Point.X; } }
-    public int Y { get { return Point.Y; } }
+    public int X { get { return Location.q; } }
+    public int Y { get { return Location.r; } }
 
     public override string ToString()
     {

@@ -59,11 +59,11 @@ public class HarpoonerSpecialAttackState : SpecialAttackState
         Tile targetTile = target.getTile();
 
         TilePropertyChangeCommand command = new TilePropertyChangeCommand();
-        command.unitOnTile = target.getTile();
+        command.Previous = target.getTile();
         // Distance is measured again from the target's tile at exit time, not taken from
         // pushOffset.
-        command.newTile = GridManager.Instance.Grid.getTileAt(targetTile.getCords() + ( targetDirection * (targetTile.getCubeDistance(owner.getTile()) - 1) * 1.7f));
-        command.OnTileMoveStarted(target.OnStartMovingTo);
+        command.Current = GridManager.Instance.Grid.getTileAt(targetTile.getCords() + ( targetDirection * (targetTile.getCubeDistance(owner.getTile()) - 1) * 1.7f));
+        command.Setter(target.OnStartMovingTo);
         GameController.Instance.AddCommandWithSnapshot(command);
 
         base.RunExitCallback(sm);
@@ -78,9 +78,9 @@ public class HarpoonerSpecialAttackState : SpecialAttackState
             Tile targetTile = target.getTile();
 
             TilePropertyChangeCommand command = new TilePropertyChangeCommand();
-            command.unitOnTile = target.getTile();
-            command.newTile = GridManager.Instance.Grid.getTileAt(targetTile.getCords() + ( targetDirection * pushOffset ));
-            command.OnTileMoveStarted(target.OnStartMovingTo);
+            command.Previous = target.getTile();
+            command.Current = GridManager.Instance.Grid.getTileAt(targetTile.getCords() + ( targetDirection * pushOffset ));
+            command.Setter(target.OnStartMovingTo);
             GameController.Instance.AddCommandWithSnapshot(command);
         }
 

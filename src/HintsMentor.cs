@@ -18,14 +18,14 @@ public class HintsMentor : MonoBehaviour
 	/// </summary>
 	public void InitHint(GameData2.HintData hintData)
 	{
-		hint.text = Localization.Get(hintData.hintText);
+		hint.text = Localization.Localize(hintData.hintText);
 		if (!string.IsNullOrEmpty(hintData.hintTitle))
 		{
-			title.text = Localization.Get(hintData.hintTitle);
+			title.text = Localization.Localize(hintData.hintTitle);
 		}
 		else
 		{
-			title.text = Localization.Get("mentor");
+			title.text = Localization.Localize("mentor");
 		}
 		if (!string.IsNullOrEmpty(hintData.hintPicture))
 		{

@@ -4,7 +4,7 @@ public class LanguageCheckboxValue : MonoBehaviour {
 	public string language;
 
 	void OnEnable () {
-		UICheckbox checkbox = GetComponent<UICheckbox>();
+		UIToggle checkbox = GetComponent<UIToggle>();
 	}
 
 	void SM_OnActivate (bool value) {

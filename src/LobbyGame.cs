@@ -99,43 +99,43 @@ public class LobbyGame : MonoBehaviour
 
 	public void UpdateCreatedLabel()
 	{
-		this.labelCreateAt.text = string.Format(Localization.Get(lastOppMoveOwn), StringFormatter.SecondsToVagueTime(this.game.createdAt));
+		this.labelCreateAt.text = string.Format(Localization.Localize(lastOppMoveOwn), StringFormatter.SecondsToVagueTime(this.game.createdAt));
 	}
 
 	public void UpdateUpdatedLabel()
 	{
 		switch (this.game.state) {
 		case 5:
-			this.labelUpdateAt.text = string.Format (Localization.Get(lasOppMoveOpp), StringFormatter.SecondsToVagueTime(this.game.updatedAt));
+			this.labelUpdateAt.text = string.Format (Localization.Localize(lasOppMoveOpp), StringFormatter.SecondsToVagueTime(this.game.updatedAt));
 			break;
 		case 6:
-			this.labelUpdateAt.text = string.Format (Localization.Get(lastOppAccepted), StringFormatter.SecondsToVagueTime(this.game.updatedAt));
+			this.labelUpdateAt.text = string.Format (Localization.Localize(lastOppAccepted), StringFormatter.SecondsToVagueTime(this.game.updatedAt));
 			break;
 		case 1:
-			this.labelUpdateAt.text = Localization.Get("YOUR TURN");
+			this.labelUpdateAt.text = Localization.Localize("YOUR TURN");
 			break;
 		case 2:
-			this.labelUpdateAt.text = Localization.Get("Game cancelled");
+			this.labelUpdateAt.text = Localization.Localize("Game cancelled");
 			break;
 		case 0:
-			this.labelUpdateAt.text = Localization.Get("Game failed");
+			this.labelUpdateAt.text = Localization.Localize("Game failed");
 			break;
 		case 7:
 			if(this.game.winnerTeam == 1){
-				this.labelUpdateAt.text = string.Format(Localization.Get ("You won. Moved %@"), StringFormatter.SecondsToVagueTime(this.game.updatedAt));
+				this.labelUpdateAt.text = string.Format(Localization.Localize ("You won. Moved %@"), StringFormatter.SecondsToVagueTime(this.game.updatedAt));
 			} else {
-				this.labelUpdateAt.text = string.Format (Localization.Get ("You lost. %@ moved %@"), this.game.opponent.user.name, StringFormatter.SecondsToVagueTime(this.game.updatedAt));
+				this.labelUpdateAt.text = string.Format (Localization.Localize ("You lost. %@ moved %@"), this.game.opponent.user.name, StringFormatter.SecondsToVagueTime(this.game.updatedAt));
 			}
 			break;
 		case 8:
 			if(this.game.winnerTeam == 1){
-				this.labelUpdateAt.text = string.Format (Localization.Get ("You won. %@ moved %@"), this.game.opponent.user.name, StringFormatter.SecondsToVagueTime(this.game.updatedAt));
+				this.labelUpdateAt.text = string.Format (Localization.Localize ("You won. %@ moved %@"), this.game.opponent.user.name, StringFormatter.SecondsToVagueTime(this.game.updatedAt));
 			} else {
-				this.labelUpdateAt.text = string.Format (Localization.Get ("You lost. Moved %@"), StringFormatter.SecondsToVagueTime(this.game.updatedAt));
+				this.labelUpdateAt.text = string.Format (Localization.Localize ("You lost. Moved %@"), StringFormatter.SecondsToVagueTime(this.game.updatedAt));
 			}
 			break;
 		default:
-			this.labelUpdateAt.text = string.Format (Localization.Get("Resigned. Moved %@"), StringFormatter.SecondsToVagueTime(game.updatedAt));
+			this.labelUpdateAt.text = string.Format (Localization.Localize("Resigned. Moved %@"), StringFormatter.SecondsToVagueTime(game.updatedAt));
 			break;
 		}
 	}
@@ -146,7 +146,7 @@ public class LobbyGame : MonoBehaviour
 		// State 0 replaces the name, but the name is read first, so opponent.user must be set even
 		// for a new game.
 		if (this.game.state == 0) {
-			this.labelName.text = Localization.Get("A new game");
+			this.labelName.text = Localization.Localize("A new game");
 		}
 	}
 

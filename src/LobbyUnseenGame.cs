@@ -27,12 +27,12 @@ public class LobbyUnseenGame : MonoBehaviour
 		// Only states 5, 6, 7 and 8 write infoLabel; other states keep the label's previous text.
 		if(this.game.state == 6)
 		{
-			this.infoLabel.text = Localization.Get(this.lastOppMoveOwn);
+			this.infoLabel.text = Localization.Localize(this.lastOppMoveOwn);
 		}
 
 		if(this.game.state == 5 || this.game.state == 8 || this.game.state == 7)
 		{
-			this.infoLabel.text = Localization.Get(this.lastOppMoveOpp);
+			this.infoLabel.text = Localization.Localize(this.lastOppMoveOpp);
 		}
 
 		if (this.GetComponent<UIPanel>() != null) {
@@ -45,7 +45,7 @@ public class LobbyUnseenGame : MonoBehaviour
 	{
 		// Shows the size of the whole unseen list, not this row. With exactly one unseen game the
 		// badge is hidden, and nothing here shows it again.
-		this.indicator.LablelValue = NetworkController.Instance.unseenGames.Length;
+		this.indicator.LablelValue = NetworkController.Instance.unseenGames.size;
 
 		if(this.indicator.LablelValue == 1)
 			this.indicator.gameObject.SetActive(false);
@@ -55,7 +55,7 @@ public class LobbyUnseenGame : MonoBehaviour
 	{
 		this.labelName.text = game.opponent.user.name;
 		if (this.game.state == 0) {
-			this.labelName.text = Localization.Get("A new game");
+			this.labelName.text = Localization.Localize("A new game");
 		}
 	}
 
@@ -82,7 +82,7 @@ public class LobbyUnseenGame : MonoBehaviour
 		// the list from it.
 		NetworkController.Instance.ReadGame(game);
 		
-		NetworkController.Instance.unseenGames.RemoveGame(game);
+		NetworkController.Instance.unseenGames.Remove(game);
 
 		EventBus.Dispatch("onInitMessagesList");
 	}

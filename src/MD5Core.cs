@@ -381,4 +381,15 @@ public sealed class MD5Core
 	#endregion
 
 	#endregion
+
+	/// <summary>
+	/// The four 32-bit words of the MD5 state, carried from block to block.
+	/// </summary>
+	internal struct S
+	{
+		public uint State0;
+		public uint State1;
+		public uint State2;
+		public uint State3;
+	}
 }

@@ -36,7 +36,7 @@ public class MineSpecialAttack : SpecialAttackState
     {
         while (targetChar.animationController.PlayAnimation(AnimationType.ATTACK)) return StateResult.KeepCurrentStateResult;        
 
-        return new StateResult(StateResult.Code.RunNewState, StateTypes.DEATH);
+        return new StateResult(StateResult.Code.RunNewState, targetChar.stateDie);
     }
 
     public override void OnExitState(FiniteStateAutomaton fsm)

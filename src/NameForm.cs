@@ -177,7 +177,7 @@ public class NameForm : MonoBehaviour
 		}
 		if (!isOk)
 		{
-			PopupStack.Instance.InstatntiatePopupSimpleText(Localization.instance.Get("Text_NickNameisDigit"));
+			PopupStack.Instance.InstatntiatePopupSimpleText(Localization.Localize("Text_NickNameisDigit"));
 		}
 		return isOk;
 	}

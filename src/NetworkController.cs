@@ -811,7 +811,7 @@ public partial class NetworkController : MonoBehaviour
                     // because ConfirmTwoFactor resends them. Other results clear them below.
                     waitingForConfirmation = true;
 
-                    PopupStack.Instance.ShowYesNoPopup(null, string.Format(Localization.Get("User_Confirm_2FA"), m_Email), null, null, PopupStack.Instance.ClosePopup, ConfirmTwoFactor, false);
+                    PopupStack.Instance.ShowYesNoPopup(null, string.Format(Localization.Localize("User_Confirm_2FA"), m_Email), null, null, PopupStack.Instance.ClosePopup, ConfirmTwoFactor, false);
                 }
                 EventSystem.DispatchEvent("User_Facebook_Failed");
                 break;

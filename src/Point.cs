@@ -49,6 +49,22 @@ public class Point : JsonInterface
 	public int rf;
 	public int zf;
 	
+	/// <summary>
+	/// Half the row r rounded down (toward negative infinity), as the offset-row distance uses it.
+	/// </summary>
+	public int HalfRowFloor
+	{
+		get{return (int)Math.Floor(_r / 2.0);}
+	}
+	
+	/// <summary>
+	/// Half the row r rounded up (toward positive infinity).
+	/// </summary>
+	public int HalfRowCeil
+	{
+		get{return (int)Math.Ceiling(_r / 2.0);}
+	}
+	
 	#region
 	
 	public override string ToString ()

@@ -358,7 +358,7 @@ public class PopupStack : MonoBehaviour {
         string txt = request.blockerMessage;
         GameObject m = (GameObject)Instantiate(blocker);
         m.AddMissingComponent<RequestBlocker>().request = request;
-        m.GetComponentInChildren<UILabel>().text = Localization.GetText(txt);
+        m.GetComponentInChildren<UILabel>().text = Localization.Localize(txt);
         Instance.ShowPopup(m);
     }
     public void CancelBlocker(Request request) {
@@ -404,7 +404,7 @@ public class PopupStack : MonoBehaviour {
     public void ShowConnectionPopup(string txt)
     {
         GameObject m = (GameObject)Instantiate(blocker);
-        m.GetComponentInChildren<UILabel>().text = Localization.GetText(txt);
+        m.GetComponentInChildren<UILabel>().text = Localization.Localize(txt);
         Instance.ShowPopup(m);
     }
     public void RemovePopup(GameObject obj) {
@@ -432,7 +432,7 @@ public class PopupStack : MonoBehaviour {
 
     public void ShowMessage(string txt, int phase) {
         GameObject m = (GameObject)Instantiate(message);
-        m.GetComponentInChildren<UILabel>().text = Localization.GetText(txt);
+        m.GetComponentInChildren<UILabel>().text = Localization.Localize(txt);
         if(phase != 0) {
             Transform phaseLabel = m.transform.Find("txtPhase");
             if(phaseLabel != null) {
@@ -444,7 +444,7 @@ public class PopupStack : MonoBehaviour {
 
     public void ShowMessage(string txt, Callback onCancel) {
         GameObject m = (GameObject)Instantiate(message);
-        m.GetComponentInChildren<UILabel>().text = Localization.GetText(txt);
+        m.GetComponentInChildren<UILabel>().text = Localization.Localize(txt);
         m.GetComponent<Popup>().onCancel = onCancel;
         Instance.AddPopUp(m);
     }

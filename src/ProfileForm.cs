@@ -217,7 +217,7 @@ public partial class ProfileForm : MonoBehaviour
 		gamesWon.text = PlayerPrefsExt.GetInt (Consts.UserData.win).ToString ();
 		gamesLost.text = PlayerPrefsExt.GetInt (Consts.UserData.losses).ToString ();
 		skillRatingLabel.text = PlayerPrefsExt.GetInt (Consts.UserData.skillRating).ToString ();
-		skillRatingNameLabel.text = Localization.Get("Skills_Level_" + PlayerPrefsExt.GetInt (Consts.UserData.skillRatingLevel).ToString ());
+		skillRatingNameLabel.text = Localization.Localize("Skills_Level_" + PlayerPrefsExt.GetInt (Consts.UserData.skillRatingLevel).ToString ());
 		rankPicture.mainTexture = ResourcesHelper.Load ("Textures/Profile/Leaderboard/ratingIcon" + PlayerPrefsExt.GetInt (Consts.UserData.skillRatingLevel).ToString ()) as Texture2D;
 		// A material is made only once, from the widget's shader, so later calls just swap
 		// mainTexture on the widget.
@@ -340,7 +340,7 @@ public partial class ProfileForm : MonoBehaviour
 	private void OnUserScoreLoaded()
 	{
 		skillRatingLabel.text = PlayerPrefsExt.GetInt (Consts.UserData.skillRating).ToString ();
-		skillRatingNameLabel.text = Localization.Get("Skills_Level_" + PlayerPrefsExt.GetInt (Consts.UserData.skillRatingLevel).ToString ());
+		skillRatingNameLabel.text = Localization.Localize("Skills_Level_" + PlayerPrefsExt.GetInt (Consts.UserData.skillRatingLevel).ToString ());
 		rankPicture.mainTexture = ResourcesHelper.Load ("Textures/Profile/Leaderboard/ratingIcon" + PlayerPrefsExt.GetInt (Consts.UserData.skillRatingLevel).ToString ()) as Texture2D;
 		if (rankPicture.material == null) {
 			Material mat = new Material(rankPicture.shader);

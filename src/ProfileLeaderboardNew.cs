@@ -23,7 +23,7 @@ public class ProfileLeaderboardNew : MonoBehaviour {
 		level.text = _userScoreboard.Level.ToString ();
 		// The rank widgets are optional per prefab; each is filled only when assigned.
 		if (rankName != null) {
-			rankName.text =  Localization.Get("Skills_Level_" + _userScoreboard.RatingLevel.ToString ());
+			rankName.text =  Localization.Localize("Skills_Level_" + _userScoreboard.RatingLevel.ToString ());
 		}
 
 		if (rankBigSprite != null) {
@@ -52,7 +52,7 @@ public class ProfileLeaderboardNew : MonoBehaviour {
         elo.text = PlayerPrefsExt.GetInt(Consts.UserData.skillRating).ToString();
         level.text = PlayerPrefsExt.GetInt(Consts.UserData.level).ToString();
         if (rankName != null) {
-            rankName.text =  Localization.Get("Skills_Level_" + PlayerPrefsExt.GetInt (Consts.UserData.skillRatingLevel).ToString ());
+            rankName.text =  Localization.Localize("Skills_Level_" + PlayerPrefsExt.GetInt (Consts.UserData.skillRatingLevel).ToString ());
         }
         
         if (rankBigSprite != null) {

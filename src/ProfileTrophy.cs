@@ -36,11 +36,11 @@ public class ProfileTrophy : MonoBehaviour {
         // Secret trophies hide their real title.
         if (details.IsSecret == 2)
         {
-            titleLabel.text = Localization.Get(secretTitle);
+            titleLabel.text = Localization.Localize(secretTitle);
         }
         else
         {
-            titleLabel.text = Localization.Get(details.TrophyIDString);
+            titleLabel.text = Localization.Localize(details.TrophyIDString);
         }
     }
 

@@ -148,7 +148,7 @@ public class ProfileTrophyInfo : Popup {
                     {
                         text = " x " + reward.count.ToString();
                     }
-                    go.GetComponentInChildren<UILabel>().text = Localization.Get(card.productName) + text;
+                    go.GetComponentInChildren<UILabel>().text = Localization.Localize(card.productName) + text;
                     go.transform.parent = grid.transform;
                     go.transform.localPosition = Vector3.zero;
                     go.name = "reward" + i.ToString();
@@ -163,7 +163,7 @@ public class ProfileTrophyInfo : Popup {
                         {
                             text = " x " + reward.count.ToString();
                         }
-                        go.GetComponentInChildren<UILabel>().text = Localization.Get(avatar.productName) + text;
+                        go.GetComponentInChildren<UILabel>().text = Localization.Localize(avatar.productName) + text;
                         go.transform.parent = grid.transform;
                         go.transform.localPosition = Vector3.zero;
                         go.name = "reward" + i.ToString();
@@ -178,11 +178,11 @@ public class ProfileTrophyInfo : Popup {
     {
         if (details.IsSecret == 2)
         {
-            title.text = Localization.Get(secretTitle);
-            description.text = Localization.Get(secretDescription);
+            title.text = Localization.Localize(secretTitle);
+            description.text = Localization.Localize(secretDescription);
         } else {
-            title.text = Localization.Get(details.TrophyIDString);
-            description.text = Localization.Get(details.DiscriptionNameID);
+            title.text = Localization.Localize(details.TrophyIDString);
+            description.text = Localization.Localize(details.DiscriptionNameID);
         }
     }
 }

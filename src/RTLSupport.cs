@@ -248,7 +248,7 @@ public class RTLSupport : MonoBehaviour
             text = " ";
 
         NGUIText.Prepare(text);
-        text = L.Localize(text); // add for Localization
+        text = Localization.Localize(text); // add for Localization
 
         var current = new StringBuilder();
         var finalText = new StringBuilder(); //store the final wrapped text
@@ -277,7 +277,7 @@ public class RTLSupport : MonoBehaviour
                 start = offset + 1;
                 previousChar = 0;
                 //append line and empty builder
-                finalText.Append(L.Localize(current.ToString()));
+                finalText.Append(Localization.Localize(current.ToString()));
                 current.Length = 0;
                 // Capacity is cleared along with Length, freeing the buffer between lines instead
                 // of reusing it.
@@ -385,7 +385,7 @@ public class RTLSupport : MonoBehaviour
         //append line and empty builder
         if (current.Length > 0)
         {
-            finalText.Append(L.Localize(current.ToString()));
+            finalText.Append(Localization.Localize(current.ToString()));
             current.Length = 0;
             current.Capacity = 0;
         }

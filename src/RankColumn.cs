@@ -36,7 +36,7 @@ public class RankColumn : MonoBehaviour {
             effect.SetActive(false);
         }
 
-        labelName.GetComponent<UILabel>().text = Localization.Get("Rank_" + rankID.ToString());
+        labelName.GetComponent<UILabel>().text = Localization.Localize("Rank_" + rankID.ToString());
         labelName.GetComponent<UILabel>().alpha = 0;
         labelAmount.GetComponent<UILabel>().alpha = 0;
         UpdateAvatar();
@@ -63,7 +63,7 @@ public class RankColumn : MonoBehaviour {
         if (this.gameObject.GetComponentInChildren<UIProgressBar>() != null) {
             // Columns with a bar fill it over 0.1 s and show the icon when it finishes, once only;
             // columns without one show the icon at once.
-            TweenFloat t = TweenFloat.Create(this.gameObject, 0.1f, 0, 1, FillValue);
+            TweenFloat t = TweenFloat.Begin(this.gameObject, 0.1f, 0, 1, FillValue);
             EventDelegate.Add(t.onFinished, FillValue, true);
             return;
         }

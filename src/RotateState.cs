@@ -77,10 +77,10 @@ public class RotateState : ApplicableState
             // command and not by the summed steps.
             FloatPropertyChangeCommand changeCommand = new FloatPropertyChangeCommand();
 
-            changeCommand.oldData = this.srcRot;
-            changeCommand.newData = this.srcRot + this.rotation;
+            changeCommand.Previous = this.srcRot;
+            changeCommand.Current = this.srcRot + this.rotation;
 
-            changeCommand.OnFinishedEvent(new Callback<float>(owner.OnRotationChanged));
+            changeCommand.Setter(new Callback<float>(owner.OnRotationChanged));
             GameController.Instance.AddCommand(changeCommand);
         }
 
@@ -103,10 +103,10 @@ public class RotateState : ApplicableState
 
         FloatPropertyChangeCommand changeCommand = new FloatPropertyChangeCommand();
 
-        changeCommand.oldData = this.srcRot;
-        changeCommand.newData = this.srcRot + this.rotation;
+        changeCommand.Previous = this.srcRot;
+        changeCommand.Current = this.srcRot + this.rotation;
 
-        changeCommand.OnFinishedEvent(new Callback<float>(owner.OnRotationChanged));
+        changeCommand.Setter(new Callback<float>(owner.OnRotationChanged));
         GameController.Instance.AddCommand(changeCommand);
 
         base.Complete(fsm);

@@ -748,7 +748,7 @@ public class SceneLoader : MonoBehaviour
         }
 
         // The current online game is dropped so the menu does not resume it.
-        sceneToLoad = Constants.MAIN_SCENE;
+        sceneToLoad = SCENE_MAIN;
 
         if (NetworkController.Instance != null)
         {
@@ -773,7 +773,7 @@ public class SceneLoader : MonoBehaviour
             Instance.loadingScreen.ShowButtonQuit(false);
         }
 
-        sceneToLoad = Constants.WHEEL_FORTUNE_SCENE;
+        sceneToLoad = SCENE_WHEEL;
         Instance.StartCoroutine(Instance.ShowingGameCoroutine());
     }
 
@@ -784,7 +784,7 @@ public class SceneLoader : MonoBehaviour
 
     public static bool IsMainMenuLoaded()
     {
-        return (Application.loadedLevelName == Constants.MAIN_SCENE);
+        return (Application.loadedLevelName == SCENE_MAIN);
     }
 
     private void InitCWF(ChallengePack config)

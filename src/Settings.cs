@@ -28,13 +28,13 @@ public class Settings : MonoBehaviour
 
         // The replay button resets to its default look on every enable, then Challenge and
         // Tutorial relabel it and hide Resign.
-        buttonReplay.GetComponentInChildren<UILabel>().text = Localization.Get("Button_Replay");
+        buttonReplay.GetComponentInChildren<UILabel>().text = Localization.Localize("Button_Replay");
     	buttonReplaySprite.spriteName = "print";
         buttonReplaySprite.MakePixelPerfect();
 
         if (GameController.gameMode == GameMode.Challenge || GameController.gameMode == GameMode.Tutorial)
         {
-            buttonReplay.GetComponentInChildren<UILabel>().text = Localization.Get("Button_Challenge");
+            buttonReplay.GetComponentInChildren<UILabel>().text = Localization.Localize("Button_Challenge");
             buttonReplaySprite.spriteName = "challenge_icon";
             buttonReplaySprite.MakePixelPerfect();
             buttonResign.SetActive(false);

@@ -62,13 +62,13 @@ public class SettingsForm : MonoBehaviour
             var languageName = language.Value;
             var label = go.GetComponentInChildren<UILabel>();
             // because the language labels are loaded before the localisation file the language name needs to be added manually after loading the language dictionaries
-            label.rtlMode = RTLSupport.IsRTLLanguage(language.Key) ? NGUIText.RTLMode.ArabicAlways : NGUIText.RTLMode.Always;
+            label.rtlMode = RTLSupport.IsRTLLanguage(language.Key) ? NGUIText.RTLMode.ON : NGUIText.RTLMode.OFF;
             label.text = languageName;
-            go.GetComponent<UICheckbox>().radioButtonRoot = languageSelector.transform;
+            go.GetComponent<UIToggle>().group = languageSelector.transform.GetInstanceID();
             go.GetComponent<LanguageCheckboxValue>().language = language.Key;
             // Radio buttons share languageSelector as their root, so checking one language
             // unchecks the others.
-            go.GetComponent<UICheckbox>().startsChecked = language.Key == Localization.instance.currentLanguage;
+            go.GetComponent<UIToggle>().startsActive = language.Key == Localization.instance.currentLanguage;
             go.GetComponent<UIDragScrollView>().scrollView =
                 languageGrid.transform.parent.GetComponent<UIScrollView>();
         }
@@ -88,7 +88,7 @@ public class SettingsForm : MonoBehaviour
         string languageName = GameSettings.Instance.Languages[Localization.instance.currentLanguage];
 		UILabel label = buttonLanguage.GetComponentInChildren<UILabel>();
 
-        label.rtlMode = NGUIText.RTLMode.AUTO;
+        label.rtlMode = NGUIText.RTLMode.Auto;
         label.text = languageName;
     }
 

@@ -269,7 +269,7 @@ public class SetupForm : MonoBehaviour
             // GetTeams when the prefabs were built.
             if(ShopController.Instance.IsTeamUnlocked(TeamsConfig.Instance.Teams[index].uniqueName))
             {
-                currentTeamNameLabel.text = Localization.GetValue(TeamsConfig.Instance.Teams[index].nameKey);
+                currentTeamNameLabel.text = Localization.Localize(TeamsConfig.Instance.Teams[index].nameKey);
                 current = displayedPrefabs[index].GetComponent<UIToggle>();
                 selectedConfig = TeamsConfig.Instance.Teams[index];
             }
@@ -491,7 +491,7 @@ public class SetupForm : MonoBehaviour
             {
                 avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(-1).Avatar;
             }
-            nicknameOpponent.text = Localization.GetValue(AppConst.s34e5f0ae0e39c4234fccefaa72db426c);
+            nicknameOpponent.text = Localization.Localize(AppConst.s34e5f0ae0e39c4234fccefaa72db426c);
             winsOpponent.text = AppConst.scad66f2ee3a18169f4c11809d63c2b6d;
             losesOpponent.text = AppConst.scad66f2ee3a18169f4c11809d63c2b6d;
             rankOpponent.spriteName = AppConst.sc20dd23aed45f3d734e9f6cfac7e3ff6;

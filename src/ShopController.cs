@@ -251,7 +251,7 @@ public class ShopController : MonoBehaviour {
                 Platform.GetOperativeSystem(), p.productId);
 
 			Request request = NetworkController.Instance.Request();
-			request.blockerMessage = Localization.Get("blocker_waiting_for_crystals");
+			request.blockerMessage = Localization.Localize("blocker_waiting_for_crystals");
 
 			request.AddLoad();
 			request.AddData("verifydata", p.originalJson);
@@ -837,7 +837,7 @@ public class ShopController : MonoBehaviour {
         PopupStack.Instance.HidePopup(PopupIdentifier.PopupType.Purchase);
         if (_currentGift != null && !string.IsNullOrEmpty(_currentGift.name))
         {
-            string message = string.Format(Localization.Get("purchase_successful_text"), Localization.Get(_currentGift.name));
+            string message = string.Format(Localization.Localize("purchase_successful_text"), Localization.Localize(_currentGift.name));
             if (!string.IsNullOrEmpty(message))
             {
                 Messenger.Broadcast<string, int>(EventId.ShopMessage, message, 0);
@@ -862,7 +862,7 @@ public class ShopController : MonoBehaviour {
                 string config = BaseProductConfig.GetConfigByName(result.shopPrdName);
                 if (!string.IsNullOrEmpty(config) && result.productsForActivation == null)
                 {
-                    string message = string.Format(Localization.Get("purchase_successful_text"), Localization.Get(config));
+                    string message = string.Format(Localization.Localize("purchase_successful_text"), Localization.Localize(config));
                     if (!string.IsNullOrEmpty(message))
                     {
                         Messenger.Broadcast<string, int>(EventId.ShopMessage, message, result.code);
@@ -913,7 +913,7 @@ public class ShopController : MonoBehaviour {
 			string config = BaseProductConfig.GetConfigByName(result.shopPrdName);
 			if (!string.IsNullOrEmpty(config) && result.productsForActivation == null)
 			{
-				errorMessage = string.Format(Localization.Get("purchase_successful_text"), Localization.Get(config));
+				errorMessage = string.Format(Localization.Localize("purchase_successful_text"), Localization.Localize(config));
 			}
 			else if (result.productsForActivation != null && result.productsForActivation.Length > 0)
 			{
@@ -1032,7 +1032,7 @@ public class ShopController : MonoBehaviour {
         }
         else
         {
-            PopupStack.Instance.ShowInfoPopup(Localization.Get("Error_mobile_store_unavailable"));
+            PopupStack.Instance.ShowInfoPopup(Localization.Localize("Error_mobile_store_unavailable"));
         }
     }
 
@@ -1044,7 +1044,7 @@ public class ShopController : MonoBehaviour {
     {
         if(Application.internetReachability == NetworkReachability.NotReachable)
         {
-            PopupStack.Instance.ShowInfoPopup(Localization.Get("Error_internet_connection_is_unreachabled"));
+            PopupStack.Instance.ShowInfoPopup(Localization.Localize("Error_internet_connection_is_unreachabled"));
             return;
         }
         Messenger.Broadcast(EventId.InventoryRefreshStarted);

@@ -31,12 +31,12 @@ public class ShowChat : MonoBehaviour
     /// </summary>
     void OnEnable()
     {
-        Res.Add("Chat.Received", OnChatReceived);
+        Res.Add<int>("Chat.Received", OnChatReceived);
     }
     
     void OnDisable()
     {
-        Res.Remove("Chat.Received", OnChatReceived);
+        Res.Remove<int>("Chat.Received", OnChatReceived);
     }
     
     //Chat OnClick

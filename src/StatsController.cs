@@ -78,9 +78,9 @@ public class StatsController : MonoBehaviour
 		{
 			IntPropertyChangeCommand intPropertyChangeCommand = new IntPropertyChangeCommand();
 			// The old and new values are read when the command is built, not when it is applied.
-			intPropertyChangeCommand.oldValue = GetTurnsCount();
-			intPropertyChangeCommand.newValue = GetTurnsCount() + 1;
-			intPropertyChangeCommand.AddOnValueChangedUserCallback(SetTurnsCount);
+			intPropertyChangeCommand.Previous = GetTurnsCount();
+			intPropertyChangeCommand.Current = GetTurnsCount() + 1;
+			intPropertyChangeCommand.Setter(SetTurnsCount);
 			GameController.Instance.AddIntPropertyChangeCommand(intPropertyChangeCommand);
 		}
 	}
@@ -126,26 +126,26 @@ public class StatsController : MonoBehaviour
 		if (defender is Character && defender.IsDead)
 		{
 			intPropertyChangeCommand = new IntPropertyChangeCommand();
-			intPropertyChangeCommand.oldValue = GetEnemiesKilled();
-			intPropertyChangeCommand.newValue = GetEnemiesKilled() + 1;
-			intPropertyChangeCommand.AddOnValueChangedUserCallback(SetEnemiesKilled);
+			intPropertyChangeCommand.Previous = GetEnemiesKilled();
+			intPropertyChangeCommand.Current = GetEnemiesKilled() + 1;
+			intPropertyChangeCommand.Setter(SetEnemiesKilled);
 			GameController.Instance.AddIntPropertyChangeCommand(intPropertyChangeCommand);
 		}
 		else if (defender is VictoryUnit && defender.IsDead)
 		{
 			intPropertyChangeCommand = new IntPropertyChangeCommand();
-			intPropertyChangeCommand.oldValue = GetBossesKilled();
-			intPropertyChangeCommand.newValue = GetBossesKilled() + 1;
-			intPropertyChangeCommand.AddOnValueChangedUserCallback(SetBossesKilled);
+			intPropertyChangeCommand.Previous = GetBossesKilled();
+			intPropertyChangeCommand.Current = GetBossesKilled() + 1;
+			intPropertyChangeCommand.Setter(SetBossesKilled);
 			GameController.Instance.AddIntPropertyChangeCommand(intPropertyChangeCommand);
 		}
 		// Adds one per damaging hit, whatever the size of damageDone.
 		if (defender is BaseCharacter && damageDone > 0)
 		{
 			intPropertyChangeCommand = new IntPropertyChangeCommand();
-			intPropertyChangeCommand.oldValue = GetDamageDone();
-			intPropertyChangeCommand.newValue = GetDamageDone() + 1;
-			intPropertyChangeCommand.AddOnValueChangedUserCallback(SetDamageDone);
+			intPropertyChangeCommand.Previous = GetDamageDone();
+			intPropertyChangeCommand.Current = GetDamageDone() + 1;
+			intPropertyChangeCommand.Setter(SetDamageDone);
 			GameController.Instance.AddIntPropertyChangeCommand(intPropertyChangeCommand);
 		}
 	}
@@ -179,17 +179,17 @@ public class StatsController : MonoBehaviour
 		if (abilityUsed.appliableEffectClassName && abilityUsed.Target.CanTakeDamage(null))
 		{
 			IntPropertyChangeCommand intPropertyChangeCommand = new IntPropertyChangeCommand();
-			intPropertyChangeCommand.oldValue = GetAbilityCastCount();
-			intPropertyChangeCommand.newValue = GetAbilityCastCount() + 1;
-			intPropertyChangeCommand.AddOnValueChangedUserCallback(SetAbilityCastCount);
+			intPropertyChangeCommand.Previous = GetAbilityCastCount();
+			intPropertyChangeCommand.Current = GetAbilityCastCount() + 1;
+			intPropertyChangeCommand.Setter(SetAbilityCastCount);
 			GameController.Instance.AddIntPropertyChangeCommand(intPropertyChangeCommand);
 		}
 		else if (abilityUsed.abilityId == "RemoveAllWithTrapCorruption")
 		{
 			IntPropertyChangeCommand intPropertyChangeCommand2 = new IntPropertyChangeCommand();
-			intPropertyChangeCommand2.oldValue = GetAbilityOrDisarmCastCount();
-			intPropertyChangeCommand2.newValue = GetAbilityOrDisarmCastCount() + 1;
-			intPropertyChangeCommand2.AddOnValueChangedUserCallback(SetAbilityOrDisarmCastCount);
+			intPropertyChangeCommand2.Previous = GetAbilityOrDisarmCastCount();
+			intPropertyChangeCommand2.Current = GetAbilityOrDisarmCastCount() + 1;
+			intPropertyChangeCommand2.Setter(SetAbilityOrDisarmCastCount);
 			GameController.Instance.AddIntPropertyChangeCommand(intPropertyChangeCommand2);
 		}
 	}
@@ -225,15 +225,15 @@ public class StatsController : MonoBehaviour
 		// the defender survives with health above coinsAmount.
 		if (coinsAmount == 0)
 		{
-			intPropertyChangeCommand.oldValue = GetGoldPickupCount();
-			intPropertyChangeCommand.newValue = GetGoldPickupCount() + 1;
-			intPropertyChangeCommand.AddOnValueChangedUserCallback(SetGoldPickupCount);
+			intPropertyChangeCommand.Previous = GetGoldPickupCount();
+			intPropertyChangeCommand.Current = GetGoldPickupCount() + 1;
+			intPropertyChangeCommand.Setter(SetGoldPickupCount);
 		}
 		else if (defender.IsAlive && health > coinsAmount)
 		{
-			intPropertyChangeCommand.oldValue = GetGoldCount();
-			intPropertyChangeCommand.newValue = GetGoldCount() + 1;
-			intPropertyChangeCommand.AddOnValueChangedUserCallback(SetGoldCount);
+			intPropertyChangeCommand.Previous = GetGoldCount();
+			intPropertyChangeCommand.Current = GetGoldCount() + 1;
+			intPropertyChangeCommand.Setter(SetGoldCount);
 		}
 		GameController.Instance.AddIntPropertyChangeCommand(intPropertyChangeCommand);
 	}
@@ -256,9 +256,9 @@ public class StatsController : MonoBehaviour
 		if (!ShouldIgnoreEvent() && card.IsExtra)
 		{
 			IntPropertyChangeCommand intPropertyChangeCommand = new IntPropertyChangeCommand();
-			intPropertyChangeCommand.oldValue = GetReviveCount();
-			intPropertyChangeCommand.newValue = GetReviveCount() + 1;
-			intPropertyChangeCommand.AddOnValueChangedUserCallback(SetReviveCount);
+			intPropertyChangeCommand.Previous = GetReviveCount();
+			intPropertyChangeCommand.Current = GetReviveCount() + 1;
+			intPropertyChangeCommand.Setter(SetReviveCount);
 			GameController.Instance.AddIntPropertyChangeCommand(intPropertyChangeCommand);
 		}
 	}
@@ -328,15 +328,15 @@ public class StatsController : MonoBehaviour
 				// A null source counts as full healing, and any other source as a healing pack.
 				if (source == null)
 				{
-					intPropertyChangeCommand.oldValue = GetFullHealingUsed();
-					intPropertyChangeCommand.newValue = GetFullHealingUsed() + 1;
-					intPropertyChangeCommand.AddOnValueChangedUserCallback(SetFullHealingUsed);
+					intPropertyChangeCommand.Previous = GetFullHealingUsed();
+					intPropertyChangeCommand.Current = GetFullHealingUsed() + 1;
+					intPropertyChangeCommand.Setter(SetFullHealingUsed);
 				}
 				else
 				{
-					intPropertyChangeCommand.oldValue = GetHealingPackUsed();
-					intPropertyChangeCommand.newValue = GetHealingPackUsed() + 1;
-					intPropertyChangeCommand.AddOnValueChangedUserCallback(SetHealingPackUsed);
+					intPropertyChangeCommand.Previous = GetHealingPackUsed();
+					intPropertyChangeCommand.Current = GetHealingPackUsed() + 1;
+					intPropertyChangeCommand.Setter(SetHealingPackUsed);
 				}
 				GameController.Instance.AddIntPropertyChangeCommand(intPropertyChangeCommand);
 			}
@@ -344,9 +344,9 @@ public class StatsController : MonoBehaviour
 		else
 		{
 			intPropertyChangeCommand = new IntPropertyChangeCommand();
-			intPropertyChangeCommand.oldValue = GetHpPacksUsed();
-			intPropertyChangeCommand.newValue = GetHpPacksUsed() + 1;
-			intPropertyChangeCommand.AddOnValueChangedUserCallback(SetHpPacksUsed);
+			intPropertyChangeCommand.Previous = GetHpPacksUsed();
+			intPropertyChangeCommand.Current = GetHpPacksUsed() + 1;
+			intPropertyChangeCommand.Setter(SetHpPacksUsed);
 			GameController.Instance.AddIntPropertyChangeCommand(intPropertyChangeCommand);
 		}
 	}
@@ -366,9 +366,9 @@ public class StatsController : MonoBehaviour
 		if (!ShouldIgnoreEvent())
 		{
 			IntPropertyChangeCommand intPropertyChangeCommand = new IntPropertyChangeCommand();
-			intPropertyChangeCommand.oldValue = GetCollectedBoostsCount();
-			intPropertyChangeCommand.newValue = GetCollectedBoostsCount() + 1;
-			intPropertyChangeCommand.AddOnValueChangedUserCallback(SetCollectedBoostsCount);
+			intPropertyChangeCommand.Previous = GetCollectedBoostsCount();
+			intPropertyChangeCommand.Current = GetCollectedBoostsCount() + 1;
+			intPropertyChangeCommand.Setter(SetCollectedBoostsCount);
 			GameController.Instance.AddIntPropertyChangeCommand(intPropertyChangeCommand);
 		}
 	}

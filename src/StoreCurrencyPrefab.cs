@@ -70,11 +70,11 @@ public class StoreCurrencyPrefab : MonoBehaviour
         {
             // Pack names show the absolute value of the cost, so a negative cost still reads as a
             // positive amount.
-            config.name = string.Format(Localization.Get("store.currency.cash.bonus"), Math.Abs(product.crystalCost));
+            config.name = string.Format(Localization.Localize("store.currency.cash.bonus"), Math.Abs(product.crystalCost));
         }
         else
         {
-            config.name = string.Format(Localization.Get("store.currency.name"), Math.Abs(product.coinCost));
+            config.name = string.Format(Localization.Localize("store.currency.name"), Math.Abs(product.coinCost));
         }
         // Packs that grant units are free offers: the price hides, and for non-bonus packs the buy
         // component is removed and a FreeCoinsController added once.
@@ -82,7 +82,7 @@ public class StoreCurrencyPrefab : MonoBehaviour
         {
             freeLabel.gameObject.SetActive(true);
             labelPrice.gameObject.SetActive(false);
-            config.name = Localization.Get(config.isBonus ? "store.currency.cash.bonus.0" : config.freeName);
+            config.name = Localization.Localize(config.isBonus ? "store.currency.cash.bonus.0" : config.freeName);
             if (!config.isBonus)
             {
                 if (this.GetComponent<BuyButton>() != null)
@@ -90,7 +90,7 @@ public class StoreCurrencyPrefab : MonoBehaviour
                     Destroy(this.GetComponent<BuyButton>());
                 }
                 buttonBuyObj.SetActive(false);
-                freeLabel.text = Localization.Get(config.freeLabel);
+                freeLabel.text = Localization.Localize(config.freeLabel);
                 if (this.GetComponent<FreeCoinsController>() == null)
                 {
                     FreeCoinsController lFreeCoinsController = this.gameObject.AddComponent<FreeCoinsController>();

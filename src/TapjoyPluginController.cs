@@ -110,7 +110,7 @@ public class TapjoyPluginController : MonoBehaviour
 	private void requestFullScreenAdFailed()
 	{
 		PopupStack instance = PopupStack.Instance;
-		string text = Localization.Get("DESC_TAPJOY_REQUEST_FAILED");
+		string text = Localization.Localize("DESC_TAPJOY_REQUEST_FAILED");
 		// The close callback is cached in a static field, so one delegate instance is shared by
 		// every failure popup.
 		if (TapjoyPluginController._mmAccountCancel == null)

@@ -19,8 +19,8 @@ public class TeacherChallenges : MonoBehaviour
 	public void UpdateView(Challenge challenge)
 	{
 		this.challenge = challenge;
-		this.title.text = Localization.Get(challenge.name);
-		this.description.text = Localization.Get(challenge.extraRequirement.description);
+		this.title.text = Localization.Localize(challenge.name);
+		this.description.text = Localization.Localize(challenge.extraRequirement.description);
 		string path = challenge.teacherDeckroomPicture;
 		this.teacher.mainTexture = (ResourcesHelper.Load(path, typeof(Texture)) as Texture);
 		this.icon.mainTexture = (ResourcesHelper.Load(challenge.extraRequirement.gfx, typeof(Texture)) as Texture);

@@ -21,7 +21,7 @@ public class TeamColorButton : MonoBehaviour
 			this.teamColor = value;
 			this.colorSprite.color = this.teamColor.color;
 			// The checkbox is ticked when this colour is the saved clothe of either team.
-			base.gameObject.GetComponent<UICheckbox>().isChecked = (this.teamColor.uid == PlayerPrefsExt.GetInt("PlayerTeam1AvatarClothe") || this.teamColor.uid == PlayerPrefsExt.GetInt("PlayerTeam2AvatarClothe"));
+			base.gameObject.GetComponent<UIToggle>().value = (this.teamColor.uid == PlayerPrefsExt.GetInt("PlayerTeam1AvatarClothe") || this.teamColor.uid == PlayerPrefsExt.GetInt("PlayerTeam2AvatarClothe"));
 		}
 	}
 

@@ -20,7 +20,7 @@ public class TeamColorProfileButton : MonoBehaviour
 		{
 			this.teamColor = value;
 			this.colorSprite.color = this.teamColor.color;
-			base.gameObject.GetComponent<UICheckbox>().isChecked = (this.teamColor.uid == PlayerPrefsExt.GetInt("PlayerTeam1AvatarClothe") || this.teamColor.uid == PlayerPrefsExt.GetInt("PlayerTeam2AvatarClothe"));
+			base.gameObject.GetComponent<UIToggle>().value = (this.teamColor.uid == PlayerPrefsExt.GetInt("PlayerTeam1AvatarClothe") || this.teamColor.uid == PlayerPrefsExt.GetInt("PlayerTeam2AvatarClothe"));
 		}
 	}
 

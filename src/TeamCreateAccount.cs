@@ -42,7 +42,7 @@ public class TeamCreateAccount : MonoBehaviour
 		// sends "SelectedTeam".
 		if (this.centerOnChildScript != null && base.gameObject == this.centerOnChildScript.centeredObject)
 		{
-			base.gameObject.GetComponent<UICheckbox>().isChecked = true;
+			base.gameObject.GetComponent<UIToggle>().value = true;
 			MessageController.SendMessage("SelectedTeam", this.team);
 		}
 	}

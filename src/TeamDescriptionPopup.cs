@@ -99,16 +99,16 @@ public class TeamDescriptionPopup : MonoBehaviour
     {
         this.teamconfig = teamconfig;
 
-        this.labelName.text = Localization.LocalizeFromConfig(teamconfig.label);
+        this.labelName.text = Localization.Localize(teamconfig.label);
         this.icon.mainTexture = ResourcesHelper.Load(teamconfig.icon_path, typeof(Texture2D)) as Texture2D;
-        this.labelDescription.text = Localization.LocalizeFromConfig(teamconfig.description);
+        this.labelDescription.text = Localization.Localize(teamconfig.description);
         
         // Blocks are laid out top-down: each one starts below the previous block's measured height
         // plus offset, so the labels must hold their final text before they are measured.
         float nextposy = this.labelDescription.transform.localPosition.y;
         nextposy -= NGUIMath.CalculateAbsoluteWidgetBounds(labelDescription.transform).size.y + offset;
         
-        this.labelTeamBonus.text = Localization.LocalizeFromConfig(teamconfig.team_bonus);
+        this.labelTeamBonus.text = Localization.Localize(teamconfig.team_bonus);
         // The bonus label is placed through its parent, so the parent's bounds are what get
         // measured next.
         this.labelTeamBonus.transform.parent.transform.localPosition = new Vector3(-315f, nextposy, 0);
@@ -121,9 +121,9 @@ public class TeamDescriptionPopup : MonoBehaviour
             obj.transform.localPosition = new Vector3(-260, nextposy, 0);
 
             UnitStoreDescription unitInfoLabels = obj.GetComponent<UnitStoreDescription>();
-            unitInfoLabels.labelName.text = Localization.LocalizeFromConfig(unitInfo.name);
-            unitInfoLabels.labelType.text = Localization.LocalizeFromConfig(unitInfo.type);
-            unitInfoLabels.labelDescription.text = Localization.LocalizeFromConfig(unitInfo.description);
+            unitInfoLabels.labelName.text = Localization.Localize(unitInfo.name);
+            unitInfoLabels.labelType.text = Localization.Localize(unitInfo.type);
+            unitInfoLabels.labelDescription.text = Localization.Localize(unitInfo.description);
 
             // icon_path must hold an atlas name and a sprite name split by a colon; without the
             // colon, index 1 throws.

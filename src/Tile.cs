@@ -89,20 +89,20 @@ public class Tile : GridObject, IHasNeighbours<Tile>
 
     public Tile GetNeighbour(Point p)
     {
-        int col = p.X;
-        int row = p.Y;
+        int col = p.q;
+        int row = p.r;
         if (col == 0)
         {
-            col = p.Y;
-            row = p.X;
+            col = p.r;
+            row = p.q;
         }
         else if (col < 0)
         {
-            col = (this.GetGrid().IsShiftedRow(Location.Y) ? -1 : 0);
+            col = (this.GetGrid().IsShiftedRow(Location.r) ? -1 : 0);
         }
         else if (col > 0)
         {
-            col = (this.GetGrid().IsShiftedRow(Location.Y) ? 0 : 1);
+            col = (this.GetGrid().IsShiftedRow(Location.r) ? 0 : 1);
         }
 
         var res = this.GetGrid().GetTile(Point.Add(Location, new Point(col, row)));
@@ -297,25 +297,25 @@ public class Tile : GridObject, IHasNeighbours<Tile>
         }
 
         int x, y;
-        var initCol = end.Location.X -
-                      Location.X;
+        var initCol = end.Location.q -
+                      Location.q;
         if (GetGrid().ShiftFirstRow)
         {
             initCol = 2*
-                            (end.Location.X -
-                             Location.X) +
-                        Math.Abs(Location.Y%2) -
-                        Math.Abs(end.Location.Y%2);
+                            (end.Location.q -
+                             Location.q) +
+                        Math.Abs(Location.r%2) -
+                        Math.Abs(end.Location.r%2);
         }
         else
         {
-            initCol = 2*(end.Location.X -
-                         Location.X) +
-                      Math.Abs(end.Location.Y%2) -
-                      Math.Abs(Location.Y%2);
+            initCol = 2*(end.Location.q -
+                         Location.q) +
+                      Math.Abs(end.Location.r%2) -
+                      Math.Abs(Location.r%2);
         }
-        int initRow = end.Location.Y -
-                      Location.Y;
+        int initRow = end.Location.r -
+                      Location.r;
         int nx = (initCol >= 0 ? 1 : -1);
         int ny = (initRow >= 0 ? 1 : -1);
         int absInitRow = Math.Abs(initRow);
@@ -439,25 +439,25 @@ public class Tile : GridObject, IHasNeighbours<Tile>
 
         Tile tile;
         int x, y;
-        var initCol = end.Location.X -
-                      Location.X;
+        var initCol = end.Location.q -
+                      Location.q;
         if (GetGrid().ShiftFirstRow)
         {
             initCol = 2*
-                            (end.Location.X -
-                             Location.X) +
-                        Math.Abs(Location.Y%2) -
-                        Math.Abs(end.Location.Y%2);
+                            (end.Location.q -
+                             Location.q) +
+                        Math.Abs(Location.r%2) -
+                        Math.Abs(end.Location.r%2);
         }
         else
         {
-            initCol = 2*(end.Location.X -
-                         Location.X) +
-                      Math.Abs(end.Location.Y%2) -
-                      Math.Abs(Location.Y%2);
+            initCol = 2*(end.Location.q -
+                         Location.q) +
+                      Math.Abs(end.Location.r%2) -
+                      Math.Abs(Location.r%2);
         }
-        int initRow = end.Location.Y -
-                      Location.Y;
+        int initRow = end.Location.r -
+                      Location.r;
         int nx = (initCol >= 0 ? 1 : -1);
         int ny = (initRow >= 0 ? 1 : -1);
         int absInitRow = Math.Abs(initRow);
@@ -595,26 +595,26 @@ public class Tile : GridObject, IHasNeighbours<Tile>
         }
 
         int x, y;
-        var initCol = end.Location.X -
-                      Location.X;
+        var initCol = end.Location.q -
+                      Location.q;
         if (GetGrid().ShiftFirstRow)
         {
             initCol = 2*
-                            (end.Location.X -
-                             Location.X) +
-                        Math.Abs(Location.Y%2) -
-                        Math.Abs(end.Location.Y%2);
+                            (end.Location.q -
+                             Location.q) +
+                        Math.Abs(Location.r%2) -
+                        Math.Abs(end.Location.r%2);
         }
         else
         {
             initCol = 2*
-                            (end.Location.X -
-                             Location.X) +
-                        Math.Abs(end.Location.Y%2) -
-                        Math.Abs(Location.Y%2);
+                            (end.Location.q -
+                             Location.q) +
+                        Math.Abs(end.Location.r%2) -
+                        Math.Abs(Location.r%2);
         }
-        int initRow = end.Location.Y -
-                      Location.Y;
+        int initRow = end.Location.r -
+                      Location.r;
         int nx = (initCol >= 0 ? 1 : -1);
         int ny = (initRow >= 0 ? 1 : -1);
         int absInitRow = Math.Abs(initRow);
@@ -713,23 +713,23 @@ public class Tile : GridObject, IHasNeighbours<Tile>
         int dy, dx;
         if (GetGrid().ShiftFirstRow)
         {
-            dy = to.Location.X -
+            dy = to.Location.q -
                  to.Location.HalfRowFloor -
-                 (Location.X - Location.HalfRowFloor);
-            dx = to.Location.X +
+                 (Location.q - Location.HalfRowFloor);
+            dx = to.Location.q +
                  to.Location.HalfRowCeil -
-                 (Location.X +
+                 (Location.q +
                   Location.HalfRowCeil);
         }
         else
         {
-            dy = to.Location.X -
+            dy = to.Location.q -
                  to.Location.HalfRowCeil -
-                 (Location.X -
+                 (Location.q -
                   Location.HalfRowCeil);
-            dx = to.Location.X +
+            dx = to.Location.q +
                  to.Location.HalfRowFloor -
-                 (Location.X +
+                 (Location.q +
                   Location.HalfRowFloor);
         }
 

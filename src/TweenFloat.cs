@@ -15,7 +15,7 @@ public class TweenFloat : UITweener
         }
     }
 
-    static public TweenFloat Create(GameObject go, float duration, float from, float to, Callback<float> callback)
+    static public TweenFloat Begin(GameObject go, float duration, float from, float to, Callback<float> callback)
     {
         TweenFloat comp = UITweener.Begin<TweenFloat>(go, duration);
         comp.from = from;

@@ -2,14 +2,14 @@ using System.Collections;
 
 public class UndoAction : UnitEventAction {
 
-    public int undoSteps = GameSettings.c17534de224bca4e91e6316405db6e632.c215f978e5191febb862aebb2d3422530;
+    public int undoSteps = GameSettings.Instance.MAX_LEVELS_UNDO;
 
     /// <summary>
     /// Ignores the unit it is run on; the same undo is requested once per unit the action target
     /// selects.
     /// </summary>
     protected override void Execute(BaseUnit unit) {
-        GameController.Instance.ceaffcd426b193e08e136caadd937eefc(undoSteps);
+        GameController.Instance.ForceUndo(undoSteps);
     }
 
     /// <summary>

@@ -26,7 +26,7 @@ public class UnitEventHandler : JsonInterface {
     /// </summary>
     public void SetOwner(BaseUnit unit) {
         if (string.IsNullOrEmpty(eventNames)) {
-            DebugUtils.cd7cce5a5505df5b31e5a6fcf4c814101(ac.lk(1168650234));
+            DebugUtils.LogWarning(ac.lk(1168650234));
             return;
         }
         eventNameList = eventNames.Split(';');
@@ -40,7 +40,7 @@ public class UnitEventHandler : JsonInterface {
                 // at -1 until a value event supplies one.
                 if (!string.IsNullOrEmpty(condition)) {
                     conditionEval = new ExpressionEval(condition);
-                    ExpressionEvalUtils.c18d4a72ee7fe4c1c8584821a51b7cefc(conditionEval);
+                    ExpressionEvalUtils.ApplyDefaults(conditionEval);
                     conditionEval.ceb0fb401a241b67e817caa79e84adefd(ac.lk(1168650149), -1);
                     conditionEval.c128e91a9f82bef1096d104518d679424();
                 }
@@ -59,27 +59,27 @@ public class UnitEventHandler : JsonInterface {
         for (int i = 0, count = eventNameList.Length; i < count; i++) {
             string eventName = eventNameList[i].Trim();
             if (eventName == ac.lk(1168673619)) {
-                ar.mh<Card>(ac.lk(1168673619), OnCardEvent);
+                ar.RemoveTypedListener<Card>(ac.lk(1168673619), OnCardEvent);
             } else if (eventName == ac.lk(1168673574)) {
-                ar.mh<Card>(ac.lk(1168673574), OnOtherCardEvent);
+                ar.RemoveTypedListener<Card>(ac.lk(1168673574), OnOtherCardEvent);
             } else if (eventName == ac.lk(1168690412)) {
-                ar.mh(ac.lk(1168690412), OnNoArgEventC);
+                ar.RemoveListener(ac.lk(1168690412), OnNoArgEventC);
             } else if (eventName == ac.lk(1168696263)) {
-                ar.mh(ac.lk(1168696263), OnNoArgEventD);
+                ar.RemoveListener(ac.lk(1168696263), OnNoArgEventD);
             } else if (eventName == ac.lk(1168689156)) {
-                ar.mh<int>(ac.lk(1168689156), OnValueEvent);
+                ar.RemoveTypedListener<int>(ac.lk(1168689156), OnValueEvent);
             } else if (eventName == ac.lk(1168675029)) {
-                ar.mh<GameAction>(ac.lk(1168675029), OnGameAction);
+                ar.RemoveTypedListener<GameAction>(ac.lk(1168675029), OnGameAction);
             } else if (eventName == ac.lk(1168650164)) {
-                ar.mh(ac.lk(1168650164), OnNoArgEventA);
+                ar.RemoveListener(ac.lk(1168650164), OnNoArgEventA);
             } else if (eventName == ac.lk(1168689994)) {
-                ar.mh(ac.lk(1168689994), OnNoArgEventB);
+                ar.RemoveListener(ac.lk(1168689994), OnNoArgEventB);
             } else if (eventName.StartsWith(ac.lk(1168672256))) {
-                ar.mk<BaseUnit, BaseUnit>(eventName, OnUnitPairEvent);
+                ar.RemoveTypedListener<BaseUnit, BaseUnit>(eventName, OnUnitPairEvent);
             } else if (!listenGlobally) {
-                owner.c6ba9f28601cc315fba2cba66b0c3a68f<BaseUnit>(eventName, OnUnitEvent);
+                owner.RemoveListener<BaseUnit>(eventName, OnUnitEvent);
             } else {
-                ar.mh<BaseUnit>(eventName, OnUnitEvent);
+                ar.RemoveTypedListener<BaseUnit>(eventName, OnUnitEvent);
             }
         }
     }
@@ -88,27 +88,27 @@ public class UnitEventHandler : JsonInterface {
         for (int i = 0, count = eventNameList.Length; i < count; i++) {
             string eventName = eventNameList[i].Trim();
             if (eventName == ac.lk(1168673619)) {
-                ar.mg<Card>(ac.lk(1168673619), OnCardEvent);
+                ar.AddTypedListener<Card>(ac.lk(1168673619), OnCardEvent);
             } else if (eventName == ac.lk(1168673574)) {
-                ar.mg<Card>(ac.lk(1168673574), OnOtherCardEvent);
+                ar.AddTypedListener<Card>(ac.lk(1168673574), OnOtherCardEvent);
             } else if (eventName == ac.lk(1168690412)) {
-                ar.mg(ac.lk(1168690412), OnNoArgEventC);
+                ar.AddListener(ac.lk(1168690412), OnNoArgEventC);
             } else if (eventName == ac.lk(1168696263)) {
-                ar.mg(ac.lk(1168696263), OnNoArgEventD);
+                ar.AddListener(ac.lk(1168696263), OnNoArgEventD);
             } else if (eventName == ac.lk(1168689156)) {
-                ar.mg<int>(ac.lk(1168689156), OnValueEvent);
+                ar.AddTypedListener<int>(ac.lk(1168689156), OnValueEvent);
             } else if (eventName == ac.lk(1168675029)) {
-                ar.mg<GameAction>(ac.lk(1168675029), OnGameAction);
+                ar.AddTypedListener<GameAction>(ac.lk(1168675029), OnGameAction);
             } else if (eventName == ac.lk(1168689994)) {
-                ar.mg(ac.lk(1168689994), OnNoArgEventB);
+                ar.AddListener(ac.lk(1168689994), OnNoArgEventB);
             } else if (eventName.StartsWith(ac.lk(1168672256))) {
-                ar.mi<BaseUnit, BaseUnit>(eventName, OnUnitPairEvent);
+                ar.AddTypedListener<BaseUnit, BaseUnit>(eventName, OnUnitPairEvent);
             } else if (eventName == ac.lk(1168650164)) {
-                ar.mg(ac.lk(1168650164), OnNoArgEventA);
+                ar.AddListener(ac.lk(1168650164), OnNoArgEventA);
             } else if (!listenGlobally) {
-                owner.c57f264a276a655c396186119b2f2646a<BaseUnit>(eventName, OnUnitEvent);
+                owner.AddListener<BaseUnit>(eventName, OnUnitEvent);
             } else {
-                ar.mg<BaseUnit>(eventName, OnUnitEvent);
+                ar.AddTypedListener<BaseUnit>(eventName, OnUnitEvent);
             }
         }
     }
@@ -120,7 +120,7 @@ public class UnitEventHandler : JsonInterface {
     private void TriggerActions() {
         // With no condition, or none compiled, every action runs.
         if (!string.IsNullOrEmpty(condition) && conditionEval != null) {
-            ExpressionEvalUtils.c18d4a72ee7fe4c1c8584821a51b7cefc(conditionEval);
+            ExpressionEvalUtils.ApplyDefaults(conditionEval);
             if (!conditionEval.cd0ddfa42e2e805711c1cd1932f37b0c1()) {
                 return;
             }
@@ -174,9 +174,9 @@ public class UnitEventHandler : JsonInterface {
     /// </summary>
     private void OnUnitEvent(BaseUnit unit) {
         if (!string.IsNullOrEmpty(condition) && conditionEval != null) {
-            ExpressionEvalUtils.c18d4a72ee7fe4c1c8584821a51b7cefc(conditionEval);
-            ExpressionEvalUtils.c557109910b35703c4e2ed90f0fb61367(conditionEval, unit.cb876384cc9875f4b28a819a9d45fddaf(), owner, 0);
-            ExpressionEvalUtils.c235f20f59cb5a77a7e844586d01107bd(conditionEval, unit, owner);
+            ExpressionEvalUtils.ApplyDefaults(conditionEval);
+            ExpressionEvalUtils.AddTileFacts(conditionEval, unit.GetTile(), owner, 0);
+            ExpressionEvalUtils.AddUnitFacts(conditionEval, unit, owner);
             if (!conditionEval.cd0ddfa42e2e805711c1cd1932f37b0c1()) {
                 return;
             }
@@ -192,9 +192,9 @@ public class UnitEventHandler : JsonInterface {
     /// </summary>
     private void OnUnitPairEvent(BaseUnit initiator, BaseUnit target) {
         if (!string.IsNullOrEmpty(condition) && conditionEval != null) {
-            ExpressionEvalUtils.c18d4a72ee7fe4c1c8584821a51b7cefc(conditionEval);
-            ExpressionEvalUtils.c557109910b35703c4e2ed90f0fb61367(conditionEval, target.cb876384cc9875f4b28a819a9d45fddaf(), initiator, 0);
-            ExpressionEvalUtils.c235f20f59cb5a77a7e844586d01107bd(conditionEval, target, initiator);
+            ExpressionEvalUtils.ApplyDefaults(conditionEval);
+            ExpressionEvalUtils.AddTileFacts(conditionEval, target.GetTile(), initiator, 0);
+            ExpressionEvalUtils.AddUnitFacts(conditionEval, target, initiator);
             if (!conditionEval.cd0ddfa42e2e805711c1cd1932f37b0c1()) {
                 return;
             }
@@ -206,8 +206,8 @@ public class UnitEventHandler : JsonInterface {
     }
 
     private void RefreshUnits(BaseUnit initiator, BaseUnit target) {
-        BaseUnit.c4325e9ea22c836b2e0c619471ec20141(initiator);
-        BaseUnit.c4325e9ea22c836b2e0c619471ec20141(target);
+        BaseUnit.RebuildSubMeshes(initiator);
+        BaseUnit.RebuildSubMeshes(target);
     }
 
     /// <summary>

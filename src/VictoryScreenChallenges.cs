@@ -46,10 +46,10 @@ public class VictoryScreenChallenges : MonoBehaviour {
 		myAvatar.material.SetColor( "_PlayerColor", TeamHelper.GetFactionColor( GameController.Instance.OwnTeam ) );
 		myColorSprite.color = TeamHelper.GetFactionColor( GameController.Instance.OwnTeam );
 		var nick = PlayerPrefsExt.GetString( "nickname" );
-		myNickname.text = string.IsNullOrEmpty( nick ) ? Localization.Get( "Player" ) : nick;
+		myNickname.text = string.IsNullOrEmpty( nick ) ? Localization.Localize( "Player" ) : nick;
 		
 		challengePicture.mainTexture = ResourcesHelper.Load( challenge.Data.Icon ,typeof( Texture )  ) as Texture;
-		challengeDescription.text = Localization.Get( challenge.Data.DescriptionLocalizationKey );
+		challengeDescription.text = Localization.Localize( challenge.Data.DescriptionLocalizationKey );
 		
 		coins.text = "0";
 		expirience.text = "0";

@@ -66,7 +66,7 @@ public class WalkState : StateBase
 		}
 
 		//move step by step
-		if (movePath.Count > 0)
+		if (movePath.size > 0)
 		{
 			bool finish = CheckFinish();
 
@@ -107,7 +107,7 @@ public class WalkState : StateBase
 	Vector3 CurvePos(float f)
 	{
 		// вычисляем кусочки. их всего n-3 
-		int n = movePath.Count - 3;
+		int n = movePath.size - 3;
 		// Clamping to n - 1 keeps f = 1 inside the last piece rather than indexing past the end.
 		int i = Mathf.Min(Mathf.FloorToInt(f * n), n - 1); // номер текущего кусочка
 		float u = f * (float)n - (float)i; // текущая координата внутри кусочка, которую мы непосредственно передадим в формулу
@@ -169,14 +169,14 @@ public class WalkState : StateBase
                 movePath[0] = movePath[1] + (movePath[1] - movePath[2]);
                 // Mirroring the neighbor gives the end point, so the curve stops exactly on the
                 // last tile.
-                movePath[movePath.Count - 1] = movePath[movePath.Count - 2] + (movePath[movePath.Count - 2] - movePath[movePath.Count - 3]);
+                movePath[movePath.size - 1] = movePath[movePath.size - 2] + (movePath[movePath.size - 2] - movePath[movePath.size - 3]);
 
                 // For a closed loop the extra points wrap to the opposite neighbors so the join is
                 // smooth.
-                if (movePath[1] == movePath[movePath.Count - 2])
+                if (movePath[1] == movePath[movePath.size - 2])
                 {
-                    movePath[0] = movePath[movePath.Count - 3];
-                    movePath[movePath.Count - 1] = movePath[2];
+                    movePath[0] = movePath[movePath.size - 3];
+                    movePath[movePath.size - 1] = movePath[2];
                 }
 			}
 		}
@@ -188,7 +188,7 @@ public class WalkState : StateBase
 		base.Finish(fsa);
         _tile = null;
 
-		movePath.Release();
+		movePath.ClearAndFree();
 	}
 
 	public override void Exit(FiniteStateAutomaton fsa)
@@ -212,7 +212,7 @@ public class WalkState : StateBase
 		}
 		
 		// This is the last real path point, just before the added end point.
-		return movePath[movePath.Count-3];
+		return movePath[movePath.size-3];
 	}
 
     /// <summary>

@@ -258,7 +258,7 @@ public class WaypointMove : MonoBehaviour {
                     // Points are spaced deltaStep * speed apart, so the resampled path advances by
                     // even distances whatever the curve.
                     movePath.Add(last + (loc - last).normalized * deltaStep*speed);
-                    last = movePath[movePath.Count - 1];
+                    last = movePath[movePath.size - 1];
                     moveLength = iTween.PathLength(movePath.ToArray());
                 }
             }

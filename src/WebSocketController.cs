@@ -726,7 +726,7 @@ public class WebSocketController : MonoBehaviour
             if (_xmppCon != null && _xmppCon.Authenticated)
             {
                 string chatRoom = to + "@" + _xmppCon.Server;
-                agsXMPP.protocol.client.Message msg = new agsXMPP.protocol.client.Message(chatRoom, MessageType.chat, body);
+                agsXMPP.protocol.client.Message msg = new agsXMPP.protocol.client.Message(chatRoom, agsXMPP.protocol.client.MessageType.chat, body);
 
                 _xmppCon.Send(msg);
             }
@@ -799,7 +799,7 @@ public class WebSocketController : MonoBehaviour
                 {
                     agsXMPP.protocol.client.Message message = inboxList.Dequeue();
 
-                    if (message.Type != MessageType.chat)
+                    if (message.Type != agsXMPP.protocol.client.MessageType.chat)
                     {
                         continue;
                     }

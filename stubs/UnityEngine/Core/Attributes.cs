@@ -6,6 +6,9 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+    /// <summary>Markers for Unity's Flash export: keep a name, or leave a member out of the conversion.</summary>
+    [AttributeUsage(AttributeTargets.All)] public sealed class NotRenamedAttribute : Attribute { }
+    [AttributeUsage(AttributeTargets.All)] public sealed class NotConvertedAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class AddComponentMenu : Attribute
     {

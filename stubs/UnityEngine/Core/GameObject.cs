@@ -33,6 +33,8 @@ namespace UnityEngine
 
         public Transform transform { get { return m_Transform; } }
         public GameObject gameObject { get { return this; } }
+        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+        public Collider collider { get { return GetComponent<Collider>(); } }
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
 

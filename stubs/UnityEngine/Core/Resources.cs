@@ -37,7 +37,7 @@ namespace UnityEngine
             return Placeholder(name, type);
         }
 
-        /// <summary>A blank asset of the type asked for: a prefab carrying the game's component named like the file, a texture, a sound.</summary>
+        /// <summary>A blank asset of the type asked for: a prefab carrying the game's component named like the file, a texture, a sound, a settings asset.</summary>
         internal static Object Placeholder(string name, Type type)
         {
             if (type == typeof(GameObject) || type == typeof(Object))
@@ -53,8 +53,10 @@ namespace UnityEngine
                 finally { PlayerLoop.CreatingAssets = false; }
             }
             if (type == typeof(Texture) || type == typeof(Texture2D)) return new Texture2D(2, 2) { name = name };
-            if (type == typeof(AudioClip)) return new AudioClip { name = name };
-            return null;
+            if (type.IsAbstract || typeof(Component).IsAssignableFrom(type) || type == typeof(TextAsset) || type.GetConstructor(Type.EmptyTypes) == null) return null;
+            var asset = (Object)Activator.CreateInstance(type);
+            asset.name = name;
+            return asset;
         }
 
         static string FindFile(string path)

@@ -1,0 +1,275 @@
+// The game's general constant holders: event and preference names, shop ids, scene and method names, and the small enums read beside them.
+
+public static class Constants
+{
+	public const string EventActiveBlitzBackPushed = "EventActiveBlitzBackPushed";
+	public const string EventActiveBlitzCancel = "EventActiveBlitzCancel";
+	public const string EventActiveBlitzCreated = "EventActiveBlitzCreated";
+	public const string EventAlreadyOnProfile = "EventAlreadyOnProfile";
+	public const string EventAvatarChanged = "EventAvatarChanged";
+	public const string EventBackButtonPushed = "EventBackButtonPushed";
+	public const string EventBackOnSplashScreen = "EventBackOnSplashScreen";
+	public const string EventBlitzMatchAccepted = "EventBlitzMatchAccepted";
+	public const string EventBlitzResponseResult = "EventBlitzResponseResult";
+	public const string EventBoosterPackPurchased = "EventBoosterPackPurchased";
+	public const string EventCardsPurchased = "EventCardsPurchased";
+	public const string EventCreateTutorialCompletedBuyCardsPopup = "EventCreateTutorialCompletedBuyCardsPopup";
+	public const string EventDuelStatusUpdated = "EventDuelStatusUpdated";
+	public const string EventExtraCardInfoRequested = "EventExtraCardInfoRequested";
+	public const string EventFBCanvasInitialized = "EventFBCanvasInitialized";
+	public const string EventFriendsInvited = "EventFriendsInvited";
+	public const string EventFriendsListUpdated = "EventFriendsListUpdated";
+	public const string EventJoinGameFindOrCreate = "EventJoinGameFindOrCreate";
+	public const string EventJoinGameFindOrCreateFailed = "EventJoinGameFindOrCreateFailed";
+	public const string EventListOfFriends = "EventListOfFriends";
+	public const string EventListOfGames = "EventListOfGames";
+	public const string EventMatchJoined = "EventMatchJoined";
+	public const string EventOnDailyQuestsActive = "EventOnDailyQuestsActive";
+	public const string EventOnShopResponse = "EventOnShopResponse";
+	public const string EventPlayerAcceptsDuel = "EventPlayerAcceptsDuel";
+	public const string EventPlayerDeclinesDuel = "EventPlayerDeclinesDuel";
+	public const string EventPlayerNotificationHide = "EventPlayerNotificationHide";
+	public const string EventPlayerProfileInfoRequested = "EventPlayerProfileInfoRequested";
+	public const string EventPlayerQueued = "EventPlayerQueued";
+	public const string EventScreenStuffUpdated = "EventScreenStuffUpdated";
+	public const string EventSetupFormShown = "EventSetupFormShown";
+	public const string EventSetupSceneActivated = "EventSetupSceneActivated";
+	public const string EventShopBoosterTabSelected = "EventShopBoosterTabSelected";
+	public const string EventShopCardsTabSelected = "EventShopCardsTabSelected";
+	public const string EventShopPowerCardsTabSelected = "EventShopPowerCardsTabSelected";
+	public const string EventShowMessage = "EventShowMessage";
+	public const string EventShowNewVersionAvailablePopup = "EventShowNewVersionAvailablePopup";
+	public const string EventShowShopBooster = "EventShowShopBooster";
+	public const string EventSplashAuthenticated = "EventSplashAuthenticated";
+	public const string EventSubChallengesIsLoaded = "EventSubChallengesIsLoaded";
+	public const string EventTriggerGoToBlitzForm = "EventTriggerGoToBlitzForm";
+	public const string EventTutorialCompleted = "EventTutorialCompleted";
+	public const string EventUserHasActiveBlitz = "EventUserHasActiveBlitz";
+	public const string EventWheelDataLoaded = "EventWheelDataLoaded";
+
+	public const string ClosePopup = "ClosePopup";
+	public const string OnTrophiesLoaded = "OnTrophiesLoaded";
+	public const string OnTrophiesSynced = "OnTrophiesSynced";
+	public const string ServerTrophiesLoaded = "ServerTrophiesLoaded";
+
+	// The chat's events are the ones NetworkController dispatches for its index, message and ping responses.
+	public const string ON_CHAT_MESSAGE_GET = "NET_INDEX";
+	public const string ON_CHAT_MESSAGE_POST = "NET_MESSAGE";
+	public const string ON_PING_GET = "NET_PING";
+	public const string ON_LEAVE_MATCH = "ON_LEAVE_MATCH";
+	public const string ON_NEW_MESSAGE_UPDATE = "ON_NEW_MESSAGE_UPDATE";
+	public const string ON_REQUEST_ERROR = "ON_REQUEST_ERROR";
+
+	// Analytics events (KontagentEventTracker) and their descriptions.
+	public const string EventTypeEngag = "EventTypeEngag";
+	public const string EventTypeRevenue = "EventTypeRevenue";
+	public const string EventDescrFirstLoaded = "EventDescrFirstLoaded";
+
+	// Functions of the web page the game is embedded in (Application.ExternalCall).
+	public const string FBLogin = "FBLogin";
+	public const string KongLogin = "KongLogin";
+
+	// Player preference keys.
+	public const string KeyDailyQuestsIsShowed = "KeyDailyQuestsIsShowed";
+	public const string KeyFirstLaunch = "KeyFirstLaunch";
+	public const string KeySelectedAvatarID = "KeySelectedAvatarID";
+	public const string KeyTutorialComplited = "KeyTutorialComplited";
+	public const string GUEST_NICK = "GUEST_NICK";
+
+	/// <summary>
+	/// The folder of Resources/ the configuration files load from.
+	/// </summary>
+	public const string ConfigsPath = "Configs/";
+	public const string BlitzAvatarColor = "BlitzAvatarColor";
+	public const string TRAINING_ICON = "TRAINING_ICON";
+	public const string TUTORAL_TYPE_MISSION = "TUTORAL_TYPE_MISSION";
+
+	public static class BlitzExtension
+	{
+		public const string TurnStartTime = "TurnStartTime";
+	}
+
+	public static class Cards
+	{
+		public const string TYPE_NAME_ARTILLERY = "TYPE_NAME_ARTILLERY";
+		public const string TYPE_NAME_TRANSPORT = "TYPE_NAME_TRANSPORT";
+	}
+
+	public static class ConfirmId
+	{
+		public const string BuckButtonConfirmId = "BuckButtonConfirmId";
+		public const string EXIT_BATTLE_CONFIRMATION_ID = "EXIT_BATTLE_CONFIRMATION_ID";
+		public const string LEAVE_CHALLENGE_CONFIRMATION_ID = "LEAVE_CHALLENGE_CONFIRMATION_ID";
+		public const string REVERT_TURN_CONFIRMATION_ID = "REVERT_TURN_CONFIRMATION_ID";
+		public const string SURRENDER_CONFIRMATION_ID = "SURRENDER_CONFIRMATION_ID";
+	}
+
+	/// <summary>
+	/// Card's handlers, which HUD has its card buttons call by name (UIButtonMessage.functionName).
+	/// </summary>
+	public static class HudMethod
+	{
+		public const string OnCardStopClick = "SM_OnCardClick";
+		public const string OnCardStartClick = "SM_OnCardPressAndHold";
+		public const string OnCardMouseOver = "SM_OnCardMouseOver";
+		public const string OnCardMouseOut = "SM_OnCardMouseOut";
+	}
+
+	/// <summary>
+	/// Shop product ids; the player's own copy carries ShopController.skuSuffix after the id.
+	/// </summary>
+	public static class InAppId
+	{
+		public const string REINFORSMENTS_SPYGLASS = "REINFORSMENTS_SPYGLASS";
+		public const string REINFORSMENTS_SPYGLASS_NO_ADS = "REINFORSMENTS_SPYGLASS_NO_ADS";
+	}
+
+	/// <summary>
+	/// HUD's taunt methods, which it invokes by name, and the prefix of the taunts' localization keys.
+	/// </summary>
+	public static class RandomToast
+	{
+		public const string InvokeMethodName = "IM_ShowRandomTaunt";
+		public const string InvokeMethodNameNext = "IM_HideTaunt";
+		public const string Text = "Text";
+	}
+
+	public static class SpyglassItemModel
+	{
+		public static class Defaults
+		{
+			public const string LOCALIZED_NAME_KEY = "LOCALIZED_NAME_KEY";
+		}
+	}
+}
+
+public static class Consts
+{
+	public const string TRANSACTIONS_LIST_LOADED = "TRANSACTIONS_LIST_LOADED";
+	public const string USER_PURCHASES_LOADED = "USER_PURCHASES_LOADED";
+	public const string PREFERENCES = "PREFERENCES";
+	public const string TROPHIES_LIST_LOADED = "TROPHIES_LIST_LOADED";
+	public const string USER_SCORES_UPDATED = "USER_SCORES_UPDATED";
+	public const string USER_SCORE_LOADED = "USER_SCORE_LOADED";
+	public const string DAILY_QUESTS_RESPONCE = "DAILY_QUESTS_RESPONCE";
+	public const string GO_TO_SHOP = "GO_TO_SHOP";
+	public const string EventUserPrefs = "EventUserPrefs";
+	public const string MSG_END_ANIM_ONCE = "MSG_END_ANIM_ONCE";
+	public const string DEFAULT_TARGET_INDICATION_ANIMATION = "DEFAULT_TARGET_INDICATION_ANIMATION";
+	public const string BorderColor = "BorderColor";
+
+	/// <summary>
+	/// The reinforcements product is the spyglass: the player's own (HUD's
+	/// Constants.InAppId.REINFORSMENTS_SPYGLASS_NO_ADS) and the one bought for a game against the
+	/// opponent (REINFORSMENTS_SPYGLASS), so both places recognise the same purchase.
+	/// </summary>
+	public static string getIdReinforcementsProduct()
+	{
+		return Constants.InAppId.REINFORSMENTS_SPYGLASS_NO_ADS;
+	}
+
+	public static string getopponentReinforcementsProduct()
+	{
+		return Constants.InAppId.REINFORSMENTS_SPYGLASS;
+	}
+
+	public static string getIdSpyGlass()
+	{
+		return Constants.InAppId.REINFORSMENTS_SPYGLASS_NO_ADS;
+	}
+
+	/// <summary>
+	/// Player preference keys of the user's profile.
+	/// </summary>
+	public static class UserData
+	{
+		public const string nickName = "nickName";
+		public const string level = "level";
+		public const string win = "win";
+		public const string losses = "losses";
+		public const string skillRating = "skillRating";
+		public const string skillRatingLevel = "skillRatingLevel";
+		public const string twoWinsPoints = "twoWinsPoints";
+		public const string pointsNextLevel = "pointsNextLevel";
+		public const string pointsPrevLevel = "pointsPrevLevel";
+	}
+
+	public static class Server
+	{
+		public const string SIDE_DAILY_QUESTS = "SIDE_DAILY_QUESTS";
+	}
+}
+
+public static class Const
+{
+	/// <summary>
+	/// The short name of the class holding the effects' predicates, which AbilityEffect finds by reflection.
+	/// </summary>
+	public const string EFFECT_CLOSURE_SHORT_NAME = "AECache";
+}
+
+public static class Config
+{
+	/// <summary>
+	/// The preset units, a JSON list under Resources/ beside Json/Ability.
+	/// </summary>
+	public const string BASE_UNIT_CACHE_PATH = "Json/BaseUnitCache";
+}
+
+public static class Achievement
+{
+	public const string SUCCES_TUTORIALS = "SUCCES_TUTORIALS";
+}
+
+public static class GameUnits
+{
+	public const string REINFORCE_SUMMON = "REINFORCE_SUMMON";
+}
+
+/// <summary>
+/// The action ids of the undo action (GameTurn.ExtraActionIDByText).
+/// </summary>
+public static class UnitAPI
+{
+	public const string API_PREFIX = "API_PREFIX";
+}
+
+/// <summary>
+/// The action id of the submit message (GameTurn.ExtraActionIDByText).
+/// </summary>
+public static class Name
+{
+	public const string PREFIX = "PREFIX";
+}
+
+public static class ScriptFunctions
+{
+	public const string EMPTY_CARD = "EMPTY_CARD";
+}
+
+public static class MissionRewardTypes
+{
+	public const string Card = "Card";
+}
+
+public static class ProductCategory
+{
+	public const string COMMON = "COMMON";
+	public const string RARE = "RARE";
+	public const string EPIC = "EPIC";
+}
+
+public enum AbilityActivationType
+{
+	Manual
+}
+
+public enum PlayerSide
+{
+	Ally
+}
+
+public enum CurrentStateEnum
+{
+	Active
+}

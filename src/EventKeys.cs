@@ -1,0 +1,440 @@
+// Names of the events the scripts send and listen to through the event bus (EventBus and its other names).
+
+public static class EventNames
+{
+	public const string OnActionRandomizeFirstTurnEnd = "OnActionRandomizeFirstTurnEnd";
+	public const string OnActionsSubmitEnd = "OnActionsSubmitEnd";
+	public const string OnBattleIsDone = "OnBattleIsDone";
+	public const string OnBattleReset = "OnBattleReset";
+	public const string OnCanNotUndo = "OnCanNotUndo";
+	public const string OnCardSelect = "OnCardSelect";
+	public const string OnChallengeSelect = "OnChallengeSelect";
+	public const string OnCheckCurrentGameFailed = "OnCheckCurrentGameFailed";
+	public const string OnCloseEndGamePopup = "OnCloseEndGamePopup";
+	public const string OnCurrentGameReceived = "OnCurrentGameReceived";
+	public const string OnCurrentGameStateChange = "OnCurrentGameStateChange";
+	public const string OnDailyQuestsCompleted = "OnDailyQuestsCompleted";
+	public const string OnDeselectCard = "OnDeselectCard";
+	public const string OnDeselectCardR = "OnDeselectCardR";
+	public const string OnExtraCardsRefresh = "OnExtraCardsRefresh";
+	public const string OnForceDamageReplayed = "OnForceDamageReplayed";
+	public const string OnGameActionApplied = "OnGameActionApplied";
+	public const string OnGameListReceived = "OnGameListReceived";
+	public const string OnGamePauseStateChange = "OnGamePauseStateChange";
+	public const string OnGameResponseReceived = "OnGameResponseReceived";
+	public const string OnGameWasCheked = "OnGameWasCheked";
+	public const string OnGetDallyQuests = "OnGetDallyQuests";
+	public const string OnHaveNotActionsForUndo = "OnHaveNotActionsForUndo";
+	public const string OnInterstitialClosed = "OnInterstitialClosed";
+	public const string OnInterstitialLoadFinished = "OnInterstitialLoadFinished";
+	public const string OnLoadNextTurn = "OnLoadNextTurn";
+	public const string OnMapSaved = "OnMapSaved";
+	public const string OnMaximumTurnTimerReached = "OnMaximumTurnTimerReached";
+	public const string OnModeratorGive = "OnModeratorGive";
+	public const string OnMoveBlitzResponseReceive = "OnMoveBlitzResponseReceive";
+	public const string OnRealTimeReplayStarts = "OnRealTimeReplayStarts";
+	public const string OnReplayAction = "OnReplayAction";
+	public const string OnReplayStarts = "OnReplayStarts";
+	public const string OnSelectCard = "OnSelectCard";
+	public const string OnSelectCellArrow = "OnSelectCellArrow";
+	public const string OnSelectedCardChange = "OnSelectedCardChange";
+	public const string OnShowCustomAd = "OnShowCustomAd";
+	public const string OnShowRewards = "OnShowRewards";
+	public const string OnSubmitCanceled = "OnSubmitCanceled";
+	public const string OnTeamSwap = "OnTeamSwap";
+	public const string OnToNextTutorialSelect = "OnToNextTutorialSelect";
+	public const string OnTurnEnds = "OnTurnEnds";
+	public const string OnTurnReady = "OnTurnReady";
+	public const string OnTurnStarts = "OnTurnStarts";
+	public const string OnTurnTimerChanged = "OnTurnTimerChanged";
+	public const string OnTurnTimerPausedChanged = "OnTurnTimerPausedChanged";
+	public const string OnTurnTimerStarted = "OnTurnTimerStarted";
+	public const string OnUndoLastAction = "OnUndoLastAction";
+	public const string OnUnitDie = "OnUnitDie";
+	public const string OnUnitDying = "OnUnitDying";
+	public const string OnUnitMouseExit = "OnUnitMouseExit";
+	public const string OnUnitMouseOver = "OnUnitMouseOver";
+	public const string OnUnitMove = "OnUnitMove";
+	public const string OnUnitSelect = "OnUnitSelect";
+	public const string OnViralitiPopupClosed = "OnViralitiPopupClosed";
+	public const string OnWelcomeMesageClosed = "OnWelcomeMesageClosed";
+}
+
+public static class EventConstants
+{
+	public const string BLITZ_LEVEL_UP_BUTTON_TAPPED = "BLITZ_LEVEL_UP_BUTTON_TAPPED";
+	public const string BLITZ_RANDOM_POPUP_LOADED = "BLITZ_RANDOM_POPUP_LOADED";
+	public const string BLITZ_START_MOVE = "BLITZ_START_MOVE";
+	public const string BLITZ_TYPE1_BUTTON_TAPPED = "BLITZ_TYPE1_BUTTON_TAPPED";
+	public const string BLITZ_TYPE2_BUTTON_TAPPED = "BLITZ_TYPE2_BUTTON_TAPPED";
+	public const string BLITZ_WHAT_HAPPENS_BUTTON_TAPPED = "BLITZ_WHAT_HAPPENS_BUTTON_TAPPED";
+	public const string CARD_CLICKED = "CARD_CLICKED";
+	public const string CARD_DRAW_START = "CARD_DRAW_START";
+	public const string CARD_PLACED = "CARD_PLACED";
+	public const string CARD_REVEALED_UNPLACED = "CARD_REVEALED_UNPLACED";
+	public const string CARD_SELECTED = "CARD_SELECTED";
+	public const string COIN_SHOWER_EXIT_FROM_LEFT = "COIN_SHOWER_EXIT_FROM_LEFT";
+	public const string COIN_SHOWER_EXIT_FROM_RIGHT = "COIN_SHOWER_EXIT_FROM_RIGHT";
+	public const string GAME_ACTION = "GAME_ACTION";
+	public const string GAME_OVER = "GAME_OVER";
+	public const string GIFT_COLLECTED_SUCCESS = "GIFT_COLLECTED_SUCCESS";
+	public const string INDEX_RESPONSE = "INDEX_RESPONSE";
+	public const string INTRO_DESTROYED = "INTRO_DESTROYED";
+	public const string LOBBY_FINISHED = "LOBBY_FINISHED";
+	public const string LOBBY_GET_GAMES_COMPLETE = "LOBBY_GET_GAMES_COMPLETE";
+	public const string LOBBY_HIDE_LABELS = "LOBBY_HIDE_LABELS";
+	public const string NEW_UNIT_Created = "NEW_UNIT_Created";
+	public const string PLAYER_BACK_FROM_BACKGROUND = "PLAYER_BACK_FROM_BACKGROUND";
+	public const string PLAYER_IN_BACKGROUND = "PLAYER_IN_BACKGROUND";
+	public const string PLAYER_UPDATE_PREFERENCES = "PLAYER_UPDATE_PREFERENCES";
+	public const string RELEASE_DRAGGED_CARD = "RELEASE_DRAGGED_CARD";
+	public const string RESEND_SHARED_ACTION_DEATH = "RESEND_SHARED_ACTION_DEATH";
+	public const string RESEND_SHARED_ACTION_DOUBLE = "RESEND_SHARED_ACTION_DOUBLE";
+	public const string RESEND_SHARED_ACTION_EMPTY = "RESEND_SHARED_ACTION_EMPTY";
+	public const string RESEND_SHARED_ACTION_FREEZE = "RESEND_SHARED_ACTION_FREEZE";
+	public const string RESEND_SHARED_ACTION_LOCK = "RESEND_SHARED_ACTION_LOCK";
+	public const string RESEND_SHARED_ACTION_PLUS_COUNT = "RESEND_SHARED_ACTION_PLUS_COUNT";
+	public const string RESEND_SHARED_ACTION_REPLAY = "RESEND_SHARED_ACTION_REPLAY";
+	public const string RESEND_SHARED_ACTION_SCATTER = "RESEND_SHARED_ACTION_SCATTER";
+	public const string RESEND_SHARED_ACTION_SCORE = "RESEND_SHARED_ACTION_SCORE";
+	public const string RESEND_SHARED_ACTION_SHIFT = "RESEND_SHARED_ACTION_SHIFT";
+	public const string RESEND_SHARED_ACTION_STATE = "RESEND_SHARED_ACTION_STATE";
+	public const string RESEND_SHARED_ACTION_SWAP = "RESEND_SHARED_ACTION_SWAP";
+	public const string RESEND_SHARED_ACTION_TRAP = "RESEND_SHARED_ACTION_TRAP";
+	public const string RESEND_SHARED_ACTION_WHEEL = "RESEND_SHARED_ACTION_WHEEL";
+	public const string SHOP_RESPONSE = "SHOP_RESPONSE";
+	public const string TIMER_FIRED = "TIMER_FIRED";
+	public const string TIMER_START = "TIMER_START";
+	public const string TOPUP_SUCCESS = "TOPUP_SUCCESS";
+}
+
+public static class EventId
+{
+	public const string AllowFreePurchase = "AllowFreePurchase";
+	public const string BalanceVIPTrafficUpdate = "BalanceVIPTrafficUpdate";
+	public const string BankInited = "BankInited";
+	public const string BlockerRemove = "BlockerRemove";
+	public const string BuyInStoreOpen = "BuyInStoreOpen";
+	public const string CardBoosterOpened = "CardBoosterOpened";
+	public const string CraftUpdateView = "CraftUpdateView";
+	public const string CurrencyBalancePurchaseOccurred = "CurrencyBalancePurchaseOccurred";
+	public const string ExtraСardsQuantityPlayerAvailable = "ExtraСardsQuantityPlayerAvailable";
+	public const string FinishLevel = "FinishLevel";
+	public const string GameBalanceChanged = "GameBalanceChanged";
+	public const string HideAllInfo = "HideAllInfo";
+	public const string InventoryRefreshStarted = "InventoryRefreshStarted";
+	public const string LightFlash = "LightFlash";
+	public const string NetworkConnectionError = "NetworkConnectionError";
+	public const string NotEnoughWood = "NotEnoughWood";
+	public const string OnGameStateChanged = "OnGameStateChanged";
+	public const string OnGameSubmitStatusChanged = "OnGameSubmitStatusChanged";
+	public const string OnMineDestroyed = "OnMineDestroyed";
+	public const string OnMineSentToDestruction = "OnMineSentToDestruction";
+	public const string OnTurnEnded = "OnTurnEnded";
+	public const string OnTurnStarted = "OnTurnStarted";
+	public const string OnTurnSwitched = "OnTurnSwitched";
+	public const string OnUsersMoved = "OnUsersMoved";
+	public const string PlaceCardToBoard = "PlaceCardToBoard";
+	public const string ResetAllAchiv = "ResetAllAchiv";
+	public const string SelectedCard = "SelectedCard";
+	public const string ShiftPopupsPosition = "ShiftPopupsPosition";
+	public const string ShopMessage = "ShopMessage";
+	public const string ShopResponse = "ShopResponse";
+	public const string ShopUpdated = "ShopUpdated";
+	public const string ShowAllTeamsChanged = "ShowAllTeamsChanged";
+	public const string ShowPurchasePopup = "ShowPurchasePopup";
+	public const string ShowSocialTrophies = "ShowSocialTrophies";
+	public const string ShowSocialUI = "ShowSocialUI";
+	public const string TeamUnlocked = "TeamUnlocked";
+	public const string UnloadLevel = "UnloadLevel";
+}
+
+/// <summary>
+/// Keyed by name (the listeners pass GameEvents.X.ToString()).
+/// </summary>
+public enum GameEvents
+{
+	IM_AppMinimized,
+	IM_HideRandomTaunt,
+	IM_OpponentCarousel_OnLeftButtonClicked,
+	IM_OpponentCarousel_OnLeftButtonRelesed,
+	IM_OpponentCarousel_OnRightButtonClicked,
+	IM_OpponentCarousel_OnRightButtonRelesed,
+	IM_OpponentCarousel_Refresh,
+	IM_OpponentCarousel_ScrollTo,
+	IM_OpponentCarousel_ShowExtra,
+	IM_OpponentDeselectExtraCard,
+	IM_OpponentDeselectExtraCardInPosition,
+	IM_OpponentSelectExtraCard,
+	IM_OpponentSelectExtraCardInPosition,
+	IM_OpponentSwitcher_HideDecks,
+	IM_OpponentSwitcher_ShowDecks,
+	IM_OpponentUseCard,
+	IM_ShowRandomTaunt,
+	IM_ShowVictoryScreen,
+	IM_TurnTimerDidChange,
+	SM_ApplicationPreferencesWasCashed,
+	SM_BlitzStart,
+	SM_CallPopup,
+	SM_CardSelected,
+	SM_CardStatusChanged,
+	SM_ClickOnBlackScreen,
+	SM_DestroyBoardContent,
+	SM_Exit,
+	SM_ForceBlitzSwitch,
+	SM_GameStateDidChange,
+	SM_GameSubmitStateDidChange,
+	SM_HideExtraPanel,
+	SM_HideGameOverMessage,
+	SM_HideRandomStartCards,
+	SM_HideYourTurnSplash,
+	SM_NewVersionAvailable,
+	SM_OffensiveDeckInfoDidChange,
+	SM_OpponentPreferencesDidLoad,
+	SM_PauseBlitzTimer,
+	SM_RefreshGameState,
+	SM_ReinforcementsDidAvailabelChange,
+	SM_RemoveOldDraft,
+	SM_SetBoardContent,
+	SM_ShowExtraPanel,
+	SM_ShowGameOverMessage,
+	SM_ShowGameStateLabel,
+	SM_ShowRevertConfirm,
+	SM_ShowTrophiesPopup,
+	SM_ShowUnit,
+	SM_ShowUnitInfo,
+	SM_StepDraft,
+	SM_StopTurnTimer,
+	SM_Surrender,
+	SM_SwapCardIsAvailableDidChange
+}
+
+/// <summary>
+/// Keyed by name (the listeners pass EventName.X.ToString()).
+/// </summary>
+public enum EventName
+{
+	CardCountReceived,
+	LocalGameoverAction,
+	PauseClicked
+}
+
+/// <summary>
+/// The game's; it is not UnityEngine's EventType.
+/// </summary>
+public static class EventType
+{
+	public const string ChallengeMentor = "ChallengeMentor";
+	public const string Challenges_AttemptChallenge = "Challenges_AttemptChallenge";
+	public const string Challenges_ChallengeCompleted = "Challenges_ChallengeCompleted";
+	public const string Challenges_Change_ChallengePack = "Challenges_Change_ChallengePack";
+	public const string MissionMap_PassedCardReward_fr_am = "MissionMap_PassedCardReward_fr_am";
+	public const string MissionMap_TeacherRestart = "MissionMap_TeacherRestart";
+	public const string OpenMentor = "OpenMentor";
+}
+
+public static class EventTypes
+{
+	public const string BACK_BTN_CLICK = "BACK_BTN_CLICK";
+	public const string CLOSE_POPUP = "CLOSE_POPUP";
+	public const string MAIN_BACK_BTN_CLICK = "MAIN_BACK_BTN_CLICK";
+	public const string SHADOW_CLICK = "SHADOW_CLICK";
+	public const string SHOW_MESSAGE = "SHOW_MESSAGE";
+}
+
+public static class EventEnum
+{
+	public const string CAMERA_INITIALISED = "CAMERA_INITIALISED";
+	public const string GAME_LAUNCHED = "GAME_LAUNCHED";
+	public const string ON_GAME_ACTION = "ON_GAME_ACTION";
+	public const string SCALE_UPDATE = "SCALE_UPDATE";
+	public const string SET_500 = "SET_500";
+	public const string SHOW_UI = "SHOW_UI";
+	public const string UPDATE_TARGET_CAMERA = "UPDATE_TARGET_CAMERA";
+}
+
+public static class MessageName
+{
+	public const string ON_CARD_INFO_SHOW_UP = "ON_CARD_INFO_SHOW_UP";
+	public const string ON_CARD_SWAPPED = "ON_CARD_SWAPPED";
+	public const string ON_CARD_TO_USE = "ON_CARD_TO_USE";
+	public const string ON_CARD_USED = "ON_CARD_USED";
+	public const string ON_SELECT_CARD = "ON_SELECT_CARD";
+	public const string ON_SHOP_PREVIEW_CARD = "ON_SHOP_PREVIEW_CARD";
+}
+
+/// <summary>
+/// The game's; WebSocketController's chat message type is agsXMPP's MessageType.
+/// </summary>
+public static class MessageType
+{
+	public const string OnCardSelected = "OnCardSelected";
+	public const string OnSwitchToExtraCardDeck = "OnSwitchToExtraCardDeck";
+	public const string OnSwitchToNormalCardDeck = "OnSwitchToNormalCardDeck";
+	public const string OnUpdateCardsButtonText = "OnUpdateCardsButtonText";
+	public const string OnUpdateDeckCardsPosition = "OnUpdateDeckCardsPosition";
+}
+
+public static class MessageId
+{
+	public const string ForceDisconnectClient = "ForceDisconnectClient";
+	public const string PopulateWithUserPreferences = "PopulateWithUserPreferences";
+}
+
+public static class NotificationNames
+{
+	public const string PROCESS_STORE_ACTION = "PROCESS_STORE_ACTION";
+	public const string RETURN_TO_SOMEWHERE = "RETURN_TO_SOMEWHERE";
+	public const string STORE_BUY_COFFER = "STORE_BUY_COFFER";
+	public const string STORE_SHOW_TAB_AVATARS = "STORE_SHOW_TAB_AVATARS";
+	public const string STORE_SHOW_TAB_CARDS = "STORE_SHOW_TAB_CARDS";
+	public const string STORE_SHOW_TAB_FEATURES = "STORE_SHOW_TAB_FEATURES";
+	public const string STORE_SHOW_TAB_FREECOINS = "STORE_SHOW_TAB_FREECOINS";
+}
+
+/// <summary>
+/// Sent as uint ids, which the bus keys by the name of the value they stand for.
+/// </summary>
+public enum NotificationsEnum
+{
+	TestChangeAvatarEvent,
+	UpdateGold
+}
+
+public static class NotificationEvents
+{
+	public const string RESTORE_NOT_CONSUMABLE_PURCHASED = "RESTORE_NOT_CONSUMABLE_PURCHASED";
+}
+
+/// <summary>
+/// GameSettings announces option changes under Neon.GameEvent.OPTION_CHANGED.
+/// </summary>
+public static class NotifyCode
+{
+	public const string SettingsChanged = Neon.GameEvent.OPTION_CHANGED;
+}
+
+public static class AppEvent
+{
+	public const string CHANGE_PRODUCT_STATE = "CHANGE_PRODUCT_STATE";
+	public const string END_SCROLL_TEAM_SELECT_MENU = "END_SCROLL_TEAM_SELECT_MENU";
+	public const string SELECT_ITEM_IN_SHOP = "SELECT_ITEM_IN_SHOP";
+	public const string SELECT_NEW_TEAM_FROM_SELECT_MENU = "SELECT_NEW_TEAM_FROM_SELECT_MENU";
+}
+
+public static class ClientProcessingEvents
+{
+	public const string ApplicationStart = "ApplicationStart";
+	public const string FallThroughClick = "FallThroughClick";
+	public const string HandleUrlOpened = "HandleUrlOpened";
+	public const string LoginSuccess = "LoginSuccess";
+	public const string PurchaseComplete = "PurchaseComplete";
+}
+
+public static class DataDownloadServices
+{
+	public const string MSG_CHALLENGES_DOWNLOAD_ICON_FINISHED = "MSG_CHALLENGES_DOWNLOAD_ICON_FINISHED";
+	public const string MSG_CHALLENGE_DOWNLOAD_JSON_FINISHED = "MSG_CHALLENGE_DOWNLOAD_JSON_FINISHED";
+	public const string MSG_TUTORIALS_DOWNLOAD_ICON_FINISHED = "MSG_TUTORIALS_DOWNLOAD_ICON_FINISHED";
+	public const string MSG_TUTORIALS_DOWNLOAD_JSON_FINISHED = "MSG_TUTORIALS_DOWNLOAD_JSON_FINISHED";
+}
+
+public static class EM
+{
+	public const string OnClosePopup = "OnClosePopup";
+	public const string OnRateUs = "OnRateUs";
+	public const string UpdateRanksAnalysticReq = "UpdateRanksAnalysticReq";
+}
+
+public static class Hash
+{
+	public const string ON_FB_INGAME_FRIENDS_RECEIVED = "ON_FB_INGAME_FRIENDS_RECEIVED";
+	public const string ON_PREFERENCES_RECEIVED = "ON_PREFERENCES_RECEIVED";
+	public const string ON_SHOP_CARDS_RECEIVED = "ON_SHOP_CARDS_RECEIVED";
+}
+
+public static class ShopEvent
+{
+	public const string CARD_GENERATION_FINISHED = "CARD_GENERATION_FINISHED";
+	public const string CARD_PRESSED = "CARD_PRESSED";
+}
+
+public static class LocEvents
+{
+	public const string LANGUAGE_CHANGED_EVENT = "LANGUAGE_CHANGED_EVENT";
+}
+
+/// <summary>
+/// Events named after the class that raises them; those of NetworkController, FacebookController and
+/// ScreenStuff are the keys those classes send under.
+/// </summary>
+public static class GameEvent
+{
+	public const string FacebookController_FacebookStatus = "ON_FACEBOOK_AVAILABILITY_CHANGED";
+	public const string FreeTeamPopUp_ShowChallenge = "FreeTeamPopUp_ShowChallenge";
+	public const string FreeTeamPopUp_ShowDeck = "FreeTeamPopUp_ShowDeck";
+	public const string GAME_SUBMITED_FAIL = "GAME_SUBMITED_FAIL";
+	public const string GAME_SUBMITED_FAIL_CONNECTION = "GAME_SUBMITED_FAIL_CONNECTION";
+	public const string GAME_SUBMITED_SUCCESSFULLY = "GAME_SUBMITED_SUCCESSFULLY";
+	public const string GUIController_Index_BackEvent = "GUIController_Index_BackEvent";
+	public const string GameController_EndGameRequestReceived = "GameController_EndGameRequestReceived";
+	public const string GameController_GameSubmitStateChange = "GameController_GameSubmitStateChange";
+	public const string GameController_NotificationShow = "GameController_NotificationShow";
+	public const string GameController_TurnRequestSent = "GameController_TurnRequestSent";
+	public const string NetworkController_AuthenticationChanged = "NET_AUTHENTICATED";
+	public const string NetworkController_IsConnectedChange = "NET_CONNECTED";
+	public const string ScreenStuff__GUIController_SetFormType = Constants.EventScreenStuffUpdated;
+	public const string SettingsForm_ChangedLanguage = "SettingsForm_ChangedLanguage";
+}
+
+namespace Neon
+{
+	/// <summary>
+	/// GameSettings' events; MusicManager listens to option changes under "change_option".
+	/// </summary>
+	public static class GameEvent
+	{
+		public const string OPTION_CHANGED = "change_option";
+		public const string FULL_SCREEN = "FULL_SCREEN";
+	}
+}
+
+public static class TutorialConstants
+{
+	public const string TUTORIAL_EVENT_ACTION_FINISHED = "TUTORIAL_EVENT_ACTION_FINISHED";
+	public const string TUTORIAL_EVENT_ACTION_STARTED = "TUTORIAL_EVENT_ACTION_STARTED";
+	public const string TUTORIAL_EVENT_ON_CLEAN_NEXT_ACTION = "TUTORIAL_EVENT_ON_CLEAN_NEXT_ACTION";
+	public const string TUTORIAL_EVENT_ON_DESELECT_CARD = "TUTORIAL_EVENT_ON_DESELECT_CARD";
+	public const string TUTORIAL_EVENT_ON_ENTER_GO_BUTTON = "TUTORIAL_EVENT_ON_ENTER_GO_BUTTON";
+	public const string TUTORIAL_EVENT_ON_ENTER_HELP = "TUTORIAL_EVENT_ON_ENTER_HELP";
+	public const string TUTORIAL_EVENT_ON_EXIT_GO_BUTTON = "TUTORIAL_EVENT_ON_EXIT_GO_BUTTON";
+	public const string TUTORIAL_EVENT_ON_EXIT_HELP = "TUTORIAL_EVENT_ON_EXIT_HELP";
+	public const string TUTORIAL_EVENT_ON_EXIT_INFO_PANEL = "TUTORIAL_EVENT_ON_EXIT_INFO_PANEL";
+	public const string TUTORIAL_EVENT_ON_EXIT_MESSAGE = "TUTORIAL_EVENT_ON_EXIT_MESSAGE";
+	public const string TUTORIAL_EVENT_ON_MESSAGE_CLEANUP_NEXT = "TUTORIAL_EVENT_ON_MESSAGE_CLEANUP_NEXT";
+	public const string TUTORIAL_EVENT_ON_MESSAGE_CLEANUP_NEXT2 = "TUTORIAL_EVENT_ON_MESSAGE_CLEANUP_NEXT2";
+	public const string TUTORIAL_EVENT_ON_MESSAGE_CLEANUP_NEXT3 = "TUTORIAL_EVENT_ON_MESSAGE_CLEANUP_NEXT3";
+	public const string TUTORIAL_EVENT_ON_SELECT_CARD = "TUTORIAL_EVENT_ON_SELECT_CARD";
+	public const string TUTORIAL_EVENT_ON_TWO_CLICK_DIRECTION = "TUTORIAL_EVENT_ON_TWO_CLICK_DIRECTION";
+	public const string TUTORIAL_EVENT_ON_UNIT_SELECTED = "TUTORIAL_EVENT_ON_UNIT_SELECTED";
+	public const string TUTORIAL_EVENT_ON_WAIT_FOR_GAME_INFO_CLOSE = "TUTORIAL_EVENT_ON_WAIT_FOR_GAME_INFO_CLOSE";
+	public const string TUTORIAL_EVENT_ON_WELCOME_MESSAGE_CLOSED = "TUTORIAL_EVENT_ON_WELCOME_MESSAGE_CLOSED";
+}
+
+public static class CrossPlatformInput
+{
+	public enum Event
+	{
+		OnReturnKey
+	}
+}
+
+public static class ModalWindow
+{
+	public const string ClickBuyButton = "ClickBuyButton";
+}
+
+public static class MatchHandler
+{
+	public const string onTrophyEarned = "onTrophyEarned";
+}

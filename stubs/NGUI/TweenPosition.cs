@@ -1,0 +1,27 @@
+// Stand-in for NGUI's TweenPosition: tweens its object's local position from `from` to `to`.
+using UnityEngine;
+
+public class TweenPosition : UITweener
+{
+	public Vector3 from;
+	public Vector3 to;
+
+	protected override void OnUpdate (float factor, bool isFinished)
+	{
+		transform.localPosition = from * (1f - factor) + to * factor;
+	}
+
+	/// <summary>Moves the object from its current local position to the given one over duration (at once when duration is 0).</summary>
+	static public TweenPosition Begin (GameObject go, float duration, Vector3 pos)
+	{
+		TweenPosition comp = UITweener.Begin<TweenPosition>(go, duration);
+		comp.from = go.transform.localPosition;
+		comp.to = pos;
+		if (duration <= 0f)
+		{
+			comp.Sample(1f, true);
+			comp.enabled = false;
+		}
+		return comp;
+	}
+}

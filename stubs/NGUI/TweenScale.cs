@@ -1,0 +1,27 @@
+// Stand-in for NGUI's TweenScale: tweens its object's local scale from `from` to `to`.
+using UnityEngine;
+
+public class TweenScale : UITweener
+{
+	public Vector3 from = Vector3.one;
+	public Vector3 to = Vector3.one;
+
+	protected override void OnUpdate (float factor, bool isFinished)
+	{
+		transform.localScale = from * (1f - factor) + to * factor;
+	}
+
+	/// <summary>Scales the object from its current local scale to the given one over duration (at once when duration is 0).</summary>
+	static public TweenScale Begin (GameObject go, float duration, Vector3 scale)
+	{
+		TweenScale comp = UITweener.Begin<TweenScale>(go, duration);
+		comp.from = go.transform.localScale;
+		comp.to = scale;
+		if (duration <= 0f)
+		{
+			comp.Sample(1f, true);
+			comp.enabled = false;
+		}
+		return comp;
+	}
+}

@@ -1,0 +1,5 @@
+// Stand-in for the Chartboost ads SDK: accepts the calls and shows nothing.
+public static class Chartboost
+{
+    public static void showInterstitial(string location) { }
+}
