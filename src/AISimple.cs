@@ -23,7 +23,7 @@ public class AISimple : MonoBehaviour, IAgent {
 	IEnumerator SC_Start() {
 		tree = BLEnemyBehaveLibrary.InstantiateTree (0, this);
 
-		while(Application.isPlaying && GameController.Instance.CurrentGameState == GameState.Running) {
+		while(Application.isPlaying && GameController.Instance.CurrentGameState == GameState.Playing) {
 			while(!GameController.Instance.IsAITurn || GameController.Instance.IsBusy()){
 				yield return null;
 			}

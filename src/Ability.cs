@@ -179,7 +179,7 @@ public class Ability : JsonInterface {
 
         switch(frequencyType)
         {
-            case ExecutionFrequency.PerAnyAction: EventManager.AddCB<GameAction>(BaseGameController.DO_GAME_ACTION_EVENT, OnGameAction); break; 
+            case ExecutionFrequency.PerAnyAction: EventManager.AddCB<GameAction>("GameAction.ActionFinished", OnGameAction); break; 
             case ExecutionFrequency.PerTrigger: 
                 if(Resolved)
                 {
@@ -208,7 +208,7 @@ public class Ability : JsonInterface {
         int numEffects = effects.Count;
         for (int i = 0; i < numEffects; i++ )
         {
-            effects[i].attachedUnit = unitAdded; 
+            effects[i].Executor = unitAdded; 
         }
     }
 
@@ -228,7 +228,7 @@ public class Ability : JsonInterface {
 
         switch (frequencyType)
         {
-            case ExecutionFrequency.PerAnyAction: EventManager.RemoveCB<GameAction>(BaseGameController.DO_GAME_ACTION_EVENT, OnGameAction); break;
+            case ExecutionFrequency.PerAnyAction: EventManager.RemoveCB<GameAction>("GameAction.ActionFinished", OnGameAction); break;
             case ExecutionFrequency.PerTrigger: DestroyTrigger(); break;
             case ExecutionFrequency.PerAttack: unitRemoved.RemoveCallback<Tile, Tile>(BaseUnit.UNIT_ATTACK_TILE_RESOLVED, OnAbilityOwnerAttack); break;
             case ExecutionFrequency.PreAttack: unitRemoved.RemoveCallback<Tile, Tile>(BaseUnit.UNIT_ATTACK_TILE, OnAbilityOwnerAttack); break;
@@ -244,7 +244,7 @@ public class Ability : JsonInterface {
         int numEffects = effects.Count;
         for (int i = 0; i < numEffects; i++)
         {
-            effects[i].attachedUnit = null;
+            effects[i].Executor = null;
         }
     }
 
@@ -258,9 +258,9 @@ public class Ability : JsonInterface {
 
         counter = duration;
 
-        IListExtensions.RemoveNull(excludeAbilities); 
+        excludeAbilities.RemoveAll(e => e == null);
 
-        System.Type type = System.Type.GetType(ExpressionEvalUtils.FUNCTIONS_TYPE_NAME);
+        System.Type type = System.Type.GetType(Const.EFFECT_CLOSURE_SHORT_NAME);
 
         _hasCheckMethod = !string.IsNullOrEmpty(checkFunction) && type != null && type.GetMethod(checkFunction) != null;
         checkMethod = _hasCheckMethod ? type.GetMethod(checkFunction) : null;
@@ -276,7 +276,7 @@ public class Ability : JsonInterface {
                 directView = ExpressionEvalUtils.SYMBOL_TRUE;
             }
             directViewExpression = new ExpressionEval(directView);
-            ExpressionEvalUtils.AddDefaultVariables(directViewExpression);
+            ExpressionEvalUtils.ApplyDefaults(directViewExpression);
             directViewExpression.GenerateBlocks();
         }
 
@@ -284,7 +284,7 @@ public class Ability : JsonInterface {
         int numEffects = effects.Count;
         for (int i = 0; i < numEffects; i++)
         {
-            effects[i].Initialize(this); 
+            effects[i].InitAbility(this);
         }
     }
 
@@ -294,7 +294,7 @@ public class Ability : JsonInterface {
             return;
 
         checkEval = new ExpressionEval(check);
-        ExpressionEvalUtils.AddDefaultVariables(checkEval);
+        ExpressionEvalUtils.ApplyDefaults(checkEval);
         checkEval.GenerateBlocks();
     }
 
@@ -361,14 +361,14 @@ public class Ability : JsonInterface {
 
         for(int i = 0; i < excludeAbilities.Count; ++i)
         {
-            if(excludeAbilities[i].defaultSelf)
+            if(excludeAbilities[i].IsEnabled)
             {
-                if (attachedUnit != null && dest.GetAbility(excludeAbilities[i].name, attachedUnit) != null)
+                if (attachedUnit != null && dest.GetAbility(excludeAbilities[i].Note, attachedUnit) != null)
                 {
                     return false; 
                 }
             }
-            else if (dest.GetAbility(excludeAbilities[i].name) != null)
+            else if (dest.GetAbility(excludeAbilities[i].Note) != null)
             {
                 return false; 
             }
@@ -384,12 +384,12 @@ public class Ability : JsonInterface {
             return (bool) checkMethod.Invoke(null, _defaultFunctionParams);
         }
 
-        ExpressionEvalUtils.AddUnitParameters(checkEval, dest, attachedUnit);
+        ExpressionEvalUtils.AddUnitFacts(checkEval, dest, attachedUnit);
         if (frequencyType == ExecutionFrequency.PerTrigger)
         {
-            ExpressionEvalUtils.AddTargetParameters(checkEval, dest, triggerTarget);
+            ExpressionEvalUtils.AddRelationFacts(checkEval, dest, triggerTarget);
         }
-        return checkEval.GetValueBool(); 
+        return checkEval.EvaluateBool(); 
     }
 
     public virtual bool IsAbilityValidForDest(Tile dest) 
@@ -406,7 +406,7 @@ public class Ability : JsonInterface {
             return false;
         }
 
-        if (attachedUnit != effects[0].attachedUnit)
+        if (attachedUnit != effects[0].Executor)
         {
             return false;
         }
@@ -422,7 +422,7 @@ public class Ability : JsonInterface {
         {
             if (!ignoreRange && frequencyType != ExecutionFrequency.PerTrigger)
             {
-                if (type == AbilityType.Active && HasMovingEffect())
+                if (type == AbilityType.Special && HasMovingEffect())
                 {
                     this.Range = PathFinder.PathDistance(attachedUnit.GetOwnerTile(), dest, true, !useDirectView);
                 }
@@ -451,8 +451,8 @@ public class Ability : JsonInterface {
 
         if (!_hasCheckMethod)
         {
-            ExpressionEvalUtils.AddDefaultVariables(checkEval);
-            ExpressionEvalUtils.AddAbilityParameters(checkEval, dest, attachedUnit, Range);
+            ExpressionEvalUtils.ApplyDefaults(checkEval);
+            ExpressionEvalUtils.AddTileFacts(checkEval, dest, attachedUnit, Range);
         }
 
         if (dest.GetUnits().Count > 0)
@@ -473,7 +473,7 @@ public class Ability : JsonInterface {
                 _defaultFunctionParams[4] = Range;
                 return (bool)checkMethod.Invoke(null, _defaultFunctionParams);
             }
-            return checkEval.GetValueBool(); 
+            return checkEval.EvaluateBool(); 
         }
         return false;
     }
@@ -492,7 +492,7 @@ public class Ability : JsonInterface {
     {
         if(frequencyType == ExecutionFrequency.PerAnyAction && attachedUnit != null)
         {
-            Resolve(action.movement, action.endMovement);
+            Resolve(action.SourceTile, action.DestinationTile);
         }
     }
 
@@ -585,7 +585,7 @@ public class Ability : JsonInterface {
 
     private void OnAbilityApplyStarted()
     {
-        abilitiesBeingExecuted.Add(this);
+        IsPlayingAbility.Add(this);
     }
 
     private void ResolveFirstEffect()
@@ -593,7 +593,7 @@ public class Ability : JsonInterface {
         if(_effectIndex < effects.Count)
         {
             _effectIndex++;
-            effects[_effectIndex - 1].Resolve(_lastAppliedDest, ResolveNextEffect);
+            effects[_effectIndex - 1].Execute(_lastAppliedDest, ResolveNextEffect);
         }
         else
         {
@@ -620,7 +620,7 @@ public class Ability : JsonInterface {
     private void OnAbilityApplyFinished()
     {
         refVal = null;
-        abilitiesBeingExecuted.Remove(this);
+        IsPlayingAbility.Remove(this);
         if (_callback != null)
         {
             _callback();
@@ -654,7 +654,7 @@ public class Ability : JsonInterface {
         int count = effects.Count;
         for(int i = 0; i < count; ++i)
         {
-            if(effects[i].type == type)
+            if(effects[i].Type == type)
             {
                 l.Add(effects[i]);
             }
@@ -704,7 +704,7 @@ public class Ability : JsonInterface {
     {
         foreach(AbilityEffect effect in effects)
         {
-            if(effect.type == AbilityEffectType.Move)
+            if(effect.Type == AbilityEffectType.Move)
                 return true; 
         }
         return false; 
@@ -722,15 +722,15 @@ public class Ability : JsonInterface {
     {
         foreach (var effect in effects)
         {
-            if (effect.type == AbilityEffectType.AddAbility)
+            if (effect.Type == AbilityEffectType.AddAbility)
             {
-                abilities.Add(effect.ability);
+                abilities.Add(effect.Ability);
             }
-            FindAllEnabledAbilities(ref abilities, ref effect.effects);
+            FindAllEnabledAbilities(ref abilities, ref effect.SubEffects);
         }
     }
 
-    public AbilityData GetAbilityData()
+    public AbilityData ToData()
     {
         AbilityData data = new AbilityData();
 
@@ -742,7 +742,7 @@ public class Ability : JsonInterface {
 
 	#region Caching techniques
     private static object[] _defaultFunctionParams = new object[5];
-    public static List<Ability> abilitiesBeingExecuted = new List<Ability>();
+    public static List<Ability> IsPlayingAbility = new List<Ability>();
 
     bool _hasCheckMethod;
     System.Reflection.MethodInfo checkMethod;
@@ -795,9 +795,9 @@ public class Ability : JsonInterface {
 	}
 
     //Needs a clone...
-    public static Ability FromAbilityData(AbilityData data)
+    public static Ability Construct(AbilityData data)
 	{
-		Ability ability = AbilityCacheManager._Instance.GetAbility(data.UID);
+		Ability ability = AbilityCacheManager.Instance.GetAbility(data.UID);
 
         if(ability == null)
         {
@@ -811,9 +811,9 @@ public class Ability : JsonInterface {
 		return ability;
 	}
 
-	public static void ResetCache()
+	public static void Clear()
 	{
-        abilitiesBeingExecuted.Clear(); 
+        IsPlayingAbility.Clear(); 
     }
 
 	public bool HasEnabledEffect(Tile targetTile)
@@ -821,7 +821,7 @@ public class Ability : JsonInterface {
 		var count = effects.Count;
 		for(int i = 0; i < count; ++i)
 		{
-			if (effects[i].IsAbilityValidForDest(targetTile))
+			if (effects[i].IsExecutableOnTile(targetTile))
 			{
 				return true;
 			}

@@ -2,32 +2,32 @@ using System;
 
 public class AddAbilityCommand : GameCommand
 {
-	public BaseUnit Target;
+	public BaseUnit unit;
 	
-	public Ability Ability;
+	public Ability ability;
 	
 	private Delegate callback1;
 	
 	private Delegate callback2;
 	
 	/// <summary>
-	/// a runs on Execute and b on Undo; set both before the command runs.
+	/// a runs on execute and b on undo; set both before the command runs.
 	/// </summary>
-	public void SetCallbacks(Callback<Ability> a, Callback<Ability> b)
+	public void OnExecuteCallback(Callback<Ability> a, Callback<Ability> b)
 	{
 		callback1 = a;
 		callback2 = b;
 	}
 	
-	protected override void Execute(Callback a)
+	protected override void executeCommand(Callback a)
 	{
-		((Callback<Ability>)callback1)(Ability);
+		((Callback<Ability>)callback1)(ability);
 		a();
 	}
 	
-	protected override void Undo(Callback a)
+	protected override void undoCommand(Callback a)
 	{
-		((Callback<Ability>)callback2)(Ability);
+		((Callback<Ability>)callback2)(ability);
 		a();
 	}
 }

@@ -9,6 +9,13 @@ public class ApplicableState : StateBase
 
     public Callback OnComplete { private get; set; }
 
+    /// <summary>
+    /// Applies the state's action (damage, heal …) when the animation reaches its hit point.
+    /// </summary>
+    public Callback OnTriggerDamageCallback;
+
+    private bool _hitApplied;
+
     private bool _resultsDisplayed;
 
     private bool _resultsApplied;
@@ -41,6 +48,24 @@ public class ApplicableState : StateBase
         // Both flags restart each run; finishing needs display and exit both.
         _resultsDisplayed = false;
         _resultsApplied = false;
+        _hitApplied = false;
+    }
+
+    /// <summary>
+    /// Runs OnTriggerDamageCallback once per run; RunExitCallback runs it if the animation never
+    /// reached its hit point, so the action is applied either way.
+    /// </summary>
+    public void OnHitApplicable()
+    {
+        if (_hitApplied)
+        {
+            return;
+        }
+        _hitApplied = true;
+        if (OnTriggerDamageCallback != null)
+        {
+            OnTriggerDamageCallback();
+        }
     }
 
     public override StateResult Run(FiniteStateAutomaton fsm)
@@ -86,6 +111,7 @@ public class ApplicableState : StateBase
 
     public override void RunExitCallback(FiniteStateAutomaton fsm)
     {
+        OnHitApplicable();
         if (_resultsDisplayed && this.ExitCallback != null)
         {
             this.ExitCallback();
@@ -111,6 +137,6 @@ public class ApplicableState : StateBase
     public override void Enter(FiniteStateAutomaton fsm)
     {
         // Entering hands control straight to nextState.
-        fsm.transitionAutomatonWithID(nextState);
+        fsm.SetState(nextState);
     }
 }

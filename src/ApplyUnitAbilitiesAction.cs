@@ -3,6 +3,7 @@ using System.Collections.Generic;
 public class ApplyUnitAbilitiesAction : GameAction
 {
 	public const int UID = 1;
+	public const string ACTION_ID = "ApplyUnitAbilitiesAction";
 	
 	private BaseUnit _unit;
 	
@@ -10,14 +11,14 @@ public class ApplyUnitAbilitiesAction : GameAction
 	
 	public ApplyUnitAbilitiesAction(Tile a, Tile b)
 	{
-		originTile = a;
-		destinationTile = b;
+		SourceTile = a;
+		DestinationTile = b;
 	}
 	
-	public override void Begin()
+	public override void Execute()
 	{
-		_complete = true;
-		_unit = originTile.getUnit();
+		IsExecuting = true;
+		_unit = SourceTile.GetUnit();
 		
 		// Only Active abilities are queued; selection is checked when each is dequeued.
 		foreach (Ability current in _unit.abilities)
@@ -40,7 +41,7 @@ public class ApplyUnitAbilitiesAction : GameAction
 			Ability ability = _next.Dequeue();
 			if (ability.wasSelected)
 			{
-				ability.applyActionToTeam(originTile, destinationTile, new Callback(onNextAction));
+				ability.applyActionToTeam(SourceTile, DestinationTile, new Callback(onNextAction));
 			}
 			else
 			{
@@ -49,7 +50,7 @@ public class ApplyUnitAbilitiesAction : GameAction
 		}
 		else
 		{
-			_complete = false;
+			IsExecuting = false;
 		}
 	}
 	
@@ -62,18 +63,18 @@ public class ApplyUnitAbilitiesAction : GameAction
 	{
 		GameActionData gameActionData = new GameActionData();
 		// Same as UID.
-		gameActionData.actionId = 1;
-		gameActionData.originTile = originTile.id;
-		gameActionData.destinationTile = destinationTile.id;
+		gameActionData.actionUID = 1;
+		gameActionData.sourcePoint = SourceTile.Location;
+		gameActionData.destinationPoint = DestinationTile.Location;
 		return gameActionData;
 	}
 	
 	/// <summary>
-	/// Only tile ids are stored; the unit and queue are rebuilt in Begin.
+	/// Only tile positions are stored; the unit and queue are rebuilt in Execute.
 	/// </summary>
 	public override void FromData(GameActionData a)
 	{
-		originTile = GridManager.Instance.Grid.getTileByID(a.originTile);
-		destinationTile = GridManager.Instance.Grid.getTileByID(a.destinationTile);
+		SourceTile = GridManager.Instance.Grid.GetTileByGridPosition(a.sourcePoint);
+		DestinationTile = GridManager.Instance.Grid.GetTileByGridPosition(a.destinationPoint);
 	}
 }

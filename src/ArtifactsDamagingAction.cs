@@ -15,11 +15,11 @@ public class ArtifactsDamagingAction : GameAction
 	}
 
 	/// <summary>
-	/// Control stays locked until StopAction runs.
+	/// Control stays locked until Stop runs.
 	/// </summary>
 	public override void Execute()
 	{
-		lockControl = true;
+		IsExecuting = true;
 		allyTiles.ClearAndFree();
 		showDeadBody = false;
 		GameController.Instance.needLimitingMinHelth = true;
@@ -64,7 +64,7 @@ public class ArtifactsDamagingAction : GameAction
 		{
 			if (!GameController.Instance.SkipReplay && !GameController.Instance.isReplayGame() && NetworkController.Instance.currentGame.needDeadArtifacts > 0)
 			{
-				GameObject confirmOb = (GameObject) UnityEngine.Object.Instantiate((ResourcesHelper.getResource("Prefabs/Popups/ConfirmPopup", typeof(GameObject)) as GameObject));
+				GameObject confirmOb = (GameObject) UnityEngine.Object.Instantiate((ResourcesHelper.Load("Prefabs/Popups/ConfirmPopup", typeof(GameObject)) as GameObject));
 				ConfirmPopup popup = confirmOb.GetComponent<ConfirmPopup>();
 
 				// Timeout, confirm and cancel all lead to ShowDeadBody. The showDeadBody flag
@@ -84,7 +84,7 @@ public class ArtifactsDamagingAction : GameAction
 		}
 		else
 		{
-			StopAction();
+			Stop();
 		}
 	}
 
@@ -103,35 +103,35 @@ public class ArtifactsDamagingAction : GameAction
 			createUnitCommand.tile = allyTiles[i];
 			createUnitCommand.updateNetworkOrder = false;
 
-			// StopAction is attached only to the last command's callback, so control unlocks after
+			// Stop is attached only to the last command's callback, so control unlocks after
 			// the final figure exists.
 			if (i == allyTiles.size - 1)
 			{
-				Completed += StopAction;
+				Completed += Stop;
 				createUnitCommand.callback = Completed;
 			}
 
-			GameController.Instance.executeCommand(createUnitCommand);
+			GameController.Instance.ExecuteCommand(createUnitCommand);
 		}
 
 		showDeadBody = true;
 	}
 
-	private void StopAction()
+	public override void Stop()
 	{
 		GameController.Instance.IsTurnTimerPaused = false;
 		GameController.Instance.needLimitingMinHelth = false;
-		lockControl = false;
+		IsExecuting = false;
 	}
 
-	public override GameActionData CreateData()
+	public override GameActionData ToData()
 	{
 		GameActionData res = new GameActionData();
-		res.gameActionUid = UID;
+		res.actionUID = UID;
 		return res;
 	}
 
-	public override void ApplyData(GameActionData data)
+	public override void FromData(GameActionData data)
 	{
 
 	}

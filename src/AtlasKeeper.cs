@@ -15,7 +15,7 @@ public class AtlasKeeper : MonoBehaviour
 			{
 				// Created from the prefab on first access. FindAtlas returns null when no name
 				// matches exactly.
-				GameObject obj = (GameObject) Instantiate((ResourcesHelper.getResource("Prefabs/AtlasKeeper", typeof(GameObject)) as GameObject));
+				GameObject obj = (GameObject) Instantiate((ResourcesHelper.Load("Prefabs/AtlasKeeper", typeof(GameObject)) as GameObject));
 				instance = obj.GetComponent<AtlasKeeper>();
 			}
 

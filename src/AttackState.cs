@@ -9,7 +9,7 @@ public class AttackState: ApplicableState {
 
   public override void OnStart(FiniteStateAutomaton owner) {
     base.OnStart(owner);
-    ((BaseCharacter)owner.Owner).animationController.play(AnimationType.ATTACK);
+    ((BaseCharacter)owner.Owner).animationController.playAnim(AnimationType.ATTACK);
 
   }
 
@@ -20,7 +20,7 @@ public class AttackState: ApplicableState {
   public override StateResult Run(FiniteStateAutomaton fsa) {
 
     BaseCharacter owner = (BaseCharacter) fsa.Owner;
-    while(owner.animationController.isPlaying(AnimationType.ATTACK)) {
+    while(owner.animationController.IsPlaying(AnimationType.ATTACK)) {
       return StateResult.KeepCurrentStateResult;
     }
 

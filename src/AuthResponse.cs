@@ -11,28 +11,22 @@ public class AuthResponse:PreferencesResponse
 {
 	//	Токен
 	//	Предоставлять при последующих запросах
-	public string Session = null;
+	public string token = null;
 		
-	//	Много полезного о контакте
-	public Hashtable Details;
-		
-	//	Идентификатор
-	public int Id = 0;
-	
-	//	Ник
-	public string Nickname = null;
+	//	Данные для объединения аккаунтов: блоки "user" и "merge" и флаг "user_created"
+	public Hashtable v;
+
+	//	Идентификатор сессии; пустая строка удаляет сохранённый
+	public string xid;
+
+	//	Имя, предложенное порталом (Kongregate)
+	public string proposedName;
+
+	//	Предложенный сервером ник, когда выбранный занят (код 300)
+	public string code;
 		
 	//	Адрес
 	public string Address = null;
-
-	//	Уровень
-	public int Level = 0;
-
-	//	Количество монет
-	public int Coins = 0;
-
-	//	Количество кристаллов
-	public int Gems = 0;
 
 	//	Версия
 	public int Version = 1;
@@ -48,34 +42,36 @@ public class AuthResponse:PreferencesResponse
 		base.FromJson(args);
 		
 		//	Читаем токен
-		if (args.Contains("Token"))
+		if (args.Contains("token"))
 		{
-			this.Session = (string)args["Token"];
+			this.token = (string)args["token"];
 		}
 		
-		//	Читаем конфиг
-		if (args.Contains("Preferences"))
+		//	Данные для объединения
+		if (args.Contains("v"))
 		{
-			this.Details = (Hashtable)args["Preferences"];
+			this.v = (Hashtable)args["v"];
 		}
 		
-		//	Логин
-		if (args.Contains("Login"))
+		if (args.Contains("xid"))
 		{
-			this.Nickname = (string)args["Login"];
+			this.xid = (string)args["xid"];
+		}
+		
+		if (args.Contains("proposedName"))
+		{
+			this.proposedName = (string)args["proposedName"];
+		}
+		
+		if (args.Contains("suggest"))
+		{
+			this.code = (string)args["suggest"];
 		}
 		
 		//	Иконка
 		if (args.Contains("Icon"))
 		{
 			this.Address = (string)args["Icon"];
-		}
-		
-		//	Идентификатор
-		if (args.Contains("VotingScore"))
-		{
-			// Id comes from the "VotingScore" key.
-			this.Id = (int)args["VotingScore"];
 		}
 		
 		//	Энергия

@@ -8,7 +8,7 @@ using UnityEngine;
 public class Avatar
 {
 	[XmlElement("UID")]
-	public int Uid;
+	public int uid;
 	
 	[XmlElement("Icon")]
 	public string IconPath;
@@ -24,6 +24,9 @@ public class Avatar
 
 	public bool Enabled = true;
 
+	[XmlIgnore]
+	public bool vip;
+
     public Avatar()
 	{
 	}
@@ -35,7 +38,7 @@ public class Avatar
 			if (_bigIconTexture == null)
 			{
 				// A failed load stays null, so every access retries it.
-				_bigIconTexture = ResourcesHelper.GetResource(BigIconPath, typeof(Texture)) as Texture;
+				_bigIconTexture = ResourcesHelper.Load(BigIconPath, typeof(Texture)) as Texture;
 			}
 			return _bigIconTexture;
 		}
@@ -47,7 +50,7 @@ public class Avatar
 		{
 			if (_iconTexture == null)
 			{
-				_iconTexture = ResourcesHelper.GetResource(IconPath, typeof(Texture)) as Texture;
+				_iconTexture = ResourcesHelper.Load(IconPath, typeof(Texture)) as Texture;
 			}
 			return _iconTexture;
 		}
@@ -60,13 +63,13 @@ public class Avatar
 	{
 		if (_bigIconTexture != null)
 		{
-			ResourcesHelper.DestroyResource(_bigIconTexture);
+			ResourcesHelper.Unload(_bigIconTexture);
 			_bigIconTexture = null;
 		}
 		
 		if (_iconTexture != null)
 		{
-			ResourcesHelper.DestroyResource(_iconTexture);
+			ResourcesHelper.Unload(_iconTexture);
 			_iconTexture = null;
 		}
 	}

@@ -20,7 +20,7 @@ public class AvatarButton : MonoBehaviour
         set
         {
             avatar = value;
-            avatarSprite.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(avatar.uid).textureSmall;
+            avatarSprite.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(avatar.uid).IconTexture;
             // A material is only created the first time, and it takes whichever texture is current
             // then.
             if (avatarSprite.material == null)
@@ -39,14 +39,14 @@ public class AvatarButton : MonoBehaviour
     public void Init(Avatar avatar, bool small)
     {
         this.avatar = avatar;
-        // When small is true, the big texture is used.
+        // When small is true, the small texture is used, else the big one.
         if (small)
         {
-            avatarSprite.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(avatar.uid).textureBig;
+            avatarSprite.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(avatar.uid).IconTexture;
         }
         else
         {
-            avatarSprite.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(avatar.uid).textureSmall;
+            avatarSprite.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(avatar.uid).BigIconTexture;
         }
         if (avatarSprite.material == null)
         {

@@ -11,11 +11,11 @@ public class AvatarProfileButton : MonoBehaviour
         this.avatar = avatar;
         if (small)
         {
-            avatarSprite.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(this.avatar.uid).textureBig;         
+            avatarSprite.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(this.avatar.uid).IconTexture;         
         }
         else
         {
-            avatarSprite.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(this.avatar.uid).textureSmall;
+            avatarSprite.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(this.avatar.uid).BigIconTexture;
         }
         if (avatarSprite.material == null)
         {
@@ -25,7 +25,7 @@ public class AvatarProfileButton : MonoBehaviour
         }
         avatarSprite.material.SetColor("_OutlineColor", TeamHelper.GetTeamColor(Team.TEAM_1));
         // Only the button for the local player's current avatar starts checked.
-        gameObject.GetComponent<UIToggle>().value = this.avatar.uid == AvatarsConfig.Instance.GetLocalPlayerAvatar().uid;
+        gameObject.GetComponent<UIToggle>().value = this.avatar.uid == AvatarsConfig.Instance.GetCurrentAvatar().uid;
     }
 
     public void Block()
@@ -74,7 +74,7 @@ public class AvatarProfileButton : MonoBehaviour
         // turns off.
         if (UIToggle.current.gameObject == gameObject && UIToggle.current.value)
         {
-            EventManager.SendEvent((uint)NotificationsEnum.TestChangeAvatarEvent, avatar.uid);
+            EventManager.SendEvent("NotifySelectAvatar", avatar.uid);
         }
     }        
 } 

@@ -49,11 +49,11 @@ public class BaseCharacter : BaseUnit
 
 		// A state that is already set, for example a spawn started earlier, is kept; idle is only
 		// the fallback when nothing is running.
-		if(stateMachine.IsCurrentStateNone)
+		if(stateMachine.Empty)
 		{
 			if(IsAlive || IsImmortal)
 			{
-				stateMachine.RunState(stateIdle);
+				stateMachine.SetState(stateIdle);
 			}
 		}
 
@@ -75,7 +75,7 @@ public class BaseCharacter : BaseUnit
 			// unless something else sets it.
 			if(mActiveOnSpawn)
 			{
-				stateMachine.RunState(stateIdle);
+				stateMachine.SetState(stateIdle);
 			}
 		}
 
@@ -171,7 +171,7 @@ public class BaseCharacter : BaseUnit
 			else
 			{
 				// Run walk state only
-				stateMachine.RunState(moveState);
+				stateMachine.SetState(moveState);
 			}
 		};
 
@@ -288,10 +288,10 @@ public class BaseCharacter : BaseUnit
         }
 
         AttackState attackState = (AttackState)stateAttack;
-        attackState.OnFinish = stateIdle;
-        attackState.TilePosition = targets.TargetPosition;
-        attackState.TargetModifiable = targets;
-        attackState.StateCompleteCallback = delegate
+        attackState.nextState = stateIdle;
+        attackState.CurrentTile = targets.target;
+        attackState.effectTargets = targets;
+        attackState.OnComplete = delegate
         {
             // BaseCharacter's attack animation is complete
             // Let's give ability handlers the chance to handle execution frequency before the camera removes focus
@@ -334,10 +334,10 @@ public class BaseCharacter : BaseUnit
 
         // The special attack uses its own public state instance, so a subclass can swap in a
         // different AttackState.
-        stateSpecialAttack.OnFinish = stateIdle;
-        stateSpecialAttack.TilePosition = targets.TargetPosition;
-        stateSpecialAttack.TargetModifiable = targets;
-        stateSpecialAttack.StateCompleteCallback = delegate
+        stateSpecialAttack.nextState = stateIdle;
+        stateSpecialAttack.CurrentTile = targets.target;
+        stateSpecialAttack.effectTargets = targets;
+        stateSpecialAttack.OnComplete = delegate
         {
             // BaseCharacter's attack animation is complete
             // Let's give ability handlers the chance to handle execution frequency before the camera removes focus
@@ -365,10 +365,10 @@ public class BaseCharacter : BaseUnit
     public override void AttackOperation(EffectTargets targets, Callback callback)
 	{
 		SpecialStompState stompState = (SpecialStompState)stateSpecialStomp;
-		stompState.OnFinish = stateIdle;
-		stompState.TilePosition = targets.TargetPosition;
-		stompState.TargetModifiable = targets;
-        stompState.StateCompleteCallback = delegate
+		stompState.nextState = stateIdle;
+		stompState.CurrentTile = targets.target;
+		stompState.effectTargets = targets;
+        stompState.OnComplete = delegate
         {
             // animation is complete
             callback();
@@ -380,14 +380,14 @@ public class BaseCharacter : BaseUnit
 
         // The stomp does not move the camera. It rotates toward the target first when the turn is
         // more than one degree.
-        float angle = ComputeDirection(stompState.TargetModifiable.TargetPosition);
+        float angle = ComputeDirection(stompState.effectTargets.target);
 		if(Mathf.Abs(angle) > 1f)
 		{
             StateRotate(angle, stompState);
         }
 		else
 		{
-			stateMachine.RunState(stompState);
+			stateMachine.SetState(stompState);
         }
 	}
 
@@ -395,10 +395,10 @@ public class BaseCharacter : BaseUnit
 	{
 		// A new heal state is made for each call, so heals that overlap do not share callbacks.
 		HealState healState = new HealState();
-		healState.OnFinish = stateIdle;
-		healState.TilePosition = targets.TargetPosition;
-		healState.TargetModifiable = targets;
-		healState.StateCompleteCallback = delegate {
+		healState.nextState = stateIdle;
+		healState.CurrentTile = targets.target;
+		healState.effectTargets = targets;
+		healState.OnComplete = delegate {
 
             // animation is complete
             callback();
@@ -428,12 +428,12 @@ public class BaseCharacter : BaseUnit
 	public override void CustomAction(EffectTargets target, Callback callback, Callback<EffectTarget> targetCallback)
 	{
 		CustomActionState actionState = new CustomActionState();
-		actionState.OnFinish = stateIdle;
-		actionState.TilePosition = target.TargetPosition;
-		actionState.TargetModifiable = target;
+		actionState.nextState = stateIdle;
+		actionState.CurrentTile = target.target;
+		actionState.effectTargets = target;
 		// Completion reports a neutral all-zero target to targetCallback. The plain callback is
 		// handed only to the base action.
-		actionState.StateCompleteCallback = delegate {
+		actionState.OnComplete = delegate {
             // animation is complete
             targetCallback(new EffectTarget(0, 0, ModifierOperation.Nothing, 0));
 
@@ -457,7 +457,7 @@ public class BaseCharacter : BaseUnit
         TeleportingState teleportState = new TeleportingState();
         teleportState.Destination = destination;
         teleportState.TileMap = GetTileMap();
-        teleportState.StateCompleteCallback = delegate
+        teleportState.OnComplete = delegate
         {
             // Teleport abilities run before the camera is unfocused.
             ExecuteAbilities(ExecutionFrequency.OnTeleported, callback);
@@ -467,7 +467,7 @@ public class BaseCharacter : BaseUnit
 
         Callback focusCallback = delegate
         {
-            stateMachine.RunState(teleportState);
+            stateMachine.SetState(teleportState);
         };
 
         CameraFollow.FocusTeleport(teleportState, this, focusCallback);
@@ -485,26 +485,26 @@ public class BaseCharacter : BaseUnit
 
 		// The state runs before the camera focuses, so the spawn animation starts even while the
 		// camera is still moving.
-		stateMachine.RunState(stateSpawn);
+		stateMachine.SetState(stateSpawn);
 		CameraFollow.FocusSpawn(spawnState, this);
 	}
 
 	override protected void TriggerDead(bool killedByAttack)
 	{
         ((DieState) stateDie).FromAttack = killedByAttack;
-        stateMachine.RunState(stateDie);
+        stateMachine.SetState(stateDie);
 	}
 
 	override protected void RestoreCharacter()
 	{
-		stateMachine.RunState(stateIdle);
+		stateMachine.SetState(stateIdle);
 	}
 	
 	protected override void OnHitBy(BaseUnit attacker, RefVal attackStrength)
 	{
 		// The hit animation plays only for a living unit, but base hit handling always runs.
 		if(IsAlive)
-			stateMachine.RunState(stateHit);
+			stateMachine.SetState(stateHit);
 
 		base.OnHitBy(attacker, attackStrength);
 	}
@@ -517,7 +517,7 @@ public class BaseCharacter : BaseUnit
             // hit always restarts it.
             if (bLethal || !(stateMachine.CurrentState is HitState))
             {
-                stateMachine.RunState(stateHit);
+                stateMachine.SetState(stateHit);
             }
         }
     }
@@ -526,16 +526,16 @@ public class BaseCharacter : BaseUnit
 	{
 		// A knockback plays only from idle or from no state. If the unit is busy, it goes to the
 		// counter-attack path.
-		if(stateMachine.IsCurrentStateNone || stateMachine.CurrentState == stateIdle)
+		if(stateMachine.Empty || stateMachine.CurrentState == stateIdle)
 		{
 			// Knock back
-			((KnockBackState)stateKnockBack).OnFinish = stateIdle;
-			((KnockBackState)stateKnockBack).StateCompleteCallback = callback;
-			((KnockBackState)stateKnockBack).TargetModifiable  = targets;
+			((KnockBackState)stateKnockBack).nextState = stateIdle;
+			((KnockBackState)stateKnockBack).OnComplete = callback;
+			((KnockBackState)stateKnockBack).effectTargets = targets;
 			((KnockBackState)stateKnockBack).OnTriggerDamageCallback = delegate {
 				ExecutionCounter.Instance.OnAbilityExecuted(targets, AttackCallback, ExecutionFrequency.NetworkRepeats, ExecutionFrequency.OnKnockedback);
 			};
-			stateMachine.RunState(stateKnockBack);
+			stateMachine.SetState(stateKnockBack);
 		}
 		else
 		{
@@ -573,9 +573,9 @@ public class BaseCharacter : BaseUnit
 			rotateState.RotationSpeed = speedRotate;
         }
 
-        rotateState.OnFinish = onFinish;
+        rotateState.nextState = onFinish;
 		rotateState.Angle = angle;
-		stateMachine.RunState(rotateState);
+		stateMachine.SetState(rotateState);
 	}
 
 	public static void KillUnits()
@@ -615,7 +615,7 @@ public class BaseCharacter : BaseUnit
     {
         if (stateMachine.CurrentState is SpecialAttackState)
         {
-            (stateMachine.CurrentState as SpecialAttackState).SetShowCounter(showCounter);
+            (stateMachine.CurrentState as SpecialAttackState).SetSpecialActive(showCounter);
         }
     }
 
@@ -679,9 +679,9 @@ public class BaseCharacter : BaseUnit
     {
         GameState state = GameController.Instance.CurrentGameState;
         StateBase postponed = null;
-        // In any game state other than Turn, Lost or Won, postponed stays null and nothing
+        // In any game state other than Playing, Lost or Won, postponed stays null and nothing
         // changes.
-        if (state == GameState.Turn)
+        if (state == GameState.Playing)
         {
             postponed = stateIdle;
         }
@@ -714,11 +714,11 @@ public class BaseCharacter : BaseUnit
             // as its next state.
             if (stateMachine.CurrentState is ApplicableState)
             {
-                (stateMachine.CurrentState as ApplicableState).OnFinish = postponed;
+                (stateMachine.CurrentState as ApplicableState).nextState = postponed;
             }
             else
             {
-                stateMachine.RunState(postponed);
+                stateMachine.SetState(postponed);
             }
         }
     }

@@ -1232,13 +1232,13 @@ public partial class BaseUnit : BaseMessenger
 	/// </summary>
 	private void Init_BaseUnitDataCash() //Use this method only for BaseUnit constructor
     {
-		BaseUnitCache _baseUnitCache = BaseUnitCacheManager.Instance.GetBaseUnitCache(UID);
-        if (_baseUnitCache != null && _baseUnitCache.savedBaseUnitData != null)
+		BaseUnitCache _baseUnitCache = BaseUnitCacheManager.Instance.parserUnitCache(UID);
+        if (_baseUnitCache != null && _baseUnitCache.baseData != null)
         {
             // Defaults are applied to every field first, then the cached data overrides only the
             // fields that differ from the default.
             Load_BaseUnitData_OnlyNotEqualToDefault(BaseUnitData.DEFAULT, true);
-            Load_BaseUnitData(_baseUnitCache.savedBaseUnitData);
+            Load_BaseUnitData(_baseUnitCache.baseData);
         }
         else
         {
@@ -1266,13 +1266,13 @@ public partial class BaseUnit : BaseMessenger
         IsLoading = true;
         BaseUnitData defaultBaseUnitData = BaseUnitData.DEFAULT;
         {
-            if (skipDefaultComparison || baseUnitData.immortal != defaultBaseUnitData.immortal)
-                immortal = baseUnitData.immortal;
+            if (skipDefaultComparison || baseUnitData.IsInvincible != defaultBaseUnitData.IsInvincible)
+                immortal = baseUnitData.IsInvincible;
         }
         {
-            if (skipDefaultComparison || baseUnitData._healthBase != defaultBaseUnitData._healthBase)
+            if (skipDefaultComparison || baseUnitData.HP != defaultBaseUnitData.HP)
             {
-                HealthBase = baseUnitData._healthBase;
+                HealthBase = baseUnitData.HP;
                 CurrentHealth = HealthBase; //reset, all unit has max health
             }
         }
@@ -1283,12 +1283,12 @@ public partial class BaseUnit : BaseMessenger
             CurrentHealth = baseUnitData.savedCurrentHealth; //it need if unit change health in battle and restore it back to next battle
         }
         {
-            if (skipDefaultComparison || baseUnitData.walkSpeed != defaultBaseUnitData.walkSpeed)
-                walkSpeed = baseUnitData.walkSpeed;
+            if (skipDefaultComparison || baseUnitData.speed != defaultBaseUnitData.speed)
+                walkSpeed = baseUnitData.speed;
         }
         {
-            if (skipDefaultComparison || baseUnitData.identifier != defaultBaseUnitData.identifier)
-                identifier = baseUnitData.identifier;
+            if (skipDefaultComparison || baseUnitData.tag != defaultBaseUnitData.tag)
+                identifier = baseUnitData.tag;
         }
         {
             if (skipDefaultComparison || baseUnitData.speedRotate != defaultBaseUnitData.speedRotate)
@@ -1401,8 +1401,8 @@ public partial class BaseUnit : BaseMessenger
             CurrentHealth = baseUnitData.savedCurrentHealth; //it need if unit change health in battle and restore it back to next battle
         }
         {
-            if (skipDefaultComparison || baseUnitData.info.key != defaultBaseUnitData.info.key)
-                info = baseUnitData.info;
+            if (skipDefaultComparison || baseUnitData.pi != defaultBaseUnitData.pi)
+                info = baseUnitData.pi;
         }
         IsLoading = false;
         if (IsDead)

@@ -42,7 +42,7 @@ public class BaseUnitCacheManager
         ResourcesHelper.Init();
         // The loaded list replaces the current one, so entries added earlier through
         // AddBaseUnitCache are dropped.
-        m_listBaseUnitCache = ResourcesHelper.LoadJson<BaseUnitCache>(Config.BASE_UNIT_CACHE_PATH);
+        m_listBaseUnitCache = ResourcesHelper.LoadJsonToList<BaseUnitCache>(Config.BASE_UNIT_CACHE_PATH);
     }
 
 

@@ -49,6 +49,26 @@ public class BaseUnitData : JsonInterface
 	public int level = 2147483647;
 
 	/// <summary>
+	/// Unit settings BaseUnit loads; their starting values are BaseUnit's own, since loading DEFAULT
+	/// sets every one of them. A savedCurrentHealth below 0 means no health was saved.
+	/// </summary>
+	public int speedRotate;
+	public bool isObstacle = true;
+	public bool isKnockbackable = true;
+	public bool isPullable = true;
+	public bool isEmpty;
+	public bool ignoreTrigger;
+	public bool preventLoss;
+	public bool isVisible = true;
+	public bool autoStomp;
+	public int healthLimit = int.MaxValue;
+	public int targetRank;
+	public int attackRank;
+	public bool canBeUpgraded = true;
+	public bool gainImmortality;
+	public int savedCurrentHealth = -1;
+
+	/// <summary>
 	/// Only keys that are present are read; all other fields keep their current values. The keys
 	/// "isFlying", "isBuilding" and "isTraining" are lower-case, while "IsInvincible" keeps its
 	/// capital. There is no key for isHigh.
@@ -99,6 +119,36 @@ public class BaseUnitData : JsonInterface
 			campId = (int)data["campId"];
 		if (data.Contains("teamId"))
 			teamId = (int)data["teamId"];
+		if (data.Contains("speedRotate"))
+			speedRotate = (int)data["speedRotate"];
+		if (data.Contains("isObstacle"))
+			isObstacle = (bool)data["isObstacle"];
+		if (data.Contains("isKnockbackable"))
+			isKnockbackable = (bool)data["isKnockbackable"];
+		if (data.Contains("isPullable"))
+			isPullable = (bool)data["isPullable"];
+		if (data.Contains("isEmpty"))
+			isEmpty = (bool)data["isEmpty"];
+		if (data.Contains("ignoreTrigger"))
+			ignoreTrigger = (bool)data["ignoreTrigger"];
+		if (data.Contains("preventLoss"))
+			preventLoss = (bool)data["preventLoss"];
+		if (data.Contains("isVisible"))
+			isVisible = (bool)data["isVisible"];
+		if (data.Contains("autoStomp"))
+			autoStomp = (bool)data["autoStomp"];
+		if (data.Contains("healthLimit"))
+			healthLimit = (int)data["healthLimit"];
+		if (data.Contains("targetRank"))
+			targetRank = (int)data["targetRank"];
+		if (data.Contains("attackRank"))
+			attackRank = (int)data["attackRank"];
+		if (data.Contains("canBeUpgraded"))
+			canBeUpgraded = (bool)data["canBeUpgraded"];
+		if (data.Contains("gainImmortality"))
+			gainImmortality = (bool)data["gainImmortality"];
+		if (data.Contains("savedCurrentHealth"))
+			savedCurrentHealth = (int)data["savedCurrentHealth"];
 	}
 
 	/// <summary>
@@ -144,7 +194,7 @@ public class BaseUnitData : JsonInterface
 			data["abilities"] = abilities;
 		if (eventHandlers != DEFAULT.eventHandlers)
 			data["eventHandlers"] = eventHandlers;
-		if (UnitInfo.AreEqual(pi, DEFAULT.pi))
+		if (pi != DEFAULT.pi)
 			data["pi"] = pi;
 		if (IsInvincible != DEFAULT.IsInvincible)
 			data["IsInvincible"] = (bool)IsInvincible;
@@ -154,6 +204,36 @@ public class BaseUnitData : JsonInterface
 			data["campId"] = (int)campId;
 		if (teamId != DEFAULT.teamId)
 			data["teamId"] = (int)teamId;
+		if (speedRotate != DEFAULT.speedRotate)
+			data["speedRotate"] = (int)speedRotate;
+		if (isObstacle != DEFAULT.isObstacle)
+			data["isObstacle"] = (bool)isObstacle;
+		if (isKnockbackable != DEFAULT.isKnockbackable)
+			data["isKnockbackable"] = (bool)isKnockbackable;
+		if (isPullable != DEFAULT.isPullable)
+			data["isPullable"] = (bool)isPullable;
+		if (isEmpty != DEFAULT.isEmpty)
+			data["isEmpty"] = (bool)isEmpty;
+		if (ignoreTrigger != DEFAULT.ignoreTrigger)
+			data["ignoreTrigger"] = (bool)ignoreTrigger;
+		if (preventLoss != DEFAULT.preventLoss)
+			data["preventLoss"] = (bool)preventLoss;
+		if (isVisible != DEFAULT.isVisible)
+			data["isVisible"] = (bool)isVisible;
+		if (autoStomp != DEFAULT.autoStomp)
+			data["autoStomp"] = (bool)autoStomp;
+		if (healthLimit != DEFAULT.healthLimit)
+			data["healthLimit"] = (int)healthLimit;
+		if (targetRank != DEFAULT.targetRank)
+			data["targetRank"] = (int)targetRank;
+		if (attackRank != DEFAULT.attackRank)
+			data["attackRank"] = (int)attackRank;
+		if (canBeUpgraded != DEFAULT.canBeUpgraded)
+			data["canBeUpgraded"] = (bool)canBeUpgraded;
+		if (gainImmortality != DEFAULT.gainImmortality)
+			data["gainImmortality"] = (bool)gainImmortality;
+		if (savedCurrentHealth != DEFAULT.savedCurrentHealth)
+			data["savedCurrentHealth"] = (int)savedCurrentHealth;
 	}
 	
 }

@@ -28,7 +28,7 @@ public class BlitzChallengeExpiredPopup : MonoBehaviour
 	public void ShowFor(GameReference opponent)
 	{
 		this.opponent = opponent;
-		this.avatarMy.mainTexture = AvatarsConfig.instance.GetCurrentAvatar().avatar;
+		this.avatarMy.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().IconTexture;
 		// The material is created only on the first call. Later calls reuse it and only recolour
 		// it.
 		if (this.avatarMy.material == null)
@@ -42,11 +42,11 @@ public class BlitzChallengeExpiredPopup : MonoBehaviour
 		// placeholder nickname, and no inner colour set.
 		if (this.opponent.Level == 0)
 		{
-			this.avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID(-1).avatar;
+			this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(-1).IconTexture;
 		}
 		else
 		{
-			this.avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID(this.opponent.Avatar).avatar;
+			this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(this.opponent.Avatar).IconTexture;
 		}
 		if (this.avatarOpponent.material == null)
 		{
@@ -56,7 +56,7 @@ public class BlitzChallengeExpiredPopup : MonoBehaviour
 		}
 		if (this.opponent.Level != 0)
 		{
-			Color teamColorByUID = TeamColorsConfig.instance.GetTeamColorByUID(this.opponent.TeamColor);
+			Color teamColorByUID = TeamColorsConfig.Instance.GetTeamColorByUID(this.opponent.TeamColor);
 			// A white result from GetTeamColorByUID is replaced by the TEAM_2 colour, so the
 			// opponent's inner colour is never white.
 			if (teamColorByUID != Color.white)
@@ -65,7 +65,7 @@ public class BlitzChallengeExpiredPopup : MonoBehaviour
 			}
 			else
 			{
-				this.avatarOpponent.material.SetColor("_InnerColor", TeamColorsConfig.instance.GetTeam(Team.TEAM_2).Color);
+				this.avatarOpponent.material.SetColor("_InnerColor", TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_2).color);
 			}
 		}
 		this.nicknameOpponent.text = (this.opponent.Level == 0) ? Localization.Localize(this.randomNick) : this.opponent.Nickname;

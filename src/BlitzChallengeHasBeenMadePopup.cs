@@ -66,7 +66,7 @@ public partial class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 	public void ShowFor(GameReference opponent)
 	{
 		this.opponent = opponent;
-		this.avatarMy.mainTexture = AvatarsConfig.instance.GetCurrentAvatar().avatar;
+		this.avatarMy.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().IconTexture;
 		if (this.avatarMy.material == null)
 		{
 			Material material = new Material(this.avatarMy.shader);
@@ -77,11 +77,11 @@ public partial class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 		this.timerBackground.color = TeamHelper.GetTeamColor(Team.TEAM_1);
 		if (this.opponent.Level == 0)
 		{
-			this.avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID(-1).avatar;
+			this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(-1).IconTexture;
 		}
 		else
 		{
-			this.avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID(this.opponent.Avatar).avatar;
+			this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(this.opponent.Avatar).IconTexture;
 		}
 		if (this.avatarOpponent.material == null)
 		{
@@ -91,14 +91,14 @@ public partial class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 		}
 		if (this.opponent.Level != 0)
 		{
-			Color teamColorByUID = TeamColorsConfig.instance.GetTeamColorByUID(this.opponent.TeamColor);
+			Color teamColorByUID = TeamColorsConfig.Instance.GetTeamColorByUID(this.opponent.TeamColor);
 			if (teamColorByUID != Color.white)
 			{
 				this.avatarOpponent.material.SetColor("_InnerColor", teamColorByUID);
 			}
 			else
 			{
-				this.avatarOpponent.material.SetColor("_InnerColor", TeamColorsConfig.instance.GetTeam(Team.TEAM_2).Color);
+				this.avatarOpponent.material.SetColor("_InnerColor", TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_2).color);
 			}
 		}
 		this.nicknameOpponent.text = (this.opponent.Level == 0) ? Localization.Localize(this.randomNick) : this.opponent.Nickname;
@@ -211,5 +211,21 @@ public partial class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 	private sealed partial class ConfirmState
 	{
 		internal GameReference challenge;
+
+		/// <summary>
+		/// Withdraws the refused challenge.
+		/// </summary>
+		internal void Cancel()
+		{
+			NetworkController.Instance.CancelBlitzRequest(challenge);
+		}
+
+		/// <summary>
+		/// Sends the refused challenge again.
+		/// </summary>
+		internal void TryAgain()
+		{
+			NetworkController.Instance.RepeatBlitzRequest(challenge);
+		}
 	}
 }

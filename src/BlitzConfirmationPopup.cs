@@ -73,7 +73,7 @@ public class BlitzConfirmationPopup : MonoBehaviour
 	public void ShowFor(GameReference opponent)
 	{
 		this.opponent = opponent;
-		this.avatarMy.mainTexture = AvatarsConfig.instance.GetCurrentAvatar().avatar;
+		this.avatarMy.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().IconTexture;
 		if (this.avatarMy.material == null)
 		{
 			Material material = new Material(this.avatarMy.shader);
@@ -83,11 +83,11 @@ public class BlitzConfirmationPopup : MonoBehaviour
 		this.avatarMy.material.SetColor("_InnerColor", TeamHelper.GetTeamColor(Team.TEAM_2));
 		if (this.opponent.Level == 0)
 		{
-			this.avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID(-1).avatar;
+			this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(-1).IconTexture;
 		}
 		else
 		{
-			this.avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID(this.opponent.Avatar).avatar;
+			this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(this.opponent.Avatar).IconTexture;
 		}
 		if (this.avatarOpponent.material == null)
 		{
@@ -97,14 +97,14 @@ public class BlitzConfirmationPopup : MonoBehaviour
 		}
 		if (this.opponent.Level != 0)
 		{
-			Color teamColorByUID = TeamColorsConfig.instance.GetTeamColorByUID(this.opponent.TeamColor);
+			Color teamColorByUID = TeamColorsConfig.Instance.GetTeamColorByUID(this.opponent.TeamColor);
 			if (teamColorByUID != Color.white)
 			{
 				this.avatarOpponent.material.SetColor("_InnerColor", teamColorByUID);
 			}
 			else
 			{
-				this.avatarOpponent.material.SetColor("_InnerColor", TeamColorsConfig.instance.GetTeam(Team.TEAM_1).Color);
+				this.avatarOpponent.material.SetColor("_InnerColor", TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_1).color);
 			}
 		}
 		this.nicknameOpponent.text = (this.opponent.Level == 0) ? Localization.Localize(this.randomNick) : this.opponent.Nickname;
@@ -135,6 +135,6 @@ public class BlitzConfirmationPopup : MonoBehaviour
 		}
 		this.versusIconsSwitcher.IsRanked = this.opponent.IsRanked;
 		// The indicator colour depends on both the game context and whether the match is ranked.
-		this.gameTypeIndicator.SetColor(this.opponent.GameContext, this.opponent.IsRanked);
+		this.gameTypeIndicator.SetType(this.opponent.GameContext, this.opponent.IsRanked);
 	}
 }

@@ -68,7 +68,7 @@ public class BlitzForm : MonoBehaviour
 		{
 			PlayerPrefsExt.SetInt(ExtraCardsManager.HasAnyExtraCardMentorMessageTShown, 1);
 			PlayerPrefsExt.Save();
-			GameObject infoMessageMentorPopup = (GameObject)GameObject.Instantiate(ResourcesHelper.CrossplatformLoad("Prefabs/Popups/InfoMessagePopup", typeof(GameObject)) as GameObject);
+			GameObject infoMessageMentorPopup = (GameObject)GameObject.Instantiate(ResourcesHelper.Load("Prefabs/Popups/InfoMessagePopup", typeof(GameObject)) as GameObject);
 			
 			infoMessageMentorPopup.GetComponent<InfoMessageMentor>().FillMessage(Wordings.ExtraCardMessage, "boostCardSprite", null,
 				() => {
@@ -148,7 +148,7 @@ public class BlitzForm : MonoBehaviour
 	/// </summary>
 	private void UpdateTabWaiting()
 	{
-		myTeamWaiting.spriteName = TeamsConfig.instance.GetTeamByUID(gameReference.myTeamUID).spriteName;
+		myTeamWaiting.spriteName = TeamsConfig.Instance.getTeamById(gameReference.myTeamUID).spriteName;
 		labelCreateAt.text = string.Format(Localization.Localize(WaitForOpponentLocalizedText), StringFormatter.FormatDateLocalized(gameReference.createdAt));
 		versusIconsSwitcher.IsRanked = gameReference.event_battle;
 		if (gameReference.tournament != null) {
@@ -157,12 +157,12 @@ public class BlitzForm : MonoBehaviour
 			BlitzWaitingDescriptionLabel.text = string.Format(Localization.Localize(DescriptionWaitingLocalizedText), GameSettings.SessionTimeoutDefault);
 		}
 
-		gameTypeIndicator.SetGameType(gameReference.setup_type, gameReference.event_battle);
+		gameTypeIndicator.SetType(gameReference.setup_type, gameReference.event_battle);
 	}
 
 	private void OnPreferences()
 	{
-		myAvatar.mainTexture = AvatarsConfig.instance.GetMyAvatar().image;
+		myAvatar.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().IconTexture;
 		if (myAvatar.material == null) {
 			Material m =  new Material(myAvatar.shader);
 			m.mainTexture = myAvatar.mainTexture;

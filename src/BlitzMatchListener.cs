@@ -84,7 +84,7 @@ public class BlitzMatchListener : MonoBehaviour
 			} else {
 				PopupStack.Instance.HideAndPop();
 				bool isSetup = false;
-				if (GUIController.Instance.GetCurrentView().viewType == ViewType.ExtraCards && ExtraCardsScreen.IsStartedSetup) {
+				if (GUIController.Instance.GetCurrentView().type == ViewType.ExtraCards && ExtraCardsScreen.IsStartedSetup) {
 					isSetup = true;
 				}
 				ShowBlitzRandomHasBeenMadePopup(isSetup);
@@ -117,7 +117,7 @@ public class BlitzMatchListener : MonoBehaviour
 			return;
 		}
 
-		if (GlobalController.Instance.viewPath.Peek().viewType == ViewType.Shop) {
+		if (GlobalController.Instance.viewPath.Peek().type == ViewType.Shop) {
 			return;
 		}
 		
@@ -128,8 +128,8 @@ public class BlitzMatchListener : MonoBehaviour
 		// tournament.
 		int countDown = currentMatchState.tournament == null ? GameSettings.SessionTimeoutDefault : currentMatchState.tournament.SessionTimeout;
 		
-		confirmPopupReference = (GameObject)GameObject.Instantiate(ResourcesHelper.CrossplatformLoad("Prefabs/Popups/BlitzConfirmationPopup", typeof(GameObject)) as GameObject);
-		confirmPopupReference.GetComponentInChildren<BlitzConfirmationPopup>().OnAppear(currentMatchState);
+		confirmPopupReference = (GameObject)GameObject.Instantiate(ResourcesHelper.Load("Prefabs/Popups/BlitzConfirmationPopup", typeof(GameObject)) as GameObject);
+		confirmPopupReference.GetComponentInChildren<BlitzConfirmationPopup>().ShowFor(currentMatchState);
 
 		ConfirmPopup confirmPopup = confirmPopupReference.GetComponent<ConfirmPopup>();
 		// Cancelling a started match (state 1) is handled like expiry; cancelling any other match
@@ -179,7 +179,7 @@ public class BlitzMatchListener : MonoBehaviour
 		{
 			NetworkController.Instance.BlitzCancelRequest(currentMatchState.matchID);
 			
-			if (GUIController.Instance.GetCurrentView().viewType == ViewType.ExtraCards && ExtraCardsScreen.IsStartedSetup) {
+			if (GUIController.Instance.GetCurrentView().type == ViewType.ExtraCards && ExtraCardsScreen.IsStartedSetup) {
 				FrameSnapshot.Call(FrameSnapshot.Event.RequestInitialSetupFinished);
 			}
 		}
@@ -209,10 +209,10 @@ public class BlitzMatchListener : MonoBehaviour
 		{
 			if (confirmPopupReference != null)
 			{
-				// onCancel is cleared before onChoice1 is sent, so closing the pop-up does not
-				// also run the reject path.
+				// onCancel is cleared before SM_Choice1 runs onChoice1, so closing the pop-up does
+				// not also run the reject path.
 				confirmPopupReference.GetComponent<ConfirmPopup>().onCancel = null;
-				confirmPopupReference.SendMessage("onChoice1");
+				confirmPopupReference.SendMessage("SM_Choice1");
 				
 				PopupStack.Instance.ShowForm("ActiveQueue");
 			}
@@ -234,7 +234,7 @@ public class BlitzMatchListener : MonoBehaviour
 			if (confirmPopupReference != null)
 			{
 				confirmPopupReference.GetComponent<ConfirmPopup>().onCancel = null;
-				confirmPopupReference.SendMessage("onChoice1");
+				confirmPopupReference.SendMessage("SM_Choice1");
 			}
 
 			PopupStack.Instance.ShowForm("ActiveQueue");

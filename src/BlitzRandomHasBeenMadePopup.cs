@@ -33,7 +33,7 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 	public void OnAppear(GameReference gameRef)
 	{
 		this.gameRef = gameRef;
-		avatarMy.mainTexture = AvatarsConfig.instance.GetMyAvatar().image;
+		avatarMy.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().IconTexture;
 		if (avatarMy.material == null) {
 			Material m =  new Material(avatarMy.shader);
 			m.mainTexture = avatarMy.mainTexture;
@@ -45,9 +45,9 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 		// playerNew 0 means no opponent is known yet, so the avatar for UID -1 is used and the
 		// opponent tint is skipped.
 		if (this.gameRef.playerNew == 0) {
-			avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID(-1).image;
+			avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(-1).IconTexture;
 		} else {
-			avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID(this.gameRef.rAvatarUid).image;
+			avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(this.gameRef.rAvatarUid).IconTexture;
 		}
 		if (avatarOpponent.material == null) {
 			Material m =  new Material(avatarOpponent.shader);
@@ -57,13 +57,13 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 		
 		// set color
 		if (this.gameRef.playerNew != 0) {
-			Color clr = TeamColorsConfig.instance.GetTeamColorByUID(this.gameRef.teamOpponentUID);
+			Color clr = TeamColorsConfig.Instance.GetTeamColorByUID(this.gameRef.teamOpponentUID);
 			// The lookup returns white when nothing matches, so the tint falls back to the TEAM_2
 			// color.
 			if (clr != Color.white) {
 				avatarOpponent.material.SetColor("PColor", clr);
 			} else {
-				avatarOpponent.material.SetColor("PColor", (Color)TeamColorsConfig.instance.GetTeamByUID(Team.TEAM_2).Color);
+				avatarOpponent.material.SetColor("PColor", (Color)TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_2).color);
 			}
 		}
 		
@@ -146,7 +146,7 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 	{
 		PlayerPrefsExt.SetInt(ExtraCardsManager.HasAnyExtraCardMentorMessageTShown, 1);
 		PlayerPrefsExt.Save();
-		GameObject infoMessageMentorPopup = (GameObject)GameObject.Instantiate(ResourcesHelper.CrossplatformLoad("Prefabs/Popups/InfoMessagePopup", typeof(GameObject)) as GameObject);
+		GameObject infoMessageMentorPopup = (GameObject)GameObject.Instantiate(ResourcesHelper.Load("Prefabs/Popups/InfoMessagePopup", typeof(GameObject)) as GameObject);
 		
 		infoMessageMentorPopup.GetComponent<InfoMessageMentor>().FillMessage(Wordings.ExtraCardMessageFriend, "friendlyChallengeSprite", null,
 		                                                                     () => {

@@ -147,7 +147,7 @@ public class BoosterPurchased : MonoBehaviour
 		// The effect starts this far above the icon and 1 unit nearer in z, then falls at twice
 		// that distance per second.
 		float offset = Mathf.Abs(boosterIcon.drawingDimensions.y);
-		flewTween = (Instantiate(ResourcesHelper.GetGameObjectOrPrefab("_boosterFlewTweenPrefab")) as GameObject);
+		flewTween = (Instantiate(ResourcesHelper.Load("_boosterFlewTweenPrefab")) as GameObject);
 		flewTween.transform.parent = this.gameObject.transform;
 		flewTween.transform.position = boosterIcon.transform.position + new Vector3 (0, offset, -1);
 		offset *= 2;

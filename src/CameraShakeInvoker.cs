@@ -11,7 +11,7 @@ public class CameraShakeInvoker : MonoBehaviour {
         // was deactivated during the delay.
         if (gameObject.activeInHierarchy || shakeWhenInActive)
         {
-            InGameCamera.Shake(animationName);
+            InGameCamera.PlayShakeAnimation(animationName);
         }
     }
 

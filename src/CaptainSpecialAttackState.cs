@@ -13,22 +13,22 @@ public class CaptainSpecialAttackState : SpecialAttackState
 
     #region IState implementation    
     
-    public override string GetStringId()    { return ToString(); }
+    public override string GetName()    { return ToString(); }
     
-    public override void Enter(FiniteStateAutomaton automaton)
+    public override void OnStart(FiniteStateAutomaton automaton)
     {   
-        _animationDelay = 0.3f;
+        specialDelay = 0.3f;
         _owner = (BaseCharacter)automaton.Owner;
 
         _hookStartPosition = (_owner as Captain).hook.localPosition;
 
         (_owner as Captain).moveHook = false;
         
-        _centerTarget = _targetTile.GetPosition() + new Vector3(0f, 1.2f, 0f);
-        _moveDir = _owner.GetCurrentTile().GetDirection(_targetTile).normalized;
+        _centerTarget = CurrentTile.GetPosition() + new Vector3(0f, 1.2f, 0f);
+        _moveDir = _owner.GetTile().GetDirection(CurrentTile).normalized;
         // The pull stops one tile short of the target, e.g. a target 4 tiles away with tile size 2
         // gives (4 - 1) * 2 = 6 units of travel.
-        _distance = ((_owner.GetCurrentTile().GetDistance(_targetTile)) - 1) * GridManager.Instance.Grid.TileSize; 
+        _distance = ((_owner.GetTile().GetDistance(CurrentTile)) - 1) * GridManager.Instance.Grid.TileSize; 
         _isKnockback = false;
         
         // Removing before adding keeps exactly one subscription when the state is entered
@@ -43,7 +43,7 @@ public class CaptainSpecialAttackState : SpecialAttackState
             SkipReplay();
         }
         
-        base.Enter(automaton);      
+        base.OnStart(automaton);      
     }
     
     void OnKnockBack()
@@ -60,26 +60,26 @@ public class CaptainSpecialAttackState : SpecialAttackState
         (_owner as Captain).hook.localPosition = _hookStartPosition;
         if (!_isKnockback)
         {
-            Tile newTarget = _owner.GetCurrentTile();
+            Tile newTarget = _owner.GetTile();
             // The target tile is measured from the owner's current tile, so calling this again
             // after a move gives the same end tile.
-            Tile target = GridManager.Instance.Grid.GetTile(newTarget.GetPosition() + _moveDir * (newTarget.GetDistance(_targetTile) - 1) * GridManager.Instance.Grid.TileSize);
+            Tile target = GridManager.Instance.Grid.GetTile(newTarget.GetPosition() + _moveDir * (newTarget.GetDistance(CurrentTile) - 1) * GridManager.Instance.Grid.TileSize);
             
             _owner.DirectMove(target);
         }
     }
 
-    public override StateResult Execute(FiniteStateAutomaton automaton)
+    public override StateResult Run(FiniteStateAutomaton automaton)
     {   
         if (GameController.Instance.SkipReplay)
         {
             SkipReplay();
-            return new StateResult(StateResult.Code.RunNewState, _nextStateTransition);
+            return new StateResult(StateResult.Code.RunNewState, nextState);
         }
 
-        if (_owner.animationController.ChangeAnimation(AnimationType.ATTACK))
+        if (_owner.animationController.IsPlaying(AnimationType.ATTACK))
         {
-            if ((_owner as Captain).moveHook && !_victimHit)
+            if ((_owner as Captain).moveHook && !specialActive)
             {
                 Vector3 hookPos = (_owner as Captain).hook.position;
                 // The hook covers _distance in about 0.15 seconds; its height stays fixed at 1.2
@@ -88,25 +88,25 @@ public class CaptainSpecialAttackState : SpecialAttackState
                 (_owner as Captain).hook.position = new Vector3(hookPos.x, 1.2f, hookPos.z);
             }
             
-            if (_victimHit)
+            if (specialActive)
             {
-                // Once the victim is hit, the owner covers _distance in _animationDelay (0.3 s)
+                // Once the victim is hit, the owner covers _distance in specialDelay (0.3 s)
                 // while the hook stays on the target.
-                _owner.transform.position += _moveDir * Time.deltaTime * (_distance / _animationDelay);
+                _owner.transform.position += _moveDir * Time.deltaTime * (_distance / specialDelay);
                 (_owner as Captain).hook.position = _centerTarget;
             }
             
-            return StateResult.CONTINUE;                        
+            return StateResult.KeepCurrentStateResult;                        
         }        
         else
         {
-            return new StateResult(StateResult.Code.RunNewState, _nextStateTransition); 
+            return new StateResult(StateResult.Code.RunNewState, nextState); 
         }
     }
     
-    public override void Exit(FiniteStateAutomaton automaton)
+    public override void RunExitCallback(FiniteStateAutomaton automaton)
     {       
-        _victimHit = false;
+        specialActive = false;
         
         (_owner as Captain).moveHook = false;
         
@@ -114,20 +114,20 @@ public class CaptainSpecialAttackState : SpecialAttackState
         // the correct tile.
         SkipReplay();
         
-        base.Exit(automaton);       
+        base.RunExitCallback(automaton);       
     }
 
-    public override void HandleAnimationEvent(bool isImpactor)
+    public override void SetSpecialActive(bool isImpactor)
     {
         (_owner as Captain).moveHook = false;        
         
         // A non-impactor event after the hit ends the pull early by snapping to the final tile.
-        if (_victimHit && !isImpactor)
+        if (specialActive && !isImpactor)
         {
             SkipReplay();
         }
         
-        base.HandleAnimationEvent(isImpactor);
+        base.SetSpecialActive(isImpactor);
     }
     
     #endregion

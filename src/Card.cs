@@ -253,7 +253,7 @@ public class Card : MonoBehaviour
         
     public bool IsAvailable(Tile t, bool last)
     {
-        if (deck.TeamId != TeamHelper.GetTeamId(GameController.Instance.CurrentTeam))
+        if (deck.TeamId != TeamHelper.GetTeamIdFromTeam(GameController.Instance.CurrentTeam))
         {
             return false;
         }
@@ -277,7 +277,7 @@ public class Card : MonoBehaviour
         // refused.
         MessageRouter.Broadcast(MessageName.ON_CARD_TO_USE, this, t);
         
-        if (deck.TeamId != TeamHelper.GetTeamId(GameController.Instance.CurrentTeam))
+        if (deck.TeamId != TeamHelper.GetTeamIdFromTeam(GameController.Instance.CurrentTeam))
         {
             DebugUtils.Log("Can't use opponent's card on my team!");
             return;

@@ -34,7 +34,7 @@ public class CardDataCacheManager
         _data.Clear();                
         ResourcesHelper.Init();
         // The list is replaced, not filled, so data added through Add is lost on a refresh.
-        _data = ResourcesHelper.GetObjectList<CardData>("CardData");                
+        _data = ResourcesHelper.LoadJsonToList<CardData>("CardData");                
     }
 
     public void Add(CardData data)

@@ -25,7 +25,7 @@ public class CardPrefab : MonoBehaviour
 
         _cardProfile = profile;
 
-        ExtraCardConfig config = ExtraCardsConfig.Instance.GetConfigForCard(_cardProfile.ScriptId);
+        ExtraCardConfig config = ExtraCardsConfig.Instance.GetConfigForCard(_cardProfile.sku);
         if (sprite != null)
         {
             // The sprite name is the part after the first ':' in the config value; a value without
@@ -33,7 +33,7 @@ public class CardPrefab : MonoBehaviour
             sprite.spriteName = config.spriteName.Split(':')[1];   
         }
         // This runs even when sprite is null, unlike the sku overload.
-        sprite.material.SetColor("_Color", TeamHelper.GetColorByTeamEnum(Team.TEAM_1));
+        sprite.material.SetColor("_Color", TeamHelper.GetTeamColor(Team.TEAM_1));
 
         
         if (indicatorAvailable != null)
@@ -60,7 +60,7 @@ public class CardPrefab : MonoBehaviour
         if (sprite != null) 
         {
             sprite.spriteName = config.spriteName.Split(':')[1];
-            sprite.material.SetColor("_Color", TeamHelper.GetColorByTeamEnum(Team.TEAM_1));
+            sprite.material.SetColor("_Color", TeamHelper.GetTeamColor(Team.TEAM_1));
         }
     }
 
@@ -88,8 +88,8 @@ public class CardPrefab : MonoBehaviour
 
     public void SM_ShowCardInfo()
     {
-        MessageRouter.Broadcast(MessageName.ON_SHOP_PREVIEW_CARD, _cardProfile.ScriptId);
-		KontagentEventTracker.Instance.trackEventSimple( "EXTRA_CARD_PREVIEWED", new object[]{_cardProfile.ScriptId} );
+        MessageRouter.Broadcast(MessageName.ON_SHOP_PREVIEW_CARD, _cardProfile.sku);
+		KontagentEventTracker.Instance.trackEventSimple( "EXTRA_CARD_PREVIEWED", new object[]{_cardProfile.sku} );
     }
 
     public void SM_ShowCardInfoBySku()

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class CardProfile : JsonInterface
 {
-    public string ScriptId;
+    public string sku;
     public int Available;
     public int Counter;
     public string ProductCategory;
@@ -12,7 +12,7 @@ public class CardProfile : JsonInterface
 	{
         if (h.Contains("card_id"))
         {
-            ScriptId = (string)h["card_id"];
+            sku = (string)h["card_id"];
         }
         if (h.Contains("available"))
         {
@@ -31,7 +31,7 @@ public class CardProfile : JsonInterface
 	public override void ToJsonObject(System.Collections.Hashtable h)
 	{
 		// These keys must match what FromJson reads; in_use is loaded into Counter.
-		h["card_id"] = ScriptId;
+		h["card_id"] = sku;
         h["available"] = Available;
         h["in_use"] = Counter;
         h["card_category"] = ProductCategory;

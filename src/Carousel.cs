@@ -49,7 +49,7 @@ public class Carousel : MonoBehaviour
 
     #region public methods
     #region public Action methods
-    public void AddObject(GameObject item)
+    public void AddNewObject(GameObject item)
     {
         if (item.GetComponent<RoundItemController>() == null)
         {
@@ -60,7 +60,7 @@ public class Carousel : MonoBehaviour
         item.transform.parent = (gameObject.transform);
         items.Add(item);
     }
-    public void ReorganizeObjects()
+    public void UpdateCarouselSettings()
     {
         // Centres the row of items on 90 degrees. With 5 items and spacing 15 the first sits at
         // (180 - 60) / 2 = 60 and the last at 120. Past 13 items the value would go negative, so
@@ -84,9 +84,8 @@ public class Carousel : MonoBehaviour
     }
     public void SortObjectsArray()
     {
-        // The comparer returns only 0 or 1 and never -1, so the resulting order is not a
-        // consistent sort.
-        items.Sort((left, right) => Convert.ToInt32(left.transform.position.y < right.transform.position.y));
+        // Higher items come first; CompareTo gives -1, 0 or 1, so the order is a consistent sort.
+        items.Sort((left, right) => right.transform.position.y.CompareTo(left.transform.position.y));
     }
     /// <summary>
     /// Adds the amount in degrees to every item's counter, places the item on the half circle, then
@@ -197,7 +196,7 @@ public class Carousel : MonoBehaviour
         {
             activeItem = cityID;
         }
-    public void DestroyAll()
+    public void Clear()
     {
         foreach (GameObject current in items)
         {
@@ -314,7 +313,7 @@ public class Carousel : MonoBehaviour
         }
     }
 
-    public RoundItemController GetCenteredItem()
+    public RoundItemController GetCenteredObject()
     {
         if (items.Count == 0)
         {
@@ -428,7 +427,7 @@ public class Carousel : MonoBehaviour
         }
     }
 
-    public RoundItemController itemWithCounter(float amount)
+    public RoundItemController GetItemAtCenter(float amount)
     {
         RoundItemController result = null;
         foreach (GameObject current in items)

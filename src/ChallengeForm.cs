@@ -47,11 +47,11 @@ public class ChallengeForm : MonoBehaviour
 
 	void Awake()
 	{
-		if( Platform.IsDesktopPlatform() )
+		if( Platform.IsStandalone() )
 		{
 			Destroy(buttonFacebook);
 		}
-		else if(Platform.IsMobilePlatform())
+		else if(Platform.IsMobile())
 		{
 			Destroy(buttonFacebook);
 		}
@@ -146,12 +146,12 @@ public class ChallengeForm : MonoBehaviour
 	
 	
 	/// <summary>
-	/// Friends are matched by onlinePlayerUID only; pending requests are not counted as friends.
+	/// Friends are matched by id only; pending requests are not counted as friends.
 	/// </summary>
 	public bool isFriend( PreferencesResponse user )
 	{
 		PreferencesResponse friend = friends.Find(delegate(PreferencesResponse obj) {
-            return obj.onlinePlayerUID == user.onlinePlayerUID;
+            return obj.id == user.id;
         });
 		
 		return friend != null;
@@ -165,7 +165,7 @@ public class ChallengeForm : MonoBehaviour
 	private void OnAcceptRemoveFriend()
 	{
 		PopupStack.Instance.CloseCurrentPopup();
-		NetworkController.Instance.removePlayer( clickedUser.onlinePlayerUID );
+		NetworkController.Instance.removePlayer( clickedUser.id );
 	}
 	
 	public void SM_Unfriend ()
@@ -477,13 +477,13 @@ public class ChallengeForm : MonoBehaviour
 	{
 
 		slidingPopup.SM_HidePopup();
-		NetworkController.Instance.CancelFriendRequestremovePlayer( clickedUser.onlinePlayerUID );
+		NetworkController.Instance.CancelFriendRequestremovePlayer( clickedUser.id );
 	}
 	
 	private void RequestPlayer()
 	{
 		slidingPopup.SM_HidePopup();
-		NetworkController.Instance.AddPlayer( clickedUser.onlinePlayerUID );
+		NetworkController.Instance.AddPlayer( clickedUser.id );
 	}
 	
 	private void OnSetupScreenHide()

@@ -22,7 +22,7 @@ public class ChallengeFriendPrefab : MonoBehaviour
         
 		var avatarData = AvatarsConfig.Instance.GetAvatarByUID(data.avatarUID);
 
-		avatar.mainTexture = avatarData.avatarTexture;
+		avatar.mainTexture = avatarData.IconTexture;
         
 		// A material is made only when none is set, so SetColor below always has a material to
 		// tint.
@@ -40,15 +40,15 @@ public class ChallengeFriendPrefab : MonoBehaviour
 		}
 		else 
 		{
-			avatar.material.SetColor("_Color", (Color)TeamColorsConfig.Instance.GetCurrentTeam(Team.TEAM_2).primaryColor);
+			avatar.material.SetColor("_Color", (Color)TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_2).color);
 		}
         
         
-		blitzAvailableCheckmark.SetActive(data.isBlitzAvailable);
+		blitzAvailableCheckmark.SetActive(data.IsAllowableBlitz);
         
 		// The rank sprite name is built from the position, so rank 3 uses "rank3"; such a sprite
 		// must exist in the atlas.
-		rank.spriteName = "rank" + data.rankPosition.ToString(); 
+		rank.spriteName = "rank" + data.rank.ToString(); 
 	}
 
 	public void SM_OnChallenge()
@@ -58,6 +58,6 @@ public class ChallengeFriendPrefab : MonoBehaviour
 	
 	public void OnShowUserProfilePopupEvent()
 	{
-		NetworkController.Instance.ShowUserProfilePopup( _data.onlinePlayerUID ); 
+		NetworkController.Instance.ShowUserProfilePopup( _data.id ); 
 	}
 }

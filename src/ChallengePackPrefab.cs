@@ -21,7 +21,7 @@ public class ChallengePackPrefab : MonoBehaviour
 	public void Initialize( ChallengePack data )
 	{
 		challengePack = data;
-		ResourcesHelper.DestroyTexture(iconTexture);
+		ResourcesHelper.TryUnloadTexture(iconTexture);
 		ResourcesHelper.SetServerTexture(iconTexture, challengePack.imageLink);
 		
 		iconTexture.width = withOfTexture;

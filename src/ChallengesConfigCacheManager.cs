@@ -50,8 +50,8 @@ public partial class ChallengesConfigCacheManager
 	public void LoadCache()
 	{
 		packsList.Clear();
-        ResourcesHelper.LoadConfigFromFile();
-		packsList = ResourcesHelper.LoadConfig<ChallengePack>("PackListDatabaseData");
+        ResourcesHelper.Init();
+		packsList = ResourcesHelper.LoadJsonToList<ChallengePack>("PackListDatabaseData");
 	}
 
     public void AddPackToCache(ChallengePack pack)
@@ -336,7 +336,7 @@ public partial class ChallengesConfigCacheManager
 		{
 			
 			KontagentEventTracker.Instance.TrackEvent("complete_block", new object[] {
-				Platform.GetPlatformStr(), Enum.GetName(typeof (Difficulty), packsList.IndexOf(nextPack))
+				Platform.GetName(), Enum.GetName(typeof (Difficulty), packsList.IndexOf(nextPack))
 			});
 		}
     }

@@ -104,7 +104,7 @@ public partial class ChallengesForm : MonoBehaviour
 		// Так что для освобождения памяти вручную выгружаем текстуры
 		foreach (UITexture background in backgrounds)
 		{
-			ResourcesHelper.DestroyTexture(background.mainTexture);
+			ResourcesHelper.Unload(background.mainTexture);
 			background.mainTexture = null;
 		}
 		
@@ -509,7 +509,7 @@ public partial class ChallengesForm : MonoBehaviour
 				
 				tutorialComplitedPopupShowed = true;
 				PlayerPrefsExt.SetInt("ShowTutorialCompletePopup", 1);
-				PlayerPrefsExt.Flush_PlayerPrefs();
+				PlayerPrefsExt.Save();
 			}
 		}
 	}

@@ -33,7 +33,7 @@ public class ChangeAvatarPopup : MonoBehaviour
 
 	public void OnNotifySelectAvatar(int avatarUID)
 	{
-		currentAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(avatarUID).avatarBigTexture;
+		currentAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(avatarUID).BigIconTexture;
 		// Creates a material only when none is set, so the tint below always has a target; later
 		// calls reuse it.
 		if (currentAvatar.material == null)
@@ -42,7 +42,7 @@ public class ChangeAvatarPopup : MonoBehaviour
 			material.mainTexture = currentAvatar.mainTexture;
 			currentAvatar.material = material;
 		}
-		currentAvatar.material.SetColor("_TintColorTeam1", TeamHelper.TeamColor(Team.TEAM_1));
+		currentAvatar.material.SetColor("_TintColorTeam1", TeamHelper.GetTeamColor(Team.TEAM_1));
 		selectedAvatarUID = avatarUID;
 	}
 
@@ -53,8 +53,8 @@ public class ChangeAvatarPopup : MonoBehaviour
 		int i;
 		AvatarPack avatarPack = default(AvatarPack);
 		// UID of the currently selected avatar, used to pre-check its button in the grid.
-		int num = AvatarsConfig.Instance.GetSelectedAvatar().UID;
-		List<AvatarPack> avatarPacks = AvatarsConfig.Instance.GetAvatarPacks();
+		int num = AvatarsConfig.Instance.GetCurrentAvatar().uid;
+		List<AvatarPack> avatarPacks = AvatarsConfig.Instance.avatarPacks;
 		// Only packs known to the shop are listed.
 		List<AvatarPack> list = avatarPacks.FindAll((AvatarPack pack) => ShopController.Instance.HasProductByName(pack.package_name));
 		// Sorts descending on the inventory flag, so packs in inventory come before packs not in
@@ -71,17 +71,17 @@ public class ChangeAvatarPopup : MonoBehaviour
 				gameObject.GetComponent<UIToggle>().group = grid.transform.GetInstanceID();
 				gameObject.GetComponent<AvatarProfileButton>().Init(item, true);
 				gameObject.GetComponent<UIDragScrollView>().scrollView = grid.transform.parent.GetComponent<UIScrollView>();
-				if (num == item.UID)
+				if (num == item.uid)
 				{
 					gameObject.GetComponent<UIToggle>().startsActive = true;
 				}
 				if (ShopController.Instance.HasInInventoryByName(avatarPack.package_name))
 				{
-					gameObject.GetComponent<AvatarProfileButton>().Select();
+					gameObject.GetComponent<AvatarProfileButton>().Unblock();
 				}
 				else
 				{
-					gameObject.GetComponent<AvatarProfileButton>().Deselect();
+					gameObject.GetComponent<AvatarProfileButton>().Block();
 				}
 			}
 		}
@@ -99,10 +99,10 @@ public class ChangeAvatarPopup : MonoBehaviour
 	{
 		// Saves selectedAvatarUID as it stands; if no NotifySelectAvatar call has set it, the
 		// field still holds zero.
-		PlayerPrefsExt.SetInt("Avatar", selectedAvatarUID);
+		PlayerPrefsExt.SetInt(Constants.KeySelectedAvatarID, selectedAvatarUID);
 		PlayerPrefsExt.Save();
 		NetworkController.IsProfileDirty = true;
-		Sollavia.RPCHandlersController.ExecuteReaction("NotifyProfileChanged");
+		EventManager.Instance.DispatchEvent(Constants.EventAvatarChanged);
 		NetworkController.Instance.SendUpdateCharacterProfileData();
 		PopupStack.Instance.CloseLastUIPopup();
 	}

@@ -54,21 +54,21 @@ public class ChangeColorPopup : MonoBehaviour
 		// A stored zero counts as unset, so the config's selected colour is written in its place.
 		if (PlayerPrefsExt.GetInt("TeamColor1") == 0)
 		{
-			PlayerPrefsExt.SetInt("TeamColor1", this.config.GetSelectedTeamColor(Team.TEAM_1).UID);
+			PlayerPrefsExt.SetInt("TeamColor1", this.config.GetMainTeamColorData(Team.TEAM_1).uid);
 		}
 		if (PlayerPrefsExt.GetInt("TeamColor2") == 0)
 		{
-			PlayerPrefsExt.SetInt("TeamColor2", this.config.GetSelectedTeamColor(Team.TEAM_2).UID);
+			PlayerPrefsExt.SetInt("TeamColor2", this.config.GetMainTeamColorData(Team.TEAM_2).uid);
 		}
 		InitControls();
 	}
 
 	private void InitControls()
 	{
-		mainHostColorSprite.TeamColor = config.GetSelectedTeamColor(Team.TEAM_1);
-		mainGuestColorSprite.TeamColor = config.GetSelectedTeamColor(Team.TEAM_2);
-		List<TeamColor> hostColors = config.GetTeamColorsByTeam(Team.TEAM_1);
-		List<TeamColor> guestColors = config.GetTeamColorsByTeam(Team.TEAM_2);
+		mainHostColorSprite.TeamColor = config.GetMainTeamColorData(Team.TEAM_1);
+		mainGuestColorSprite.TeamColor = config.GetMainTeamColorData(Team.TEAM_2);
+		List<TeamColor> hostColors = config.GetTeamColorsList(Team.TEAM_1);
+		List<TeamColor> guestColors = config.GetTeamColorsList(Team.TEAM_2);
 		int num = 0;
 		// Fills buttons in list order; the config list needs at least as many colours as there are
 		// buttons.

@@ -53,6 +53,6 @@ public class ChangeScreenMode : MonoBehaviour
 
 	private void OnClick()
 	{
-		GameSettings.Instance.SetClientResolution(!Screen.fullScreen);
+		GameSettings.Instance.doFullScreen(!Screen.fullScreen);
 	}
 }

@@ -691,10 +691,11 @@ public partial class CharacterAnimation : MonoBehaviour
 			anim = allPlayingAnimations[i];
 			layer = anim.layer;
 			
-			// A finished one-shot clip hands over to the next queued clip on its layer.
+			// A finished one-shot clip (wrap mode Default, Once or ClampForever) hands over to the
+			// next queued clip on its layer.
 			// crossFadeShort removes the finished clip from allPlayingAnimations, so i is stepped
 			// back to revisit the same index.
-			if ((anim.wrapMode == WrapMode.Once || anim.wrapMode == WrapMode.Once ||  anim.wrapMode == WrapMode.ClampForever ) && anim.normalizedTime >= 1.0f)
+			if ((anim.wrapMode == WrapMode.Default || anim.wrapMode == WrapMode.Once ||  anim.wrapMode == WrapMode.ClampForever ) && anim.normalizedTime >= 1.0f)
 			{
 				if (queuedAnimations.ContainsKey(layer) && queuedAnimations[ layer ].Count > 0)
 				{

@@ -82,7 +82,7 @@ public class CharacterAnimationEventHandler : MonoBehaviour
 
         if (effectsContainer != null)
         {
-            var effectData = effectsContainer.GetByName(a.stringParameter);
+            var effectData = effectsContainer.FindDataByName(a.stringParameter);
 
             if (effectData != null)
             {
@@ -144,17 +144,17 @@ public class CharacterAnimationEventHandler : MonoBehaviour
                 if (character.CurrentState != null && character.CurrentState is ApplicableState)
                 {
                     var state = (ApplicableState)character.CurrentState;
-                    // The hit callback reads killAfterHit from the projectile, so this copy to the
-                    // state does not drive that callback.
-                    state.killAfterHit = tempProjectile.applyActionOnHit;
+                    // A projectile that applies the action on hit holds the state until it lands. The
+                    // hit callback reads killAfterHit from the projectile.
+                    state.isHeld = tempProjectile.applyActionOnHit;
                     // Captures this state, so a hit that lands after the character changes state
                     // still stops the state that fired.
                     tempProjectile.hitCallback = delegate
                     {
                         if (tempProjectile.killAfterHit)
                         {
-                            state.OnStop();
-                            state.Stop();
+                            state.OnHitApplicable();
+                            state.TryFinish();
                         }
                     };
                     // A named socket gives position and rotation; without one only the position
@@ -168,7 +168,7 @@ public class CharacterAnimationEventHandler : MonoBehaviour
                     {
                         tempProjectile.startPoint = character.GetAPSensor().GetPosition();
                     }
-                    tempProjectile.targetPoint = state.target.GetPosition() + Vector3.up * tempProjectile.heightOfTarget;
+                    tempProjectile.targetPoint = state.CurrentTile.GetPosition() + Vector3.up * tempProjectile.heightOfTarget;
 
                 }
 
@@ -245,14 +245,14 @@ public class CharacterAnimationEventHandler : MonoBehaviour
             EffectData tempEffect = null;
             if (effectsContainer != null)
             {
-                tempEffect = effectsContainer.GetByName(a);
+                tempEffect = effectsContainer.FindDataByName(a);
             }
 
             if (tempEffect != null)
             {
-                var effect = tempEffect.Clone();
+                var effect = tempEffect.MakeCopy();
                 effect.customTransform = true;
-                effect.customPosition = state.target.GetPosition();
+                effect.customPosition = state.CurrentTile.GetPosition();
                 effect.customRotation = character.transform.rotation;
                 character.EffectManager.ActivateEffectIfNotExist(effect);
             }
@@ -262,7 +262,7 @@ public class CharacterAnimationEventHandler : MonoBehaviour
 
     private void ApplyCameraShake(string a)
     {
-        InGameCamera.CameraShake(a);
+        InGameCamera.PlayShakeAnimation(a);
     }
 
     /// <summary>
@@ -285,7 +285,7 @@ public class CharacterAnimationEventHandler : MonoBehaviour
             return;
         }
 
-        character.animationController.AttachTrail(trail);
+        character.animationController.activateTrail(trail);
 
         if (activeWeaponTrails.ContainsKey(a.animationState.name))
         {
@@ -317,7 +317,7 @@ public class CharacterAnimationEventHandler : MonoBehaviour
             return;
         }
 
-        character.animationController.DetachTrail(trail);
+        character.animationController.deactivateTail(trail);
 
         if (activeWeaponTrails.ContainsKey(a.animationState.name))
         {
@@ -341,7 +341,7 @@ public class CharacterAnimationEventHandler : MonoBehaviour
             return;
         }
 
-        character.animationController.ReturnTrail(trail);
+        character.animationController.clearAllTails(trail);
 
         if (activeWeaponTrails.ContainsKey(a.animationState.name))
         {

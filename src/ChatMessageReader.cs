@@ -73,7 +73,7 @@ public class ChatMessageReader : MonoBehaviour {
 		// Polling only runs when there is no WebSocket; with one, new messages arrive as pushes.
 		if(GameController.isCurrentMessageFinalizable() && !NetworkController.Instance.IsWSAvailable)
 		{
-			InvokeRepeating("IM_PingServer", (float)GameSettings.instance.REFRESH_LIST_CONVERSATION_TIME, (float)GameSettings.instance.REFRESH_LIST_CONVERSATION_TIME);
+			InvokeRepeating("IM_PingServer", (float)GameSettings.Instance.REFRESH_LIST_CONVERSATION_TIME, (float)GameSettings.Instance.REFRESH_LIST_CONVERSATION_TIME);
 		}
 	}
 
@@ -115,7 +115,7 @@ public class ChatMessageReader : MonoBehaviour {
 		if(GameController.isCurrentMessageFinalizable() && !NetworkController.Instance.IsWSAvailable)
 		{
 			CancelInvoke("IM_PingServer");
-			InvokeRepeating("IM_PingServer", (float)GameSettings.instance.REFRESH_LIST_CONVERSATION_TIME, (float)GameSettings.instance.REFRESH_LIST_CONVERSATION_TIME);
+			InvokeRepeating("IM_PingServer", (float)GameSettings.Instance.REFRESH_LIST_CONVERSATION_TIME, (float)GameSettings.Instance.REFRESH_LIST_CONVERSATION_TIME);
 		}
 	}
 	
@@ -279,11 +279,11 @@ public class ChatMessageReader : MonoBehaviour {
 		{
 			if(IsActiv)
 			{
-				InvokeRepeating("IM_PingServer", (float)GameSettings.instance.REFRESH_LIST_CONVERSATION_TIME_OPENED, (float)GameSettings.instance.REFRESH_LIST_CONVERSATION_TIME_OPENED);
+				InvokeRepeating("IM_PingServer", (float)GameSettings.Instance.REFRESH_LIST_CONVERSATION_TIME_OPENED, (float)GameSettings.Instance.REFRESH_LIST_CONVERSATION_TIME_OPENED);
 			}
 			else
 			{
-				InvokeRepeating("IM_PingServer", (float)GameSettings.instance.REFRESH_LIST_CONVERSATION_TIME, (float)GameSettings.instance.REFRESH_LIST_CONVERSATION_TIME);
+				InvokeRepeating("IM_PingServer", (float)GameSettings.Instance.REFRESH_LIST_CONVERSATION_TIME, (float)GameSettings.Instance.REFRESH_LIST_CONVERSATION_TIME);
 			}
 		}
 		

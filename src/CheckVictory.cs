@@ -5,9 +5,9 @@ using UnityEngine;
 /// </summary>
 public class CheckVictory : UnitEventAction
 {
-    protected override void DoAction(BaseUnit unit)
+    protected override void Execute(BaseUnit unit)
     {
-        base.DoAction(unit);
+        base.Execute(unit);
         if (GameController.Instance != null)
             GameController.Instance.CheckPlayerUnits();
     }

@@ -19,19 +19,30 @@ public class CommonResponse : JsonInterface
     public const int ProprietaryError = 600;
 
 
+    /// <summary>
+    /// Error numbers the client sets itself (EMPTY_RESPONSE, PARSING_ERROR) or the server sends
+    /// under "error" when the client's version is too old (APP_VERSION_MISMATCH).
+    /// </summary>
+    public enum ErrorCode
+    {
+        EMPTY_RESPONSE = 1,
+        PARSING_ERROR = 2,
+        APP_VERSION_MISMATCH = 3
+    }
+
     private int authCode;
     private string _message;
     private string _txStatus;
     private string _resID;
-    public int ErrorCode;
+    public int errorNumber;
 
     /// <summary>
     /// Kept out of XML serialization.
     /// </summary>
     [XmlIgnore]
-    public Request OriginalRequest;
+    public Request request;
 
-    public int ResultCode
+    public int type
     {
         get
         {
@@ -44,14 +55,14 @@ public class CommonResponse : JsonInterface
     }
 
     /// <summary>
-    /// A known ErrorCode takes priority over the server message. Codes 10200, 10212 and 10216 give
+    /// A known errorNumber takes priority over the server message. Codes 10200, 10212 and 10216 give
     /// an empty string, and some cases return raw localization keys, not resolved text.
     /// </summary>
-    public string ErrorMessage
+    public string exception
     {
         get
         {
-            switch (ErrorCode)
+            switch (errorNumber)
             {
                 case 10200:
                 case 10212:
@@ -129,7 +140,7 @@ public class CommonResponse : JsonInterface
                 case 40105: return StringResolver.Resolve(1168685335);
             }
 
-            // Unlisted error codes use the server message. With no message, only ResultCode 403
+            // Unlisted error codes use the server message. With no message, only type 403
             // gets the required-fields key; every other code gets the unknown-error key.
             if (string.IsNullOrEmpty(_message))
             {
@@ -192,14 +203,14 @@ public class CommonResponse : JsonInterface
     {
         if (ht.Contains("code"))
         {
-            ResultCode = (int)ht["code"];
+            type = (int)ht["code"];
         }
 
         if (ht.Contains("message"))
         {
-            // This sets only the raw message. Reading ErrorMessage can still return text picked by
-            // ErrorCode.
-            ErrorMessage = (string)ht["message"];
+            // This sets only the raw message. Reading exception can still return text picked by
+            // errorNumber.
+            exception = (string)ht["message"];
         }
 
         if (ht.Contains("txStatus"))
@@ -214,7 +225,7 @@ public class CommonResponse : JsonInterface
 
         if (ht.Contains("error"))
         {
-            ErrorCode = (int)ht["error"];
+            errorNumber = (int)ht["error"];
         }
 
         if (ht.Contains("acquiredDailyQuests"))
@@ -239,8 +250,8 @@ public class CommonResponse : JsonInterface
 
     public override string ToString()
     {
-        // This shows the resolved ErrorMessage, not the raw server message.
-        return string.Format("[{0}: Code : {1}, UserMessage:{2}, txStatus:{3}, resID:{4}]", base.ToString(), ResultCode, ErrorMessage, Detail, Info);
+        // This shows the resolved exception text, not the raw server message.
+        return string.Format("[{0}: Code : {1}, UserMessage:{2}, txStatus:{3}, resID:{4}]", base.ToString(), type, exception, Detail, Info);
     }
     #endregion
 }

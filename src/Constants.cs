@@ -13,7 +13,7 @@ public static class Constants
 	public const string EventBlitzResponseResult = "EventBlitzResponseResult";
 	public const string EventBoosterPackPurchased = "EventBoosterPackPurchased";
 	public const string EventCardsPurchased = "EventCardsPurchased";
-	public const string EventCreateTutorialCompletedBuyCardsPopup = "EventCreateTutorialCompletedBuyCardsPopup";
+	public const string EventCreateTutorialCompletedBuyCardsPopup = "EVENT_QUEST_PROCESSED";
 	public const string EventDuelStatusUpdated = "EventDuelStatusUpdated";
 	public const string EventExtraCardInfoRequested = "EventExtraCardInfoRequested";
 	public const string EventFBCanvasInitialized = "EventFBCanvasInitialized";
@@ -266,7 +266,8 @@ public enum AbilityActivationType
 
 public enum PlayerSide
 {
-	Ally
+	Ally,
+	Enemy
 }
 
 public enum CurrentStateEnum

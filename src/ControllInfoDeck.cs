@@ -9,7 +9,7 @@ public class ControllInfoDeck : MonoBehaviour
     /// </summary>
     public void OnEnable()
     {
-        TeamConfig teamConfig = TeamsConfig.Instance.GetTeamConfig(TeamHelper.GetGameTeamURLKey(GameController.Instance.OwnTeam));
-        teamTexture.mainTexture = (Texture2D)ResourcesHelper.GetResource(teamConfig.texture480x320, typeof(Texture2D));
+        TeamConfig teamConfig = TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.OwnTeam));
+        teamTexture.mainTexture = (Texture2D)ResourcesHelper.Load(teamConfig.texture480x320, typeof(Texture2D));
     }
 }

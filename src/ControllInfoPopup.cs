@@ -14,7 +14,7 @@ public class ControllInfoPopup : MonoBehaviour
         // to the new texture.
         if (!string.IsNullOrEmpty(infoData.ImageTexture) && imageTexture != null)
         {
-            imageTexture.mainTexture = ResourcesHelper.GetResource(infoData.ImageTexture) as Texture2D;
+            imageTexture.mainTexture = ResourcesHelper.Load(infoData.ImageTexture) as Texture2D;
             imageTexture.MakePixelPerfect();
         }
 

@@ -43,7 +43,7 @@ public class CraftCardPrefab : MonoBehaviour
         // The path must have a colon; the sprite name is the part after the first one, so
         // "atlas:card" gives "card".
         sprite.spriteName = cardConfig.textureMiniCardPath346x270.Split(':')[1];
-        sprite.material.SetColor("_Team1", TeamHelper.GetTeamTintColor(Team.TEAM_1));
+        sprite.material.SetColor("_Team1", TeamHelper.GetTeamColor(Team.TEAM_1));
         amount = cardProfile.InvCount;
         // Unlike the setter, this is not clamped and may go negative.
         indicator.LablelValue = amount - cardsInSlotsCount;

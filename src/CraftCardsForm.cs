@@ -229,7 +229,7 @@ public partial class CraftCardsForm : MonoBehaviour
 		// The crafted card's image is looked up from the id in the last craft response, so a
 		// response must arrive before this runs.
 		var tag = ExtraCardsConfig.Instance.GetConfigBySKU(incomingIdCards);
-		craftedCard.material.mainTexture = ResourcesHelper.GetObject(tag.c1b386b2e80bffa8b1a6d812b70fb9aa6) as Texture;
+		craftedCard.material.mainTexture = ResourcesHelper.Load(tag.c1b386b2e80bffa8b1a6d812b70fb9aa6) as Texture;
 
 		var color = craftedCard.color;
 		color.a = 1;

@@ -37,7 +37,7 @@ public class CreditsConfig
 	public List<Block> LoadBlocks()
 	{
 		var configFolder = string.Format("Configuration_{0}", GameSettings.Instance.getLanguage());
-		var im = (ResourcesHelper.GetObject(configFolder+"/credits", typeof(TextAsset))) as TextAsset;
+		var im = (ResourcesHelper.Load(configFolder+"/credits", typeof(TextAsset))) as TextAsset;
 		// The XML root element is named "CheatConfig", not after this class.
 		var serializer = new XmlSerializer(typeof(CreditsConfig), new XmlRootAttribute("CheatConfig"));
 		// Loading replaces the shared instance that Current returns.

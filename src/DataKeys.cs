@@ -187,10 +187,10 @@ public static class AccessResponseKeys
 {
 	public static class SocketConfigResponse
 	{
-		public const string IpIdxTag = "IpIdxTag";
-		public const string PartIdxTag = "PartIdxTag";
-		public const string PublicKeyTag = "PublicKeyTag";
-		public const string SecureKeyTag = "SecureKeyTag";
+		public const string host = "host";
+		public const string server = "server";
+		public const string port = "port";
+		public const string jiddPeroid = "jiddPeroid";
 	}
 }
 

@@ -12,29 +12,29 @@ public class DieState : StateBase
 
     }
 
-    public override string ToString()
+    public override string GetName()
     {
         return base.ToString();
     }
 
-    public override void OnEnter(FiniteStateAutomaton a)
+    public override void OnStart(FiniteStateAutomaton a)
     {
-        base.OnEnter(a);
+        base.OnStart(a);
 
-        ((BaseCharacter)a.Owner).animationController.Play(AnimationType.DIE, ImmediateDestroy);
+        ((BaseCharacter)a.Owner).animationController.playAnim(AnimationType.DIE, ImmediateDestroy);
     }
 
     /// <summary>
     /// Never finishes by itself, so the transition out must come from elsewhere.
     /// </summary>
-    public override StateResult Tick(FiniteStateAutomaton a)
+    public override StateResult Run(FiniteStateAutomaton a)
     {
-        return StateResult.Running;
+        return StateResult.KeepCurrentStateResult;
     }
 
-    public override void OnExit(FiniteStateAutomaton a)
+    public override void RunExitCallback(FiniteStateAutomaton a)
     {
-        base.OnExit(a);
+        base.RunExitCallback(a);
 
         // callback
         if (OnResult != null)
@@ -43,7 +43,7 @@ public class DieState : StateBase
         }
     }
 
-    public override void Reset(FiniteStateAutomaton a)
+    public override void Enter(FiniteStateAutomaton a)
     {
         // do nothing
     }

@@ -20,7 +20,7 @@ public class DragCard : MonoBehaviour
         // Takes the part after the first ':' of the icon string; an icon with no ':' throws
         // IndexOutOfRange.
         icon.spriteName = card.Icon.Split(':')[1];
-        icon.material.SetColor("_TeamColor", TeamHelper.TeamColor(Team.TEAM_1));
+        icon.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
     }
 
     public void OnPress(bool isPressed)

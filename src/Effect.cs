@@ -70,7 +70,7 @@ public class Effect
 				}
 				else
 				{
-					instance = ResourcesHelper.LoadResourseToInstantiate(parent.team, data.prefabPath);
+					instance = ResourcesHelper.LoadPrefab(parent.team, data.prefabPath);
 				}
 				if (instance != null)
 				{

@@ -146,7 +146,7 @@ public static class Events
 	public static readonly EventBus.Hook<GameReference[]> OnGamesList = new EventBus.Hook<GameReference[]>("NET_GAMES_UPDATE");
 	public static readonly EventBus.Hook<ScoreboardResponse, ScoreboardType> OnLeadersListLoaded = new EventBus.Hook<ScoreboardResponse, ScoreboardType>("NET_SCOREBOARD");
 	public static readonly EventBus.Hook OnPreferences = new EventBus.Hook("OnPreferences");
-	public static readonly EventBus.Hook OnAvatarChanged = new EventBus.Hook("OnAvatarChanged");
+	public static readonly EventBus.Hook OnAvatarChanged = new EventBus.Hook(Constants.EventAvatarChanged);
 	public static readonly EventBus.Hook<bool> OnProfileLoaded = new EventBus.Hook<bool>("OnProfileLoaded");
 	public static readonly EventBus.Hook<int> OnLevelUp = new EventBus.Hook<int>("OnLevelUp");
 	public static readonly EventBus.Hook<int, bool> OnCoinsChanged = new EventBus.Hook<int, bool>("OnCoinsChanged");

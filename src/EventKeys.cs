@@ -13,7 +13,7 @@ public static class EventNames
 	public const string OnCloseEndGamePopup = "OnCloseEndGamePopup";
 	public const string OnCurrentGameReceived = "OnCurrentGameReceived";
 	public const string OnCurrentGameStateChange = "OnCurrentGameStateChange";
-	public const string OnDailyQuestsCompleted = "OnDailyQuestsCompleted";
+	public const string OnDailyQuestsCompleted = Constants.EventCreateTutorialCompletedBuyCardsPopup;
 	public const string OnDeselectCard = "OnDeselectCard";
 	public const string OnDeselectCardR = "OnDeselectCardR";
 	public const string OnExtraCardsRefresh = "OnExtraCardsRefresh";
@@ -437,4 +437,11 @@ public static class ModalWindow
 public static class MatchHandler
 {
 	public const string onTrophyEarned = "onTrophyEarned";
+}
+
+public static class Protocol
+{
+	public const string FreeTeamSelected = "FreeTeamSelected";
+	public const string FreeTeamTry = "FreeTeamTry";
+	public const string FriendChallenge = "FriendChallenge";
 }

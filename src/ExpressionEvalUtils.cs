@@ -57,6 +57,11 @@ public class ExcludeAbility : JsonInterface
 
 public static partial class ExpressionEvalUtils
 {
+    /// <summary>
+    /// The expression that always holds; a blank condition is given this.
+    /// </summary>
+    public const string SYMBOL_TRUE = "true";
+
     public readonly static Dictionary<string, object> DefaultValues;
 
     static ExpressionEvalUtils()
@@ -213,5 +218,14 @@ public static partial class ExpressionEvalUtils
         internal ExpressionEvaluation.ExpressionEval Evaluation;
 
         public EvalContext() { }
+
+        /// <summary>
+        /// Adds the facts of one unit standing on the tile, seen from the context's unit. With
+        /// several units on the tile, the one inspected last decides each fact.
+        /// </summary>
+        internal void InspectUnit(BaseUnit unit)
+        {
+            Evaluation.AddUnitFacts(unit, Unit);
+        }
     }
 }

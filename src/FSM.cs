@@ -55,6 +55,11 @@ public struct StateResult
 		Payload = _argument;
 	}
 }
+/// <summary>
+/// A state of a FiniteStateAutomaton. On a change: the old state's RunExitCallback, the new state's
+/// OnStart, the swap, the old state's RunEnterCallback, the new state's OnUpdate (once), and while
+/// replays are skipped Enter, which skips the state. Run is asked on every Update of the automaton.
+/// </summary>
 public abstract class StateBase
 {
 	public Callback EnterCallback;

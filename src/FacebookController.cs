@@ -142,7 +142,7 @@ public class FacebookController : MonoBehaviour
   PreferencesResponse GetIngameFriendByFacebook(FacebookFriendInfo info)
   {
     // Friend IDs are compared as strings, since the uid is a number here.
-    return NetworkController.Instance.currentFriends.Find(x => x.FacebookId == info.uid + "");
+    return NetworkController.Instance.currentFriends.Find(x => x.facebookId == info.uid + "");
   }
 
   public void SM_fbFriendList (string json)

@@ -60,7 +60,7 @@ public class FacebookFriendPrefab : MonoBehaviour
 		this.info = info;
 		if (info.ingameFriend != null)
 		{
-			nickName.text = info.first_name + " (" + info.ingameFriend.NickName + ")";
+			nickName.text = info.first_name + " (" + info.ingameFriend.nickname + ")";
 		}
 		else
 		{
@@ -106,7 +106,7 @@ public class FacebookFriendPrefab : MonoBehaviour
 		string link = "https://apps.example/app/id000000000";
 		// The link sits between the two localized halves, and {0} in the second half takes the
 		// player's nickname.
-		string message = string.Format(Localization.Localize("From: ") + link + Localization.Localize("{0}, invites you to join Spyglass and play a game of Spyglass with her =)."), NicknamesController.GetNickName());
+		string message = string.Format(Localization.Localize("From: ") + link + Localization.Localize("{0}, invites you to join Spyglass and play a game of Spyglass with her =)."), NicknamesController.GetPlayerNickname());
 		if (FacebookController.IsAvailable)
 		{
 		}

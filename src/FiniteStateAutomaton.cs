@@ -1,5 +1,5 @@
 /// <summary>
-/// Runs one state at a time: Step asks the current state to process, and its result keeps it,
+/// Runs one state at a time: Update asks the current state to process, and its result keeps it,
 /// replaces it or ends it.
 /// </summary>
 public class FiniteStateAutomaton
@@ -16,11 +16,11 @@ public class FiniteStateAutomaton
 	}
 
 	/// <summary>
-	/// Returns true only for an Unhandled result, which is logged as an error and ends the machine.
+	/// Returns true only for an InternalError result (a result nobody filled in), which is logged as an error and ends the machine.
 	/// </summary>
 	private bool SetState(StateBase a_state, StateResult a_result)
 	{
-		if (a_result.Code != StateResult.Code.Unhandled)
+		if (a_result.ResultCode != StateResult.Code.InternalError)
 		{
 			return false;
 		}
@@ -39,20 +39,20 @@ public class FiniteStateAutomaton
 	{
 		if (!SetState(_current, a_result))
 		{
-			if (a_result.Code == StateResult.Code.Terminate)
+			if (a_result.ResultCode == StateResult.Code.Terminate)
 			{
 				// Terminate leaves the machine with no state, so Empty becomes true.
 				SetState(null);
 			}
-			else if (a_result.Code == StateResult.Code.RunNewState)
+			else if (a_result.ResultCode == StateResult.Code.RunNewState)
 			{
-				StateBase nextState = a_result.State;
+				StateBase nextState = a_result.NextState;
 
-				// Init data is handed over before SetState, so the new state already has it during
-				// Init and Prepare.
-				if (a_result.StateInitData != null)
+				// The payload is handed over before SetState, so the new state already has it during
+				// OnStart and OnUpdate.
+				if (a_result.Payload != null)
 				{
-					nextState.SetInitData(a_result.StateInitData);
+					nextState.OnMessage(a_result.Payload);
 				}
 
 				SetState(nextState);
@@ -68,14 +68,14 @@ public class FiniteStateAutomaton
 	{
 		if (_current != null)
 		{
-			return _current.GetStateName();
+			return _current.GetName();
 		}
 		return null;
 	}
 
 	/// <summary>
-	/// Order is: old state Terminate, new state Init, swap, old state Cleanup, new state Prepare.
-	/// The old state is still current while the new one runs Init.
+	/// Order is: old state RunExitCallback, new state OnStart, swap, old state RunEnterCallback, new
+	/// state OnUpdate. The old state is still current while the new one runs OnStart.
 	/// </summary>
 	public void SetState(StateBase a_state)
 	{
@@ -83,12 +83,12 @@ public class FiniteStateAutomaton
 
 		if (_current != null)
 		{
-			_current.Terminate(this);
+			_current.RunExitCallback(this);
 		}
 
 		if (a_state != null)
 		{
-			a_state.Init(this);
+			a_state.OnStart(this);
 		}
 
 		StateBase tempState = _current;
@@ -96,27 +96,28 @@ public class FiniteStateAutomaton
 
 		if (tempState != null)
 		{
-			tempState.Cleanup(this);
+			tempState.RunEnterCallback(this);
 			tempState = null;
 		}
 
 		if (_current != null)
 		{
-			_current.Prepare(this);
+			_current.OnUpdate(this);
 		}
 
-		// While replays are skipped, every state except idle is told to skip right after Prepare.
+		// While replays are skipped, every state except idle is told to skip (Enter) right after
+		// OnUpdate.
 		if (_current != null && GameController.Instance.SkipReplay && !(_current is IdleState))
 		{
-			_current.Skip(this);
+			_current.Enter(this);
 		}
 	}
 
-	public void Step()
+	public void Update()
 	{
 		if (_current != null)
 		{
-			StateResult result = _current.Process(this);
+			StateResult result = _current.Run(this);
 			ProcessStateResult(result);
 		}
 	}

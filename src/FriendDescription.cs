@@ -27,15 +27,15 @@ public class FriendDescription : MonoBehaviour
 		requestStateLabel.text = string.Empty;
 
 		// Counts as friends either by the friend flag or by request state 0.
-		bool isFriends = data.IsFriendAsInt == 1 || data.FriendRequestStateAsInt == 0;
+		bool isFriends = data.friendStatus == 1 || data.FriendRequestStateAsInt == 0;
 		// A request sent to this player shows up in any of three fields.
-		bool isRequestToCurrent = data.RequestStateAsInt == 2 || data.FriendRequestStateAsInt == 3 || data.IsFriendAsInt == 2; 
+		bool isRequestToCurrent = data.state == 2 || data.FriendRequestStateAsInt == 3 || data.friendStatus == 2; 
 		// Only friendship request state 1 means a request from this player is still pending.
 		bool isRequestFromCurrent = data.FriendRequestStateAsInt == 1; 
 
-		nickName.text = data.NickName;
+		nickName.text = data.nickname;
 		buttonUnfriend.SetActive(isFriends);
-		avatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(data.AvatarUID).Texture;
+		avatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(data.avatarUID).IconTexture;
 		// The material is made once and reused, so later calls only change its tint.
 		if (avatar.material == null)
 		{
@@ -45,18 +45,18 @@ public class FriendDescription : MonoBehaviour
 		}
 
 		// Team UID 0 means no team, and the TEAM_2 colour is used.
-		if (data.TeamUID != 0)
+		if (data.teamColorUID != 0)
 		{
-			avatar.material.SetColor("_TintColor", TeamColorsConfig.Instance.GetTeamColorByUID(data.TeamUID));
+			avatar.material.SetColor("_TintColor", TeamColorsConfig.Instance.GetTeamColorByUID(data.teamColorUID));
 		}
 		else
 		{
-			avatar.material.SetColor("_TintColor", TeamColorsConfig.Instance.GetTeamColorByTeam(Team.TEAM_2).color);
+			avatar.material.SetColor("_TintColor", TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_2).color);
 		}
 
 		// Rank 3 uses "Rank3" both as the localization key and as the texture resource name.
-		rankName.text = Localization.Localize("Rank" + data.Rank.ToString());
-		rank.mainTexture = ResourcesHelper.Load("Rank" + data.Rank.ToString()) as Texture2D;
+		rankName.text = Localization.Localize("Rank" + data.rank.ToString());
+		rank.mainTexture = ResourcesHelper.Load("Rank" + data.rank.ToString()) as Texture2D;
 		if (rank.material == null)
 		{
 			Material mat = new Material(rank.shader);

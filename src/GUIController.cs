@@ -533,7 +533,7 @@ public partial class GUIController : MonoBehaviour
             {
                 Application.ExternalCall(Constants.FBLogin, false);
             }
-            else if (Platform.IsKongregateEnabled() && !Application.isEditor)
+            else if (Platform.IsKongregate() && !Application.isEditor)
             {
                 Application.ExternalCall(Constants.KongLogin, false);
             }
@@ -923,7 +923,7 @@ public partial class GUIController : MonoBehaviour
 			case ViewType.SelectTeam:
 				return viewSelectTeam;
 			case ViewType.Nickname:
-				return viewName;
+				return this.viewName;
 			case ViewType.Setup:
 				return viewSetup;
 			case ViewType.Shop:
@@ -1242,7 +1242,7 @@ public partial class GUIController : MonoBehaviour
     public void ShowBoosterPurchasedScreen(BoosterPackConfig booster)
     {
 		ChangeToView(ViewType.BoosterPurchased, false);
-        viewBoosterPackPurchased.GetComponent<BoosterPurchased>().SetBoosterPack(booster);
+        viewBoosterPackPurchased.GetComponent<BoosterPurchased>().SetPack(booster);
     }
 	
 	/// <summary>
@@ -1302,7 +1302,7 @@ public partial class GUIController : MonoBehaviour
             ShopController.Instance.ShowAllGames();
     		ChangeToView(ViewType.PowerCards, true);
     
-    		KontagentEventTracker.Instance.TrackEvent(Constants.EventTypeRevenue, new object[]{ Platform.BuildPlatformName() });
+    		KontagentEventTracker.Instance.TrackEvent(Constants.EventTypeRevenue, new object[]{ Platform.GetName() });
 
     		UpdateUserProfile();
     	}
@@ -1430,7 +1430,7 @@ public partial class GUIController : MonoBehaviour
     private void ShowBlitz(GameReference reference)
     {
         ChangeToView(ViewType.Blitz, true);
-        viewBlitz.GetComponent<BlitzForm>().CreateFromResponse(reference);
+        viewBlitz.GetComponent<BlitzForm>().FrameSnapshotNew(reference);
     }
 
     void ActiveBlitzCreated(GameReference reference)
@@ -1449,10 +1449,10 @@ public partial class GUIController : MonoBehaviour
             }
             accepted = reference;
             challengedUser = reference.player1.preferences;
-            viewBlitz.GetComponent<BlitzForm>().CreateFromActiveBlitz(reference);
+            viewBlitz.GetComponent<BlitzForm>().FrameSnapshotBlitz(reference);
             GameObject blitzConfirmationPopup = (GameObject)Instantiate(ResourcesHelper.Load (GameSettings.blitzConfirmationPopupName, typeof(GameObject)) as GameObject);
-            blitzConfirmationPopup.GetComponentInChildren<BlitzConfirmationPopup>().CreateFromResponse(reference);
-            blitzConfirmationPopup.GetComponentInChildren<BlitzConfirmationPopup>().SetupCompletedGamesCount();
+            blitzConfirmationPopup.GetComponentInChildren<BlitzConfirmationPopup>().ShowFor(reference);
+            blitzConfirmationPopup.GetComponentInChildren<BlitzConfirmationPopup>().HideTimer();
             ConfirmPopup confirmingPopup = blitzConfirmationPopup.GetComponent<ConfirmPopup>();
             confirmingPopup.onCancel = () => BlitzRequestDeclined(reference);
             confirmingPopup.onChoice1 = () => BlitzRequestAccepted(reference);
@@ -1467,7 +1467,7 @@ public partial class GUIController : MonoBehaviour
         else if(!SceneLoader.Instance.IsLoading)
         {
             ChangeToView(ViewType.Blitz, true);
-            viewBlitz.GetComponent<BlitzForm>().CreateFromActiveBlitz(reference);
+            viewBlitz.GetComponent<BlitzForm>().FrameSnapshotBlitz(reference);
             if(BlitzRandomPopup != null)
             {
                 PopupStack.Instance.OnQueuedPositiveClick();
@@ -1481,7 +1481,7 @@ public partial class GUIController : MonoBehaviour
 
     void AcceptActiveBlitz()
     {
-        GameReference reference = BlitzMatchListener.Instance.GetBlitzMatch();
+        GameReference reference = BlitzMatchListener.Instance.GetCurrentMatchState();
         // No pending timed match is stored, so the player falls back to Splash.
         if(reference == null)
         {
@@ -1504,7 +1504,7 @@ public partial class GUIController : MonoBehaviour
         SM_ShowSetupForm(OnlineGameMode.Blitz);
         // Both the static flag and the stored match are cleared, so this accept runs only once.
         acceptedBlitz = false;
-        BlitzMatchListener.Instance.DeleteBlitzMatch();
+        BlitzMatchListener.Instance.ResetCurrentMatchState();
     }
 
 
@@ -1619,11 +1619,11 @@ public partial class GUIController : MonoBehaviour
     //keep in project
     public bool isAnyTeamBought()
     {
-        int size = TeamsConfig.Instance.GetTeamsCount();
+        int size = TeamsConfig.Instance.GetCount();
         Product product;
         for (int i=0; i<size; i++)
         {
-            TeamConfig teamConfig = TeamsConfig.Instance.TeamConfigs [i];
+            TeamConfig teamConfig = TeamsConfig.Instance.Teams [i];
             product = ShopController.Instance.GetProductByID (teamConfig.ProductId);
             // A team counts as owned when its product exists and its quantity is at least 1. An
             // empty team list returns false.
@@ -1704,9 +1704,9 @@ public partial class GUIController : MonoBehaviour
         challengedUser = null;
         // A player with no team who still has the default avatar takes the default avatar of the
         // joined game's team. The profile is marked dirty so it gets uploaded.
-        if(!isAnyTeamBought() && AvatarsConfig.Instance.GetLastSelectedAvatar().uID==AvatarsConfig.Instance.GetDefaultAvatarUID())
+        if(!isAnyTeamBought() && AvatarsConfig.Instance.GetCurrentAvatar().uid==AvatarsConfig.Instance.GetDefaultAvatarUID())
         {
-            PlayerPrefsExt.SetInt(Constants.KeySelectedAvatarID, TeamsConfig.Instance.GetTeamByID(reference.teamUID).DefaultAvatarUID);//setting avatar of team-apponent as default
+            PlayerPrefsExt.SetInt(Constants.KeySelectedAvatarID, TeamsConfig.Instance.getTeamById(reference.teamUID).DefaultAvatarUID);//setting avatar of team-apponent as default
             PlayerPrefsExt.Save (); 
             NetworkController.IsProfileDirty = true;
             EventManager.Instance.DispatchEvent(Constants.EventAvatarChanged);
@@ -1731,7 +1731,7 @@ public partial class GUIController : MonoBehaviour
                 {
                     GameObject challengePopup = (GameObject)Instantiate(ResourcesHelper.Load(GameSettings.blitzChallengeHasBeenMadePopupName, typeof(GameObject)) as GameObject);
                     blitzChallengePopup = challengePopup;
-                    challengePopup.GetComponentInChildren<BlitzChallengeHasBeenMadePopup>().CreateFromResponse(reference);
+                    challengePopup.GetComponentInChildren<BlitzChallengeHasBeenMadePopup>().ShowFor(reference);
                     ConfirmPopup confirmingPopup = challengePopup.GetComponent<ConfirmPopup>();
                     confirmingPopup.onCancel = () => BlitzRequestDeclined(reference);
                     confirmingPopup.onChoice1 = () => BlitzRequestAccepted(reference);
@@ -1743,7 +1743,7 @@ public partial class GUIController : MonoBehaviour
             else if (blitzRandomPopup == null)
             {
                 GameObject randomPopup = (GameObject)Instantiate(ResourcesHelper.Load(GameSettings.blitzRandomHasBeenMadePopupName, typeof(GameObject)) as GameObject);
-                randomPopup.GetComponentInChildren<BlitzRandomHasBeenMadePopup>().CreateFromResponse(reference);
+                randomPopup.GetComponentInChildren<BlitzRandomHasBeenMadePopup>().OnAppear(reference);
                 blitzRandomPopup = randomPopup;
                 ConfirmPopup confirmingPopup = randomPopup.GetComponent<ConfirmPopup>();
                 confirmingPopup.Lifetime = closePopupSeconds;
@@ -1754,14 +1754,14 @@ public partial class GUIController : MonoBehaviour
             {
                 // The existing random-match popup is refilled from the new response and its
                 // lifetime reset, and no second popup is registered.
-                blitzRandomPopup.GetComponentInChildren<BlitzRandomHasBeenMadePopup>().CreateFromResponse(reference);
+                blitzRandomPopup.GetComponentInChildren<BlitzRandomHasBeenMadePopup>().OnAppear(reference);
                 ConfirmPopup confirmingPopup = blitzRandomPopup.GetComponent<ConfirmPopup>();
                 confirmingPopup.Lifetime = closePopupSeconds;
                 confirmingPopup.stopBubble = true;
             }
         } else {
             GameObject gameQueueConfirmationPopup = (GameObject)Instantiate (gameQueuedPrefab);
-            gameQueueConfirmationPopup.GetComponent<GameQueuedPopup>().CreateFromResponse(reference);
+            gameQueueConfirmationPopup.GetComponent<GameQueuedPopup>().Init(reference);
             Callback callback = new Callback(OnGameQueued);
             PopupStack.Instance.RegisterPopup(gameQueueConfirmationPopup, callback, null, null);
         }
@@ -1818,7 +1818,7 @@ public partial class GUIController : MonoBehaviour
 		sectionContainer.transform.Find(GameSettings.ChallengeTitleLabelName).GetComponentInChildren<UILabel>().text = Localization.Localize(ChallengesForm.currentChallengePack.Title);
 		
 		UITexture challengeColorIcon = sectionContainer.transform.Find(GameSettings.ChallengeTitleIcon).GetComponentInChildren<UITexture>();
-		ResourcesHelper.LoadTexture(challengeColorIcon, ChallengesForm.currentChallengePack.ImageUrl);
+		ResourcesHelper.UpdateTexture(challengeColorIcon, ChallengesForm.currentChallengePack.ImageUrl);
 
         while (challengeColorIcon.mainTexture == null)
         {
@@ -1891,10 +1891,10 @@ public partial class GUIController : MonoBehaviour
             challengedUser = gameReference.player1.preferences;
 
             GameObject acceptDeclimeFormContainer = (GameObject)Instantiate(ResourcesHelper.Load (GameSettings.acceptOrDeclinePopup, typeof(GameObject)) as GameObject);
-            acceptDeclimeFormContainer.GetComponent<AcceptOrDeclinePrefabController>().Initialize (new Callback (EvenCardWarning), gameReference);
+            acceptDeclimeFormContainer.GetComponent<AcceptOrDeclinePrefabController>().SetCallbacks (new Callback (EvenCardWarning), gameReference);
             acceptDeclimeFormContainer.GetComponent<AcceptOrDeclinePrefabController>().NickName.text = gameReference.player1.preferences.nickname;
             UITexture challengeAvatar  = acceptDeclimeFormContainer.GetComponentInChildren<UITexture>(); 
-            challengeAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(gameReference.avatarUID).avatar;
+            challengeAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(gameReference.avatarUID).IconTexture;
 
             // A texture with no material gets its own material, so setting the colour does not
             // change a shared one.
@@ -1914,7 +1914,7 @@ public partial class GUIController : MonoBehaviour
             }
             else
             {
-                challengeAvatar.material.SetColor(Constants.BlitzAvatarColor, (Color)TeamColorsConfig.Instance.GetTeamColorById(Team.TEAM_1).color);
+                challengeAvatar.material.SetColor(Constants.BlitzAvatarColor, (Color)TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_1).color);
             }
 
             PopupStack.Instance.RegisterPopup(acceptDeclimeFormContainer, false, Vector3.zero);
@@ -1922,10 +1922,10 @@ public partial class GUIController : MonoBehaviour
         else if(gameReference.status == 1)//waiting for another player
         {
             GameObject challengeIsMade = (GameObject)Instantiate(ResourcesHelper.Load(GameSettings.challengeConfirmationPopup, typeof(GameObject)) as GameObject);
-            challengeIsMade.GetComponent<AcceptOrDeclinePrefabController>().Initialize (gameReference);
+            challengeIsMade.GetComponent<AcceptOrDeclinePrefabController>().SetCallbacks (gameReference);
             challengeIsMade.GetComponent<AcceptOrDeclinePrefabController>().NickName.text = gameReference.player1.preferences.nickname;
             UITexture challengeAvatar = challengeIsMade.GetComponentInChildren<UITexture>();
-            challengeAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(gameReference.avatarUID).avatar;
+            challengeAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(gameReference.avatarUID).IconTexture;
 
             if(challengeAvatar.material == null)
             {
@@ -1941,7 +1941,7 @@ public partial class GUIController : MonoBehaviour
             }
             else
             {
-                challengeAvatar.material.SetColor(Constants.BlitzAvatarColor, (Color)TeamColorsConfig.Instance.GetTeamColorById(Team.TEAM_2).color);
+                challengeAvatar.material.SetColor(Constants.BlitzAvatarColor, (Color)TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_2).color);
             }
 
             PopupStack.Instance.RegisterPopup(challengeIsMade, false, Vector3.zero);
@@ -2088,7 +2088,7 @@ public partial class GUIController : MonoBehaviour
 /// //keep in project
     public void SM_OpenHelpPage()
     {
-        GameSettings.Instance.OpenHelpPage();
+        GameSettings.Instance.goHelpPage();
     }
 
     public void ShowExtraCardInfoPopup (string cardParamName)
@@ -2104,12 +2104,23 @@ public partial class GUIController : MonoBehaviour
     //keep in project
     public void SM_OnInvite()
     {
-        string userNickname = NicknamesController.GetNicknameOrDefaultNick();
+        string userNickname = NicknamesController.GetPlayerNickname();
         string invitation = Localization.Localize ("HgCode");
 
         if (!string.IsNullOrEmpty (userNickname))
         {
             invitation += " " + string.Format (Localization.Localize("InviteTextExtension"), userNickname);
+        }
+
+        // The invitation goes out as a Facebook app request; with no recipient given, the player
+        // picks the friends in the dialog. Without a Facebook session there is nobody to send it to.
+        if (FacebookAndroid.isSessionValid ())
+        {
+            Dictionary<string, string> parameters = new Dictionary<string, string>();
+            parameters.Add(FacebookAndroid.DIALOG_PARAM_TITLE, Localization.Localize("Invite"));
+            parameters.Add(FacebookAndroid.DIALOG_PARAM_TYPE, FacebookAndroid.DIALOG_TYPE_APPREQUESTS);
+            parameters.Add(FacebookAndroid.DIALOG_PARAM_MESSAGE, invitation);
+            FacebookAndroid.showDialog(FacebookAndroid.DIALOG_TYPE_APPREQUESTS, parameters);
         }
     }
 	
@@ -2132,7 +2143,7 @@ public partial class GUIController : MonoBehaviour
     {
 		GameObject playerProfilePopup = (GameObject)Instantiate(ResourcesHelper.Load(GameSettings.playerProfilePopup, typeof(GameObject)) as GameObject);
         PopupStack.Instance.RegisterPopup(playerProfilePopup);
-        playerProfilePopup.GetComponentInChildren<PlayerProfileInfo>().CreateFromResponse(reference);
+        playerProfilePopup.GetComponentInChildren<PlayerProfileInfo>().SetInfo(reference);
     }
     
     /// <summary>
@@ -2227,7 +2238,7 @@ public partial class GUIController : MonoBehaviour
             return;
         }
         GameObject blitzConfirmationPopup = (GameObject)Instantiate(ResourcesHelper.Load (GameSettings.userActiveBlitzPopupName, typeof(GameObject)) as GameObject);
-        blitzConfirmationPopup.GetComponentInChildren<BlitzConfirmationPopup>().CreateFromResponse(gameReference);
+        blitzConfirmationPopup.GetComponentInChildren<BlitzConfirmationPopup>().ShowFor(gameReference);
         ConfirmPopup confirmingPopup = blitzConfirmationPopup.GetComponent<ConfirmPopup>();
         confirmingPopup.onChoice1 = () => GotoBlitzFromHomeScreen (gameReference);
         PopupStack.Instance.RegisterPopup (blitzConfirmationPopup);
@@ -2254,7 +2265,7 @@ public partial class GUIController : MonoBehaviour
         int activeQuestsCount = 0;
         foreach (DailyQuest dailyQuest in dailyQuestsResponse.quests)
         {
-            if (dailyQuest.numCompleted < dailyQuest.num)
+            if (dailyQuest.progress < dailyQuest.target)
             {
                 activeQuestsCount++;             
             }
@@ -2267,7 +2278,7 @@ public partial class GUIController : MonoBehaviour
         else
         {
             GameObject newDailyQuestsPopup = (GameObject)Instantiate(dailyQuestsPopup);
-            newDailyQuestsPopup.GetComponentInChildren<DailyQuestsPopup>().FillFromResponse(dailyQuestsResponse);
+            newDailyQuestsPopup.GetComponentInChildren<DailyQuestsPopup>().Show(dailyQuestsResponse);
             PopupStack.Instance.RegisterPopupFromUIRoot (newDailyQuestsPopup);
         }
     }
@@ -2344,7 +2355,7 @@ public partial class GUIController : MonoBehaviour
 
     void CreateTutorialCompletedBuyCardsPopup()
     {
-        if (CompleatedDailyQuestsContainer.Instance.CompleatedTasksContainer.Count == 0 || SceneLoader.Instance.IsLoading)
+        if (CompleatedDailyQuestsContainer.Instance.CompletedQuests.Count == 0 || SceneLoader.Instance.IsLoading)
         {
             return;
         }
@@ -2353,13 +2364,13 @@ public partial class GUIController : MonoBehaviour
         // up. Otherwise a new one is made under this controller.
         if(dailyQuestsCompleatedPopupContainer != null && dailyQuestsCompleatedPopupContainer.activeInHierarchy)
         {
-            dailyQuestsCompleatedPopupContainer.GetComponent<DailyQuestsCompletedPopup>().FillFromResponse(CompleatedDailyQuestsContainer.Instance.CompleatedTasksContainer);
+            dailyQuestsCompleatedPopupContainer.GetComponent<DailyQuestsCompletedPopup>().Show(CompleatedDailyQuestsContainer.Instance.CompletedQuests);
         }
         else
         {
             dailyQuestsCompleatedPopupContainer = (GameObject)MonoBehaviour.Instantiate(dailyQuestsCompleatedPopup);
             dailyQuestsCompleatedPopupContainer.transform.parent = gameObject.transform;
-            dailyQuestsCompleatedPopupContainer.GetComponent<DailyQuestsCompletedPopup>().FillFromResponse(CompleatedDailyQuestsContainer.Instance.CompleatedTasksContainer);
+            dailyQuestsCompleatedPopupContainer.GetComponent<DailyQuestsCompletedPopup>().Show(CompleatedDailyQuestsContainer.Instance.CompletedQuests);
         }
     }
 
@@ -2401,5 +2412,51 @@ public partial class GUIController : MonoBehaviour
         // Set before Quit so popup handling can tell a deliberate exit apart from a normal close.
         PopupStack.Instance.isGameExit = true;
         Application.Quit();
+    }
+
+    /// <summary>
+    /// Deck types passed to SetCurrentDeckType: SetupForm gives 0 (normal) or 1 (quick); a team's
+    /// deck opened from its free-team offer is shown as the challenge deck.
+    /// </summary>
+    public static class DeckType
+    {
+        public const int InChallenge = 2;
+    }
+
+    /// <summary>
+    /// The player took up a timed match another player asked for: the game is accepted on the
+    /// server and team setup opens for a timed match. As in AcceptActiveBlitz, the opponent id is
+    /// cleared so setup does not treat it as a new direct challenge.
+    /// </summary>
+    void BlitzRequestAccepted(GameReference reference)
+    {
+        NetworkController.Instance.AcceptGame(reference);
+        accepted = reference;
+        challengedUser = reference.player1.preferences;
+        if (challengedUser != null)
+        {
+            challengedUser.id = 0;
+        }
+        SM_ShowSetupForm(OnlineGameMode.Blitz);
+    }
+
+    /// <summary>
+    /// The player turned the timed match down: the server is told and nothing is kept of it.
+    /// </summary>
+    void BlitzRequestDeclined(GameReference reference)
+    {
+        NetworkController.Instance.RejectGame(reference);
+        accepted = null;
+        challengedUser = null;
+    }
+
+    /// <summary>
+    /// From the "you have a timed match going" popup: opens the blitz screen on that match.
+    /// </summary>
+    void GotoBlitzFromHomeScreen(GameReference reference)
+    {
+        GameController.gameMode = GameMode.Online;
+        ChangeToView(ViewType.Blitz, true);
+        viewBlitz.GetComponent<BlitzForm>().FrameSnapshotBlitz(reference);
     }
 }

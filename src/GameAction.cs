@@ -12,9 +12,17 @@ public abstract class GameAction {
     public Tile SourceTile;
     public Tile DestinationTile;
 
-    public abstract void execute();
-    public abstract GameActionData getSaveData();
-    public abstract void loadSaveData(GameActionData data);
+    public abstract void Execute();
+    public abstract GameActionData ToData();
+    public abstract void FromData(GameActionData data);
+
+    /// <summary>
+    /// Ends the action's work at once; an action that runs over several frames overrides it to
+    /// release what it holds.
+    /// </summary>
+    public virtual void Stop() {
+        IsExecuting = false;
+    }
 
     private bool _isExecuting = false;
     /// <summary>
@@ -90,7 +98,16 @@ public abstract class GameAction {
     /// <summary>
     /// Resets the ExecutionCompleteTime static variable.
     /// </summary>
-    public static void ResetExecutionCompleteTime() {
+    public static void Clear() {
         ExecutionCompleteTime = -1f;
     }
+
+    // Bus keys about the undo button's state; RadialUndo listens to them.
+    public const string NoMoveAvaibleForAI = "NoMoveAvaibleForAI";
+    public const string MoveAvaibleForAI = "MoveAvaibleForAI";
+    public const string NoMoveAvailableForAI = "NoMoveAvailableForAI";
+    public const string curCubeColorChanged = "curCubeColorChanged";
+    public const string SetTurn = "SetTurn";
+    public const string Reset = "Reset";
+    public const string SetUndoMove = "SetUndoMove";
 }

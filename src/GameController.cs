@@ -197,6 +197,11 @@ public partial class GameController : MonoBehaviour
 	private bool isSkipReplay;
 
 	/**
+	 * The running ReplayTurnCoroutine, so that a surrender can stop it
+	 */
+	private Coroutine replayCoroutine;
+
+	/**
 	 * True if undo was requested
 	 */
 	private bool isUndoRequested;
@@ -856,7 +861,7 @@ public partial class GameController : MonoBehaviour
 	 */
 	private bool IsMoveAccepted()
 	{
-		return !GameSettings.Instance.confirmMoves || isMoveAccepted;
+		return !GameSettings.Instance.showAcceptMoveForm || isMoveAccepted;
 	}
 
 	/// <summary>
@@ -1001,8 +1006,8 @@ public partial class GameController : MonoBehaviour
 			if (gameMode == GameMode.Online || IsInOnlineMode())
 			{
 				Map map = MiniJsonExtensions.toObject<Map>(NetworkController.Instance.currentGame.currentRoundDataMap);
-				int mapUid = (map != null) ? map.mapUid : 0;
-				int visualUid = (map != null) ? map.visualUid : 0;
+				int mapUid = (map != null) ? map.idMapInfo : 0;
+				int visualUid = (map != null) ? map.idMapEnvironment : 0;
 
 				MapEnvironment env = GameMapCacheManager.Instance.GetMapEnvironmentsByMapUID(mapUid).GetMapEnvironmentByUID(visualUid);
 				if (env != null)
@@ -1017,8 +1022,8 @@ public partial class GameController : MonoBehaviour
 				if (!String.IsNullOrEmpty(gameReplay))
 				{
 					Map map = MiniJsonExtensions.toObject<GameData>(gameReplay).CurrentMap;
-					int mapUid = (map != null) ? map.mapUid : 0;
-					int visualUid = (map != null) ? map.visualUid : 0;
+					int mapUid = (map != null) ? map.idMapInfo : 0;
+					int visualUid = (map != null) ? map.idMapEnvironment : 0;
 					
 					levelName = GameMapCacheManager.Instance.GetMapEnvironmentsByMapUID(mapUid).GetMapEnvironmentByUID(visualUid).prefabName;
 				}
@@ -1808,11 +1813,11 @@ public partial class GameController : MonoBehaviour
 		{
 			if (onlineGameMode == OnlineGameMode.Blitz)
 			{
-				if (SceneLoader.Instance.IsLoading && CurrentMap.units != null)
+				if (SceneLoader.Instance.IsLoading && CurrentMap.grid != null)
 				{
 					SpawnOnlineGame(true);
-					GridManager.Instance.Grid.Destroy();
-					GridManager.Instance.Grid.Load(CurrentMap.units);
+					GridManager.Instance.Grid.RemoveAllTiles();
+					GridManager.Instance.Grid.LoadFromInterface(CurrentMap.grid);
 				}
 				else
 				{
@@ -1924,7 +1929,7 @@ public partial class GameController : MonoBehaviour
 		EventController.RemoveEvent<bool>(EventNames.OnCheckCurrentGameFailed, OnCheckCurrentGameFailed);
 		// Status 304 (not modified) with a join requested means nothing changed here, so the
 		// deferred join proceeds.
-		if (response != null && response.statusCode == 304 && isBattleWasFound && currentGameReference != null)
+		if (response != null && response.ResultCode == CommonResponse.NotModified && isBattleWasFound && currentGameReference != null)
 		{
 			CancelInvoke("IM_CheckCurrentGame");
 			onlineGameData.joinedFromList = true;
@@ -1993,7 +1998,7 @@ public partial class GameController : MonoBehaviour
 				isRealTimeTurnFinished = false;
 				isWaitingForMoves = false;
 				movesReceived = false;
-				StartCoroutine(ReplayTurnCoroutine(CheckRealTimeReplay));
+				replayCoroutine = StartCoroutine(ReplayTurnCoroutine(CheckRealTimeReplay));
 				showErrorOnCheckFail = true;
 			}
 			// The first check comes 10 s after a full turn's maximum time, then every 10 s. For
@@ -2123,7 +2128,7 @@ public partial class GameController : MonoBehaviour
 		{
 			IsUndoing = true;
 			moveDataList.Clear();
-			StopCoroutine(ReplayTurnCoroutine(null));
+			StopCoroutine(replayCoroutine);
 			gameTurns.Peek().Undo();
 			gameTurns.Pop();
 			IsUndoing = false;
@@ -2255,14 +2260,14 @@ public partial class GameController : MonoBehaviour
 		}
 		StopCheckingGames();
 		EventController.SendMessage(EventNames.OnTurnStarts);
-		bool needReplay = (IsInOnlineMode() || gameMode == GameMode.HotSeat) && CurrentMap.turnData != null;
+		bool needReplay = (IsInOnlineMode() || gameMode == GameMode.HotSeat) && CurrentMap.actions != null;
 		if (IsInOnlineMode() || gameMode == GameMode.HotSeat)
 		{
 			if (!needReplay)
 			{
 				// The board is snapshotted at the start of the turn and serves as the baseline
 				// saved with the turn.
-				CurrentMap.units = GridManager.Instance.Grid.GetUnitsData();
+				CurrentMap.grid = GridManager.Instance.Grid.SaveGridData();
 				CurrentMap.lastUID = BaseUnit.lastUID;
 			}
 		}
@@ -2276,7 +2281,7 @@ public partial class GameController : MonoBehaviour
 		}
 		else
 		{
-			StartCoroutine(ReplayTurnCoroutine(CheckRealTimeReplay));
+			replayCoroutine = StartCoroutine(ReplayTurnCoroutine(CheckRealTimeReplay));
 		}
 	}
 
@@ -2333,7 +2338,7 @@ public partial class GameController : MonoBehaviour
 	private void IM_ShowWelcomeMessage()
 	{
 		GameObject message = (GameObject)Instantiate(ResourcesHelper.Load(ResourcesPath.WELCOME, typeof(GameObject)) as GameObject);
-		message.GetComponent<WelcomeMessageMentor>().SetGameData(gameData2, !String.IsNullOrEmpty(gameData2.interactionName) && !String.IsNullOrEmpty(gameData2.interactionName), OnWelcomeMessageAccepted);
+		message.GetComponent<WelcomeMessageMentor>().SetGameData(gameData2, !String.IsNullOrEmpty(gameData2.interactionName), OnWelcomeMessageAccepted);
 
 		message.GetComponent<Popup>().onCancel = () => CloseWelcomeMessage(message);
 
@@ -2429,7 +2434,7 @@ public partial class GameController : MonoBehaviour
 		}
 		if (!isRealTimeReplaying && !isMyActionsReplay)
 		{
-			currentTurn.ApplyTurnActionDataList(CurrentMap.turnData);
+			currentTurn.ApplyTurnActionDataList(CurrentMap.actions);
 			if (NetworkController.Instance.currentGame.moveDataList != null && NetworkController.Instance.currentGame.moveDataList.Length > 0)
 			{
 				SkipReplay = true;
@@ -2544,7 +2549,7 @@ public partial class GameController : MonoBehaviour
 		if (!isUndoRequested && !IsMyActionsReplay)
 		{
 			EventController.SendMessage(EventNames.OnMapSaved);
-			CurrentMap.units = GridManager.Instance.Grid.GetUnitsData();
+			CurrentMap.grid = GridManager.Instance.Grid.SaveGridData();
 			CurrentMap.lastUID = BaseUnit.lastUID;
 			countUsedExtraCard = 0;
 		}
@@ -2782,7 +2787,15 @@ public partial class GameController : MonoBehaviour
 		{
 			currentTurn.AddAction(action);
 		}
+		// An action is applied when it finishes executing; the replay listener hears it as well.
+		action.ActionFinished += OnActionFinished;
 		return action;
+	}
+
+	private void OnActionFinished(GameAction action)
+	{
+		EventController.SendMessage<GameAction>(EventNames.OnGameActionApplied, action);
+		EventController.SendMessage<GameAction>(EventNames.OnReplayAction, action);
 	}
 
 	/**
@@ -2792,13 +2805,13 @@ public partial class GameController : MonoBehaviour
 	{
 		// Commands that can be queued wait behind the current action, and the rest execute
 		// immediately.
-		if (currentTurn != null && currentTurn.ActionToDo != null && command.CanBeQueued)
+		if (currentTurn != null && currentTurn.ActionToDo != null && !command.IsInstantaneous)
 		{
-			currentTurn.ActionToDo.AddCommand(command);
+			currentTurn.ActionToDo.executeCommand(command);
 		}
 		else
 		{
-			command.Execute();
+			command.execute();
 		}
 	}
 
@@ -3206,7 +3219,7 @@ public partial class GameController : MonoBehaviour
 			{
 				foreach (CardProfile profile in NetworkController.Instance.currentGame.opponentExtraCards)
 				{
-					if (profile.count > 0)
+					if (profile.Counter > 0)
 					{
 						ExtraCardConfig config = ExtraCardsConfig.Instance.GetExtraCardConfig(profile.uid);
 						if (config != null)
@@ -3215,7 +3228,7 @@ public partial class GameController : MonoBehaviour
 							if (card != null)
 							{
 								card = (Instantiate(card.gameObject) as GameObject).GetComponent<Card>();
-								card.Counter = profile.count;
+								card.Counter = profile.Counter;
 								card.deck = deck;
 								deck.cards.Add(card);
 							}
@@ -3237,7 +3250,7 @@ public partial class GameController : MonoBehaviour
 			}
 			foreach (CardProfile profile in NetworkController.Instance.currentGame.extraCards)
 			{
-				if (profile.count > 0)
+				if (profile.Counter > 0)
 				{
 					ExtraCardConfig config = ExtraCardsConfig.Instance.GetExtraCardConfig(profile.uid);
 					if (config != null)
@@ -3246,7 +3259,7 @@ public partial class GameController : MonoBehaviour
 						if (card != null)
 						{
 							card = (Instantiate(card.gameObject) as GameObject).GetComponent<Card>();
-							card.Counter = profile.count;
+							card.Counter = profile.Counter;
 							card.deck = deck;
 							deck.cards.Add(card);
 						}
@@ -3334,9 +3347,9 @@ public partial class GameController : MonoBehaviour
 		BaseUnit.lastUID = CurrentMap.lastUID;
 		if (!isRealTimeReplaying)
 		{
-			if (keepPlayerDeck && CurrentMap.units != null)
+			if (keepPlayerDeck && CurrentMap.grid != null)
 			{
-				GridManager.Instance.Grid.ApplyUnits(CurrentMap.units);
+				GridManager.Instance.Grid.LoadUnits(CurrentMap.grid);
 			}
 		}
 		if (!String.IsNullOrEmpty(game.statsEvents) && !isRealTimeReplaying)
@@ -3426,8 +3439,7 @@ public partial class GameController : MonoBehaviour
 		if (gameMode == GameMode.Tutorial || gameMode == GameMode.Challenge)
 		{
 			bool playerGoalReached = gameData2.IsPlayerGoalReached();
-			bool aiGoalReached = gameData2.IsAIGoalReached();
-			if (!IsAITurn && playerGoalReached || IsAITurn && aiGoalReached)
+			if (playerGoalReached)
 			{
 				Challenge challengeByUID = ChallengesConfigCacheManager.Instance.GetChallengeByUID(MapUID);
 				// Challenges score max(3 - turn/2, 1) using integer division. For example, turns
@@ -3450,7 +3462,9 @@ public partial class GameController : MonoBehaviour
 			{
 				bool playerGoalReached = gameData2.IsPlayerGoalReached();
 				bool aiGoalReached = gameData2.IsAIGoalReached();
-				if (!IsAITurn && playerGoalReached)
+				// The player's goal wins and the AI's goal loses, on whichever side's turn it is
+				// reached.
+				if (playerGoalReached)
 				{
 					Challenge challengeByUID = ChallengesConfigCacheManager.Instance.GetChallengeByUID(MapUID);
 					int stars = (challengeByUID != null && challengeByUID.MissionType != TypeOfMission.Tutorial) ? Mathf.Max(3 - numberCurrentTurn / 2, 1) : 3;
@@ -3463,29 +3477,6 @@ public partial class GameController : MonoBehaviour
 						ChallengesConfigCacheManager.Instance.SetComplete(MapUID, stars);
 					}
 					CurrentGameState = GameState.Won;
-					Victory();
-					EventController.SendMessage(EventNames.OnCloseEndGamePopup);
-				}
-				else if (playerGoalReached)
-				{
-					Invoke("IM_ShowLoseChallengeMessage", 1f);
-					CurrentGameState = GameState.Won;
-					HUD.Instance.OnPauseButtonClicked(null);
-					Lose();
-				}
-				else if (IsAITurn && aiGoalReached)
-				{
-					Challenge challengeByUID = ChallengesConfigCacheManager.Instance.GetChallengeByUID(MapUID);
-					int stars = (challengeByUID != null && challengeByUID.MissionType != TypeOfMission.Tutorial) ? Mathf.Max(3 - numberCurrentTurn / 2, 1) : 3;
-					if (gameMode == GameMode.Tutorial && challengeByUID == null)
-					{
-						TutorialsConfigCacheManager.Instance.SetComplete(MapUID);
-					}
-					if (gameMode == GameMode.Challenge || challengeByUID != null)
-					{
-						ChallengesConfigCacheManager.Instance.SetComplete(MapUID, stars);
-					}
-					CurrentGameState = GameState.Lost;
 					Victory();
 					EventController.SendMessage(EventNames.OnCloseEndGamePopup);
 				}
@@ -3783,7 +3774,7 @@ public partial class GameController : MonoBehaviour
 				{
 					isMyActionsReplay = true;
 				}
-				StartCoroutine(ReplayTurnCoroutine(CheckRealTimeReplay));
+				replayCoroutine = StartCoroutine(ReplayTurnCoroutine(CheckRealTimeReplay));
 				return;
 			}
 			moveDataList.Clear();
@@ -3932,7 +3923,7 @@ public partial class GameController : MonoBehaviour
 		}
 		IsTurnTimerPaused = true;
 		ArtifactsDamagingAction damagingAction = new ArtifactsDamagingAction();
-		damagingAction.OnActionApply += gameAction => OnTimeOutDamageApplied(gameAction, callback);
+		damagingAction.ActionFinished += gameAction => OnTimeOutDamageApplied(gameAction, callback);
 		AddAction(damagingAction).Execute();
 	}
 
@@ -3941,18 +3932,18 @@ public partial class GameController : MonoBehaviour
 	 */
 	private void ShowCompletedDailyQuests()
 	{
-		if (CompleatedDailyQuestsContainer.Instance.completedQuests.Count == 0 || SceneLoader.Instance.IsLoading)
+		if (CompleatedDailyQuestsContainer.Instance.CompletedQuests.Count == 0 || SceneLoader.Instance.IsLoading)
 		{
 			return;
 		}
 		if (completedDailyQuestsPopup != null && completedDailyQuestsPopup.activeInHierarchy)
 		{
-			completedDailyQuestsPopup.GetComponent<DailyQuestsCompletedPopup>().SetData(CompleatedDailyQuestsContainer.Instance.completedQuests);
+			completedDailyQuestsPopup.GetComponent<DailyQuestsCompletedPopup>().Show(CompleatedDailyQuestsContainer.Instance.CompletedQuests);
 			return;
 		}
 		completedDailyQuestsPopup = (GameObject)Instantiate(dailyQuestsCompleatedPopup);
 		completedDailyQuestsPopup.transform.parent = gameObject.transform;
-		completedDailyQuestsPopup.GetComponent<DailyQuestsCompletedPopup>().SetData(CompleatedDailyQuestsContainer.Instance.completedQuests);
+		completedDailyQuestsPopup.GetComponent<DailyQuestsCompletedPopup>().Show(CompleatedDailyQuestsContainer.Instance.CompletedQuests);
 	}
 
 	/**

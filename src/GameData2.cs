@@ -204,13 +204,13 @@ public class GameData2 : JsonInterface
 		// The built-in variables are added first, so a level parameter with the same name added
 		// afterwards overrides that variable's starting value.
 		gameOverEquation = new ExpressionEval(gameOverCondition);
-		gameOverEquation.AddVariable(HeartbeatEvent.FunctionToken.NewMethod(1168690991), false);
-		gameOverEquation.AddVariable(HeartbeatEvent.FunctionToken.NewMethod(1168691002), false);
-		gameOverEquation.AddVariable(HeartbeatEvent.FunctionToken.NewMethod(1168690963), GameSettings.Instance.hasTutorial);
-		gameOverEquation.AddVariable(HeartbeatEvent.FunctionToken.NewMethod(1168691172), false);
-		gameOverEquation.AddVariable(HeartbeatEvent.FunctionToken.NewMethod(1168691197), false);
-		gameOverEquation.AddVariable(HeartbeatEvent.FunctionToken.NewMethod(1168691109), false);
-		gameOverEquation.AddVariable(HeartbeatEvent.FunctionToken.NewMethod(1168691135), 0);
+		gameOverEquation.SetSymbol(HeartbeatEvent.FunctionToken.NewMethod(1168690991), false);
+		gameOverEquation.SetSymbol(HeartbeatEvent.FunctionToken.NewMethod(1168691002), false);
+		gameOverEquation.SetSymbol(HeartbeatEvent.FunctionToken.NewMethod(1168690963), GameSettings.Instance.hasTutorial);
+		gameOverEquation.SetSymbol(HeartbeatEvent.FunctionToken.NewMethod(1168691172), false);
+		gameOverEquation.SetSymbol(HeartbeatEvent.FunctionToken.NewMethod(1168691197), false);
+		gameOverEquation.SetSymbol(HeartbeatEvent.FunctionToken.NewMethod(1168691109), false);
+		gameOverEquation.SetSymbol(HeartbeatEvent.FunctionToken.NewMethod(1168691135), 0);
 
 		if (equationParams != null && equationParams.Length > 0)
 		{
@@ -218,20 +218,20 @@ public class GameData2 : JsonInterface
 			{
 				ExpressionVariable variable = equationParams[index];
 				
-				gameOverEquation.AddVariable(variable.name, variable.GetValue());
+				gameOverEquation.SetSymbol(variable.name, variable.GetValue());
 			}
 		}
 
 		// Event handlers can fire before this runs. They skip updating the expression while it is
 		// null, so earlier events leave no trace.
-		gameOverEquation.Update();
+		gameOverEquation.GenerateBlocks();
 	}
 
 	private void OnGameActionEnd(GameAction action)
 	{
 		if (gameOverEquation != null)
 		{
-			gameOverEquation.AddVariable(HeartbeatEvent.FunctionToken.NewMethod(1168691002), true);
+			gameOverEquation.SetSymbol(HeartbeatEvent.FunctionToken.NewMethod(1168691002), true);
 		}
 	}
 
@@ -243,7 +243,7 @@ public class GameData2 : JsonInterface
 	{
 		if (gameOverEquation != null)
 		{
-			gameOverEquation.AddVariable(HeartbeatEvent.FunctionToken.NewMethod(1168691135), card.GetUID());
+			gameOverEquation.SetSymbol(HeartbeatEvent.FunctionToken.NewMethod(1168691135), card.GetUID());
 		}
 	}
 
@@ -251,8 +251,8 @@ public class GameData2 : JsonInterface
 	{
 		if (gameOverEquation != null)
 		{
-			gameOverEquation.AddVariable(HeartbeatEvent.FunctionToken.NewMethod(1168691002), false);
-			gameOverEquation.AddVariable(HeartbeatEvent.FunctionToken.NewMethod(1168690963),
+			gameOverEquation.SetSymbol(HeartbeatEvent.FunctionToken.NewMethod(1168691002), false);
+			gameOverEquation.SetSymbol(HeartbeatEvent.FunctionToken.NewMethod(1168690963),
 			                             GameController.Instance.GetTutorialType());
 		}
 	}
@@ -261,7 +261,7 @@ public class GameData2 : JsonInterface
 	{
 		if (gameOverEquation != null)
 		{
-			gameOverEquation.AddVariable(HeartbeatEvent.FunctionToken.NewMethod(1168690963),
+			gameOverEquation.SetSymbol(HeartbeatEvent.FunctionToken.NewMethod(1168690963),
 			                             GameController.Instance.GetTutorialType());
 		}
 	}
@@ -270,7 +270,7 @@ public class GameData2 : JsonInterface
 	{
 		if (gameOverEquation != null)
 		{
-			gameOverEquation.AddVariable(HeartbeatEvent.FunctionToken.NewMethod(1168690991), true);
+			gameOverEquation.SetSymbol(HeartbeatEvent.FunctionToken.NewMethod(1168690991), true);
 		}
 	}
 
@@ -389,9 +389,9 @@ public class GameData2 : JsonInterface
 			hasMonsters = false;
 		}
 
-		gameOverEquation.AddVariable(HeartbeatEvent.FunctionToken.NewMethod(1168691172), hasHeroes);
-		gameOverEquation.AddVariable(HeartbeatEvent.FunctionToken.NewMethod(1168691197), hasMinions);
-		gameOverEquation.AddVariable(HeartbeatEvent.FunctionToken.NewMethod(1168691109), hasMonsters);
+		gameOverEquation.SetSymbol(HeartbeatEvent.FunctionToken.NewMethod(1168691172), hasHeroes);
+		gameOverEquation.SetSymbol(HeartbeatEvent.FunctionToken.NewMethod(1168691197), hasMinions);
+		gameOverEquation.SetSymbol(HeartbeatEvent.FunctionToken.NewMethod(1168691109), hasMonsters);
 		
 		// Outside the AI turn the expression decides. On the AI turn the result is hasHeroes ||
 		// hasMinions, and the expression is ignored.
@@ -445,9 +445,9 @@ public class GameData2 : JsonInterface
 		// is the opposite polarity from OnBeforeAIPhase.
 		if (GameController.Instance.IsAITurn)
 		{
-			gameOverEquation.AddVariable(HeartbeatEvent.FunctionToken.NewMethod(1168691172), !hasHeroes);
-			gameOverEquation.AddVariable(HeartbeatEvent.FunctionToken.NewMethod(1168691197), !hasMinions);
-			gameOverEquation.AddVariable(HeartbeatEvent.FunctionToken.NewMethod(1168691109), !hasMonsters);
+			gameOverEquation.SetSymbol(HeartbeatEvent.FunctionToken.NewMethod(1168691172), !hasHeroes);
+			gameOverEquation.SetSymbol(HeartbeatEvent.FunctionToken.NewMethod(1168691197), !hasMinions);
+			gameOverEquation.SetSymbol(HeartbeatEvent.FunctionToken.NewMethod(1168691109), !hasMonsters);
 		}
 
 		return (hasHeroes || hasMinions) && (!hasVictoryObjects);

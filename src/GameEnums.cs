@@ -147,6 +147,7 @@ public enum GameMode {
 	Challenge = 2,
 	Tutorial = 3,
 	Online = 4,
+	SinglePlayer = 5,
 }
 
 public enum GameState {

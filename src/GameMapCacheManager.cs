@@ -42,11 +42,11 @@ public class GameMapCacheManager
     public void LoadConfig()
     {
         Clear();
-        ResourcesHelper.InitLoader();
+        ResourcesHelper.Init();
         // Both lists are replaced by what the loader returns, so anything added with Add before
         // this call is dropped.
-        environments = ResourcesHelper.GetObjectsOfType<MapEnvironment>(MapEnvironment.PATH_CONFIGS);
-        maps = ResourcesHelper.GetObjectsOfType<MapConfig>(MapConfig.PATH_CONFIGS);
+        environments = ResourcesHelper.LoadJsonToList<MapEnvironment>(MapEnvironment.PATH_CONFIGS);
+        maps = ResourcesHelper.LoadJsonToList<MapConfig>(MapConfig.PATH_CONFIGS);
         // Each map parses its JSON here once, at load time, so lookups can return configs that are
         // ready to use.
         foreach (MapConfig map in maps)

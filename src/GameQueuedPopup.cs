@@ -24,7 +24,7 @@ public class GameQueuedPopup : U.MonoBehaviour
     public void Init(GameReference _reference)
     {
         reference = _reference;
-        avatarMy.mainTexture = AvatarsConfig.Instance.GetPlayerAvatar().texture;
+        avatarMy.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().IconTexture;
         // A material is created from the widget's shader only when none is assigned, so the
         // SetColor calls below always have a material to tint.
         if (avatarMy.material == null)
@@ -34,9 +34,9 @@ public class GameQueuedPopup : U.MonoBehaviour
             avatarMy.material = m;
         }
 
-        avatarMy.material.SetColor(ShaderProperties._Color, TeamHelper.GetColorByTeam(Team.TEAM_1));
+        avatarMy.material.SetColor(ShaderProperties._Color, TeamHelper.GetTeamColor(Team.TEAM_1));
 
-        avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(reference.AvatarUID).texture;
+        avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(reference.AvatarUID).IconTexture;
         if (avatarOpponent.material == null)
         {
             U.Material m = new U.Material(avatarOpponent.shader);
@@ -49,7 +49,7 @@ public class GameQueuedPopup : U.MonoBehaviour
         if (opponentTeamColor != U.Color.white)
             avatarOpponent.material.SetColor(ShaderProperties._Color, opponentTeamColor);
         else
-            avatarOpponent.material.SetColor(ShaderProperties._Color, TeamColorsConfig.Instance.GetTeamColorByTeam(Team.TEAM_2).color);
+            avatarOpponent.material.SetColor(ShaderProperties._Color, TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_2).color);
 
         // An empty opponent name means no invited opponent yet. The name shows the localized
         // placeholder, and below the title and description switch to their "without invite" texts.

@@ -39,6 +39,63 @@ public class GameResponse : CommonResponse
 
     private TrophyDetails[] trophies;
 
+    // The state of the match as the server keeps it.
+    public int numberOfActions;
+    /// <summary>1 when the player has won, -1 when lost, 0 while the match goes on.</summary>
+    public int winner;
+    /// <summary>0 while the opponent is to move.</summary>
+    public int eligibleMoveForCurrentUser;
+    public bool isFirstPlayer;
+    public bool isMainGamer;
+    public int teamId;
+    public int opponentTeamId;
+    /// <summary>JSON of the player's and the opponent's Hand.</summary>
+    public string hand;
+    public string opponentHand;
+    /// <summary>JSON of the Map the round started on, and of the Map after the last turn.</summary>
+    public string currentRoundDataMap;
+    public string turnData;
+    public string statsEvents;
+    /// <summary>Blitz moves made so far in the turn.</summary>
+    public GameActionData[] moveDataList;
+    public int movesCount;
+    public int maximumTimePerTurn;
+    public int totalTimeLimit;
+    public MatchSettings gameSettings = new MatchSettings();
+    public int limitedMinimumHitpoints;
+    public int limitedMinimumHitpointsWhenPercentage;
+    public int minHealth;
+    public int gameState;
+    public int needDeadArtifacts;
+    public CardProfile[] extraCards;
+    public CardProfile[] opponentExtraCards;
+    public int extraCardsCount;
+    public int hiddenEnemyExtraCardsCount;
+    public int reinforceAmount;
+    public int opponentReinforceCards;
+    public int usedReinforceCards;
+    public PlayerReward[] rewards = new PlayerReward[0];
+
+    /// <summary>
+    /// Settings of one match.
+    /// </summary>
+    public class MatchSettings : JsonInterface
+    {
+        /// <summary>Seconds added to each turn's time.</summary>
+        public int timeOffset;
+
+        public override void FromJson(System.Collections.Hashtable o)
+        {
+            if( o.Contains( "timeOffset" ) )
+                timeOffset = o.GetInt( "timeOffset" );
+        }
+
+        public override void ToJsonObject(System.Collections.Hashtable o)
+        {
+            o["timeOffset"] = timeOffset;
+        }
+    }
+
     public GameResponse() { }
     public GameResponse(System.Collections.Hashtable o): base(o) { }
 
@@ -298,6 +355,68 @@ public class GameResponse : CommonResponse
         {
             AEB = int.MaxValue;
         }
+
+        // The match state, read under the fields' own names.
+        if( o.Contains( "numberOfActions" ) )
+            numberOfActions = o.GetInt( "numberOfActions" );
+        if( o.Contains( "winner" ) )
+            winner = o.GetInt( "winner" );
+        if( o.Contains( "eligibleMoveForCurrentUser" ) )
+            eligibleMoveForCurrentUser = o.GetInt( "eligibleMoveForCurrentUser" );
+        if( o.Contains( "isFirstPlayer" ) )
+            isFirstPlayer = (bool)o["isFirstPlayer"];
+        if( o.Contains( "isMainGamer" ) )
+            isMainGamer = (bool)o["isMainGamer"];
+        if( o.Contains( "teamId" ) )
+            teamId = o.GetInt( "teamId" );
+        if( o.Contains( "opponentTeamId" ) )
+            opponentTeamId = o.GetInt( "opponentTeamId" );
+        if( o.Contains( "hand" ) )
+            hand = o.GetString( "hand" );
+        if( o.Contains( "opponentHand" ) )
+            opponentHand = o.GetString( "opponentHand" );
+        if( o.Contains( "currentRoundDataMap" ) )
+            currentRoundDataMap = o.GetString( "currentRoundDataMap" );
+        if( o.Contains( "turnData" ) )
+            turnData = o.GetString( "turnData" );
+        if( o.Contains( "statsEvents" ) )
+            statsEvents = o.GetString( "statsEvents" );
+        if( o.Contains( "moveDataList" ) )
+            moveDataList = MiniJsonExtensions.toArray<GameActionData>( (System.Collections.ArrayList)o["moveDataList"] );
+        if( o.Contains( "movesCount" ) )
+            movesCount = o.GetInt( "movesCount" );
+        if( o.Contains( "maximumTimePerTurn" ) )
+            maximumTimePerTurn = o.GetInt( "maximumTimePerTurn" );
+        if( o.Contains( "totalTimeLimit" ) )
+            totalTimeLimit = o.GetInt( "totalTimeLimit" );
+        if( o.Contains( "gameSettings" ) )
+            gameSettings = MiniJsonExtensions.toObject<MatchSettings>( (System.Collections.Hashtable)o["gameSettings"] );
+        if( o.Contains( "limitedMinimumHitpoints" ) )
+            limitedMinimumHitpoints = o.GetInt( "limitedMinimumHitpoints" );
+        if( o.Contains( "limitedMinimumHitpointsWhenPercentage" ) )
+            limitedMinimumHitpointsWhenPercentage = o.GetInt( "limitedMinimumHitpointsWhenPercentage" );
+        if( o.Contains( "minHealth" ) )
+            minHealth = o.GetInt( "minHealth" );
+        if( o.Contains( "gameState" ) )
+            gameState = o.GetInt( "gameState" );
+        if( o.Contains( "needDeadArtifacts" ) )
+            needDeadArtifacts = o.GetInt( "needDeadArtifacts" );
+        if( o.Contains( "extraCards" ) )
+            extraCards = MiniJsonExtensions.toArray<CardProfile>( (System.Collections.ArrayList)o["extraCards"] );
+        if( o.Contains( "opponentExtraCards" ) )
+            opponentExtraCards = MiniJsonExtensions.toArray<CardProfile>( (System.Collections.ArrayList)o["opponentExtraCards"] );
+        if( o.Contains( "extraCardsCount" ) )
+            extraCardsCount = o.GetInt( "extraCardsCount" );
+        if( o.Contains( "hiddenEnemyExtraCardsCount" ) )
+            hiddenEnemyExtraCardsCount = o.GetInt( "hiddenEnemyExtraCardsCount" );
+        if( o.Contains( "reinforceAmount" ) )
+            reinforceAmount = o.GetInt( "reinforceAmount" );
+        if( o.Contains( "opponentReinforceCards" ) )
+            opponentReinforceCards = o.GetInt( "opponentReinforceCards" );
+        if( o.Contains( "usedReinforceCards" ) )
+            usedReinforceCards = o.GetInt( "usedReinforceCards" );
+        if( o.Contains( "rewards" ) )
+            rewards = MiniJsonExtensions.toArray<PlayerReward>( (System.Collections.ArrayList)o["rewards"] );
     }
 
     public bool isOpponentCard(string uid)

@@ -12,7 +12,7 @@ using Neon;
 /// written to device preferences as JSON under "optionSettings".
 /// </summary>
 [System.Serializable]
-public class GameSettings {
+public partial class GameSettings {
     public const string FORGOT_PASSWORD_URL = "guide";
     public const string NEWS_PAGE = "news";
     public const string RESET_PASSWORD_URL = "reset-password-request";
@@ -272,7 +272,7 @@ public class GameSettings {
 	public void setOption(GameSettings.Options key, string value) {
 		_optionSettings[key.ToString()]=value;
 		notifyOptionChanged(key, value);
-		save();
+		Save();
 	}
 
 	/// <summary>
@@ -285,7 +285,7 @@ public class GameSettings {
 	public void setOption(GameSettings.Options key, bool value) {
 		_optionSettings[key.ToString()] = value;
 		notifyOptionChanged(key, value);
-		save();
+		Save();
 	}
 
 	private void notifyOptionChanged(GameSettings.Options key, object value) {
@@ -296,7 +296,7 @@ public class GameSettings {
 	/// The whole option table is written each time, so writes are last-writer-wins per table, not
 	/// per key.
 	/// </summary>
-	private void save () {
+	public void Save () {
 		PlayerPrefsExt.SetString ("optionSettings", MiniJsonExtensions.toJson (_optionSettings));
 		PlayerPrefsExt.Save ();
 	}

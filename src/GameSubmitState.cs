@@ -26,18 +26,18 @@ public class GameSubmitState : StateBase
     {
     }
 
-    public override string GetStateName()
+    public override string GetName()
     {
         return this.ToString();
     }
 
     /// <summary>
     /// Only top-rank players listen for server results. For others the status becomes Success
-    /// synchronously in OnStep.
+    /// synchronously in OnUpdate.
     /// </summary>
-    public override void Begin(FiniteStateAutomaton fsa)
+    public override void OnStart(FiniteStateAutomaton fsa)
     {
-        base.Begin(fsa);
+        base.OnStart(fsa);
         this.isTopRankPlayer = GameController.isTopRankPlayer();
         if (this.isTopRankPlayer)
         {
@@ -54,11 +54,11 @@ public class GameSubmitState : StateBase
         this.currentStatus = GameSubmitState.SubmitStatus.Submiting;
     }
 
-    public override void OnStep(FiniteStateAutomaton fsa)
+    public override void OnUpdate(FiniteStateAutomaton fsa)
     {
-        base.OnStep(fsa);
+        base.OnUpdate(fsa);
         GameController gameController = (GameController)fsa.Owner;
-        // The deck is snapshotted before sending so its cards can be healed in End if the submit
+        // The deck is snapshotted before sending so its cards can be healed in RunExitCallback if the submit
         // fails.
         this.cardRestoreReference = gameController.CurrentDeck.CloneCardList(true, false);
         this._tempMap = gameController.CurrentMap.EncodeForJSON();
@@ -118,7 +118,7 @@ public class GameSubmitState : StateBase
         }
         else
         {
-            // Hot-seat and other non-top-rank paths never wait on the network, so OnTransition can
+            // Hot-seat and other non-top-rank paths never wait on the network, so Run can
             // leave at once.
             this.currentStatus = GameSubmitState.SubmitStatus.Success;
             if (GameController.gameMode == GameMode.HotSeat)
@@ -164,22 +164,22 @@ public class GameSubmitState : StateBase
     /// <summary>
     /// Stays busy until a server event or a synchronous path moves the status away from Submiting.
     /// </summary>
-    public override StateResult OnTransition(FiniteStateAutomaton fsa)
+    public override StateResult Run(FiniteStateAutomaton fsa)
     {
         if (this.currentStatus != GameSubmitState.SubmitStatus.Submiting)
         {
-            return StateResult.TRANSITIONING;
+            return StateResult.TerminateResult;
         }
-        return StateResult.STILL_BUSY;
+        return StateResult.KeepCurrentStateResult;
     }
 
     /// <summary>
     /// Listeners are removed with new delegates built from the same method and target; these
-    /// compare equal to the ones added in Begin.
+    /// compare equal to the ones added in OnStart.
     /// </summary>
-    public override void End(FiniteStateAutomaton fsa)
+    public override void RunExitCallback(FiniteStateAutomaton fsa)
     {
-        base.End(fsa);
+        base.RunExitCallback(fsa);
         if (this.isTopRankPlayer)
         {
             EventMessenger.RemoveListener(GameEvent.GAME_SUBMITED_SUCCESSFULLY, new Callback(this.OnGameSubmitSuccessfully));
@@ -238,7 +238,7 @@ public class GameSubmitState : StateBase
         DebugUtils.showPopupMessage("CONNECTION_PROBLEM");
     }
 
-    public override void OnExit(FiniteStateAutomaton fsa)
+    public override void Enter(FiniteStateAutomaton fsa)
     {
     }
 

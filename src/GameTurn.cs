@@ -18,11 +18,11 @@ public class GameTurn {
        actions.Push(a);
     }
 	
-	public void UndoAction() {
-		// A null on top is left in place, so UndoAllActions would loop forever if a null action
+	public void UndoLastAction() {
+		// A null on top is left in place, so Undo would loop forever if a null action
 		// were ever pushed.
 		if (actions.Count>0 &&  actions.Peek()!=null ) {
-			actions.Pop().Rollback();
+			actions.Pop().submit();
 		}
 	}
 	
@@ -30,9 +30,8 @@ public class GameTurn {
 	/// Swaps the top two actions, so the one just below the top becomes the next to undo.
 	/// </summary>
 	public void UndoMoveAction() {
-		// ActionCount skips per-turn and artifact damage actions, so the raw stack can hold fewer
-		// than two entries when this passes and Pop would throw.
-		if(ActionCount>0) {
+		// Two actions must be on the stack to swap them.
+		if(actions.Count>1) {
 			GameAction m = actions.Pop();
 			GameAction k = actions.Pop();	
 			actions.Push(m);
@@ -41,7 +40,7 @@ public class GameTurn {
 	}
 	
 	//извлечь действие из очереди, и выполнить его
-	public bool TakeActionFromQueue() {
+	public bool HasPendingActions() {
 		if (actionsQueue.Count>0) {
 			GameAction a = actionsQueue.Dequeue();
 			// Pushed before Execute so a replayed action is already on the stack to be undone or
@@ -53,26 +52,26 @@ public class GameTurn {
 		return false;
 	}
 	
-	public void UndoAllActions() {
+	public void Undo() {
 		while (actions.Count>0) {
-			UndoAction();
+			UndoLastAction();
 		}
 	}
 
-	public GameAction LastAction {
+	public GameAction ActionToDo {
 		get {
 			return (actions.Count==0)?null:actions.Peek();
 		}
 	}
 
-	public int ActionCount {
+	public int ActionsCount {
 		get {
 			// Per-turn and artifact damage actions are left out of the count of player moves.
 			return actions.ToList().FindAll(a=>!(a is PerTurnAction) && !(a is ArtifactsDamagingAction)).Count;
 		}
 	}
 	
-	public List<GameActionData> ToNetworkQueue() 
+	public List<GameActionData> GetActionsData() 
 	{
 		List<GameActionData> result = new List<GameActionData>();
 		var arr = actions.ToArray();
@@ -91,18 +90,18 @@ public class GameTurn {
 	/// <summary>
 	///  Десериализуем запросы, превращая их в очередь GameAction
 	/// </summary>
-	public void FromNetworkQueue(List<GameActionData> queue) {
+	public void ApplyTurnActionDataList(List<GameActionData> queue) {
 		// Replaces any actions still waiting; unknown type codes are logged and dropped.
 		actionsQueue.Clear();
 		for (int i=0;i<queue.Count;i++) {
 			GameAction a = null;
-			switch (queue[i].type) {
+			switch (queue[i].actionUID) {
 				// Type codes here must match the numbers given by ExtraActionIDByText: 1, 2 and 3.
 				case 1: a = new ApplyUnitAbilitiesAction(null, null);break;
 				case 2: a = new MoveCardToDeckAction(null); break;
 				case 3: a = new UseCardAction(null, null); break;
 				case 4: a = new ArtifactsDamagingAction(); break;
-				default: DebugUtils.Log("unknown action " + queue[i].type);break;
+				default: DebugUtils.Log("unknown action " + queue[i].actionUID);break;
 			}
 			if (a!=null) {
 				a.FromData(queue[i]);
@@ -148,7 +147,10 @@ public class GameTurn {
 		return 0;
 	}
 
-	public bool HaveArtifactsDamaging() {		
+	/// <summary>
+	/// A turn has ended once the timeout damage has been dealt in it.
+	/// </summary>
+	public bool IsEnded() {		
 		var list = actions.ToList();
 		return list.Find(e=>e is ArtifactsDamagingAction)!=null;
 	}

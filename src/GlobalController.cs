@@ -35,7 +35,7 @@ public class GlobalController : MonoBehaviour
 	public string GetCurrentView()
 	{
 		if(viewPath !=null && viewPath.Count > 0 && viewPath.Peek() != null){
-			return viewPath.Peek().ScreenName.ToString();
+			return viewPath.Peek().type.ToString();
 		}
 						
 		// Returned when no screen has been pushed or the top entry is null.

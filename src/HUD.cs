@@ -285,7 +285,7 @@ public class HUD : MonoBehaviour
 			Challenge c = ChallengesConfigCacheManager.Instance.GetChallengeByUID(GameController.MapUID);
 			// The texture is loaded with an uncached reference and unloaded in OnDestroy, so each
 			// load needs that matching unload.
-			cardBackTexture = ResourcesHelper.LoadWithUncachedReference(((c == null) || String.IsNullOrEmpty(c.cardBackTexturePath)) ? "images/guide_arrows" : c.cardBackTexturePath, typeof(Texture)) as Texture;
+			cardBackTexture = ResourcesHelper.Load(((c == null) || String.IsNullOrEmpty(c.cardBackTexturePath)) ? "images/guide_arrows" : c.cardBackTexturePath, typeof(Texture)) as Texture;
 			t.mainTexture = cardBackTexture;
 			// The speech board widget is sized to the loaded texture's own pixel size.
 			t.height = cardBackTexture.height;
@@ -312,8 +312,8 @@ public class HUD : MonoBehaviour
 	/// </summary>
 	void Start()
 	{
-		switcher.SetSwitcher(TeamsConfig.Instance.GetByTeamID(TeamHelper.GetTeamId(GameController.Instance.OwnTeam)));
-		opponentDecksSwitcher.SetSwitcher(TeamsConfig.Instance.GetByTeamID(TeamHelper.GetTeamId(GameController.Instance.OpponentsTeam)));
+		switcher.SetSwitcher(TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.OwnTeam)));
+		opponentDecksSwitcher.SetSwitcher(TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.OpponentsTeam)));
 		currentTeamColorSprite.color = TeamHelper.GetTeamColor(GameController.Instance.OwnTeam);
 
 		// Starts with the blitz timers hidden; the clock reappears only through ClockDeckHandle or
@@ -468,8 +468,8 @@ public class HUD : MonoBehaviour
 	void OnDestroy()
 	{
 		// Releases the uncached texture references loaded for this scene.
-		ResourcesHelper.UnloadWithUncachedReference(cardBackTexture);
-		ResourcesHelper.UnloadWithUncachedReference(TutorialasChallengesPopup.texture);
+		ResourcesHelper.Unload(cardBackTexture);
+		ResourcesHelper.Unload(TutorialasChallengesPopup.texture);
 
 		instance = null;
 	}
@@ -660,14 +660,14 @@ public class HUD : MonoBehaviour
     /// </summary>
     private void SM_StartSplash(string methodName)
 	{
-		if(GameSettings.Instance.GetPlatform() == "standalone" || GameSettings.Instance.IsDesktop())
+		if(Platform.IsStandalone())
 		{
 			ShowYourTurnSplash("Label_TurnSplash", false);
 			StartCoroutine(ShowSplashAndContinue(methodName));
 			return;
 		}
 
-		TeamConfig config = TeamsConfig.Instance.GetByTeamID(TeamHelper.GetTeamId(GameController.Instance.CurrentTeam));
+		TeamConfig config = TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.CurrentTeam));
 		roundSplash = (GameObject)Instantiate(config.switcherViewPrefab);
 		UILabel label = roundSplash.transform.Find("RoundLabel").gameObject.GetComponent<UILabel>();
 		// The splash shows the 1-based round number; deck number 0 shows as 1.
@@ -757,7 +757,7 @@ public class HUD : MonoBehaviour
 			{
 				nameLabel.text = Localization.Localize("Label_switcherPopup_Your_turn");
 
-				avatarTexture.mainTexture = AvatarsConfig.Instance.GetLocal().Texture;
+				avatarTexture.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().IconTexture;
 
 				// The shared material is replaced with a private one before tinting, so each
 				// avatar widget gets its own color.
@@ -772,7 +772,7 @@ public class HUD : MonoBehaviour
 			} 
 			else {
 				nameLabel.text = string.Format(Localization.Localize("Label_switcherPopup_opponent_turn"), NetworkController.Instance.Current.firstName);
-				avatarTexture.mainTexture = AvatarsConfig.Instance.GetAvatarByUID (NetworkController.Instance.Current.avatarId).Texture;
+				avatarTexture.mainTexture = AvatarsConfig.Instance.GetAvatarByUID (NetworkController.Instance.Current.avatarId).IconTexture;
 
 				Color col = TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.teamColorId);
 
@@ -810,7 +810,7 @@ public class HUD : MonoBehaviour
 				nameLabel.text = string.Format(Localization.Localize("Label_switcherPopup_opponent_turn"), HotSeatController.Instance.currentHotSeatData.ownShortName);
 			}
 
-			avatarTexture.mainTexture = AvatarsConfig.Instance.GetLocal().Texture;
+			avatarTexture.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().IconTexture;
 
 			if (avatarTexture.material == null)
 			{
@@ -833,7 +833,7 @@ public class HUD : MonoBehaviour
 		{
 			nameLabel.text = string.Format(Localization.Localize("Label_switcherPopup_opponent_turn"), Localization.Localize("Label_AI_player_name"));
 			// An EnemyAvatarUID of -1, or no gameData2, falls back to the local avatar.
-			avatarTexture.mainTexture = GameController.Instance.gameData2 == null || GameController.Instance.gameData2.EnemyAvatarUID == -1 ? AvatarsConfig.Instance.GetLocal().Texture : AvatarsConfig.Instance.GetAvatarByUID(GameController.Instance.gameData2.EnemyAvatarUID).Texture;
+			avatarTexture.mainTexture = GameController.Instance.gameData2 == null || GameController.Instance.gameData2.EnemyAvatarUID == -1 ? AvatarsConfig.Instance.GetCurrentAvatar().IconTexture : AvatarsConfig.Instance.GetAvatarByUID(GameController.Instance.gameData2.EnemyAvatarUID).IconTexture;
 			if (avatarTexture.material == null)
 			{
 				Material material = new Material (avatarTexture.shader);
@@ -883,7 +883,7 @@ public class HUD : MonoBehaviour
         // The hand is taken to hold at most 6 cards. More would give a negative start index and an
         // out-of-range slot.
         int handStartIndex = 6 - GameController.Instance.CurrentDeck.GetCurrentHand().Count;
-		TeamConfig config = TeamsConfig.Instance.GetByTeamID(TeamHelper.GetTeamId(GameController.Instance.CurrentTeam));
+		TeamConfig config = TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.CurrentTeam));
 
 		for (int i = handStartIndex; i < 6; i++)
 		{
@@ -891,7 +891,7 @@ public class HUD : MonoBehaviour
 			cardBody.GetComponentInChildren<UISprite>().spriteName = config.cardBackSpriteName;
 			
 			UITexture iconTexture = cardBody.GetComponentInChildren<UITexture>();
-			ResourcesHelper.LoadWithUncachedReferenceAsync(iconTexture, config.RandomCardBackPath);
+			ResourcesHelper.UpdateTexture(iconTexture, config.RandomCardBackPath);
 			// The face texture stays hidden until MoveCardTo reveals it.
 			iconTexture.gameObject.SetActive(false);
 		}
@@ -902,7 +902,7 @@ public class HUD : MonoBehaviour
             GameObject cardBody = Instantiate(cardBackPrefab) as GameObject;
             cardBody.GetComponentInChildren<UISprite>().spriteName = "card_back_spyglass";
             UITexture iconTexture = cardBody.GetComponentInChildren<UITexture>();
-            ResourcesHelper.LoadWithUncachedReferenceAsync(iconTexture, "images/card_back_spyglass");
+            ResourcesHelper.UpdateTexture(iconTexture, "images/card_back_spyglass");
             iconTexture.gameObject.SetActive(false);
 			opponentExtraCarousel.AddNewObject(cardBody);
 		}
@@ -1152,8 +1152,9 @@ public class HUD : MonoBehaviour
 		StopScrollOpponentCarousel();
 
 		RoundItemController roundItemController = opponentExtraCarousel.GetItemAtCenter(itemTimeOffset);
-		roundItemController.onReposition = (rIC) => rIC.OnCardClick();
-		opponentExtraCarousel.RepositionWithTimeOffset(roundItemController);
+		// Once centred, the card is raised as the opponent's click raises it in the hand.
+		roundItemController.onReposition = () => TweenPosition.Begin(roundItemController.gameObject, 0.05f, new Vector3(0, 50, 0f));
+		opponentExtraCarousel.SlideCarousel(roundItemController);
 	}
 
 	private void StopScrollOpponentCarousel()
@@ -1545,7 +1546,7 @@ public class HUD : MonoBehaviour
 	{
 		if(GameController.gameMode != GameMode.Challenge && GameController.gameMode != GameMode.Tutorial)
 		{
-			GameObject go = (GameObject) Instantiate ((ResourcesHelper.LoadWithUncachedReference("Prefabs/popup_confirm_defeat_novictoryscreen", typeof(GameObject)) as GameObject));
+			GameObject go = (GameObject) Instantiate ((ResourcesHelper.Load("Prefabs/popup_confirm_defeat_novictoryscreen", typeof(GameObject)) as GameObject));
 
 			ConfirmPopup cs = go.GetComponent<ConfirmPopup>();
 
@@ -1563,7 +1564,7 @@ public class HUD : MonoBehaviour
 	private void OnShowVictoryScreenChallenges()			
 	{
 		GameObject popup = (GameObject) Instantiate(victoryScreenChallenges);
-		popup.GetComponentInChildren<VictoryScreenChallenges>().UpdateData(GameController.MapUID);
+		popup.GetComponentInChildren<VictoryScreenChallenges>().Show(GameController.MapUID);
 		popup.GetComponent<Popup>().onCancel = GameController.Instance.SM_EraseMatch;
 
 		PopupStack.Instance.EnqueuePopup(popup);
@@ -1880,7 +1881,7 @@ public class HUD : MonoBehaviour
 	{
 		if(GameController.gameMode == GameMode.HotSeat || GameController.gameMode == GameMode.Challenge || GameController.gameMode == GameMode.Tutorial)
 		{
-			avatar1.mainTexture = AvatarsConfig.Instance.GetLocal().Texture; 
+			avatar1.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().IconTexture; 
 			if (avatar1.material == null)
 			{
 				Material material = new Material (avatar1.shader);
@@ -1889,7 +1890,7 @@ public class HUD : MonoBehaviour
 			}
 			avatar1.material.SetColor (ShaderProperty.Wrap.Transform.r, TeamHelper.GetTeamColor (Team.TEAM_1));
 			
-			avatar2.mainTexture = GameController.Instance.gameData2 == null || GameController.Instance.gameData2.EnemyAvatarUID == -1 ? AvatarsConfig.Instance.GetLocal().Texture : AvatarsConfig.Instance.GetAvatarByUID(GameController.Instance.gameData2.EnemyAvatarUID).Texture; 
+			avatar2.mainTexture = GameController.Instance.gameData2 == null || GameController.Instance.gameData2.EnemyAvatarUID == -1 ? AvatarsConfig.Instance.GetCurrentAvatar().IconTexture : AvatarsConfig.Instance.GetAvatarByUID(GameController.Instance.gameData2.EnemyAvatarUID).IconTexture; 
 			if (avatar2.material == null)
 			{
 				Material material = new Material (avatar2.shader);
@@ -1906,8 +1907,8 @@ public class HUD : MonoBehaviour
 
 			// The opponent's avatar, from NetworkController.Current, takes the initiator's side
 			// when the local player is not the initiator.
-			Texture initiatorAvatar = AvatarsConfig.Instance.GetAvatarByUID(NetworkController.Instance.Current.avatarId).Texture; 
-			Texture recepientAvatar = AvatarsConfig.Instance.GetLocal().Texture; 
+			Texture initiatorAvatar = AvatarsConfig.Instance.GetAvatarByUID(NetworkController.Instance.Current.avatarId).IconTexture; 
+			Texture recepientAvatar = AvatarsConfig.Instance.GetCurrentAvatar().IconTexture; 
 
 			Color color = TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.teamColorId);
 			Color ownColor = TeamHelper.GetTeamColor(GameController.Instance.OwnTeam);
@@ -2026,7 +2027,7 @@ public class HUD : MonoBehaviour
 	{
 		if(team == GameController.Instance.OwnTeam || ShopController.Instance.IsBought(Constants.InAppId.REINFORSMENTS_SPYGLASS_NO_ADS + ShopController.skuSuffix) || NetworkController.Instance.currentGame.isSpyglass(Constants.InAppId.REINFORSMENTS_SPYGLASS))
 		{
-			GameObject popup = (GameObject) Instantiate ((ResourcesHelper.LoadWithUncachedReference("Prefabs/popup_firstReinforcment", typeof(GameObject)) as GameObject));
+			GameObject popup = (GameObject) Instantiate ((ResourcesHelper.Load("Prefabs/popup_firstReinforcment", typeof(GameObject)) as GameObject));
 			popup.GetComponentInChildren<ReinforcementContentPrefab>().ShowReinforcment(team);
 			PopupStack.Instance.EnqueuePopup(popup);
 		}
@@ -2056,7 +2057,7 @@ public class HUD : MonoBehaviour
 			SlidingPopupForStack slidingPopupForStack = js.GetComponent<SlidingPopupForStack>(); 
 			slidingPopupForStack.width = 800f;
 			
-			GameObject svedennia = (GameObject)Instantiate ((ResourcesHelper.LoadWithUncachedReference("Prefabs/popup_buyProduct_description", typeof(GameObject)) as GameObject));
+			GameObject svedennia = (GameObject)Instantiate ((ResourcesHelper.Load("Prefabs/popup_buyProduct_description", typeof(GameObject)) as GameObject));
 			svedennia.GetComponent<SpyglassDescriptionPopup>().UpdateData(ownSpyglass, opponentSpyglass);
 			
 			svedennia.transform.parent = slidingPopupForStack.slidePanel.transform;
@@ -2069,8 +2070,8 @@ public class HUD : MonoBehaviour
 
 	private void ShowUserInfoPopup (Team team, Vector3 vector)
 	{
-		GameObject popup = (GameObject) Instantiate ((ResourcesHelper.LoadWithUncachedReference("Prefabs/popup_userInfo", typeof(GameObject)) as GameObject));
-		popup.GetComponentInChildren<UserInfoPopup>().UpdateData(team, CurrentOpponentData);
+		GameObject popup = (GameObject) Instantiate ((ResourcesHelper.Load("Prefabs/popup_userInfo", typeof(GameObject)) as GameObject));
+		popup.GetComponentInChildren<UserInfoPopup>().InitializeWith(team, CurrentOpponentData);
 		PopupStack.Instance.EnqueuePopup(popup, true, vector);
 	}
 
@@ -2150,7 +2151,7 @@ public class HUD : MonoBehaviour
 			UnRescheduleReinforsment();
 		}
 
-		if(GameController.IsCurrentGameModeOnline() && GameController.Instance.CurrentGameState != GameState.None && NetworkController.Instance.currentGame.switchTokenUsedInReplayPart != 0)
+		if(GameController.IsCurrentGameModeOnline() && GameController.Instance.CurrentGameState != GameState.Playing && NetworkController.Instance.currentGame.switchTokenUsedInReplayPart != 0)
 		{
 			SM_ShowVictoryScreen();
 			return;
@@ -2280,9 +2281,9 @@ public class HUD : MonoBehaviour
 	{
 		// Offline, a card back that no longer matches the own team means the turn changed hands,
 		// so the switcher is rebuilt for the new team.
-		if(!GameController.IsCurrentGameModeOnline() && cardBack.GetComponent<UISprite>().spriteName != TeamsConfig.Instance.GetByTeamID(TeamHelper.GetTeamId(GameController.Instance.OwnTeam)).cardBackSpriteName)
+		if(!GameController.IsCurrentGameModeOnline() && cardBack.GetComponent<UISprite>().spriteName != TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.OwnTeam)).cardBackSpriteName)
 		{
-			switcher.SetSwitcher(TeamsConfig.Instance.GetByTeamID(TeamHelper.GetTeamId(GameController.Instance.OwnTeam)));
+			switcher.SetSwitcher(TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.OwnTeam)));
 			currentTeamColorSprite.color = TeamHelper.GetTeamColor(GameController.Instance.OwnTeam);
 			ClockDeckHandle();
 		}
@@ -2538,7 +2539,7 @@ public class HUD : MonoBehaviour
 		}
 		
 		//Control card deck
-		if(GameController.Instance.CurrentDeck.TeamId != TeamHelper.GetTeamId(GameController.Instance.OwnTeam))
+		if(GameController.Instance.CurrentDeck.TeamId != TeamHelper.GetTeamIdFromTeam(GameController.Instance.OwnTeam))
 		{
 			DebugUtils.Log("SM_ActiveExtraSlots error");
 			return;
@@ -2735,24 +2736,24 @@ public class HUD : MonoBehaviour
 			if(unit.info.CardType != Constants.Cards.TYPE_NAME_ARTILLERY &&
 			   unit.info.CardType != Constants.Cards.TYPE_NAME_TRANSPORT)
 			{
-				unitInfo = (GameObject) Instantiate (ResourcesHelper.LoadWithUncachedReference("Prefabs/popup_unitInfo", typeof(GameObject)) as GameObject);
-				unitInfo.GetComponentInChildren<UnitInfoPopup>().UpdateData(unit.info);
+				unitInfo = (GameObject) Instantiate (ResourcesHelper.Load("Prefabs/popup_unitInfo", typeof(GameObject)) as GameObject);
+				unitInfo.GetComponentInChildren<UnitInfoPopup>().Show(unit.info);
 			}
 			else if(unit.info.CardType == Constants.Cards.TYPE_NAME_TRANSPORT)
 			{
-				unitInfo = (GameObject) Instantiate (ResourcesHelper.LoadWithUncachedReference("Prefabs/popup_unitWithControllInfo", typeof(GameObject)) as GameObject);
-				unitInfo.GetComponentInChildren<UnitInfoPopup>().UpdateData(unit.info);
+				unitInfo = (GameObject) Instantiate (ResourcesHelper.Load("Prefabs/popup_unitWithControllInfo", typeof(GameObject)) as GameObject);
+				unitInfo.GetComponentInChildren<UnitInfoPopup>().Show(unit.info);
 			}
 			else
 			{
-				unitInfo = (GameObject) Instantiate (ResourcesHelper.LoadWithUncachedReference("Prefabs/popup_artilleryInfo", typeof(GameObject)) as GameObject);
-				unitInfo.GetComponentInChildren<UnitInfoPopup>().UpdateUnitData(unit);
+				unitInfo = (GameObject) Instantiate (ResourcesHelper.Load("Prefabs/popup_artilleryInfo", typeof(GameObject)) as GameObject);
+				unitInfo.GetComponentInChildren<UnitInfoPopup>().Show(unit);
 			}
 
 			//Add reinforsments info if help activated
 			if(HelpController.isHelpActive)
 			{
-				GameObject reinforsment = (GameObject) Instantiate (ResourcesHelper.LoadWithUncachedReference("Prefabs/popup_onelineReinforsmentInfo", typeof(GameObject)) as GameObject);
+				GameObject reinforsment = (GameObject) Instantiate (ResourcesHelper.Load("Prefabs/popup_onelineReinforsmentInfo", typeof(GameObject)) as GameObject);
 				reinforsment.transform.parent = unitInfo.transform;
 				
 				reinforsment.GetComponent<UIAnchor>().container = unitInfo.transform.Find("cardPanel").gameObject;
@@ -2778,19 +2779,19 @@ public class HUD : MonoBehaviour
 			GameObject unitInfo = null;
 			if(card.info.CardType == Constants.Cards.TYPE_NAME_ARTILLERY)
 			{
-				unitInfo = (GameObject) Instantiate (ResourcesHelper.LoadWithUncachedReference("Prefabs/popup_artilleryInfo", typeof(GameObject)) as GameObject);
-				unitInfo.GetComponentInChildren<UnitInfoPopup>().UpdateArtilleryData(card);
+				unitInfo = (GameObject) Instantiate (ResourcesHelper.Load("Prefabs/popup_artilleryInfo", typeof(GameObject)) as GameObject);
+				unitInfo.GetComponentInChildren<UnitInfoPopup>().ShowCard(card);
 			}
 			else
 			{
-				unitInfo = (GameObject) Instantiate (ResourcesHelper.LoadWithUncachedReference("Prefabs/popup_unitWithControllInfo", typeof(GameObject)) as GameObject);
-				unitInfo.GetComponentInChildren<UnitInfoPopup>().UpdateData(card);
+				unitInfo = (GameObject) Instantiate (ResourcesHelper.Load("Prefabs/popup_unitWithControllInfo", typeof(GameObject)) as GameObject);
+				unitInfo.GetComponentInChildren<UnitInfoPopup>().Show(card);
 			}
 			
 			//Add reinforsments info if help activated
 			if(HelpController.isHelpActive)
 			{
-				GameObject reinforsment = (GameObject) Instantiate (ResourcesHelper.LoadWithUncachedReference("Prefabs/popup_onelineReinforsmentInfo", typeof(GameObject)) as GameObject);
+				GameObject reinforsment = (GameObject) Instantiate (ResourcesHelper.Load("Prefabs/popup_onelineReinforsmentInfo", typeof(GameObject)) as GameObject);
 				reinforsment.transform.parent = unitInfo.transform;
 				
 				reinforsment.GetComponent<UIAnchor>().container = unitInfo.transform.Find("cardPanel").gameObject;
@@ -2892,7 +2893,7 @@ public class HUD : MonoBehaviour
 		// Won offers "defeat". This follows GameState being read relative to the side now moving.
 		if(gc.IsAITurn)
 		{
-			if(gc.CurrentGameState == GameState.None)
+			if(gc.CurrentGameState == GameState.Playing)
 			{
 				submitToggle.Activate(false);
 				submitToggle.Set("btn_soldier_toggleOff");
@@ -2923,7 +2924,7 @@ public class HUD : MonoBehaviour
 			return;
 		}
 
-		if(gc.CurrentGameState != GameState.None && GameController.IsCurrentGameModeOnline() && NetworkController.Instance.currentGame.switchTokenUsedInReplayPart != 0)
+		if(gc.CurrentGameState != GameState.Playing && GameController.IsCurrentGameModeOnline() && NetworkController.Instance.currentGame.switchTokenUsedInReplayPart != 0)
 		{
 			submitToggle.Activate(true);
 			submitToggle.Set("btn_soldier_toggleSkip");
@@ -2934,7 +2935,7 @@ public class HUD : MonoBehaviour
 
 		if(gc.IsTurnInProgress() &&
 		   (gc.GetPlayedCardsCount() > 0 && GameController.gameMode != GameMode.Tutorial ||
-		    GameController.gameMode == GameMode.Tutorial && gc.CurrentGameState == GameState.None && gc.GetActiveAnimationsCount() == 0))
+		    GameController.gameMode == GameMode.Tutorial && gc.CurrentGameState == GameState.Playing && gc.GetActiveAnimationsCount() == 0))
 		{
 			submitToggle.Activate(true);
 			submitToggle.Set("btn_soldier_toggleOff");
@@ -3255,7 +3256,7 @@ public class HUD : MonoBehaviour
 					if(roundItem != null)
 					{
 						roundItem.CallNextCallback = false;
-						roundItem.carousel.RepositionWithTimeOffset(roundItem);
+						roundItem.carousel.SlideCarousel(roundItem);
 					}
 					return;
 				}
@@ -3454,7 +3455,7 @@ public class HUD : MonoBehaviour
 
 	public void OnShowRevertForm()
 	{
-		GameObject popup = (GameObject) Instantiate ((ResourcesHelper.LoadWithUncachedReference("Prefabs/ConfirmSimple", typeof(GameObject)) as GameObject));
+		GameObject popup = (GameObject) Instantiate ((ResourcesHelper.Load("Prefabs/ConfirmSimple", typeof(GameObject)) as GameObject));
 		
 		Popup p = popup.GetComponent<Popup>();
 		p.onCancel = OnCloseRevertForm;

@@ -8,7 +8,7 @@ using UnityEngine;
 
 
 		// Hides the reticles
-		public void HideReticles()
+		public void Hide()
 		{
 			// Both reticles must be assigned here; only show() checks for null.
 			reticleAttack.SetActive(false);
@@ -24,10 +24,10 @@ using UnityEngine;
 		/// <summary>
 		/// Hiding first leaves at most the matching reticle visible; other ability types show none.
 		/// </summary>
-		public void ShowForAbility(AbilityType a)
+		public void Show(AbilityType a)
 		{
 			// Always reset the reticle
-			HideReticles();
+			Hide();
 			
 			// Show the reticle for the given ability
 			switch (a)

@@ -20,12 +20,12 @@ public class HarpoonerSpecialAttackState : SpecialAttackState
     override public void OnStart(FiniteStateAutomaton sm)
     {
         owner = (BaseCharacter)sm.Owner;
-        targetDirection = CurrentTile.getTileDirection(owner.getTile()).normalized;
+        targetDirection = CurrentTile.getTileDirection(owner.GetTile()).normalized;
         // The chosen tile must hold a unit; target is used without a null check.
         target = (BaseCharacter)CurrentTile.getUnit();
         // Distance minus one leaves the target next to the owner, e.g. distance 3 gives (3 - 1) *
         // 1.7 = 3.4.
-        pushOffset = (target.getTile().getCubeDistance(owner.getTile()) - 1) * 1.7f;
+        pushOffset = (target.GetTile().getCubeDistance(owner.GetTile()) - 1) * 1.7f;
 
         base.OnStart(sm);
     }
@@ -33,7 +33,7 @@ public class HarpoonerSpecialAttackState : SpecialAttackState
     override public StateResult Run(FiniteStateAutomaton sm)
     {
         // Returns on the first pass, so this acts as an if.
-        while (owner.animationController.getState(AnimationType.ATTACK))
+        while (owner.animationController.IsPlaying(AnimationType.ATTACK))
         {
 
             // pull enemy
@@ -56,13 +56,13 @@ public class HarpoonerSpecialAttackState : SpecialAttackState
         // not queued here.
         this.specialActive = false;
 
-        Tile targetTile = target.getTile();
+        Tile targetTile = target.GetTile();
 
         TilePropertyChangeCommand command = new TilePropertyChangeCommand();
-        command.Previous = target.getTile();
+        command.Previous = target.GetTile();
         // Distance is measured again from the target's tile at exit time, not taken from
         // pushOffset.
-        command.Current = GridManager.Instance.Grid.getTileAt(targetTile.getCords() + ( targetDirection * (targetTile.getCubeDistance(owner.getTile()) - 1) * 1.7f));
+        command.Current = GridManager.Instance.Grid.getTileAt(targetTile.getCords() + ( targetDirection * (targetTile.getCubeDistance(owner.GetTile()) - 1) * 1.7f));
         command.Setter(target.OnStartMovingTo);
         GameController.Instance.AddCommandWithSnapshot(command);
 
@@ -75,10 +75,10 @@ public class HarpoonerSpecialAttackState : SpecialAttackState
         // false calls do nothing.
         if (specialActive && !active)
         {
-            Tile targetTile = target.getTile();
+            Tile targetTile = target.GetTile();
 
             TilePropertyChangeCommand command = new TilePropertyChangeCommand();
-            command.Previous = target.getTile();
+            command.Previous = target.GetTile();
             command.Current = GridManager.Instance.Grid.getTileAt(targetTile.getCords() + ( targetDirection * pushOffset ));
             command.Setter(target.OnStartMovingTo);
             GameController.Instance.AddCommandWithSnapshot(command);

@@ -18,7 +18,7 @@ public class HealState : ApplicableState
         // The heal animation starts only after the base setup.
         base.OnStart(sm);
 
-        ((BaseCharacter)sm.Owner).animationController.setState(AnimationType.HEAL);
+        ((BaseCharacter)sm.Owner).animationController.playAnim(AnimationType.HEAL);
     }
 
     override public void OnUpdate(FiniteStateAutomaton sm)
@@ -29,9 +29,9 @@ public class HealState : ApplicableState
 
         // Once the heal animation ends the state hands over to nextState; Run makes the same
         // check.
-        if (!character.animationController.getState(AnimationType.HEAL))
+        if (!character.animationController.IsPlaying(AnimationType.HEAL))
         {
-            sm.ChangeState(nextState);
+            sm.SetState(nextState);
         }
     }
 
@@ -40,7 +40,7 @@ public class HealState : ApplicableState
         BaseCharacter character = (BaseCharacter)sm.Owner;
 
         // Returns on the first pass, so this acts as an if.
-        while (character.animationController.getState(AnimationType.HEAL))
+        while (character.animationController.IsPlaying(AnimationType.HEAL))
         {
             return StateResult.KeepCurrentStateResult;
         }

@@ -246,7 +246,7 @@ public class HelpController : MonoBehaviour
 				{
 					return;
 				}
-				GameHud.ShowInfo(baseUnit);
+				HUD.ActivateCardInfo(baseUnit);
 			}
 		}
 		else
@@ -271,7 +271,7 @@ public class HelpController : MonoBehaviour
 					{
 						return;
 					}
-					GameHud.ShowInfo(component);
+					HUD.ActivateCardInfo(component);
 					return;
 				}
 				else
@@ -283,12 +283,12 @@ public class HelpController : MonoBehaviour
 					}
 					if (this.target.parent.GetComponent<CardViewExtraController>() != null)
 					{
-						GameHud.ShowInfo(this.target.parent.GetComponent<CardViewExtraController>().card);
+						HUD.ActivateCardInfo(this.target.parent.GetComponent<CardViewExtraController>().card);
 						return;
 					}
 					if (this.target.parent.GetComponent<UIButtonMessage>() != null && this.target.parent.GetComponent<UIButtonMessage>().target != null && this.target.parent.GetComponent<UIButtonMessage>().target.GetComponent<Card>() != null)
 					{
-						GameHud.ShowInfo(this.target.parent.GetComponent<UIButtonMessage>().target.GetComponent<Card>());
+						HUD.ActivateCardInfo(this.target.parent.GetComponent<UIButtonMessage>().target.GetComponent<Card>());
 						return;
 					}
 				}

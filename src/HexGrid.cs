@@ -417,7 +417,7 @@ public class HexGrid
             if (hexGridItemData.UnitType > 0)
             {
                 string filePath = BaseUnitCacheManager.Instance.GetInfoByID(hexGridItemData.UnitType).UnitPrefabNameReference;
-                GameObject source = ResourcesHelper.LoadTeamedPrefab(hexGridItemData.team, filePath);
+                GameObject source = ResourcesHelper.LoadPrefab(hexGridItemData.team, filePath);
                 GameObject reflectedGameObject = (GameObject)GameObject.Instantiate(source);
                 BaseUnit baseUnit = reflectedGameObject.GetComponent<BaseUnit>();
                 baseUnit.LoadJsonData(hexGridItemData);
@@ -539,7 +539,7 @@ public class HexGrid
             team = team == Team.ENEMY ? Team.PLAYER : Team.ENEMY;
         }
 
-        GameObject source = ResourcesHelper.LoadTeamedPrefab(team, item.UnitPrefabName);
+        GameObject source = ResourcesHelper.LoadPrefab(team, item.UnitPrefabName);
         if (source == null)
         {
             DebugUtils.LogError("Prefab for file " + item.UnitPrefabName + " can't be found!");

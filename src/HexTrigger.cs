@@ -7,13 +7,17 @@ using UnityEngine;
 /// </summary>
 public class HexTrigger : BaseMessenger
 {
+	public const string ON_ENTER = "LINKMESSEANGER";
+
+	public const string ON_EXIT = "UNLINKMESSEANGER";
+
 	public int radius;
 
 	public BaseUnit Owner;
 
 	private List<BaseUnit> _affectedUnits = new List<BaseUnit>(0);
 
-	public void UpdateTile()
+	public void Initialize()
 	{
 		OnChangeTile();
 	}
@@ -43,7 +47,7 @@ public class HexTrigger : BaseMessenger
 		{
 			if (affectedUnit != null)
 			{
-				this.SendMessage("UNLINKMESSEANGER", this, affectedUnit);
+				this.SendMessage(ON_EXIT, this, affectedUnit);
 			}
 		}
 		_affectedUnits.Clear();
@@ -55,7 +59,7 @@ public class HexTrigger : BaseMessenger
 	/// </summary>
 	private void OnChangeTile()
 	{
-		if (Owner == null || Owner.CurrentTile() == null)
+		if (Owner == null || Owner.GetTile() == null)
 		{
 			return;
 		}
@@ -68,9 +72,9 @@ public class HexTrigger : BaseMessenger
 		}
 		else
 		{
-			list = GridHelper.GetNeibhoursRadius(Owner.CurrentTile(), radius);
+			list = GridHelper.GetNeibhoursRadius(Owner.GetTile(), radius);
 		}
-		list.Add(Owner.CurrentTile());
+		list.Add(Owner.GetTile());
 		List<BaseUnit> list2 = new List<BaseUnit>(0);
 		for (int i = 0; i < list.Count; i++)
 		{
@@ -82,7 +86,7 @@ public class HexTrigger : BaseMessenger
 					list2.Add(units[j]);
 					if (!_affectedUnits.Contains(units[j]))
 					{
-						this.SendMessage("LINKMESSEANGER", this, units[j]);
+						this.SendMessage(ON_ENTER, this, units[j]);
 					}
 				}
 			}
@@ -93,7 +97,7 @@ public class HexTrigger : BaseMessenger
 		{
 			if (!list2.Contains(_affectedUnits[num]) && _affectedUnits[num] != null)
 			{
-				this.SendMessage("UNLINKMESSEANGER", this, _affectedUnits[num]);
+				this.SendMessage(ON_EXIT, this, _affectedUnits[num]);
 			}
 		}
 		_affectedUnits = list2;
@@ -105,7 +109,7 @@ public class HexTrigger : BaseMessenger
 	/// </summary>
 	private void OnChangeTile(BaseUnit unit)
 	{
-		if (unit.CurrentTile() != null)
+		if (unit.GetTile() != null)
 		{
 			OnChangeTile();
 		}
@@ -117,7 +121,7 @@ public class HexTrigger : BaseMessenger
 
 	private void OnChangeTileWithoutTrigger(BaseUnit unit)
 	{
-		if (unit.CurrentTile() != null)
+		if (unit.GetTile() != null)
 		{
 			OnChangeTile();
 		}
@@ -135,7 +139,7 @@ public class HexTrigger : BaseMessenger
 	{
 		if (_affectedUnits.Contains(unit))
 		{
-			this.SendMessage("UNLINKMESSEANGER", this, unit);
+			this.SendMessage(ON_EXIT, this, unit);
 		}
 	}
 
@@ -143,7 +147,7 @@ public class HexTrigger : BaseMessenger
 	{
 		if (_affectedUnits.Contains(unit))
 		{
-			this.SendMessage("UNLINKMESSEANGER", this, unit);
+			this.SendMessage(ON_EXIT, this, unit);
 		}
 	}
 
@@ -154,7 +158,7 @@ public class HexTrigger : BaseMessenger
 	{
 		if (_affectedUnits.Contains(unit))
 		{
-			this.SendMessage("UNLINKMESSEANGER", this, unit);
+			this.SendMessage(ON_EXIT, this, unit);
 			_affectedUnits.Remove(unit);
 		}
 	}

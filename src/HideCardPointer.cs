@@ -8,12 +8,12 @@ public class HideCardPointer : UnitEventAction
 {
 	public int cardUID;
 
-	protected override void Trigger(BaseUnit unit)
+	protected override void Execute(BaseUnit unit)
 	{
-		base.Trigger(unit);
+		base.Execute(unit);
 		if (HUD.Instance != null)
 		{
-			HUD.Instance.HideCardPointer(cardUID);
+			HUD.Instance.SM_HideRevealCard(cardUID);
 		}
 	}
 

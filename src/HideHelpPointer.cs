@@ -3,12 +3,12 @@
 /// </summary>
 public class HideHelpPointer : UnitEventAction
 {
-	protected override void Trigger(BaseUnit unit)
+	protected override void Execute(BaseUnit unit)
 	{
-		base.Trigger(unit);
+		base.Execute(unit);
 		if (HUD.Instance != null)
 		{
-			HUD.Instance.HideHelpPointer();
+			HUD.Instance.SM_HideHelpPointer();
 		}
 	}
 }

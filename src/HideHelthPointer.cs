@@ -8,12 +8,12 @@ public class HideHelthPointer : UnitEventAction
 {
 	public Team Team = Team.NONE;
 
-	protected override void Trigger(BaseUnit unit)
+	protected override void Execute(BaseUnit unit)
 	{
-		base.Trigger(unit);
+		base.Execute(unit);
 		if (HUD.Instance != null)
 		{
-			HUD.Instance.HideHealthPointer(Team);
+			HUD.Instance.SM_UnActiveHelthPointer(Team);
 		}
 	}
 

@@ -4,9 +4,9 @@
 /// </summary>
 public class HideHighlightOnUnit : UnitEventAction
 {
-	protected override void Trigger(BaseUnit unit)
+	protected override void Execute(BaseUnit unit)
 	{
-		base.Trigger(unit);
+		base.Execute(unit);
 		HighlightableObject component = unit.gameObject.GetComponent<HighlightableObject>();
 		if (component != null)
 		{

@@ -3,12 +3,12 @@
 /// </summary>
 public class HideSpeech : UnitEventAction
 {
-	protected override void Trigger(BaseUnit unit)
+	protected override void Execute(BaseUnit unit)
 	{
-		base.Trigger(unit);
+		base.Execute(unit);
 		if (HUD.Instance != null)
 		{
-			HUD.Instance.HideSpeech();
+			HUD.Instance.SM_HideSpeechBoard();
 		}
 	}
 }

@@ -8,9 +8,9 @@ public class HideSubmesh : UnitEventAction
 {
 	public string mesh;
 
-	protected override void Trigger(BaseUnit unit)
+	protected override void Execute(BaseUnit unit)
 	{
-		base.Trigger(unit);
+		base.Execute(unit);
 		unit.SetMeshActive(mesh, active: true);
 	}
 

@@ -3,12 +3,12 @@
 /// </summary>
 public class HideUndoPointer : UnitEventAction
 {
-	protected override void Trigger(BaseUnit unit)
+	protected override void Execute(BaseUnit unit)
 	{
-		base.Trigger(unit);
+		base.Execute(unit);
 		if (HUD.Instance != null)
 		{
-			HUD.Instance.HideUndoPointer();
+			HUD.Instance.SM_HideUndoPointer();
 		}
 	}
 }

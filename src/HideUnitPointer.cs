@@ -11,9 +11,9 @@ public class HideUnitPointer : UnitEventAction
 
 	public int y;
 
-	protected override void Trigger(BaseUnit unit)
+	protected override void Execute(BaseUnit unit)
 	{
-		base.Trigger(unit);
+		base.Execute(unit);
 		// The tile lookup must return a tile, or GetUnits is called on null. Only units that pass
 		// UnitPointer.IsUnitPointer are returned.
 		List<BaseUnit> units = GridManager.Instance.Grid.GetTileByPosition(x, y).GetUnits(new Predicate<BaseUnit>(UnitPointer.IsUnitPointer));

@@ -3,8 +3,8 @@
 /// </summary>
 public class HighlightCell : UnitEventAction
 {
-	protected override void Trigger(BaseUnit unit)
+	protected override void Execute(BaseUnit unit)
 	{
-		base.Trigger(unit);
+		base.Execute(unit);
 	}
 }

@@ -29,7 +29,7 @@ public class HintsMentor : MonoBehaviour
 		}
 		if (!string.IsNullOrEmpty(hintData.hintPicture))
 		{
-			ResourcesHelper.LoadTexture(hintPicture, hintData.hintPicture);
+			ResourcesHelper.UpdateTexture(hintPicture, hintData.hintPicture);
 			// Fixes the width at 128 and scales the height to keep the aspect ratio. A 256x512
 			// texture gives a height of 256. The texture must already be loaded and have a
 			// non-zero width.

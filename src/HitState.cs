@@ -10,31 +10,31 @@ public class HitState : StateBase
 		return ToString();
 	}
 
-	public override void Enter(FiniteStateAutomaton machine)
+	public override void OnStart(FiniteStateAutomaton machine)
 	{
-		base.Enter(machine);
-		((BaseCharacter)machine.Owner).animationController.CrossFade(AnimationType.HIT);
+		base.OnStart(machine);
+		((BaseCharacter)machine.Owner).animationController.playAnim(AnimationType.HIT);
 	}
 
 	/// <summary>
 	/// Stays in this state while HIT is still playing, then switches to stateIdle.
 	/// </summary>
-	public override StateResult Execute(FiniteStateAutomaton machine)
+	public override StateResult Run(FiniteStateAutomaton machine)
 	{
 		BaseCharacter baseCharacter = (BaseCharacter)machine.Owner;
-		while (baseCharacter.animationController.IsPlayed(AnimationType.HIT))
+		while (baseCharacter.animationController.IsPlaying(AnimationType.HIT))
 		{
-			return StateResult.Continue;
+			return StateResult.KeepCurrentStateResult;
 		}
 		return new StateResult(StateResult.Code.RunNewState, baseCharacter.stateIdle);
 	}
 
 	/// <summary>
-	/// EventOnEnd fires on every exit, including the early switch from OnLogicTriger.
+	/// EventOnEnd fires on every exit, including the early switch from Enter.
 	/// </summary>
-	public override void Exit(FiniteStateAutomaton machine)
+	public override void RunExitCallback(FiniteStateAutomaton machine)
 	{
-		base.Exit(machine);
+		base.RunExitCallback(machine);
 		if (EventOnEnd != null)
 		{
 			EventOnEnd();
@@ -42,11 +42,11 @@ public class HitState : StateBase
 	}
 
 	/// <summary>
-	/// A logic trigger cuts the hit animation short and goes straight to idle.
+	/// Skipping cuts the hit animation short and goes straight to idle.
 	/// </summary>
-	public override void OnLogicTriger(FiniteStateAutomaton machine)
+	public override void Enter(FiniteStateAutomaton machine)
 	{
 		BaseCharacter baseCharacter = (BaseCharacter)machine.Owner;
-		machine.SetNewState(baseCharacter.stateIdle);
+		machine.SetState(baseCharacter.stateIdle);
 	}
 }

@@ -58,14 +58,14 @@ public class HotSeatController : MonoBehaviour
     {
         // The map is picked from the first team's config only, so the second team has no say in
         // the map.
-        TeamConfig cfg = TeamsConfig.Instance.GetTeamConfigByID(currentHotSeatData.team1Id);
+        TeamConfig cfg = TeamsConfig.Instance.getTeamById(currentHotSeatData.team1Id);
 
         // Reset before loading so a later setup starts again with the first player.
         currentHotSeatUserCounter = 0;
         currentHotSeatData.physicalMapId = MapHelper.GetRandomMapKey(cfg);
         // Each avatar is drawn on its own, so both teams may get the same avatar.
-        currentHotSeatData.team1AvatarId = AvatarsConfig.Instance.GetRandomAvatarItem().id;
-        currentHotSeatData.team2AvatarId = AvatarsConfig.Instance.GetRandomAvatarItem().id;
+        currentHotSeatData.team1AvatarId = AvatarsConfig.Instance.GetRandomAvatarItem().uid;
+        currentHotSeatData.team2AvatarId = AvatarsConfig.Instance.GetRandomAvatarItem().uid;
 
         GameController.InitDataFromHotSeatToMatch(currentHotSeatData);
 

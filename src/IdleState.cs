@@ -5,14 +5,14 @@ public class IdleState : StateBase
     float idleInterval;
     bool isIdle;
 
-	public override string GetStateKey ()
+	public override string GetName ()
 	{
 		return ToString();
 	}
 
-    public override void EnterState(FiniteStateAutomaton fsmInUse)
+    public override void OnStart(FiniteStateAutomaton fsmInUse)
     {
-        base.EnterState(fsmInUse);
+        base.OnStart(fsmInUse);
 
 
         BaseCharacter ownerCharacter = (BaseCharacter)fsmInUse.Owner;
@@ -21,20 +21,20 @@ public class IdleState : StateBase
         // pose.
         if (ownerCharacter.IsSelected && ownerCharacter.team == GameController.Instance.CurrentTeam && ownerCharacter.IsAlive)
         {
-            ownerCharacter.animationController.PlayAnimation(AnimationType.IDLE_SELECTED);
+            ownerCharacter.animationController.playAnim(AnimationType.IDLE_SELECTED);
         }
         else if (ownerCharacter.IsAlive)
         {
             RandomIdleInterval(0);
-            ownerCharacter.animationController.PlayAnimation(AnimationType.IDLE);
+            ownerCharacter.animationController.playAnim(AnimationType.IDLE);
         }
 
-        // Registered under the "IdleState" key; ExitState removes it with the same key and
+        // Registered under the "IdleState" key; RunExitCallback removes it with the same key and
         // callback.
         ownerCharacter.OnBecomeActive<BaseUnit>("IdleState", OnBecomeActiveCallback);
     }
 
-	public override StateResult Process(FiniteStateAutomaton fsmInUse) 
+	public override StateResult Run(FiniteStateAutomaton fsmInUse) 
 	{
         BaseCharacter ownerCharacter = (BaseCharacter)fsmInUse.Owner;
 
@@ -76,14 +76,14 @@ public class IdleState : StateBase
             RandomIdleInterval(animDuration);
         }
 
-        return StateResult.Processing;
+        return StateResult.KeepCurrentStateResult;
 	}
 	
 	
 
-	public override void ExitState(FiniteStateAutomaton fsmInUse)
+	public override void RunExitCallback(FiniteStateAutomaton fsmInUse)
 	{
-		base.ExitState(fsmInUse);
+		base.RunExitCallback(fsmInUse);
         BaseCharacter ownerCharacter = (BaseCharacter)fsmInUse.Owner;
         ownerCharacter.OnBecomeNotActive<BaseUnit>("IdleState", OnBecomeActiveCallback);
 	}
@@ -99,11 +99,11 @@ public class IdleState : StateBase
 
                 if (character.IsSelected)
                 {
-                    character.animationController.PlayAnimation(AnimationType.IDLE_SELECTED);
+                    character.animationController.playAnim(AnimationType.IDLE_SELECTED);
                 }
                 else if (CameraFollow.IsSelectBasy == false){
                     RandomIdleInterval(0);
-                    character.animationController.PlayAnimation(AnimationType.IDLE);
+                    character.animationController.playAnim(AnimationType.IDLE);
                 }
             }
         }
@@ -118,7 +118,7 @@ public class IdleState : StateBase
     }
 
 
-	public override void InterruptState (FiniteStateAutomaton fsmInUse)
+	public override void Enter (FiniteStateAutomaton fsmInUse)
 	{
 	}
 	

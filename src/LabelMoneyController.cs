@@ -93,7 +93,7 @@ public class LabelMoneyController : MonoBehaviour {
 	void OnSignIn () { OnAuthenticated(NetworkController.IsAuthenticated); }
 	void OnPreferences () { OnAuthenticated(NetworkController.IsAuthenticated); }
 	void OnAvatarChanged () { 
-		avatar.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().normalTexture;
+		avatar.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().IconTexture;
 		if (avatar.material == null) {
 			Material mat = new Material(avatar.shader);
 			mat.mainTexture = avatar.mainTexture;
@@ -137,7 +137,7 @@ public class LabelMoneyController : MonoBehaviour {
 		else
 			progress.value = ((float)PlayerPrefsExt.GetInt("experience") - (float)PlayerPrefsExt.GetInt("thisLevel")) / ((float)PlayerPrefsExt.GetInt("nextLevel") - (float)PlayerPrefsExt.GetInt("thisLevel"));
 
-		avatar.mainTexture = (!status)? avatarUnkown : AvatarsConfig.Instance.GetCurrentAvatar().normalTexture;
+		avatar.mainTexture = (!status)? avatarUnkown : AvatarsConfig.Instance.GetCurrentAvatar().IconTexture;
 
 		if (avatar.material == null) {
 			Material mat = new Material(avatar.shader);

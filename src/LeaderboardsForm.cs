@@ -38,7 +38,7 @@ public class LeaderboardsForm : MonoBehaviour {
 	}
 	
     void OnProfileLoaded() {
-        avatar.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().smallTexture;
+        avatar.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().IconTexture;
 
         if (avatar.material == null) {
             Material mat = new Material(avatar.shader);

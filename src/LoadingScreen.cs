@@ -57,7 +57,7 @@ public class LoadingScreen : MonoBehaviour
 	
 	public UILabel backLabel;
 
-	public void SetHostAndGuest( string hostName, string guestName ) {
+	public void SetLoadingScreenAssignatedText( string hostName, string guestName ) {
 		if(this.hostName != null)
 		{
 			this.hostName.text = hostName;
@@ -73,14 +73,14 @@ public class LoadingScreen : MonoBehaviour
 	/// A colour of exactly white is treated as unset and replaced by the TEAM_1 colour for the host
 	/// and the TEAM_2 colour for the guest.
 	/// </summary>
-	public void SetAvatarsAndColors( int hostAvatarUID, int hostTeamColorUID, int guestAvatarUID, int guestTeamColorUID ) {
+	public void UpdateFloaters( int hostAvatarUID, int hostTeamColorUID, int guestAvatarUID, int guestTeamColorUID ) {
 		if(hostAvatar != null)
 		{
-			Avatar avatar = AvatarsConfig.INSTANCE.GetAvatarByUID(hostAvatarUID);
+			Avatar avatar = AvatarsConfig.Instance.GetAvatarByUID(hostAvatarUID);
 			// The shown avatar is always drawn as non-VIP.
 			avatar.vip = false;
 			
-			hostAvatar.mainTexture = avatar.texture;
+			hostAvatar.mainTexture = avatar.IconTexture;
 			
 			// A material is created only when none is assigned, so later calls reuse it and just
 			// change the colour parameter.
@@ -92,7 +92,7 @@ public class LoadingScreen : MonoBehaviour
 				hostAvatar.material = newMaterial;
 			}
 			
-			Color color = TeamColorsConfig.INSTANCE.GetTeamColorByUID(hostTeamColorUID);
+			Color color = TeamColorsConfig.Instance.GetTeamColorByUID(hostTeamColorUID);
 			
 			if(hostAvatar.material == null)
 			{
@@ -109,19 +109,19 @@ public class LoadingScreen : MonoBehaviour
 			}
 			else
 			{
-				hostAvatar.material.SetColor("_NewColorRootColor", TeamColorsConfig.INSTANCE.GetTeamColor(Team.TEAM_1).color);
-				hostColorSprite.color = TeamColorsConfig.INSTANCE.GetTeamColor(Team.TEAM_1).color;
+				hostAvatar.material.SetColor("_NewColorRootColor", TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_1).color);
+				hostColorSprite.color = TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_1).color;
 			}
 		}
 		
 		if(guestAvatar != null)
 		{
-			Avatar avatar = AvatarsConfig.INSTANCE.GetAvatarByUID(guestAvatarUID);
+			Avatar avatar = AvatarsConfig.Instance.GetAvatarByUID(guestAvatarUID);
 			avatar.vip = false;
 			
-			guestAvatar.mainTexture = avatar.texture;
+			guestAvatar.mainTexture = avatar.IconTexture;
 			
-			Color color = TeamColorsConfig.INSTANCE.GetTeamColorByUID(guestTeamColorUID);
+			Color color = TeamColorsConfig.Instance.GetTeamColorByUID(guestTeamColorUID);
 
 			if(guestAvatar.material == null)
 			{
@@ -137,13 +137,13 @@ public class LoadingScreen : MonoBehaviour
 			}
 			else
 			{
-				guestAvatar.material.SetColor("_NewColorRootColor", TeamColorsConfig.INSTANCE.GetTeamColor(Team.TEAM_2).color);
-				guestColorSprite.color = TeamColorsConfig.INSTANCE.GetTeamColor(Team.TEAM_2).color;
+				guestAvatar.material.SetColor("_NewColorRootColor", TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_2).color);
+				guestColorSprite.color = TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_2).color;
 			}
 		}
 	}
 	
-	public void SetCrowns( bool hostHasCrown, bool guestHasCrown ) {
+	public void ToggleEnemyFlow( bool hostHasCrown, bool guestHasCrown ) {
 		if(hostCrown != null)
 		{
 			hostCrown.SetActive( hostHasCrown );
@@ -155,43 +155,41 @@ public class LoadingScreen : MonoBehaviour
 		}
 	}
 
-	public void SetLoadingBackground( string spritePath ) {
+	public void SetMenuSpriteWithName( string spritePath ) {
 		if(backSprite != null)
 		{
 			// The previous background is unloaded before the new one is loaded.
-			ResourcesHelper.UnloadTexture(backSprite);
-			ResourcesHelper.LoadTexture(backSprite, spritePath);
+			ResourcesHelper.TryUnloadTexture(backSprite);
+			ResourcesHelper.UpdateTexture(backSprite, spritePath);
 			
 			backSprite.MakePixelPerfect();
 		}
 	}
 	
-	public void SetLoadingIcon( string iconPath ) {
-		// Only backSprite is checked here, yet iconEnteringTexture is the one used, so it must be
-		// assigned too.
-		if(backSprite != null)
+	public void SetMenuSprite( string iconPath ) {
+		if(iconEnteringTexture != null)
 		{
 			// Reloads only when no icon is shown or the shown texture's name differs from the file
 			// name without extension, e.g. "icons/duel.png" matches a texture named "duel".
 			if(iconEnteringTexture.mainTexture == null ||
 			   (iconEnteringTexture.mainTexture != null && iconEnteringTexture.mainTexture.name != Path.GetFileNameWithoutExtension(iconPath)))
 			{
-				ResourcesHelper.UnloadTexture(iconEnteringTexture);
-				ResourcesHelper.LoadTexture(iconEnteringTexture, iconPath);
+				ResourcesHelper.TryUnloadTexture(iconEnteringTexture);
+				ResourcesHelper.UpdateTexture(iconEnteringTexture, iconPath);
 				iconEnteringTexture.MakePixelPerfect();
 			}
 		}
 	}
 	
-	public void UnLoadLoadingIcon() {
-		ResourcesHelper.UnloadTexture(iconEnteringTexture);
+	public void UpdateLoadingScreenAttributes() {
+		ResourcesHelper.TryUnloadTexture(iconEnteringTexture);
 	}
 
-	public void SetLoadingModeName( string nameOfLoadingMode ) {
+	public void SetMissionInstructions( string nameOfLoadingMode ) {
 		this.nameOfLoadingMode.text = nameOfLoadingMode;
 	}
 
-	public void SetBackButtonText( string text ) {
+	public void SetMessage( string text ) {
 		backLabel.text = text;
 	}
 
@@ -199,7 +197,7 @@ public class LoadingScreen : MonoBehaviour
 	/// The ranked flag is passed to the versus icons only when showing with a game;
 	/// versusIconsSwitcher must be set whenever playersData is.
 	/// </summary>
-	public void SM_ActiveObjects( bool screenActive, GameReference  game) {
+	public void UpdateVendorBanners( bool screenActive, GameReference  game) {
 		if(playersData	!= null) {
 			playersData.SetActive( screenActive );
 			if (screenActive && game != null)
@@ -207,37 +205,37 @@ public class LoadingScreen : MonoBehaviour
 		}
 	}
 	
-	public void SM_ShowLoadingStaff( bool screenActive ) {
+	public void ShowProgessBar( bool screenActive ) {
 		if(LoadingStaff != null) {
 			LoadingStaff.SetActive( screenActive );
 		}
 	}
 	
-	public void SM_ActiveBackFromGameButton( bool screenActive ) {
+	public void ShowButtonQuit( bool screenActive ) {
 		if(backFromGameScreen != null) {
 			backFromGameScreen.SetActive( screenActive );
 		}
 	}
 	
-	public void SM_ActiveChallengesBackground( bool screenActive ) {
+	public void ShowLevelProgress( bool screenActive ) {
 		if(challengesBackground != null) {
 			challengesBackground.SetActive( screenActive );
 		}
 	}
 	
-	public void SM_ActiveEnterToChallengeButton( bool screenActive ) {
+	public void ShowDisconnect( bool screenActive ) {
 		if(enterToChallengeOrTutorialScreen != null) {
 			enterToChallengeOrTutorialScreen.SetActive( screenActive );
 		}
 	}
 
-	public void SM_ActiveGirlInLoadingScreenButton( bool screenActive ) {
+	public void ShowAvatar( bool screenActive ) {
 		if(backSpriteArabicGirl != null) {
 			backSpriteArabicGirl.SetActive( screenActive );
 		}
 	}
 	
-	public void SetTitleText( string title ) {
+	public void SetMissionTitle( string title ) {
 		if(titleLabel != null) {
 			titleLabel.text = title;
 		}
@@ -247,19 +245,19 @@ public class LoadingScreen : MonoBehaviour
 	/// <summary>
 	/// t1 and t2 are team ids for host and guest; all four team widgets must be assigned.
 	/// </summary>
-	public void SetTeams(int t1, int t2) {
+	public void UpdateMissionStuff(int t1, int t2) {
 		
-		TeamConfig team = TeamsConfig.INSTANCE.GetTeamConfig(t1);
+		TeamConfig team = TeamsConfig.Instance.getTeamById(t1);
 		hostTeam.mainTexture = (Texture2D)ResourcesHelper.Load(team.texture, typeof(Texture2D));
 		hostTeamName.text = Localization.Localize(team.name);
 		
-		team = TeamsConfig.INSTANCE.GetTeamConfig(t2);
+		team = TeamsConfig.Instance.getTeamById(t2);
 		guestTeam.mainTexture = (Texture2D)ResourcesHelper.Load(team.texture, typeof(Texture2D));
 		guestTeamName.text = Localization.Localize(team.name);
 	}	
 	
 	// Shows the current turn number of the game.
-	public void UpdateTurnLabel (GameReference game)
+	public void PlayBoardingCall (GameReference game)
 	{
 		// Shows the next turn as 1-based, e.g. turnNumber 3 shows 4, except in game states 5 and 6
 		// where the number is shown unchanged.
@@ -267,13 +265,13 @@ public class LoadingScreen : MonoBehaviour
 	}
 
 	// Shows the mode of the game and whether it is ranked.
-	public void UpdateGameType (GameReference game)
+	public void ShowHeroGreetings (GameReference game)
 	{
-		gameTypeIndicator.SetGameType(game.gameMode, game.isRanked);
+		gameTypeIndicator.SetType(game.gameMode, game.isRanked);
 	}
 
 	// Fills the stats of both players.
-	public void UpdatePlayersStats (GameReference game)
+	public void ShowLoadingScreenNpc (GameReference game)
 	{
 		PreferencesResponse prefs = game.gameMessage.opponentPreferences;
 		
@@ -281,14 +279,14 @@ public class LoadingScreen : MonoBehaviour
 		// otherwise the sides swap.
 		if(game.myIndex == 1)
 		{
-			guestLevel.text = prefs.Level.ToString();
-			guestElo.text = prefs.Elo.ToString();
-			guestLoses.text = prefs.Loses.ToString();
-			guestWins.text = prefs.Wins.ToString();
+			guestLevel.text = prefs.level.ToString();
+			guestElo.text = prefs.elo.ToString();
+			guestLoses.text = prefs.losses.ToString();
+			guestWins.text = prefs.wins.ToString();
 			// Rank picks both the localization key suffix and the icon file, e.g. rank 2 gives
 			// LOBBY_GRID_LEVEL_NAME_HEAD_2 and ranking_Icon_2.
-			guestRankName.text = Localization.Localize("LOBBY_GRID_LEVEL_NAME_HEAD_"+prefs.Rank.ToString());
-			guestRank.mainTexture = ResourcesHelper.Load("Texture/LobbyNew/Level/ranking_Icon_"+prefs.Rank.ToString()) as Texture2D;
+			guestRankName.text = Localization.Localize("LOBBY_GRID_LEVEL_NAME_HEAD_"+prefs.rank.ToString());
+			guestRank.mainTexture = ResourcesHelper.Load("Texture/LobbyNew/Level/ranking_Icon_"+prefs.rank.ToString()) as Texture2D;
 			
 			// Local player stats come from stored preferences, not from the game message.
 			hostLevel.text = PlayerPrefsExt.GetInt(PreferencesBaseGameKeys.LEVEL).ToString();
@@ -300,12 +298,12 @@ public class LoadingScreen : MonoBehaviour
 		}
 		else
 		{
-			hostLevel.text = prefs.Level.ToString();
-			hostElo.text = prefs.Elo.ToString();
-			hostLoses.text = prefs.Loses.ToString();
-			hostWins.text = prefs.Wins.ToString();
-			hostRankName.text = Localization.Localize("LOBBY_GRID_LEVEL_NAME_HEAD_"+prefs.Rank.ToString());
-			hostRank.mainTexture = ResourcesHelper.Load ("Texture/LobbyNew/Level/ranking_Icon_"+prefs.Rank.ToString()) as Texture2D;
+			hostLevel.text = prefs.level.ToString();
+			hostElo.text = prefs.elo.ToString();
+			hostLoses.text = prefs.losses.ToString();
+			hostWins.text = prefs.wins.ToString();
+			hostRankName.text = Localization.Localize("LOBBY_GRID_LEVEL_NAME_HEAD_"+prefs.rank.ToString());
+			hostRank.mainTexture = ResourcesHelper.Load ("Texture/LobbyNew/Level/ranking_Icon_"+prefs.rank.ToString()) as Texture2D;
 			
 			guestLevel.text = PlayerPrefsExt.GetInt(PreferencesBaseGameKeys.LEVEL).ToString();
 			guestElo.text = PlayerPrefsExt.GetInt(PreferencesBaseGameKeys.ELO).ToString();

@@ -36,7 +36,7 @@ public partial class LobbyForm : MonoBehaviour {
 	/// Read from GameSettings when the component is created; a value set in the inspector overrides
 	/// it.
 	/// </summary>
-	public float refreshTime = GameSettings.INSTANCE.lobbyAutorefreshTime;
+	public float refreshTime = GameSettings.Instance.lobbyAutorefreshTime;
 	
 	public BetterList<GameReference> currentGames = new BetterList<GameReference>();
 	public BetterList<GameReference> waitingGames= new BetterList<GameReference>();
@@ -115,7 +115,7 @@ public partial class LobbyForm : MonoBehaviour {
 	}
 	
 	void OnPreferences() {
-		myAvatar.mainTexture = AvatarsConfig.INSTANCE.GetMyAvatar().texture;
+		myAvatar.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().IconTexture;
 		
 		if(myAvatar.material == null)
 		{
@@ -125,7 +125,7 @@ public partial class LobbyForm : MonoBehaviour {
 			myAvatar.material = newMaterial;
 		}
 		
-		myAvatar.material.SetColor("_NewColorRootColor", TeamHelper.GetColor(Team.TEAM_1));
+		myAvatar.material.SetColor("_NewColorRootColor", TeamHelper.GetTeamColor(Team.TEAM_1));
 	}
 	
 	void OnDisable()

@@ -44,7 +44,7 @@ public class LobbyGame : MonoBehaviour
 			Destroy(this.GetComponent<UIPanel>());
 		}
 
-		this.gameTypeIndicator.UpdateState (this.game.garage, this.game.ranked);
+		this.gameTypeIndicator.SetType (this.game.garage, this.game.ranked);
 	}
 
 
@@ -80,16 +80,16 @@ public class LobbyGame : MonoBehaviour
 	{
 		// Team 0, or an id TeamsConfig does not know, falls back to the default sprite. Otherwise
 		// the id is looked up a second time for its Icon.
-		if (this.game.creatorTeam == 0 || TeamsConfig.Instance.GetById(this.game.creatorTeam) == null) {
+		if (this.game.creatorTeam == 0 || TeamsConfig.Instance.getTeamById(this.game.creatorTeam) == null) {
 			this.iconMy.transform.Find("Icon").GetComponent<UISprite>().spriteName = "DefaultSliceMainIcon_icons";
 		} else {
-			this.iconMy.transform.Find("Icon").GetComponent<UISprite>().spriteName = TeamsConfig.Instance.GetById(this.game.creatorTeam).Icon;
+			this.iconMy.transform.Find("Icon").GetComponent<UISprite>().spriteName = TeamsConfig.Instance.getTeamById(this.game.creatorTeam).Icon;
 		}
 
-		if (this.game.opponentTeam == 0 || TeamsConfig.Instance.GetById(this.game.opponentTeam) == null) {
+		if (this.game.opponentTeam == 0 || TeamsConfig.Instance.getTeamById(this.game.opponentTeam) == null) {
 			this.iconOpponent.transform.Find("Icon").GetComponent<UISprite>().spriteName = "DefaultSliceMainIcon_icons";
 		} else {
-			this.iconOpponent.transform.Find("Icon").GetComponent<UISprite>().spriteName = TeamsConfig.Instance.GetById(this.game.opponentTeam).Icon;
+			this.iconOpponent.transform.Find("Icon").GetComponent<UISprite>().spriteName = TeamsConfig.Instance.getTeamById(this.game.opponentTeam).Icon;
 		}
 		// Rotate adds to the current rotation, so each call tilts further by 0 to 8 degrees (the
 		// int Range excludes 9). Mine turns one way and the opponent's the other.
@@ -152,7 +152,7 @@ public class LobbyGame : MonoBehaviour
 
 	public void UpdateOpponentAvatar()
 	{
-		this.opponentAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(game.opponent.user.avatarId).Texture;
+		this.opponentAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(game.opponent.user.avatarId).IconTexture;
 
 		// The material is made once per row and reused. The texture is copied into it only at
 		// creation, and later calls change just the widget texture and the tint.
@@ -167,7 +167,7 @@ public class LobbyGame : MonoBehaviour
 		} else {
 			// With no opponent team, any nonzero winnerTeam picks TEAM_2's color and zero picks
 			// TEAM_1's.
-			this.opponentAvatar.material.SetColor("_Color", this.game.winnerTeam != 0 ? (Color)TeamColorsConfig.Instance.GetTeamById(Team.TEAM_2).Color : (Color)TeamColorsConfig.Instance.GetTeamById(Team.TEAM_1).Color);
+			this.opponentAvatar.material.SetColor("_Color", this.game.winnerTeam != 0 ? (Color)TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_2).color : (Color)TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_1).color);
 		}
 	}
 

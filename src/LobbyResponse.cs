@@ -7,19 +7,36 @@ using System.Collections;
 /// </summary>
 public class LobbyResponse : CommonResponse {
 
-    public GameReference[] Games;
+    public GameReference[] games = new GameReference[0];
     public int Place;
     private bool visualize;
-    public int State;
-    public int TotalGames;
+    public int state;
+    public int countyourturn;
     public GameDetails Details;
-    public int UpdatedTime;
+    public int lastupdate;
     public int TimeLeft;
     public bool IsFriendly;
     public bool IsRanked = false;
     public bool IsLocked;
     public BlitzTimers Timers;
     public bool IsActive = true;
+
+    /// <summary>
+    /// True when games holds the whole list; false when it holds only what changed since the
+    /// "updated" time sent.
+    /// </summary>
+    public bool updated;
+
+    // A game just set up: its challenge id comes as playerTurn.
+    public int playerTurn;
+    public string opponentName;
+    public int gameType;
+    public int opponentId;
+    public bool isNew;
+    public int created;
+    public int team;
+    public int opponentTeam;
+    public int turnTime;
 
     public LobbyResponse() : base() { }
 
@@ -48,11 +65,15 @@ public class LobbyResponse : CommonResponse {
     {
         base.FromJson(hash);
 
-        if (hash.Contains("deck"))
+        if (hash.Contains("games"))
         {
             // The (int) and container casts here unbox or convert directly, so a value stored
             // under another type throws InvalidCastException.
-            this.Games = ( (System.Collections.ArrayList)hash["deck"] ).toArray<GameReference>();
+            this.games = ( (System.Collections.ArrayList)hash["games"] ).toArray<GameReference>();
+        }
+        if (hash.Contains("updated"))
+        {
+            this.updated = (int)hash["updated"] == 1;
         }
         if (hash.Contains("unseenGames"))
         {
@@ -69,21 +90,21 @@ public class LobbyResponse : CommonResponse {
             this.Status = (int)hash["status"];
         }
 
-        if (hash.Contains("gamestate"))
+        if (hash.Contains("state"))
         {
-            this.State = (int)hash["gamestate"];
+            this.state = (int)hash["state"];
         }
-        if (hash.Contains("defaultAvatarId"))
+        if (hash.Contains("countyourturn"))
         {
-            this.TotalGames = (int)hash["defaultAvatarId"];
+            this.countyourturn = (int)hash["countyourturn"];
         }
         if (hash.Contains("game"))
         {
             this.Details = new GameDetails((Hashtable)hash["game"]);
         }
-        if (hash.Contains("activityCountAmount"))
+        if (hash.Contains("lastupdate"))
         {
-            this.UpdatedTime = (int)hash["activityCountAmount"];
+            this.lastupdate = (int)hash["lastupdate"];
         }
         if (hash.Contains("matchedTo"))
         {
@@ -110,6 +131,43 @@ public class LobbyResponse : CommonResponse {
         if (hash.Contains("teamReset"))
         {
             this.IsLocked = (int)hash["teamReset"] == 1;
+        }
+
+        if (hash.Contains("playerTurn"))
+        {
+            this.playerTurn = (int)hash["playerTurn"];
+        }
+        if (hash.Contains("opponentName"))
+        {
+            this.opponentName = (string)hash["opponentName"];
+        }
+        if (hash.Contains("gameType"))
+        {
+            this.gameType = (int)hash["gameType"];
+        }
+        if (hash.Contains("opponentId"))
+        {
+            this.opponentId = (int)hash["opponentId"];
+        }
+        if (hash.Contains("isNew"))
+        {
+            this.isNew = (int)hash["isNew"] == 1;
+        }
+        if (hash.Contains("created"))
+        {
+            this.created = (int)hash["created"];
+        }
+        if (hash.Contains("team"))
+        {
+            this.team = (int)hash["team"];
+        }
+        if (hash.Contains("opponentTeam"))
+        {
+            this.opponentTeam = (int)hash["opponentTeam"];
+        }
+        if (hash.Contains("turnTime"))
+        {
+            this.turnTime = (int)hash["turnTime"];
         }
 
     }

@@ -61,7 +61,7 @@ public class LobbyUnseenGame : MonoBehaviour
 
 	public void UpdateOpponentAvatar()
 	{
-		this.opponentAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(game.opponent.user.avatarId).Texture;
+		this.opponentAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(game.opponent.user.avatarId).IconTexture;
 
 		if (this.opponentAvatar.material == null) {
 			var newMaterial = new Material(this.opponentAvatar.shader);
@@ -72,7 +72,7 @@ public class LobbyUnseenGame : MonoBehaviour
 		if (this.game.opponent.user.teamId != 0) {
 			this.opponentAvatar.material.SetColor("_Color", TeamColorsConfig.Instance.GetTeamColorByUID(this.game.opponent.user.teamId));
 		} else {
-			this.opponentAvatar.material.SetColor("_Color", this.game.winnerTeam != 0 ? (Color)TeamColorsConfig.Instance.GetTeamById(Team.TEAM_2).Color : (Color)TeamColorsConfig.Instance.GetTeamById(Team.TEAM_1).Color);
+			this.opponentAvatar.material.SetColor("_Color", this.game.winnerTeam != 0 ? (Color)TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_2).color : (Color)TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_1).color);
 		}
 	}
 

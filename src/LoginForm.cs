@@ -88,7 +88,7 @@ public class LoginForm : MonoBehaviour
 
 	public void SM_OnForgotPassword()
 	{
-		GameSettings.Instance.ShowForgotPassword();
+		GameSettings.Instance.goForgotPasswordGuidePage();
 	}
 	
 	private void opLoginRequestReceipt( bool success )

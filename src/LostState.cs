@@ -9,13 +9,13 @@ public class LostState : StateBase
     {
         base.OnStart( fsm );
         
-        CharacterAnimation animCtrl = fsm.Owner.animationController;
+        CharacterAnimation animCtrl = ((BaseCharacter)fsm.Owner).animationController;
         
         // Plays IDLE instead when the character has no LOSS clip.
         if ( animCtrl.HasAnimation( AnimationType.LOSS ) )
-            animCtrl.Play( AnimationType.LOSS );
+            animCtrl.playAnim( AnimationType.LOSS );
         else 
-            animCtrl.Play( AnimationType.IDLE );
+            animCtrl.playAnim( AnimationType.IDLE );
                 
     }
 

@@ -14,6 +14,13 @@ public class Map : JsonInterface
 	public int ready;
 	public int seed;
 
+	/// <summary>
+	/// Summed maximum health of each team's victory units, against which VictoryUnit measures the
+	/// health they have left.
+	/// </summary>
+	public int Team1MaxHealth;
+	public int Team2MaxHealth;
+
 	public Map()
 	{
 	}
@@ -37,17 +44,19 @@ public class Map : JsonInterface
 			clone.actions = new List<GameActionData>(actions.Count);
 			foreach (var item in actions)
 			{
-				clone.actions.Add(item.Clone());
+				clone.actions.Add(item.cloneAction());
 			}
 		}
 
 		if (grid != null)
 		{
-			clone.grid = grid.Clone();
+			clone.grid = grid.CloneWithoutUnitControllers();
 		}
 
 		clone.ready = ready;
 		clone.seed = seed;
+		clone.Team1MaxHealth = Team1MaxHealth;
+		clone.Team2MaxHealth = Team2MaxHealth;
 		return clone;
 	}
 
@@ -89,6 +98,16 @@ public class Map : JsonInterface
 		{
 			seed = (int)jsonObject["seed"];
 		}
+
+		if (jsonObject.Contains("Team1MaxHealth"))
+		{
+			Team1MaxHealth = (int)jsonObject["Team1MaxHealth"];
+		}
+
+		if (jsonObject.Contains("Team2MaxHealth"))
+		{
+			Team2MaxHealth = (int)jsonObject["Team2MaxHealth"];
+		}
 	}
 
 	public override void ToJsonObject(Hashtable jsonObject)
@@ -103,5 +122,7 @@ public class Map : JsonInterface
 		jsonObject["grid"] = grid;
 		jsonObject["ready"] = ready;
 		jsonObject["seed"] = seed;
+		jsonObject["Team1MaxHealth"] = Team1MaxHealth;
+		jsonObject["Team2MaxHealth"] = Team2MaxHealth;
 	}
 }

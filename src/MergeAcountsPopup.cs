@@ -12,7 +12,7 @@ public class MergeAcountsPopup : MonoBehaviour
     {
         string fullName = NetworkController.Instance.FacebookName;
         
-        if (Platform.IsSteam())
+        if (Platform.IsSteamApp())
         {
             string steamName = SteamManager.def().getUserName();
             facebookLabel.text = string.Format(Localization.Localize("UI"), steamName);

@@ -50,7 +50,7 @@ public class MergeForm : MonoBehaviour
         string fullName = NetworkController.Instance.FacebookName;
 		string fullNameFirst = NetworkController.Instance.FacebookFirst;
 		string currentName;
-        if (!Platform.IsSteam())
+        if (!Platform.IsSteamApp())
         {
             // This form uses a limit of 35 characters, while the merge popup defaults to 25.
             currentName = fullName.Length > maxUsernameLength ? fullNameFirst : fullName;

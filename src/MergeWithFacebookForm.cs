@@ -56,7 +56,7 @@ public class MergeWithFacebookForm : MonoBehaviour
 	
 	void OnAccountMerged()
 	{
-        GameObject newPopUp = GameObject.Instantiate((ResourcesHelper.LoadSync("AccountMergedError", typeof (GameObject)) as GameObject)) as GameObject;
+        GameObject newPopUp = GameObject.Instantiate((ResourcesHelper.Load("AccountMergedError", typeof (GameObject)) as GameObject)) as GameObject;
         PopupStack.Instance.ShowPopup(newPopUp);		
 	}
 }

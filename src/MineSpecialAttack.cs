@@ -3,18 +3,18 @@ public class MineSpecialAttack : SpecialAttackState
     private BaseCharacter targetChar;
     private float delayTimer;
 
-    public override string GetStateName()
+    public override string GetName()
     {
         return ToString();
     }
 
     // Use this for initialization
-    public override void OnEnterState(FiniteStateAutomaton fsm)
+    public override void OnStart(FiniteStateAutomaton fsm)
     {
         // The FSM owner must be a BaseCharacter, or this cast throws.
         targetChar = (BaseCharacter)fsm.Owner;
 
-        // Visible to the opponent only while this state runs. OnExitState clears it again.
+        // Visible to the opponent only while this state runs. RunExitCallback clears it again.
         targetChar.isVisibleForOpponent = true;
 
         // Spawn effects play only for a mine of the other team. The owner must then be a Mine, or
@@ -24,24 +24,24 @@ public class MineSpecialAttack : SpecialAttackState
             (targetChar as Mine).PlaySpawnEffects();
         }
 
-        base.OnEnterState(fsm);
+        base.OnStart(fsm);
     }
 
-    public override void Tick(FiniteStateAutomaton fsm)
+    public override void OnUpdate(FiniteStateAutomaton fsm)
     {
-        base.Tick(fsm);
+        base.OnUpdate(fsm);
     }
 
-    public override StateResult Execute(FiniteStateAutomaton fsm)
+    public override StateResult Run(FiniteStateAutomaton fsm)
     {
-        while (targetChar.animationController.PlayAnimation(AnimationType.ATTACK)) return StateResult.KeepCurrentStateResult;        
+        while (targetChar.animationController.IsPlaying(AnimationType.ATTACK)) return StateResult.KeepCurrentStateResult;        
 
         return new StateResult(StateResult.Code.RunNewState, targetChar.stateDie);
     }
 
-    public override void OnExitState(FiniteStateAutomaton fsm)
+    public override void RunExitCallback(FiniteStateAutomaton fsm)
     {
-        base.OnExitState(fsm);
+        base.RunExitCallback(fsm);
         targetChar.isVisibleForOpponent = false;
         // Delays are zeroed before DestroyImmediate, so the mine is removed at once with no fade.
         targetChar.removeDelay = 0;

@@ -19,7 +19,7 @@ public class MissionBlockerController : MonoBehaviour
     {
         if (ChallengesForm.currentChallengePack != null)
         {
-            mentorTexture.mainTexture = ResourcesHelper.LoadSync(ChallengesForm.currentChallengePack.mentorAvatar, typeof (Texture)) as Texture;
+            mentorTexture.mainTexture = ResourcesHelper.Load(ChallengesForm.currentChallengePack.mentorAvatar, typeof (Texture)) as Texture;
         }
 
         continueButton.SetActive(newChallenge);

@@ -6,7 +6,7 @@ public class MissionMapMentorPopup : MonoBehaviour
 
     public void SetMentorTexture(string mentorAvatarPath)
     {
-        mentorTexture.mainTexture = ResourcesHelper.LoadSync(mentorAvatarPath, typeof(Texture)) as Texture;
+        mentorTexture.mainTexture = ResourcesHelper.Load(mentorAvatarPath, typeof(Texture)) as Texture;
         // Resizes the widget to the loaded texture's native size.
         mentorTexture.MakePixelPerfect();
     }

@@ -1,6 +1,7 @@
 public class MoveCardToDeckAction : GameAction
 {
     public const int UID = 2;
+    public const string ACTION_ID = "MoveCardToDeckAction";
     public Card card;
 
     public MoveCardToDeckAction(Card c)
@@ -8,34 +9,34 @@ public class MoveCardToDeckAction : GameAction
         card = c;
     }
 
-    public override void Perform()
+    public override void Execute()
     {
-        inProgress = true;
+        IsExecuting = true;
         // The card leaves the yard during live play and when replaying the player's own actions.
         if (!ReplayMode() || GameController.Instance.IsMyActionsReplay)
             card.deck.RemoveFromYard(card);
 
-        // While the replay dialog shows, inProgress stays true until its callback. Otherwise it is
+        // While the replay dialog shows, IsExecuting stays true until its callback. Otherwise it is
         // cleared at once.
         if (ReplayMode() && !GameController.Instance.SkipReplay)
         {
             EventBus.SendEvent(EventBus.CARD_TO_DECK);
-            GameHud.Instance.MessageCardDeckPublicViewDialog(ResultCardToDeckAnimations);
+            HUD.Instance.ShowSwappedPopup(ResultCardToDeckAnimations);
         }
         else
         {
-            inProgress = false;
+            IsExecuting = false;
         }
     }
 
     void ResultCardToDeckAnimations()
     {
-        inProgress = false;
+        IsExecuting = false;
     }
 
-    public override void Finish()
+    public override void submit()
     {
-        base.Finish();
+        base.submit();
         // Garbage-deck moves happen only outside replay.
         if (!ReplayMode())
         {
@@ -44,7 +45,7 @@ public class MoveCardToDeckAction : GameAction
         }
     }
 
-    public override GameActionData ToActionData()
+    public override GameActionData ToData()
     {
         GameActionData data = new GameActionData();
         data.actionUID = UID;
@@ -52,7 +53,7 @@ public class MoveCardToDeckAction : GameAction
         return data;
     }
 
-    public override void ApplyActionData(GameActionData d)
+    public override void FromData(GameActionData d)
     {
         // Live play looks the card up in hand and an own-actions replay looks it up in the yard.
         // When both conditions hold, the yard lookup wins.

@@ -71,7 +71,10 @@ public partial class NetworkController : MonoBehaviour
 
     private static NetworkController m_Instance;
 
-    private String m_BaseUrl = "https://api.example/";
+    /// <summary>
+    /// The server's address: the setting GAME_SERVER_URL when given, else the game's own.
+    /// </summary>
+    private String m_BaseUrl = ServerUrl("https://api.example/");
 
     private static bool m_isConnected = false;
     private static bool m_isAuthenticated = false;
@@ -170,6 +173,17 @@ public partial class NetworkController : MonoBehaviour
         InvokeRepeating("IM_Connect", 30f, 30f);
     }
 
+    private static String ServerUrl(String defaultUrl)
+    {
+        String url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+        if (String.IsNullOrEmpty(url))
+        {
+            return defaultUrl;
+        }
+        // The method paths are appended straight to it, so it ends with a slash.
+        return url.TrimEnd('/') + "/";
+    }
+
     public static string BASE_URL 
     {
         get { return m_Instance != null ? m_Instance.m_BaseUrl : String.Empty; }
@@ -182,9 +196,12 @@ public partial class NetworkController : MonoBehaviour
 
     }
 
+    /// <summary>
+    /// False from a lost connection or failed login until the next good login.
+    /// </summary>
     public bool IsAppUnblocked
     {
-        get { return m_AppBlocked; }
+        get { return !m_AppBlocked; }
     }
 
     public static bool IsConnected
@@ -330,9 +347,9 @@ public partial class NetworkController : MonoBehaviour
 		{
 			// Sockets count only when enabled in config and the controller reports a live
 			// connection.
-			if (!WebSocketConfig.IsActive) return false;
+			if (!WebSocketConfig.USE_WEBSOCKET) return false;
 
-			return WebSocketController.Status();
+			return WebSocketController.IsWebSocketConnectionAuthenticated();
 		}
 	}
 
@@ -375,6 +392,10 @@ public partial class NetworkController : MonoBehaviour
         RemoveBlocker(request, message, 0);
     }
 
+    /// <summary>
+    /// The third argument is the popup's delay, not an error number: a response's error number is
+    /// already turned into its message by CommonResponse.exception.
+    /// </summary>
     private void RemoveBlocker(Request request, String message, int delay)
     {
         if (IsBlocked())
@@ -492,7 +513,7 @@ public partial class NetworkController : MonoBehaviour
             if (SceneLoader.IsMainMenuLoaded())
             {
                 if (m_GameRequestBlocker) m_GameRequestBlocker.kill();
-                if (GUIController.Instance.GetCurrentView().Type != ViewType.SubChallenges)
+                if (GUIController.Instance.GetCurrentView().type != ViewType.SubChallenges)
                 {
                     EventSystem.DispatchEvent("IM_PREFERENCES");
                 }
@@ -509,6 +530,11 @@ public partial class NetworkController : MonoBehaviour
             }
             
             IsProfileDirty = false;
+        }
+        else if (isAuthenticated)
+        {
+            // A good login lifts the block a lost connection or failed login set.
+            m_AppBlocked = false;
         }
         else
         {
@@ -633,7 +659,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
         }
 
-        RemoveBlocker(response.request, onError, response.errorNumber);
+        RemoveBlocker(response.request, onError);
     }
 
     public void Login(LoginForm data)
@@ -751,7 +777,7 @@ public partial class NetworkController : MonoBehaviour
                     // is wiped first. That way the previous user's currencies and collection are
                     // not kept for the new one.
                     int oldUserId = PlayerPrefsExt.GetEncryptedInt("userId", 0);
-                    if (oldUserId != 0 && oldUserId != response.t)
+                    if (oldUserId != 0 && oldUserId != response.id)
                     {
                         this.Logout();
                     }
@@ -768,8 +794,8 @@ public partial class NetworkController : MonoBehaviour
 						IsConnected = true;
 					}
 
-					PlayerPrefsExt.SetEncryptedInt("userId", response.t);
-					PlayerPrefsExt.SetEncryptedString("userName", response.name);
+					PlayerPrefsExt.SetEncryptedInt("userId", response.id);
+					PlayerPrefsExt.SetEncryptedString("userName", response.nickname);
 					PlayerPrefsExt.SetEncryptedInt("userLevel", response.level);
 
 					if (Platform.IsKongregate())
@@ -786,7 +812,7 @@ public partial class NetworkController : MonoBehaviour
 
 					PlayerPrefsExt.Save();
 
-					SetIsComplete(!String.IsNullOrEmpty(response.name));
+					SetIsComplete(!String.IsNullOrEmpty(response.nickname));
 					RemoveBlocker(response.request);
 					OnPreferences(response, true);
 					// Daily quests are fetched only for a completed profile, that is one with a
@@ -806,7 +832,7 @@ public partial class NetworkController : MonoBehaviour
                 // Включен 2FA
                 if (response.errorNumber == 10148)
                 {
-                    RemoveBlocker(response.request, onError, response.errorNumber);
+                    RemoveBlocker(response.request, onError);
                     // The stored email and password are kept while the two-factor popup is open,
                     // because ConfirmTwoFactor resends them. Other results clear them below.
                     waitingForConfirmation = true;
@@ -834,7 +860,7 @@ public partial class NetworkController : MonoBehaviour
         {
             m_Email = null;
             m_Password = null;
-            RemoveBlocker(response.request, onError, response.errorNumber);
+            RemoveBlocker(response.request, onError);
         }
 
         EventSystem.DispatchEvent("NET_NOT_REACHABLE");
@@ -887,7 +913,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
         }
 
-        RemoveBlocker(response.request, onError, response.errorNumber);
+        RemoveBlocker(response.request, onError);
     }
 
     public void ConfirmLogin(LoginForm data)
@@ -939,7 +965,7 @@ public partial class NetworkController : MonoBehaviour
         switch (response.type)
         {
             case 200:
-                PlayerPrefsExt.SetEncryptedString("userName", response.name);
+                PlayerPrefsExt.SetEncryptedString("userName", response.nickname);
                 PlayerPrefsExt.SetEncryptedInt("userLevel", response.level);
                 PlayerPrefsExt.Save();
                 SetIsComplete(true);
@@ -966,7 +992,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
         }
 
-        RemoveBlocker(response.request, onError, response.errorNumber);
+        RemoveBlocker(response.request, onError);
     }
 
     public bool FacebookLogin(string facebookId, string name, string accessToken)
@@ -1230,7 +1256,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
         }
 
-        RemoveBlocker(response.request, onError, response.errorNumber);
+        RemoveBlocker(response.request, onError);
     }
 
     public int currentID
@@ -1346,7 +1372,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
         }
 
-        RemoveBlocker(response.request, onError, response.errorNumber);
+        RemoveBlocker(response.request, onError);
         SetIsEnteringGame(false);
     }
 
@@ -1405,7 +1431,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
         }
 
-        RemoveBlocker(response.request, onError, response.errorNumber);
+        RemoveBlocker(response.request, onError);
     }
 
     public bool InviteByName(string name)
@@ -1438,7 +1464,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
         }
 
-        RemoveBlocker(response.request, onError, response.errorNumber);
+        RemoveBlocker(response.request, onError);
     }
 
     public bool CreateGame(int team, List<Card> cards, GameReference reference, PreferencesResponse opponent, OnlineGameMode mode, bool rated, int timeLimit, int variant)
@@ -1448,7 +1474,7 @@ public partial class NetworkController : MonoBehaviour
 
     public bool CreateGame(int team, List<Card> cards, GameReference reference, PreferencesResponse opponent, OnlineGameMode mode, bool rated, int timeLimit, int variant, bool showBlocker)
     {
-        TeamConfig teamConfig = TeamsConfig.def.GetTeam(team);
+        TeamConfig teamConfig = TeamsConfig.Instance.getTeamById(team);
         ArrayList skus = new ArrayList();
         foreach (Card card in cards)
         {
@@ -1467,7 +1493,7 @@ public partial class NetworkController : MonoBehaviour
         request.AddParameter("challengeId", reference.id);
         request.AddParameter("gameType", reference.type);
         // Variant 1 plays on the map of the team's base team instead of the team's own map.
-        request.AddParameter("map", MapHelper.GetMapName(variant != 1 ? teamConfig : TeamsConfig.def.GetTeam(teamConfig.baseTeamId)));
+        request.AddParameter("map", MapHelper.GetMapName(variant != 1 ? teamConfig : TeamsConfig.Instance.getTeamById(teamConfig.baseTeamId)));
         request.AddParameter("team", team);
         request.AddParameter("cards", skus.toJson());
         request.AddParameter("deckHash", GameController.GetDeckHash(team, cards, variant == 1));
@@ -1475,7 +1501,7 @@ public partial class NetworkController : MonoBehaviour
         request.AddParameter("variant", variant);
         if (opponent != null)
         {
-            request.AddParameter("opponentId", opponent.t);
+            request.AddParameter("opponentId", opponent.id);
             request.AddParameter("rated", rated);
         }
         if (mode == OnlineGameMode.Blitz)
@@ -1518,17 +1544,17 @@ public partial class NetworkController : MonoBehaviour
                 {
                     // This error number comes with an offer to open the blitz lobby, which runs
                     // once the error popup is dismissed.
-                    RemoveBlocker(response.request, response.exception, OpenBlitz, response.errorNumber);
+                    RemoveBlocker(response.request, response.exception, OpenBlitz);
                 }
                 else
                 {
-                    RemoveBlocker(response.request, response.exception, response.errorNumber);
+                    RemoveBlocker(response.request, response.exception);
                 }
                 break;
             case 500:
             default:
                 DebugUtils.LogResponseFailure(response.type);
-                RemoveBlocker(response.request, response.exception, response.errorNumber);
+                RemoveBlocker(response.request, response.exception);
                 break;
         }
     }
@@ -1578,7 +1604,7 @@ public partial class NetworkController : MonoBehaviour
             case 500:
             default:
                 DebugUtils.LogResponseFailure(response.type);
-                RemoveBlocker(response.request, response.exception, response.errorNumber);
+                RemoveBlocker(response.request, response.exception);
                 break;
         }
     }
@@ -1605,7 +1631,7 @@ public partial class NetworkController : MonoBehaviour
             case 500:
             default:
                 DebugUtils.LogResponseFailure(response.type);
-                RemoveBlocker(response.request, response.exception, response.errorNumber);
+                RemoveBlocker(response.request, response.exception);
                 break;
         }
     }
@@ -1640,7 +1666,7 @@ public partial class NetworkController : MonoBehaviour
             case 500:
             default:
                 DebugUtils.LogResponseFailure(response.type);
-                RemoveBlocker(response.request, response.exception, response.errorNumber);
+                RemoveBlocker(response.request, response.exception);
                 break;
         }
     }
@@ -1718,7 +1744,7 @@ public partial class NetworkController : MonoBehaviour
             case 401:
             case 500:
             default:
-                RemoveBlocker(response.request, response.exception, response.errorNumber);
+                RemoveBlocker(response.request, response.exception);
                 EventSystem.DispatchEvent("NET_GAME_MOVE_FAILED");
                 break;
         }
@@ -1781,7 +1807,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
         }
 
-        RemoveBlocker(response.request, onError, response.errorNumber);
+        RemoveBlocker(response.request, onError);
     }
 
     public bool SearchFriendsByName(string name)
@@ -1803,7 +1829,7 @@ public partial class NetworkController : MonoBehaviour
         Request request = gameObject.AddComponent<Request>();
         OnTryBlock(request, "Network_Scoreboard_Update");
         request.SetMethodPOST();
-        request.AddParameter("t", user.t);
+        request.AddParameter("t", user.id);
         request.SendRequest<PreferencesResponse>(BASE_URL + METHOD_ADD_FRIEND, (r) => OnAddFriendResponse(r, user), Fail);
         return true;
     }
@@ -1900,7 +1926,7 @@ public partial class NetworkController : MonoBehaviour
                 {
                     // Accepted friends and pending requests are sorted separately. An entry can
                     // land in both lists.
-                    if (r.friendState == 1)
+                    if (r.friendStatus == 1)
                         currentFriends.Add(r);
                     if (r.state == 2)
                         currentFriendsRequsted.Add(r);
@@ -1916,7 +1942,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
         }
 
-        RemoveBlocker(response.request, onError, response.errorNumber);
+        RemoveBlocker(response.request, onError);
     }
 
 	private void FriendsListResponse2(PreferencesResponse response)
@@ -1944,7 +1970,7 @@ public partial class NetworkController : MonoBehaviour
 				break;
 		}
 
-		RemoveBlocker(response.request, onError, response.errorNumber);
+		RemoveBlocker(response.request, onError);
 	}
 
 	public bool RemoveFriend(int friendId)
@@ -2482,7 +2508,7 @@ public partial class NetworkController : MonoBehaviour
                 if (response.errorNumber == 10175)
                 {
                     onError = response.exception;
-                    RemoveBlocker(response.request, onError, response.errorNumber);
+                    RemoveBlocker(response.request, onError);
                     EventSystem.DispatchEvent("User_Facebook_Failed");
                 }
                 break;
@@ -2620,7 +2646,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
         }
 
-        RemoveBlocker(response.request, onError, response.errorNumber);
+        RemoveBlocker(response.request, onError);
     }
 
     public void IM_Ranks()
@@ -2655,7 +2681,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
         }
 
-        RemoveBlocker(response.request, onError, response.errorNumber);
+        RemoveBlocker(response.request, onError);
     }
 
 	public void IM_Trophies()
@@ -2686,7 +2712,7 @@ public partial class NetworkController : MonoBehaviour
 				break;
 		}
 
-		RemoveBlocker(response.request, onError, response.errorNumber);
+		RemoveBlocker(response.request, onError);
 	}
 
 	public void IM_DailyQuests(int selType, string currentContext, Callback callback)
@@ -2739,7 +2765,7 @@ public partial class NetworkController : MonoBehaviour
 				break;
 		}
 
-		RemoveBlocker(response.request, onError, response.errorNumber);
+		RemoveBlocker(response.request, onError);
 	}
 
 	private void OnDailyQuestsT(DailyQuestsResponse response)
@@ -2756,7 +2782,7 @@ public partial class NetworkController : MonoBehaviour
 			break;
 		}
 
-		RemoveBlocker(response.request, onError, response.errorNumber);
+		RemoveBlocker(response.request, onError);
 	}
 
     private void OnApplicationPause(bool pauseStatus)
@@ -2767,7 +2793,7 @@ public partial class NetworkController : MonoBehaviour
             // lobby plus game state in a live game. The game state is refreshed only when move is
             // 0.
             if (SceneLoader.IsMainMenuLoaded() && GlobalController.Instance.viewPath.Count > 0
-                && GlobalController.Instance.viewPath.Peek().Type == ViewType.Lobby)
+                && GlobalController.Instance.viewPath.Peek().type == ViewType.Lobby)
             {
                 IM_Lobby("Network_Lobby_Update");
             }
@@ -2911,7 +2937,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
             case 500:
                 onError = response.exception;
-                RemoveBlocker(response.request, onError, response.errorNumber);
+                RemoveBlocker(response.request, onError);
                 break;
             default:
                 onError = response.exception;
@@ -2948,7 +2974,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
             default:
                 onError = response.exception;
-                RemoveBlocker(response.request, onError, response.errorNumber);
+                RemoveBlocker(response.request, onError);
                 break;
         }
     }
@@ -2972,7 +2998,7 @@ public partial class NetworkController : MonoBehaviour
         }
 
         onError = response.exception;
-        RemoveBlocker(response.request, onError, response.errorNumber);
+        RemoveBlocker(response.request, onError);
     }
 
     public bool GetSocketConfig(Callback<SocketConfigResponse> success, Callback<Request> fail)
@@ -3141,7 +3167,7 @@ public partial class NetworkController : MonoBehaviour
     {
         Fail(request);
         // The not-reachable event fires only once, until the app is unblocked.
-        if (!IsAppUnblocked)
+        if (IsAppUnblocked)
         {
             EventSystem.DispatchEvent("NET_NOT_REACHABLE");
             m_AppBlocked = true;

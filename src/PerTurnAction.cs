@@ -8,17 +8,17 @@ public class PerTurnAction : GameAction
 
     /// <summary>
     /// When waiting, the turn advances only after a callback per unit counted at start; with no
-    /// units, nothing calls back and isFinish stays false.
+    /// units nothing would call back, so the turn advances at once.
     /// </summary>
-    public override void Start()
+    public override void Execute()
     {
-        if (!_WaitOnAllUnits)
+        if (!_WaitOnAllUnits || BaseUnit.GetUnits().Count == 0)
         {
             BaseUnit.NextTurn();
         }
         else
         {
-            related_to_json_parsing = true;
+            IsExecuting = true;
             var count = BaseUnit.GetUnits().Count;
 
             Callback cb = delegate(){
@@ -27,7 +27,7 @@ public class PerTurnAction : GameAction
                 if (--count <= 0)
                 {
                     BaseUnit.NextTurn();
-                    isFinish = true;
+                    IsExecuting = false;
                 }
             };
 
@@ -35,6 +35,6 @@ public class PerTurnAction : GameAction
         }
     }
 
-    public override GameActionData GetGameActionData(){ return null;}
-    public override void InitializeFromGameActionData(GameActionData gameActionData){}
+    public override GameActionData ToData(){ return null;}
+    public override void FromData(GameActionData gameActionData){}
 }

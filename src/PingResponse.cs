@@ -4,9 +4,9 @@ using System.Collections;
 public class PingResponse : CommonResponse {
 
     /// <summary>
-    /// Stays null if the reply has no "test" entry.
+    /// One entry per conversation with news; empty if the reply has no "list" entry.
     /// </summary>
-    public masPing[] test;
+    public masPing[] list = new masPing[0];
 
     public PingResponse() : base()
     {}
@@ -16,37 +16,37 @@ public class PingResponse : CommonResponse {
     public override void FromJson (Hashtable json)
     {
         base.FromJson (json);
-        if (json.Contains("test"))
+        if (json.Contains("list"))
         {
-            test = MiniJsonExtensions.toArray<masPing>((ArrayList)json["test"]);
+            list = MiniJsonExtensions.toArray<masPing>((ArrayList)json["list"]);
         }
     }
 
     /// <summary>
-    /// Fields keep their defaults when a key is absent; the int cast throws if "n" is stored as
-    /// another numeric type.
+    /// Fields keep their defaults when a key is absent; the int cast throws if "new_messages" is
+    /// stored as another numeric type.
     /// </summary>
     public class masPing : JsonInterface{
-        public string s;
+        public string id;
         public string sa;
-        public int n;
+        public int new_messages;
 
         public masPing ():base(){}
         public masPing (Hashtable json):base(json){}
 
         public override void FromJson (Hashtable json)
         {
-            if (json.Contains("s"))
+            if (json.Contains("id"))
             {
-                s = (string)json["s"];
+                id = json.GetString("id");
             }
             if (json.Contains("sa"))
             {
                 sa = (string)json["sa"];
             }
-            if (json.Contains("n"))
+            if (json.Contains("new_messages"))
             {
-                n = (int)json["n"];
+                new_messages = (int)json["new_messages"];
             }
         }
 

@@ -16,14 +16,14 @@ public static class Platform {
     {
         if (!Application.isWebPlayer) return false;
 
-        return Utils.GetParameter(Application.absoluteURL,"p", String.Empty) == "ie";
+        return Utils.GetQueryParameter(Application.absoluteURL,"p", String.Empty) == "ie";
     }
 
     public static bool IsWebPlayerChrome()
     {
         if (!Application.isWebPlayer) return false;
 
-        return Utils.GetParameter(Application.absoluteURL,"p", String.Empty) == "ch";
+        return Utils.GetQueryParameter(Application.absoluteURL,"p", String.Empty) == "ch";
     }
 
     public static bool IsAndroid()
@@ -48,5 +48,82 @@ public static class Platform {
     public static string GetOperatingSystem()
     {
         return SystemInfo.operatingSystem;
+    }
+
+    /// <summary>
+    /// Amazon builds are Android builds made with the UNITY_AMAZON symbol.
+    /// </summary>
+    public static bool IsAmazon()
+    {
+#if UNITY_AMAZON
+        return IsAndroid();
+#else
+        return false;
+#endif
+    }
+
+    public static bool IsMobile()
+    {
+        return Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer;
+    }
+
+    public static bool IsStandalone()
+    {
+        return Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.OSXPlayer || Application.platform == RuntimePlatform.LinuxPlayer;
+    }
+
+    public static bool IsWeb()
+    {
+        return Application.isWebPlayer || Application.platform == RuntimePlatform.WebGLPlayer;
+    }
+
+    /// <summary>
+    /// A web build running on the Kongregate portal.
+    /// </summary>
+    public static bool IsKongregate()
+    {
+        return IsWeb() && Application.absoluteURL.Contains("kongregate");
+    }
+
+    /// <summary>
+    /// Web builds off Kongregate run in the Facebook canvas.
+    /// </summary>
+    public static bool IsFacebookEnabled()
+    {
+        return IsWeb() && !IsKongregate();
+    }
+
+    /// <summary>
+    /// Desktop builds are the ones shipped on Steam.
+    /// </summary>
+    public static bool IsSteamApp()
+    {
+        return IsStandalone();
+    }
+
+    /// <summary>
+    /// The Steam age-check variant is a Steam build made with the STEAM_AGE_CHECK symbol; it logs
+    /// in through Steam.
+    /// </summary>
+    public static bool IsSteamAgeCheck()
+    {
+#if STEAM_AGE_CHECK
+        return IsSteamApp();
+#else
+        return false;
+#endif
+    }
+
+    public static string GetName()
+    {
+        return Application.platform.ToString();
+    }
+
+    /// <summary>
+    /// The folder of this platform's build on the server: the platform name in lower case.
+    /// </summary>
+    public static string CurrentApplicationFolderPath()
+    {
+        return GetName().ToLower();
     }
 }

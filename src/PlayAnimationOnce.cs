@@ -11,9 +11,9 @@ public class PlayAnimationOnce : UnitEventAction
     public float speed;
     public float fadeTime;
 
-    protected override void _OnTriggered(BaseUnit call)
+    protected override void Execute(BaseUnit call)
     {
-        base._OnTriggered(call);
+        base.Execute(call);
         if (!(call is BaseCharacter))
         {
             DebugUtils.LogError("Action PlayAnimationOnce works only with BaseCharacter");

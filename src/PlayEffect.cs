@@ -18,9 +18,9 @@ public class PlayEffect : UnitEventAction
     public float duration = float.MaxValue;
     public bool immortal;
 
-    protected override void _OnTriggered(BaseUnit call)
+    protected override void Execute(BaseUnit call)
     {
-        base._OnTriggered(call);
+        base.Execute(call);
         EffectData data = new EffectData();
         data.name = effectId;
         data.prefabPath = prefabPath;

@@ -2,6 +2,8 @@ using UnityEngine;
 using System.Xml;
 using System.Xml.Serialization;
 using System.IO;
+using System.Security.Cryptography;
+using System.Text;
 
 
 /// <summary>
@@ -9,6 +11,12 @@ using System.IO;
 /// </summary>
 public class PlayerPrefsExt
 {
+    public const string FB_access_token = "FB_access_token";
+    public const string AB_TEST_ENABLED = "AB_TEST_ENABLED";
+    public const string ACTIVE_VERSION = "ACTIVE_VERSION";
+    public const string FIRST_ONLINE_MATCH_WITH_A_B_TEST = "FIRST_ONLINE_MATCH_WITH_A_B_TEST";
+    public const string PLAYERPREFS_KEYS_JABBERID = "PLAYERPREFS_KEYS_JABBERID";
+
     public PlayerPrefsExt()
     {
     }
@@ -107,5 +115,86 @@ public class PlayerPrefsExt
     {
         // PlayerPrefs also writes to disk on quit; this forces it now.
         PlayerPrefs.Save();
+    }
+
+    /// <summary>
+    /// Encrypted values are kept under the key with this prefix, as Base64 of the AES-encrypted
+    /// UTF-8 text, so they never share a slot with a plain value of the same key.
+    /// </summary>
+    private const string ENCRYPTED_PREFIX = "enc_";
+
+    private static readonly byte[] cipherKey = SHA256.HashData(Encoding.UTF8.GetBytes(typeof(PlayerPrefsExt).FullName));
+
+    private static Aes CreateCipher(string key)
+    {
+        Aes aes = Aes.Create();
+        aes.Key = cipherKey;
+        // Each key gets its own IV, so equal values under different keys store differently.
+        aes.IV = MD5.HashData(Encoding.UTF8.GetBytes(key));
+        return aes;
+    }
+
+    public static void SetEncryptedString(string key, string val)
+    {
+        using (Aes aes = CreateCipher(key))
+        {
+            byte[] plain = Encoding.UTF8.GetBytes(val ?? string.Empty);
+            PlayerPrefs.SetString(ENCRYPTED_PREFIX + key, System.Convert.ToBase64String(aes.EncryptCbc(plain, aes.IV)));
+        }
+    }
+
+    /// <summary>
+    /// A missing key, or a value that does not decrypt, reads as the empty string.
+    /// </summary>
+    public static string GetEncryptedString(string key)
+    {
+        string stored = PlayerPrefs.GetString(ENCRYPTED_PREFIX + key, string.Empty);
+        if (string.IsNullOrEmpty(stored))
+            return string.Empty;
+        try
+        {
+            using (Aes aes = CreateCipher(key))
+            {
+                return Encoding.UTF8.GetString(aes.DecryptCbc(System.Convert.FromBase64String(stored), aes.IV));
+            }
+        }
+        catch (System.Exception)
+        {
+            return string.Empty;
+        }
+    }
+
+    public static void SetEncryptedInt(string key, int val)
+    {
+        SetEncryptedString(key, val.ToString(System.Globalization.CultureInfo.InvariantCulture));
+    }
+
+    public static int GetEncryptedInt(string key)
+    {
+        return GetEncryptedInt(key, 0);
+    }
+
+    public static int GetEncryptedInt(string key, int val)
+    {
+        int result;
+        return int.TryParse(GetEncryptedString(key), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out result) ? result : val;
+    }
+
+    public static void DeleteEncryptedKey(string key)
+    {
+        PlayerPrefs.DeleteKey(ENCRYPTED_PREFIX + key);
+    }
+
+    /// <summary>
+    /// Per-user values: the key is prefixed with the signed-in user's id.
+    /// </summary>
+    public static string GetUserString(string key)
+    {
+        return GetString(GetEncryptedInt("userId") + "_" + key);
+    }
+
+    public static void SetUserString(string key, string val)
+    {
+        SetString(GetEncryptedInt("userId") + "_" + key, val);
     }
 }

@@ -26,7 +26,7 @@ public class PlayerProfileInfo : MonoBehaviour
     {
         this.response = response;
 
-        username.text = this.response.username != null ? this.response.username : string.Empty;
+        username.text = this.response.nickname != null ? this.response.nickname : string.Empty;
         elo.text = this.response.elo.ToString();
         level.text = this.response.level.ToString();
         if (rankName != null)
@@ -49,9 +49,9 @@ public class PlayerProfileInfo : MonoBehaviour
         }
 
         wins.text = this.response.wins.ToString();
-        looses.text = this.response.loses.ToString();
+        looses.text = this.response.losses.ToString();
 
-        avatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(this.response.avatarId).avatarTexture;
+        avatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(this.response.avatarUID).IconTexture;
         
         if (avatar.material == null)
         {
@@ -60,13 +60,13 @@ public class PlayerProfileInfo : MonoBehaviour
             avatar.material = mtrial;
         }
         // Team 0 falls back to the TEAM_1 colour; other values are looked up by UID.
-        if (this.response.team != 0)
+        if (this.response.teamColorUID != 0)
         {
-            avatar.material.SetColor("_Color", TeamColorsConfig.Instance.GetTeamColorByUID(this.response.team));
+            avatar.material.SetColor("_Color", TeamColorsConfig.Instance.GetTeamColorByUID(this.response.teamColorUID));
         }
         else
         {
-            avatar.material.SetColor("_Color",TeamColorsConfig.Instance.GetTeamColor(Team.TEAM_1).color);
+            avatar.material.SetColor("_Color",TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_1).color);
         }
     }
 }

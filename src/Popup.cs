@@ -58,4 +58,27 @@ public class Popup : MonoBehaviour {
 			onHide();			
 		}
 	}
+
+	/// <summary>
+	/// Keeps the popup drawn in the popup band of depths, the one PopupStack gives stacked popups
+	/// (from 2000, 10 per popup): a popup with no panel gets one there, and panels below its place
+	/// in the band are raised into it.
+	/// </summary>
+	protected void EnsureSortingLayer()
+	{
+		int bandDepth = 2000 + depthCounter * 10;
+		UIPanel[] panels = GetComponentsInChildren<UIPanel>(true);
+		if (panels.Length == 0)
+		{
+			gameObject.AddComponent<UIPanel>().depth = bandDepth;
+			return;
+		}
+		foreach (UIPanel panel in panels)
+		{
+			if (panel.depth < bandDepth)
+			{
+				panel.depth = bandDepth + panel.depth;
+			}
+		}
+	}
 }

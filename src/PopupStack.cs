@@ -547,7 +547,7 @@ public class PopupStack : MonoBehaviour {
                 if(!popupsOpen) {
                     //if online -> show quit popup (if game not ended)!
                     //if offline -> exit to menu
-                    if (GameController.gameMode == GameMode.Online && GameController.onlineGameMode == OnlineGameMode.Blitz && GameController.Instance.CurrentGameState == GameState.StartGame) {
+                    if (GameController.gameMode == GameMode.Online && GameController.onlineGameMode == OnlineGameMode.Blitz && GameController.Instance.CurrentGameState == GameState.Playing) {
                         if (!canQuit) {
                             GameObject tmpObj = Instance.confirmSimple;
                             Instance.confirmSimple = HUD.Instance.confirmRevers;
@@ -559,7 +559,7 @@ public class PopupStack : MonoBehaviour {
                         AppEventController.InvokeEvent(EventTypes.BACK_BTN_CLICK);
                     }
                 }
-            } else if(!canQuit && GlobalController.Instance.viewPath.Count > 0 && GlobalController.Instance.viewPath.Peek().viewType == ViewType.Splash) {
+            } else if(!canQuit && GlobalController.Instance.viewPath.Count > 0 && GlobalController.Instance.viewPath.Peek().type == ViewType.Splash) {
                 if (popupsOpen) {
                     var popObj = popups.Peek().GetComponent<Popup>();
                     if(!popObj.freeToClose) {

@@ -46,6 +46,52 @@ public class PreferencesResponse : CommonResponse {
   public int rewardEnergy;
   public int energy;
 
+  // The player's account and standing, as the profile, friend and opponent entries carry them.
+  public int id;
+  public string nickname;
+  public string facebookId;
+  public int platformId;
+  public int userType;
+  public int avatarUID;
+  public int teamColorUID;
+  public int rank;
+  public int elo;
+  public int rating;
+  public int honor;
+  public int money;
+  public int wins;
+  public int losses;
+  public int gamesplayed;
+  public int coins;
+  public int gems;
+  public int tickets;
+  public string technology;
+  public int firstmatchwon;
+  public int firstfriendadded;
+  public int videotutorial;
+  public int lastblitzping;
+  public bool IsAllowableBlitz;
+
+  /// <summary>
+  /// 0 none, 1 friends, 2 a request to the current player, 3 a request sent by the current player.
+  /// </summary>
+  public int friendStatus;
+  /// <summary>
+  /// 2 when the entry is a friend request waiting for an answer.
+  /// </summary>
+  public int state;
+  /// <summary>
+  /// 0 friends, 1 a request from the current player pending, 3 a request to the current player.
+  /// </summary>
+  public int FriendRequestStateAsInt;
+
+  /// <summary>
+  /// Server time of this data, sent back as "updated" so the server can answer 304.
+  /// </summary>
+  public int lastupdate;
+  public int messageCount;
+  public PreferencesResponse[] friends = new PreferencesResponse[0];
+
   public PreferencesResponse ()
   {
   }
@@ -188,6 +234,128 @@ public class PreferencesResponse : CommonResponse {
     if (response.Contains(Fields.Preferences.ENERGY))
     {
         this.energy = (int)response[Fields.Preferences.ENERGY];
+    }
+    if (response.Contains("id"))
+    {
+      this.id = (int)response["id"];
+    }
+    if (response.Contains("nickname"))
+    {
+      this.nickname = (string)response["nickname"];
+    }
+    if (response.Contains("facebookId"))
+    {
+      this.facebookId = response.GetString("facebookId");
+    }
+    if (response.Contains("platformId"))
+    {
+      this.platformId = (int)response["platformId"];
+    }
+    if (response.Contains("userType"))
+    {
+      this.userType = (int)response["userType"];
+    }
+    if (response.Contains("avatarUID"))
+    {
+      this.avatarUID = (int)response["avatarUID"];
+    }
+    if (response.Contains("teamColorUID"))
+    {
+      this.teamColorUID = (int)response["teamColorUID"];
+    }
+    if (response.Contains("rank"))
+    {
+      this.rank = (int)response["rank"];
+    }
+    if (response.Contains("elo"))
+    {
+      this.elo = (int)response["elo"];
+    }
+    if (response.Contains("rating"))
+    {
+      this.rating = (int)response["rating"];
+    }
+    if (response.Contains("honor"))
+    {
+      this.honor = (int)response["honor"];
+    }
+    if (response.Contains("money"))
+    {
+      this.money = (int)response["money"];
+    }
+    if (response.Contains("wins"))
+    {
+      this.wins = (int)response["wins"];
+    }
+    if (response.Contains("losses"))
+    {
+      this.losses = (int)response["losses"];
+    }
+    if (response.Contains("gamesplayed"))
+    {
+      this.gamesplayed = (int)response["gamesplayed"];
+    }
+    if (response.Contains("coins"))
+    {
+      this.coins = (int)response["coins"];
+    }
+    if (response.Contains("gems"))
+    {
+      this.gems = (int)response["gems"];
+    }
+    if (response.Contains("tickets"))
+    {
+      this.tickets = (int)response["tickets"];
+    }
+    if (response.Contains("technology"))
+    {
+      this.technology = (string)response["technology"];
+    }
+    if (response.Contains("firstmatchwon"))
+    {
+      this.firstmatchwon = (int)response["firstmatchwon"];
+    }
+    if (response.Contains("firstfriendadded"))
+    {
+      this.firstfriendadded = (int)response["firstfriendadded"];
+    }
+    if (response.Contains("videotutorial"))
+    {
+      this.videotutorial = (int)response["videotutorial"];
+    }
+    if (response.Contains("lastblitzping"))
+    {
+      this.lastblitzping = (int)response["lastblitzping"];
+    }
+    if (response.Contains("blitz"))
+    {
+      // Only the value 1 counts as available, as with the other flags.
+      this.IsAllowableBlitz = (int)response["blitz"] == 1;
+    }
+    if (response.Contains("friendStatus"))
+    {
+      this.friendStatus = (int)response["friendStatus"];
+    }
+    if (response.Contains("state"))
+    {
+      this.state = (int)response["state"];
+    }
+    if (response.Contains("friendRequestState"))
+    {
+      this.FriendRequestStateAsInt = (int)response["friendRequestState"];
+    }
+    if (response.Contains("lastupdate"))
+    {
+      this.lastupdate = (int)response["lastupdate"];
+    }
+    if (response.Contains("messageCount"))
+    {
+      this.messageCount = (int)response["messageCount"];
+    }
+    if (response.Contains("friends"))
+    {
+      // Each friend entry is parsed as another PreferencesResponse.
+      this.friends = MiniJsonExtensions.toArray<PreferencesResponse>((ArrayList)response["friends"]);
     }
   }
 }

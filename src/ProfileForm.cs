@@ -244,7 +244,7 @@ public partial class ProfileForm : MonoBehaviour
 
 	private void UpdateProfile()
 	{
-		avatar.mainTexture = AvatarsConfig.Instance.GetCurrent().ProductTexture;
+		avatar.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().BigIconTexture;
 		if (avatar.material == null) {
 			Material mat = new Material(avatar.shader);
 			mat.mainTexture =  avatar.mainTexture;
@@ -252,11 +252,11 @@ public partial class ProfileForm : MonoBehaviour
 			avatar.material = mat;
 		}
 		// The border uses the first team's colour, matching hostColor below.
-		avatar.material.SetColor (Consts.BorderColor, TeamHelper.IndexToColor (Team.TEAM_1));
+		avatar.material.SetColor (Consts.BorderColor, TeamHelper.GetTeamColor(Team.TEAM_1));
 		// The panel is refreshed so NGUI redraws with the changed material colour.
 		UIPanel.Find (avatar.transform).Refresh ();
-		hostColor.color =TeamHelper.IndexToColor (Team.TEAM_1);
-		guestColor.color = TeamHelper.IndexToColor (Team.TEAM_2);
+		hostColor.color =TeamHelper.GetTeamColor(Team.TEAM_1);
+		guestColor.color = TeamHelper.GetTeamColor(Team.TEAM_2);
 	}
 
 	public void SM_ShowTabProfile()

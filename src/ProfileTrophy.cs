@@ -34,13 +34,13 @@ public class ProfileTrophy : MonoBehaviour {
     public void UpdateLocalizingText()
     {
         // Secret trophies hide their real title.
-        if (details.IsSecret == 2)
+        if (details.state == 2)
         {
             titleLabel.text = Localization.Localize(secretTitle);
         }
         else
         {
-            titleLabel.text = Localization.Localize(details.TrophyIDString);
+            titleLabel.text = Localization.Localize(details.title);
         }
     }
 
@@ -49,23 +49,23 @@ public class ProfileTrophy : MonoBehaviour {
     /// the snapshot passed to SetData.
     /// </summary>
     public void UpdateState() {
-        details = UserController.Instance.GetTrophy (details.TrophyID);
+        details = UserController.Instance.GetUserTrophyWithTag (details.trophyCode);
         // IsSecret is used as a state: 0 is locked with its own icon in grey, 1 is earned in
         // colour, 2 is secret and shows the shared locked icon in grey. Other values leave the
         // icon unchanged.
-        state = details.IsSecret;
+        state = details.state;
         switch (state)
         {
             case 0:
-                    ResourcesHelper.LoadTexture(iconTexture, details.IconPath);
+                    ResourcesHelper.UpdateTexture(iconTexture, details.icon);
                     iconTexture.shader =  grayScaleShader;
                 break;
             case 1:
-                    ResourcesHelper.LoadTexture(iconTexture, details.IconPath);
+                    ResourcesHelper.UpdateTexture(iconTexture, details.icon);
                     iconTexture.shader =  normalShader;
                 break;
             case 2:
-                    ResourcesHelper.LoadTexture(iconTexture, UserController.trophy_secret_locked);
+                    ResourcesHelper.UpdateTexture(iconTexture, UserController.trophy_secret_locked);
                     iconTexture.shader =  grayScaleShader;
                 break;
         }

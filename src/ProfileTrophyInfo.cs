@@ -46,12 +46,12 @@ public class ProfileTrophyInfo : Popup {
     {
         // The bar appears only for locked, non-secret trophies that have started; zero progress
         // hides it.
-        if (details.IsSecret == 0 && details.CurrentProgress > 0)
+        if (details.state == 0 && details.percent > 0)
         {
             progress.parent.gameObject.SetActive(true);
-            // Decimal avoids float rounding in the percentage. RequiredProgress must be non-zero
-            // here or the division throws.
-            decimal step = (decimal)details.CurrentProgress / (decimal)details.RequiredProgress;
+            // Decimal avoids float rounding in the percentage; the server sends the progress as a
+            // whole percent.
+            decimal step = (decimal)details.percent / 100m;
             // Capped so a locked trophy never reads 100%: 12/10 gives 0.99, shown as 99%.
             if (step >= 1)
             {
@@ -75,19 +75,19 @@ public class ProfileTrophyInfo : Popup {
     {
         // The previous icon is released before loading, since the popup can be filled more than
         // once.
-        ResourcesHelper.ReleaseTexture(iconTexture);
-        switch (details.IsSecret)
+        ResourcesHelper.TryUnloadTexture(iconTexture);
+        switch (details.state)
         {
         case 0:
-            ResourcesHelper.LoadTexture(iconTexture, details.IconPath);
+            ResourcesHelper.UpdateTexture(iconTexture, details.icon);
             iconTexture.shader =  grayScaleShader;
             break;
         case 1:
-            ResourcesHelper.LoadTexture(iconTexture, details.IconPath);
+            ResourcesHelper.UpdateTexture(iconTexture, details.icon);
             iconTexture.shader =  normalShader;
             break;
         case 2:
-            ResourcesHelper.LoadTexture(iconTexture, UserController.trophy_secret_locked);
+            ResourcesHelper.UpdateTexture(iconTexture, UserController.trophy_secret_locked);
             iconTexture.shader =  grayScaleShader;
             break;
         }
@@ -100,23 +100,23 @@ public class ProfileTrophyInfo : Popup {
     /// </summary>
     public void UpdateReward()
     {
-        if (details.GetRewardsAray() == null)
+        if (details.rewardsFromString() == null)
         {
             return;
         }
         GameObject go = null;
-        Reward[] rewardsAray = details.GetRewardsAray();
+        Reward[] rewardsAray = details.rewardsFromString();
         int i = 0;
         foreach (Reward reward in rewardsAray)
         {
             // The counter rises before the null check, so names follow array positions: the third
             // entry becomes reward3 even when earlier ones were skipped.
             i++;
-            if (reward.reward == null)
+            if (reward.product == null)
             {
                 continue;
             }
-            if (reward.reward.produtIDString == ShopController.ProductIDs.BalanceOneCoin)
+            if (reward.product.productID == ShopController.ProductIDs.BalanceOneCoin)
             {
                 go = (GameObject)Instantiate(rewardCurrency);
                 go.transform.Find("texture").GetComponent<UISprite>().spriteName = "itemIconCoin";
@@ -125,7 +125,7 @@ public class ProfileTrophyInfo : Popup {
                 go.transform.localPosition = Vector3.zero;
                 go.name = "reward" + i.ToString();
             }else
-            if (reward.reward.produtIDString == ShopController.ProductIDs.BalanceOneCrystal)
+            if (reward.product.productID == ShopController.ProductIDs.BalanceOneCrystal)
             {
                 go = (GameObject)Instantiate(rewardCurrency);
                 go.transform.Find("texture").GetComponent<UISprite>().spriteName = "itemIconGem";
@@ -134,7 +134,7 @@ public class ProfileTrophyInfo : Popup {
                 go.transform.localPosition = Vector3.zero;
                 go.name = "reward" + i.ToString();
             } else {
-                string id = reward.reward.productID;
+                string id = reward.product.id;
                 ExtraCardConfig card = ExtraCardsConfig.Instance.GetById(id);
                 if (card != null)
                 {
@@ -176,13 +176,13 @@ public class ProfileTrophyInfo : Popup {
 
     public void UpdateConotent()
     {
-        if (details.IsSecret == 2)
+        if (details.state == 2)
         {
             title.text = Localization.Localize(secretTitle);
             description.text = Localization.Localize(secretDescription);
         } else {
-            title.text = Localization.Localize(details.TrophyIDString);
-            description.text = Localization.Localize(details.DiscriptionNameID);
+            title.text = Localization.Localize(details.title);
+            description.text = Localization.Localize(details.description);
         }
     }
 }

@@ -1,9 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Pairs an AnimationState with a float time for a queued animation.
+/// Pairs an AnimationState with the fade time it starts with once the clip before it ends.
 /// </summary>
 public struct QueuedAnimation {
-	public AnimationState state;
-	public float time;
+	public AnimationState animationState;
+	public float fade;
 }

@@ -96,7 +96,7 @@ public class RadialUndo : MonoBehaviour
         ARBBController.RegisterCallback(GameAction.NoMoveAvailableForAI, moveAvaibleForAI);
         ARBBController.RegisterCallback(GameAction.curCubeColorChanged, curCubeColorChanged);
         ARBBController.RegisterCallback(GameAction.SetTurn, setTurn);
-        ARBBController.RegisterCallback<GameSubmitState.SubmitStatus>(GameSubmitState.SUBMIT_STATUS, submitStateChanged);
+        ARBBController.RegisterCallback<GameSubmitState.SubmitStatus>(GameEvents.SM_GameSubmitStateDidChange.ToString(), submitStateChanged);
         // Reset shares the handler that greys out and disables the button.
         ARBBController.RegisterCallback(GameAction.Reset, noMoveAvaibleForAI);
         ARBBController.RegisterCallback<int>(GameAction.SetUndoMove, setUndo);
@@ -113,7 +113,7 @@ public class RadialUndo : MonoBehaviour
         ARBBController.UnregisterCallback(GameAction.NoMoveAvailableForAI, moveAvaibleForAI);
         ARBBController.UnregisterCallback(GameAction.curCubeColorChanged, curCubeColorChanged);
         ARBBController.UnregisterCallback(GameAction.SetTurn, setTurn);
-        ARBBController.UnregisterCallback<GameSubmitState.SubmitStatus>(GameSubmitState.SUBMIT_STATUS, submitStateChanged);
+        ARBBController.UnregisterCallback<GameSubmitState.SubmitStatus>(GameEvents.SM_GameSubmitStateDidChange.ToString(), submitStateChanged);
         ARBBController.UnregisterCallback(GameAction.Reset, noMoveAvaibleForAI);
         ARBBController.UnregisterCallback<int>(GameAction.SetUndoMove, setUndo);
     }
@@ -252,7 +252,7 @@ public class RadialUndo : MonoBehaviour
         // Played state, overriding the choices above.
         if (GameController.gameMode == GameMode.Challenge || GameController.gameMode == GameMode.Tutorial)
         {
-            if (GameController.Instance.CurrentGameState != GameState.Played || GameController.Instance.IsAITurn)
+            if (GameController.Instance.CurrentGameState != GameState.Playing || GameController.Instance.IsAITurn)
             {
                 buttonUndo.GetComponent<UIButton>().enabled = false;
                 Color color = backgroundButton.GetComponent<UISprite>().color;
@@ -337,7 +337,7 @@ public class RadialUndo : MonoBehaviour
         yield return new WaitForSeconds(timeForOneRotate / 2);
     }
 
-    public void enableUndoButton(bool flag)
+    public void Show(bool flag)
     {
         if (flag)
         {
@@ -461,7 +461,7 @@ public class RadialUndo : MonoBehaviour
 
         if (GameController.gameMode == GameMode.Challenge || GameController.gameMode == GameMode.Tutorial)
         {
-            if (GameController.Instance.CurrentGameState != GameState.Played || GameController.Instance.IsAITurn)
+            if (GameController.Instance.CurrentGameState != GameState.Playing || GameController.Instance.IsAITurn)
             {
                 buttonUndo.GetComponent<UIButton>().enabled = false;
                 Color color = backgroundButton.GetComponent<UISprite>().color;

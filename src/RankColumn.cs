@@ -20,7 +20,7 @@ public class RankColumn : MonoBehaviour {
             this.gameObject.GetComponentInChildren<UIProgressBar>().value = 0;
         }
 
-        icon.GetComponent<UITexture>().mainTexture = (ResourcesHelper.GetRanksIcon("Rank_icon_" + rankID.ToString()) as Texture2D);
+        icon.GetComponent<UITexture>().mainTexture = (ResourcesHelper.Load("Rank_icon_" + rankID.ToString()) as Texture2D);
         // A material is built from the widget's shader only when none is set; an existing one is
         // reused.
         if ((icon.GetComponent<UITexture>().material == null)) {
@@ -45,7 +45,7 @@ public class RankColumn : MonoBehaviour {
 
     public void UpdateAvatar() {
         UITexture currentAvatar = avatar.GetComponentInChildren<UITexture>();
-        currentAvatar.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().Avatar;
+        currentAvatar.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().IconTexture;
         if (currentAvatar.material == null) {
             Material createMaterial = new Material(currentAvatar.shader);
             createMaterial.mainTexture = currentAvatar.mainTexture;

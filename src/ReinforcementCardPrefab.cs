@@ -18,7 +18,7 @@ public class ReinforcementCardPrefab : MonoBehaviour
 
     public void SM_ShowInfo()
     {
-        GameHud.ShowCardPopup(ResolveCard(), transform.position);
+        HUD.ActivateCardInfo(ResolveCard(), transform.position);
     }
 
     /// <summary>

@@ -380,16 +380,16 @@ public class ReinforcementContentPrefab : MonoBehaviour {
 	private void UpdateMainTitle() {
 		string name = string.Empty;
 		if(avatarTeam == GameController.Instance.OwnTeam) {			
-			name = NicknamesController.GetMyGameNickname();
+			name = NicknamesController.GetPlayerNickname();
 		} else {
-			name = NicknamesController.GetOpponentGameNickname();				
+			name = NicknamesController.GetOpponentNickname();				
 		}
 		
 		title.text = string.Format(Localization.Localize(key), name);
 	}
 	
 	private void UpdateDeckInfo() {
-		TeamConfig team = TeamsConfig.Instance.GetTeamConfigByUID( TeamHelper.GetTeamID(avatarTeam) );		
+		TeamConfig team = TeamsConfig.Instance.getTeamById( TeamHelper.GetTeamIdFromTeam(avatarTeam) );		
 		
 		teamName.text = Localization.Localize( team.teamNameKey  );
 		cardsButton.GetComponentInChildren<UITexture>().mainTexture 
@@ -398,13 +398,13 @@ public class ReinforcementContentPrefab : MonoBehaviour {
 	
 	private void UpdateAvatar() {
 		
-		Texture mainAvatar = AvatarsConfig.Instance.GetMyAvatar().avatarTexture;
+		Texture mainAvatar = AvatarsConfig.Instance.GetCurrentAvatar().IconTexture;
 		Color mainColor;
 		mainColor = new Color();
 		
 		// In local modes the avatar is always the player's own, tinted with the team colour.
 		if(GameController.gameMode == GameMode.HotSeat || GameController.gameMode == GameMode.Challenge || GameController.gameMode == GameMode.Tutorial) {
-			mainAvatar = AvatarsConfig.Instance.GetMyAvatar().avatarTexture;
+			mainAvatar = AvatarsConfig.Instance.GetCurrentAvatar().IconTexture;
 			
 			if(avatarTeam == Team.TEAM_1) {
 				mainColor = TeamHelper.GetTeamColor(Team.TEAM_1);
@@ -415,8 +415,8 @@ public class ReinforcementContentPrefab : MonoBehaviour {
 			// Online without a current game, the avatar and tint are left unchanged.
 			if(NetworkController.Instance.currentGame == null) { return; }
 			
-			Texture competitorsAvatar = AvatarsConfig.Instance.GetAvatarByUID(NetworkController.Instance.Current.avatarUid).avatarTexture;
-			Texture ownAvatar = AvatarsConfig.Instance.GetMyAvatar().avatarTexture;
+			Texture competitorsAvatar = AvatarsConfig.Instance.GetAvatarByUID(NetworkController.Instance.Current.avatarUid).IconTexture;
+			Texture ownAvatar = AvatarsConfig.Instance.GetCurrentAvatar().IconTexture;
 			
 			Color competitorsColor = TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.teamColorUid);
 			Color ownColor = TeamHelper.GetTeamColor( GameController.Instance.OwnTeam );

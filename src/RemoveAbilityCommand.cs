@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Replay command: ending removes the ability and beginning adds it back through callbacks passed
-/// in by InitParams.
+/// Executing removes the ability and undoing adds it back, through the callbacks passed in by
+/// OnExecuteCallback.
 /// </summary>
 public class RemoveAbilityCommand : GameCommand {
 	public BaseUnit unit;
@@ -12,19 +12,19 @@ public class RemoveAbilityCommand : GameCommand {
 	System.Delegate removeDelegate;
 
 	/// <summary>
-	/// InitParams must be called before replay, or the delegate casts below fail.
+	/// OnExecuteCallback must be called before the command runs, or the delegate casts below fail.
 	/// </summary>
-	public void InitParams(Callback<Ability> addAbilityCallback, Callback<Ability> removeAbilityCallback) {
+	public void OnExecuteCallback(Callback<Ability> addAbilityCallback, Callback<Ability> removeAbilityCallback) {
 		addDelegate = addAbilityCallback;
 		removeDelegate = removeAbilityCallback;
 	}
 	
-	protected override void OnReplayEnd(Callback onEndCallback) {
+	protected override void executeCommand(Callback onEndCallback) {
 		((Callback<Ability>) removeDelegate) (ability);
 		onEndCallback();
 	}
 	
-	protected override void OnReplayBegin(Callback onBeginCallback) {
+	protected override void undoCommand(Callback onBeginCallback) {
 		((Callback<Ability>) addDelegate) (ability);
 		onBeginCallback();
 	}

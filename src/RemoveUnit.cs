@@ -1,17 +1,17 @@
 using UnityEngine;
 
 /// <summary>
-/// Replay command that hides a unit and can restore it to the tile it stood on.
+/// Command that hides a unit and, on undo, restores it to the tile it stood on.
 /// </summary>
 public class RemoveUnit : GameCommand {
 	public BaseUnit unit;
 	Tile tile;
 
-	protected override void OnReplayEnd(Callback onEndCallback) {
+	protected override void executeCommand(Callback onEndCallback) {
 		Event.TriggerEvent("RemoveUnit", unit);
 		unit.IsMarkedAsRemoved = true;
 		
-		// The tile is saved here so that OnReplayBegin can put the unit back on it.
+		// The tile is saved here so that undoCommand can put the unit back on it.
 		tile = unit.GetParentTile();
 		
 		if(!GameController.Instance.SkipReplay &&
@@ -39,7 +39,7 @@ public class RemoveUnit : GameCommand {
 	void RemoveFromTiles(Callback onEndCallback) {
 		// remove unit from scene
 		unit.gameObject.SetActive(false);
-		// Reinforcement summons are destroyed, not just hidden, so OnReplayBegin cannot restore
+		// Reinforcement summons are destroyed, not just hidden, so undoCommand cannot restore
 		// them after this.
 		if (unit.identifier == GameUnits.REINFORCE_SUMMON) {
 			GameObject.Destroy(unit.gameObject);
@@ -47,7 +47,7 @@ public class RemoveUnit : GameCommand {
 		onEndCallback();
 	}
 	
-	protected override void OnReplayBegin(Callback onBeginCallback) {
+	protected override void undoCommand(Callback onBeginCallback) {
 		if(unit != null) {
 			unit.IsMarkedAsRemoved = false;
 			unit.gameObject.SetActive(true);

@@ -23,6 +23,13 @@ public class Request : MonoBehaviour
     public static int Thresold = 5;
 
     private WWW www;
+    private bool m_IsPost;
+
+    /// <summary>
+    /// The address a request prepared by InitMoveBlitz goes to; NetworkController.SendRequest(Request)
+    /// sends it there.
+    /// </summary>
+    public string url { get; private set; }
     /// <summary>
     /// Maps the keys callers use to the field names actually put in the form. A key missing from
     /// this map is sent unchanged and a warning is logged. Several keys may map to the same field
@@ -103,7 +110,7 @@ public class Request : MonoBehaviour
     }; 
 
     /// <summary>
-    /// Queued values go out JSON-encoded with the next request built by Awake or SendOffline, and
+    /// Queued values go out JSON-encoded with the next request built by Awake or SendSimpleRequest, and
     /// then the list is cleared. The list is static, so every request shares it.
     /// </summary>
     public static void AppendExcludedFieldValue(int value){
@@ -119,14 +126,14 @@ public class Request : MonoBehaviour
     /// </summary>
     void Awake()
     {
-        AppendField(E.lk(1168641348), E.lk(1168641442));
-        AppendField(E.lk(1168641227), Version.Number);
-        AppendField(E.lk(1168692186), Platform.GetName().ToLower());
-        AppendField(E.lk(1168640333), GameSettings.Get.GetClientID());
+        AddParameter(E.lk(1168641348), E.lk(1168641442));
+        AddParameter(E.lk(1168641227), Version.VersionName);
+        AddParameter(E.lk(1168692186), Platform.GetName().ToLower());
+        AddParameter(E.lk(1168640333), GameSettings.Instance.GetClientID());
         // A bool goes through the bool overload and is sent as 1.
-        AppendField(E.lk(1168641157), true);
+        AddParameter(E.lk(1168641157), true);
         if(excludedFieldValues != null && excludedFieldValues.Count > 0){
-            AppendField(E.lk(1168641486), MiniJSON.jsonEncode(excludedFieldValues));
+            AddParameter(E.lk(1168641486), MiniJSON.jsonEncode(excludedFieldValues));
             excludedFieldValues.Clear();
         }
     }
@@ -135,7 +142,7 @@ public class Request : MonoBehaviour
     /// All three overloads use the same lookup: a mapped key is renamed, and an unmapped key is
     /// sent as given with a warning.
     /// </summary>
-    public void AppendField(string key, string value)
+    public void AddParameter(string key, string value)
     {
         if (saveDictionary.ContainsKey(key))
         {
@@ -148,7 +155,7 @@ public class Request : MonoBehaviour
         }
     }
 
-    public void AppendField(string key, int value)
+    public void AddParameter(string key, int value)
     {
         if (saveDictionary.ContainsKey(key))
         {
@@ -164,7 +171,7 @@ public class Request : MonoBehaviour
     /// <summary>
     /// Booleans go in the form as integers: true becomes 1 and false becomes 0.
     /// </summary>
-    public void AppendField(string key, bool value)
+    public void AddParameter(string key, bool value)
     {
         if (saveDictionary.ContainsKey(key))
         {
@@ -178,6 +185,39 @@ public class Request : MonoBehaviour
     }
 
     /// <summary>
+    /// The form goes as the body of a POST. A request not set to POST is sent as a GET with the
+    /// same signed fields in its query string.
+    /// </summary>
+    public void SetMethodPOST()
+    {
+        m_IsPost = true;
+    }
+
+    /// <summary>
+    /// Prepares a blitz move: a POST to the move address, answered by MoveBlitzResponce.
+    /// </summary>
+    public void InitMoveBlitz()
+    {
+        SetMethodPOST();
+        url = NetworkController.BASE_URL + NetworkController.METHOD_BLITZ_MOVE;
+    }
+
+    /// <summary>
+    /// Opens the transfer for the signed form: as the body of a POST, or as the query string of a
+    /// GET.
+    /// </summary>
+    private WWW Open(string address)
+    {
+        WWWForm signed = GetEncodedMessage(_parameters);
+        if (m_IsPost)
+        {
+            return new WWW(address, signed);
+        }
+        string query = Encoding.UTF8.GetString(signed.data);
+        return new WWW(address + (address.Contains("?") ? "&" : "?") + query);
+    }
+
+    /// <summary>
     /// Copies the stored value into the request under the same key. A missing or empty stored value
     /// adds nothing.
     /// </summary>
@@ -187,7 +227,7 @@ public class Request : MonoBehaviour
             string achieveInfo = PlayerPrefsExt.GetString(E.lk(1168644066));
             if (achieveInfo != string.Empty)
             {
-                AppendField(E.lk(1168644066),achieveInfo);
+                AddParameter(E.lk(1168644066),achieveInfo);
             } 
         }
     }
@@ -195,12 +235,12 @@ public class Request : MonoBehaviour
     /// <summary>
     /// Without a failure callback, errors are only logged, and only when logFailure is set.
     /// </summary>
-    public void Send<T>(string url, Callback<T> onSuccess) where T : new()
+    public void SendRequest<T>(string url, Callback<T> onSuccess) where T : new()
     {
-        Send(url, onSuccess, null);
+        SendRequest(url, onSuccess, null);
     }
 
-    public void Send<T>(string url, Callback<T> onSuccess, Callback<Request> onFailure) where T : new()
+    public void SendRequest<T>(string url, Callback<T> onSuccess, Callback<Request> onFailure) where T : new()
     {
         StartCoroutine(SendLater(url, onSuccess, onFailure));
     }
@@ -209,7 +249,7 @@ public class Request : MonoBehaviour
     /// Stops the send coroutine, lifts the popup blocker and destroys the component. No callback
     /// runs.
     /// </summary>
-    public void Cancel()
+    public void kill()
     {
         StopAllCoroutines();
         DebugUtils.LogWarning(E.lk(1168641420));
@@ -259,16 +299,16 @@ public class Request : MonoBehaviour
     /// A synchronous send. It appends the common fields itself and spins the calling thread until
     /// the response arrives or Timeout seconds pass. On a timeout, neither callback runs.
     /// </summary>
-    public void SendOffline<T>(string url, Callback<T> onSuccess, Callback onFailure) where T : new(){
-        AppendField(E.lk(1168641348), E.lk(1168641442));
-        AppendField(E.lk(1168641227), Version.Number);
-        AppendField(E.lk(1168692186), Platform.GetName().ToLower());
-        AppendField(E.lk(1168640333), GameSettings.Get.GetClientID());
+    public void SendSimpleRequest<T>(string url, Callback<T> onSuccess, Callback onFailure) where T : new(){
+        AddParameter(E.lk(1168641348), E.lk(1168641442));
+        AddParameter(E.lk(1168641227), Version.VersionName);
+        AddParameter(E.lk(1168692186), Platform.GetName().ToLower());
+        AddParameter(E.lk(1168640333), GameSettings.Instance.GetClientID());
         if(excludedFieldValues != null && excludedFieldValues.Count > 0){
-            AppendField(E.lk(1168641486), MiniJSON.jsonEncode(excludedFieldValues));
+            AddParameter(E.lk(1168641486), MiniJSON.jsonEncode(excludedFieldValues));
             excludedFieldValues.Clear();
         }
-        www = new WWW(url, GetEncodedMessage(_parameters));
+        www = Open(url);
         
         float maxTime = Time.realtimeSinceStartup + Timeout;
         while (!www.isDone && Time.realtimeSinceStartup < maxTime) ;
@@ -306,7 +346,7 @@ public class Request : MonoBehaviour
         if(PopupStack.Instance != null){
             PopupStack.Instance.AddBlocker(this);
         }
-        www = new WWW(url, GetEncodedMessage(_parameters));
+        www = Open(url);
 
 
         // The deadline uses real time, so it is unaffected by timeScale. Polling once a second
@@ -364,9 +404,9 @@ public class Request : MonoBehaviour
         {
             DebugUtils.LogError(E.lk(1168641020));
             response = default(T) != null ? default(T) : new T();
-            ((CommonResponse)(object)response).responseCode = 500;
-            ((CommonResponse)(object)response).errorCode = (int)CommonResponse.ErrorCode.EMPTY_RESPONSE;
-            ((CommonResponse)(object)response).errorMessage = E.lk(1168641020);
+            ((CommonResponse)(object)response).type = 500;
+            ((CommonResponse)(object)response).errorNumber = (int)CommonResponse.ErrorCode.EMPTY_RESPONSE;
+            ((CommonResponse)(object)response).exception = E.lk(1168641020);
         }else{
             response = default(T) != null ? default(T) : new T();
             Hashtable payload = MiniJsonExtensions.hashtableFromJson(www.text);
@@ -379,9 +419,9 @@ public class Request : MonoBehaviour
         if (www.text.Contains(E.lk(1168640986)))
         {
             response = default(T) != null ? default(T) : new T();
-            ((CommonResponse)(object)response).responseCode = 500;
-            ((CommonResponse)(object)response).errorCode = (int)CommonResponse.ErrorCode.PARSING_ERROR;
-            ((CommonResponse)(object)response).errorMessage = E.lk(1168640897);
+            ((CommonResponse)(object)response).type = 500;
+            ((CommonResponse)(object)response).errorNumber = (int)CommonResponse.ErrorCode.PARSING_ERROR;
+            ((CommonResponse)(object)response).exception = E.lk(1168640897);
         }
 
         ((CommonResponse)(object)response).request = this;
@@ -389,7 +429,7 @@ public class Request : MonoBehaviour
         // On a 401 the client is marked unauthenticated, and the code waits for a login to finish
         // elsewhere. After the login, the same component is sent again with the achievement token
         // added.
-        if (((CommonResponse)(object)response).responseCode == 401)
+        if (((CommonResponse)(object)response).type == 401)
         {
             DebugUtils.LogWarning(E.lk(1168640927));
             NetworkController.IsAuthenticated = false;
@@ -402,11 +442,11 @@ public class Request : MonoBehaviour
             }
             if(NetworkController.IsAuthenticated){
                 AppendAchievementToken();
-                NetworkController.Instance.Send(this, url, onSuccess, onFailure);
+                NetworkController.Instance.SendRequest(this, url, onSuccess, onFailure);
             }else{
                 // If the login never finishes, the request is cancelled and onSuccess still gets
                 // the 401 response.
-                Cancel();
+                kill();
                 if (onSuccess != null)
                 {
                     onSuccess(response);
@@ -417,7 +457,7 @@ public class Request : MonoBehaviour
 
         // On a version mismatch no callback runs. The client is marked disconnected and the
         // external link opens instead.
-        if (((CommonResponse)(object)response).responseCode == 500 && ((CommonResponse)(object)response).errorCode == (int)CommonResponse.ErrorCode.APP_VERSION_MISMATCH)
+        if (((CommonResponse)(object)response).type == 500 && ((CommonResponse)(object)response).errorNumber == (int)CommonResponse.ErrorCode.APP_VERSION_MISMATCH)
         {
             DebugUtils.LogWarning(E.lk(1168641144));
             PopupStack.Instance.RemoveBlocker(this);
@@ -464,7 +504,7 @@ public class Request : MonoBehaviour
         DebugUtils.LogWarning(E.lk(1168641030));
         yield return new WaitForSeconds(2.0f);
         T response = new T();
-        ((CommonResponse)(object)response).responseCode = 304;
+        ((CommonResponse)(object)response).type = 304;
         onSuccess(response);
         Destroy(this);
     }

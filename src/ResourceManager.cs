@@ -11,6 +11,6 @@ public class ResourceManager
     public Audio.Sound GetSound(string resourcePath)
     {
         // A clip that is missing or of another type gives a Sound wrapping null.
-        return new Audio.Sound(ResourcesHelper.GetObject(resourcePath, typeof(AudioClip)) as AudioClip);
+        return new Audio.Sound(ResourcesHelper.Load(resourcePath, typeof(AudioClip)) as AudioClip);
     }
 }

@@ -13,14 +13,14 @@ public static class ResourcesHelper
     public static GameObject LoadPrefab(Team team, string path)
     {
         if (path.StartsWith(E.lk(1168641596)))
-            path = path.Replace(E.lk(1168641596), E.lk(1168641548) + TeamHelper.GetTeamColorById(team) + E.lk(1168674634));
+            path = path.Replace(E.lk(1168641596), E.lk(1168641548) + TeamHelper.GetTeamFractionNameFromConfig(team) + E.lk(1168674634));
         return GetGameObject(path);
     }
 
     public static GameObject LoadPrefab(int teamId, string path)
     {
         if (path.StartsWith(E.lk(1168641596)))
-            path = path.Replace(E.lk(1168641596), E.lk(1168641548) + TeamHelper.GetTeamColorById(teamId) + E.lk(1168674634));
+            path = path.Replace(E.lk(1168641596), E.lk(1168641548) + TeamHelper.GetTeamFractionNameFromConfig(teamId) + E.lk(1168674634));
         return GetGameObject(path);
     }
     
@@ -30,7 +30,7 @@ public static class ResourcesHelper
     /// </summary>
     private static GameObject GetGameObject(string path)
     {
-        GameObject prefab = GetObject(path, typeof(GameObject)) as GameObject;
+        GameObject prefab = Load(path, typeof(GameObject)) as GameObject;
         if (prefab == null)
         {
             DebugUtils.LogError(E.lk(1168641563) + path + E.lk(1168641779));
@@ -69,7 +69,7 @@ public static class ResourcesHelper
     /// </summary>
     public static List<T> LoadJsonToList<T>(string jsonPath) where T : JsonInterface, new()
     {
-        TextAsset jsonText = GetObject(E.lk(1168641787) + jsonPath, typeof(TextAsset)) as TextAsset;
+        TextAsset jsonText = Load(E.lk(1168641787) + jsonPath, typeof(TextAsset)) as TextAsset;
         List<T> returnList = new List<T>();
         if (jsonText != null && !string.IsNullOrEmpty(jsonText.text))
         {
@@ -95,7 +95,7 @@ public static class ResourcesHelper
     /// Swaps the platform placeholder in the path for the mobile or desktop variant. During play a
     /// bundle asset is used first, with Resources as the fallback.
     /// </summary>
-    public static Object GetObject(string path)
+    public static Object Load(string path)
     {
         path = path.Replace(E.lk(1168641690), Platform.IsMobile() ? E.lk(1168641905) : E.lk(1168641916));
         if (Application.isPlaying)
@@ -107,12 +107,29 @@ public static class ResourcesHelper
     /// <summary>
     /// Does no placeholder swap, unlike the untyped overload.
     /// </summary>
-    public static Object GetObject(string path, System.Type type)
+    public static Object Load(string path, System.Type type)
     {
         if (Application.isPlaying)
             return BundleManager.Instance.GetObject(path, type) ?? Resources.Load(path, type);
         else
             return Resources.Load(path, type);
+    }
+
+    /// <summary>
+    /// Drops what the bundle cache holds, so configs read next come fresh from Resources.
+    /// </summary>
+    public static void Init()
+    {
+        BundleManager.Instance.Clear();
+    }
+
+    /// <summary>
+    /// The deck prefab sits at the team's path in the teams config.
+    /// </summary>
+    public static GameObject TeamDeckPrefab(int teamId)
+    {
+        TeamConfig teamConfig = TeamsConfig.Instance.getTeamById(teamId);
+        return teamConfig == null ? null : LoadPrefab(teamId, teamConfig.path);
     }
 
     public static void Unload(Object asset)
@@ -129,9 +146,31 @@ public static class ResourcesHelper
     {
         if (uiTexture != null)
         {
-            uiTexture.mainTexture = GetObject(textureResource) as Texture2D;
+            uiTexture.mainTexture = Load(textureResource) as Texture2D;
         }
     }
+    /// <summary>
+    /// Downloads the texture from the URL and sets it once it arrives; a failed download leaves
+    /// the widget as it was.
+    /// </summary>
+    public static void SetServerTexture(UITexture uiTexture, string url)
+    {
+        if (uiTexture != null && !string.IsNullOrEmpty(url))
+        {
+            uiTexture.StartCoroutine(LoadServerTexture(uiTexture, url));
+        }
+    }
+
+    private static IEnumerator LoadServerTexture(UITexture uiTexture, string url)
+    {
+        WWW www = new WWW(url);
+        yield return www;
+        if (uiTexture != null && string.IsNullOrEmpty(www.error))
+        {
+            uiTexture.mainTexture = www.texture;
+        }
+    }
+
     /// <summary>
     /// Unloads the current texture and clears the reference, so the widget no longer points at the
     /// unloaded asset.

@@ -8,38 +8,38 @@ public class RotateState : ApplicableState
     private bool rotationTweenStart;
     private float rotationProgress;
 
-    public override string GetActionTitle()
+    public override string GetName()
     {
         return this.ToString();
     }
 
-    public override void Enter(FiniteStateAutomaton fsm)
+    public override void OnStart(FiniteStateAutomaton fsm)
     {
-        base.Enter(fsm);
+        base.OnStart(fsm);
 
         // The start angle is captured once on entry; every later step and the final command are
         // measured from it.
         this.srcRot = ((BaseCharacter) fsm.Owner).Rotation;
-        ((BaseCharacter) fsm.Owner).animationController.Play(AnimationType.ROTATE);
+        ((BaseCharacter) fsm.Owner).animationController.playAnim(AnimationType.ROTATE);
     }
 
-    public override void Execute(FiniteStateAutomaton fsm)
+    public override void OnUpdate(FiniteStateAutomaton fsm)
     {
-        base.Execute(fsm);
+        base.OnUpdate(fsm);
 
         BaseCharacter owner = (BaseCharacter) fsm.Owner;
 
         // When the rotate clip has ended and replay is not being skipped, the idle pose takes over
         // and the manual turn restarts from zero progress.
-        if (!owner.animationController.isPlaying(AnimationType.ROTATE) && !GameController.Instance.SkipReplay)
+        if (!owner.animationController.IsPlaying(AnimationType.ROTATE) && !GameController.Instance.SkipReplay)
         {
-            ((BaseCharacter) fsm.Owner).animationController.Play(AnimationType.IDLE_SELECTED);
+            ((BaseCharacter) fsm.Owner).animationController.playAnim(AnimationType.IDLE_SELECTED);
             this.rotationTweenStart = true;
             this.rotationProgress = 0.0f;
         }
     }
 
-    public override StateResult Tick(FiniteStateAutomaton fsm)
+    public override StateResult Run(FiniteStateAutomaton fsm)
     {
         BaseCharacter owner = (BaseCharacter) fsm.Owner;
 
@@ -48,10 +48,10 @@ public class RotateState : ApplicableState
         {
             // Returns on the first pass, so it acts as an if: while the clip plays, the angle
             // follows its normalized time (halfway through a 90 turn from 0 gives 45).
-            while (owner.animationController.isPlaying(AnimationType.ROTATE))
+            while (owner.animationController.IsPlaying(AnimationType.ROTATE))
             {
                 owner.Rotation = owner.animationController.GetNormalizedTime() * this.rotation + this.srcRot;
-                return StateResult.ReturnResult;
+                return StateResult.KeepCurrentStateResult;
             }
 
             if (this.rotationTweenStart)
@@ -70,7 +70,7 @@ public class RotateState : ApplicableState
                     this.rotationTweenStart = false;
                 }
 
-                return StateResult.ReturnResult;
+                return StateResult.KeepCurrentStateResult;
             }
 
             // The command records the start and target angles, so the end angle is set by the
@@ -84,12 +84,12 @@ public class RotateState : ApplicableState
             GameController.Instance.AddCommand(changeCommand);
         }
 
-        return new StateResult(StateResult.Code.RunNewState, CurrentNode);
+        return new StateResult(StateResult.Code.RunNewState, nextState);
     }
 
-    public override void Exit(FiniteStateAutomaton fsm)
+    public override void RunExitCallback(FiniteStateAutomaton fsm)
     {
-        base.Exit(fsm);
+        base.RunExitCallback(fsm);
 
         // Resets the per-action fields so the state can be reused for the next rotation.
         this.rotation = 0.0f;
@@ -97,7 +97,7 @@ public class RotateState : ApplicableState
         this.rotationProgress = 0.0f;
     }
 
-    public override void Complete(FiniteStateAutomaton fsm)
+    public override void Enter(FiniteStateAutomaton fsm)
     {
         BaseCharacter owner = (BaseCharacter) fsm.Owner;
 
@@ -109,6 +109,6 @@ public class RotateState : ApplicableState
         changeCommand.Setter(new Callback<float>(owner.OnRotationChanged));
         GameController.Instance.AddCommand(changeCommand);
 
-        base.Complete(fsm);
+        base.Enter(fsm);
     }
 }

@@ -36,10 +36,10 @@ public class RoundItemController : MonoBehaviour
                 RestKit.SendEvent("BlitzRotateStartEvent");
             
             // Reordering runs on every release, whether or not the selection changed.
-            this.carousel.ReorderWithObject(this);
+            this.carousel.SlideCarousel(this);
         }
         else
-            HUD.RefreshTooltip(this.cardController.card);
+            HUD.ActivateCardInfo(this.cardController.card);
     }
 
     private void OnDrag(Vector2 delta)
@@ -52,10 +52,10 @@ public class RoundItemController : MonoBehaviour
         this.gameObject.GetComponentInChildren<CardViewExtraController>().SM_OnCardMouseOut();
         GameController.Instance.SelectedCard = null;
         this.gameObject.GetComponentInChildren<CardViewExtraController>().SelectedCard = null;
-        this.carousel.UpdatePosition(delta.x);
+        this.carousel.SlideCarousel(delta.x);
     }
 
-    public void CheckOnReposition()
+    public void InvokeNextCallback()
     {
         // CallNextCallback suppresses just one callback: it is reset to true after every check.
         if (this.onReposition != null && this.CallNextCallback)

@@ -229,6 +229,8 @@ public class SceneLoader : MonoBehaviour
         }
 
         this.loadingScreenObj.SetActive(true);
+        // The screen is up: ShowingGameCoroutine may go on loading behind it.
+        this.isIttLoaded = true;
 
         TweenAlpha loadingFadeTween = loadingScreenObj.GetComponent<TweenAlpha>();
 
@@ -513,8 +515,9 @@ public class SceneLoader : MonoBehaviour
             this.alreadyInit = true;
         }
 
-        // This waits until CheckShadows clears isIttLoaded. If the screen objects are unassigned,
-        // IsLoadingFinish returns true right away and the screen is never shown.
+        // This waits until ShowLoadingScreen sets isIttLoaded once the shades have closed. If the
+        // screen objects are unassigned, IsLoadingFinish returns true right away and the screen is
+        // never shown.
         while (!this.IsLoadingFinish())
         {
             yield return null;
@@ -685,7 +688,7 @@ public class SceneLoader : MonoBehaviour
                 game.requester.profile.firstHero, 
                 game.requester.profile.secondHero, 
                 PlayerPrefsExt.GetHero(PlayerPrefsExt.PlayerNumber.Player_1), 
-                PlayerPrefsExt.GetHero(PlayerPrefsExt.PlayerNumber.Player_3)
+                PlayerPrefsExt.GetHero(PlayerPrefsExt.PlayerNumber.Player_2)
             );
 
             loadingScreen.ToggleEnemyFlow(game.missionId == MISSION_KILL, game.missionId == MISSION_GATHER);

@@ -8,19 +8,28 @@ public class Server
 	/// </summary>
 	private long productionServer =2;
 	private long developmentServer = 2;
-    const int Development = 0;
-    const int Staging = 1;
-    const int Production = 2;
-    const int LocalServer = 3;
+    public const int Development = 0;
+    public const int Staging = 1;
+    public const int Production = 2;
+    public const int LocalServer = 3;
 
 
     /// <summary>
     /// Maps an environment code to a websocket URL; any unknown code falls back to the Development
-    /// address.
+    /// address. When the setting GAME_SERVER_URL names the server, its channel is the same host
+    /// under ws:// (wss:// for https) with the path bsock/, whatever the environment.
     /// </summary>
     public string getWebsocketChannel(int environment)
     {
         string websocketChannel = String.Empty;
+        string serverUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+        if (!String.IsNullOrEmpty(serverUrl))
+        {
+            UriBuilder channel = new UriBuilder(serverUrl);
+            channel.Scheme = channel.Scheme == Uri.UriSchemeHttps ? "wss" : "ws";
+            channel.Path = channel.Path.TrimEnd('/') + "/bsock/";
+            return channel.Uri.ToString();
+        }
         switch (environment)
         {
             case Development: websocketChannel = "wss://dev.game-server.example/bsock/";

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A game command that hands a variable to a callback; the server path passes newValue and the
-/// client path passes the earlier value.
+/// A game command that hands a variable to a callback; executing passes newValue and undoing
+/// passes the earlier value.
 /// </summary>
 public class SetCustomVariable : GameCommand
 {
@@ -17,7 +17,7 @@ public class SetCustomVariable : GameCommand
         onVariableSet = callback;
     }
 
-    protected override void InitializeServer(Callback callback)
+    protected override void executeCommand(Callback callback)
     {
         if (onVariableSet != null)
         {
@@ -27,7 +27,7 @@ public class SetCustomVariable : GameCommand
         callback();
     }
 
-    protected override void InitializeClient(Callback callback)
+    protected override void undoCommand(Callback callback)
     {
         if (onVariableSet != null)
         {

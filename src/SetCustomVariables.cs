@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System;
+using ExpressionEvaluation;
 
 
 /// <summary>
@@ -11,9 +12,9 @@ public class SetCustomVariables : UnitEventAction
 {
     public ExpressionVariable[] customVariables;
 
-    protected override void InitializeClient(BaseUnit source)
+    protected override void Execute(BaseUnit source)
     {
-        base.InitializeClient(source);
+        base.Execute(source);
 
         // A null or empty list simply leaves nothing to set.
         if (customVariables == null || customVariables.Length <= 0)
@@ -26,18 +27,18 @@ public class SetCustomVariables : UnitEventAction
             if (GameController.gameMode == GameMode.Challenge || GameController.gameMode == GameMode.Tutorial)
             {
                 //setting the variables on the client
-                ExpressionEvaluation.ExpressionEval evaluator = GameController.Instance.gameData2.ExpressionEvaluator;
+                ExpressionEval evaluator = GameController.Instance.gameData2.gameOverEquation;
                 SetCustomVariable setCustomVariable = new SetCustomVariable();
-                setCustomVariable.variable = var.Variable;
+                setCustomVariable.variable = var.name;
                 // The current client value is captured before the command runs, and newValue is
                 // passed separately so SetCustomVariable can report either one.
-                setCustomVariable.value = evaluator.EvaluateClientVariable(var.Variable);
-                setCustomVariable.newValue = var.GetOptionalValue();
+                setCustomVariable.value = evaluator.EvaluateClientVariable(var.name);
+                setCustomVariable.newValue = var.GetValue();
                 setCustomVariable.SetOnVariableSetCallback(evaluator.OnSetCustomVariable);
 
-                // Sending this through DoCommand rather than writing the variable directly lets
-                // the command pipeline decide between the client and server paths.
-                GameController.Instance.DoCommand(setCustomVariable);
+                // Sending this through ExecuteCommand rather than writing the variable directly puts
+                // the change on the command pipeline, which can queue it and undo it.
+                GameController.Instance.ExecuteCommand(setCustomVariable);
             }
         }
     }

@@ -22,8 +22,8 @@ public class Settings : MonoBehaviour
 
 		// The toggles show "on" while the stored options mean "mute", so each value is inverted
 		// both here and in SM_PlayMusic and SM_PlaySound.
-		buttonMusic.isChecked = !GameSettings.Instance.GetOption(GameSettings.Options.MUSIC_MUTE);
-		buttonSound.isChecked = !GameSettings.Instance.GetOption(GameSettings.Options.SOUND_MUTE);
+		buttonMusic.isChecked = !GameSettings.Instance.hasOptionActive(GameSettings.Options.MUSIC_MUTE);
+		buttonSound.isChecked = !GameSettings.Instance.hasOptionActive(GameSettings.Options.SOUND_MUTE);
 		buttonAccept.isChecked = GameSettings.Instance.showAcceptMoveForm;
 
         // The replay button resets to its default look on every enable, then Challenge and
@@ -59,7 +59,7 @@ public class Settings : MonoBehaviour
         {
             // Resign is offered only while this client is waiting on the server and the server
             // game is still Active.
-            if (GameController.Instance.CurrentGameState == GameState.WaitingForServer && NetworkController.Instance.currentGame.CurrentState == CurrentStateEnum.Active)
+            if (GameController.Instance.CurrentGameState == GameState.Playing && NetworkController.Instance.currentGame.CurrentState == CurrentStateEnum.Active)
             {
                 buttonResign.SetActive(true);
             }
@@ -90,7 +90,7 @@ public class Settings : MonoBehaviour
 	{
         if (GameController.UsingServerGame())
         {
-            if (GameController.Instance.CurrentGameState == GameState.WaitingForServer && NetworkController.Instance.currentGame.CurrentState == CurrentStateEnum.Active)
+            if (GameController.Instance.CurrentGameState == GameState.Playing && NetworkController.Instance.currentGame.CurrentState == CurrentStateEnum.Active)
             {
                 buttonResign.SetActive(true);
             }
@@ -105,12 +105,12 @@ public class Settings : MonoBehaviour
 
 	public void SM_PlayMusic(bool value)
 	{
-		GameSettings.Instance.SetOption(GameSettings.Options.MUSIC_MUTE, !value);
+		GameSettings.Instance.setOption(GameSettings.Options.MUSIC_MUTE, !value);
 	}
 
 	public void SM_PlaySound(bool value)
 	{
-		GameSettings.Instance.SetOption(GameSettings.Options.SOUND_MUTE, !value);
+		GameSettings.Instance.setOption(GameSettings.Options.SOUND_MUTE, !value);
 	}
 
 	public void SM_ShowAcceptMoveBlitz(bool value)

@@ -34,8 +34,8 @@ public class SettingsForm : MonoBehaviour
         GameEventManager.AddHandler<bool>(GameEvent.FacebookController_FacebookStatus, StateChangeFB);	
 		UpdateButtonStates(NetworkController.IsAuthenticated);
 
-		buttonMusic.isChecked = !GameSettings.Instance.GetOption(GameSettings.Options.MUSIC_MUTE);
-		buttonSound.isChecked = !GameSettings.Instance.GetOption(GameSettings.Options.SOUND_MUTE);
+		buttonMusic.isChecked = !GameSettings.Instance.hasOptionActive(GameSettings.Options.MUSIC_MUTE);
+		buttonSound.isChecked = !GameSettings.Instance.hasOptionActive(GameSettings.Options.SOUND_MUTE);
 
 		// Opening the sliding popup closes the language selector.
 		popup.Opening = ButtonClosingLanguageSelector;
@@ -54,7 +54,7 @@ public class SettingsForm : MonoBehaviour
     private void Awake()
     {
         //Generate language buttons
-        foreach (KeyValuePair<string,string> language in GameSettings.Instance.Languages)
+        foreach (KeyValuePair<string,string> language in GameSettings.Instance.supportedLanguages)
         {
             GameObject go = Instantiate(languageCheckbox) as GameObject;
             go.transform.parent = languageGrid.transform;
@@ -84,8 +84,8 @@ public class SettingsForm : MonoBehaviour
 
 	private void UpdateButtonLanguageText()
 	{
-        // Throws if the current language has no entry in GameSettings.Languages.
-        string languageName = GameSettings.Instance.Languages[Localization.instance.currentLanguage];
+        // Throws if the current language has no entry in GameSettings.supportedLanguages.
+        string languageName = GameSettings.Instance.supportedLanguages[Localization.instance.currentLanguage];
 		UILabel label = buttonLanguage.GetComponentInChildren<UILabel>();
 
         label.rtlMode = NGUIText.RTLMode.Auto;
@@ -124,12 +124,12 @@ public class SettingsForm : MonoBehaviour
 
 	public void SM_PlayMusic(bool value)
 	{
-		GameSettings.Instance.SetOption(GameSettings.Options.MUSIC_MUTE, !value);
+		GameSettings.Instance.setOption(GameSettings.Options.MUSIC_MUTE, !value);
 	}
 
 	public void SM_PlaySound(bool value)
 	{
-		GameSettings.Instance.SetOption(GameSettings.Options.SOUND_MUTE, !value);
+		GameSettings.Instance.setOption(GameSettings.Options.SOUND_MUTE, !value);
 	}
 
     private void UpdateButtonStates(bool login)

@@ -62,7 +62,7 @@ public class SetupForm : MonoBehaviour
 
         // Coming back from the extra cards view keeps the existing team prefabs and selection, and
         // only re-activates them against the grid's centering component.
-        if(GuiController.ViewBeforeBack != null && GuiController.ViewBeforeBack.viewType == ViewType.ExtraCards)
+        if(GuiController.ViewBeforeBack != null && GuiController.ViewBeforeBack.type == ViewType.ExtraCards)
         {
             if(displayedPrefabs.Count > 0)
             {
@@ -86,9 +86,9 @@ public class SetupForm : MonoBehaviour
 
         displayedPrefabs = new List<GameObject>();
 
-        int teamsLength = TeamsConfig.Instance.TeamsCount();
+        int teamsLength = TeamsConfig.Instance.GetCount();
 
-        List<TeamConfig> teams = TeamsConfig.Instance.GetTeams();
+        List<TeamConfig> teams = TeamsConfig.Instance.Teams;
 
         TeamsConfig.Instance.CheckGlory();
 
@@ -122,7 +122,7 @@ public class SetupForm : MonoBehaviour
         int gloryTeam = 0;
         for (int i = 0; i < teamsLength; i++)
         {
-            GameObject prefab = (GameObject)(Instantiate(ResourcesHelper.LoadPrefab(AppConst.sf9103bdb0a464469cab9311ee14c5545, typeof(GameObject)) as GameObject));
+            GameObject prefab = (GameObject)(Instantiate(ResourcesHelper.Load(AppConst.sf9103bdb0a464469cab9311ee14c5545, typeof(GameObject)) as GameObject));
             prefab.transform.parent = grid.transform;
             prefab.transform.localPosition = Vector3.zero;
             prefab.GetComponent<TeamSetupPrefab>().SetTeamConfig(teams[i]);
@@ -251,7 +251,7 @@ public class SetupForm : MonoBehaviour
         PlayerPrefsExt.SetInt(AppConst.scf07f93dfe97be26ad81bb73439ab7cd9, selectedConfig.uid);
         PlayerPrefsExt.SetInt(AppConst.sdcdba56413f5ac9ffd15674122dbea97, type);
         PlayerPrefsExt.SetInt(AppConst.scc5166c70b34f426de13ef287f8402115, deck);
-        PlayerPrefsExt.SavePrefs();
+        PlayerPrefsExt.Save();
     }
 
     /// <summary>
@@ -460,7 +460,7 @@ public class SetupForm : MonoBehaviour
 
     void IM_SetCurrentUserInfo()
     {
-        avatarMine.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().Avatar;
+        avatarMine.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().IconTexture;
         // A material is only created when the texture has none, so SetColor below has something to
         // tint; an existing material is reused.
         if(avatarMine.material == null)
@@ -470,7 +470,7 @@ public class SetupForm : MonoBehaviour
             avatarMine.material = material;
         }
         avatarMine.material.SetColor(AppConst.s9068b9c8491c496328fcce3f975e7340, TeamHelper.GetTeamColor(Team.TEAM_1));
-        nicknameMine.text = NicknamesController.GetNickname();
+        nicknameMine.text = NicknamesController.GetPlayerNickname();
         winsMine.text = PlayerPrefsExt.GetInt(AppConst.scf8903787fffc153c80184adacda0b47).ToString();
         losesMine.text = PlayerPrefsExt.GetInt(AppConst.sce14bb98a6fb405ad7d2e087126c3667).ToString();
         rankMine.spriteName = AppConst.s1491c3fb7c2a8fc94b76380f489f40eb + PlayerPrefsExt.GetInt(AppConst.sb618f167929a0b0ae013c7420e36b2d0).ToString();
@@ -482,14 +482,14 @@ public class SetupForm : MonoBehaviour
             // stats.
             if(GameController.gameMode == GameMode.HotSeat)
             {
-                avatarOpponent.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().Avatar;
+                avatarOpponent.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().IconTexture;
                 // This call assumes avatarOpponent already has a material, since this branch never
                 // creates one.
                 avatarOpponent.material.SetColor(AppConst.s9068b9c8491c496328fcce3f975e7340, TeamHelper.GetTeamColor(Team.TEAM_2));
             }
             else
             {
-                avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(-1).Avatar;
+                avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(-1).IconTexture;
             }
             nicknameOpponent.text = Localization.Localize(AppConst.s34e5f0ae0e39c4234fccefaa72db426c);
             winsOpponent.text = AppConst.scad66f2ee3a18169f4c11809d63c2b6d;
@@ -499,9 +499,9 @@ public class SetupForm : MonoBehaviour
         }
         else
         {
-            avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(opponent.avatarUid).Avatar;
+            avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(opponent.avatarUID).IconTexture;
 
-            Color color = TeamColorsConfig.Instance.GetTeamColorByUID(opponent.teamColorUid);
+            Color color = TeamColorsConfig.Instance.GetTeamColorByUID(opponent.teamColorUID);
             if(avatarOpponent.material == null)
             {
                 Material material = new Material(avatarOpponent.shader);
@@ -516,14 +516,14 @@ public class SetupForm : MonoBehaviour
             }
             else
             {
-                avatarOpponent.material.SetColor(AppConst.s9068b9c8491c496328fcce3f975e7340, TeamColorsConfig.Instance.GetTeamColorConfigByTeam(Team.TEAM_2).color);
+                avatarOpponent.material.SetColor(AppConst.s9068b9c8491c496328fcce3f975e7340, TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_2).color);
             }
 
             opponentStatsContainer.SetActive(true);
 
-            nicknameOpponent.text = opponent.nickName;
+            nicknameOpponent.text = opponent.nickname;
             winsOpponent.text = opponent.wins.ToString();
-            losesOpponent.text = opponent.loses.ToString();
+            losesOpponent.text = opponent.losses.ToString();
             rankOpponent.spriteName = AppConst.s1491c3fb7c2a8fc94b76380f489f40eb + opponent.rank.ToString();
         }
     }

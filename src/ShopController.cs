@@ -47,7 +47,7 @@ public class ShopController : MonoBehaviour {
 		{
 			if (shopControllerInstance == null)
 			{
-				GameObject go = (GameObject)Instantiate(ResourcesHelper.Resources_Load("ShopController", typeof(GameObject)) as GameObject);
+				GameObject go = (GameObject)Instantiate(ResourcesHelper.Load("ShopController", typeof(GameObject)) as GameObject);
 				shopControllerInstance = go.GetComponent<ShopController>();
 			}
 			return shopControllerInstance;
@@ -70,7 +70,7 @@ public class ShopController : MonoBehaviour {
 		gameObject.name = GetType().ToString();
 		DontDestroyOnLoad(this);
 
-		xmlInit = ResourcesHelper.Resources_Load("shopsettings") as TextAsset;
+		xmlInit = ResourcesHelper.Load("shopsettings") as TextAsset;
 		init();
 		UpdateNow();
 	}
@@ -179,7 +179,7 @@ public class ShopController : MonoBehaviour {
         _googlePurchases.Add(purchase);
         DebugUtils.Log("PurchaseSucceeded:" + purchase);
         KontagentEventTracker.Instance.LogMonetization("CoinsPurchase",
-            Platform.GetOperativeSystem(), purchase.productId);
+            Platform.GetOperatingSystem(), purchase.productId);
 
         Request request = NetworkController.Instance.Request();
         request.blockerMessage = "blocker_waiting_for_crystals";
@@ -203,7 +203,7 @@ public class ShopController : MonoBehaviour {
         else
         {
             KontagentEventTracker.Instance.LogMonetization("CoinsPurchaseFailed",
-                Platform.GetOperativeSystem());
+                Platform.GetOperatingSystem());
         }
     }
 
@@ -248,7 +248,7 @@ public class ShopController : MonoBehaviour {
 				if(p.purchaseState == PurchaseState.Purchased) {
 				restoredCnt ++;
 				KontagentEventTracker.Instance.LogMonetization("RestoreCoinsPurchase",
-                Platform.GetOperativeSystem(), p.productId);
+                Platform.GetOperatingSystem(), p.productId);
 
 			Request request = NetworkController.Instance.Request();
 			request.blockerMessage = Localization.Localize("blocker_waiting_for_crystals");
@@ -649,11 +649,11 @@ public class ShopController : MonoBehaviour {
     {
         int unlockedCount = 0;
         // Index 0 is only a starting value; it is used only when the loop finds an owned team.
-        TeamConfig unlockedTeam = TeamsConfig.Instance.teams[0];
-        int teamsCount = TeamsConfig.Instance.GetTeamsCount();
+        TeamConfig unlockedTeam = TeamsConfig.Instance.Teams[0];
+        int teamsCount = TeamsConfig.Instance.GetCount();
         for (int i = 0; i < teamsCount; i++)
         {
-            TeamConfig data = TeamsConfig.Instance.teams[i];
+            TeamConfig data = TeamsConfig.Instance.Teams[i];
             Product p = Instance.GetProductByEnum((ProductIDs)data.protuctId);
             if (p != null && p.quantity > 0)
             {
@@ -693,7 +693,7 @@ public class ShopController : MonoBehaviour {
                     GoogleIAB.purchaseProduct(product.sku, PlayerPrefsExt.GetInt(Prefs.Username).ToString());
 
                     KontagentEventTracker.Instance.LogMonetization("VipPurchase",
-                        Platform.GetOperativeSystem(), product.sku);
+                        Platform.GetOperatingSystem(), product.sku);
                     break;
                 case BuyButton.Methods.Steam:
                     this.UpdateCartOnServer(product);

@@ -13,7 +13,7 @@ public class ShowCardPointer : UnitEventAction
         base.Execute(unit);
         if(HUD.Instance != null)
         {
-            HUD.Instance.ShowCardPointer(cardUID);
+            HUD.Instance.SM_RevealCard(cardUID);
         }
     }
     

@@ -11,7 +11,7 @@ public class ShowHelpPointer : UnitEventAction
         base.Execute(unit);
         if(HUD.Instance != null)
         {
-            HUD.Instance.ShowHelpPointer();
+            HUD.Instance.SM_ShowHelpPointer();
         }
     }
     

@@ -14,7 +14,7 @@ public class ShowHelthPointer : UnitEventAction
         base.Execute(unit);
         if(HUD.Instance != null)
         {
-            HUD.Instance.ShowHealthPointer(team);
+            HUD.Instance.SM_SetActiveHelthPointer(team);
         }
     }
     

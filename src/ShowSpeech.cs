@@ -16,7 +16,7 @@ public class ShowSpeech : UnitEventAction
         
         if(!string.IsNullOrEmpty(text) && HUD.Instance != null)
         {
-            HUD.Instance.ShowSpeech(text);
+            HUD.Instance.SM_ShowSpeechBoard(text);
         }
     }
     

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Tutorial action that points at both the attack button and the submit button.
+/// Tutorial action that points at the submit button, the HUD's attack button (the soldier toggle
+/// that ends the turn).
 /// </summary>
 public class ShowSubmitPointer : UnitEventAction 
 {
@@ -10,8 +11,7 @@ public class ShowSubmitPointer : UnitEventAction
         base.Execute(unit);
         if(HUD.Instance != null)
         {
-            HUD.Instance.ShowAttackButtonPointer();
-            HUD.Instance.ShowSubmitPointer();
+            HUD.Instance.SM_ShowSubmitPointer();
         }
         
     }

@@ -10,7 +10,7 @@ public class ShowUndoPointer : UnitEventAction
         base.Execute(unit);
         if(HUD.Instance != null)
         {
-            HUD.Instance.ShowReturnSmallPointer();
+            HUD.Instance.SM_ShowUndoPointer();
         }
     }
 }

@@ -61,7 +61,7 @@ public class SocialController : MonoBehaviour
 
 	public void ReportGameTrophies(Callback cb)
 	{
-		ReportTrophyProgress(NetworkController.Instance.currentGame.Trophies);
+		ReportTrophyProgress(NetworkController.Instance.currentGame.NewTrophies);
 	}
 
 	static void esm(bool success)

@@ -5,31 +5,31 @@ using System.Collections;
 /// otherwise it keeps its earlier or default value.
 /// </summary>
 public class SocketConfigResponse : CommonResponse {
-	public string Host;
-	public string Path;
-	public int Port;
-	public int Timeout;
+	public string host;
+	public string server;
+	public int port;
+	public int jiddPeroid;
 
 	public override void FromJson(Hashtable data)
 	{
 		base.FromJson(data);
-		if (data.Contains(AccessResponseKeys.SocketConfigResponse.PublicKeyTag))
+		if (data.Contains(AccessResponseKeys.SocketConfigResponse.host))
 		{
-			Host = (string)data[AccessResponseKeys.SocketConfigResponse.PublicKeyTag];
+			host = (string)data[AccessResponseKeys.SocketConfigResponse.host];
 		}
-		if (data.Contains(AccessResponseKeys.SocketConfigResponse.SecureKeyTag))
+		if (data.Contains(AccessResponseKeys.SocketConfigResponse.server))
 		{
-			Path = (string)data[AccessResponseKeys.SocketConfigResponse.SecureKeyTag];
+			server = (string)data[AccessResponseKeys.SocketConfigResponse.server];
 		}
-		if (data.Contains(AccessResponseKeys.SocketConfigResponse.IpIdxTag))
+		if (data.Contains(AccessResponseKeys.SocketConfigResponse.port))
 		{
 			// The value must already be a boxed int; unboxing any other numeric type to int
 			// throws.
-			Port = (int)data[AccessResponseKeys.SocketConfigResponse.IpIdxTag];
+			port = (int)data[AccessResponseKeys.SocketConfigResponse.port];
 		}
-		if (data.Contains(AccessResponseKeys.SocketConfigResponse.PartIdxTag))
+		if (data.Contains(AccessResponseKeys.SocketConfigResponse.jiddPeroid))
 		{
-			Timeout = (int)data[AccessResponseKeys.SocketConfigResponse.PartIdxTag];
+			jiddPeroid = (int)data[AccessResponseKeys.SocketConfigResponse.jiddPeroid];
 		}
 	}
 }

@@ -89,7 +89,7 @@ public class SoundComponent : MonoBehaviour
     {
         // The sound plays only when there is no HUD or its in-game camera is active. The next
         // attempt is scheduled either way.
-        if (GameHud.Instance == null || (GameHud.Instance != null && GameHud.Instance.inGameCameraObj.activeSelf))
+        if (HUD.Instance == null || (HUD.Instance != null && HUD.Instance.inGameCameraObj.activeSelf))
         {
             if (soundsForRandomPlay.Length > 0)
             {

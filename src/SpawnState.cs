@@ -16,7 +16,7 @@ public class SpawnState : StateBase
 		base.OnStart (fsa);
         
         var owner = (BaseCharacter)fsa.Owner;
-        owner.animationController.SetAnimation(AnimationType.SPAWN);
+        owner.animationController.playAnim(AnimationType.SPAWN);
 	}
 	
 	public override void OnUpdate (FiniteStateAutomaton fsa)
@@ -58,9 +58,9 @@ public class SpawnState : StateBase
         }
 		
 		// Once SPAWN is no longer playing, the owner switches to idle.
-		if (!owner.animationController.IsAnimationInProcess(AnimationType.SPAWN))
+		if (!owner.animationController.IsPlaying(AnimationType.SPAWN))
 		{
-            fsa.ChangeState(owner.stateIdle);
+            fsa.SetState(owner.stateIdle);
 		}
 	}
 	
@@ -68,7 +68,7 @@ public class SpawnState : StateBase
 	{
         var owner = (BaseCharacter)fsa.Owner;
         // Keeps this state while SPAWN is playing, then asks for idle.
-        while (owner.animationController.IsAnimationInProcess(AnimationType.SPAWN))
+        while (owner.animationController.IsPlaying(AnimationType.SPAWN))
 		{
             return StateResult.KeepCurrentStateResult;
         }
@@ -91,6 +91,6 @@ public class SpawnState : StateBase
 	public override void Enter (FiniteStateAutomaton fsa)
 	{
         var owner = (BaseCharacter)fsa.Owner;
-        fsa.ChangeState(owner.stateIdle);
+        fsa.SetState(owner.stateIdle);
 	}
 }

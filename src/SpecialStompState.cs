@@ -14,13 +14,13 @@ public class SpecialStompState : ApplicableState
 		base.OnStart (fsa);
         
         var owner = (BaseCharacter)fsa.Owner;
-        owner.animationController.SetAnimation(AnimationType.SPECIALSTOMP);
+        owner.animationController.playAnim(AnimationType.SPECIALSTOMP);
 	}
 	
 	public override StateResult Run (FiniteStateAutomaton fsa)
 	{
         var owner = (BaseCharacter)fsa.Owner;
-        while (owner.animationController.IsAnimationInProcess(AnimationType.SPECIALSTOMP))
+        while (owner.animationController.IsPlaying(AnimationType.SPECIALSTOMP))
 		{
             return StateResult.KeepCurrentStateResult;
         }

@@ -14,9 +14,9 @@ public class StopEffect : UnitEventAction
 	{
 	}
 
-	protected override void OnTargetBaseUnitContext(BaseUnit aContext)
+	protected override void Execute(BaseUnit aContext)
 	{
-		base.OnTargetBaseUnitContext(aContext);
+		base.Execute(aContext);
 
 		// Send the command
 		aContext.EffectManager.stopEffect(EffectUID);

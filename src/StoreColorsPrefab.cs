@@ -55,10 +55,10 @@ public class StoreColorsPrefab : MonoBehaviour
         // Seeds the unselected host and guest colours from the first configured set only while the
         // stored value is 0, so 0 counts as unset and later entries never overwrite it.
         if (PlayerPrefsExt.GetInt("UNSELECTED_COLOR_HOST") == 0)
-            PlayerPrefsExt.SetInt("UNSELECTED_COLOR_HOST", config.GetTeamData(Team.TEAM_1).color);
+            PlayerPrefsExt.SetInt("UNSELECTED_COLOR_HOST", config.GetMainTeamColorData(Team.TEAM_1).uid);
 
         if (PlayerPrefsExt.GetInt("UNSELECTED_COLOR_GUEST") == 0)
-            PlayerPrefsExt.SetInt("UNSELECTED_COLOR_GUEST", config.GetTeamData(Team.TEAM_2).color);
+            PlayerPrefsExt.SetInt("UNSELECTED_COLOR_GUEST", config.GetMainTeamColorData(Team.TEAM_2).uid);
 
         SetupIcons();
         UpdatePanel();
@@ -66,11 +66,11 @@ public class StoreColorsPrefab : MonoBehaviour
 
     private void SetupIcons()
     {
-        mainHostColorSprite.TeamColor = config.GetTeamData(Team.TEAM_1);
-        mainGuestColorSprite.TeamColor = config.GetTeamData(Team.TEAM_2);
+        mainHostColorSprite.TeamColor = config.GetMainTeamColorData(Team.TEAM_1);
+        mainGuestColorSprite.TeamColor = config.GetMainTeamColorData(Team.TEAM_2);
 
-        var lHostColors = config.GetTeamColors(Team.TEAM_1);
-        var lGuestColors = config.GetTeamColors(Team.TEAM_2);
+        var lHostColors = config.GetTeamColorsList(Team.TEAM_1);
+        var lGuestColors = config.GetTeamColorsList(Team.TEAM_2);
 
         int lIndex = 0;
 

@@ -111,14 +111,14 @@ public class StoreForm : MonoBehaviour {
 	{
 		// Loops over the total team count but indexes the store list, so both must have the same
 		// length or the index goes out of range.
-		int i = TeamsConfig.Instance.Size();
+		int i = TeamsConfig.Instance.GetCount();
 		List<TeamConfig> templist = TeamsConfig.Instance.GetTeamsForStore();	
 		GameObject obj = null;
 		for(int j = 0; j < i; j++)
 		{
 			// Rows are added on each call and never destroyed here; calling this twice duplicates
 			// the team list.
-			obj = (GameObject)GameObject.Instantiate(ResourcesHelper.GetResource("STOREElement", typeof(GameObject)) as GameObject);
+			obj = (GameObject)GameObject.Instantiate(ResourcesHelper.Load("STOREElement", typeof(GameObject)) as GameObject);
 			obj.transform.parent = gridTeams.transform;
 			obj.transform.localPosition = Vector3.zero;
 			
@@ -145,7 +145,7 @@ public class StoreForm : MonoBehaviour {
 		GameObject obj = null;
 		for(int i = 0; i < storeSkus; i++)
 		{
-			obj = (GameObject)GameObject.Instantiate(ResourcesHelper.GetResource("STOREBooster", typeof(GameObject)) as GameObject);
+			obj = (GameObject)GameObject.Instantiate(ResourcesHelper.Load("STOREBooster", typeof(GameObject)) as GameObject);
 			obj.transform.parent = gridBoosters.transform;
 			obj.transform.localPosition = Vector3.zero;
 			obj.GetComponent<StoreBoosterPrefab>().SetConfig(BoosterPacksConfig.Instance.all[i]);
@@ -157,14 +157,14 @@ public class StoreForm : MonoBehaviour {
 	
 	void SetAvatarPackPrefabs()
 	{
-		int size = AvatarsConfig.Instance.Size();
+		int size = AvatarsConfig.Instance.avatarPacks.Count;
 		
 		for(int i = 0; i < size; ++i)
 		{
-			GameObject obj = (GameObject)GameObject.Instantiate(ResourcesHelper.GetResource("STOREAvatar", typeof(GameObject)) as GameObject);
+			GameObject obj = (GameObject)GameObject.Instantiate(ResourcesHelper.Load("STOREAvatar", typeof(GameObject)) as GameObject);
 			obj.transform.parent = gridAvatars.transform;
 			obj.transform.localPosition = Vector3.zero;
-			obj.GetComponent<StoreAvatarsPrefab>().SetConfig(AvatarsConfig.Instance.defaultAvatars[i]);
+			obj.GetComponent<StoreAvatarsPrefab>().SetConfig(AvatarsConfig.Instance.avatarPacks[i]);
 			// The index is prefixed to the object name to set the row order. With more than 10
 			// avatars, size is added to the index, e.g. 12 avatars give prefixes 12 to 23.
 			obj.name = (((size <= 10) ? i : (size + i))).ToString() + obj.name; //dirty way to order
@@ -175,13 +175,13 @@ public class StoreForm : MonoBehaviour {
 	
 	void SetFeaturePrefabs()
 	{
-		GameObject obj = (GameObject)GameObject.Instantiate(ResourcesHelper.GetResource("STOREFeature", typeof(GameObject)) as GameObject);
+		GameObject obj = (GameObject)GameObject.Instantiate(ResourcesHelper.Load("STOREFeature", typeof(GameObject)) as GameObject);
 		obj.transform.parent = gridFeatures.transform;
 		obj.transform.localPosition = Vector3.zero;
 		obj.GetComponent<StoreFeaturePrefab>().SetConfig(TeamColorsConfig.Instance);
 		featuresPrefabs.Add(obj);
 		
-		obj = (GameObject)GameObject.Instantiate(ResourcesHelper.GetResource("STOREFeature", typeof(GameObject)) as GameObject);
+		obj = (GameObject)GameObject.Instantiate(ResourcesHelper.Load("STOREFeature", typeof(GameObject)) as GameObject);
 		obj.transform.parent = gridFeatures.transform;
 		obj.transform.localPosition = Vector3.zero;
 		obj.GetComponent<StoreFeaturePrefab>().SetConfig(SpyglassConfig.Instance);

@@ -66,7 +66,7 @@ public class StoreTeamPrefab : MonoBehaviour {
 	    labelDescription.gameObject.GetComponent<UILocalize>().Localize();
 		
 		// The icon is a resource path loaded as a Texture2D, not an "atlas:sprite" pair.
-		icon.mainTexture = (Texture2D)ResourcesHelper.GetResource(team.icon, typeof(Texture2D));
+		icon.mainTexture = (Texture2D)ResourcesHelper.Load(team.icon, typeof(Texture2D));
     }
 
     public void SetConfig(TeamConfig a)

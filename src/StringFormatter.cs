@@ -62,7 +62,7 @@ public static class StringFormatter
 	static DateTimeFormatInfo GetCurrentDateTimeFormat()
 	{
 		//use the language setting to get corresponding regional settings.
-		string localeCode = GameSettings.CurrentGameSettings.GetLanguageCode();
+		string localeCode = GameSettings.Instance.getLanguage();
 		// Takes the first specific culture whose parent is the language code, e.g. "fr" matches
 		// some "fr-XX"; enumeration order decides which.
 		foreach(CultureInfo cinfo in CultureInfo.GetCultures(CultureTypes.SpecificCultures)) {

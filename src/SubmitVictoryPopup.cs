@@ -9,7 +9,7 @@ public class SubmitVictoryPopup : MonoBehaviour
 	/// </summary>
 	private void OnEnable()
 	{
-		Texture mainTexture = AvatarsConfig.Instance.GetCurrentAvatarData().Avatar;
+		Texture mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().IconTexture;
 		Color color = TeamHelper.GetTeamColor(GameController.Instance.OwnTeam);
 		this.avatar.mainTexture = mainTexture;
 		// A material is created only once, the first time none is assigned; later enables reuse it

@@ -47,6 +47,6 @@ public class TeamDecksController : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		ResourcesHelper.UnloadUnusedTextures();
+		ResourcesHelper.UnloadUnusedAssets();
 	}
 }

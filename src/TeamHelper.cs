@@ -42,7 +42,7 @@ public class TeamHelper
                 if (NetworkController.Instance.Current.team_id != 0)
                     return TeamColorsConfig.Instance.GetTeamColorByUID((int)NetworkController.Instance.Current.team_id);
                 else
-                    return (Color)TeamColorsConfig.Instance.GetTeamColor(team).default_color;
+                    return (Color)TeamColorsConfig.Instance.GetMainTeamColorData(team).color;
             }
             else
             {
@@ -53,14 +53,14 @@ public class TeamHelper
         if (team == Team.TEAM_1)
         {
             // A stored UID of 0 means no colour was chosen, so the config default is used.
-            int colorUID = PlayerPrefsExt.GetIntEncrypted("TEAM_1_COLORS");
-            if (colorUID == 0) return (Color)TeamColorsConfig.Instance.GetTeamColor(Team.TEAM_1).default_color;
+            int colorUID = PlayerPrefsExt.GetEncryptedInt("TEAM_1_COLORS");
+            if (colorUID == 0) return (Color)TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_1).color;
             return TeamColorsConfig.Instance.GetTeamColorByUID(colorUID);
         }
         if (team == Team.TEAM_2)
         {
-            int colorUID = PlayerPrefsExt.GetIntEncrypted("TEAM_2_COLORS");
-            if (colorUID == 0) return (Color)TeamColorsConfig.Instance.GetTeamColor(Team.TEAM_2).default_color;
+            int colorUID = PlayerPrefsExt.GetEncryptedInt("TEAM_2_COLORS");
+            if (colorUID == 0) return (Color)TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_2).color;
             return TeamColorsConfig.Instance.GetTeamColorByUID(colorUID);
         }
         return Color.white;

@@ -45,7 +45,7 @@ public partial class TrophiesPopup : Popup
             instance.transform.localPosition = Vector3.zero;
 
             ProfileTrophy trophy = instance.GetComponent<ProfileTrophy>();
-            trophy.configure(trophiesDetails[i]);
+            trophy.SetData(trophiesDetails[i]);
             this.instances.Add( instance );
         }
 
@@ -90,7 +90,7 @@ public partial class TrophiesPopup : Popup
             instance.transform.localPosition = Vector3.zero;
 
             ProfileTrophy trophy = instance.GetComponent<ProfileTrophy>();
-            trophy.configure(trophiesDetails[i]);
+            trophy.SetData(trophiesDetails[i]);
             this.instances.Add(instance);
         }
 

@@ -30,6 +30,11 @@ public class TrophyDetails : JsonInterface
 
     public bool isTopTen = false;
 
+    /// <summary>
+    /// Set by UserController once the server's copy of this trophy has been merged into the local one.
+    /// </summary>
+    public bool syncAchieved;
+
     private Reward[] _rewardsArr;
     private string _rewardsString = string.Empty;
     public string rewardsString

@@ -526,7 +526,7 @@ public class TutorialAI : MonoBehaviour {
 	private void ShowTutorialAction() {
 		// isShown guards against running two routines at once; the routine re-checks it after
 		// waiting, because several calls can start before the flag is set.
-		if( !isShown && GameController.Instance.CurrentGameState == GameState.PLAY ) {
+		if( !isShown && GameController.Instance.CurrentGameState == GameState.Playing ) {
 			StartCoroutine( ShowTutorialActionRoutine() );
 		}
 	}
@@ -984,7 +984,7 @@ public class TutorialAI : MonoBehaviour {
 		if( !welcomeMessageClosed ) {
 			return;
 		}
-		if( !Application.isPlaying || GameController.Instance.CurrentGameState != GameState.PLAY ) {
+		if( !Application.isPlaying || GameController.Instance.CurrentGameState != GameState.Playing ) {
 			return;
 		}
 		if( GameController.Instance.IsAnimating() ) {

@@ -34,7 +34,7 @@ public class TutorialTeacherPopup : MonoBehaviour
         if (!string.IsNullOrEmpty(msg.ImagePath))
         {
             this.image.gameObject.SetActive(true);
-            this.image.mainTexture = ResourcesHelper.GetResource(msg.ImagePath, typeof(Texture)) as Texture;
+            this.image.mainTexture = ResourcesHelper.Load(msg.ImagePath, typeof(Texture)) as Texture;
         }
         else
         {
@@ -64,7 +64,7 @@ public class TutorialTeacherPopup : MonoBehaviour
 
         if (!string.IsNullOrEmpty(teacher))
         {
-            this.teacher.mainTexture = ResourcesHelper.GetResource(teacher, typeof(Texture)) as Texture;
+            this.teacher.mainTexture = ResourcesHelper.Load(teacher, typeof(Texture)) as Texture;
         }
         if (!string.IsNullOrEmpty(msg.ContentPrefabPath))
         {
@@ -72,7 +72,7 @@ public class TutorialTeacherPopup : MonoBehaviour
             // GetElementBounds checks activeSelf, so these labels still count toward the size.
             this.title.enabled = false;
             this.message.enabled = false;
-            var stage = (GameObject)ResourcesHelper.GetResource(msg.ContentPrefabPath);
+            var stage = (GameObject)ResourcesHelper.Load(msg.ContentPrefabPath);
             stage = (GameObject)Object.Instantiate(stage);
             // The content is parented under content, which puts it inside the bounds UpdateLayouts
             // measures.

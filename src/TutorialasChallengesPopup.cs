@@ -13,11 +13,11 @@ public class TutorialasChallengesPopup : MonoBehaviour
         UITexture image = GetComponentInChildren<UITexture>();
         if (GameController.gameMode == GameMode.Tutorial)
         {
-            texture = ResourcesHelper.GetResource("MENU_EVENT_TUTOR.png", typeof(Texture)) as Texture;
+            texture = ResourcesHelper.Load("MENU_EVENT_TUTOR.png", typeof(Texture)) as Texture;
         }
         else if (GameController.gameMode == GameMode.Challenge)
         {
-            texture = ResourcesHelper.GetResource("MENU_EVENT_CHAL.png", typeof(Texture)) as Texture;
+            texture = ResourcesHelper.Load("MENU_EVENT_CHAL.png", typeof(Texture)) as Texture;
         }
         image.mainTexture = texture;
         image.MakePixelPerfect();

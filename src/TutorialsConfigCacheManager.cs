@@ -37,11 +37,11 @@ public class TutorialsConfigCacheManager
     public void LoadConfigs()
     {
         Configs.Clear();
-        ResourcesHelper.ReloadCache();
+        ResourcesHelper.Init();
 
         // The collection replaces the list outright, so these entries never get AddConfig's Uid
         // check.
-        Configs = ResourcesHelper.GetResourceCollection<TutorialConfig>("Configs/TUTORIALS");
+        Configs = ResourcesHelper.LoadJsonToList<TutorialConfig>("Configs/TUTORIALS");
     }
     
     public void AddConfig(TutorialConfig config) 
@@ -128,7 +128,7 @@ public class TutorialsConfigCacheManager
         wonTutorials.Add(id);
         var finalCount = wonTutorials.Count;
         PlayerPrefsExt.SetUserString("WON_TUTORIALS", MiniJSON.jsonEncode(wonTutorials));
-        PlayerPrefsExt.TrySaveToDisk();
+        PlayerPrefsExt.Save();
         // Fires only on the call that brings the count to exactly 10 while authenticated. If the
         // count passes 10 offline, this path never triggers it.
         if (NetworkController.IsAuthenticated && finalCount == 10 &&

@@ -14,7 +14,7 @@ public class UnitEventAction : JsonInterface {
     public void Execute(BaseUnit initiator, BaseUnit target) {
         currentInitiator = initiator;
         currentTarget = target;
-        if (actionTarget == ActionTarget.Both || actionTarget == ActionTarget.Initiator) {
+        if (actionTarget == ActionTarget.Both || actionTarget == ActionTarget.Owner) {
             Execute(initiator);
         }
         if (actionTarget == ActionTarget.Both || actionTarget == ActionTarget.Target) {

@@ -24,7 +24,7 @@ public class UnitEventHandler : JsonInterface {
     /// stays subscribed. The list is re-split before RemoveListeners, so removal walks the current
     /// names rather than the ones used when subscribing.
     /// </summary>
-    public void SetOwner(BaseUnit unit) {
+    public void SubscribeAll(BaseUnit unit) {
         if (string.IsNullOrEmpty(eventNames)) {
             DebugUtils.LogWarning(ac.lk(1168650234));
             return;
@@ -41,8 +41,8 @@ public class UnitEventHandler : JsonInterface {
                 if (!string.IsNullOrEmpty(condition)) {
                     conditionEval = new ExpressionEval(condition);
                     ExpressionEvalUtils.ApplyDefaults(conditionEval);
-                    conditionEval.ceb0fb401a241b67e817caa79e84adefd(ac.lk(1168650149), -1);
-                    conditionEval.c128e91a9f82bef1096d104518d679424();
+                    conditionEval.SetSymbol(ac.lk(1168650149), -1);
+                    conditionEval.GenerateBlocks();
                 }
             }
         }
@@ -121,7 +121,7 @@ public class UnitEventHandler : JsonInterface {
         // With no condition, or none compiled, every action runs.
         if (!string.IsNullOrEmpty(condition) && conditionEval != null) {
             ExpressionEvalUtils.ApplyDefaults(conditionEval);
-            if (!conditionEval.cd0ddfa42e2e805711c1cd1932f37b0c1()) {
+            if (!conditionEval.EvaluateBool()) {
                 return;
             }
         }
@@ -163,7 +163,7 @@ public class UnitEventHandler : JsonInterface {
     /// </summary>
     private void OnValueEvent(int value) {
         if (conditionEval != null) {
-            conditionEval.ceb0fb401a241b67e817caa79e84adefd(ac.lk(1168650149), value);
+            conditionEval.SetSymbol(ac.lk(1168650149), value);
         }
         TriggerActions();
     }
@@ -177,7 +177,7 @@ public class UnitEventHandler : JsonInterface {
             ExpressionEvalUtils.ApplyDefaults(conditionEval);
             ExpressionEvalUtils.AddTileFacts(conditionEval, unit.GetTile(), owner, 0);
             ExpressionEvalUtils.AddUnitFacts(conditionEval, unit, owner);
-            if (!conditionEval.cd0ddfa42e2e805711c1cd1932f37b0c1()) {
+            if (!conditionEval.EvaluateBool()) {
                 return;
             }
         }
@@ -195,7 +195,7 @@ public class UnitEventHandler : JsonInterface {
             ExpressionEvalUtils.ApplyDefaults(conditionEval);
             ExpressionEvalUtils.AddTileFacts(conditionEval, target.GetTile(), initiator, 0);
             ExpressionEvalUtils.AddUnitFacts(conditionEval, target, initiator);
-            if (!conditionEval.cd0ddfa42e2e805711c1cd1932f37b0c1()) {
+            if (!conditionEval.EvaluateBool()) {
                 return;
             }
         }

@@ -66,7 +66,7 @@ public partial class UnitInfoPopup : MonoBehaviour {
     {
         if (imageTextureMain)
         {
-            ResourcesHelper.UnloadObject(imageTextureMain);
+            ResourcesHelper.Unload(imageTextureMain);
             imageTextureMain = null;
             Debug.Log("Unloading unit param texture");
         }
@@ -79,7 +79,7 @@ public partial class UnitInfoPopup : MonoBehaviour {
     /// </summary>
     private void ShowInfo(UnitInfo info)
     {
-        imageTextureMain = ResourcesHelper.LoadObject(info.imagePath) as Texture;
+        imageTextureMain = ResourcesHelper.Load(info.imagePath) as Texture;
         imageTexture.mainTexture = imageTextureMain;
 
         if (imageTexture.material == null)
@@ -106,17 +106,17 @@ public partial class UnitInfoPopup : MonoBehaviour {
         if(GameController.Instance.OpponentsTeam != GameController.Instance.OwnTeam)
         {
             if(card.deck == GameController.Instance.OpponentsDeck)
-                imageTexture.material.SetColor("_Color", TeamHelper.ColorByTeam(GameController.Instance.OpponentsTeam));
+                imageTexture.material.SetColor("_Color", TeamHelper.GetTeamColor(GameController.Instance.OpponentsTeam));
             else
-                imageTexture.material.SetColor("_Color", TeamHelper.ColorByTeam(GameController.Instance.OwnTeam));
+                imageTexture.material.SetColor("_Color", TeamHelper.GetTeamColor(GameController.Instance.OwnTeam));
         }
         else
         {
             Team team = (GameController.Instance.OwnTeam == Team.RED) ? Team.BLUE : Team.RED;
             if (card.deck != GameController.Instance.OpponentsDeck)
-                imageTexture.material.SetColor("_Color", TeamHelper.ColorByTeam(team));
+                imageTexture.material.SetColor("_Color", TeamHelper.GetTeamColor(team));
             else
-                imageTexture.material.SetColor("_Color", TeamHelper.ColorByTeam(GameController.Instance.OwnTeam));
+                imageTexture.material.SetColor("_Color", TeamHelper.GetTeamColor(GameController.Instance.OwnTeam));
         }
     }
 
@@ -185,7 +185,7 @@ public partial class UnitInfoPopup : MonoBehaviour {
     private void ShowUnit(BaseUnit unit)
     {
        
-        imageTexture.material.SetColor("_Color", TeamHelper.ColorByTeam(unit.team));
+        imageTexture.material.SetColor("_Color", TeamHelper.GetTeamColor(unit.team));
 
 
         // Shows whichever of physical or magical damage is larger; on a tie, magic is shown.
@@ -324,5 +324,18 @@ public partial class UnitInfoPopup : MonoBehaviour {
 
         label.transform.localPosition = new Vector3(xPos, label.transform.localPosition.y, zPos);
         label.text = string.Format("{0}", zerro);
+    }
+
+    /// <summary>
+    /// Adds the localized text of the shown unit's special ability after its description, when the
+    /// unit has a special ability.
+    /// </summary>
+    private void ShowUnitSpecAbilityDescription()
+    {
+        if (unit == null || string.IsNullOrEmpty(unit.info.AbilityKey))
+            return;
+
+        if (unit.abilities.Exists(ability => ability.type == AbilityType.Special))
+            labelDescription.text += " " + Localization.Localize(unit.info.AbilityKey);
     }
 }

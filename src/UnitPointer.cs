@@ -23,7 +23,7 @@ public class UnitPointer :BaseUnit {
         EffectManager.StartEffectJson(effectInf);
 
         // The HUD pointer follows BalloonTarget and scales with camera zoom.
-        pointer = NGUITools.AddChild(HUDRoot.pointersOnUnitsContainer, ResourcesHelper.LoadObject("Scenes/PvE/Info/PointerOnUnitPrefab") as GameObject);
+        pointer = NGUITools.AddChild(HUDRoot.pointersOnUnitsContainer, ResourcesHelper.Load("Scenes/PvE/Info/PointerOnUnitPrefab") as GameObject);
         pointer.GetComponent<UIFollow2>().target = BalloonTarget;
         pointer.GetComponent<UIFollow2>().NeedZoom = true;
         hasPointer = true;

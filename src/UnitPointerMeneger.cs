@@ -24,7 +24,7 @@ public class UnitPointerMeneger {
         effectInf.isLocal = true;
         unit.EffectManager.StartEffectJson(effectInf);
 
-        pointer = NGUITools.AddChild(HUDRoot.pointersOnUnitsContainer, ResourcesHelper.LoadObject("Scenes/PvE/Info/PointerOnUnitPrefab") as GameObject);
+        pointer = NGUITools.AddChild(HUDRoot.pointersOnUnitsContainer, ResourcesHelper.Load("Scenes/PvE/Info/PointerOnUnitPrefab") as GameObject);
         pointer.GetComponent<UIFollow2>().target = unit.BalloonTarget;
         pointer.GetComponent<UIFollow2>().NeedZoom = true;
         hasPointer = true;

@@ -5,14 +5,14 @@ public class UseAbilityCommand : GameCommand
 {
 
     /// <summary>
-    /// The source and target caches need no loading, so both continue at once.
+    /// Neither direction has anything to load, so both continue at once.
     /// </summary>
-    protected override void OnSourceCache(Callback callback)
+    protected override void executeCommand(Callback callback)
     {
         callback.Invoke();
     }
 
-    protected override void OnTargetCache(Callback callback)
+    protected override void undoCommand(Callback callback)
     {
         callback.Invoke();
     }

@@ -5,40 +5,41 @@ public class UseCardAction : GameAction
     public Card card = null;
 
     public const int UID = 3;
+    public const string ACTION_ID = "UseCardAction";
 
     public UseCardAction(Card card, Tile tile)
     {
         this.card = card;
-        this.tile = tile;
+        this.DestinationTile = tile;
     }
 
     /// <summary>
     /// Cards that are hidden from the opponent or are extra cards are shown through an info popup
     /// during a watched replay of the other team's turn, and the ability runs after the popup
-    /// closes. actionInRow stays true until the ability callback finishes.
+    /// closes. IsExecuting stays true until the ability callback finishes.
     /// </summary>
-    public override void DoAction()
+    public override void Execute()
     {
         if (card != null && card.ability != null)
         {
-            actionInRow = true;
+            IsExecuting = true;
             if(!card.IsVisibleForOpponent || card.IsExtra)
             {
                 if (GameController.Instance.IsReplaying() && !GameController.Instance.SkipReplay && GameController.Instance.OwnTeam != GameController.Instance.CurrentTeam)
                     HUD.Instance.ShowInformationPopUp(() => { DoAbility(); }, card.info.imagePath, card.InvisibleCardUsingMessage);
                 else
-                    card.ability.UseAbility(null, tile, () => 
+                    card.ability.UseAbility(null, DestinationTile, () => 
                         {
-                            actionInRow = false;
+                            IsExecuting = false;
                             StatsController.Instance.UseAbilityCardOnBoard(card);
                         }
                     );
             }
             else
             {
-                card.ability.UseAbility(null, tile, () => 
+                card.ability.UseAbility(null, DestinationTile, () => 
                     {
-                        actionInRow = false;
+                        IsExecuting = false;
                         StatsController.Instance.UseAbilityCardOnBoard(card);
                     }
                 );
@@ -60,7 +61,7 @@ public class UseCardAction : GameAction
             }
 
             // The extra-card count and the card counter change on every use except in Challenge
-            // mode; UndoAction reverses exactly this.
+            // mode; submit reverses exactly this.
             if (card.IsExtra && GameController.gameMode != GameMode.Challenge)
             {
                 GameController.Instance.countUsedExtraCard += 1;
@@ -86,9 +87,9 @@ public class UseCardAction : GameAction
 
     void DoAbility()
     {
-        card.ability.UseAbility(null, tile, () => 
+        card.ability.UseAbility(null, DestinationTile, () => 
             {
-                actionInRow = false;
+                IsExecuting = false;
                 StatsController.Instance.UseAbilityCardOnBoard(card);
             }
         );
@@ -97,9 +98,9 @@ public class UseCardAction : GameAction
     /// <summary>
     /// During a replay the card is not returned to the hand and the counters are left unchanged.
     /// </summary>
-    public override void UndoAction()
+    public override void submit()
     {
-        base.UndoAction();
+        base.submit();
 
         if(!IsSelectorAction())
         {
@@ -115,14 +116,14 @@ public class UseCardAction : GameAction
         }
     }
 
-    public override GameActionData Serialize()
+    public override GameActionData ToData()
     {
         GameActionData gameAction = new GameActionData();
 
-        gameAction.actionType = UID;
+        gameAction.actionUID = UID;
 
         gameAction.cardUID = card.GetUID();
-        gameAction.tilePosition = tile.Position;
+        gameAction.destinationPoint = DestinationTile.Location;
 
         return gameAction;
     }
@@ -130,9 +131,9 @@ public class UseCardAction : GameAction
     /// <summary>
     /// Replays look in used cards first, then the hand, then used extras, because the card may
     /// already have left the hand. Live play looks only in the hand. card can stay null here, and
-    /// DoAction then only logs.
+    /// Execute then only logs.
     /// </summary>
-    public override void Deserialize(GameActionData gameAction)
+    public override void FromData(GameActionData gameAction)
     {
         if(GameController.Instance.IsRealTimeReplaying || GameController.Instance.IsMyActionsReplay)
         {
@@ -147,7 +148,7 @@ public class UseCardAction : GameAction
             card = CardUtils.GetWithUID(GameController.Instance.CurrentDeck.GetHand(), gameAction.cardUID);
         }
         
-        tile = GridManager.Instance.Grid.GetTile(gameAction.tilePosition);
+        DestinationTile = GridManager.Instance.Grid.GetTileByGridPosition(gameAction.destinationPoint);
     }
 
     private bool IsSelectorAction()

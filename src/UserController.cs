@@ -95,15 +95,15 @@ public class UserController : MonoBehaviour
     /// </summary>
     void OnServerTrophiesLoaded(TrophiesResponse response)
     {
-        foreach (TrophyDetails trophy in response.trophies)
+        foreach (TrophyDetails trophy in response.trophiesDetails)
         {
-            TrophyDetails userTrophy = GetUserTrophyWithTag(trophy.trophy_tag);
+            TrophyDetails userTrophy = GetUserTrophyWithTag(trophy.trophyCode);
             if (userTrophy != null)
             {
-                userTrophy.earned = trophy.earned;
-                userTrophy.name = trophy.name;
+                userTrophy.state = trophy.state;
+                userTrophy.title = trophy.title;
                 userTrophy.description = trophy.description;
-                userTrophy.image_url = trophy.image_url;
+                userTrophy.icon = trophy.icon;
                 userTrophy.syncAchieved = true;
             }
         }
@@ -113,9 +113,9 @@ public class UserController : MonoBehaviour
     public TrophyDetails GetUserTrophyWithTag(string tag)
     {
         // If userTrophies is null because deserialization never ran, this throws.
-        foreach (TrophyDetails t in userTrophies.trophies)
+        foreach (TrophyDetails t in userTrophies.trophiesDetails)
         {
-            if (t.trophy_tag == tag) return t;
+            if (t.trophyCode == tag) return t;
         }
         return null;
     }
@@ -131,9 +131,9 @@ public class UserController : MonoBehaviour
             return false;
         }
 
-        // earned is a state code, not a flag. 1 means earned and 2 means tracked, so a tracked
+        // state is a state code, not a flag. 1 means earned and 2 means tracked, so a tracked
         // trophy reports false here.
-        if (t.earned == 1) 
+        if (t.state == 1) 
         {
             return true;
         }
@@ -147,7 +147,7 @@ public class UserController : MonoBehaviour
             return false;
         }
 
-        if (t.earned == 2) 
+        if (t.state == 2) 
         {
             return true;
         }

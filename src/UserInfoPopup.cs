@@ -103,12 +103,12 @@ public class UserInfoPopup : MonoBehaviour {
 		Team = team;
 		this.response = response;
 		if (response != null) {
-			Debug.Log(response.elo + "||" + response.uid);
+			Debug.Log(response.elo + "||" + response.id);
 		} else {
 			Debug.LogWarning("No response");
 		}		
-		lableTeamName.text = Localization.Localize(TeamsConfig.Instance.GetTeamByUID(TeamHelper.Enum2ServerID(team)).nameID);				
-		TeamConfig teamConfig = TeamsConfig.Instance.GetTeamByUID(TeamHelper.Enum2ServerID(team));
+		lableTeamName.text = Localization.Localize(TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(team)).nameID);				
+		TeamConfig teamConfig = TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(team));
 
 		teamIcon.mainTexture = (Texture2D)ResourcesHelper.Load(teamConfig.iconPath, typeof(Texture2D));
 		SetSendDailyQuestsButton();
@@ -204,27 +204,27 @@ public class UserInfoPopup : MonoBehaviour {
 			}
 			
 			if (Team == Team.TEAM_1) {
-				avatar.mainTexture = AvatarsConfig.Instance.GetCurrentAvatarForPlayer().littleAvatarTexture;
-				avatar.material.SetColor("_TintColor", TeamHelper.GetTeamColorInGame(Team.TEAM_1));
+				avatar.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().IconTexture;
+				avatar.material.SetColor("_TintColor", TeamHelper.GetTeamColor(Team.TEAM_1));
 			} else if (Team == Team.TEAM_2) {
 				// If there is no second player's data, or its uid is -1, this falls back to the
 				// local player's avatar.
 				avatar.mainTexture = (GameController.Instance.gameData2 == null || GameController.Instance.gameData2.uid == -1) ? 
-					AvatarsConfig.Instance.GetCurrentAvatarForPlayer().littleAvatarTexture : 
-					AvatarsConfig.Instance.GetAvatarByUID(GameController.Instance.gameData2.uid).littleAvatarTexture;
-				avatar.material.SetColor("_TintColor", TeamHelper.GetTeamColorInGame(Team.TEAM_2));
+					AvatarsConfig.Instance.GetCurrentAvatar().IconTexture : 
+					AvatarsConfig.Instance.GetAvatarByUID(GameController.Instance.gameData2.uid).IconTexture;
+				avatar.material.SetColor("_TintColor", TeamHelper.GetTeamColor(Team.TEAM_2));
 			}
 		} else {
 			if (NetworkController.Instance.currentGame == null)
 				return;
-			Texture avatarForPlayer = AvatarsConfig.Instance.GetAvatarByUID(NetworkController.Instance.Current.avatarUID).littleAvatarTexture;
-			Texture avatarForOwner = AvatarsConfig.Instance.GetCurrentAvatarForPlayer().littleAvatarTexture;
+			Texture avatarForPlayer = AvatarsConfig.Instance.GetAvatarByUID(NetworkController.Instance.Current.avatarUID).IconTexture;
+			Texture avatarForOwner = AvatarsConfig.Instance.GetCurrentAvatar().IconTexture;
 			Color playerTeamColor = TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.colorUID);
-			Color ownTeamColor = (TeamHelper.GetTeamColorInGame(GameController.Instance.OwnTeam));
+			Color ownTeamColor = (TeamHelper.GetTeamColor(GameController.Instance.OwnTeam));
 			if (Team == Team.TEAM_1) {								
 				// A colorUID of 0 falls back to the in-game color for this team slot.
 				if (NetworkController.Instance.Current.colorUID == 0)
-					playerTeamColor = TeamHelper.GetTeamColorInGame(Team.TEAM_1);
+					playerTeamColor = TeamHelper.GetTeamColor(Team.TEAM_1);
 				
 				// When isRelativeFirst is true, TEAM_1 shows the owner's avatar and color and
 				// TEAM_2 the other player's. Otherwise the two are swapped.
@@ -239,7 +239,7 @@ public class UserInfoPopup : MonoBehaviour {
 				avatar.material.SetColor("_TintColor", teamColor);
 			} else if (Team == Team.TEAM_2) {
 				if (NetworkController.Instance.Current.colorUID == 0)
-					playerTeamColor = TeamHelper.GetTeamColorInGame(Team.TEAM_2);
+					playerTeamColor = TeamHelper.GetTeamColor(Team.TEAM_2);
 				
 				avatar.mainTexture = NetworkController.Instance.currentGame.isRelativeFirst ? avatarForPlayer : avatarForOwner;
 				Color teamColor = NetworkController.Instance.currentGame.isRelativeFirst ? playerTeamColor : ownTeamColor;
@@ -256,8 +256,8 @@ public class UserInfoPopup : MonoBehaviour {
 	}
 
 	private void SetCurrentPlayerName() {
-		string ownName = NicknamesController.GetPlayerNickName();
-		string opponentName = NicknamesController.GetEnemyNickName();
+		string ownName = NicknamesController.GetPlayerNickname();
+		string opponentName = NicknamesController.GetOpponentNickname();
 		if (Team == GameController.Instance.OwnTeam) {
 			labelNickName.text = ownName;
 		} else {
@@ -360,7 +360,7 @@ public class UserInfoPopup : MonoBehaviour {
 		slidingPopup.width = 850;
 		GameObject granny = (GameObject)Instantiate(ResourcesHelper.Load("TeamDescriptionPopup", typeof(GameObject)) as GameObject);
 		granny.GetComponent<TeamDescriptionPopup>().team = Team;
-		granny.GetComponent<TeamDescriptionPopup>().InitializeWith(TeamsConfig.Instance.GetTeamByUID(TeamHelper.Enum2ServerID(Team)));
+		granny.GetComponent<TeamDescriptionPopup>().InitializeWith(TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(Team)));
 		granny.transform.parent = slidingPopup.slidePanel.transform;
 		granny.transform.localPosition = new Vector3(330, 0, -1);
 		
@@ -484,7 +484,7 @@ public class UserInfoPopup : MonoBehaviour {
 	}
 
 	private void OnAcceptFriendPopup() {
-		NetworkController.Instance.acceptFriendRequest(response.uid, 
+		NetworkController.Instance.acceptFriendRequest(response.id, 
 		delegate() {					
 			// Pops twice: once for the accept/reject popup and once for the popup beneath it.
 			PopupStack.Instance.PopPopup();					
@@ -493,7 +493,7 @@ public class UserInfoPopup : MonoBehaviour {
 	}
 	
 	private void OnRejectFriendPopup() {
-		NetworkController.Instance.rejectFriendRequest(response.uid, 
+		NetworkController.Instance.rejectFriendRequest(response.id, 
 		delegate() {
 			PopupStack.Instance.PopPopup();					
 			PopupStack.Instance.PopPopup();

@@ -18,4 +18,21 @@ public static class Version {
             return value;
         }
     }
+
+    /// <summary>
+    /// The first part of VersionName, e.g. "1" of "1.4.2".
+    /// </summary>
+    public static string MajorVersion {
+        get { return VersionName.Split('.')[0]; }
+    }
+
+    /// <summary>
+    /// The second part of VersionName, or "0" when it has none.
+    /// </summary>
+    public static string MinorVersion {
+        get {
+            string[] parts = VersionName.Split('.');
+            return parts.Length > 1 ? parts[1] : "0";
+        }
+    }
 }

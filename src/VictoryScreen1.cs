@@ -87,7 +87,7 @@ public partial class VictoryScreen1 : MonoBehaviour
 	/// Entry point of the screen. Fading in the first tab triggers IM_EndClicked, which in turn
 	/// schedules the second tab's content.
 	/// </summary>
-	public void UpdateWindow()
+	public void UpdateData()
 	{
 		gameRef = NetworkController.Instance.Current;
 		response = NetworkController.Instance.currentGame;
@@ -102,7 +102,7 @@ public partial class VictoryScreen1 : MonoBehaviour
 		skillRatingCasualObj.SetActive(!gameRef.IsRanked);
 		if (arabicGirl != null)
 		{
-			arabicGirl.SetActive(Localization.instance.currentLanguage == "ar" || GameSettings.Instance.NeedUseArabNumerals());
+			arabicGirl.SetActive(Localization.instance.currentLanguage == "ar" || GameSettings.Instance.isSupportedLanguage());
 		}
 		versusIconsSwitcher2.IsRanked = NetworkController.Instance.Current.IsRanked;
 	}
@@ -128,25 +128,25 @@ public partial class VictoryScreen1 : MonoBehaviour
 	{
 		// CurrentHalfTurn is zero-based; the label shows it one-based.
 		currentTurnLabel.text = (GameController.Instance.CurrentHalfTurn() + 1).ToString();
-		TeamConfig teamConfig = TeamsConfig.instance.GetTeamConfig(TeamHelper.StrToTeam(GameController.Instance.OwnTeam));
+		TeamConfig teamConfig = TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.OwnTeam));
 		myTeam.mainTexture = (Texture2D)ResourcesHelper.Load(teamConfig.TeamIcon, typeof(Texture2D));
 		// The opponent icon comes from OpponentsTeam when it is the player's turn, and from
 		// CurrentTeam otherwise.
 		if (GameController.Instance.CurrentTeam == GameController.Instance.OwnTeam)
 		{
-			teamConfig = TeamsConfig.instance.GetTeamConfig(TeamHelper.StrToTeam(GameController.Instance.OpponentsTeam));
+			teamConfig = TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.OpponentsTeam));
 			opponentTeam.mainTexture = (Texture2D)ResourcesHelper.Load(teamConfig.TeamIcon, typeof(Texture2D));
 		}
 		else
 		{
-			teamConfig = TeamsConfig.instance.GetTeamConfig(TeamHelper.StrToTeam(GameController.Instance.CurrentTeam));
+			teamConfig = TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.CurrentTeam));
 			opponentTeam.mainTexture = (Texture2D)ResourcesHelper.Load(teamConfig.TeamIcon, typeof(Texture2D));
 		}
 	}
 
 	public void UpdateAvatars()
 	{
-		myAvatar.mainTexture = AvatarsConfig.instance.GetCurrentAvatar().SpriteLarge;
+		myAvatar.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().BigIconTexture;
 		// A material is created once per widget, so SetColor below tints only this avatar. Later
 		// calls reuse it.
 		if (myAvatar.material == null)
@@ -155,27 +155,27 @@ public partial class VictoryScreen1 : MonoBehaviour
 			material.mainTexture = myAvatar.mainTexture;
 			myAvatar.material = material;
 		}
-		myAvatar.material.SetColor("_Color", TeamHelper.TeamToColor(GameController.Instance.OwnTeam));
-		myColorSprite.color = TeamHelper.TeamToColor(GameController.Instance.OwnTeam);
-		opponentAvatar.mainTexture = AvatarsConfig.instance.GetAvatarByUID(gameRef.OpponentAvatarUID).SpriteLarge;
+		myAvatar.material.SetColor("_Color", TeamHelper.GetTeamColor(GameController.Instance.OwnTeam));
+		myColorSprite.color = TeamHelper.GetTeamColor(GameController.Instance.OwnTeam);
+		opponentAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(gameRef.OpponentAvatarUID).BigIconTexture;
 		if (opponentAvatar.material == null)
 		{
 			Material material = new Material(opponentAvatar.shader);
 			material.mainTexture = opponentAvatar.mainTexture;
 			opponentAvatar.material = material;
 		}
-		Color color = TeamColorsConfig.instance.GetTeamColorByUID(gameRef.OpponentTeamColor);
+		Color color = TeamColorsConfig.Instance.GetTeamColorByUID(gameRef.OpponentTeamColor);
 		// An opponent colour UID of 0 means no custom colour was chosen. The opponent's team
 		// colour is used instead.
 		if (gameRef.OpponentTeamColor == 0)
 		{
 			if (GameController.Instance.CurrentTeam == GameController.Instance.OwnTeam)
 			{
-				color = TeamHelper.TeamToColor(GameController.Instance.OpponentsTeam);
+				color = TeamHelper.GetTeamColor(GameController.Instance.OpponentsTeam);
 			}
 			else
 			{
-				color = TeamHelper.TeamToColor(GameController.Instance.CurrentTeam);
+				color = TeamHelper.GetTeamColor(GameController.Instance.CurrentTeam);
 			}
 		}
 		opponentAvatar.material.SetColor("_Color", color);
@@ -216,8 +216,8 @@ public partial class VictoryScreen1 : MonoBehaviour
 			if (transform != null)
 			{
 				myExtraCards.Add(transform.GetComponent<UISprite>());
+				transform.gameObject.SetActive(false);
 			}
-			transform.gameObject.SetActive(false);
 		}
 		myExtraCardsGrid.Reposition();
 		for (int j = 0; j < response.extraCardsCount; j++)
@@ -228,8 +228,8 @@ public partial class VictoryScreen1 : MonoBehaviour
 			if (transform2 != null)
 			{
 				opponentExtraCards.Add(transform2.GetComponent<UISprite>());
+				transform2.gameObject.SetActive(false);
 			}
-			transform2.gameObject.SetActive(false);
 		}
 		opponentExtraCardsGrid.Reposition();
 	}
@@ -533,7 +533,7 @@ public partial class VictoryScreen1 : MonoBehaviour
 		TabLeftAvatars.SetActive(false);
 		if (HUD.Instance != null)
 		{
-			HUD.Instance.RequireReturn();
+			HUD.Instance.LeaveGameByRecipientEvent();
 		}
 	}
 
@@ -550,5 +550,23 @@ public partial class VictoryScreen1 : MonoBehaviour
 	private void OnRematchTabShown()
 	{
 		SetRematchTabInfo();
+	}
+
+	/// <summary>
+	/// Settles a popped label back to its normal size.
+	/// </summary>
+	private void Scale(GameObject target, Vector3 scale)
+	{
+		TweenScale.Begin(target, 0.1f, scale);
+	}
+
+	private void OnBonusLabelScaled()
+	{
+		Scale(bonusLabel.gameObject, Vector3.one);
+	}
+
+	private void OnCoinsLabelScaled()
+	{
+		Scale(coinsLabel.gameObject, Vector3.one);
 	}
 }

@@ -33,7 +33,7 @@ public class VictoryScreenChallenges : MonoBehaviour {
 	
 	public void UpdateView()
 	{
-		myAvatar.mainTexture = AvatarsConfig.Instance.GetCurrentAccountAvatar().TextureAvatarSprite;
+		myAvatar.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().IconTexture;
 		
 		// A material is created only once, on the first call; later calls reuse it and just reset
 		// the color.
@@ -43,8 +43,8 @@ public class VictoryScreenChallenges : MonoBehaviour {
 			mat.mainTexture = myAvatar.mainTexture;
 			myAvatar.material = mat;
 		}
-		myAvatar.material.SetColor( "_PlayerColor", TeamHelper.GetFactionColor( GameController.Instance.OwnTeam ) );
-		myColorSprite.color = TeamHelper.GetFactionColor( GameController.Instance.OwnTeam );
+		myAvatar.material.SetColor( "_PlayerColor", TeamHelper.GetTeamColor( GameController.Instance.OwnTeam ) );
+		myColorSprite.color = TeamHelper.GetTeamColor( GameController.Instance.OwnTeam );
 		var nick = PlayerPrefsExt.GetString( "nickname" );
 		myNickname.text = string.IsNullOrEmpty( nick ) ? Localization.Localize( "Player" ) : nick;
 		

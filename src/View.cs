@@ -1,15 +1,16 @@
 
 /// <summary>
-/// Pairs a view type with whether it covers the whole screen.
+/// Pairs a view type with whether it covers the whole screen (its order: Back passes over the
+/// views of lower order than the one it leaves).
 /// </summary>
 public class View
 {
-    public ViewType Type;
-    public bool IsFullScreenView;
+    public ViewType type;
+    public bool order;
 
     public View( ViewType type, bool isFullScreenView )
     {
-        Type = type;
-        IsFullScreenView = isFullScreenView;
+        this.type = type;
+        order = isFullScreenView;
     }
 }

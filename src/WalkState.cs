@@ -36,33 +36,33 @@ public class WalkState : StateBase
     public float speed = 2;
     private float coeff = 1f;
 
-    public override string GetStateName()
+    public override string GetName()
     {
 		return ToString();
     }
 
-    public override void Init(FiniteStateAutomaton fsa)
+    public override void OnStart(FiniteStateAutomaton fsa)
     {
-        base.Init(fsa);
+        base.OnStart(fsa);
 		var unit = (BaseCharacter)fsa.Owner;
-        unit.animationController.Play(AnimationType.WALK);
+        unit.animationController.playAnim(AnimationType.WALK);
     }
 
-	public override StateResult Update(FiniteStateAutomaton fsa)
+	public override StateResult Run(FiniteStateAutomaton fsa)
 	{
 		var unit = (BaseCharacter)fsa.Owner;
 
         // On replay skip the unit jumps to the target tile at once.
         if(GameController.Instance.SkipReplay)
         {
-            unit.SetCurrentTile(tile);
+            unit.SetTile(tile);
             return new StateResult(StateResult.Code.RunNewState, unit.stateIdle);
         }
 
 		//prepare to move
 		if (needRecalcPath)
 		{
-			CalcualteMovePoints(unit.GetCurrentTile());
+			CalcualteMovePoints(unit.GetTile());
 		}
 
 		//move step by step
@@ -72,7 +72,7 @@ public class WalkState : StateBase
 
 			if(finish)
 			{
-				unit.SetCurrentTile(tile);
+				unit.SetTile(tile);
 				return new StateResult (StateResult.Code.RunNewState, unit.stateIdle);
 			}
 
@@ -82,7 +82,7 @@ public class WalkState : StateBase
 
 			if(finish)
 			{
-				unit.SetCurrentTile(this.tile);
+				unit.SetTile(this.tile);
 				return new StateResult (StateResult.Code.RunNewState, unit.stateIdle);
 			}
 
@@ -95,7 +95,7 @@ public class WalkState : StateBase
 
 			unit.transform.position = loc;
 
-			return StateResult.doNothing;
+			return StateResult.KeepCurrentStateResult;
 		}
         return new StateResult(StateResult.Code.RunNewState, unit.stateIdle);
     }
@@ -183,17 +183,17 @@ public class WalkState : StateBase
 		needRecalcPath = false;
 	}
 
-	public override void Finish(FiniteStateAutomaton fsa)
+	public override void RunEnterCallback(FiniteStateAutomaton fsa)
 	{
-		base.Finish(fsa);
+		base.RunEnterCallback(fsa);
         _tile = null;
 
 		movePath.ClearAndFree();
 	}
 
-	public override void Exit(FiniteStateAutomaton fsa)
+	public override void RunExitCallback(FiniteStateAutomaton fsa)
 	{
-		base.Exit(fsa);
+		base.RunExitCallback(fsa);
 		if (callback != null)
 		{
 			callback();
@@ -206,7 +206,7 @@ public class WalkState : StateBase
 		{
 			//just to recalculate move points
 			CalcualteMovePoints(this.fromTile);
-			// The flag is set back so Update still rebuilds the path with the unit's real tile and
+			// The flag is set back so Run still rebuilds the path with the unit's real tile and
 			// fresh times.
 			needRecalcPath = true;
 		}
@@ -216,12 +216,12 @@ public class WalkState : StateBase
 	}
 
     /// <summary>
-    /// On error the unit is placed on the target tile and returned to idle.
+    /// Skipped, the unit is placed on the target tile and returned to idle.
     /// </summary>
-    public override void Exception(FiniteStateAutomaton fsa)
+    public override void Enter(FiniteStateAutomaton fsa)
     {
         var unit = (BaseCharacter)fsa.Owner;
-        unit.SetCurrentTile(tile);
-        fsa.ChangeState(unit.stateIdle);
+        unit.SetTile(tile);
+        fsa.SetState(unit.stateIdle);
     }
 }

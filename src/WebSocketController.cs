@@ -624,7 +624,7 @@ public class WebSocketController : MonoBehaviour
 
     void SocketDidConnect(SocketConfigResponse socketConfig)
     {
-        if (socketConfig.code == 200)
+        if (socketConfig.type == 200)
         {
             host = socketConfig.host;
             server = socketConfig.server;
@@ -851,7 +851,7 @@ public class WebSocketController : MonoBehaviour
                                 BlitzIndexResponse response = new BlitzIndexResponse(_table);
 
                                 //Random win error
-                                if (GUIController.BlitzRandomPopup != null && response.code == 406)
+                                if (GUIController.BlitzRandomPopup != null && response.type == 406)
                                 {
                                 }
                                 else if (GameController.Instance != null && GameController.IsGameInitialized() && GameController.onlineGameMode == OnlineGameMode.Blitz)
@@ -881,7 +881,7 @@ public class WebSocketController : MonoBehaviour
                             }
                         case "receive_message":
                             {
-                                if (GameController.Instance.CurrentGameState == GameController.GameState.GAME_PLAYING)
+                                if (GameController.Instance.CurrentGameState == GameState.Playing)
                                 {
                                     string messageText = tokens[1];
 

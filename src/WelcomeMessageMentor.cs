@@ -50,7 +50,7 @@ public class WelcomeMessageMentor : MonoBehaviour
     // The mentor image comes from the challenge for the current map UID, not from the challenge
     // argument passed in.
     mentor.mainTexture =
-      ResourcesHelper.LoadResource(ChallengesConfigCacheManager.Instance.GameDataConfig.GetChallengeByUID(
+      ResourcesHelper.Load(ChallengesConfigCacheManager.Instance.GameDataConfig.GetChallengeByUID(
         GameController.MapUID).IntroImage, typeof(Texture)) as Texture;
     triggerListener = listener;
   }

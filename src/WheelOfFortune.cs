@@ -57,7 +57,7 @@ public class WheelOfFortune : MonoBehaviour
 
   public void EndWheelAnimation()
   {
-    _girlAnimation.DoEndWheelAnimation();
+    _girlAnimation.ResetToIdle();
   }
 
   /// <summary>
@@ -112,7 +112,7 @@ public class WheelOfFortune : MonoBehaviour
 
   public void EndGirlAnimation()
   {
-    _girlAnimation.DoEndAnimation();
+    _girlAnimation.PressOnGirl_Wheel();
   }
 
   private void ApplyTextValues()
@@ -125,6 +125,6 @@ public class WheelOfFortune : MonoBehaviour
   {
     // The request is sent first; the wheel turns only when WheelFortuneReceived arrives.
     NetworkController.Instance.SM_RequestWheelFortune();
-    _girlAnimation.DoEndAnimation();
+    _girlAnimation.PressOnGirl_Wheel();
   }
 }

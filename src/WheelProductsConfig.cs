@@ -19,7 +19,7 @@ public class WheelProductsConfig
       {
         _instance = new WheelProductsConfig();
         TextAsset textAsset =
-          ResourcesHelper.LoadResource("Data/WheelProducts", typeof(TextAsset)) as TextAsset;
+          ResourcesHelper.Load("Data/WheelProducts", typeof(TextAsset)) as TextAsset;
         XmlSerializer xmlSerializer = new XmlSerializer(typeof(WheelProductsConfig),
           new XmlRootAttribute("Config"));
         using (TextReader textReader = new StringReader(textAsset.text))

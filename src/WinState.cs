@@ -4,24 +4,24 @@ using Random = System.Random;
 
 public class WinState : StateBase
 {
-  public override string GetStateName()
+  public override string GetName()
   {
     return ToString();
   }
 
-  public override void OnEnter(FiniteStateAutomaton fsa)
+  public override void OnStart(FiniteStateAutomaton fsa)
   {
-    base.OnEnter(fsa);
+    base.OnStart(fsa);
     // Assumes the automaton's owner is a BaseCharacter.
     CharacterAnimation characterAnimation = ((BaseCharacter)fsa.Owner).animationController;
     // Falls back to idle for characters that have no win animation.
-    if (characterAnimation.AnimationExists(AnimationType.WIN))
+    if (characterAnimation.HasAnimation(AnimationType.WIN))
     {
-      characterAnimation.SetAnimation(AnimationType.WIN);
+      characterAnimation.playAnim(AnimationType.WIN);
     }
     else
     {
-      characterAnimation.SetAnimation(AnimationType.IDLE);
+      characterAnimation.playAnim(AnimationType.IDLE);
     }
   }
 
@@ -29,12 +29,12 @@ public class WinState : StateBase
   /// <summary>
   /// Finishes on the first update, so the state lasts one tick while the animation keeps playing.
   /// </summary>
-  public override StateResult OnUpdate(FiniteStateAutomaton fsa)
+  public override StateResult Run(FiniteStateAutomaton fsa)
   {
-    return StateResult.FINISHED;
+    return StateResult.TerminateResult;
   }
 
-  public override void OnExit(FiniteStateAutomaton fsa)
+  public override void Enter(FiniteStateAutomaton fsa)
   {
   }
 }

@@ -9,15 +9,15 @@ public class MusicManager
 	protected GameObject musicObject;
 	protected bool isMuted = false;
 	/// <summary>
-	/// Read once when the singleton is built, so GameSettings.instance must exist by first use of
+	/// Read once when the singleton is built, so GameSettings.Instance must exist by first use of
 	/// MusicManager.
 	/// </summary>
-	protected float masterVolume = GameSettings.instance.musicVolume;
+	protected float masterVolume = GameSettings.Instance.musicVolume;
 
 	protected MusicManager()
 	{
 		EventBus.AddEvent<GameSettings.Options, object>("change_option", handleEvent);
-		isMuted = GameSettings.instance.getBoolOption(GameSettings.Options.MUSIC_MUTE);
+		isMuted = GameSettings.Instance.hasOptionActive(GameSettings.Options.MUSIC_MUTE);
 	}
 
 	public static readonly MusicManager Instance = new MusicManager();

@@ -20,7 +20,7 @@ public class SoundManager
 		EventBus.Subscribe<GameSettings.Options, object>(NotifyCode.SettingsChanged, OnMessage);
 		
 		//	Load initial mute state
-		Muted = GameSettings.Instance.GetBool(GameSettings.Options.SOUND_MUTE);
+		Muted = GameSettings.Instance.hasOptionActive(GameSettings.Options.SOUND_MUTE);
 	}	
 	
 	public static readonly SoundManager Instance = new SoundManager();

@@ -4,7 +4,7 @@ using UnityEngine;
 static public class NGUIMath
 {
 	/// <summary>Where a pivot sits within a rectangle: (0,0) is bottom-left and (1,1) top-right.</summary>
-	static public Vector2 GetPivotOffset (UIWidget.Pivot pv)
+	static internal Vector2 GetPivotOffset (UIWidget.Pivot pv)
 	{
 		Vector2 v = Vector2.zero;
 		if (pv == UIWidget.Pivot.Top || pv == UIWidget.Pivot.Center || pv == UIWidget.Pivot.Bottom) v.x = 0.5f;

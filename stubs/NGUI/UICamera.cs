@@ -24,7 +24,7 @@ public class UICamera : MonoBehaviour
 	}
 
 	/// <summary>The enabled UI cameras, in the order they were enabled.</summary>
-	static public List<UICamera> list = new List<UICamera>();
+	static internal List<UICamera> list = new List<UICamera>();
 
 	/// <summary>The touch whose event is being sent, or null outside event handling.</summary>
 	static public MouseOrTouch currentTouch = null;
@@ -43,7 +43,7 @@ public class UICamera : MonoBehaviour
 
 	Camera mCam;
 
-	public Camera cachedCamera
+	internal Camera cachedCamera
 	{
 		get
 		{

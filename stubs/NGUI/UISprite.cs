@@ -89,6 +89,24 @@ public class UISprite : UIWidget
 		return mSprite;
 	}
 
+	/// <summary>One quad over the drawing rectangle, textured with the sprite's part of the atlas.</summary>
+	public override void OnFill (BetterList<Vector3> verts, BetterList<Vector2> uvs, BetterList<Color32> cols)
+	{
+		Texture tex = mainTexture;
+		UISpriteData sp = GetAtlasSprite();
+		if (tex == null || sp == null) return;
+		mOuterUV = NGUIMath.ConvertToTexCoords(new Rect(sp.x, sp.y, sp.width, sp.height), tex.width, tex.height);
+		Vector4 d = drawingDimensions;
+		verts.Add(new Vector3(d.x, d.y)); uvs.Add(new Vector2(mOuterUV.xMin, mOuterUV.yMin));
+		verts.Add(new Vector3(d.x, d.w)); uvs.Add(new Vector2(mOuterUV.xMin, mOuterUV.yMax));
+		verts.Add(new Vector3(d.z, d.w)); uvs.Add(new Vector2(mOuterUV.xMax, mOuterUV.yMax));
+		verts.Add(new Vector3(d.z, d.y)); uvs.Add(new Vector2(mOuterUV.xMax, mOuterUV.yMin));
+		Color c = color;
+		c.a = finalAlpha;
+		Color32 col = atlas.premultipliedAlpha ? NGUITools.ApplyPMA(c) : c;
+		for (int i = 0; i < 4; i++) cols.Add(col);
+	}
+
 	public override Material material { get { return mAtlas != null ? mAtlas.spriteMaterial : null; } }
 
 	public override Vector4 border

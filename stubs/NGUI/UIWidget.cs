@@ -123,7 +123,7 @@ public class UIWidget : UIRect
 	public Vector2 localSize { get { return new Vector2(mWidth, mHeight); } }
 
 	/// <summary>The panel the widget belongs to: the nearest one above it.</summary>
-	public UIPanel panel { get { return UIPanel.Find(cachedTransform); } }
+	internal UIPanel panel { get { return UIPanel.Find(cachedTransform); } }
 
 	[SerializeField] Material mMat;
 
@@ -153,6 +153,9 @@ public class UIWidget : UIRect
 
 	/// <summary>The widget's sliced border in pixels: left, bottom, right, top.</summary>
 	public virtual Vector4 border { get { return Vector4.zero; } }
+
+	/// <summary>Adds the widget's geometry to the buffers; a plain widget has none.</summary>
+	public virtual void OnFill (BetterList<Vector3> verts, BetterList<Vector2> uvs, BetterList<Color32> cols) { }
 
 	/// <summary>The rectangle the widget covers in its own space: left, bottom, right, top.</summary>
 	public virtual Vector4 drawingDimensions
