@@ -158,7 +158,7 @@ public class Ability : JsonInterface {
         //Do extra initialization...
         if(ownerUnit == null && owner > 0)
         {
-            BaseUnit o = BaseUnit.GetCachedUnit(owner);
+            BaseUnit o = BaseUnit.FindUnitById(owner);
             if(o != null)
             {
                 ownerUnit = o;
@@ -363,12 +363,12 @@ public class Ability : JsonInterface {
         {
             if(excludeAbilities[i].IsEnabled)
             {
-                if (attachedUnit != null && dest.GetAbility(excludeAbilities[i].Note, attachedUnit) != null)
+                if (attachedUnit != null && dest.GetAbilityByIdentifier(excludeAbilities[i].Note, attachedUnit) != null)
                 {
                     return false; 
                 }
             }
-            else if (dest.GetAbility(excludeAbilities[i].Note) != null)
+            else if (dest.GetAbilityByIdentifier(excludeAbilities[i].Note) != null)
             {
                 return false; 
             }
@@ -376,7 +376,7 @@ public class Ability : JsonInterface {
 
         if (_hasCheckMethod)
         {
-            _defaultFunctionParams[0] = dest.GetOwnerTile();
+            _defaultFunctionParams[0] = dest.GetTile();
             _defaultFunctionParams[1] = attachedUnit;
             _defaultFunctionParams[2] = dest;
             _defaultFunctionParams[3] = frequencyType == ExecutionFrequency.PerTrigger ? triggerTarget : null;
@@ -411,7 +411,7 @@ public class Ability : JsonInterface {
             return false;
         }
 
-        if (GameController.IsOnlineMatch() && !Utils.IsInRange(NetworkController.Instance.currentGame.currentTurn, costActionPoints, costEnergyPoints))
+        if (GameController.IsInOnlineMode() && !Utils.IsInRange(NetworkController.Instance.currentGame.currentTurn, costActionPoints, costEnergyPoints))
         {
             return false;
         }
@@ -424,11 +424,11 @@ public class Ability : JsonInterface {
             {
                 if (type == AbilityType.Special && HasMovingEffect())
                 {
-                    this.Range = PathFinder.PathDistance(attachedUnit.GetOwnerTile(), dest, true, !useDirectView);
+                    this.Range = PathFinder.PathDistance(attachedUnit.GetTile(), dest, true, !useDirectView);
                 }
                 else
                 {
-                    this.Range = attachedUnit.GetOwnerTile().DistanceToTile(dest);
+                    this.Range = attachedUnit.GetTile().DistanceToTile(dest);
                 }
                 if (!Utils.IsInRange(Range, rangeMin, rangeMax))
                 {
@@ -438,12 +438,12 @@ public class Ability : JsonInterface {
 
             if (_hasDirectViewMethod)
             {
-                if (useDirectView && !attachedUnit.GetOwnerTile().TestDirectView(dest, attachedUnit, IsUnitExcluded))
+                if (useDirectView && !attachedUnit.GetTile().TestDirectView(dest, attachedUnit, IsUnitExcluded))
                 {
                     return false;
                 }
             }
-            else if (useDirectView && !attachedUnit.GetOwnerTile().TestDirectView(dest, attachedUnit, directViewExpression))
+            else if (useDirectView && !attachedUnit.GetTile().TestDirectView(dest, attachedUnit, directViewExpression))
             {
                 return false;
             }
@@ -505,7 +505,7 @@ public class Ability : JsonInterface {
 
         triggerTarget = entered;
 
-        Resolve(attachedUnit.GetOwnerTile(), entered.GetOwnerTile());
+        Resolve(attachedUnit.GetTile(), entered.GetTile());
     }
 
     private void OnExit(HexTrigger trigger, BaseUnit exited)
@@ -517,7 +517,7 @@ public class Ability : JsonInterface {
 
         triggerTarget = exited;
 
-        Resolve(attachedUnit.GetOwnerTile(), exited.GetOwnerTile());
+        Resolve(attachedUnit.GetTile(), exited.GetTile());
     }
 
     private void OnAbilityOwnerAttack(Tile source, Tile dest)
@@ -539,11 +539,11 @@ public class Ability : JsonInterface {
     {
         if (IsApplicable(source) && target == ApplicationTarget.Owner)
         {
-            Resolve(source.GetOwnerTile(), dest.GetOwnerTile(), callback);
+            Resolve(source.GetTile(), dest.GetTile(), callback);
         }
         else
         {
-            Resolve(attachedUnit.GetOwnerTile(), dest.GetOwnerTile(), callback);    
+            Resolve(attachedUnit.GetTile(), dest.GetTile(), callback);    
         }
     }
 
@@ -566,7 +566,7 @@ public class Ability : JsonInterface {
         else if(target == ApplicationTarget.Self)
         {
             if(attachedUnit != null)
-                chosenTile = attachedUnit.GetOwnerTile();  
+                chosenTile = attachedUnit.GetTile();  
         }
 
         _effectIndex = 0;
@@ -640,7 +640,7 @@ public class Ability : JsonInterface {
         if(frequencyType != ExecutionFrequency.CustomEvent)
             return;
 
-        Resolve(attachedUnit.GetOwnerTile(), unit.GetOwnerTile()); 
+        Resolve(attachedUnit.GetTile(), unit.GetTile()); 
     }
 
     private void ResolveNextEffect()
@@ -666,7 +666,7 @@ public class Ability : JsonInterface {
     {
         if(attachedUnit != null && _lastAppliedDest != null)
         {
-            return attachedUnit.GetOwnerTile().DistanceTo(_lastAppliedDest);
+            return attachedUnit.GetTile().DistanceTo(_lastAppliedDest);
         }
         return 0;
     }
@@ -995,5 +995,47 @@ public class Ability : JsonInterface {
     private bool IsApplicableUnit(BaseUnit unit)
     {
         return IsApplicable(unit);
+    }
+
+    #region JSON keys
+    public const string KEY_ABILITY_UID = "KEY_ABILITY_UID";
+    public const string KEY_ABILITY_NAME = "KEY_ABILITY_NAME";
+    public const string KEY_ABILITY_TYPE = "KEY_ABILITY_TYPE";
+    public const string KEY_ABILITY_RANGEMIN = "KEY_ABILITY_RANGEMIN";
+    public const string KEY_ABILITY_RANGEMAX = "KEY_ABILITY_RANGEMAX";
+    public const string KEY_ABILITY_CHECK = "KEY_ABILITY_CHECK";
+    public const string KEY_ABILITY_CHECKFUNCTION = "KEY_ABILITY_CHECKFUNCTION";
+    public const string KEY_ABILITY_DURATIONTYPE = "KEY_ABILITY_DURATIONTYPE";
+    public const string KEY_ABILITY_DURATION = "KEY_ABILITY_DURATION";
+    public const string KEY_ABILITY_COUNTER = "KEY_ABILITY_COUNTER";
+    public const string KEY_ABILITY_FREQUENCYTYPE = "KEY_ABILITY_FREQUENCYTYPE";
+    public const string KEY_ABILITY_TRIGGEREVENT = "KEY_ABILITY_TRIGGEREVENT";
+    public const string KEY_ABILITY_ENVCUSTOMEVENT = "KEY_ABILITY_ENVCUSTOMEVENT";
+    public const string KEY_ABILITY_ENVAMPLITUDE = "KEY_ABILITY_ENVAMPLITUDE";
+    public const string KEY_ABILITY_USEDIRECTVIEW = "KEY_ABILITY_USEDIRECTVIEW";
+    public const string KEY_ABILITY_DIRECTVIEW = "KEY_ABILITY_DIRECTVIEW";
+    public const string KEY_ABILITY_DIRECTVIEWFUNCTION = "KEY_ABILITY_DIRECTVIEWFUNCTION";
+    public const string KEY_ABILITY_HASENVEFFECT = "KEY_ABILITY_HASENVEFFECT";
+    public const string KEY_ABILITY_EFFECTS = "KEY_ABILITY_EFFECTS";
+    public const string KEY_ABILITY_EXCLUDEABILITIES = "KEY_ABILITY_EXCLUDEABILITIES";
+    public const string KEY_ABILITY_INFINITE = "KEY_ABILITY_INFINITE";
+    public const string KEY_ABILITY_TARGET = "KEY_ABILITY_TARGET";
+    public const string KEY_ABILITY_HIDESYMBOLFOREXCLUDED = "KEY_ABILITY_HIDESYMBOLFOREXCLUDED";
+    public const string KEY_ABILITY_OWNER = "KEY_ABILITY_OWNER";
+    public const string KEY_ABILITY_COSTACTIONPOINTS = "KEY_ABILITY_COSTACTIONPOINTS";
+    public const string KEY_ABILITY_COSTENERGYPOINTS = "KEY_ABILITY_COSTENERGYPOINTS";
+    #endregion
+
+    /// <summary>
+    /// The angle in degrees, as Tile.GetAngle measures it, from the attached unit's tile toward the
+    /// tile the ability is being applied to; 0 while either is unknown.
+    /// </summary>
+    public int GetDirection()
+    {
+        if (attachedUnit != null && attachedUnit.GetTile() != null && _lastAppliedDest != null)
+        {
+            return attachedUnit.GetTile().GetAngle(_lastAppliedDest);
+        }
+        return 0;
     }
 }

@@ -2,22 +2,23 @@ using System;
 using System.Collections;
 
 /// <summary>
-/// Per-skill record; Index -1 and SkillId 1 are the values kept when keys are absent.
+/// The saved state of an ability on a unit: its UID, the turns left on its counter and the ID of
+/// the unit that gave it; owner -1 and counter 1 are the values kept when keys are absent.
 /// </summary>
 public class AbilityData : JsonInterface
 {
 	public int UID;
 
-	public int SkillId = 1;
+	public int counter = 1;
 
-	public int Index = -1;
+	public int owner = -1;
 
 	public AbilityData Clone()
 	{
 		AbilityData abilityData = new AbilityData();
 		abilityData.UID = UID;
-		abilityData.SkillId = SkillId;
-		abilityData.Index = Index;
+		abilityData.counter = counter;
+		abilityData.owner = owner;
 		return abilityData;
 	}
 
@@ -31,18 +32,18 @@ public class AbilityData : JsonInterface
 		}
 		if (json.Contains("skillId"))
 		{
-			SkillId = (int)json["skillId"];
+			counter = (int)json["skillId"];
 		}
 		if (json.Contains("index"))
 		{
-			Index = (int)json["index"];
+			owner = (int)json["index"];
 		}
 	}
 
 	public override void ToJsonObject(Hashtable json)
 	{
 		json["UID"] = UID;
-		json["skillId"] = SkillId;
-		json["index"] = Index;
+		json["skillId"] = counter;
+		json["index"] = owner;
 	}
 }

@@ -12,11 +12,12 @@ public partial class AbilityEffect : JsonInterface
 	public readonly static AbilityEffect DEFAULT = new AbilityEffect();
 
 	/// <summary>
-	/// Both checks rely on the declared order of AbilityEffectType. Inserting or reordering values
-	/// changes which effects are gated or passive-only.
+	/// Both checks rely on the declared order of AbilityEffectType: from EnableUnitProperty up the
+	/// effects are target-dependable, and those below CreateUnit (the 30s) are passive-only.
+	/// Inserting or reordering values changes which effects are gated or passive-only.
 	/// </summary>
-	public bool IsTargetDependable { get { return Type >= AbilityEffectType.RestoreHpByPercent; } }
-	public bool IsPassiveOnly { get { return Type >= AbilityEffectType.RestoreHpByPercent && Type < AbilityEffectType.AddEffect; } }
+	public bool IsTargetDependable { get { return Type >= AbilityEffectType.EnableUnitProperty; } }
+	public bool IsPassiveOnly { get { return Type >= AbilityEffectType.EnableUnitProperty && Type < AbilityEffectType.CreateUnit; } }
 
 	public AbilityEffectType Type;
 	public ApplicationValue ApplicationValue = new ApplicationValue();
@@ -65,7 +66,7 @@ public partial class AbilityEffect : JsonInterface
 
 	// Properties
 
-	public BaseUnit ParentUnit { get { return parentAbility.ParentUnit; } }
+	public BaseUnit ParentUnit { get { return parentAbility.ownerUnit; } }
 
 	/// <summary>
 	/// On change, ends the effect on the old executor before starting it on the new one. The same
@@ -102,7 +103,7 @@ public partial class AbilityEffect : JsonInterface
 	public void InitAbility(Ability ability)
 	{
 		this.parentAbility = ability;
-		ExcludeAbilities.CutNulls();
+		ExcludeAbilities.RemoveAll(e => e == null);
 		// A compiled method is used only when ExecuteString names a method on the closure type.
 		// Otherwise the effect falls back to evaluating RunFunctionOnLoad as an expression.
 		System.Type closureType = System.Type.GetType(Const.EFFECT_CLOSURE_SHORT_NAME);
@@ -126,8 +127,8 @@ public partial class AbilityEffect : JsonInterface
 			return;
 		}
 		ExecuteEval = new ExpressionEval(RunFunctionOnLoad);
-		ExpressionEvalUtils.SetupConstantsToEval(ExecuteEval);
-		ExecuteEval.ExpressionParsing();
+		ExpressionEvalUtils.ApplyDefaults(ExecuteEval);
+		ExecuteEval.GenerateBlocks();
 	}
 
 	private void SetExecutor(BaseUnit executor)
@@ -154,7 +155,7 @@ public partial class AbilityEffect : JsonInterface
 	{
 		this.callback = callback;
 
-		// Effects at or above RestoreHpByPercent always run. Any other effect runs only while the
+		// Target-dependable effects always run. Any other effect runs only while the
 		// current action log index is inside transactionFrom..transactionTo, read from the network
 		// game while play is paused and from GamePlay otherwise. A skipped effect still invokes
 		// its callback, so a parent waiting on it keeps counting down.
@@ -171,13 +172,13 @@ public partial class AbilityEffect : JsonInterface
 		subeffectIndex = 0;
 		gridCellTargets.Clear();
 		waitedCallbacksCount = 0;
-		targets.ResetTargets();
+		targets.Clear();
 		if (this.Executor != null)
 		{
-			targets.executor = this.Executor.GetTile();
+			targets.source = this.Executor.GetTile();
 		}
-		targets.initialTarget = target;
-		if (TargetArea == AbilityApplicationArea.None)
+		targets.target = target;
+		if (TargetArea == AbilityApplicationArea.SingleCell)
 		{
 			ExecuteForTile(target, target, ApplicationValue, ref targets);
 		}
@@ -186,12 +187,12 @@ public partial class AbilityEffect : JsonInterface
 			if (AdditionalAreaCells != null && AdditionalAreaCells.Count > 0)
 			{
 				var direction = this.parentAbility.GetDirection();
-				Vector3 targetPosition = target.GetWorldPosition();
+				Vector3 targetPosition = target.GetPosition();
 				for (int i = 0; i < AdditionalAreaCells.Count; i++)
 				{
 					// Each shape cell is rotated to the ability's direction and offset from the
 					// target. Cells that fall off the grid are skipped.
-					Tile rotatedTarget = GridManager.Instance.Grid.GetTile(targetPosition + AdditionalAreaCells[i].Position.Rotate(direction));
+					Tile rotatedTarget = GridManager.Instance.Grid.GetTileByTouchPosition(targetPosition + AdditionalAreaCells[i].Position.PointByAngle(direction));
 					if (rotatedTarget != null)
 					{
 						ExecuteForTile(target, rotatedTarget, AdditionalAreaCells[i], ref targets);
@@ -212,9 +213,9 @@ public partial class AbilityEffect : JsonInterface
 			}
 		}
 
-		if (targets.TargetsExists)
+		if (targets.size > 0)
 		{
-			NextSubEffect(targets);
+			NextSubEffect();
 		}
 		else if (this.callback != null)
 		{
@@ -224,7 +225,7 @@ public partial class AbilityEffect : JsonInterface
 
 	private void ExecuteForTile(Tile executePosition, Tile target, AreaCell cell, ref EffectTargets targets)
 	{
-		ExecuteForTile(executePosition, target, cell.CellValue, cell.TargetChance, ref targets);
+		ExecuteForTile(executePosition, target, cell.Metadata, cell.Scale, ref targets);
 	}
 
 	private void ExecuteForTile(Tile executePosition, Tile target, ApplicationValue value, ref EffectTargets targets)
@@ -235,17 +236,17 @@ public partial class AbilityEffect : JsonInterface
 	private void ExecuteForTile(Tile executePosition, Tile target, ApplicationValue value, float targetChance, ref EffectTargets targets)
 	{
 		value.Reset();
-		if (ExcludeSelf && this.parentAbility.ParentUnit != null)
+		if (ExcludeSelf && ParentUnit != null)
 		{
-			ApplicationValue.min = (int)this.parentAbility.ParentUnit.maxdamage;
-			value.min = (int)this.parentAbility.ParentUnit.maxdamage;
+			ApplicationValue.MinValue = (int)ParentUnit.maxdamage;
+			value.MinValue = (int)ParentUnit.maxdamage;
 		}
-		// Scales this cell's value against the effect's base value. For example, value.min 3
-		// against ApplicationValue.min 6 gives a coefficient of 0.5. A base of zero leaves the
+		// Scales this cell's value against the effect's base value. For example, value.MinValue 3
+		// against ApplicationValue.MinValue 6 gives a coefficient of 0.5. A base of zero leaves the
 		// coefficient untouched and avoids dividing by zero.
-		if (ApplicationValue.min != 0)
+		if (ApplicationValue.MinValue != 0)
 		{
-			value.EffectValueCoeff = Math.Abs((double)value.min / (double)ApplicationValue.min);
+			value.Multiplier = Math.Abs((double)value.MinValue / (double)ApplicationValue.MinValue);
 		}
 		var targetUnits = GetTargetUnits(target);
 		// A tile with no valid unit still becomes a target if the effect's condition holds for the
@@ -269,9 +270,9 @@ public partial class AbilityEffect : JsonInterface
 			}
 			else
 			{
-				ExpressionEvalUtils.SetupConstantsToEval(ExecuteEval);
-				ExpressionEvalUtils.UpdateVariables(ExecuteEval, target, this.Executor, this.parentAbility.Range);
-				if (!ExecuteEval.CalculateBool())
+				ExpressionEvalUtils.ApplyDefaults(ExecuteEval);
+				ExpressionEvalUtils.AddTileFacts(ExecuteEval, target, this.Executor, this.parentAbility.Range);
+				if (!ExecuteEval.EvaluateBool())
 				{
 					return;
 				}
@@ -280,18 +281,18 @@ public partial class AbilityEffect : JsonInterface
 		{
 			gridCellTargets.Add(target);
 			EffectTarget effectTarget = new EffectTarget();
-			effectTarget.gridCellTarget = target;
-			effectTarget.applicationVariables = value;
-			effectTarget.targetChance = targetChance;
+			effectTarget.tile = target;
+			effectTarget.obj = value;
+			effectTarget.dmg = targetChance;
 			if (Type == AbilityEffectType.Move || Type == AbilityEffectType.Teleport)
 			{
-				effectTarget.applicationVariables = target;
+				effectTarget.obj = target;
 			}
 			else if (Type == AbilityEffectType.KnockBack)
 			{
 				// Knock-back strength in cells. Zero or less leaves the target's destination
 				// unset.
-				var value_min = value.min;
+				var value_min = value.MinValue;
 				if (value_min > 0)
 				{
 					var pathDirection = executePosition.GetDirection8(target);
@@ -319,30 +320,30 @@ public partial class AbilityEffect : JsonInterface
 
 						Tile resultKnockBackTile = null;
 						// Only a destination that differs from the target is stored. Otherwise
-						// applicationVariables keeps the ApplicationValue.
+						// obj keeps the ApplicationValue.
 						target.GetPathToTile(knockBackTile, targetUnits[0], ref resultKnockBackTile);
 
 						if (resultKnockBackTile != null && resultKnockBackTile != target)
 						{
-							effectTarget.applicationVariables = resultKnockBackTile;
+							effectTarget.obj = resultKnockBackTile;
 						}
 					}
 				}
 			}
 			// CreateUnit, or a tile without units, yields one tile-level target. Otherwise each
-			// unit gets its own clone, so possibleTarget is not shared between entries.
+			// unit gets its own copy, so the unit is not shared between entries.
 			if (Type != AbilityEffectType.CreateUnit && targetUnits.Count > 0)
 			{
 				foreach (var item in targetUnits)
 				{
-					EffectTarget newEffectTarget = effectTarget.Clone();
-					newEffectTarget.possibleTarget = item;
-					targets.AddTarget(newEffectTarget);
+					EffectTarget newEffectTarget = effectTarget.MakeCopy();
+					newEffectTarget.unit = item;
+					targets.Add(newEffectTarget);
 				}
 			}
 			else
 			{
-				targets.AddTarget(effectTarget);
+				targets.Add(effectTarget);
 			}
 		}
 	}
@@ -353,7 +354,7 @@ public partial class AbilityEffect : JsonInterface
 		{
 			// Runs every sub-effect at once without a callback, so nothing waits for them to
 			// finish.
-			SubEffects[i].Execute(target.gridCellTarget, null);
+			SubEffects[i].Execute(target.tile, null);
 		}
 	}
 
@@ -391,21 +392,21 @@ public partial class AbilityEffect : JsonInterface
 
 	/// <summary>
 	/// A unit that has any listed excluded ability is rejected before the condition is checked.
-	/// With IsExculdeContainsExecutor the lookup is limited to that ability from the executor, and
+	/// With IsEnabled the lookup is limited to that ability from the executor, and
 	/// it is skipped when there is no executor.
 	/// </summary>
 	protected bool IsTargetValidForExecute(BaseUnit item)
 	{
 		for (int i = 0; i < ExcludeAbilities.Count; i++)
 		{
-			if (ExcludeAbilities[i].IsExculdeContainsExecutor)
+			if (ExcludeAbilities[i].IsEnabled)
 			{
-				if (this.Executor != null && item.GetAbility(ExcludeAbilities[i].Id, this.Executor) != null)
+				if (this.Executor != null && item.GetAbilityByIdentifier(ExcludeAbilities[i].Note, this.Executor) != null)
 				{
 					return false;
 				}
 			}
-			else if (item.GetAbility(ExcludeAbilities[i].Id) != null)
+			else if (item.GetAbilityByIdentifier(ExcludeAbilities[i].Note) != null)
 			{
 				return false;
 			}
@@ -416,11 +417,11 @@ public partial class AbilityEffect : JsonInterface
 			// PerTrigger abilities evaluate against the ability's owner as parent. Otherwise only
 			// the unit on the initial target tile is its own parent, and for other units the
 			// parent stays null.
-			if (this.parentAbility.executionFrequency == ExecutionFrequency.PerTrigger)
+			if (this.parentAbility.frequencyType == ExecutionFrequency.PerTrigger)
 			{
-				abilityParent = this.parentAbility.ParentUnit;
+				abilityParent = ParentUnit;
 			}
-			else if (item.GetTile() == targets.initialTarget)
+			else if (item.GetTile() == targets.target)
 			{
 				abilityParent = item;
 			}
@@ -433,16 +434,16 @@ public partial class AbilityEffect : JsonInterface
 		}
 		else
 		{
-			ExpressionEvalUtils.UpdateVariables(ExecuteEval, item, this.Executor);
-			if (this.parentAbility.executionFrequency == ExecutionFrequency.PerTrigger)
+			ExpressionEvalUtils.AddUnitFacts(ExecuteEval, item, this.Executor);
+			if (this.parentAbility.frequencyType == ExecutionFrequency.PerTrigger)
 			{
-				ExpressionEvalUtils.UpdateParentVariables(ExecuteEval, item, this.parentAbility.ParentUnit);
+				ExpressionEvalUtils.AddRelationFacts(ExecuteEval, item, ParentUnit);
 			}
-			else if (item.GetTile() == targets.initialTarget)
+			else if (item.GetTile() == targets.target)
 			{
-				ExpressionEvalUtils.UpdateParentVariables(ExecuteEval, item, item);
+				ExpressionEvalUtils.AddRelationFacts(ExecuteEval, item, item);
 			}
-			return ExecuteEval.CalculateBool();
+			return ExecuteEval.EvaluateBool();
 		}
 	}
 
@@ -453,8 +454,8 @@ public partial class AbilityEffect : JsonInterface
 	{
 		if (!HaveCompiledMethod)
 		{
-			ExpressionEvalUtils.SetupConstantsToEval(ExecuteEval);
-			ExpressionEvalUtils.UpdateVariables(ExecuteEval, target, this.Executor, this.parentAbility.Range);
+			ExpressionEvalUtils.ApplyDefaults(ExecuteEval);
+			ExpressionEvalUtils.AddTileFacts(ExecuteEval, target, this.Executor, this.parentAbility.Range);
 		}
 
 		return target.GetItemsOnTile<BaseUnit>(this.IsTargetValidForExecute);
@@ -468,8 +469,8 @@ public partial class AbilityEffect : JsonInterface
 	{
 		if (!HaveCompiledMethod)
 		{
-			ExpressionEvalUtils.SetupConstantsToEval(ExecuteEval);
-			ExpressionEvalUtils.UpdateVariables(ExecuteEval, target, this.Executor, this.parentAbility.Range);
+			ExpressionEvalUtils.ApplyDefaults(ExecuteEval);
+			ExpressionEvalUtils.AddTileFacts(ExecuteEval, target, this.Executor, this.parentAbility.Range);
 		}
 
 		bool containsUnit = target.ContainsItem<BaseUnit>(this.IsTargetValidForExecute);
@@ -486,9 +487,9 @@ public partial class AbilityEffect : JsonInterface
 			}
 			else
 			{
-				ExpressionEvalUtils.SetupConstantsToEval(ExecuteEval);
-				ExpressionEvalUtils.UpdateVariables(ExecuteEval, target, this.Executor, this.parentAbility.Range);
-				return ExecuteEval.CalculateBool();
+				ExpressionEvalUtils.ApplyDefaults(ExecuteEval);
+				ExpressionEvalUtils.AddTileFacts(ExecuteEval, target, this.Executor, this.parentAbility.Range);
+				return ExecuteEval.EvaluateBool();
 			}
 		}
 		else

@@ -135,7 +135,7 @@ public class AchievementsController : MonoBehaviour
 	/// </summary>
 	private bool IgnoreCounters()
 	{
-		return GridManager.Instance.Grid.IsLoading || GameController.Instance.IsDMGPlayback() || GameController.gameMode == GameMode.Challenge || GameController.gameMode == GameMode.Tutorial;
+		return GridManager.Instance.Grid.IsLoading || GameController.Instance.IsReplaying() || GameController.gameMode == GameMode.Challenge || GameController.gameMode == GameMode.Tutorial;
 	}
 
 	private int GetCountKillUnit()
@@ -192,7 +192,7 @@ public class AchievementsController : MonoBehaviour
 			});
 			// This command runs from inside the setter of an outer command. Undoing the outer
 			// command runs the setter with a lower value, so this branch does not fire again.
-			GameController.Instance.Execute(intPropertyChangeCommand);
+			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 		}
 		damageCounter = cnt;
 	}
@@ -230,7 +230,7 @@ public class AchievementsController : MonoBehaviour
 			{
 				SetKillEnemyAttackCounter(val);
 			});
-			GameController.Instance.Execute(intPropertyChangeCommand);
+			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 		}
 		knockActionCounter = cnt;
 	}
@@ -256,7 +256,7 @@ public class AchievementsController : MonoBehaviour
 			{
 				SetHitKnockActionCounter(val);
 			});
-			GameController.Instance.Execute(intPropertyChangeCommand);
+			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 		}
 		hitActionCounter = cnt;
 	}
@@ -285,7 +285,7 @@ public class AchievementsController : MonoBehaviour
 			{
 				SetPushArtifactCounter(val);
 			});
-			GameController.Instance.Execute(intPropertyChangeCommand);
+			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 		}
 		hitActionCounter = cnt;
 	}
@@ -313,7 +313,7 @@ public class AchievementsController : MonoBehaviour
 			{
 				SetPushObjectCounter(val);
 			});
-			GameController.Instance.Execute(intPropertyChangeCommand);
+			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 		}
 		hitActionCounter = cnt;
 	}
@@ -341,7 +341,7 @@ public class AchievementsController : MonoBehaviour
 			{
 				SetPushMysterControlActionCounter(val);
 			});
-			GameController.Instance.Execute(intPropertyChangeCommand);
+			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 		}
 		knockPowderKegFull = cnt;
 	}
@@ -367,7 +367,7 @@ public class AchievementsController : MonoBehaviour
 			{
 				SetIdlePowderControl(val);
 			});
-			GameController.Instance.Execute(intPropertyChangeCommand);
+			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 		}
 		knockPowderKeg = cnt;
 	}
@@ -420,7 +420,7 @@ public class AchievementsController : MonoBehaviour
 				{
 					SetCountKillUnit(val);
 				});
-				GameController.Instance.Execute(intPropertyChangeCommand);
+				GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 				// "KnockEnemyAttack" needs damage equal to the target's MaxHealth, meaning the
 				// kill came from full health in one hit. The else-if chain below allows only one
 				// attacker-specific event per kill.
@@ -433,7 +433,7 @@ public class AchievementsController : MonoBehaviour
 					{
 						SetKnockEnemyAttackCounter(val);
 					});
-					GameController.Instance.Execute(intPropertyChangeCommand);
+					GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 				}
 				else if (attacker != null && attacker.identifier == "berserker")
 				{
@@ -444,7 +444,7 @@ public class AchievementsController : MonoBehaviour
 					{
 						SetKnockActionCounter(val);
 					});
-					GameController.Instance.Execute(intPropertyChangeCommand);
+					GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 				}
 				else if (target.identifier == "necromancerprincess" && attacker != null && attacker.identifier == "necromancerprincess")
 				{
@@ -456,7 +456,7 @@ public class AchievementsController : MonoBehaviour
 					{
 						SetCountPrincessKillPrincess(val);
 					});
-					GameController.Instance.Execute(intPropertyChangeCommand);
+					GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 					intPropertyChangeCommand = new IntPropertyChangeCommand();
 				}
 				else if (attacker != null && attacker.identifier == "blackpowderkeg")
@@ -468,7 +468,7 @@ public class AchievementsController : MonoBehaviour
 					{
 						SetKnockPowderKegCounter(val);
 					});
-					GameController.Instance.Execute(intPropertyChangeCommand);
+					GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 					// This applies only inside the "blackpowderkeg" branch. A full-health one-hit
 					// kill raises both keg counters.
 					if (damage == target.MaxHealth)
@@ -480,7 +480,7 @@ public class AchievementsController : MonoBehaviour
 						{
 							SetKnockPowderKegFullCounter(val);
 						});
-						GameController.Instance.Execute(intPropertyChangeCommand);
+						GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 					}
 				}
 			}
@@ -493,7 +493,7 @@ public class AchievementsController : MonoBehaviour
 				{
 					SetCountKillMiniBoss(val);
 				});
-				GameController.Instance.Execute(intPropertyChangeCommand);
+				GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 			}
 			// A plain if, not else-if, so a target that matches one of the earlier type checks can
 			// still count as "KillBoss" here.
@@ -506,7 +506,7 @@ public class AchievementsController : MonoBehaviour
 				{
 					SetCountKillBoss(val);
 				});
-				GameController.Instance.Execute(intPropertyChangeCommand);
+				GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 			}
 			if (target is BaseCharacter && damage > 0)
 			{
@@ -519,7 +519,7 @@ public class AchievementsController : MonoBehaviour
 				{
 					SetDamageCounter(val);
 				});
-				GameController.Instance.Execute(intPropertyChangeCommand);
+				GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 				if (attacker != null && attacker.identifier == "berserker")
 				{
 					intPropertyChangeCommand = new IntPropertyChangeCommand();
@@ -529,7 +529,7 @@ public class AchievementsController : MonoBehaviour
 					{
 						SetHitActionCounter(val);
 					});
-					GameController.Instance.Execute(intPropertyChangeCommand);
+					GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 				}
 				else
 				{
@@ -540,7 +540,7 @@ public class AchievementsController : MonoBehaviour
 					{
 						SetPushArtifactActionCounter(val);
 					});
-					GameController.Instance.Execute(intPropertyChangeCommand);
+					GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 				}
 			}
 		}
@@ -616,7 +616,7 @@ public class AchievementsController : MonoBehaviour
 				{
 					SetStompTurnCounter(val);
 				});
-				GameController.Instance.Execute(intPropertyChangeCommand);
+				GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 				// Each executed command gets a new instance, so the next target-specific command
 				// can be filled in. If no target branch matches, the instance left over is the one
 				// used for "StompUnit".
@@ -630,7 +630,7 @@ public class AchievementsController : MonoBehaviour
 				{
 					SetCountStompTower(val);
 				});
-				GameController.Instance.Execute(intPropertyChangeCommand);
+				GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 				intPropertyChangeCommand = new IntPropertyChangeCommand();
 			}
 			else if (target.identifier == "bomb")
@@ -641,7 +641,7 @@ public class AchievementsController : MonoBehaviour
 				{
 					SetCountStompBomb(val);
 				});
-				GameController.Instance.Execute(intPropertyChangeCommand);
+				GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 				intPropertyChangeCommand = new IntPropertyChangeCommand();
 			}
 			else if (target.identifier == "necromancerprincess")
@@ -652,7 +652,7 @@ public class AchievementsController : MonoBehaviour
 				{
 					SetCountStompBoss(val);
 				});
-				GameController.Instance.Execute(intPropertyChangeCommand);
+				GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 				intPropertyChangeCommand = new IntPropertyChangeCommand();
 			}
 			// This runs for every stomp, including one that also counted as tower, bomb or boss.
@@ -662,7 +662,7 @@ public class AchievementsController : MonoBehaviour
 			{
 				SetCountStompUnit(val);
 			});
-			GameController.Instance.Execute(intPropertyChangeCommand);
+			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 		}
 	}
 
@@ -705,7 +705,7 @@ public class AchievementsController : MonoBehaviour
 			{
 				SetCountMissedAttack(val);
 			});
-			GameController.Instance.Execute(intPropertyChangeCommand);
+			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 		}
 	}
 
@@ -724,7 +724,7 @@ public class AchievementsController : MonoBehaviour
 			{
 				SetCountMultiHit(val);
 			});
-			GameController.Instance.Execute(intPropertyChangeCommand);
+			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 		}
 	}
 
@@ -869,7 +869,7 @@ public class AchievementsController : MonoBehaviour
 			{
 				SetCountFirstVictory(val);
 			});
-			GameController.Instance.Execute(intPropertyChangeCommand);
+			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 			if (TeamHelper.TeamFlags(winnerTeam) == Team.Blue)
 			{
 				intPropertyChangeCommand2 = new IntPropertyChangeCommand();
@@ -880,7 +880,7 @@ public class AchievementsController : MonoBehaviour
 				{
 					SetCountStumbleLeftTotemUnit(val);
 				});
-				GameController.Instance.Execute(intPropertyChangeCommand);
+				GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 			}
 			if (TeamHelper.TeamFlags(winnerTeam) == Team.Brown)
 			{
@@ -892,7 +892,7 @@ public class AchievementsController : MonoBehaviour
 				{
 					SetCountStumbleBestOfTribeUnit(val);
 				});
-				GameController.Instance.Execute(intPropertyChangeCommand);
+				GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 			}
 			if (TeamHelper.TeamFlags(loserTeam) == Team.Green)
 			{
@@ -904,7 +904,7 @@ public class AchievementsController : MonoBehaviour
 				{
 					SetCountStumbleKillFewUnit(val);
 				});
-				GameController.Instance.Execute(intPropertyChangeCommand);
+				GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 			}
 			// Reads from StatsController, not from this class's own "StompBomb" entry.
 			if (StatsController.Instance.Read("StompBomb") == 0)
@@ -917,7 +917,7 @@ public class AchievementsController : MonoBehaviour
 				{
 					SetCountStumbleMysteryArtifactCards(val);
 				});
-				GameController.Instance.Execute(intPropertyChangeCommand);
+				GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 			}
 			break;
 		case GameController.VictoryType.Desecration:
@@ -926,7 +926,7 @@ public class AchievementsController : MonoBehaviour
 			{
 				SetCountCaptureTotem(val);
 			});
-			GameController.Instance.Execute(intPropertyChangeCommand);
+			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 			if (TeamHelper.TeamFlags(winnerTeam) == Team.Green)
 			{
 				intPropertyChangeCommand2 = new IntPropertyChangeCommand();
@@ -937,7 +937,7 @@ public class AchievementsController : MonoBehaviour
 				{
 					SetCountStumbleSavageTalentGame(val);
 				});
-				GameController.Instance.Execute(intPropertyChangeCommand);
+				GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 			}
 			if (TeamHelper.TeamFlags(loserTeam) == Team.Blue)
 			{
@@ -949,7 +949,7 @@ public class AchievementsController : MonoBehaviour
 				{
 					SetCountGetRandArtifactCardFromArtifact(val);
 				});
-				GameController.Instance.Execute(intPropertyChangeCommand);
+				GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 			}
 			if (TeamHelper.TeamFlags(loserTeam) == Team.Brown)
 			{
@@ -961,7 +961,7 @@ public class AchievementsController : MonoBehaviour
 				{
 					SetCountStumbleAmazingRunGame(val);
 				});
-				GameController.Instance.Execute(intPropertyChangeCommand);
+				GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 			}
 			// Only desecration victories check VictoryUnit.CheckState for the winning team.
 			if (VictoryUnit.CheckState(winnerTeam))
@@ -974,7 +974,7 @@ public class AchievementsController : MonoBehaviour
 				{
 					SetCountStumbleMountOneSheepTerritory(val);
 				});
-				GameController.Instance.Execute(intPropertyChangeCommand);
+				GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 			}
 			if (StatsController.Instance.Read("StompBomb") == 0)
 			{
@@ -986,7 +986,7 @@ public class AchievementsController : MonoBehaviour
 				{
 					SetCountStumbleRandomArtifactCards(val);
 				});
-				GameController.Instance.Execute(intPropertyChangeCommand);
+				GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 			}
 			break;
 		// Any other victory type is logged and records no event.
@@ -1043,7 +1043,7 @@ public class AchievementsController : MonoBehaviour
 			{
 				SetCountFirstMystery(val);
 			});
-			GameController.Instance.Execute(intPropertyChangeCommand);
+			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 		}
 		if (artifactCard.uid == 1004)
 		{
@@ -1054,7 +1054,7 @@ public class AchievementsController : MonoBehaviour
 			{
 				SetCountMiniArtifaces(val);
 			});
-			GameController.Instance.Execute(intPropertyChangeCommand);
+			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 		}
 		if (artifactCard.uid == 1002)
 		{
@@ -1065,7 +1065,7 @@ public class AchievementsController : MonoBehaviour
 			{
 				SetCountHeavyArtifaces(val);
 			});
-			GameController.Instance.Execute(intPropertyChangeCommand);
+			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 		}
 	}
 
@@ -1166,7 +1166,7 @@ public class AchievementsController : MonoBehaviour
 			{
 				SetSuccesPlayOver100Games(val);
 			});
-			GameController.Instance.Execute(intPropertyChangeCommand);
+			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 		}
 	}
 }

@@ -43,7 +43,7 @@ public class ApplicationValue : JsonInterface
 				}
 				if (BaseValue != MinValue)
 				{
-					_val = Utils.Clamp(BaseValue, MinValue);
+					_val = Math.Max(BaseValue, MinValue);
 				}
 				else
 				{
@@ -97,13 +97,13 @@ public class ApplicationValue : JsonInterface
 		{
 			BaseValue = (int)json["baseValue"];
 		}
-		if (json.Contains("maxValue"))
-		{
-			MinValue = (int)json["maxValue"];
-		}
 		if (json.Contains("minValue"))
 		{
-			MaxValue = (int)json["minValue"];
+			MinValue = (int)json["minValue"];
+		}
+		if (json.Contains("maxValue"))
+		{
+			MaxValue = (int)json["maxValue"];
 		}
 		if (json.Contains("value"))
 		{
@@ -120,11 +120,11 @@ public class ApplicationValue : JsonInterface
 		}
 		if (MinValue != DEFAULT.MinValue)
 		{
-			container["maxValue"] = MinValue;
+			container["minValue"] = MinValue;
 		}
 		if (MaxValue != DEFAULT.MaxValue)
 		{
-			container["minValue"] = MaxValue;
+			container["maxValue"] = MaxValue;
 		}
 		if (Value != DEFAULT.Value)
 		{

@@ -23,10 +23,15 @@ public partial class ArabicProcessor
 	static bool useArabPunctuation;
 
 
-	/// <summary>
-	/// By default diacritics are restored and digits stay Western.
-	/// </summary>
 	static ArabicProcessor()
+	{
+		Initialize();
+	}
+
+	/// <summary>
+	/// Puts the processor back to its defaults: diacritics are restored and digits stay Western.
+	/// </summary>
+	public static void Initialize()
 	{
 		useDiacritics = true;
 		useArabPunctuation = false;
@@ -359,7 +364,7 @@ public partial class ArabicProcessor
 
 	static bool isMiddleHarfen(char[] charArray, int characterIndex)
 	{
-		if (!(characterIndex != 0 && !Char.IsWhiteSpace(charArray[characterIndex]) && charArray[characterIndex] != '\uFE8D' && charArray[characterIndex] != '\uFEA9' && charArray[characterIndex] != '\uFEAB' && charArray[characterIndex] != '\uFEAD' && charArray[characterIndex] != '\uFEAF' && charArray[characterIndex] != '\uFB8A' && charArray[characterIndex] != '\uFEEF' && charArray[characterIndex] != '\uFEED' && charArray[characterIndex] != '\uFE81' && charArray[characterIndex] != '\uFE83' && charArray[characterIndex] != '\uFE87' && charArray[characterIndex] != '\uFE85' && charArray[characterIndex - 1] != '\uFE8D' && charArray[characterIndex - 1] != '\uFEA9' && charArray[characterIndex - 1] != '\uFEAB' && charArray[characterIndex - 1] != '\uFEAD' && charArray[characterIndex - 1] != '\uFEAF' && charArray[characterIndex - 1] != '\uFB8A' && charArray[characterIndex - 1] != '\uFEEF' && charArray[characterIndex - 1] != '\uFEED' && charArray[characterIndex - 1] != '\uFE81' && charArray[characterIndex - 1] != '\uFE83' && charArray[characterIndex - 1] != '\uFE87' && charArray[characterIndex - 1] != '\uFE85' && charArray[characterIndex - 1] != '>' && charArray[characterIndex - 1] != '<' && !Char.IsWhiteSpace(charArray[characterIndex - 1]) && charArray[characterIndex - 1] != '*' && !Char.IsPunctuation(charArray[characterIndex - 1]) && characterIndex < charArray.Length - 1 && !Char.IsWhiteSpace(charArray[characterIndex + 1]) && charArray[characterIndex + 1] != '\r' && charArray[characterIndex + 1] != 'A' && charArray[characterIndex + 1] != '>' && charArray[characterIndex + 1] != '>' && charArray[characterIndex + 1] != '\uFE80'))
+		if (!(characterIndex != 0 && !Char.IsWhiteSpace(charArray[characterIndex]) && charArray[characterIndex] != '\uFE8D' && charArray[characterIndex] != '\uFEA9' && charArray[characterIndex] != '\uFEAB' && charArray[characterIndex] != '\uFEAD' && charArray[characterIndex] != '\uFEAF' && charArray[characterIndex] != '\uFB8A' && charArray[characterIndex] != '\uFEEF' && charArray[characterIndex] != '\uFEED' && charArray[characterIndex] != '\uFE81' && charArray[characterIndex] != '\uFE83' && charArray[characterIndex] != '\uFE87' && charArray[characterIndex] != '\uFE85' && charArray[characterIndex - 1] != '\uFE8D' && charArray[characterIndex - 1] != '\uFEA9' && charArray[characterIndex - 1] != '\uFEAB' && charArray[characterIndex - 1] != '\uFEAD' && charArray[characterIndex - 1] != '\uFEAF' && charArray[characterIndex - 1] != '\uFB8A' && charArray[characterIndex - 1] != '\uFEEF' && charArray[characterIndex - 1] != '\uFEED' && charArray[characterIndex - 1] != '\uFE81' && charArray[characterIndex - 1] != '\uFE83' && charArray[characterIndex - 1] != '\uFE87' && charArray[characterIndex - 1] != '\uFE85' && charArray[characterIndex - 1] != '>' && charArray[characterIndex - 1] != '<' && !Char.IsWhiteSpace(charArray[characterIndex - 1]) && charArray[characterIndex - 1] != '*' && !Char.IsPunctuation(charArray[characterIndex - 1]) && characterIndex < charArray.Length - 1 && !Char.IsWhiteSpace(charArray[characterIndex + 1]) && charArray[characterIndex + 1] != '\r' && charArray[characterIndex + 1] != 'A' && charArray[characterIndex + 1] != '>' && charArray[characterIndex + 1] != '<' && charArray[characterIndex + 1] != '\uFE80'))
 		{
 			return false;
 		}

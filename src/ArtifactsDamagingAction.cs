@@ -62,7 +62,7 @@ public class ArtifactsDamagingAction : GameAction
 		// With no tile to mark, the action ends at once.
 		if (allyTiles.size > 0)
 		{
-			if (!GameController.Instance.SkipReplay && !GameController.Instance.isReplayGame() && NetworkController.Instance.currentGame.needDeadArtifacts > 0)
+			if (!GameController.Instance.SkipReplay && !GameController.Instance.IsReplaying() && NetworkController.Instance.currentGame.needDeadArtifacts > 0)
 			{
 				GameObject confirmOb = (GameObject) UnityEngine.Object.Instantiate((ResourcesHelper.Load("Prefabs/Popups/ConfirmPopup", typeof(GameObject)) as GameObject));
 				ConfirmPopup popup = confirmOb.GetComponent<ConfirmPopup>();
@@ -75,7 +75,7 @@ public class ArtifactsDamagingAction : GameAction
 				popup.timerText = Localization.Localize("YOU_DEAD");
 				popup.Lifetime = 7f;
 
-				PopupStack.Instance.showPopup(confirmOb);
+				PopupStack.Instance.AddPopUp(confirmOb);
 			}
 			else
 			{

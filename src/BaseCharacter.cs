@@ -137,13 +137,13 @@ public class BaseCharacter : BaseUnit
 
 		// WalkTo action
 		WalkState moveState = (WalkState)stateWalk;
-		moveState.WalkSpeed = walkSpeed;
-		moveState.TileMap = GetTileMap();
-		moveState.TilePosition = destination;
+		moveState.speed = walkSpeed;
+		moveState.fromTile = GetTile();
+		moveState.tile = destination;
 		// The callback order is fixed: observers are notified, then the caller's callback runs,
 		// and only then is the camera unfocused, so ability handlers act while the camera is still
 		// on the unit.
-		moveState.Callback = delegate {
+		moveState.callback = delegate {
 			// BaseCharacter has reached destination
 			// Trigger observers
 			PostNotification<BaseCharacter>(EventId.OnUsersMoved, this);
@@ -160,7 +160,7 @@ public class BaseCharacter : BaseUnit
 		{
 			// Computing rotation
 			// Check if rotation is necessary
-			float angle = ComputeDirection(moveState.GetDestination());
+			float angle = ComputeDirection(moveState.GetEnd());
 			// Turns of one degree or less are skipped, so a unit already facing the target walks
 			// at once instead of running a tiny rotate state first.
 			if(Mathf.Abs(angle) > 1f)
@@ -181,7 +181,7 @@ public class BaseCharacter : BaseUnit
 
 	protected void Update()
     {
-		if(GameController.IsNetworkGame())
+		if(GameController.IsInOnlineMode())
 		{
 			return;
 		}
@@ -478,7 +478,7 @@ public class BaseCharacter : BaseUnit
 	public override void Spawn(Callback onComplete)
 	{
 		SpawnState spawnState = (SpawnState)stateSpawn;
-		spawnState.Callback = delegate
+		spawnState.Finished = delegate
 		{
             base.Spawn(onComplete);
 		};
@@ -545,7 +545,7 @@ public class BaseCharacter : BaseUnit
 
     private float ComputeDirection(Tile destination)
     {
-        return ComputeDirection(destination.ToWorldPosition());
+        return ComputeDirection(destination.GetPosition());
     }
 
     /// <summary>
@@ -570,11 +570,11 @@ public class BaseCharacter : BaseUnit
 	{
         RotateState rotateState = new RotateState();
 		if(speedRotate > 0) {
-			rotateState.RotationSpeed = speedRotate;
+			rotateState.rotationSpeed = speedRotate;
         }
 
         rotateState.nextState = onFinish;
-		rotateState.Angle = angle;
+		rotateState.rotation = angle;
 		stateMachine.SetState(rotateState);
 	}
 

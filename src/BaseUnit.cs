@@ -322,7 +322,7 @@ public partial class BaseUnit : BaseMessenger
                 command.Previous = _knockoutDeathTurnCounter;
                 command.Current = value;
                 command.Setter(OnKnockoutDeathTurnCounterChanged);
-                GameController.Instance.AddGameCommand(command);
+                GameController.Instance.ExecuteCommand(command);
             }
         }
     }
@@ -455,7 +455,7 @@ public partial class BaseUnit : BaseMessenger
 
     protected void Update()
     {
-        if (GameController.IsPaused())
+        if (GameController.IsPauseStatic())
             return;
 
         float dtime = Time.deltaTime;
@@ -471,7 +471,7 @@ public partial class BaseUnit : BaseMessenger
         }
 		else if(mainWidget != null)
 		{
-			mainWidget.color = team.TeamToColor();
+			mainWidget.color = TeamHelper.GetTeamColor(team);
 		}
 
         foreach (var renderer in renderers)
@@ -487,7 +487,7 @@ public partial class BaseUnit : BaseMessenger
             Material m = rend.materials[i];
             if (m.HasProperty("_SmoothnessTextureChannel"))
             {
-                Color c = team.TeamToColor();
+                Color c = TeamHelper.GetTeamColor(team);
                 // For these materials the team color goes into this property, and the existing
                 // alpha is kept.
                 c.a = m.GetColor("_SmoothnessTextureChannel").a;
@@ -495,7 +495,7 @@ public partial class BaseUnit : BaseMessenger
             }
             else
             {
-                m.color = team.TeamToColor();
+                m.color = TeamHelper.GetTeamColor(team);
             }
         }
     }
@@ -651,7 +651,7 @@ public partial class BaseUnit : BaseMessenger
         command.OnExecuteCallback(OnAbilityAdd, OnAbilityRemove);
         command.unit = this;
         command.ability = ability;
-        GameController.Instance.AddGameCommand(command);
+        GameController.Instance.ExecuteCommand(command);
     }
 
     public void RemoveAbilityForUnit(Ability ability)
@@ -660,7 +660,7 @@ public partial class BaseUnit : BaseMessenger
         command.OnExecuteCallback(OnAbilityAdd, OnAbilityRemove);
         command.unit = this;
         command.ability = ability;
-        GameController.Instance.AddGameCommand(command);
+        GameController.Instance.ExecuteCommand(command);
     }
 
     private void UnsubscribeFromEvents()
@@ -983,7 +983,7 @@ public partial class BaseUnit : BaseMessenger
         {
             //activate ability
             GameAction action = new ApplyUnitAbilitiesAction(GetTile(), tile);
-            GameController.Instance.AddGameAction(action);
+            GameController.Instance.AddAction(action);
             //We are start game action and it will execute self, we don not need wait response from server
             action.CheckRepsonseIntegrity();
         }
@@ -1092,7 +1092,7 @@ public partial class BaseUnit : BaseMessenger
         // runs.
         command.Current = h - (int) val.value;
         command.Setter(OnCurrentHealthChanged);
-        GameController.Instance.AddGameCommand(command);
+        GameController.Instance.ExecuteCommand(command);
         // Stats read CurrentHealth right after the command is queued, so the value depends on
         // whether AddGameCommand executes at once.
         StatsController.Instance.RegisterDealTaken(unit, this, h, CurrentHealth);
@@ -1142,7 +1142,7 @@ public partial class BaseUnit : BaseMessenger
         // Victory-condition units get a lower bound from GameController instead of 0, so they may
         // not be able to reach zero health.
         if (this is VictoryUnit)
-            CurrentHealth = Mathf.Clamp(value, GameController.Instance.MaximumHealthForVictoryConditionUnit(CurrentHealth), MaxHealth);
+            CurrentHealth = Mathf.Clamp(value, GameController.Instance.GetMinimumHelth(CurrentHealth), MaxHealth);
         else
             CurrentHealth = Mathf.Clamp(value, 0, MaxHealth);
         if (old_hp == CurrentHealth)
@@ -1532,7 +1532,7 @@ public partial class BaseUnit : BaseMessenger
     {
         RemoveUnit command = new RemoveUnit();
         command.unit = this;
-        GameController.Instance.AddGameCommand(command);
+        GameController.Instance.ExecuteCommand(command);
     }
 
     public void ReportAboutMyDeath()
@@ -1655,7 +1655,7 @@ public partial class BaseUnit : BaseMessenger
         command.Previous = GetTile();
         command.Current = tile;
         command.Setter(SetTile);
-        GameController.Instance.AddGameCommand(command);
+        GameController.Instance.ExecuteCommand(command);
     }
 
     public virtual void Teleport(Tile tile, bool stateOld, Callback c)
@@ -1684,7 +1684,7 @@ public partial class BaseUnit : BaseMessenger
         command.Previous = CurrentHealth;
         command.Current = CurrentHealth + i;
         command.Setter(UnitChangeHp);
-        GameController.Instance.AddGameCommand(command);
+        GameController.Instance.ExecuteCommand(command);
     }
 
     private void Heal(EffectTarget target, ModifierOperation op)
@@ -1716,7 +1716,7 @@ public partial class BaseUnit : BaseMessenger
         command.Previous = GetTile();
         command.Current = tile;
         command.Setter(SetTile);
-        GameController.Instance.AddGameCommand(command);
+        GameController.Instance.ExecuteCommand(command);
 		// The delegate is invoked after the move command is queued and before the knockback event
 		// is sent.
 		if(knockBackDelegate != null)
@@ -1830,7 +1830,7 @@ public partial class BaseUnit : BaseMessenger
                 // health down to the new lower MaxHealth.
                 command.Current = CurrentHealth;
                 command.Setter(UnitChangeHp);
-                GameController.Instance.AddGameCommand(command);
+                GameController.Instance.ExecuteCommand(command);
             }
 	        if (healthbar != null)
 				healthbar.Value = (float)CurrentHealthNormilized;

@@ -217,7 +217,7 @@ public partial class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 		/// </summary>
 		internal void Cancel()
 		{
-			NetworkController.Instance.CancelBlitzRequest(challenge);
+			NetworkController.Instance.CancelGame(challenge);
 		}
 
 		/// <summary>

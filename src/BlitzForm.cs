@@ -73,7 +73,7 @@ public class BlitzForm : MonoBehaviour
 			infoMessageMentorPopup.GetComponent<InfoMessageMentor>().FillMessage(Wordings.ExtraCardMessage, "boostCardSprite", null,
 				() => {
 					
-					PopupStack.Instance.HideAndPop();
+					PopupStack.Instance.ClosePopUp();
 					// PingPong makes the new-game button pulse to point the player at it after the
 					// message is dismissed.
 					TweenScale tweenScale = TweenScale.Begin(buttonNewGame, 0.5f, new Vector3(1.1f, 1.1f, 1.1f));
@@ -81,12 +81,12 @@ public class BlitzForm : MonoBehaviour
 				}
 				);
 			infoMessageMentorPopup.GetComponent<Popup>().onCancel = () => {
-				PopupStack.Instance.HideAndPop();
+				PopupStack.Instance.ClosePopUp();
 			};
 				
-			PopupStack.Instance.ShowAdditional(infoMessageMentorPopup);
+			PopupStack.Instance.AddPopUp(infoMessageMentorPopup);
 			
-			KontagentEventTracker.instance.TrackAdsIrsc("in_gam_rqd", new object[] {KontagentEventTracker.OWNER_UID, string.Empty});
+			KontagentEventTracker.Instance.Track("in_gam_rqd", new object[] {KontagentEventTracker.OWNER_UID, string.Empty});
 		}
 		
 	}
@@ -198,7 +198,7 @@ public class BlitzForm : MonoBehaviour
 	public void SM_Resume()
 	{
 		if (this.m_CurrentTabObj == this.tabWaiting) {
-			NetworkController.Instance.GetBlitzPending();
+			NetworkController.Instance.GetBlitzIndex();
 		}
 	}
 
@@ -216,6 +216,6 @@ public class BlitzForm : MonoBehaviour
 
 	public void SM_ButtonCancelBlitz()
 	{
-		NetworkController.Instance.CancelBlitzRequest(gameReference);
+		NetworkController.Instance.CancelGame(gameReference);
 	}
 }

@@ -1,11 +1,11 @@
 using System.Collections;
 
 	/// <summary>
-	/// Reads the whole response body as the GameReference, after the common fields.
+	/// Reads the whole response body as the blitz challenge, after the common fields.
 	/// </summary>
 	public class BlitzIndexResponse : CommonResponse
 	{
-		public GameReference gameRef;
+		public GameReference challenge;
 
 		public BlitzIndexResponse() 
 		{
@@ -19,6 +19,6 @@ using System.Collections;
 		{
 			base.FromJson(data);
 			
-			gameRef = data.toObject<GameReference>();
+			challenge = data.toObject<GameReference>();
 		}
 	}

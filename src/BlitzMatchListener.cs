@@ -70,7 +70,7 @@ public class BlitzMatchListener : MonoBehaviour
 		}
 
 			// blitz random, nếu đang chơi game, không hiển thị popup
-		if ((GameController.IsOnlineMatch() && GameController.onlineGameMode == OnlineGameMode.Blitz ) || currentMatchState != null) {//khong phải trận mới
+		if ((GameController.IsInOnlineMode() && GameController.onlineGameMode == OnlineGameMode.Blitz ) || currentMatchState != null) {//khong phải trận mới
 			return;
 		}
 		currentMatchState = gameRef;
@@ -78,11 +78,11 @@ public class BlitzMatchListener : MonoBehaviour
 		// a confirmation pop-up is shown.
 		if (currentMatchState.matchState == 1) {
 			if (GUIController.BlitzRandomPopup != null && GUIController.BlitzRandomPopup.GetComponent<ConfirmPopup>().Lifetime > 0) {
-				Audio.SoundManager.Instance.PlayAudio(new Audio.Sound(soundStartBlitz));
+				Audio.SoundManager.Instance.PlaySound(new Audio.Sound(soundStartBlitz));
 				SceneLoader.LoadOnlineGame(currentMatchState);
 				currentMatchState = null;
 			} else {
-				PopupStack.Instance.HideAndPop();
+				PopupStack.Instance.ClosePopUp();
 				bool isSetup = false;
 				if (GUIController.Instance.GetCurrentView().type == ViewType.ExtraCards && ExtraCardsScreen.IsStartedSetup) {
 					isSetup = true;
@@ -113,7 +113,7 @@ public class BlitzMatchListener : MonoBehaviour
 	/// </summary>
 	public void ShowBlitzRandomHasBeenMadePopup(bool isSetup)
 	{
-		if (GameController.Instance != null && GameController.IsOnlineMatch() && GameController.onlineGameMode != OnlineGameMode.None) {
+		if (GameController.Instance != null && GameController.IsInOnlineMode() && GameController.onlineGameMode != OnlineGameMode.None) {
 			return;
 		}
 
@@ -143,7 +143,7 @@ public class BlitzMatchListener : MonoBehaviour
 		confirmPopup.onChoice1 = OnBlitzChallegeRequestEvent;
 		confirmPopup.Lifetime = countDown;
 		confirmPopup.stopBubble = true;
-		PopupStack.Instance.Push(confirmPopupReference);
+		PopupStack.Instance.AddPopUp(confirmPopupReference);
 	}
 
 	private void OnBlitzChallegeRequestEvent()
@@ -170,10 +170,10 @@ public class BlitzMatchListener : MonoBehaviour
 	/// </summary>
 	private void OnBlitzRandomMatchRejectedEvent()
 	{
-		PopupStack.Instance.HideAndPop();
+		PopupStack.Instance.ClosePopUp();
 		if (currentMatchState != null && currentMatchState.playerNew == 2)
 		{
-			NetworkController.Instance.CancelBlitzRequest(currentMatchState);
+			NetworkController.Instance.CancelGame(currentMatchState);
 		}
 		else
 		{
@@ -222,7 +222,7 @@ public class BlitzMatchListener : MonoBehaviour
 				
 				Popup currPopup = PopupStack.CurrentPopup.GetComponent<Popup>();
 				currPopup.onCancel = new Callback(()=>{
-					PopupStack.Instance.HideAndPop();
+					PopupStack.Instance.ClosePopUp();
 					FrameSnapshot.Call(FrameSnapshot.Event.RequestInitialSetupFinished);
 				});
 			}
@@ -241,7 +241,7 @@ public class BlitzMatchListener : MonoBehaviour
 			
 			Popup currPopup = PopupStack.CurrentPopup.GetComponent<Popup>();
 			currPopup.onCancel = new Callback(()=>{
-				PopupStack.Instance.HideAndPop();
+				PopupStack.Instance.ClosePopUp();
 				FrameSnapshot.Call(FrameSnapshot.Event.RequestInitialSetupFinished);
 			});
 

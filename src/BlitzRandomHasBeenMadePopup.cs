@@ -161,12 +161,12 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 			confirmPopup.stopBubble = false;
 			GUIController.Instance.SM_ShowOrderChallenges();
 		};
-		PopupStack.Instance.ShowAdditional(infoMessageMentorPopup);
+		PopupStack.Instance.AddPopUp(infoMessageMentorPopup);
 	}
 
 	public void OnBlitzQueueEvent()
 	{
-		NetworkController.Instance.GetBlitzPending();
+		NetworkController.Instance.GetBlitzIndex();
 	}
 
 	public void OnBlitzChallengeCancelEvent()
@@ -177,7 +177,7 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 	
 	public void OnBlitzCancelEvent()
 	{
-		PopupStack.Instance.HideAndPop();
+		PopupStack.Instance.ClosePopUp();
 		// SM_ShowBlitz runs after the cancel request, which brings the blitz screen back.
 		NetworkController.Instance.CancelBlitzRequest(gameRef, GUIController.Instance.SM_ShowBlitz);
 	}

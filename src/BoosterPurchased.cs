@@ -131,7 +131,7 @@ public class BoosterPurchased : MonoBehaviour
 			}
 			iTween.MoveTo(_cardViews[i], v);
 		}
-		Audio.SoundManager.Instance.PlaySoundOneShot(new Audio.Sound(soundUnpacking));
+		Audio.SoundManager.Instance.PlaySound(new Audio.Sound(soundUnpacking));
 		// 0.1 s per card, at least 1 s, plus 0.3 s: 5 cards give 1.3 s and 15 give 1.8 s.
 		Invoke("IM_UnpackFinished", Mathf.Max(0.1f*_cardViews.size, 1) + 0.3f);
 	}

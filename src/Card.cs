@@ -43,7 +43,7 @@ public class Card : MonoBehaviour
     public bool IsUnit { get; private set; }
     public bool IsExtra { get; private set; }
     public bool IsVisibleForOpponent { get; private set; }
-    public string InvisibleCardUsingMessage { get { return info.InvisibleCardUsingMessage; }}
+    public string InvisibleCardUsingMessage { get { return _invisibleCardUsingMessage; }}
     
     public LossPrevention PreventLoss { get; private set; }
     
@@ -288,8 +288,8 @@ public class Card : MonoBehaviour
         bool buffered = _cardState == CardState.USED;
         _cardState = CardState.USED;		
         GameAction action = new UseCardAction(this, t);		
-        GameController.Instance.AddGameAction(action);
-        action.ActionPerformed();
+        GameController.Instance.AddAction(action);
+        action.Execute();
 
 		AchievementsController.Instance.OnCardUse(this);
         

@@ -89,7 +89,7 @@ public class CardPrefab : MonoBehaviour
     public void SM_ShowCardInfo()
     {
         MessageRouter.Broadcast(MessageName.ON_SHOP_PREVIEW_CARD, _cardProfile.sku);
-		KontagentEventTracker.Instance.trackEventSimple( "EXTRA_CARD_PREVIEWED", new object[]{_cardProfile.sku} );
+		KontagentEventTracker.Instance.Track( "EXTRA_CARD_PREVIEWED", new object[]{_cardProfile.sku} );
     }
 
     public void SM_ShowCardInfoBySku()

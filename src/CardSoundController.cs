@@ -7,6 +7,7 @@ public class CardSoundController : MonoBehaviour
 		public AudioClip selectSound;
 		public AudioClip unSelectSound;
 		public AudioClip cardSwapSound;
+		public AudioClip dropSound;
 
 		void OnEnable()
 		{
@@ -30,19 +31,24 @@ public class CardSoundController : MonoBehaviour
 						// GameObject is the card's view plays a sound.
 						if (card.viewObj != null && card.viewObj == gameObject)
 						{
-								SoundManager.Instance.SlotPlaySound(new Sound(selectSound));
+								SoundManager.Instance.PlaySound(new Sound(selectSound));
 						}
 				} else
 				{
 						if (card.viewObj != null && card.viewObj == gameObject)
 						{
-								SoundManager.Instance.SlotPlaySound(new Sound(unSelectSound));
+								SoundManager.Instance.PlaySound(new Sound(unSelectSound));
 						}
 				}
 		}
 
 		public void OnCardSwap()
 		{
-				SoundManager.Instance.SlotPlaySound(new Sound(cardSwapSound));
+				SoundManager.Instance.PlaySound(new Sound(cardSwapSound));
+		}
+
+		public void PlayDropSound()
+		{
+				SoundManager.Instance.PlaySound(new Sound(dropSound));
 		}
 }

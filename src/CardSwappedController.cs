@@ -53,7 +53,7 @@ public class CardSwappedController : MonoBehaviour
 				transform.position = Vector3.zero;
 				if (!UseSpecialInfo)
 				{
-						TeamConfig teamConfig = TeamsConfig.Instance.GetByTeam(GameController.Instance.CurrentTeam.PlayerRole());
+						TeamConfig teamConfig = TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.CurrentTeam));
 						cardTexture.material.mainTexture = ResourcesHelper.Load(teamConfig.cardTexturePath, typeof(Texture)) as Texture;
 				} else
 				{
@@ -68,7 +68,7 @@ public class CardSwappedController : MonoBehaviour
 								mtl.mainTexture = cardTexture.mainTexture;
 								cardTexture.material = mtl;
 						}
-						cardTexture.material.SetColor("_Color", GameController.Instance.CurrentTeam.TeamColor());
+						cardTexture.material.SetColor("_Color", TeamHelper.GetTeamColor(GameController.Instance.CurrentTeam));
 				}
 				Vector3 originalScale = cardTexture.transform.localScale;
 				// Starts near zero so the iTween scale-up grows the card to its saved scale over

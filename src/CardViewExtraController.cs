@@ -24,16 +24,15 @@ public class CardViewExtraController : MonoBehaviour
 
 		void OnEnable()
 		{
-				// The event names are wired crosswise: "ExtraCardDeselected" opens the popup and
-				// "ExtraCardSelected" closes it.
-				EventManager.AddListener<Card>("ExtraCardDeselected", OnCardSelected);
-				EventManager.AddListener<Card>("ExtraCardSelected", OnCardDeselected);
+				// "ExtraCardSelected" opens the popup and "ExtraCardDeselected" closes it.
+				EventManager.AddListener<Card>("ExtraCardSelected", OnCardSelected);
+				EventManager.AddListener<Card>("ExtraCardDeselected", OnCardDeselected);
 		}
 
 		void OnDisable()
 		{
-				EventManager.RemoveListener<Card>("ExtraCardDeselected", OnCardSelected);
-				EventManager.RemoveListener<Card>("ExtraCardSelected", OnCardDeselected);
+				EventManager.RemoveListener<Card>("ExtraCardSelected", OnCardSelected);
+				EventManager.RemoveListener<Card>("ExtraCardDeselected", OnCardDeselected);
 		}
 
 		public void LinkToCard()

@@ -50,7 +50,7 @@ public partial class CardsUsageForm : MonoBehaviour
 			go.transform.parent = cardsList.transform;
 			go.transform.localPosition = Vector3.zero;
 			ProfileCard cardInfo = go.GetComponent<ProfileCard>();
-			cardInfo.FillWithInfo(c);
+			cardInfo.Setup(c);
 
 			go.GetComponent<UIDragScrollView>().scrollView = panel;
 
@@ -75,5 +75,17 @@ public partial class CardsUsageForm : MonoBehaviour
 			cardsOwned.SetActive(true);
 			FillCardsList();
 		}
+	}
+
+	/// <summary>
+	/// Destroys the rows built so far.
+	/// </summary>
+	void ClearCardsList()
+	{
+		for (int i = 0; i < cardsInfo.size; i++)
+		{
+			Destroy(cardsInfo[i]);
+		}
+		cardsInfo.Clear();
 	}
 }

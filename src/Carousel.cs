@@ -251,9 +251,9 @@ public class Carousel : MonoBehaviour
         {
             GameController.Instance.SelectedCard = null;
         }
-        if (CardViewExtraController.GetCardViewInstance() != null)
+        if (CardViewExtraController.GetSelectedCard() != null)
         {
-            CardViewExtraController.GetCardViewInstance().viewObj.GetComponent<CardViewExtraController>().SelectedCard = null;
+            CardViewExtraController.GetSelectedCard().viewObj.GetComponent<CardViewExtraController>().SelectedCard = null;
         }
         leftPressed = true;
         print("pressed");
@@ -277,9 +277,9 @@ public class Carousel : MonoBehaviour
         {
             GameController.Instance.SelectedCard = null;
         }
-        if (CardViewExtraController.GetCardViewInstance() != null)
+        if (CardViewExtraController.GetSelectedCard() != null)
         {
-            CardViewExtraController.GetCardViewInstance().viewObj.GetComponent<CardViewExtraController>().SelectedCard = null;
+            CardViewExtraController.GetSelectedCard().viewObj.GetComponent<CardViewExtraController>().SelectedCard = null;
         }
         rightPressed = true;
         print("pressed");

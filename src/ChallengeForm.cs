@@ -99,9 +99,9 @@ public class ChallengeForm : MonoBehaviour
         EventDispatcher.AddObserver(Events.INGAME_FRIENDS_LOADED, SM_ShowTabFacebook);
 	}
     
-	public void GetFriendsList(string UID)
+	public void GetFriendsList(int UID)
 	{
-		NetworkController.Instance.GetFriendsList(UID);
+		NetworkController.Instance.GetFriendsList("ChallengeForm", UID);
 	}
     
 	public void OnDisable() 
@@ -139,9 +139,9 @@ public class ChallengeForm : MonoBehaviour
 		this.clickedUser = data;
 		slidingPopup.slidePanel.SetActive( true );
 		slidingPopup.Closed = OnSetupScreenHide;
-		slidingPopup.ShowPopup();
+		slidingPopup.OpenPopup();
 		
-		friendDescription.Initialize(data);
+		friendDescription.SetData(data);
 	}
 	
 	
@@ -164,16 +164,16 @@ public class ChallengeForm : MonoBehaviour
 	
 	private void OnAcceptRemoveFriend()
 	{
-		PopupStack.Instance.CloseCurrentPopup();
-		NetworkController.Instance.removePlayer( clickedUser.id );
+		PopupStack.Instance.ClosePopUp();
+		NetworkController.Instance.RemoveFriend( clickedUser.id );
 	}
 	
 	public void SM_Unfriend ()
 	{
 		slidingPopup.SM_HidePopup();
-		PopupStack.Instance.ShowPopup( string.Format( Localization.Localize("action_unfriend_player"), clickedUser.nickname ), 
-		                               "btn_yes", 
+		PopupStack.Instance.ShowConfirmPopup( string.Format( Localization.Localize("action_unfriend_player"), clickedUser.nickname ), 
 		                               "btn_no", 
+		                               "btn_yes", 
 		                               null, 
 		                               OnAcceptRemoveFriend );
 	}
@@ -428,11 +428,11 @@ public class ChallengeForm : MonoBehaviour
 	{
 		if( string.IsNullOrEmpty(  username ) )
 		{
-			PopupStack.Instance.ShowPopup( "player_name_required" );
+			PopupStack.Instance.ShowMessage( "player_name_required" );
 			return;
 		}
 		
-		if( NetworkController.Instance.FindFriendByNickname(username) )
+		if( NetworkController.Instance.SearchFriendsByName(username) )
 		{
 			return;
 		}
@@ -470,20 +470,20 @@ public class ChallengeForm : MonoBehaviour
 	private void AddToFriend()
 	{
 		slidingPopup.SM_HidePopup();
-		NetworkController.Instance.AddPlayer( clickedUser );
+		NetworkController.Instance.AddFriend( clickedUser );
 	}
 	
 	private void Decline()
 	{
 
 		slidingPopup.SM_HidePopup();
-		NetworkController.Instance.CancelFriendRequestremovePlayer( clickedUser.id );
+		NetworkController.Instance.RemoveFriend( clickedUser.id );
 	}
 	
 	private void RequestPlayer()
 	{
 		slidingPopup.SM_HidePopup();
-		NetworkController.Instance.AddPlayer( clickedUser.id );
+		NetworkController.Instance.AddFriend( clickedUser.id );
 	}
 	
 	private void OnSetupScreenHide()

@@ -58,6 +58,6 @@ public class ChallengeFriendPrefab : MonoBehaviour
 	
 	public void OnShowUserProfilePopupEvent()
 	{
-		NetworkController.Instance.ShowUserProfilePopup( _data.id ); 
+		NetworkController.Instance.GetUserInfo( _data.id ); 
 	}
 }

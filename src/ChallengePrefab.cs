@@ -35,7 +35,7 @@ public class ChallengePrefab : MonoBehaviour
 		}
 		else
 		{
-			PopupStack.Instance.ShowPopup( "complete_previous_mission_prompt" );
+			PopupStack.Instance.ShowMessage( "complete_previous_mission_prompt" );
 		}
 	}
 }

@@ -294,7 +294,7 @@ public partial class ChallengesConfigCacheManager
         int challengePackId = ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(uid).uid; 
 		if(ChallengesConfigCacheManager.Instance.IsChallengePackPassed(challengePackId, true, true))
 		{
-			KontagentEventTracker.Instance.TrackEvent("tutorial_completed", new object[] {
+			KontagentEventTracker.Instance.Track("tutorial_completed", new object[] {
 				ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(uid).uid
 			});
 		}
@@ -302,7 +302,7 @@ public partial class ChallengesConfigCacheManager
         // Tutorial events and Tapjoy actions are sent on every three-star tutorial play, not only
         // the first.
         if (GameController.gameMode == GameMode.Tutorial && stars == 3) {
-			KontagentEventTracker.Instance.TrackEvent("challenge_complete", new object[] {
+			KontagentEventTracker.Instance.Track("challenge_complete", new object[] {
 				uid, Localization.Localize(ChallengesForm.currentChallengePack.challengeText)
 			});
 
@@ -320,7 +320,7 @@ public partial class ChallengesConfigCacheManager
 		
 		// Achievement increments for challenge 100 are sent only on three stars and only while the
 		// user has no "TutorialProgress" event.
-		if (uid == 100 && stars == 3 && !UserController.Instance.EventManagerContains("TutorialProgress"))
+		if (uid == 100 && stars == 3 && UserController.Instance.GetUserTrophyWithTag("TutorialProgress") == null)
         {
 			AchievementsController.Instance.succesTutorials = 1;
 			SendAchievementIncrements();
@@ -335,7 +335,7 @@ public partial class ChallengesConfigCacheManager
 		if (applesBefore < apples && applesAfter >= apples && nextPack != null)
 		{
 			
-			KontagentEventTracker.Instance.TrackEvent("complete_block", new object[] {
+			KontagentEventTracker.Instance.Track("complete_block", new object[] {
 				Platform.GetName(), Enum.GetName(typeof (Difficulty), packsList.IndexOf(nextPack))
 			});
 		}
@@ -343,7 +343,7 @@ public partial class ChallengesConfigCacheManager
 
 
 	public void SendAchievementIncrements(){
-		var request = NetworkController.Instance.GetDefaultServiceRequest();
+		var request = NetworkController.Instance.CreateRequest();
 		request.AddParamaeter("Events", MiniJSON.jsonEncode(AchievementsController.registeredEvents));
 		NetworkController.Instance.SendAchievementProgressOnCompleteTutorial(request);
 	}
@@ -539,7 +539,7 @@ public partial class ChallengesConfigCacheManager
 	public void RefreshRewards(Callback onComplete, bool isForce)
 	{
 
-		NetworkController.Instance.CallChallengesRewards((response) => 
+		NetworkController.Instance.GetChallengesRewards((response) => 
 		{
 			// A missing response or progress list is dropped silently with no log and no callback.
 			if(response == null || response.challengesProgress == null)

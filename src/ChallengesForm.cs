@@ -231,7 +231,7 @@ public partial class ChallengesForm : MonoBehaviour
 					// The analytics event fires only the first time a blocker is drawn. The flag
 					// is set every pass afterwards, so later rebuilds stay silent.
 					if (PlayerPrefsExt.GetInt("ShowWordMashMessage", 0) == 0)
-						KontagentEventTracker.instance.TrackEvent("mission_word_network_https",
+						KontagentEventTracker.Instance.Track("mission_word_network_https",
 							new object[] {"level_id", (currentChallengePack.UID - 10000).ToString()});		
 					PlayerPrefsExt.SetInt("ShowWordMashMessage", 1);
 				}
@@ -361,7 +361,7 @@ public partial class ChallengesForm : MonoBehaviour
 			GameObject teacherRewardComeBackPopup = (GameObject)Instantiate(teacherChallengeRewardComeback);
 			
 			teacherRewardComeBackPopup.GetComponent<MissionMapMentorPopup>().Initialize(currentChallengePack.audio);
-			PopupStack.Instance.AddPopup(teacherRewardComeBackPopup);
+			PopupStack.Instance.AddPopUp(teacherRewardComeBackPopup);
 		}
 		else 
 		if (!onStartup)
@@ -369,7 +369,7 @@ public partial class ChallengesForm : MonoBehaviour
 			GameObject teacherRewardPreviewPopup = (GameObject)Instantiate(teacherChallengeRewardPreview);
 			
 			teacherRewardPreviewPopup.GetComponent<MissionMapMentorPopup>().Initialize(currentChallengePack.audio);
-			PopupStack.Instance.AddPopup(teacherRewardPreviewPopup);
+			PopupStack.Instance.AddPopUp(teacherRewardPreviewPopup);
 		}
 		else
 		if (ChallengesConfigCacheManager.instance.EndedChallengeUIDByPackUID(currentChallengePack.UID) && 
@@ -395,7 +395,7 @@ public partial class ChallengesForm : MonoBehaviour
 		GameObject teacherRewardCompletePopup = (GameObject)Instantiate(teacherChallengeRewardPreview);
 			
 		teacherRewardCompletePopup.GetComponent<MissionMapMentorPopup>().Initialize(currentChallengePack.audio);
-		PopupStack.Instance.AddPopup(teacherRewardCompletePopup);
+		PopupStack.Instance.AddPopUp(teacherRewardCompletePopup);
 	}
 	
 	private void ChallengeMentorHandler(Challenge request)
@@ -424,7 +424,7 @@ public partial class ChallengesForm : MonoBehaviour
 			
 			teacherChallenges.GetComponent<Popup>().onCancel = ChallengesTeacherCloseHandler;
 			
-			PopupStack.Instance.AddPopup(teacherChallenges);
+			PopupStack.Instance.AddPopUp(teacherChallenges);
 			
 			teacherButtonsPopup = (GameObject)Instantiate(teacherButtons);
 			
@@ -451,7 +451,7 @@ public partial class ChallengesForm : MonoBehaviour
 		
 		teacherChallenges.GetComponent<Popup>().onCancel = ChallengesTeacherCloseHandler;
 			
-		PopupStack.Instance.AddPopup(teacherChallenges);
+		PopupStack.Instance.AddPopUp(teacherChallenges);
 		
 		buttonNextMission.SetActive(false);
 		NextMissionLable.transform.parent.gameObject.SetActive(false);
@@ -461,7 +461,7 @@ public partial class ChallengesForm : MonoBehaviour
 	{
 		// Clears the whole popup stack, not just this popup, then restores the map controls hidden
 		// when the popup opened.
-		PopupStack.Instance.ClearPopupStack();
+		PopupStack.Instance.Clear();
 		Destroy(teacherButtonsPopup);
 		
 		buttonBack.SetActive(true);
@@ -478,13 +478,13 @@ public partial class ChallengesForm : MonoBehaviour
 		{
 			GameObject teacherRewardOnlinePopup = (GameObject)Instantiate(teacherChallengeRewardOnline);
 			teacherRewardOnlinePopup.GetComponent<MissionMapMentorPopup>().Initialize(currentChallengePack.audio);
-			PopupStack.Instance.AddPopup(teacherRewardOnlinePopup);
+			PopupStack.Instance.AddPopUp(teacherRewardOnlinePopup);
 		}
 		else
 		{
 			GameObject teacherRewardOfflinePopup = (GameObject)Instantiate(teacherChallengeRewardOffline);
 			teacherRewardOfflinePopup.GetComponent<MissionMapMentorPopup>().Initialize(currentChallengePack.audio);
-			PopupStack.Instance.AddPopup(teacherRewardOfflinePopup);
+			PopupStack.Instance.AddPopUp(teacherRewardOfflinePopup);
 		}	
 	}
 	
@@ -502,9 +502,9 @@ public partial class ChallengesForm : MonoBehaviour
 			{
 				GameObject teacherTutorialCompletePopup = (GameObject)Instantiate(tutorialComplete);
 				teacherTutorialCompletePopup.GetComponent<MissionMapMentorPopup>().Initialize(currentChallengePack.audio);
-				PopupStack.Instance.AddPopup(teacherTutorialCompletePopup);
+				PopupStack.Instance.AddPopUp(teacherTutorialCompletePopup);
 				
-				KontagentEventTracker.instance.TrackEvent("tutorial_complete_https",
+				KontagentEventTracker.Instance.Track("tutorial_complete_https",
 					new object[] {"platf_source"});		
 				
 				tutorialComplitedPopupShowed = true;
@@ -592,7 +592,7 @@ public partial class ChallengesForm : MonoBehaviour
 				GameObject rPopup = (GameObject)Instantiate(missionRewardCard);
 				rPopup.GetComponent<RewardPopupController>().Initialize(reward);
 				
-				PopupStack.Instance.AddPopup (rPopup, false, Vector3.zero);
+				PopupStack.Instance.AddPopUp(rPopup, false, Vector3.zero);
 			}
 		}
 		

@@ -103,13 +103,13 @@ public class ChangeAvatarPopup : MonoBehaviour
 		PlayerPrefsExt.Save();
 		NetworkController.IsProfileDirty = true;
 		EventManager.Instance.DispatchEvent(Constants.EventAvatarChanged);
-		NetworkController.Instance.SendUpdateCharacterProfileData();
-		PopupStack.Instance.CloseLastUIPopup();
+		NetworkController.Instance.UpdateProfile();
+		PopupStack.Instance.ClosePopUp();
 	}
 
 	public void OnBuyAvatarsEvent()
 	{
-		PopupStack.Instance.CloseLastUIPopup();
+		PopupStack.Instance.ClosePopUp();
 		Sollavia.RPCHandlersController.ExecuteReaction("NotifyGoToShop");
 	}
 }

@@ -89,12 +89,12 @@ public class ChangeColorPopup : MonoBehaviour
 	{
 		// Each side left unselected still holds its field's default value, which is written here
 		// as is.
-		PlayerPrefsExt.SetInt("TeamColor2", selectedGuestColor.UID);
-		PlayerPrefsExt.SetInt("TeamColor1", selectedHostColor.UID);
+		PlayerPrefsExt.SetInt("TeamColor2", selectedGuestColor.uid);
+		PlayerPrefsExt.SetInt("TeamColor1", selectedHostColor.uid);
 		PlayerPrefsExt.Save();
 		NetworkController.IsProfileDirty = true;
 		Sollavia.RPCHandlersController.ExecuteReaction("NotifyProfileChanged");
-		NetworkController.Instance.SendUpdateCharacterProfileData();
-		PopupStack.Instance.CloseLastUIPopup();
+		NetworkController.Instance.UpdateProfile();
+		PopupStack.Instance.ClosePopUp();
 	}
 }

@@ -646,7 +646,7 @@ public partial class CharacterAnimation : MonoBehaviour
 	
 	protected void LateUpdate()
 	{ 
-		if( GameController.IsGameDeinitialized() )
+		if( !GameController.IsGame() )
 		{
 			return;
 		}

@@ -70,7 +70,7 @@ public class CharacterAnimationEventHandler : MonoBehaviour
             return;
         }
         lastPlayedSoundTime = a.time;
-        Audio.SoundManager.instance.PlaySound(a.stringParameter);
+        Audio.SoundManager.Instance.TryPlay(a.stringParameter);
     }
 
     private void StartEffect(AnimationEvent a)

@@ -351,10 +351,10 @@ public class ChatMessageReader : MonoBehaviour {
 			countMessagesToRead = 0;
 			NotificationCenter.PostNotification<int>(Constants.ON_NEW_MESSAGE_UPDATE, countMessagesToRead);
 			
-			var temp = NetworkController.Instance.GenerateRequest();
+			var temp = NetworkController.Instance.CreateRequest();
 			temp.blockerMessage = a;
 			temp.AddParameter("time", time);
-			NetworkController.Instance.IM_SendRequest(temp);
+			NetworkController.Instance.IM_Index(temp);
 		}
 	}
 

@@ -38,7 +38,7 @@ public class ChatMessageSender : MonoBehaviour {
 		isSending = false;
 
 		// Only status 200 clears the input, so failed text can be sent again.
-		if(messageResult.response_status_code == 200)
+		if(messageResult.type == 200)
 		{
 			inputMessege.text = string.Empty;
 			input.value = string.Empty;
@@ -57,12 +57,12 @@ public class ChatMessageSender : MonoBehaviour {
 		if(!string.IsNullOrEmpty(inputString) && GameController.isCurrentMessageFinalizable())
 		{
 			isSending = true;
-			var temp = NetworkController.Instance.GenerateRequest();
+			var temp = NetworkController.Instance.CreateRequest();
 			temp.AddParameter("text", inputString);
 			// Sends the reader's last timestamp so the reply can carry newer messages.
 			temp.AddParameter("time", ChatMessageReader.time);
 			temp.blockerMessage = "sending message";
-			NetworkController.Instance.SendMessageRequest(temp);
+			NetworkController.Instance.IM_Send(temp);
 		}
 	}
 	

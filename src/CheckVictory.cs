@@ -9,6 +9,6 @@ public class CheckVictory : UnitEventAction
     {
         base.Execute(unit);
         if (GameController.Instance != null)
-            GameController.Instance.CheckPlayerUnits();
+            GameController.Instance.CheckGameState();
     }
 }

@@ -275,7 +275,7 @@ public class ConfirmPopup : Popup
 
     void OnTimeOut()
     {
-        PopupStack.Instance.HidePopup();
+        PopupStack.Instance.ClosePopUp();
         onTimeOut();
     }
 
@@ -284,7 +284,7 @@ public class ConfirmPopup : Popup
     /// </summary>
     void DM_OnSelect()
     {
-        PopupStack.Instance.HidePopup();
+        PopupStack.Instance.ClosePopUp();
         if (onChoice1 != null)
         {
             onChoice1();
@@ -297,7 +297,7 @@ public class ConfirmPopup : Popup
         {
             onChoice1();
         }
-        PopupStack.Instance.HidePopup();
+        PopupStack.Instance.ClosePopUp();
     }
 
     /// <summary>
@@ -313,7 +313,7 @@ public class ConfirmPopup : Popup
 
     void SM_OnCancel()
     {
-        PopupStack.Instance.HidePopup();
+        PopupStack.Instance.ClosePopUp();
         if (onCancel != null)
         {
             onCancel();
@@ -334,7 +334,7 @@ public class ConfirmPopup : Popup
         {
             onCancel();
         }
-        PopupStack.Instance.HidePopup();
+        PopupStack.Instance.ClosePopUp();
     }
 
     #endregion

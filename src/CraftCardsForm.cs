@@ -240,7 +240,7 @@ public partial class CraftCardsForm : MonoBehaviour
 	{
 		// The sound plays 0.2 s after the start and the rays appear 0.7 s later, 0.9 s in total.
 		yield return new WaitForSeconds(0.2f);
-		SoundManager.Instance.Play(new Sound(craftSound));
+		SoundManager.Instance.PlaySound(new Sound(craftSound));
 
 		yield return new WaitForSeconds(0.7f);
 

@@ -52,12 +52,12 @@ public class CreateUnitCommand : GameCommand
 		if ((component as BaseCharacter) != null && component.team != Team.NONE)
 		{
 			// First-team characters turn +90 degrees around Y and other teams turn -90.
-			component.transform.Rotate(Vector3.up * 90f * (float)((component.team != Team.FIRST) ? -1 : 1));
+			component.transform.Rotate(Vector3.up * 90f * (float)((component.team != Team.TEAM_1) ? -1 : 1));
 		}
 		if (component is EntrancePoint && component.team != Team.NONE)
 		{
 			// First-team entrance points face 180 degrees, other teams face 0.
-			component.transform.localEulerAngles = Vector3.up * 180f * (float)((component.team != Team.FIRST) ? 0 : 1);
+			component.transform.localEulerAngles = Vector3.up * 180f * (float)((component.team != Team.TEAM_1) ? 0 : 1);
 		}
 		EventManager.Send<BaseUnit>("On_Before_Create_Unit", component);
 		if (component is BaseCharacter)

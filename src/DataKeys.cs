@@ -59,6 +59,21 @@ public static class Fields
 		public const string STATUS = "STATUS";
 		public const string WINDOWS_STORE_FORMAL_NAME = "WINDOWS_STORE_FORMAL_NAME";
 		public const string WINDOWS_STORE_NAME = "WINDOWS_STORE_NAME";
+		public const string NAME = "NAME";
+		public const string DESCRIPTION = "DESCRIPTION";
+		public const string CATEGORY = "CATEGORY";
+		public const string ASSET = "ASSET";
+		public const string QUANTITY = "QUANTITY";
+		public const string QUANTITY_OWN_LIMIT = "QUANTITY_OWN_LIMIT";
+		public const string GRANTED = "GRANTED";
+		public const string CONSUMABLE = "CONSUMABLE";
+		public const string INCREMENTAL = "INCREMENTAL";
+		public const string UNLIMITED = "UNLIMITED";
+		public const string IQTY = "IQTY";
+		public const string UNLOCKED = "UNLOCKED";
+		public const string SELECTED = "SELECTED";
+		public const string VIP_RESTRICTED = "VIP_RESTRICTED";
+		public const string PRICE_CASH = "PRICE_CASH";
 	}
 }
 
@@ -161,6 +176,8 @@ public static class CommonFields
 	public const string LAST_UPDATE = "LAST_UPDATE";
 	public const string PRODUCTS = "PRODUCTS";
 	public const string UI_ORDER = "UI_ORDER";
+	public const string ACCOUNT_BALANCE = "ACCOUNT_BALANCE";
+	public const string COINS = "COINS";
 }
 
 public static class JsonKeys

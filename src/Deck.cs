@@ -315,6 +315,20 @@ public class Deck : MonoBehaviour {
         return cards.FindAll(x => x.IsUsed).ToList();
     }
 
+    /// <summary>
+    /// True while some card of the deck is still unused.
+    /// </summary>
+    public bool HasCards() {
+        return cards.Exists(x => !x.IsUsed);
+    }
+
+    /// <summary>
+    /// True while some unit card of the deck is still unused.
+    /// </summary>
+    public bool HasUnitCards() {
+        return cards.Exists(x => !x.IsUsed && x.IsUnit);
+    }
+
 	protected void UpdateCardsButtonText(){
 		
 		Messenger.Broadcast(MessageType.OnUpdateCardsButtonText);

@@ -154,7 +154,7 @@ public class DecksSwitcher : MonoBehaviour {
 			SwitchToNormalDeck();
 		}else{
 			// On the player's turn, switching to extra is refused while a normal card is selected.
-			if (GameController.IsCurrentTurnWithPlayer() && GameController.Instance.SelectedCard != null){
+			if (GameController.IsPlayerTurn() && GameController.Instance.SelectedCard != null){
 				Messenger.Broadcast("Real Card was selected, can't switch decks");
 				return;
 			}

@@ -6,6 +6,11 @@ public class DieState : StateBase
 {
     public Callback OnResult;
     public bool ImmediateDestroy;
+    /// <summary>
+    /// How the unit came to die: by an attack, or while it stood idle.
+    /// </summary>
+    public bool FromAttack;
+    public bool DieFromIdle;
 
     public DieState()
     {

@@ -23,6 +23,6 @@ public class DisablePreProduction : MonoBehaviour
 
     public void SM_NotImplementedYet()
     {
-        PopupStack.Instance.ShowCancelPopup("Coming soon");
+        PopupStack.Instance.ShowMessage("Coming soon");
     }
 }

@@ -30,7 +30,7 @@ public class EnvironmentMusic : MonoBehaviour
             // Picks a random track; Random.Range with ints excludes the upper bound.
             AudioClip clip = playList[Random.Range(0, playList.Length)];
             Sound s = new Sound(clip);
-            MusicManager.Instance.Play(s);
+            MusicManager.Instance.PlaySound(s);
         }
     }
 

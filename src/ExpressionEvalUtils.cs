@@ -154,7 +154,7 @@ public static partial class ExpressionEvalUtils
         // This is true when the absolute tile distance is a multiple of 60, including 0 for the
         // same tile. For example, 120 gives true and 90 gives false. A missing tile on either unit
         // gives false.
-        if(target != null && unit != null && unit.GetCachedTile() != null && target.GetCachedTile() != null && Mathf.Abs(unit.GetCachedTile().CalculateDistance(target.GetCachedTile())) % 60 == 0){
+        if(target != null && unit != null && unit.GetTile() != null && target.GetTile() != null && Mathf.Abs(unit.GetTile().CalculateDistance(target.GetTile())) % 60 == 0){
             evaluation.SetSymbol(StringResolver.Resolve(1168679394), true);
         } else {
             evaluation.SetSymbol(StringResolver.Resolve(1168679394), false);

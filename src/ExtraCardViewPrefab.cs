@@ -40,7 +40,7 @@ public class ExtraCardViewPrefab  : MonoBehaviour
 
     public void PlayMovingCardSound()
     {
-        SoundManager.Instance.Play(new Sound(soundMovingCard));
+        SoundManager.Instance.PlaySound(new Sound(soundMovingCard));
     }
 
 	public void SM_ShowInfo()

@@ -175,7 +175,7 @@ public partial class ExtraCardsScreen : MonoBehaviour
                 // the Blitz screen.
                 if (guiController.accepted != null && guiController.accepted.opponentUID != null)
                 {
-                    NetworkController.Instance.LeaveGame(guiController.accepted);
+                    NetworkController.Instance.CancelGame(guiController.accepted);
                 }
                 else
                 {
@@ -241,6 +241,6 @@ public partial class ExtraCardsScreen : MonoBehaviour
 
     public void IM_RequestServerCallback()
     {
-        NetworkController.Instance.GetAvailableBlitzGame();
+        NetworkController.Instance.GetBlitzIndex();
     }
 }

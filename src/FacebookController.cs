@@ -208,7 +208,7 @@ public class FacebookController : MonoBehaviour
         fbIdToSend = facebookID;
         PlayerPrefsExt.SetString("tempUserID", facebookID);
         Dictionary<string, object> resultData = result as Dictionary<string, object>;
-        NetworkController.Instance.ConnectFacebookAccount(facebookID, FacebookAndroid.getAccessToken(), ((IDictionary)resultData).toJson());
+        NetworkController.Instance.Connect(facebookID, FacebookAndroid.getAccessToken(), ((IDictionary)resultData).toJson());
       } else if(fbUserId == facebookID)
       {
         PlayerPrefsExt.SetString("userID", fbUserId);
@@ -293,7 +293,7 @@ public class FacebookController : MonoBehaviour
     if (!string.IsNullOrEmpty (result)) {
       // Any non-empty result whose length is not four is treated as a failed invite reward.
       if (result.Length != 4) {
-        PopupStack.Instance.ShowOkPopup ("You didn't receive your reward from inviting a friend. Ask him to send the invite again.");
+        PopupStack.Instance.ShowMessage("You didn't receive your reward from inviting a friend. Ask him to send the invite again.");
       }
     }
   }

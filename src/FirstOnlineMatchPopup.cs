@@ -32,7 +32,7 @@ public class FirstOnlineMatchPopup : MonoBehaviour
 	public void OnShowBlitzEvent()
 	{
 		// Closes this popup before opening the blitz screen.
-		PopupStack.Instance.DestroyPopup();
+		PopupStack.Instance.ClosePopUp();
 		GUIController.Instance.SM_ShowBlitz();
 	}
 }

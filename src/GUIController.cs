@@ -582,9 +582,9 @@ public partial class GUIController : MonoBehaviour
 
                 FirstLaunchScreenPrepare ();
 
-                PopupStack.Instance.RegisterPopup(popup);
+                PopupStack.Instance.AddPopUp(popup);
 
-                KontagentEventTracker.Instance.TrackEvent(Constants.EventTypeEngag, new object[]{ Constants.EventDescrFirstLoaded });
+                KontagentEventTracker.Instance.Track(Constants.EventTypeEngag, new object[]{ Constants.EventDescrFirstLoaded });
             }
         }
     }
@@ -626,7 +626,7 @@ public partial class GUIController : MonoBehaviour
         if (newVersionPopup == null)
         {
             newVersionPopup = (GameObject)Instantiate(newVersionAvailablePopup);
-            PopupStack.Instance.RegisterPopup(newVersionPopup);
+            PopupStack.Instance.AddPopUp(newVersionPopup);
         }
     }
     
@@ -739,7 +739,7 @@ public partial class GUIController : MonoBehaviour
 
             if (startView == ViewType.Blitz)
             {
-                NetworkController.Instance.BlitzGetActiveGames ();
+                NetworkController.Instance.GetBlitzIndex();
             }
             
             // Only SubChallenges and Lobby get a view change here. Other start views stay at
@@ -907,7 +907,7 @@ public partial class GUIController : MonoBehaviour
 		DebugUtils.Log(text);
 
         //show popup
-		PopupStack.Instance.ShowPopup(text);
+		PopupStack.Instance.ShowMessage(text);
 	}
 
 	private GameObject GetUI(ViewType viewName)
@@ -1302,7 +1302,7 @@ public partial class GUIController : MonoBehaviour
             ShopController.Instance.ShowAllGames();
     		ChangeToView(ViewType.PowerCards, true);
     
-    		KontagentEventTracker.Instance.TrackEvent(Constants.EventTypeRevenue, new object[]{ Platform.GetName() });
+    		KontagentEventTracker.Instance.Track(Constants.EventTypeRevenue, new object[]{ Platform.GetName() });
 
     		UpdateUserProfile();
     	}
@@ -1414,7 +1414,7 @@ public partial class GUIController : MonoBehaviour
     {
         if (!ShowLoginForm())
         {
-            NetworkController.Instance.BlitzGetActiveGames ();
+            NetworkController.Instance.GetBlitzIndex();
         }
     }
 
@@ -1458,7 +1458,7 @@ public partial class GUIController : MonoBehaviour
             confirmingPopup.onChoice1 = () => BlitzRequestAccepted(reference);
             confirmingPopup.Lifetime = 0;
             confirmingPopup.stopBubble = true;
-            PopupStack.Instance.RegisterPopup (blitzConfirmationPopup);
+            PopupStack.Instance.AddPopUp(blitzConfirmationPopup);
         }
         else if(reference.player1.preferences.id != 0 && reference.status != 1 && !SceneLoader.Instance.IsLoading)
         {
@@ -1492,7 +1492,7 @@ public partial class GUIController : MonoBehaviour
         {
             PopupStack.Instance.OnQueuedPositiveClick();
         }
-        NetworkController.Instance.AcceptGame(reference);
+        NetworkController.Instance.EnterGame(reference);
         accepted = reference;
         challengedUser = reference.player1.preferences;
         if (challengedUser != null)
@@ -1654,7 +1654,7 @@ public partial class GUIController : MonoBehaviour
         // A teamId of 0 means no team has been chosen, and joining is refused.
         if (teamId == 0)
         {
-            PopupStack.Instance.ShowPopup ("Popup_SelectATeam");
+            PopupStack.Instance.ShowMessage("Popup_SelectATeam");
             return;
         }
         
@@ -1737,7 +1737,7 @@ public partial class GUIController : MonoBehaviour
                     confirmingPopup.onChoice1 = () => BlitzRequestAccepted(reference);
                     confirmingPopup.Lifetime = closePopupSeconds;
                     confirmingPopup.stopBubble = true;
-                    PopupStack.Instance.RegisterPopup(challengePopup);
+                    PopupStack.Instance.AddPopUp(challengePopup);
                 }
             }
             else if (blitzRandomPopup == null)
@@ -1748,7 +1748,7 @@ public partial class GUIController : MonoBehaviour
                 ConfirmPopup confirmingPopup = randomPopup.GetComponent<ConfirmPopup>();
                 confirmingPopup.Lifetime = closePopupSeconds;
                 confirmingPopup.stopBubble = true;
-                PopupStack.Instance.RegisterPopup(randomPopup);
+                PopupStack.Instance.AddPopUp(randomPopup);
             }
             else
             {
@@ -1763,7 +1763,7 @@ public partial class GUIController : MonoBehaviour
             GameObject gameQueueConfirmationPopup = (GameObject)Instantiate (gameQueuedPrefab);
             gameQueueConfirmationPopup.GetComponent<GameQueuedPopup>().Init(reference);
             Callback callback = new Callback(OnGameQueued);
-            PopupStack.Instance.RegisterPopup(gameQueueConfirmationPopup, callback, null, null);
+            PopupStack.Instance.AddPopUp(gameQueueConfirmationPopup, callback, null, null);
         }
         ShopController.Instance.ShowAllGames ();
     }
@@ -1826,7 +1826,7 @@ public partial class GUIController : MonoBehaviour
         }
         challengeColorIcon.MakePixelPerfect();
 
-        PopupStack.Instance.RegisterPopup(sectionContainer);
+        PopupStack.Instance.AddPopUp(sectionContainer);
         // While this flag is set, daily-quest popups are held back until the loaded event below
         // fires.
         IsSubChallengesloading = true;
@@ -1917,7 +1917,7 @@ public partial class GUIController : MonoBehaviour
                 challengeAvatar.material.SetColor(Constants.BlitzAvatarColor, (Color)TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_1).color);
             }
 
-            PopupStack.Instance.RegisterPopup(acceptDeclimeFormContainer, false, Vector3.zero);
+            PopupStack.Instance.AddPopUp(acceptDeclimeFormContainer, false, Vector3.zero);
         }
         else if(gameReference.status == 1)//waiting for another player
         {
@@ -1944,7 +1944,7 @@ public partial class GUIController : MonoBehaviour
                 challengeAvatar.material.SetColor(Constants.BlitzAvatarColor, (Color)TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_2).color);
             }
 
-            PopupStack.Instance.RegisterPopup(challengeIsMade, false, Vector3.zero);
+            PopupStack.Instance.AddPopUp(challengeIsMade, false, Vector3.zero);
         }
         else if (gameReference.status > 1 && gameReference.status < 7)
         {
@@ -1952,15 +1952,15 @@ public partial class GUIController : MonoBehaviour
         }
         else if (gameReference.status == 7)  // declined
         {
-            PopupStack.Instance.ShowPopup("PopupText_PlayerDeclined");
+            PopupStack.Instance.ShowMessage("PopupText_PlayerDeclined");
         }
         else if (gameReference.status == 8)  // accepted but expired
         {
-            PopupStack.Instance.ShowPopup("PopupText_ExpiredNoGames");
+            PopupStack.Instance.ShowMessage("PopupText_ExpiredNoGames");
         }
         else  // no longer exists
         {
-            PopupStack.Instance.ShowPopup("PopupText_NotAccepted");
+            PopupStack.Instance.ShowMessage("PopupText_NotAccepted");
         }
     }
 
@@ -2095,7 +2095,7 @@ public partial class GUIController : MonoBehaviour
     {
         GameObject newExtraCardDescriptionPopup = (GameObject)Instantiate (extraCardInfoPopup);
         newExtraCardDescriptionPopup.GetComponentInChildren<NewExtraCardDescriptionPopup>().CreateFromResponse(cardParamName);
-        PopupStack.Instance.RegisterPopup (newExtraCardDescriptionPopup, false, Vector3.zero);
+        PopupStack.Instance.AddPopUp(newExtraCardDescriptionPopup, false, Vector3.zero);
     }
     
     /// <summary>
@@ -2130,7 +2130,7 @@ public partial class GUIController : MonoBehaviour
 		// The singular text is used only when exactly 1 friend was added, so 0 uses the plural.
 		invitationPopup.transform.Find(GameSettings.PopupTitleLabel).gameObject.GetComponent<UILabel>().text = 
 			Localization.Localize("PopupText_FriendInvited") + " " + string.Format(addedFriendsCount == 1 ? Localization.Localize("PopupText_FriendSingular_Invited") : Localization.Localize("PopupText_FriendPlural_Invited"), addedFriendsCount);
-		PopupStack.Instance.RegisterPopup(invitationPopup, false, Vector3.zero);
+		PopupStack.Instance.AddPopUp(invitationPopup, false, Vector3.zero);
 	}
     
     /// <summary>
@@ -2142,7 +2142,7 @@ public partial class GUIController : MonoBehaviour
     public void OnShowPlayerProfile(PreferencesResponse reference)
     {
 		GameObject playerProfilePopup = (GameObject)Instantiate(ResourcesHelper.Load(GameSettings.playerProfilePopup, typeof(GameObject)) as GameObject);
-        PopupStack.Instance.RegisterPopup(playerProfilePopup);
+        PopupStack.Instance.AddPopUp(playerProfilePopup);
         playerProfilePopup.GetComponentInChildren<PlayerProfileInfo>().SetInfo(reference);
     }
     
@@ -2212,11 +2212,11 @@ public partial class GUIController : MonoBehaviour
         {
             if (FacebookController.IsAvailable)
             {
-                PopupStack.Instance.ShowPopup("PopupText_LoginFacebook");
+                PopupStack.Instance.ShowMessage("PopupText_LoginFacebook");
             } 
             else if (KongregateController.IsAvailable)
             {
-                PopupStack.Instance.ShowPopup("PopupText_LoginKongregate");
+                PopupStack.Instance.ShowMessage("PopupText_LoginKongregate");
             } 
             else
             {
@@ -2241,7 +2241,7 @@ public partial class GUIController : MonoBehaviour
         blitzConfirmationPopup.GetComponentInChildren<BlitzConfirmationPopup>().ShowFor(gameReference);
         ConfirmPopup confirmingPopup = blitzConfirmationPopup.GetComponent<ConfirmPopup>();
         confirmingPopup.onChoice1 = () => GotoBlitzFromHomeScreen (gameReference);
-        PopupStack.Instance.RegisterPopup (blitzConfirmationPopup);
+        PopupStack.Instance.AddPopUp(blitzConfirmationPopup);
         // Only one active-timed-match popup is shown for each menu load; Awake resets the flag.
         IsBlitzPopupShowed = true;
     }
@@ -2279,7 +2279,7 @@ public partial class GUIController : MonoBehaviour
         {
             GameObject newDailyQuestsPopup = (GameObject)Instantiate(dailyQuestsPopup);
             newDailyQuestsPopup.GetComponentInChildren<DailyQuestsPopup>().Show(dailyQuestsResponse);
-            PopupStack.Instance.RegisterPopupFromUIRoot (newDailyQuestsPopup);
+            PopupStack.Instance.AddPopUp(newDailyQuestsPopup);
         }
     }
 
@@ -2387,7 +2387,7 @@ public partial class GUIController : MonoBehaviour
         if(!ReturnFromLosingPopup)
         {
             ReturnFromLosingPopup = true;
-            PopupStack.Instance.ShowConfirmationPopup("Do you really want to quit?", new Callback(CancelPopupCloseConfirmed), new Callback (ReallyDidExit));
+            PopupStack.Instance.ShowConfirmPopup("Do you really want to quit?", new Callback(CancelPopupCloseConfirmed), new Callback (ReallyDidExit));
         }
     }
 
@@ -2430,7 +2430,7 @@ public partial class GUIController : MonoBehaviour
     /// </summary>
     void BlitzRequestAccepted(GameReference reference)
     {
-        NetworkController.Instance.AcceptGame(reference);
+        NetworkController.Instance.EnterGame(reference);
         accepted = reference;
         challengedUser = reference.player1.preferences;
         if (challengedUser != null)

@@ -403,7 +403,7 @@ public partial class GameController : MonoBehaviour
 			{
 				if (team1Deck != null)
 				{
-					team1Deck.Destroy();
+					team1Deck.DestroyDeck();
 				}
 				team1Deck = value;
 				team1Deck.transform.parent = transform;
@@ -422,7 +422,7 @@ public partial class GameController : MonoBehaviour
 			{
 				if (team2Deck != null)
 				{
-					team2Deck.Destroy();
+					team2Deck.DestroyDeck();
 				}
 				team2Deck = value;
 				team2Deck.transform.parent = transform;
@@ -908,7 +908,7 @@ public partial class GameController : MonoBehaviour
 				// Analytics event sent only for the challenge with UID 101.
 				if (MapUID == 101)
 				{
-					KontagentEventTracker.Instance.TrackEvent("first_challenge_choosen", new object[] {"first_challenge"});
+					KontagentEventTracker.Instance.Track("first_challenge_choosen", new object[] {"first_challenge"});
 				}
 				gameData2.Init();
 			}
@@ -916,7 +916,7 @@ public partial class GameController : MonoBehaviour
 			TeamId2 = gameData2.teamId2;
 			Deck1 = gameData2.CreateDeck();
 			// Team 2 starts from an empty deck in tutorial and challenge modes.
-			Deck2 = Deck.NewDeck(TeamId2);
+			Deck2 = Deck.GetDeckPrefabForTeam(TeamId2);
 		}
 
 		// Any live network game forces Online mode, whatever mode was set before the scene loaded.
@@ -939,8 +939,8 @@ public partial class GameController : MonoBehaviour
 		{
 			DebugUtils.Log("SinglePlayer mode");
 
-			Deck1 = Deck.NewDeck(deckPrefab1, TeamId1);
-			Deck2 = Deck.NewDeck(deckPrefab2, TeamId2);
+			Deck1 = Deck.InstantiateDeckForTeam(deckPrefab1, TeamId1);
+			Deck2 = Deck.InstantiateDeckForTeam(deckPrefab2, TeamId2);
 		}
 		else if (gameMode == GameMode.Online)
 		{
@@ -1487,7 +1487,7 @@ public partial class GameController : MonoBehaviour
 	/**
 	 * Reset unit and card selection
 	 */
-	private void ResetSelection()
+	public void ResetSelection()
 	{
 		DeselectUnit();
 		SelectedCard = null;
@@ -1679,7 +1679,7 @@ public partial class GameController : MonoBehaviour
 	/**
 	 * End current turn and submit it
 	 */
-	private void EndTurn()
+	public void EndTurn()
 	{
 		if (!CanEndTurn())
 		{
@@ -1732,7 +1732,7 @@ public partial class GameController : MonoBehaviour
 		isFirstCheckingGamesList = false;
 		
 		//Get current game from games list
-		currentGameReference = NetworkController.Instance.CurrentGame();
+		currentGameReference = NetworkController.Instance.Current;
 		// A game where it is still the player's own move is not offered as a game to join.
 		if (currentGameReference != null && currentGameReference.currentPlayerId == NetworkController.Instance.currentID)
 		{
@@ -1913,7 +1913,7 @@ public partial class GameController : MonoBehaviour
 			isCheckingCurrentGame = true;
 			EventController.AddEvent<GameResponse>(EventNames.OnCurrentGameReceived, OnCurrentGameResponse);
 			EventController.AddEvent<bool>(EventNames.OnCheckCurrentGameFailed, OnCheckCurrentGameFailed);
-			NetworkController.Instance.CheckCurrentGame(force);
+			NetworkController.Instance.UpdateGame(force);
 		}
 	}
 
@@ -1929,7 +1929,7 @@ public partial class GameController : MonoBehaviour
 		EventController.RemoveEvent<bool>(EventNames.OnCheckCurrentGameFailed, OnCheckCurrentGameFailed);
 		// Status 304 (not modified) with a join requested means nothing changed here, so the
 		// deferred join proceeds.
-		if (response != null && response.ResultCode == CommonResponse.NotModified && isBattleWasFound && currentGameReference != null)
+		if (response != null && response.type == CommonResponse.NotModified && isBattleWasFound && currentGameReference != null)
 		{
 			CancelInvoke("IM_CheckCurrentGame");
 			onlineGameData.joinedFromList = true;
@@ -1940,7 +1940,7 @@ public partial class GameController : MonoBehaviour
 		isCheckingCurrentGame = false;
 		if (errorPopup != null)
 		{
-			PopupStack.Instance.ClosePopup(PopupIdentifier.PopupType.ErrorCommunication);
+			PopupStack.Instance.ClosePopUp(PopupIdentifier.PopupType.ErrorCommunication);
 			errorPopup = null;
 		}
 	}
@@ -1952,7 +1952,7 @@ public partial class GameController : MonoBehaviour
 	{
 		if (showErrorOnCheckFail)
 		{
-			PopupStack.Instance.ShowMessage(LocalizationKeys.ERROR_TITLE, LocalizationKeys.ERROR_COMMUNICATION, LocalizationKeys.RETRY, PopupStack.Instance.Clear, RetryCheckCurrentGame);
+			PopupStack.Instance.ShowConfirmPopup(LocalizationKeys.ERROR_TITLE, LocalizationKeys.ERROR_COMMUNICATION, null, LocalizationKeys.RETRY, PopupStack.Instance.Clear, RetryCheckCurrentGame);
 			errorPopup = PopupStack.CurrentPopup;
 			NGUITools.AddMissingComponent<PopupIdentifier>(errorPopup).popupType = PopupIdentifier.PopupType.ErrorCommunication;
 		}
@@ -1979,7 +1979,7 @@ public partial class GameController : MonoBehaviour
 	{
 		if (NeedCheckGamesList())
 		{
-			currentGameReference = NetworkController.Instance.CurrentGame();
+			currentGameReference = NetworkController.Instance.Current;
 			if (currentGameReference == null)
 			{
 				InvokeRepeating("IM_CheckGameList", 0f, GameSettings.Instance.checkGamesListDynamicsTime);
@@ -2037,7 +2037,7 @@ public partial class GameController : MonoBehaviour
 
 	private void IM_CheckGameList()
 	{
-		NetworkController.Instance.CheckGamesList(true);
+		NetworkController.Instance.IM_Lobby(true);
 	}
 
 	/**
@@ -2059,7 +2059,7 @@ public partial class GameController : MonoBehaviour
 		}
 		if (winMusic != null)
 		{
-			Audio.MusicManager.Instance.PlayClip(new Audio.Sound(winMusic));
+			Audio.MusicManager.Instance.PlaySound(new Audio.Sound(winMusic));
 		}
 		
 		DeselectUnit();
@@ -2072,9 +2072,9 @@ public partial class GameController : MonoBehaviour
 	 */
 	private void ResetBattleResult()
 	{
-		if (Audio.MusicManager.Instance.GetCurrentClip() != null)
+		if (Audio.MusicManager.Instance.GetClip() != null)
 		{
-			if (Audio.MusicManager.Instance.GetCurrentClip() == winMusic || Audio.MusicManager.Instance.GetCurrentClip() == lossMusic)
+			if (Audio.MusicManager.Instance.GetClip() == winMusic || Audio.MusicManager.Instance.GetClip() == lossMusic)
 			{
 				EnvironmentMusic.reset = true;
 			}
@@ -2101,7 +2101,7 @@ public partial class GameController : MonoBehaviour
 		}
 		if (lossMusic != null)
 		{
-			Audio.MusicManager.Instance.PlayClip(new Audio.Sound(lossMusic));
+			Audio.MusicManager.Instance.PlaySound(new Audio.Sound(lossMusic));
 		}
 		DeselectUnit();
 		SelectedCard = null;
@@ -2273,7 +2273,7 @@ public partial class GameController : MonoBehaviour
 		}
 		if (!IsInOnlineMode() && CurrentDeck != null)
 		{
-			CurrentDeck.ShuffleCards(true);
+			CurrentDeck.FillHand(true);
 		}
 		if (!needReplay)
 		{
@@ -2338,11 +2338,11 @@ public partial class GameController : MonoBehaviour
 	private void IM_ShowWelcomeMessage()
 	{
 		GameObject message = (GameObject)Instantiate(ResourcesHelper.Load(ResourcesPath.WELCOME, typeof(GameObject)) as GameObject);
-		message.GetComponent<WelcomeMessageMentor>().SetGameData(gameData2, !String.IsNullOrEmpty(gameData2.interactionName), OnWelcomeMessageAccepted);
+		message.GetComponent<WelcomeMessageMentor>().InitWelcomeMessage(gameData2, !String.IsNullOrEmpty(gameData2.interactionName), OnWelcomeMessageAccepted);
 
 		message.GetComponent<Popup>().onCancel = () => CloseWelcomeMessage(message);
 
-		PopupStack.Instance.ShowPopupWithOverlay(message);
+		PopupStack.Instance.AddPopUp(message);
 	}
 
 	/**
@@ -2376,7 +2376,7 @@ public partial class GameController : MonoBehaviour
 		int hindIndex = UnityEngine.Random.Range(0, gameData2.arrayHints[stepIndex].hints.Length);
 
 		message.GetComponent<HintsMentor>().SetData(gameData2.arrayHints[stepIndex].hints[hindIndex]);
-		PopupStack.Instance.ShowPopupWithOverlay(message);
+		PopupStack.Instance.AddPopUp(message);
 
 		if (hintsInfo != null)
 		{
@@ -2469,7 +2469,7 @@ public partial class GameController : MonoBehaviour
 		if (isRealTimeReplaying && moveDataList.Count == 0 && isRealTimeTurnFinished)
 		{
 			isWaitingForMoves = true;
-			NetworkController.Instance.RequestMoves(RetryRequestMoves);
+			NetworkController.Instance.ReplayGame(RetryRequestMoves);
 			while (isWaitingForMoves)
 			{
 				yield return null;
@@ -2512,7 +2512,7 @@ public partial class GameController : MonoBehaviour
 				if (!movesReceived && isRealTimeTurnFinished)
 				{
 					isWaitingForMoves = true;
-					NetworkController.Instance.RequestMoves(RetryRequestMoves);
+					NetworkController.Instance.ReplayGame(RetryRequestMoves);
 				}
 				while (isWaitingForMoves)
 				{
@@ -2629,7 +2629,7 @@ public partial class GameController : MonoBehaviour
 	 */
 	private void RetryRequestMoves()
 	{
-		NetworkController.Instance.RequestMoves(RetryRequestMoves);
+		NetworkController.Instance.ReplayGame(RetryRequestMoves);
 	}
 
 	/**
@@ -2820,9 +2820,9 @@ public partial class GameController : MonoBehaviour
 	 */
 	public static Deck NewDeck(int teamId, List<Card> cardIdList)
 	{
-		Deck deck = Deck.NewDeck(teamId);
+		Deck deck = Deck.GetDeckPrefabForTeam(teamId);
 		deck.cards.AddRange(cardIdList);
-		deck.ShuffleCards(true);
+		deck.FillHand(true);
 		return deck;
 	}
 
@@ -2833,8 +2833,8 @@ public partial class GameController : MonoBehaviour
 	{
 		Hand gameHand = new Hand();
 		Deck gameDeck = NewDeck(!isFirst ? teamId : TeamsConfig.Instance.GetTeamByUnitId(teamId).deckId, cardIdList);
-		gameHand.deck = gameDeck.GetSortedDeckProfile();
-		gameDeck.Destroy();
+		gameHand.deck = gameDeck.GetData();
+		gameDeck.DestroyDeck();
 		return MiniJSON.jsonEncode(gameHand);
 	}
 
@@ -2843,12 +2843,12 @@ public partial class GameController : MonoBehaviour
 	 */
 	public static Hand NewDeckHand(int teamId, List<Card> cardIdList)
 	{
-		Deck gameDeck = Deck.NewDeck(teamId);
+		Deck gameDeck = Deck.GetDeckPrefabForTeam(teamId);
 		gameDeck.cards.AddRange(cardIdList);
-		gameDeck.ShuffleCards(true);
+		gameDeck.FillHand(true);
 		Hand gameHand = new Hand();
-		gameHand.deck = gameDeck.GetSortedDeckProfile();
-		gameDeck.Destroy();
+		gameHand.deck = gameDeck.GetData();
+		gameDeck.DestroyDeck();
 		return gameHand;
 	}
 
@@ -3064,7 +3064,7 @@ public partial class GameController : MonoBehaviour
 	/**
 	 * Check if game is won or lost
 	 */
-	private void CheckGameState()
+	public void CheckGameState()
 	{
 		if (gameMode == GameMode.Challenge || gameMode == GameMode.Tutorial)
 		{
@@ -3205,7 +3205,7 @@ public partial class GameController : MonoBehaviour
 	 */
 	public bool HasGameToJoinCached()
 	{
-		return !(NetworkController.Instance.CurrentGame() == null);
+		return !(NetworkController.Instance.Current == null);
 	}
 
 	/**
@@ -3303,12 +3303,12 @@ public partial class GameController : MonoBehaviour
 			}
 			if (!keepPlayerDeck)
 			{
-				Deck1 = Deck.NewDeck(TeamId1);
-				Deck1.Load(hand.deck);
+				Deck1 = Deck.GetDeckPrefabForTeam(TeamId1);
+				Deck1.LoadData(hand.deck);
 			}
 			AddExtraCards(Deck1, false);
-			Deck2 = Deck.NewDeck(TeamId2);
-			Deck2.Load(opponentHand.deck);
+			Deck2 = Deck.GetDeckPrefabForTeam(TeamId2);
+			Deck2.LoadData(opponentHand.deck);
 			AddExtraCards(Deck2, true);
 		}
 		else
@@ -3325,13 +3325,13 @@ public partial class GameController : MonoBehaviour
 				TeamId1 = game.opponentTeamId;
 				TeamId2 = game.teamId;
 			}
-			Deck1 = Deck.NewDeck(TeamId1);
-			Deck1.Load(opponentHand.deck);
+			Deck1 = Deck.GetDeckPrefabForTeam(TeamId1);
+			Deck1.LoadData(opponentHand.deck);
 			AddExtraCards(Deck1, true);
 			if (!keepPlayerDeck)
 			{
-				Deck2 = Deck.NewDeck(TeamId2);
-				Deck2.Load(hand.deck);
+				Deck2 = Deck.GetDeckPrefabForTeam(TeamId2);
+				Deck2.LoadData(hand.deck);
 			}
 			AddExtraCards(Deck2, false);
 		}
@@ -3494,11 +3494,11 @@ public partial class GameController : MonoBehaviour
 	private void IM_ShowLoseChallengeMessage()
 	{
 		GameObject message = (GameObject)Instantiate(ResourcesHelper.Load(ResourcesPath.LOSE_CHALLENGE, typeof(GameObject)) as GameObject);
-		message.GetComponent<MultiButtonsPopup>().Init(string.Empty, string.Empty, null, string.Empty, null, RestartChallenge);
+		message.GetComponent<MultiButtonsPopup>().Setup(string.Empty, string.Empty, null, string.Empty, null, RestartChallenge);
 		message.GetComponent<MultiButtonsPopup>().onCancel = OnLoseMessageCancel;
 		message.GetComponent<MultiButtonsPopup>().onChoice1 = HUD.Instance.Restart;
 		message.transform.GetChild(0).Find(UINames.PACK_IMAGE).GetComponent<UITexture>().mainTexture = ResourcesHelper.Load(ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(MapUID).backgroundTexture, typeof(Texture)) as Texture;
-		PopupStack.Instance.ShowPopupWithOverlay(message);
+		PopupStack.Instance.AddPopUp(message);
 	}
 
 	/**
@@ -3635,9 +3635,9 @@ public partial class GameController : MonoBehaviour
 		TeamId1 = gameData.team1Id;
 		TeamId2 = gameData.team2Id;
 		numberCurrentTurn = gameData.numberCurrentTurn;
-		Deck1 = Deck.NewDeck(TeamId1);
+		Deck1 = Deck.GetDeckPrefabForTeam(TeamId1);
 		Deck1.Load(gameData.SaveDeck1.deck);
-		Deck2 = Deck.NewDeck(TeamId2);
+		Deck2 = Deck.GetDeckPrefabForTeam(TeamId2);
 		Deck2.Load(gameData.SaveDeck2.deck);
 		CurrentMap = gameData.CurrentMap;
 		BaseUnit.lastUID = CurrentMap.lastUID;
@@ -3746,7 +3746,7 @@ public partial class GameController : MonoBehaviour
 		GameObject popup = (GameObject)Instantiate(ResourcesHelper.Load(ResourcesPath.TUTORIAL_TEACHER, typeof(GameObject)) as GameObject);
 		popup.GetComponent<Popup>().onCancel = () => OnTutorialMessageClosed(popup);
 		popup.GetComponent<TutorialTeacherPopup>().Init(message, ChallengesConfigCacheManager.Instance.GetChallengeByUID(MapUID).teacher);
-		PopupStack.Instance.ShowPopupWithOverlay(popup);
+		PopupStack.Instance.AddPopUp(popup);
 		// The flag is cleared once the popup is shown, so input locking covers only the delay
 		// before it appears.
 		isShowingTutorialMessage = false;
@@ -3964,8 +3964,8 @@ public partial class GameController : MonoBehaviour
 			return;
 		}
 		GameObject popup = (GameObject)Instantiate(dailyQuestsPopup);
-		popup.GetComponentInChildren<DailyQuestsPopup>().SetData(response);
-		PopupStack.Instance.ShowPopupWithOverlay(popup);
+		popup.GetComponentInChildren<DailyQuestsPopup>().Show(response);
+		PopupStack.Instance.AddPopUp(popup);
 	}
 
 	/**
@@ -3978,10 +3978,10 @@ public partial class GameController : MonoBehaviour
 		{
 			Request request = NetworkController.Instance.CreateRequest();
 			request.InitMoveBlitz();
-			request.AddParam(RequestParams.ELIGIBLE_MOVE, NetworkController.Instance.currentGame.eligibleMoveForCurrentUser);
-			request.AddParam(RequestParams.ACTIONS_COUNT, actions.Count);
-			request.AddParam(RequestParams.LAST_ACTION, actions[actions.Count - 1].ToJsonString());
-			request.AddParam(RequestParams.GAME_ID, NetworkController.Instance.Current.currentPlayerId);
+			request.AddParameter(RequestParams.ELIGIBLE_MOVE, NetworkController.Instance.currentGame.eligibleMoveForCurrentUser);
+			request.AddParameter(RequestParams.ACTIONS_COUNT, actions.Count);
+			request.AddParameter(RequestParams.LAST_ACTION, actions[actions.Count - 1].ToJsonString());
+			request.AddParameter(RequestParams.GAME_ID, NetworkController.Instance.Current.currentPlayerId);
 			NetworkController.Instance.SendRequest(request);
 		}
 	}
@@ -4016,7 +4016,7 @@ public partial class GameController : MonoBehaviour
 		else
 		{
 			Debug.LogWarning(LogMessages.BLITZ_MOVE_OUT_OF_ORDER);
-			NetworkController.Instance.RequestMoves(RetryRequestMoves);
+			NetworkController.Instance.ReplayGame(RetryRequestMoves);
 		}
 	}
 
@@ -4087,7 +4087,7 @@ public partial class GameController : MonoBehaviour
 
 	private void UpdateCurrentGameReference()
 	{
-		currentGameReference = NetworkController.Instance.CurrentGame();
+		currentGameReference = NetworkController.Instance.Current;
 	}
 
 	/**

@@ -61,6 +61,18 @@ public class GameReference : JsonInterface, IComparable<GameReference>
 
     public bool IsHidden;
 
+    /// <summary>True for a real-time (blitz) game.</summary>
+    public bool blitz;
+
+    /// <summary>True while the server lets the player take back the turn.</summary>
+    public bool canUndo;
+
+    /// <summary>The id of the player whose move it is.</summary>
+    public int currentPlayerId;
+
+    /// <summary>True when the team ids name units, whose teams give the decks.</summary>
+    public bool useUnitTeams;
+
     public GameReference() { }
 
     public GameReference(System.Collections.Hashtable jsonObject) : base(jsonObject) { }
@@ -221,6 +233,14 @@ public class GameReference : JsonInterface, IComparable<GameReference>
             IsRanked = (int)jsonObject["IsRanked"] == 1;
         if (jsonObject.Contains("IsChallenge"))
             IsChallenge = (int)jsonObject["IsChallenge"] == 1;
+        if (jsonObject.Contains("blitz"))
+            blitz = (bool)jsonObject["blitz"];
+        if (jsonObject.Contains("canUndo"))
+            canUndo = (bool)jsonObject["canUndo"];
+        if (jsonObject.Contains("currentPlayerId"))
+            currentPlayerId = jsonObject.GetInt("currentPlayerId");
+        if (jsonObject.Contains("useUnitTeams"))
+            useUnitTeams = (bool)jsonObject["useUnitTeams"];
     }
     #endregion
 }

@@ -251,7 +251,7 @@ public class GameResponse : CommonResponse
                 {
                     foreach( string uid in _RWD.NewTrophies.Keys )
                     {
-                        TrophyDetails td = UserController.Instance.GetTrophyDatailByUID( uid );
+                        TrophyDetails td = UserController.Instance.GetUserTrophyWithTag( uid );
                         if( td != null )
                         {
                             td._LastTrophyTS = (string)_RWD.NewTrophies[uid];

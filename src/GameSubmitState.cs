@@ -65,52 +65,52 @@ public class GameSubmitState : StateBase
         if (this.isTopRankPlayer)
         {
             GameResponse currentGame = NetworkController.Instance.currentGame;
-            Request request = NetworkController.Instance.NewRequest();
-            request.SetParameter("Hash", currentGame.gameHashID);
-            if (gameController.IsGameFinished() && !GameController.isHotSeat())
+            Request request = NetworkController.Instance.CreateRequest();
+            request.AddParameter("Hash", currentGame.gameHashID);
+            if (gameController.IsGameOver() && !GameController.isHotSeat())
             {
                 // The full grid is sent only when an online game has finished. Otherwise the map
                 // is sent without it.
                 this._tempMap.grid = GridManager.Instance.Grid.gridForJsonSerialization();
             }
             this._tempMap.turn = gameController.CurrentTurn.getIndexInList();
-            request.SetParameter("Map", MiniJSON.jsonEncode(this._tempMap));
+            request.AddParameter("Map", MiniJSON.jsonEncode(this._tempMap));
             Deck deck = Deck.cloneStringIDOnlyDeck(gameController.CurrentDeck);
             Hand hand = new Hand();
             hand.cards = deck.getStringIDList();
-            request.SetParameter("Turns", MiniJSON.jsonEncode(gameController.CurrentTurn.ToJson()));
-            request.SetParameter("Status", "submitted");
-            request.SetParameter("Deck", MiniJSON.jsonEncode(hand));
-            request.SetParameter("Players", currentGame.playerProfiles);
-            request.SetParameter("PlayerStat", MiniJSON.jsonEncode(StatsController.registeredEvents));
-            request.SetParameter("PlayerSelectedParams", currentGame.playerSelectedParams);
-            request.SetParameter("PlayerRank", currentGame.playerRank);
+            request.AddParameter("Turns", MiniJSON.jsonEncode(gameController.CurrentTurn.ToJson()));
+            request.AddParameter("Status", "submitted");
+            request.AddParameter("Deck", MiniJSON.jsonEncode(hand));
+            request.AddParameter("Players", currentGame.playerProfiles);
+            request.AddParameter("PlayerStat", MiniJSON.jsonEncode(StatsController.registeredEvents));
+            request.AddParameter("PlayerSelectedParams", currentGame.playerSelectedParams);
+            request.AddParameter("PlayerRank", currentGame.playerRank);
             switch (gameController.CurrentGameState)
             {
                 case GameState.Lost:
                     {
-                        request.SetParameter("GameWonLostDraw", -1);
+                        request.AddParameter("GameWonLostDraw", -1);
                         break;
                     }
                 case GameState.Won:
                     {
-                        request.SetParameter("GameWonLostDraw", 1);
+                        request.AddParameter("GameWonLostDraw", 1);
                         break;
                     }
                 default:
                     {
-                        request.SetParameter("GameWonLostDraw", 0);
+                        request.AddParameter("GameWonLostDraw", 0);
                         break;
                     }
             }
-            request.SetParameter("Achievements", MiniJSON.jsonEncode(AchievementsController.registeredEvents));
+            request.AddParameter("Achievements", MiniJSON.jsonEncode(AchievementsController.registeredEvents));
             if (GameController.onlineGameMode != 0)
             {
-                request.SetParameter("TurnTimeUsed", gameController.TurnTimeUsed);
+                request.AddParameter("TurnTimeUsed", gameController.TurnTimeUsed);
             }
             // A request that cannot be queued is treated as a failed submit, and a popup is shown
             // right away.
-            if (!NetworkController.Instance.SubmitGameP31(request))
+            if (!NetworkController.Instance.SendMove(request))
             {
                 this.OnGameSubmitFail();
             }
@@ -123,7 +123,7 @@ public class GameSubmitState : StateBase
             this.currentStatus = GameSubmitState.SubmitStatus.Success;
             if (GameController.gameMode == GameMode.HotSeat)
             {
-                if (gameController.IsGameFinished() && !GameController.isHotSeat())
+                if (gameController.IsGameOver() && !GameController.isHotSeat())
                 {
                     this._tempMap.grid = GridManager.Instance.Grid.gridForJsonSerialization();
                 }

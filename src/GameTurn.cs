@@ -52,6 +52,15 @@ public class GameTurn {
 		return false;
 	}
 	
+	/// <summary>
+	/// Stops the action now being done, if any.
+	/// </summary>
+	public void StopCurrentAction() {
+		if (ActionToDo != null) {
+			ActionToDo.Stop();
+		}
+	}
+
 	public void Undo() {
 		while (actions.Count>0) {
 			UndoLastAction();

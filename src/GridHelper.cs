@@ -28,7 +28,7 @@ public static class GridHelper {
 		while(T.Count>0) {
 			var v = T.Dequeue();
 			S.Add(v);			
-			if(c.DistanceFrom(v) <= radius) {
+			if(c.GetDistance(v) <= radius) {
 				Neighbors.Add(v);
 				foreach(Tile w in v.AllNeighbours) {
 					// Checking both the visited set and the queue keeps each tile from being
@@ -50,7 +50,7 @@ public static class GridHelper {
 	
 		var gridList = GridManager.Instance.Grid.GetAllTiles();
 		foreach(var w in gridList) {
-			if (c.DistanceFrom(w)<=radius) {
+			if (c.GetDistance(w)<=radius) {
 				list.Add(w);	
 			}
 		}

@@ -33,7 +33,7 @@ public class GridManager : MonoBehaviour
     /// </summary>
     private bool IsLongPress()
     {
-        return Time.realtimeSinceStartup - _pressTouchTime < UICamera.pressAndHoldTime;
+        return Time.realtimeSinceStartup - _pressTouchTime >= UICamera.pressAndHoldTime;
     }        
 
     #region UnityStuff
@@ -203,10 +203,10 @@ public class GridManager : MonoBehaviour
         {
             int distance = 0;
             var dist = pUnit.MoveRange;
-            // The else-if means SpecialRange is only considered when AttackerRank does not exceed
+            // The else-if means SpecialRange is only considered when AttackRange does not exceed
             // MoveRange.
-            if (pUnit.AttackerRank > dist)
-                dist = pUnit.AttackerRank;
+            if (pUnit.AttackRange > dist)
+                dist = pUnit.AttackRange;
             else if (pUnit.SpecialRange > dist)
                 dist = pUnit.SpecialRange;
 
@@ -220,7 +220,7 @@ public class GridManager : MonoBehaviour
             //Checking each tile for ability's tile
             foreach (Tile tile in tiles)
             {
-                distance = unitTile.Distance(tile);
+                distance = unitTile.GetDistance(tile);
                 // A tile can pass several checks and be highlighted as move, attack and special in
                 // turn; the last call wins visually.
                 if (distance <= pUnit.MoveRange)

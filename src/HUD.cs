@@ -324,7 +324,7 @@ public class HUD : MonoBehaviour
 		positionYSlots = slotsObject.transform.localPosition.y;
 		carouselPanelPositionY = carousel.transform.parent.parent.localPosition.y;
 
-		if(GameController.IsCurrentGameModeOnline())
+		if(GameController.IsInOnlineMode())
 		{
 			NetworkController.Instance.GetPreferences(NetworkController.Instance.Current.socialSite.info.SocialSiteIDWithString, false);
 			NetworkController.Instance.RequestOpponentPreferences(null);
@@ -514,7 +514,7 @@ public class HUD : MonoBehaviour
 		queue.Clear();
 		queue.Enqueue(instance.SM_ClosePopup);
 		queue.Enqueue(instance.SM_ReadResidue);
-		if(GameController.IsCurrentGameModeOnline() && GameController.onlineGameMode == OnlineGameMode.Blitz)
+		if(GameController.IsInOnlineMode() && GameController.onlineGameMode == OnlineGameMode.Blitz)
 		{
 			queue.Enqueue(instance.HideOpponentPanels);
 			// The splash plays only while replaying in real time and before a switch token was
@@ -542,7 +542,7 @@ public class HUD : MonoBehaviour
 		SetReplayAnimationPlaying(true);
 
 		queue.Clear();
-		if(GameController.IsCurrentGameModeOnline() && GameController.onlineGameMode == OnlineGameMode.Blitz)
+		if(GameController.IsInOnlineMode() && GameController.onlineGameMode == OnlineGameMode.Blitz)
 		{
 			queue.Enqueue(instance.SM_StartSplash);
 		}
@@ -751,7 +751,7 @@ public class HUD : MonoBehaviour
 		UILabel nameLabel = playerLabel.transform.GetComponentInChildren<UILabel>();
 		UITexture avatarTexture = playerLabel.GetComponentInChildren<UITexture> ();
 
-		if (GameController.IsCurrentGameModeOnline())
+		if (GameController.IsInOnlineMode())
 		{
 			if (GameController.Instance.CurrentTeam == GameController.Instance.OwnTeam) 
 			{
@@ -1297,7 +1297,7 @@ public class HUD : MonoBehaviour
 
 		// The your-turn splash shows only when the local player can act and no replay of the
 		// opponent is pending.
-		if(GameController.IsMyTurn() && !GameController.Instance.IsActionPending() && !GameController.Instance.ReplayOpponentAfterMe)
+		if(GameController.IsPlayerTurn() && !GameController.Instance.IsGameActionAwaitServer() && !GameController.Instance.ReplayOpponentAfterMe)
 		{
 			ShowYourTurnSplash("Label_YourTurn", false);
 		}
@@ -1486,16 +1486,16 @@ public class HUD : MonoBehaviour
 	{
 		if(GameController.gameMode != GameMode.HotSeat) 
 		{
-			if(GameController.Instance.GetPlayedCardsCount() == 0 
-			   && !GameController.Instance.IsGameStateSubmitted())
+			if(GameController.Instance.GetActionsCount() == 0 
+			   && !GameController.Instance.IsGameActionAwaitServer())
 			{
 			} 
-			else if(!GameController.Instance.IsGameStateSubmitted() && GameController.gameMode != GameMode.Challenge) 
+			else if(!GameController.Instance.IsGameActionAwaitServer() && GameController.gameMode != GameMode.Challenge) 
 			{
 				if(gs == GameState.Won) {
 
 					// A blitz turn where the local player has played a full hand is skipped.
-					if(GameController.onlineGameMode != OnlineGameMode.Blitz || !GameController.IsMyTurn() || GameController.Instance.GetPlayedCardsCount() != GameSettings.Instance.CardCountOnHand)
+					if(GameController.onlineGameMode != OnlineGameMode.Blitz || !GameController.IsPlayerTurn() || GameController.Instance.GetActionsCount() != GameSettings.Instance.CardCountOnHand)
 					{
 						Invoke("IM_ShowSubmitVictoryPopup", 1.0f);
 					}
@@ -1506,8 +1506,8 @@ public class HUD : MonoBehaviour
 				Invoke("IM_ShowSubmitVictoryPopup", 1.0f);
 			}
 		} 
-		else if(GameController.Instance.GetPlayedCardsCount() == 0 
-                && !GameController.Instance.IsGameStateSubmitted()) 
+		else if(GameController.Instance.GetActionsCount() == 0 
+                && !GameController.Instance.IsGameActionAwaitServer()) 
 		{
 			if(gs == GameState.Lost) 
 			{
@@ -1532,7 +1532,7 @@ public class HUD : MonoBehaviour
 				}
 			}
 		} 
-		else if(!GameController.Instance.IsGameStateSubmitted() && gs == GameState.Won) 
+		else if(!GameController.Instance.IsGameActionAwaitServer() && gs == GameState.Won) 
 		{
 			Invoke("IM_ShowSubmitVictoryPopup", 1.0f);
 		}
@@ -1550,11 +1550,11 @@ public class HUD : MonoBehaviour
 
 			ConfirmPopup cs = go.GetComponent<ConfirmPopup>();
 
-			cs.onTimeOut = GameController.Instance.SM_SubmitPlayerActionEvent;
-			cs.onChoice1 = GameController.Instance.SM_SubmitPlayerActionEvent;
+			cs.onTimeOut = GameController.Instance.EndTurn;
+			cs.onChoice1 = GameController.Instance.EndTurn;
 			cs.timerText = Localization.Localize("Label_submitPopup_sureTitle");
 			cs.Lifetime = submitVictoryLifetime;
-			PopupStack.Instance.EnqueuePopup (go);
+			PopupStack.Instance.AddPopUp(go);
 		}
 	}
 	
@@ -1567,7 +1567,7 @@ public class HUD : MonoBehaviour
 		popup.GetComponentInChildren<VictoryScreenChallenges>().Show(GameController.MapUID);
 		popup.GetComponent<Popup>().onCancel = GameController.Instance.SM_EraseMatch;
 
-		PopupStack.Instance.EnqueuePopup(popup);
+		PopupStack.Instance.AddPopUp(popup);
 
 		Invoke("OnShowVictoryScreenZoom", 0.8f);
 	}
@@ -1598,7 +1598,7 @@ public class HUD : MonoBehaviour
 
 			if(GameController.gameMode != GameMode.HotSeat)
 			{
-				if(!GameController.IsCurrentGameModeOnline() || GameController.onlineGameMode != OnlineGameMode.Blitz || !GameController.Instance.IsRealTimeReplaying)
+				if(!GameController.IsInOnlineMode() || GameController.onlineGameMode != OnlineGameMode.Blitz || !GameController.Instance.IsRealTimeReplaying)
 				{
 			   		SetActiveExtraSlots(true);
 				}
@@ -1819,7 +1819,7 @@ public class HUD : MonoBehaviour
 		SM_HidePausePopup();
 		GameObject previousConfirm = PopupStack.Instance.confirmSimple;
 		PopupStack.Instance.confirmSimple = confirmRevers;
-		PopupStack.Instance.ShowConfirmPopup(Constants.ConfirmId.REVERT_TURN_CONFIRMATION_ID, "Label_ConfirmPopup_label_revert", "Label_ConfirmPopup_revert_title", null, GameController.Instance.RevertTurn);
+		PopupStack.Instance.ShowConfirmPopup(Constants.ConfirmId.REVERT_TURN_CONFIRMATION_ID, "Label_ConfirmPopup_label_revert", "Label_ConfirmPopup_revert_title", null, GameController.Instance.UndoMove);
 		PopupStack.Instance.confirmSimple = previousConfirm;
 	}
 
@@ -1830,7 +1830,7 @@ public class HUD : MonoBehaviour
 	private void Surrender()
 	{
 		SM_HidePausePopup();
-		if(GameController.Instance.GetPlayedCardsCount() > 0 && GameController.gameMode != GameMode.Challenge && GameController.gameMode != GameMode.Tutorial)
+		if(GameController.Instance.GetActionsCount() > 0 && GameController.gameMode != GameMode.Challenge && GameController.gameMode != GameMode.Tutorial)
 		{
 			if(!GameController.Instance.IsWaitingForOpponent())
 			{
@@ -2029,7 +2029,7 @@ public class HUD : MonoBehaviour
 		{
 			GameObject popup = (GameObject) Instantiate ((ResourcesHelper.Load("Prefabs/popup_firstReinforcment", typeof(GameObject)) as GameObject));
 			popup.GetComponentInChildren<ReinforcementContentPrefab>().ShowReinforcment(team);
-			PopupStack.Instance.EnqueuePopup(popup);
+			PopupStack.Instance.AddPopUp(popup);
 		}
 		else
 		{
@@ -2063,8 +2063,8 @@ public class HUD : MonoBehaviour
 			svedennia.transform.parent = slidingPopupForStack.slidePanel.transform;
 			svedennia.transform.localPosition = new Vector3(270.0f, 0f, -1f);
 			
-			slidingPopupForStack.Show();
-			PopupStack.Instance.EnqueuePopup(js);
+			slidingPopupForStack.ShowPanel();
+			PopupStack.Instance.AddPopUp(js);
 		}
 	}
 
@@ -2072,7 +2072,7 @@ public class HUD : MonoBehaviour
 	{
 		GameObject popup = (GameObject) Instantiate ((ResourcesHelper.Load("Prefabs/popup_userInfo", typeof(GameObject)) as GameObject));
 		popup.GetComponentInChildren<UserInfoPopup>().InitializeWith(team, CurrentOpponentData);
-		PopupStack.Instance.EnqueuePopup(popup, true, vector);
+		PopupStack.Instance.AddPopUp(popup, true, vector);
 	}
 
 	public void SM_Exit()
@@ -2081,13 +2081,13 @@ public class HUD : MonoBehaviour
 
 		// Leaving mid-turn with cards played asks for confirmation. Once a switch token is used in
 		// this replay part, the victory screen shows instead.
-		if(GameController.Instance.GetPlayedCardsCount() > 0 && GameController.IsMyTurn() && !GameController.Instance.IsWaitingForOpponent())
+		if(GameController.Instance.GetActionsCount() > 0 && GameController.IsPlayerTurn() && !GameController.Instance.IsWaitingForOpponent())
 		{
 			PopupStack.Instance.ShowConfirmPopup(Constants.ConfirmId.EXIT_BATTLE_CONFIRMATION_ID, null, LeaveGameByRecipientEvent);
 		}
 		else
 		{
-			if(GameController.IsCurrentGameModeOnline() && NetworkController.Instance.currentGame != null && NetworkController.Instance.currentGame.switchTokenUsedInReplayPart != 0)
+			if(GameController.IsInOnlineMode() && NetworkController.Instance.currentGame != null && NetworkController.Instance.currentGame.switchTokenUsedInReplayPart != 0)
 			{
 				SM_ShowVictoryScreen();
 				return;
@@ -2120,7 +2120,7 @@ public class HUD : MonoBehaviour
 		
 		if(GameController.gameMode == GameMode.Challenge)
 		{
-			PopupStack.Instance.OnPointCloseWithScreenLock();
+			PopupStack.Instance.ClosePopUp();
 		}
 		else if(GameController.gameMode == GameMode.Online && NetworkController.Instance.IsWSAvailable)
 		{
@@ -2151,7 +2151,7 @@ public class HUD : MonoBehaviour
 			UnRescheduleReinforsment();
 		}
 
-		if(GameController.IsCurrentGameModeOnline() && GameController.Instance.CurrentGameState != GameState.Playing && NetworkController.Instance.currentGame.switchTokenUsedInReplayPart != 0)
+		if(GameController.IsInOnlineMode() && GameController.Instance.CurrentGameState != GameState.Playing && NetworkController.Instance.currentGame.switchTokenUsedInReplayPart != 0)
 		{
 			SM_ShowVictoryScreen();
 			return;
@@ -2159,7 +2159,7 @@ public class HUD : MonoBehaviour
 
 		// Online simple mode while it is not the local turn makes this button a refresh. That
 		// leaves to the main menu; in blitz it does nothing.
-		if(GameController.gameMode == GameMode.Online && !GameController.Instance.IsThreadSendingActionRuning() && !GameController.IsMyTurn() && !GameController.Instance.IsWaitingForOpponent() && !IsReplayAnimationPlaying)
+		if(GameController.gameMode == GameMode.Online && !GameController.Instance.IsGameActionAwaitServer() && !GameController.IsPlayerTurn() && !GameController.Instance.IsWaitingForOpponent() && !IsReplayAnimationPlaying)
 		{
 			if(GameController.onlineGameMode == OnlineGameMode.Blitz) {
 				return;
@@ -2201,13 +2201,13 @@ public class HUD : MonoBehaviour
 		}
 
 		// A partly played hand asks for confirmation before submitting.
-		if(GameController.Instance.IsTurnInProgress() && GameController.Instance.GetPlayedCardsCount() < GameSettings.Instance.CardCountOnHand && GameController.Instance.GetPlayedCardsCount() != 0)
+		if(GameController.Instance.IsTurnInProgress() && GameController.Instance.GetActionsCount() < GameSettings.Instance.CardCountOnHand && GameController.Instance.GetActionsCount() != 0)
 		{
-			PopupStack.Instance.ShowConfirmPopup("Label_ConfirmPopup_label_submit_wanrning", "Label_submitPopup_title", null, GameController.Instance.SM_SubmitPlayerActionEvent);
+			PopupStack.Instance.ShowConfirmPopup("Label_ConfirmPopup_label_submit_wanrning", "Label_submitPopup_title", null, GameController.Instance.EndTurn);
 		}
 		else
 		{
-			GameController.Instance.SM_SubmitPlayerActionEvent ();
+			GameController.Instance.EndTurn ();
 		}
 	}
 
@@ -2281,7 +2281,7 @@ public class HUD : MonoBehaviour
 	{
 		// Offline, a card back that no longer matches the own team means the turn changed hands,
 		// so the switcher is rebuilt for the new team.
-		if(!GameController.IsCurrentGameModeOnline() && cardBack.GetComponent<UISprite>().spriteName != TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.OwnTeam)).cardBackSpriteName)
+		if(!GameController.IsInOnlineMode() && cardBack.GetComponent<UISprite>().spriteName != TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.OwnTeam)).cardBackSpriteName)
 		{
 			switcher.SetSwitcher(TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.OwnTeam)));
 			currentTeamColorSprite.color = TeamHelper.GetTeamColor(GameController.Instance.OwnTeam);
@@ -2321,7 +2321,7 @@ public class HUD : MonoBehaviour
 	/// </summary>
 	public void SM_DestroyBoardContent()
 	{
-		if(!GameController.IsCurrentGameModeOnline())
+		if(!GameController.IsInOnlineMode())
 		{
 			SM_RemoveOldDraft();
 			if(GameController.gameMode == GameMode.HotSeat)
@@ -2354,7 +2354,7 @@ public class HUD : MonoBehaviour
 	/// </summary>
 	public void ClockDeckHandle ()
 	{
-		if(!GameController.IsCurrentGameModeOnline())
+		if(!GameController.IsInOnlineMode())
 		{
 			return;
 		}
@@ -2370,7 +2370,7 @@ public class HUD : MonoBehaviour
 		string opponentTimeLeft = string.Format("{0:00}:{1:00}", opponentTs.Minutes, opponentTs.Seconds);
 		bool isInitiator = NetworkController.Instance.currentGame.isInitiator;
 		
-		if (GameController.IsMyTurn() 
+		if (GameController.IsPlayerTurn() 
 		   && GameController.Instance.IsTurnTimerStarted 
 		   && NetworkController.Instance.currentGame.switchTokenUsedInReplayPart == 0 )
 		{
@@ -2695,7 +2695,7 @@ public class HUD : MonoBehaviour
 
 	private void UpdateExtraCardsState()
 	{
-		if(!GameController.IsCurrentGameModeOnline())
+		if(!GameController.IsInOnlineMode())
 		{
 			return;
 		}
@@ -2759,7 +2759,7 @@ public class HUD : MonoBehaviour
 				reinforsment.GetComponent<UIAnchor>().container = unitInfo.transform.Find("cardPanel").gameObject;
 			}
 			
-			PopupStack.Instance.EnqueuePopup(unitInfo, true, touchPosition);
+			PopupStack.Instance.AddPopUp(unitInfo, true, touchPosition);
 		}
 	}
 
@@ -2797,7 +2797,7 @@ public class HUD : MonoBehaviour
 				reinforsment.GetComponent<UIAnchor>().container = unitInfo.transform.Find("cardPanel").gameObject;
 			}
 			
-			PopupStack.Instance.EnqueuePopup(unitInfo, true, position);
+			PopupStack.Instance.AddPopUp(unitInfo, true, position);
 		}
 	}
 	#endregion
@@ -2806,7 +2806,7 @@ public class HUD : MonoBehaviour
 	#region Pause extra panel
 	
 	public void SM_ShowPausePopup(){
-		pausePopup.Show();
+		pausePopup.OpenPopup();
 	}
 	
 	public void SM_HidePausePopup(){
@@ -2821,7 +2821,7 @@ public class HUD : MonoBehaviour
 		if (!PopupController.isPopupOpen) {
 			GameObject popupBase = Instantiate(popupBasePrefab) as GameObject;
 			// Opens the popup only when no other one is open, at a fixed 584x514 size.
-			popupBase.GetComponent<PopupController>().Show(new Vector2(584,514), true);
+			popupBase.GetComponent<PopupController>().ScalePopup(new Vector2(584,514), true);
 			
 			GameObject content = Instantiate(contentPrefab) as GameObject;
 			content.transform.localPosition = Vector3.forward * -1;
@@ -2916,7 +2916,7 @@ public class HUD : MonoBehaviour
 			return;
 		}
 
-		if((gc.IsWaitingForOpponent() && !gc.IsRealTimeReplaying || gc.IsSkipAvailable()) && !IgnoreSkip)
+		if((gc.IsWaitingForOpponent() && !gc.IsRealTimeReplaying || gc.CanSkipAction()) && !IgnoreSkip)
 		{
 			submitToggle.Activate(true);
 			submitToggle.Set("btn_soldier_toggleSkip");
@@ -2924,7 +2924,7 @@ public class HUD : MonoBehaviour
 			return;
 		}
 
-		if(gc.CurrentGameState != GameState.Playing && GameController.IsCurrentGameModeOnline() && NetworkController.Instance.currentGame.switchTokenUsedInReplayPart != 0)
+		if(gc.CurrentGameState != GameState.Playing && GameController.IsInOnlineMode() && NetworkController.Instance.currentGame.switchTokenUsedInReplayPart != 0)
 		{
 			submitToggle.Activate(true);
 			submitToggle.Set("btn_soldier_toggleSkip");
@@ -2934,13 +2934,13 @@ public class HUD : MonoBehaviour
 		}
 
 		if(gc.IsTurnInProgress() &&
-		   (gc.GetPlayedCardsCount() > 0 && GameController.gameMode != GameMode.Tutorial ||
+		   (gc.GetActionsCount() > 0 && GameController.gameMode != GameMode.Tutorial ||
 		    GameController.gameMode == GameMode.Tutorial && gc.CurrentGameState == GameState.Playing && gc.GetActiveAnimationsCount() == 0))
 		{
 			submitToggle.Activate(true);
 			submitToggle.Set("btn_soldier_toggleOff");
 			// A full hand played pulses the submit button and shows the submit hint.
-			if(gc.GetPlayedCardsCount() == GameSettings.Instance.CardCountOnHand)
+			if(gc.GetActionsCount() == GameSettings.Instance.CardCountOnHand)
 			{
 				SM_SkipUnits(string.Empty, "Label_ConfirmPopup_label_submit_wanrning");
 				RescheduleReinforsment();
@@ -2953,7 +2953,7 @@ public class HUD : MonoBehaviour
 			return;
 		}
 
-		if(gc.IsThreadSendingActionRuning() && GameController.onlineGameMode == OnlineGameMode.Simple)
+		if(gc.IsGameActionAwaitServer() && GameController.onlineGameMode == OnlineGameMode.Simple)
 		{
 			submitToggle.Activate(true);
 			submitToggle.Set("btn_soldier_toggleWait");
@@ -2992,8 +2992,8 @@ public class HUD : MonoBehaviour
 		// the first games-list check is done.
 		bool isGamesListReady = !gc.IsFirstChecking || NetworkController.Instance.IsWSAvailable && !gc.IsFirstCheckingGamesList;
 
-		if(GameController.IsCurrentGameModeOnline() && GameController.onlineGameMode == OnlineGameMode.Simple && !gc.IsLoadingGame() && !gc.IsThreadSendingActionRuning()
-		   && !GameController.IsMyTurn() && !gc.IsWaitingForOpponent() && !IsReplayAnimationPlaying && !SceneLoader.Instance.IsLoading && !NetworkController.Instance.IsEnteringGame
+		if(GameController.IsInOnlineMode() && GameController.onlineGameMode == OnlineGameMode.Simple && !gc.isLoadingGame && !gc.IsGameActionAwaitServer()
+		   && !GameController.IsPlayerTurn() && !gc.IsWaitingForOpponent() && !IsReplayAnimationPlaying && !SceneLoader.Instance.IsLoading && !NetworkController.Instance.IsEnteringGame
 		   && isGamesListReady)
 		{
 			submitToggle.Activate(true);
@@ -3004,8 +3004,8 @@ public class HUD : MonoBehaviour
 
 		// Both branches disable the button; they differ only in the sprite and whether the timer
 		// sound is stopped.
-		if(GameController.IsMyTurn() && !gc.IsTurnInProgress() && !gc.IsActionPending() ||
-		   (gc.IsWaitingForOpponent() || (!GameController.IsMyTurn() && isGamesListReady || (GameController.onlineGameMode == OnlineGameMode.Blitz || GameController.gameMode == GameMode.Tutorial))))
+		if(GameController.IsPlayerTurn() && !gc.IsTurnInProgress() && !gc.IsGameActionAwaitServer() ||
+		   (gc.IsWaitingForOpponent() || (!GameController.IsPlayerTurn() && isGamesListReady || (GameController.onlineGameMode == OnlineGameMode.Blitz || GameController.gameMode == GameMode.Tutorial))))
 		{
 			submitToggle.Activate(false);
 			submitToggle.Set("btn_soldier_toggleOff");
@@ -3027,14 +3027,14 @@ public class HUD : MonoBehaviour
 
 	private void HandleHotkeys()
 	{
-		if(PopupStack.popupsOpen || ChatMessageReader.IsOpenedChat || GameController.IsInputBlocked())
+		if(PopupStack.popupsOpen || ChatMessageReader.IsOpenedChat || GameController.Instance.IsInputLocked())
 		{
 			return;
 		}
 
 		// Hotkeys are mapped from the local player's side. The recipient sees team 1 as the
 		// opponent, so the team keys are swapped for them.
-		bool isRecipient = GameController.IsCurrentGameModeOnline() && !NetworkController.Instance.currentGame.isInitiator;
+		bool isRecipient = GameController.IsInOnlineMode() && !NetworkController.Instance.currentGame.isInitiator;
 
 		if(Input.GetKeyDown(KeyCode.S))
 		{
@@ -3287,30 +3287,30 @@ public class HUD : MonoBehaviour
 	/// </summary>
 	public void OnShowTrophiesPopup(Callback callback)
 	{
-		if(NetworkController.Instance.currentGame.trophies.Length > 1)
+		if(NetworkController.Instance.currentGame.NewTrophies.Length > 1)
 		{
 			GameObject popup = (GameObject) Instantiate(trophiesPopup);
 			popup.GetComponentInChildren<TrophiesPopup>().onCancel = callback;
-			popup.GetComponentInChildren<TrophiesPopup>().UpdateOneTrophies();
+			popup.GetComponentInChildren<TrophiesPopup>().PreloadTrophies();
 
 			popup.GetComponent<Popup>().onCancel = callback;
 
-			PopupStack.Instance.EnqueuePopup(popup);
+			PopupStack.Instance.AddPopUp(popup);
 		}
 		else
 		{
 			GameObject popup = (GameObject) Instantiate(oneTrophyPopup);
 			popup.GetComponentInChildren<ProfileTrophyInfo>().onCancel = callback;
-			popup.GetComponentInChildren<ProfileTrophyInfo>().UpdateData(NetworkController.Instance.currentGame.trophies[0]);
+			popup.GetComponentInChildren<ProfileTrophyInfo>().SetData(NetworkController.Instance.currentGame.NewTrophies[0]);
 
 			popup.GetComponent<Popup>().onCancel = callback;
 			
-			PopupStack.Instance.EnqueuePopup(popup);
+			PopupStack.Instance.AddPopUp(popup);
 		}
 
-		foreach(TrophyDetails trophy in NetworkController.Instance.currentGame.trophies)
+		foreach(TrophyDetails trophy in NetworkController.Instance.currentGame.NewTrophies)
 		{
-			KontagentEventTracker.Instance.TrackEvent(KontagentEventIDs.EVENT_ID_TROPHY,  new object[]{ trophy.code });
+			KontagentEventTracker.Instance.Track(KontagentEventIDs.EVENT_ID_TROPHY,  new object[]{ trophy.code });
 		}
 	}
 
@@ -3323,19 +3323,19 @@ public class HUD : MonoBehaviour
 			return;
 		}
 
-		if(response.trophies.Length > 1)
+		if(response.NewTrophies.Length > 1)
 		{
 			GameObject popup = (GameObject) Instantiate(trophiesPopup);
-			popup.GetComponentInChildren<TrophiesPopup>().UpdateOneTrophies(response.trophies);
+			popup.GetComponentInChildren<TrophiesPopup>().PreloadTrophies(response.NewTrophies);
 			
-			PopupStack.Instance.EnqueuePopup(popup);
+			PopupStack.Instance.AddPopUp(popup);
 		}
-		else if(response.trophies.Length == 1)
+		else if(response.NewTrophies.Length == 1)
 		{
 			GameObject popup = (GameObject) Instantiate(oneTrophyPopup);
-			popup.GetComponentInChildren<ProfileTrophyInfo>().UpdateData(response.trophies[0]);
+			popup.GetComponentInChildren<ProfileTrophyInfo>().SetData(response.NewTrophies[0]);
 			
-			PopupStack.Instance.EnqueuePopup(popup);
+			PopupStack.Instance.AddPopUp(popup);
 		}
 	}
 	
@@ -3348,14 +3348,14 @@ public class HUD : MonoBehaviour
 		
 		popup.GetComponent<Popup>().onCancel = callback;
 		
-		PopupStack.Instance.EnqueuePopup(popup);
+		PopupStack.Instance.AddPopUp(popup);
 	}
 
 	private void SM_ShowVictoryScreen()			
 	{
 		NetworkController.Instance.SetUserProfile(NetworkController.Instance.Current);
 
-		if(GameController.IsCurrentGameModeOnline() && GameController.onlineGameMode == OnlineGameMode.Blitz)
+		if(GameController.IsInOnlineMode() && GameController.onlineGameMode == OnlineGameMode.Blitz)
 		{
 			// The saved blitz turn start time is cleared once the game ends.
 			PlayerPrefsExt.DeleteKey(Constants.BlitzExtension.TurnStartTime);
@@ -3367,7 +3367,7 @@ public class HUD : MonoBehaviour
 
 		Invoke("OnShowVictoryScreenZoom", 0.8F);
 
-		PopupStack.Instance.EnqueuePopup(popup);
+		PopupStack.Instance.AddPopUp(popup);
 	}
 
 	public void SM_SetActiveHelthPointer(Team team)
@@ -3460,12 +3460,12 @@ public class HUD : MonoBehaviour
 		Popup p = popup.GetComponent<Popup>();
 		p.onCancel = OnCloseRevertForm;
 
-		PopupStack.Instance.EnqueuePopup(popup);
+		PopupStack.Instance.AddPopUp(popup);
 	}
 
 	private static void OnCloseRevertForm()
 	{
-		PopupStack.Instance.OnPointCloseWithScreenLock();
+		PopupStack.Instance.ClosePopUp();
 		ar.SendEvent("SM_RevertFormClosed");
 	}
 
@@ -3493,7 +3493,7 @@ public class HUD : MonoBehaviour
 
 	public void SetReinforcmentType(bool spyglassIsFirst)
 	{
-		if(GameController.IsCurrentGameModeOnline())
+		if(GameController.IsInOnlineMode())
 		{
 			// Button 1 is the own deck for the initiator, the enemy deck for the recipient; button
 			// 2 is the other. Each help text follows its button.
@@ -3633,7 +3633,7 @@ public class HUD : MonoBehaviour
 	/// </summary>
 	private void OnTurnTimerDidChange(int value)
 	{
-		if(GameController.IsCurrentGameModeOnline() 
+		if(GameController.IsInOnlineMode() 
            && GameController.onlineGameMode != OnlineGameMode.Simple
            && GameController.Instance != null) 
 		{
@@ -3657,10 +3657,10 @@ public class HUD : MonoBehaviour
 
 			ClockDeckHandle();
 			 
-			if(GameController.Instance.TurnTimer <= timerSoundTime && timerNowSoundObject == null && GameController.Instance.TurnTimer != 0 && GameController.IsMyTurn()) 
+			if(GameController.Instance.TurnTimer <= timerSoundTime && timerNowSoundObject == null && GameController.Instance.TurnTimer != 0 && GameController.IsPlayerTurn()) 
 			{
 				Sound s = new Sound(timerSound);
-				s.loop = true;
+				s.Loop = true;
 				// The looping sound is limited to timerSoundTime seconds and kept so it is not
 				// started twice.
 				timerNowSoundObject = SoundManager.Instance.PlaySound(s, timerSoundTime);
@@ -3678,7 +3678,7 @@ public class HUD : MonoBehaviour
 		{
 			Destroy(timerNowSoundObject);
 		}
-		else if(!paused && timerNowSoundObject == null && GameController.IsMyTurn() && !GameController.Instance.IsWaitingForOpponent())
+		else if(!paused && timerNowSoundObject == null && GameController.IsPlayerTurn() && !GameController.Instance.IsWaitingForOpponent())
 		{
 			PlayBlitzTimerSound();
 		}
@@ -3691,7 +3691,7 @@ public class HUD : MonoBehaviour
 
 	private void HideBlitzIndicators()
 	{
-		if(!GameController.IsCurrentGameModeOnline() || GameController.IsCurrentGameModeOnline() && GameController.onlineGameMode != OnlineGameMode.Blitz)
+		if(!GameController.IsInOnlineMode() || GameController.IsInOnlineMode() && GameController.onlineGameMode != OnlineGameMode.Blitz)
 		{
 			return;
 		}
@@ -3884,7 +3884,7 @@ public class HUD : MonoBehaviour
 	/// </summary>
 	public void IM_HideTaunt()
 	{
-		if(!GameController.IsCurrentGameModeOnline() 
+		if(!GameController.IsInOnlineMode() 
 		   || GameController.onlineGameMode != OnlineGameMode.Blitz) 
 			return;
 
@@ -3908,7 +3908,7 @@ public class HUD : MonoBehaviour
 		if(newVersionPopupInstance == null)
 		{
 			newVersionPopupInstance = (GameObject) Instantiate (newVersionAvailablePopup);
-			PopupStack.Instance.EnqueuePopup(newVersionPopupInstance);
+			PopupStack.Instance.AddPopUp(newVersionPopupInstance);
 		}
 	}
 	
@@ -3921,7 +3921,7 @@ public class HUD : MonoBehaviour
 	{
 		if(!SlidingPopup.IsAnyPopupOpened && !pausePopup.isOpened)
 		{
-			pausePopup.Show();
+			pausePopup.OpenPopup();
 		}
 	}
 

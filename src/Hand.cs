@@ -2,7 +2,7 @@ using System.Collections;
 
 public class Hand : JsonInterface
 {
-    public DeckDataJson Deck;
+    public DeckDataJson deck;
 
     public Hand()
     {
@@ -14,16 +14,16 @@ public class Hand : JsonInterface
 
     public override void FromJson(Hashtable json)
     {
-        // Without a "deck" key, Deck keeps its current value.
+        // Without a "deck" key, deck keeps its current value.
         if (json.Contains("deck"))
         {
-            Deck = MiniJsonExtensions.toObject<DeckDataJson>((Hashtable)json["deck"]);
+            deck = MiniJsonExtensions.toObject<DeckDataJson>((Hashtable)json["deck"]);
         }
     }
 
     public override void ToJsonObject(Hashtable json)
     {
-        // Stores the Deck object itself, null included.
-        json["deck"] = Deck;
+        // Stores the deck object itself, null included.
+        json["deck"] = deck;
     }
 }

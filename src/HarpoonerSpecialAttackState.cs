@@ -20,12 +20,12 @@ public class HarpoonerSpecialAttackState : SpecialAttackState
     override public void OnStart(FiniteStateAutomaton sm)
     {
         owner = (BaseCharacter)sm.Owner;
-        targetDirection = CurrentTile.getTileDirection(owner.GetTile()).normalized;
+        targetDirection = CurrentTile.GetDirection(owner.GetTile()).normalized;
         // The chosen tile must hold a unit; target is used without a null check.
-        target = (BaseCharacter)CurrentTile.getUnit();
+        target = (BaseCharacter)CurrentTile.GetUnit();
         // Distance minus one leaves the target next to the owner, e.g. distance 3 gives (3 - 1) *
         // 1.7 = 3.4.
-        pushOffset = (target.GetTile().getCubeDistance(owner.GetTile()) - 1) * 1.7f;
+        pushOffset = (target.GetTile().GetDistance(owner.GetTile()) - 1) * 1.7f;
 
         base.OnStart(sm);
     }
@@ -62,9 +62,9 @@ public class HarpoonerSpecialAttackState : SpecialAttackState
         command.Previous = target.GetTile();
         // Distance is measured again from the target's tile at exit time, not taken from
         // pushOffset.
-        command.Current = GridManager.Instance.Grid.getTileAt(targetTile.getCords() + ( targetDirection * (targetTile.getCubeDistance(owner.GetTile()) - 1) * 1.7f));
+        command.Current = GridManager.Instance.Grid.getTileAt(targetTile.GetPosition() + ( targetDirection * (targetTile.GetDistance(owner.GetTile()) - 1) * 1.7f));
         command.Setter(target.OnStartMovingTo);
-        GameController.Instance.AddCommandWithSnapshot(command);
+        GameController.Instance.ExecuteCommand(command);
 
         base.RunExitCallback(sm);
     }
@@ -79,9 +79,9 @@ public class HarpoonerSpecialAttackState : SpecialAttackState
 
             TilePropertyChangeCommand command = new TilePropertyChangeCommand();
             command.Previous = target.GetTile();
-            command.Current = GridManager.Instance.Grid.getTileAt(targetTile.getCords() + ( targetDirection * pushOffset ));
+            command.Current = GridManager.Instance.Grid.getTileAt(targetTile.GetPosition() + ( targetDirection * pushOffset ));
             command.Setter(target.OnStartMovingTo);
-            GameController.Instance.AddCommandWithSnapshot(command);
+            GameController.Instance.ExecuteCommand(command);
         }
 
         base.SetSpecialActive(active);

@@ -72,7 +72,7 @@ public class HelpController : MonoBehaviour
 		if (!this.selectionCleared)
 		{
 			GameController.Instance.SelectedCard = null;
-			GameController.Instance.ClearSelection();
+			GameController.Instance.ResetSelection();
 			this.selectionCleared = true;
 			base.Invoke(StringResolver.Resolve(1168696634), 0.06f);
 			return;
@@ -303,7 +303,7 @@ public class HelpController : MonoBehaviour
 				if (base.gameObject.GetComponent<SpecialInfoPopup>() != null && base.gameObject.GetComponent<SpecialInfoPopup>().infoPopup != null)
 				{
 					GameObject gameObject = UnityEngine.Object.Instantiate(base.gameObject.GetComponent<SpecialInfoPopup>().infoPopup) as GameObject;
-					PopupStack.Instance.Push(gameObject, true, base.gameObject.transform.position);
+					PopupStack.Instance.AddPopUp(gameObject, true, base.gameObject.transform.position);
 					return;
 				}
 				if (base.gameObject.GetComponent<ControllInfo>().controlConfig == null)
@@ -316,12 +316,12 @@ public class HelpController : MonoBehaviour
 				{
 					GameObject gameObject2 = UnityEngine.Object.Instantiate(ResourcesHelper.Load(StringResolver.Resolve(1168696788), typeof(GameObject)) as GameObject) as GameObject;
 					gameObject2.GetComponentInChildren<ControllInfoPopup>().Setup(base.gameObject.GetComponent<ControllInfo>().controllInfoData);
-					PopupStack.Instance.Push(gameObject2, true, base.gameObject.transform.position);
+					PopupStack.Instance.AddPopUp(gameObject2, true, base.gameObject.transform.position);
 					return;
 				}
 				GameObject gameObject3 = UnityEngine.Object.Instantiate(ResourcesHelper.Load(StringResolver.Resolve(1168696764), typeof(GameObject)) as GameObject) as GameObject;
 				gameObject3.GetComponentInChildren<ControllInfoPopup>().Setup(base.gameObject.GetComponent<ControllInfo>().controllInfoData);
-				PopupStack.Instance.Push(gameObject3, true, base.gameObject.transform.position);
+				PopupStack.Instance.AddPopUp(gameObject3, true, base.gameObject.transform.position);
 			}
 		}
 	}

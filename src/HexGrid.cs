@@ -536,7 +536,7 @@ public class HexGrid
         // A mirrored copy goes to the opposing side. NONE stays NONE.
         if (reflected && item.ReflectionType != Mirroring.none && team != Team.NONE)
         {
-            team = team == Team.ENEMY ? Team.PLAYER : Team.ENEMY;
+            team = team == Team.TEAM_2 ? Team.TEAM_1 : Team.TEAM_2;
         }
 
         GameObject source = ResourcesHelper.LoadPrefab(team, item.UnitPrefabName);

@@ -27,7 +27,7 @@ public class HexGridItemData : JsonInterface
 
 	public bool callTakeDamage;
 
-	public Point pos = Point.Zero;
+	public Point pos = Point.origoPoint;
 
 	public int maxHealth = 100;
 

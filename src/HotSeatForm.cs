@@ -7,9 +7,10 @@ public class HotSeatForm : MonoBehaviour
 	public void SM_StartNewGame()
 	{
         // The new game is only set up once the player confirms; declining does nothing.
-        PopupStack.Instance.ShowYesNo(
+        PopupStack.Instance.ShowConfirmPopup(
             LanguageKeys.NewGameCaption,
             LanguageKeys.NewGameMessage,
+            null,
             LanguageKeys.Yes,
             null,
             InitNewGame

@@ -1294,22 +1294,22 @@ public class InGameCamera : MonoBehaviour
     #region Store Camera
     /// <summary>
     /// Each game action saves a camera snapshot through a command that GameController runs. The
-    /// command fills itself in through OnStoreCamera.
+    /// command fills itself in through Goto and is restored through Back.
     /// </summary>
     private void storeCamera(GameAction action)
     {
         StoreCameraStateCommand cmd = new StoreCameraStateCommand();
-        GameController.Instance.Execute(cmd);
+        GameController.Instance.ExecuteCommand(cmd);
     }
 
-    public void OnStoreCamera(StoreCameraStateCommand cmd)
+    public void Goto(StoreCameraStateCommand cmd)
     {
         cmd.cameraPosition = t.position;
         cmd.cameraRotation = t.rotation;
         cmd.targetPosition = target.position;
     }
 
-    public void OnRecoverCamera(StoreCameraStateCommand cmd)
+    public void Back(StoreCameraStateCommand cmd)
     {
         if (targetSpring != null)
         {

@@ -7,6 +7,27 @@ public class KontagentEventTracker {
 
     private static KontagentEventTracker _instance;
 
+    // Names and parameters of tracked events; each value is the name the events list holds.
+    public const string OWNER_UID = "OWNER_UID";
+    public const string AB_TEST_1_GROUP_1 = "AB_TEST_1_GROUP_1";
+    public const string AB_TEST_1_GROUP_2 = "AB_TEST_1_GROUP_2";
+
+    public static class EventType {
+        public const string DesignEvent_1 = "DesignEvent_1";
+    }
+
+    public static class TrackingType {
+        public const string AB_TEST_1 = "AB_TEST_1";
+    }
+
+    public static class EventNames {
+        public const string GAME_PLAY_STARTED = "GAME_PLAY_STARTED";
+    }
+
+    public static class EventParams {
+        public const string GAME_PLAY_MESSAGE_TYPE = "GAME_PLAY_MESSAGE_TYPE";
+    }
+
     [XmlArray("ktEvents")]
     [XmlArrayItem("ktEvent")]
     public List<ktEventInfo> ktEvents = new List<ktEventInfo>();
@@ -35,23 +56,23 @@ public class KontagentEventTracker {
 
     public void Track (string eventname) {
         // Event names with no matching entry in the loaded list are dropped without logging.
-        ktEventInfo myKTEventInfo = ktEvents.Find(e => e.name == eventname);
+        ktEventInfo myKTEventInfo = ktEvents.Find(e => e.id == eventname);
         if (myKTEventInfo != null)
             TrackFlurry(myKTEventInfo);
     }
 
     public void Track (string eventname, params object[] args) {
-        ktEventInfo myKTEventInfo = ktEvents.Find(e => e.name == eventname);
+        ktEventInfo myKTEventInfo = ktEvents.Find(e => e.id == eventname);
         if (myKTEventInfo != null) {
             // Works on a copy so the format placeholders in the shared template stay intact for
             // later calls.
             myKTEventInfo = new ktEventInfo(myKTEventInfo);
             // Each field is used as a format string, so "{0}" in the template takes args[0].
-            myKTEventInfo.eventLabel = string.Format(myKTEventInfo.eventLabel, args);
-            myKTEventInfo.paramZeroValue = string.Format(myKTEventInfo.paramZeroValue, args);
-            myKTEventInfo.paramOneValue = string.Format(myKTEventInfo.paramOneValue, args);
+            myKTEventInfo.subtype1 = string.Format(myKTEventInfo.subtype1, args);
+            myKTEventInfo.subtype2 = string.Format(myKTEventInfo.subtype2, args);
+            myKTEventInfo.subtype3 = string.Format(myKTEventInfo.subtype3, args);
             myKTEventInfo.eventName = string.Format(myKTEventInfo.eventName, args);
-            myKTEventInfo.paramThreeValue = string.Format(myKTEventInfo.paramThreeValue, args);
+            myKTEventInfo.l = string.Format(myKTEventInfo.l, args);
 
             TrackFlurry(myKTEventInfo);
         }
@@ -63,10 +84,10 @@ public class KontagentEventTracker {
     /// </summary>
     private static void TrackFlurry (ktEventInfo item) {
         Dictionary<string, string> paramDictionary = new Dictionary<string, string>();
-        paramDictionary.Add("flurry.param_zero_name", item.eventLabel);
-        paramDictionary.Add("flurry.param_one_name", item.paramZeroValue);
-        paramDictionary.Add("flurry.param_two_name", item.paramOneValue);
-        paramDictionary.Add("flurry.param_three_name", item.paramThreeValue);
+        paramDictionary.Add("flurry.param_zero_name", item.subtype1);
+        paramDictionary.Add("flurry.param_one_name", item.subtype2);
+        paramDictionary.Add("flurry.param_two_name", item.subtype3);
+        paramDictionary.Add("flurry.param_three_name", item.l);
         FlurryController.LogEvent(item.eventName, paramDictionary);
     }
 }

@@ -41,7 +41,7 @@ public class LabelMoneyController : MonoBehaviour {
 	void OnEnable () {
         OnCoinsChanged(PlayerPrefsExt.GetInt("coins"), false);
 		if (NetworkController.IsAuthenticated)
-			NetworkController.Instance.GetProfile ();
+			NetworkController.Instance.UpdatePreferences();
 		Events.OnCoinsChanged.AddListener (OnCoinsChanged);
 
         Events.OnAuthenticated.AddListener(OnAuthenticated);
@@ -170,7 +170,7 @@ public class LabelMoneyController : MonoBehaviour {
 	}
 
     private IEnumerator changecoins(int newCoins) {
-        SoundManager.Instance.PlayOneShot(new Sound(changeSound));
+        SoundManager.Instance.PlaySound(new Sound(changeSound));
         // Counts up from the value currently shown on the label, so the label must hold a plain
         // integer.
         int oldCoins = System.Convert.ToInt32(labelCoins.text);

@@ -27,7 +27,7 @@ public class LeaderboardsForm : MonoBehaviour {
         skip = 0;
 
         ClearLeaders();
-        myScoresLabel.Refresh();
+        myScoresLabel.SetHero();
         
 		OnProfileLoaded ();
 		ShowType(type);
@@ -59,7 +59,10 @@ public class LeaderboardsForm : MonoBehaviour {
         currLeaderbords.Clear();
         currLeaderbords.AddRange(response.users);
 
-        SaveLeaderBoards(response, requestType);
+        // Only the first page is cached: LoadLeaders shows the cache for the first page only.
+        if (skip == 0) {
+            SaveLeaderBoards(response, requestType);
+        }
         ShowLeaderboards();
 
         leaderboardGrid.Reposition();
@@ -137,8 +140,10 @@ public class LeaderboardsForm : MonoBehaviour {
 
         // A missing timestamp counts as never queried.
         DateTime lastLeaderboardsDate = (string.IsNullOrEmpty(PlayerPrefsExt.GetString("LeaderboardsLastQueryTime" + this.type)))? DateTime.MinValue : Convert.ToDateTime(PlayerPrefsExt.GetString("LeaderboardsLastQueryTime" + this.type));
-		// A cache younger than five minutes is shown instead of making a request.
-		if(lastLeaderboardsDate != DateTime.MinValue && DateTime.Now.Subtract(lastLeaderboardsDate).TotalMinutes < 5) {
+		// A cache younger than five minutes is shown instead of making a request, for the first page
+		// only; a later page ("show more") always comes from the server, so the cached first page
+		// is not appended again.
+		if(skip == 0 && lastLeaderboardsDate != DateTime.MinValue && DateTime.Now.Subtract(lastLeaderboardsDate).TotalMinutes < 5) {
 			if(PlayerPrefsExt.GetString("LeaderboardsMyScore" + this.type) != null) {
 				myScoresLabel.SetData(PlayerPrefsExt.GetString("LeaderboardsMyScore" + this.type).toObject<UserScoreboard>());
 			}
@@ -154,17 +159,17 @@ public class LeaderboardsForm : MonoBehaviour {
 		}
         
         leaderboardGrid.Reposition();
-		Request req = NetworkController.Instance.AddRequest();
+		Request req = NetworkController.Instance.CreateRequest();
 		req.addData("skip", skip);
-		// Requests 100 entries, while SM_ShowMore advances the offset by 10.
+		// Requests a page of 100 entries; SM_ShowMore advances the offset by the same page.
 		req.addData("take", 100);
 		
-        NetworkController.Instance.LoadLeadersList (req, type);
+        NetworkController.Instance.IM_Scoreboard(req, type);
     }
 
 	public void SM_ShowMore() {
-		// Moves the offset forward and loads again with the current type.
-		skip += 10;
+		// Moves the offset one page forward and loads again with the current type.
+		skip += 100;
 		LoadLeaders(type);
 	}
 

@@ -57,7 +57,7 @@ public partial class LobbyForm : MonoBehaviour {
 		// If the request fails while popups are open, the popups are closed and the request is
 		// sent once more.
 		if(!RefreshGameList("LobbyForm") && PopupStack.popupsOpen) {
-			PopupStack.Instance.ClearAndClose();
+			PopupStack.Instance.Clear();
 			RefreshGameList("LobbyForm");
 		}
 		
@@ -103,7 +103,7 @@ public partial class LobbyForm : MonoBehaviour {
 	}
 	
 	public bool RefreshGameList(string currentTutorial) {
-		return NetworkController.Instance.SendGetGamesMessage(currentTutorial);
+		return NetworkController.Instance.IM_Lobby(currentTutorial);
 	}
 	
 	void ClearLabels() {
@@ -193,7 +193,7 @@ public partial class LobbyForm : MonoBehaviour {
 			
 			// Shows the first unseen game; the list order decides which one.
 			unseenGameLabel.GetComponent<LobbyUnseenGame>().game = unseenGames[0];
-			unseenGameLabel.GetComponent<LobbyUnseenGame>().InitLabels();
+			unseenGameLabel.GetComponent<LobbyUnseenGame>().RefreshUnseenView();
 		} else {
 			UIWidget[] widgets = unseenGameLabel.GetComponentsInChildren<UIWidget>();
 			
@@ -239,7 +239,7 @@ public partial class LobbyForm : MonoBehaviour {
 		// Link the game reference with it
 		go.GetComponent<LobbyGame>().game = game;
 		// Initialize the game
-		go.GetComponent<LobbyGame>().Initialize();
+		go.GetComponent<LobbyGame>().RefreshView();
 		// Set the grid as the parent for the game
 		go.transform.parent = grid.transform;
 		// Set the position of the game
@@ -254,7 +254,7 @@ public partial class LobbyForm : MonoBehaviour {
 		
 		if (lobbyGamePrefabs.size > 0) {
 			for(int i=0; i<lobbyGamePrefabs.size; i++) {
-				lobbyGamePrefabs[i].GetComponent<LobbyGame>().UpdateGameInfo();
+				lobbyGamePrefabs[i].GetComponent<LobbyGame>().RefreshView();
 			}
 		}
 	}
@@ -268,6 +268,26 @@ public partial class LobbyForm : MonoBehaviour {
 			grid.transform.parent.GetComponent<UIScrollView>().ResetPosition();
 		}
 	
+	}
+	
+	/// <summary>
+	/// Hides the section labels and, when asked, also drops the game rows built so far.
+	/// </summary>
+	void ClearLabels(bool clearGames) {
+		ClearLabels();
+		if (clearGames) {
+			Destroy();
+		}
+	}
+	
+	/// <summary>
+	/// Destroys the game rows this form built; the list is built again from the next refresh.
+	/// </summary>
+	void Destroy() {
+		for (int i = 0; i < lobbyGamePrefabs.size; i++) {
+			Destroy(lobbyGamePrefabs[i]);
+		}
+		lobbyGamePrefabs.Clear();
 	}
 	
 }

@@ -175,12 +175,12 @@ public class LobbyGame : MonoBehaviour
 	{
 		// The same string is the analytics event name and the EventBus message that opens the
 		// match.
-		KontagentEventTracker.Instance.LogDesignEvent("play_local_opponent_match", new object[]{"play_local_opponent_match"});
+		KontagentEventTracker.Instance.Track("play_local_opponent_match", new object[]{"play_local_opponent_match"});
 		EventBus.Dispatch<GameReference>("play_local_opponent_match", game);
 	}
 	
 	public void OnShowUserProfilePopupEvent()
 	{
-		NetworkController.Instance.GetUserData(game.opponent.user.userId);
+		NetworkController.Instance.GetUserInfo(game.opponent.user.userId);
 	}
 }

@@ -80,7 +80,7 @@ public class LobbyUnseenGame : MonoBehaviour
 	{
 		// The server is told first, then the local list shrinks, then onInitMessagesList rebuilds
 		// the list from it.
-		NetworkController.Instance.ReadGame(game);
+		NetworkController.Instance.CleanupUnseen(game.id);
 		
 		NetworkController.Instance.unseenGames.Remove(game);
 

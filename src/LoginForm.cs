@@ -77,7 +77,7 @@ public class LoginForm : MonoBehaviour
 		if(this.Mode == Methods.Login)
 			NetworkController.Instance.Login( this );
 		else if ( this.Mode == Methods.Signup )
-			NetworkController.Instance.Signup( this );
+			NetworkController.Instance.ConfirmLogin( this );
 		else
 			DebugUtils.LogError("Unknown out action.");
 
@@ -111,7 +111,7 @@ public class LoginForm : MonoBehaviour
 		// Stops at the first failure with one popup. A malformed email shows the same message as
 		// an empty one.
 		if ( string.IsNullOrEmpty ( this.email ) ) {
-			PopupStack.Instance.ShowPopup( "Enter your email" );
+			PopupStack.Instance.ShowMessage( "Enter your email" );
 			return false;
 		}
 
@@ -119,11 +119,11 @@ public class LoginForm : MonoBehaviour
 
 		if (!LooksLikeEmail)
 		{
-			PopupStack.Instance.ShowPopup( "Enter your email" );
+			PopupStack.Instance.ShowMessage( "Enter your email" );
 			return false;
 		}
 		if ( string.IsNullOrEmpty ( this.password ) ) {
-			PopupStack.Instance.ShowPopup( "Enter password" );
+			PopupStack.Instance.ShowMessage( "Enter password" );
 			return false;
 		}
 		return true;
@@ -132,7 +132,7 @@ public class LoginForm : MonoBehaviour
 	private void OnShowRandomName()
 	{
 		GameObject popupBaseInstance = (GameObject)GameObject.Instantiate( ResourcesHelper.Load ( "ShowWarningPopup", typeof( GameObject ) ) as GameObject );
-		PopupStack.Instance.PushPopup( popupBaseInstance );
+		PopupStack.Instance.AddPopUp( popupBaseInstance );
 	}
 	
 	private void Reset()

@@ -52,7 +52,7 @@ public class MainMenuForm : MonoBehaviour
 	private void ShowMenuIfCurrentPopupNull()
 	{
 		if (SlidingPopup.IsAnyPopupOpened == false && menu.isOpened == false)
-			menu.Show();
+			menu.OpenPopup();
 	}
 
 	public void ShowReloadPopup()
@@ -70,9 +70,9 @@ public class MainMenuForm : MonoBehaviour
 			if (activeVersion == 2)
 			{
 				GameObject go = (GameObject)Instantiate(FirstOnlineMatchPopup);
-				PopupStack.Instance.AddPopup(go);
+				PopupStack.Instance.AddPopUp(go);
 				
-				KontagentEventTracker.Instance.TrackEvent(KontagentEventTracker.TrackingType.AB_TEST_1, new object[]{KontagentEventTracker.AB_TEST_1_GROUP_1, string.Empty});
+				KontagentEventTracker.Instance.Track(KontagentEventTracker.TrackingType.AB_TEST_1, new object[]{KontagentEventTracker.AB_TEST_1_GROUP_1, string.Empty});
 				
 				Popup popup = go.GetComponent<Popup>();
 				// The callbacks are cached in static fields so every popup instance shares one
@@ -92,10 +92,10 @@ public class MainMenuForm : MonoBehaviour
 			if (activeVersion == 1 && isNeedShowPopup)
 			{
 				GameObject go = (GameObject)Instantiate(FirstOnlineMatchPopup);
-				PopupStack.Instance.AddPopup(go);
+				PopupStack.Instance.AddPopUp(go);
 				isNeedShowPopup = false;
 				
-				KontagentEventTracker.Instance.TrackEvent(KontagentEventTracker.TrackingType.AB_TEST_1, new object[]{KontagentEventTracker.AB_TEST_1_GROUP_1, string.Empty});
+				KontagentEventTracker.Instance.Track(KontagentEventTracker.TrackingType.AB_TEST_1, new object[]{KontagentEventTracker.AB_TEST_1_GROUP_1, string.Empty});
 				
 				Popup popup = go.GetComponent<Popup>();
 				if (cbOnCancelContinue == null)
@@ -114,12 +114,12 @@ public class MainMenuForm : MonoBehaviour
 
 	public void SM_ShowSettings()
 	{
-		settings.Show();
+		settings.OpenPopup();
 	}
 	
 	public void SM_ShowMenu()
 	{
-		menu.Show();
+		menu.OpenPopup();
 	}
 
 #endregion
@@ -128,14 +128,14 @@ public class MainMenuForm : MonoBehaviour
 	
 	private static void CbOk_Restart()
 	{
-		PopupStack.Instance.RemoveCurrentPopup();
-		KontagentEventTracker.Instance.TrackEvent(KontagentEventTracker.TrackingType.AB_TEST_1, new object[]{KontagentEventTracker.AB_TEST_1_GROUP_2, string.Empty});
+		PopupStack.Instance.ClosePopUp();
+		KontagentEventTracker.Instance.Track(KontagentEventTracker.TrackingType.AB_TEST_1, new object[]{KontagentEventTracker.AB_TEST_1_GROUP_2, string.Empty});
 	}
 	
 	private static void CbCancel_Restart()
 	{
-		PopupStack.Instance.RemoveCurrentPopup();
-		KontagentEventTracker.Instance.TrackEvent(KontagentEventTracker.TrackingType.AB_TEST_1, new object[]{KontagentEventTracker.AB_TEST_1_GROUP_2, string.Empty});
+		PopupStack.Instance.ClosePopUp();
+		KontagentEventTracker.Instance.Track(KontagentEventTracker.TrackingType.AB_TEST_1, new object[]{KontagentEventTracker.AB_TEST_1_GROUP_2, string.Empty});
 	}
 
 	#endregion

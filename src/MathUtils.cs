@@ -57,4 +57,21 @@ public class MathUtils
 			return (p_value + 1) >> 1;
         }
     }
+
+    /// <summary>
+    /// The column shift of row r in offset coordinates: a point's cube x is its column less this.
+    /// Example: for 3 -> 1; for -3 -> -2.
+    /// </summary>
+    public static int CalculateXFromQR(int r)
+    {
+        return FloorDivideBy2(r);
+    }
+
+    /// <summary>
+    /// A point's cube z is its row.
+    /// </summary>
+    public static int CalculateZFromR(int r)
+    {
+        return r;
+    }
 }

@@ -14,7 +14,7 @@ public class MergeAcountsPopup : MonoBehaviour
         
         if (Platform.IsSteamApp())
         {
-            string steamName = SteamManager.def().getUserName();
+            string steamName = SteamManager.Instance().GetSteamName();
             facebookLabel.text = string.Format(Localization.Localize("UI"), steamName);
         }
         else

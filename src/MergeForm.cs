@@ -58,7 +58,7 @@ public class MergeForm : MonoBehaviour
         }
         else
         {
-            string steamName = SteamManager.def().getUserName();
+            string steamName = SteamManager.Instance().GetSteamName();
             facebookName.text = string.Format(Localization.Localize("UI"), steamName);
         }
 		Messenger.AddListener("OnNoEnoughMoney", new Callback(OnNoEnoughMoney));
@@ -78,7 +78,7 @@ public class MergeForm : MonoBehaviour
     {
         if (isUserInputCorrect())
         {
-            NetworkController.Instance.Merge(this);
+            NetworkController.Instance.Login(this);
         }
     }
 	
@@ -90,12 +90,21 @@ public class MergeForm : MonoBehaviour
 
 	void OnNoEnoughCoins()
 	{
-		NetworkController.Instance.FiltrationUser();
+		NetworkController.Instance.UpdatePreferences();
+	}
+
+	/// <summary>
+	/// The Facebook account being linked already belongs to another player: the merge form opens
+	/// with that account's email (NetworkController.MergeEmail).
+	/// </summary>
+	public static void OnFacebookMerge()
+	{
+		EventSystem.DispatchEvent("NET_MERGEFORM");
 	}
 
 	public static void OnNoEnoughMoney()
 	{
 		GameObject prefab = Instantiate(ResourcesHelper.Load("OutOfCurency", typeof(GameObject)) as GameObject) as GameObject;
-		PopupStack.Instance.PushPopup(prefab);
+		PopupStack.Instance.AddPopUp(prefab);
 	}
 }

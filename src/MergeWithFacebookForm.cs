@@ -15,7 +15,7 @@ public class MergeWithFacebookForm : MonoBehaviour
 		
 		if (Platform.IsStandalone())
 		{
-			emailLable.text = string.Format(Localization.Localize("merge_with_steam_label"), SteamManager.WebApi.SteamID);
+			emailLable.text = string.Format(Localization.Localize("merge_with_steam_label"), Steamworks.SteamUser.GetSteamID());
 		}
 		else
 		{
@@ -37,7 +37,7 @@ public class MergeWithFacebookForm : MonoBehaviour
 		// merge request.
 		if (state)
 		{
-			NetworkController.Instance.MergeWithFacebook();
+			NetworkController.Instance.Connect(PlayerPrefsExt.GetString("userID"), PlayerPrefsExt.GetString("access_token"), null);
 		}
 	}
 	public void SM_OnSubmit()
@@ -51,12 +51,12 @@ public class MergeWithFacebookForm : MonoBehaviour
 	
 	private void ReloadTwitterUser()
 	{
-		NetworkController.Instance.ReloadTwitterUser();
+		NetworkController.Instance.UpdatePreferences();
 	}
 	
 	void OnAccountMerged()
 	{
         GameObject newPopUp = GameObject.Instantiate((ResourcesHelper.Load("AccountMergedError", typeof (GameObject)) as GameObject)) as GameObject;
-        PopupStack.Instance.ShowPopup(newPopUp);		
+        PopupStack.Instance.AddPopUp(newPopUp);		
 	}
 }

@@ -25,7 +25,7 @@ public class MissionMapMentorPopup : MonoBehaviour
         int challengeUID = ChallengesConfigCacheManager.Instance.GetRandomNotCompleteChallengeFromCurrentPack().uid;
         // Rating 3 is sent to the server and also recorded in the local cache, so the map can
         // update without waiting for a reply.
-        NetworkController.Instance.ClaimChallengeComplete(challengeUID, 3);
+        NetworkController.Instance.CompleteMission(challengeUID, 3);
         ChallengesConfigCacheManager.Instance.RegisterChallengeAsComplete(challengeUID, 3);
     }
 
@@ -38,7 +38,7 @@ public class MissionMapMentorPopup : MonoBehaviour
 
     public void SM_PlayAnotherTeam()
     {
-        PopupStack.Instance.CloseAllPopUp();
+        PopupStack.Instance.Clear();
         int nextTeamIndex =
             ChallengesConfigCacheManager.Instance.GetCachedChallengePackList().IndexOf(ChallengesForm.currentChallengePack);
         // Wraps from the last pack to the first. With 4 packs, index 3 goes to pack 0 and index 1
@@ -66,7 +66,7 @@ public class MissionMapMentorPopup : MonoBehaviour
     
     public void OnPlayOnlineEvent()
     {
-        PopupStack.Instance.CloseAllPopUp();
+        PopupStack.Instance.Clear();
         GUIController.Instance.SM_ShowBlitz();
     }
 }

@@ -14,7 +14,7 @@ public class MoveCardToDeckAction : GameAction
         IsExecuting = true;
         // The card leaves the yard during live play and when replaying the player's own actions.
         if (!ReplayMode() || GameController.Instance.IsMyActionsReplay)
-            card.deck.RemoveFromYard(card);
+            card.deck.Discard(card);
 
         // While the replay dialog shows, IsExecuting stays true until its callback. Otherwise it is
         // cleared at once.
@@ -58,13 +58,13 @@ public class MoveCardToDeckAction : GameAction
         // Live play looks the card up in hand and an own-actions replay looks it up in the yard.
         // When both conditions hold, the yard lookup wins.
         if (!ReplayMode())
-            card = CardUtils.GetWithUID(GameController.Instance.CurrentDeck.GetCardsInHand(), d.cardUID);
+            card = CardUtils.GetWithUID(GameController.Instance.CurrentDeck.GetAllAliveInHandCards(), d.cardUID);
         if (GameController.Instance.IsMyActionsReplay)
-            card = CardUtils.GetWithUID(GameController.Instance.CurrentDeck.GetCardsInYard(), d.cardUID);
+            card = CardUtils.GetWithUID(GameController.Instance.CurrentDeck.GetCardsUsed(), d.cardUID);
     }
 
     bool ReplayMode()
     {
-        return GameController.Instance.InReplay();
+        return GameController.Instance.IsReplaying();
     }
 }

@@ -54,9 +54,9 @@ public class NameForm : MonoBehaviour
 		}
 		// Runs after the web check, so when both platforms report a name the Steam one overwrites
 		// the portal one.
-		if (Platform.IsSteamApp() && !string.IsNullOrEmpty(SteamManager.GetSteamController().getUserName()))
+		if (Platform.IsSteamApp() && !string.IsNullOrEmpty(SteamManager.Instance().GetSteamName()))
 		{
-			Username.value = SteamManager.GetSteamController().getUserName();
+			Username.value = SteamManager.Instance().GetSteamName();
 			Username.isSelected = true;
 		}
 
@@ -94,7 +94,7 @@ public class NameForm : MonoBehaviour
 		string loginName = "";
 		// On Steam the Steam user name wins; elsewhere the Facebook name is used, and the saved
 		// nickname is only a fallback when it is empty.
-		string name = Platform.IsSteamApp() ? SteamManager.GetSteamController().getUserName() : NetworkController.Instance.FacebookName;
+		string name = Platform.IsSteamApp() ? SteamManager.Instance().GetSteamName() : NetworkController.Instance.FacebookName;
 		string newName = PlayerPrefsExt.GetString(PlayerSettingsController.NetGameNameKey);
 
 		if (!String.IsNullOrEmpty(name))
@@ -115,7 +115,7 @@ public class NameForm : MonoBehaviour
 	{
 		if (IsNickNomeCorrect())
 		{
-			if (!NetworkController.Instance.CheckNick(username))
+			if (!NetworkController.Instance.SetName(username))
 			{
                 DebugUtils.Log("skip Check Nick in build");
             }
@@ -134,7 +134,7 @@ public class NameForm : MonoBehaviour
 		this.loginType = loginType;
 		var merg = (GameObject)Instantiate(contentPrefab);
 		merg.GetComponent<JoinAccounts>().SetUserLoginText(this.username);
-		PopupStack.Instance.InstatntiatePopup(merg);
+		PopupStack.Instance.AddPopUp(merg);
 	}
 	void SM_OnMergeNeeded()
 	{
@@ -162,7 +162,7 @@ public class NameForm : MonoBehaviour
 				this.GUIController.GetComponent<GUIController>().ShowMergeWithFacebookForm();
 			}
 		}
-		PopupStack.Instance.HidePopup();
+		PopupStack.Instance.ClosePopUp();
 	}
 
 	private Boolean IsNickNomeCorrect()
@@ -177,7 +177,7 @@ public class NameForm : MonoBehaviour
 		}
 		if (!isOk)
 		{
-			PopupStack.Instance.InstatntiatePopupSimpleText(Localization.Localize("Text_NickNameisDigit"));
+			PopupStack.Instance.ShowMessage(Localization.Localize("Text_NickNameisDigit"));
 		}
 		return isOk;
 	}

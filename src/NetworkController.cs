@@ -400,7 +400,7 @@ public partial class NetworkController : MonoBehaviour
     {
         if (IsBlocked())
         {
-            PopupStack.Instance.OnRequestCompleted(request);
+            PopupStack.Instance.CancelBlocker(request);
 
             if (!String.IsNullOrEmpty(message))
             {
@@ -429,7 +429,7 @@ public partial class NetworkController : MonoBehaviour
     {
         if (IsBlocked())
         {
-            PopupStack.Instance.OnRequestCompleted(request);
+            PopupStack.Instance.CancelBlocker(request);
 
             if (!String.IsNullOrEmpty(message))
             {
@@ -522,7 +522,7 @@ public partial class NetworkController : MonoBehaviour
             // Steam age-check builds log in through Steam instead of the stored token.
             if (Platform.IsSteamAgeCheck())
             {
-                SteamManager.def().CA_Login();
+                SteamManager.Instance().SendAuthSocialLog();
             }
             else
             {
@@ -583,7 +583,7 @@ public partial class NetworkController : MonoBehaviour
         {
             if (!IsConnected)
             {
-                SteamManager.def().CA_Connect();
+                SteamManager.Instance().RequestAuthorizationTicket();
             }
             return;
         }
@@ -598,6 +598,12 @@ public partial class NetworkController : MonoBehaviour
         m_SettingsRequest = request;
         request.SetMethodPOST();
         request.AddParameter("t", PlayerPrefsExt.GetEncryptedInt("userId"));
+        // A code given to Authenticate goes with the next connect only.
+        if (!String.IsNullOrEmpty(m_ConnectCode))
+        {
+            request.AddParameter("code", m_ConnectCode);
+            m_ConnectCode = null;
+        }
         request.SendRequest<AuthResponse>(BASE_URL + METHOD_CONNECT, OnConnect, ConnectFail);
     }
 
@@ -817,7 +823,7 @@ public partial class NetworkController : MonoBehaviour
 					OnPreferences(response, true);
 					// Daily quests are fetched only for a completed profile, that is one with a
 					// name.
-					if (IsComplete) IM_DailyQuests(0, string.Empty, null, true);
+					if (IsComplete) GetDailyQuests(0, string.Empty, null, true);
 
 					EventSystem.DispatchEvent("User_Complete3");
 					EventSystem.DispatchEvent("IM_Relogin");
@@ -1893,11 +1899,23 @@ public partial class NetworkController : MonoBehaviour
 
     public bool DeclineFriend(int friendId)
     {
+        return DeclineFriend(friendId, null);
+    }
+
+    public bool DeclineFriend(int friendId, Callback callback)
+    {
         Request request = gameObject.AddComponent<Request>();
         OnTryBlock(request, "Network_Scoreboard_Update");
         request.SetMethodPOST();
         request.AddParameter("t", friendId);
-        request.SendRequest<PreferencesResponse>(BASE_URL + METHOD_FRIENDS_DECLINE, OnDeclineFriend, Fail);
+        request.SendRequest<PreferencesResponse>(BASE_URL + METHOD_FRIENDS_DECLINE, (r) =>
+        {
+            OnDeclineFriend(r);
+            if (r.type == 200 && callback != null)
+            {
+                callback.Invoke();
+            }
+        }, Fail);
         return true;
     }
 
@@ -2197,7 +2215,7 @@ public partial class NetworkController : MonoBehaviour
                             // to levels. An older format stored a plain JSON array of ids, and
                             // that makes this cast fail and fall into the catch.
                             loyaltyTechProducts = (str.hashtableFromJson()).HashtableToDictionary<string,string>();
-                            if (loyaltyTechProducts.ContainsKey("first") && loyaltyTechProducts["first"] == "2" && !UserController.Instance.IsCompleted("cards_alt2"))
+                            if (loyaltyTechProducts.ContainsKey("first") && loyaltyTechProducts["first"] == "2" && !UserController.Instance.IsTrophyEarned("cards_alt2"))
                             {
                                 AchievementsController.Instance.succesTutorials = 1;
                                 ChallengesConfigCacheManager.def.CheckTask2();
@@ -2618,7 +2636,7 @@ public partial class NetworkController : MonoBehaviour
         if (m_ScoreboardRequest) m_ScoreboardRequest.kill();
         m_ScoreboardRequest = request;
         request.SetMethodPOST();
-        if (type == ScoreboardType.All)
+        if (type == ScoreboardType.General)
         {
             request.SendRequest<ScoreboardResponse>(BASE_URL + METHOD_SCOREBOARD, (s) => OnScoreboard(s, type), Fail);
         } else if (type == ScoreboardType.Friends)
@@ -2649,12 +2667,12 @@ public partial class NetworkController : MonoBehaviour
         RemoveBlocker(response.request, onError);
     }
 
-    public void IM_Ranks()
+    public void UpdateRanks()
     {
-        IM_Ranks(0);
+        UpdateRanks(0);
     }
 
-    public void IM_Ranks(int loadType)
+    public void UpdateRanks(int loadType)
     {
         Request request = CreateRequest();
 		request.AddParameter("updated", loadType);
@@ -2684,12 +2702,12 @@ public partial class NetworkController : MonoBehaviour
         RemoveBlocker(response.request, onError);
     }
 
-	public void IM_Trophies()
+	public void GetTrophyList()
 	{
-		IM_Trophies(string.Empty);
+		GetTrophyList(string.Empty);
 	}
 
-	public void IM_Trophies(string currentContext)
+	public void GetTrophyList(string currentContext)
 	{
 		Request request = CreateRequest();
         
@@ -2715,12 +2733,12 @@ public partial class NetworkController : MonoBehaviour
 		RemoveBlocker(response.request, onError);
 	}
 
-	public void IM_DailyQuests(int selType, string currentContext, Callback callback)
+	public void GetDailyQuests(int selType, string currentContext, Callback callback)
 	{
-		IM_DailyQuests (selType, currentContext, callback, false);
+		GetDailyQuests (selType, currentContext, callback, false);
 	}
 
-	public void IM_DailyQuests(int selType, string currentContext, Callback callback, bool affectMinigame)
+	public void GetDailyQuests(int selType, string currentContext, Callback callback, bool affectMinigame)
 	{
 		Request request = CreateRequest();
 
@@ -2871,7 +2889,7 @@ public partial class NetworkController : MonoBehaviour
         }
     }
 
-    public void IM_WheelInfo()
+    public void GetWheelData()
     {
         Request request = CreateRequest();
         request.AddParameter("spin", 1);
@@ -2879,7 +2897,7 @@ public partial class NetworkController : MonoBehaviour
         request.SendRequest<WheelResponse>(BASE_URL + "wheel", OnWheelInfo, Fail);
     }
 
-    public void IM_WheelSpin()
+    public void SM_RequestWheelFortune()
     {
         Request request = CreateRequest();
         request.AddParameter("spin", 0);
@@ -3045,7 +3063,7 @@ public partial class NetworkController : MonoBehaviour
         }
         else if (SceneLoader.IsMainMenuLoaded())
         {
-            report.AppendLine("View: " + GlobalController.Instance.GetViewPath());
+            report.AppendLine("View: " + GlobalController.Instance.GetCurrentView());
         }
 
         Request request = m_Instance.gameObject.AddComponent<Request>();

@@ -152,11 +152,11 @@ public static class PathFinder
 			// visited tiles.
 			foreach (var next in GridManager.Instance.Grid.Tiles)
 			{
-				if (path.LastStep.Distance(next) <= distance)
+				if (path.LastStep.GetDistance(next) <= distance)
 				{
 					// The destination is accepted unwalkable only when it is adjacent to the
 					// current tile.
-					if (next.IsWalkable && ((walkable != null && walkable(unit, next)) || (walkable == null && unit.IsWalkableMask(next))) || (next == destination && destination.IsNextTo(path.LastStep)))
+					if (next.IsWalkable && ((walkable != null && walkable(unit, next)) || (walkable == null && unit.IsWalkableMask(next))) || (next == destination && destination.IsNeighbour(path.LastStep)))
 					{
 						double stepCost = 1; // Determine cost to move to “next”
 						var newPath = path.AddStep(next, stepCost);

@@ -14,7 +14,7 @@ public struct PathPoint
     {
         Tile = tile;
         // Position is read once here; if the tile moves later, this copy is stale.
-        Position = tile.GetWorldPosition();
+        Position = tile.GetPosition();
         MovementCost = mCost;
         Height = height;
     }

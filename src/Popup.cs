@@ -29,7 +29,7 @@ public class Popup : MonoBehaviour {
 		}
 		else
 		{
-    	 	PopupStack.Instance.Pop();
+    	 	PopupStack.Instance.ClosePopUp();
 		}
 	}
 	

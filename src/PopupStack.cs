@@ -610,7 +610,7 @@ public class PopupStack : MonoBehaviour {
         }
 
         if (type == LogType.Exception) {
-            NetworkController.SaveErrorDataToServer(condition, stackTrace, type.ToString());
+            NetworkController.ReportError(condition, stackTrace, type.ToString());
             FlurryController.SaveErrorDataToFlurry(condition, stackTrace, type);
         }
     }

@@ -94,6 +94,20 @@ public class PricingLabel : MonoBehaviour
   }
 
   /// <summary>
+  /// An owned product has no price to show: every price part is hidden.
+  /// </summary>
+  public void Owned()
+  {
+    labelCommon.gameObject.SetActive(false);
+    spriteCommon.gameObject.SetActive(false);
+    if (labelOr)
+    {
+      labelOr.gameObject.SetActive(false);
+    }
+    labelVIP.gameObject.SetActive(false);
+  }
+
+  /// <summary>
   /// Moves the span from the first to the last digit or symbol to the end, after the colour reset.
   /// </summary>
   public string FormatLabelText(string p_label)

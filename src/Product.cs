@@ -59,6 +59,34 @@ public class Product : JsonInterface
     public int bundleUID = 0;
     public bool moneyInBank = false;
 
+    /// <summary>Name key of the product.</summary>
+    public string name;
+    public string description;
+    /// <summary>One of ShopController.ProductType's names ("card", "booster" …).</summary>
+    public string category;
+    /// <summary>Thumb or bundle path; the server's CDN root is put in front of it.</summary>
+    public string asset;
+    /// <summary>Units the player owns.</summary>
+    public int quantity;
+    /// <summary>Units the player may still come to own; 0 when no more can be had.</summary>
+    public int quantity_own_limit;
+    /// <summary>Units given for free instead of sold.</summary>
+    public int numUnitsGranted;
+    /// <summary>1 when the product is used up as it is used, so its quantity falls.</summary>
+    public int consumable;
+    /// <summary>1 when more units may be added to those owned.</summary>
+    public int incremental;
+    /// <summary>1 when the product can be used without limit.</summary>
+    public int unlimited;
+    /// <summary>Units that can still be activated.</summary>
+    public int iqty;
+    public int unlocked;
+    public int selected;
+    /// <summary>Only VIP players may buy it.</summary>
+    public bool isVipPlayerRestricted;
+    /// <summary>Price in real money.</summary>
+    public double priceCash;
+
     #endregion
 
     #region serialization methods
@@ -141,6 +169,21 @@ public class Product : JsonInterface
         // Only 1 means money in bank; the writer below sends 1 or 0 to match.
         moneyInBank = ((int)p_productJson[Fields.Product.MONEY_IN_BANK]) == 1;
       }
+      if (p_productJson.Contains(Fields.Product.NAME)) name = (string)p_productJson[Fields.Product.NAME];
+      if (p_productJson.Contains(Fields.Product.DESCRIPTION)) description = (string)p_productJson[Fields.Product.DESCRIPTION];
+      if (p_productJson.Contains(Fields.Product.CATEGORY)) category = (string)p_productJson[Fields.Product.CATEGORY];
+      if (p_productJson.Contains(Fields.Product.ASSET)) asset = (string)p_productJson[Fields.Product.ASSET];
+      if (p_productJson.Contains(Fields.Product.QUANTITY)) quantity = p_productJson.GetInt32(Fields.Product.QUANTITY);
+      if (p_productJson.Contains(Fields.Product.QUANTITY_OWN_LIMIT)) quantity_own_limit = p_productJson.GetInt32(Fields.Product.QUANTITY_OWN_LIMIT);
+      if (p_productJson.Contains(Fields.Product.GRANTED)) numUnitsGranted = p_productJson.GetInt32(Fields.Product.GRANTED);
+      if (p_productJson.Contains(Fields.Product.CONSUMABLE)) consumable = p_productJson.GetInt32(Fields.Product.CONSUMABLE);
+      if (p_productJson.Contains(Fields.Product.INCREMENTAL)) incremental = p_productJson.GetInt32(Fields.Product.INCREMENTAL);
+      if (p_productJson.Contains(Fields.Product.UNLIMITED)) unlimited = p_productJson.GetInt32(Fields.Product.UNLIMITED);
+      if (p_productJson.Contains(Fields.Product.IQTY)) iqty = p_productJson.GetInt32(Fields.Product.IQTY);
+      if (p_productJson.Contains(Fields.Product.UNLOCKED)) unlocked = p_productJson.GetInt32(Fields.Product.UNLOCKED);
+      if (p_productJson.Contains(Fields.Product.SELECTED)) selected = p_productJson.GetInt32(Fields.Product.SELECTED);
+      if (p_productJson.Contains(Fields.Product.VIP_RESTRICTED)) isVipPlayerRestricted = p_productJson.GetInt32(Fields.Product.VIP_RESTRICTED) == 1;
+      if (p_productJson.Contains(Fields.Product.PRICE_CASH)) priceCash = p_productJson.GetDouble(Fields.Product.PRICE_CASH);
     }
     /// <summary>
     /// premiumCost and priceLabel are not written, so a round trip restores premium cost only from
@@ -166,6 +209,21 @@ public class Product : JsonInterface
 
       p_productJson[Fields.Product.BUNDLE_UID] = bundleUID;
       p_productJson[Fields.Product.MONEY_IN_BANK] = moneyInBank ? 1 : 0;
+      p_productJson[Fields.Product.NAME] = name;
+      p_productJson[Fields.Product.DESCRIPTION] = description;
+      p_productJson[Fields.Product.CATEGORY] = category;
+      p_productJson[Fields.Product.ASSET] = asset;
+      p_productJson[Fields.Product.QUANTITY] = quantity;
+      p_productJson[Fields.Product.QUANTITY_OWN_LIMIT] = quantity_own_limit;
+      p_productJson[Fields.Product.GRANTED] = numUnitsGranted;
+      p_productJson[Fields.Product.CONSUMABLE] = consumable;
+      p_productJson[Fields.Product.INCREMENTAL] = incremental;
+      p_productJson[Fields.Product.UNLIMITED] = unlimited;
+      p_productJson[Fields.Product.IQTY] = iqty;
+      p_productJson[Fields.Product.UNLOCKED] = unlocked;
+      p_productJson[Fields.Product.SELECTED] = selected;
+      p_productJson[Fields.Product.VIP_RESTRICTED] = isVipPlayerRestricted ? 1 : 0;
+      p_productJson[Fields.Product.PRICE_CASH] = priceCash;
     }
     #endregion
 }

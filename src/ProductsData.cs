@@ -15,6 +15,12 @@ public class ProductsData : JsonInterface
   [XmlArray("Products")]
   [XmlArrayItem("Product")]
   public Product[] products;
+
+  [XmlElement(ElementName = "AccountBalance", DataType = "int")]
+  public int accountBalance;
+
+  [XmlElement(ElementName = "Coins", DataType = "int")]
+  public int coins;
   #endregion
 
 
@@ -47,6 +53,14 @@ public class ProductsData : JsonInterface
     {
       uiOrder = ((int)productJson[CommonFields.UI_ORDER]);
     }
+    if (productJson.Contains(CommonFields.ACCOUNT_BALANCE))
+    {
+      accountBalance = ((int)productJson[CommonFields.ACCOUNT_BALANCE]);
+    }
+    if (productJson.Contains(CommonFields.COINS))
+    {
+      coins = ((int)productJson[CommonFields.COINS]);
+    }
   }
   public override void ToJsonObject(Hashtable productJson)
   {
@@ -54,6 +68,8 @@ public class ProductsData : JsonInterface
     // Stored as a Product array, not as a list of hashtables.
     productJson[CommonFields.PRODUCTS] =  products;
     productJson[CommonFields.UI_ORDER] = uiOrder;
+    productJson[CommonFields.ACCOUNT_BALANCE] = accountBalance;
+    productJson[CommonFields.COINS] = coins;
   }
   #endregion
 }

@@ -191,14 +191,14 @@ public partial class ProfileForm : MonoBehaviour
 	/// </summary>
 	private void ShowCards()
 	{
-		int trophiesCount = UserController.Instance.userTrophies.trophyList.Length;
+		int trophiesCount = UserController.Instance.userTrophies.trophiesDetails.Length;
 		GameObject trophy;
 		for (int i = 0; i < trophiesCount; i++) {
 			trophy = (GameObject) Instantiate(trophiePrefab);
 			trophy.transform.parent = trophiesList.transform;
 			trophy.transform.localPosition = Vector3.zero;
-			trophy.GetComponent<ProfileTrophy>().SetData(UserController.Instance.userTrophies.trophyList[i]);
-			if (!UserController.Instance.userTrophies.trophyList[i].IsOpened) {
+			trophy.GetComponent<ProfileTrophy>().SetData(UserController.Instance.userTrophies.trophiesDetails[i]);
+			if (!UserController.Instance.userTrophies.trophiesDetails[i].IsOpened) {
 				trophy.SetActive(false);
 			}
 			instantiatedTrophies.Add(trophy);
@@ -310,7 +310,7 @@ public partial class ProfileForm : MonoBehaviour
 			}
 			foreach (DailyQuest quest in responce.quests) {
 				GameObject dailyQuest = NGUITools.AddChild(dailyQuestsList.gameObject, dailyQuestPrefab);
-				dailyQuest.GetComponent<DailyQuestPrefab> ().SetData (quest);
+				dailyQuest.GetComponent<DailyQuestPrefab> ().Setup (quest);
 			}
 		}
 		dailyQuestsList.Reposition ();
@@ -322,7 +322,7 @@ public partial class ProfileForm : MonoBehaviour
 	public void SM_ShowChangeAvatarPopup()
 	{
         GameObject go = (GameObject)Instantiate(changeAvatarPopup);
-        PopupStack.Instance.Push(go);
+        PopupStack.Instance.AddPopUp(go);
 	}
 
 	public void SM_ShowChangeColorPopup()
@@ -331,7 +331,7 @@ public partial class ProfileForm : MonoBehaviour
 		// on the team colours config.
 		if (ShopController.Instance.IsHaveProduct (TeamColorsConfig.Instance.TEAM_2)) {
             GameObject go = (GameObject)Instantiate(changeColorPopup);
-            PopupStack.Instance.Push(go);
+            PopupStack.Instance.AddPopUp(go);
 		} else {
 			NotificationController.Instance.fireEvent<BaseProductConfig> (Consts.GO_TO_SHOP, TeamColorsConfig.Instance);
 		}
@@ -353,5 +353,30 @@ public partial class ProfileForm : MonoBehaviour
     void dailyQuestsList_onReposition()
     {
         dailyQuestsList.transform.parent.gameObject.GetComponent<UIScrollView>().ResetPosition();
-    }	
+    }
+
+	BetterList<GameObject> instantiatedCards = new BetterList<GameObject>();
+
+	/// <summary>
+	/// Rebuilds the cards tab from the shop's card list: a row for each card the player owns
+	/// (purchased or gifted), or the empty state when there is none.
+	/// </summary>
+	private void UpdateCardsList()
+	{
+		for (int i = 0; i < instantiatedCards.size; i++) {
+			Destroy(instantiatedCards[i]);
+		}
+		instantiatedCards.Clear();
+		CardProfile[] cards = Array.FindAll<CardProfile>(ShopController.Instance.currentCards, cca => cca.countPurchased + cca.countGifted > 0);
+		cardsEmpty.SetActive(cards.Length == 0);
+		cardsOwned.SetActive(cards.Length > 0);
+		foreach (CardProfile c in cards) {
+			GameObject go = (GameObject)Instantiate(cardInfoPrefab);
+			go.transform.parent = cardsList.transform;
+			go.transform.localPosition = Vector3.zero;
+			go.GetComponent<ProfileCard>().Setup(c);
+			instantiatedCards.Add(go);
+		}
+		cardsList.repositionNow = true;
+	}
 }

@@ -12,6 +12,7 @@ public class ProfileLeaderboardNew : MonoBehaviour {
     public UISprite rankSmallSprite;
 
 	private UserScoreboard _userScoreboard;
+	private int _userId;
 
 	public void SetData(UserScoreboard userScoreboard)
 	{
@@ -86,10 +87,19 @@ public class ProfileLeaderboardNew : MonoBehaviour {
     }
 
     /// <summary>
-    /// Uses the row set by SetData; a row filled only by SetHero has no scoreboard and fails here.
+    /// The player the row stands for until SetData brings a scoreboard entry; an id that is not a
+    /// number counts as none (0).
+    /// </summary>
+    public void SetUserId(string userId)
+    {
+        int.TryParse(userId, out _userId);
+    }
+
+    /// <summary>
+    /// Uses the row set by SetData; a row filled only by SetHero uses the id given to SetUserId.
     /// </summary>
     public void OnShowUserProfilePopupEvent()
     {
-        NetworkController.Instance.UserProfile (_userScoreboard.UserID);
+        NetworkController.Instance.GetUserInfo(_userScoreboard != null ? _userScoreboard.UserID : _userId);
     }
 }

@@ -81,6 +81,6 @@ public class ProfileTrophy : MonoBehaviour {
         GameObject infoPopupGO =(GameObject)Instantiate(infoPopupPrefab);
         infoPopupGO.GetComponentInChildren<ProfileTrophyInfo> ().SetData (details);
 
-        PopupStack.Instance.Push(infoPopupGO);
+        PopupStack.Instance.AddPopUp(infoPopupGO);
     }
 }

@@ -77,11 +77,11 @@ public class RTLSupport : MonoBehaviour
                 // else-if always holds when the first test fails.
                 if (label.fontSize >= 30)
                 {
-                    label.cachedTransform.localScale = arab.GetNewScaleFont();
+                    label.cachedTransform.localScale = arab.LargeScaledDefault();
                 }
                 else if (label.fontSize < 30)
                 {
-                    label.cachedTransform.localScale = arab.GetNewScaleFont2();
+                    label.cachedTransform.localScale = arab.SmallScaledDefault();
                 }
             }
 
@@ -150,12 +150,12 @@ public class RTLSupport : MonoBehaviour
         if (!Application.isPlaying) return text;
 
         if (mode == NGUIText.RTLMode.ON ||
-           (mode == NGUIText.RTLMode.Auto && IsArabicCurrent() && ArabicProcessor.containsArabic(text)))
+           (mode == NGUIText.RTLMode.Auto && IsArabicCurrent() && ArabicProcessor.ContainsArabic(text)))
         {
-            // Initialize is called before every ProcessString, so reshaping never runs on an
+            // Initialize is called before every ProcessText, so reshaping never runs on an
             // uninitialised processor.
             ArabicProcessor.Initialize();
-            return ArabicProcessor.ProcessString(text);
+            return ArabicProcessor.ProcessText(text);
         }
         else
         {
@@ -175,15 +175,15 @@ public class RTLSupport : MonoBehaviour
         // index + 7 checks keep every lookahead inside the string.
         if (index + 2 < length)
         {
-            if (text[index] == ']')
+            if (text[index] == '[')
             {
                 if (text[index + 1] == '-')
                 {
-                    if (text[index + 2] == '[') return 3;
+                    if (text[index + 2] == ']') return 3;
                 }
                 else if (index + 7 < length)
                 {
-                    if (text[index + 7] == '[')
+                    if (text[index + 7] == ']')
                     {
                         Color c = NGUIText.ParseColor(text, index + 1);
                         // A colour tag counts only if the six characters round-trip through parse

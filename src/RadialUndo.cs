@@ -180,7 +180,7 @@ public class RadialUndo : MonoBehaviour
         }
 
         // In same-device Blitz games the button is never re-enabled by this method.
-        if (!GameController.IsPlaySameDevice() || GameController.onlineGameMode != OnlineGameMode.Blitz)
+        if (!GameController.isHotSeat() || GameController.onlineGameMode != OnlineGameMode.Blitz)
         {
 
             buttonUndo.GetComponent<BoxCollider>().enabled = true;
@@ -218,7 +218,7 @@ public class RadialUndo : MonoBehaviour
                 color.a = 0.3f;
                 buttonUndo.GetComponent<BoxCollider>().enabled = false;
             }
-            else if (!GameController.IsPlaySameDevice() || GameController.onlineGameMode != OnlineGameMode.Blitz)
+            else if (!GameController.isHotSeat() || GameController.onlineGameMode != OnlineGameMode.Blitz)
             {
                 color.a = 1f;
                 buttonUndo.GetComponent<BoxCollider>().enabled = true;
@@ -236,7 +236,7 @@ public class RadialUndo : MonoBehaviour
                 color.a = 0.3f;
                 buttonUndo.GetComponent<BoxCollider>().enabled = false;
             }
-            else if (!GameController.IsPlaySameDevice() || GameController.onlineGameMode != OnlineGameMode.Blitz)
+            else if (!GameController.isHotSeat() || GameController.onlineGameMode != OnlineGameMode.Blitz)
             {
                 color.a = 1f;
                 buttonUndo.GetComponent<BoxCollider>().enabled = true;
@@ -270,7 +270,7 @@ public class RadialUndo : MonoBehaviour
 
     private void undoClick()
     {
-        GameController.Instance.UndoClick();
+        GameController.Instance.UndoLastAction();
     }
     
     void Update()
@@ -298,7 +298,7 @@ public class RadialUndo : MonoBehaviour
         rotations = new Vector3(0, 0, 360f / (float)timeForOneRotate);
         yield return new WaitForSeconds(timeForOneRotate);
         // The button is re-enabled only after the spin, so it cannot be clicked mid-animation.
-        if (!GameController.IsPlaySameDevice() || GameController.onlineGameMode != OnlineGameMode.Blitz)
+        if (!GameController.isHotSeat() || GameController.onlineGameMode != OnlineGameMode.Blitz)
         {
 
             buttonUndo.GetComponent<BoxCollider>().enabled = true;
@@ -364,7 +364,7 @@ public class RadialUndo : MonoBehaviour
     /// </summary>
     private void SetRadialProgress()
     {
-        int remainingUndos = GameController.Instance.GetRemainingUndoMoves();
+        int remainingUndos = GameController.Instance.GetActionsCount();
         if (!GameController.IsTutorialMove() && !GameController.Instance.allTutorByPass())
         {
             for (int i = segmentsCount - 1; i >= 0; i--)
@@ -393,7 +393,7 @@ public class RadialUndo : MonoBehaviour
             }
         }
 
-        if (!GameController.IsPlaySameDevice() || GameController.onlineGameMode != OnlineGameMode.Blitz)
+        if (!GameController.isHotSeat() || GameController.onlineGameMode != OnlineGameMode.Blitz)
         {
 
             buttonUndo.GetComponent<BoxCollider>().enabled = true;
@@ -429,7 +429,7 @@ public class RadialUndo : MonoBehaviour
                 color.a = 0.3f;
                 buttonUndo.GetComponent<BoxCollider>().enabled = false;
             }
-            else if (!GameController.IsPlaySameDevice() || GameController.onlineGameMode != OnlineGameMode.Blitz)
+            else if (!GameController.isHotSeat() || GameController.onlineGameMode != OnlineGameMode.Blitz)
             {
                 color.a = 1f;
                 buttonUndo.GetComponent<BoxCollider>().enabled = true;
@@ -447,7 +447,7 @@ public class RadialUndo : MonoBehaviour
                 color.a = 0.3f;
                 buttonUndo.GetComponent<BoxCollider>().enabled = false;
             }
-            else if (!GameController.IsPlaySameDevice() || GameController.onlineGameMode != OnlineGameMode.Blitz)
+            else if (!GameController.isHotSeat() || GameController.onlineGameMode != OnlineGameMode.Blitz)
             {
                 color.a = 1f;
                 buttonUndo.GetComponent<BoxCollider>().enabled = true;

@@ -4,7 +4,7 @@ using UnityEngine;
 public class RanksResponse : CommonResponse
 {
     public int[] Ranks;
-    public int RanksRevision;
+    public int rank;
 
 	public override void FromJson(System.Collections.Hashtable data)
 	{
@@ -14,9 +14,9 @@ public class RanksResponse : CommonResponse
         {
             Ranks = ((System.Collections.ArrayList)data["ranks"]).asArray<int>();
         }
-        if (data.Contains("leader_rank"))
+        if (data.Contains("rank"))
         {
-            RanksRevision = (int) data["leader_rank"];
+            rank = (int) data["rank"];
         }
     }
 }

@@ -28,7 +28,7 @@ public class RateUsController : MonoBehaviour {
         }
         if (DateTime.Now > dateTime) {
             GameObject gameObject = (GameObject) Instantiate(rateUsPopup);
-            PopupStack.Instance.AddPopup(gameObject);
+            PopupStack.Instance.AddPopUp(gameObject);
             // Only automatic prompts reschedule on cancel; ones opened through OnClick leave
             // isAuto false.
             gameObject.GetComponent<RateUsPopup>().isAuto = true;
@@ -76,7 +76,7 @@ public class RateUsController : MonoBehaviour {
 
     public void OnClick() {
         GameObject popup = (GameObject) Instantiate(rateUsPopup);
-        PopupStack.Instance.AddPopup(popup);
+        PopupStack.Instance.AddPopUp(popup);
     }
 
 }

@@ -12,7 +12,7 @@ public class RemoveUnit : GameCommand {
 		unit.IsMarkedAsRemoved = true;
 		
 		// The tile is saved here so that undoCommand can put the unit back on it.
-		tile = unit.GetParentTile();
+		tile = unit.GetTile();
 		
 		if(!GameController.Instance.SkipReplay &&
 		unit is BaseCharacter && 

@@ -257,7 +257,7 @@ public class Request : MonoBehaviour
         {
             DebugUtils.LogWarning(E.lk(1168641637) + blockerMessage);
         }
-        PopupStack.Instance.RemoveBlocker(this);
+        PopupStack.Instance.CancelBlocker(this);
         Destroy(this);
     }
 
@@ -344,7 +344,7 @@ public class Request : MonoBehaviour
     IEnumerator SendLater<T>(string url, Callback<T> onSuccess, Callback<Request> onFailure) where T : new()
     {
         if(PopupStack.Instance != null){
-            PopupStack.Instance.AddBlocker(this);
+            PopupStack.Instance.ShowBlockerMessage(this);
         }
         www = Open(url);
 
@@ -460,7 +460,7 @@ public class Request : MonoBehaviour
         if (((CommonResponse)(object)response).type == 500 && ((CommonResponse)(object)response).errorNumber == (int)CommonResponse.ErrorCode.APP_VERSION_MISMATCH)
         {
             DebugUtils.LogWarning(E.lk(1168641144));
-            PopupStack.Instance.RemoveBlocker(this);
+            PopupStack.Instance.CancelBlocker(this);
             Destroy(this);
             NetworkController.IsConnected = false;
             OpenURL.ExternalLink(E.lk(1168687799));
@@ -500,7 +500,7 @@ public class Request : MonoBehaviour
     /// </summary>
     IEnumerator DisplayError<T>(string url, Callback<T> onSuccess, Callback onFailure) where T : new()
     {
-        PopupStack.Instance.AddBlocker(this);
+        PopupStack.Instance.ShowBlockerMessage(this);
         DebugUtils.LogWarning(E.lk(1168641030));
         yield return new WaitForSeconds(2.0f);
         T response = new T();

@@ -81,7 +81,7 @@ public class RotateState : ApplicableState
             changeCommand.Current = this.srcRot + this.rotation;
 
             changeCommand.Setter(new Callback<float>(owner.OnRotationChanged));
-            GameController.Instance.AddCommand(changeCommand);
+            GameController.Instance.ExecuteCommand(changeCommand);
         }
 
         return new StateResult(StateResult.Code.RunNewState, nextState);
@@ -107,7 +107,7 @@ public class RotateState : ApplicableState
         changeCommand.Current = this.srcRot + this.rotation;
 
         changeCommand.Setter(new Callback<float>(owner.OnRotationChanged));
-        GameController.Instance.AddCommand(changeCommand);
+        GameController.Instance.ExecuteCommand(changeCommand);
 
         base.Enter(fsm);
     }

@@ -28,7 +28,7 @@ public class RoundItemController : MonoBehaviour
 
                 // In online blitz, the unselect event carries this item's counter while
                 // countUsedExtraCard is below the game's turn_time.
-                if (GameController.isOnlineGame() && GameController.onlineGameMode == OnlineGameMode.Blitz && GameController.Instance.countUsedExtraCard < NetworkController.Instance.currentGame.turn_time)
+                if (GameController.IsInOnlineMode() && GameController.onlineGameMode == OnlineGameMode.Blitz && GameController.Instance.countUsedExtraCard < NetworkController.Instance.currentGame.turn_time)
                     RestKit.SendEvent<float>("BlitzUnselectCardEvent", this.counter);
             }
             

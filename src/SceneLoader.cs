@@ -150,12 +150,12 @@ public class SceneLoader : MonoBehaviour
     /// </summary>
     private void InitCWF()
     {
-        sceneToLoad = GameController.CurrentGameScene();
+        sceneToLoad = GameController.GetCurrentSceneName();
         loadState = LoadState.Loading;
 
         if (BlitzMatchListener.Instance != null)
         {
-            BlitzMatchListener.Instance.ResetActiveFlag();
+            BlitzMatchListener.Instance.ResetCurrentMatchState();
         }
     }
 
@@ -594,7 +594,7 @@ public class SceneLoader : MonoBehaviour
 
         // The target scene is read now, because the downloads can overwrite sceneToLoad later
         // through InitCWF.
-        sceneToLoad = GameController.CurrentGameScene();
+        sceneToLoad = GameController.GetCurrentSceneName();
         Instance.StartCoroutine(Instance.ShowingGameCoroutine());
     }
 
@@ -623,7 +623,7 @@ public class SceneLoader : MonoBehaviour
 
         // If the request is not accepted, the state is reset at once and the loading screen is
         // never shown.
-        if (NetworkController.Instance.LoadGameWithReference(game, failCallback))
+        if (NetworkController.Instance.EnterGame(game, failCallback))
         {
             Instance.PrepareOnlineGame(game);
             Instance.StartCoroutine(Instance.ShowingGameCoroutine());
@@ -827,7 +827,7 @@ public class SceneLoader : MonoBehaviour
             {
                 // The tracked value is the pack's UID minus 10000. The flag is cleared so the
                 // event is sent once per blocker display.
-                KontagentEventTracker.Instance.SendKontagentEvent(KontagentEventTracker.EventNames.GAME_PLAY_STARTED, new object[] { KontagentEventTracker.EventParams.GAME_PLAY_MESSAGE_TYPE, (ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challenge.challengeUid).challengeUid-10000).ToString() });
+                KontagentEventTracker.Instance.Track(KontagentEventTracker.EventNames.GAME_PLAY_STARTED, new object[] { KontagentEventTracker.EventParams.GAME_PLAY_MESSAGE_TYPE, (ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challenge.challengeUid).challengeUid-10000).ToString() });
 
                 ChallengesForm.teacherShowedAfterBlocker = false;
             }

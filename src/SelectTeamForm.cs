@@ -82,7 +82,7 @@ public class SelectTeamForm : MonoBehaviour
         _teamDescriptionPopup.transform.parent = infoHolder.transform;
         _teamDescriptionPopup.transform.localPosition = new Vector3(350, 0, 0);
 
-        slidingPopup.Show();
+        slidingPopup.OpenPopup();
     }
 
     public void OnFreeTeamPopUpShowChallenge(TeamConfig team)

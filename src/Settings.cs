@@ -40,7 +40,7 @@ public class Settings : MonoBehaviour
             buttonResign.SetActive(false);
         }
         // The Leave button is hidden for Blitz server games.
-        if (GameController.UsingServerGame() && GameController.onlineGameMode == OnlineGameMode.Blitz)
+        if (GameController.IsInOnlineMode() && GameController.onlineGameMode == OnlineGameMode.Blitz)
         {
             buttonLeaveGame.SetActive(false);
         }
@@ -55,7 +55,7 @@ public class Settings : MonoBehaviour
 
 	private void OnGameActionRequestSent()
 	{
-        if (GameController.UsingServerGame())
+        if (GameController.IsInOnlineMode())
         {
             // Resign is offered only while this client is waiting on the server and the server
             // game is still Active.
@@ -75,7 +75,7 @@ public class Settings : MonoBehaviour
     public void UpdateDisableReplayButton()
 	{
         // Replay is greyed out once no move tokens are spent or in Blitz mode.
-        if (GameController.Instance.SpendMoveTokens() == 0 || GameController.onlineGameMode == OnlineGameMode.Blitz)
+        if (GameController.Instance.GetActionsCount() == 0 || GameController.onlineGameMode == OnlineGameMode.Blitz)
             DisableButton(buttonReplay.transform);
         else
             EnableButton(buttonReplay.transform);
@@ -88,7 +88,7 @@ public class Settings : MonoBehaviour
 
     private void OnGameActionRequestReceived()
 	{
-        if (GameController.UsingServerGame())
+        if (GameController.IsInOnlineMode())
         {
             if (GameController.Instance.CurrentGameState == GameState.Playing && NetworkController.Instance.currentGame.CurrentState == CurrentStateEnum.Active)
             {

@@ -62,7 +62,7 @@ public class SettingsForm : MonoBehaviour
             var languageName = language.Value;
             var label = go.GetComponentInChildren<UILabel>();
             // because the language labels are loaded before the localisation file the language name needs to be added manually after loading the language dictionaries
-            label.rtlMode = RTLSupport.IsRTLLanguage(language.Key) ? NGUIText.RTLMode.ON : NGUIText.RTLMode.OFF;
+            label.rtlMode = RTLSupport.IsArabic(language.Key) ? NGUIText.RTLMode.ON : NGUIText.RTLMode.OFF;
             label.text = languageName;
             go.GetComponent<UIToggle>().group = languageSelector.transform.GetInstanceID();
             go.GetComponent<LanguageCheckboxValue>().language = language.Key;
@@ -102,11 +102,11 @@ public class SettingsForm : MonoBehaviour
 
 		GameEventManager.SendEvent(GameEvent.SettingsForm_ChangedLanguage,language);
 
-        KontagentEventTracker.Instance.TrackCustom("game_settingslanguage", new object[1] { language });
+        KontagentEventTracker.Instance.Track("game_settingslanguage", new object[1] { language });
 
 		if (!firstTimeSelect)
 		{
-            Audio.SoundManager.Instance.PlaySoundEffect(new Audio.Sound(sound));
+            Audio.SoundManager.Instance.PlaySound(new Audio.Sound(sound));
             Invoke("ButtonClosingLanguageSelector", 0.3f);
 		}
 

@@ -583,7 +583,7 @@ public class SetupForm : MonoBehaviour
 
                 if(GuiController.accepted != null && GuiController.accepted.uid != null)
                 {
-                    NetworkController.Instance.CancelBlitz(GuiController.accepted);
+                    NetworkController.Instance.CancelGame(GuiController.accepted);
                 }
                 else
                 {
@@ -644,7 +644,7 @@ public class SetupForm : MonoBehaviour
 
     public void ForceDisconnect()
     {
-        NetworkController.Instance.ForceDisconnection();
+        NetworkController.IsConnected = false;
     }
 
     static bool IsToggleOn(GameObject g)

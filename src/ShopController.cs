@@ -178,17 +178,17 @@ public class ShopController : MonoBehaviour {
         // is not to be consumed.
         _googlePurchases.Add(purchase);
         DebugUtils.Log("PurchaseSucceeded:" + purchase);
-        KontagentEventTracker.Instance.LogMonetization("CoinsPurchase",
+        KontagentEventTracker.Instance.Track("CoinsPurchase",
             Platform.GetOperatingSystem(), purchase.productId);
 
-        Request request = NetworkController.Instance.Request();
+        Request request = NetworkController.Instance.CreateRequest();
         request.blockerMessage = "blocker_waiting_for_crystals";
 
-        request.AddLoad();
-        request.AddData("verifydata", purchase.originalJson);
-        request.AddData("signature", purchase.signature);
+        request.SetMethodPOST();
+        request.AddParameter("verifydata", purchase.originalJson);
+        request.AddParameter("signature", purchase.signature);
 
-        NetworkController.Instance.Request<ShopResponse>(request, NetworkController.BASE_URL + METHOD_GOOGLEVERIFY, ShowConsumeShopResponse);
+        NetworkController.Instance.SendRequest<ShopResponse>(request, NetworkController.BASE_URL + METHOD_GOOGLEVERIFY, ShowConsumeShopResponse);
     }
     private void PurchaseFailed(string error, int i)
     {
@@ -197,12 +197,12 @@ public class ShopController : MonoBehaviour {
         // log.
         if (i == 7)
         {
-            PopupStack.Instance.ShowDialogPopup("Purchase_is_restored", "btn_notification_refresh", "btn_notification_cancel", null,
+            PopupStack.Instance.ShowConfirmPopup("Purchase_is_restored", "btn_notification_cancel", "btn_notification_refresh", null,
                 InventoryRefresh);
         }
         else
         {
-            KontagentEventTracker.Instance.LogMonetization("CoinsPurchaseFailed",
+            KontagentEventTracker.Instance.Track("CoinsPurchaseFailed",
                 Platform.GetOperatingSystem());
         }
     }
@@ -211,14 +211,14 @@ public class ShopController : MonoBehaviour {
     {
         DebugUtils.Log("ConsumeSucceeded:" + purchase);
 
-        Request request = NetworkController.Instance.Request();
+        Request request = NetworkController.Instance.CreateRequest();
         request.blockerMessage = "blocker_waiting_for_crystals";
 
-        request.AddLoad();
-        request.AddData("verifydata", purchase.originalJson);
-        request.AddData("signature", purchase.signature);
+        request.SetMethodPOST();
+        request.AddParameter("verifydata", purchase.originalJson);
+        request.AddParameter("signature", purchase.signature);
 
-        NetworkController.Instance.Request<ShopResponse>(request, NetworkController.BASE_URL + METHOD_GOOGLECONSUME, ShowBankReceipts);
+        NetworkController.Instance.SendRequest<ShopResponse>(request, NetworkController.BASE_URL + METHOD_GOOGLECONSUME, ShowBankReceipts);
     }
     private void QueryFailed(string error)
     {
@@ -226,7 +226,7 @@ public class ShopController : MonoBehaviour {
         // either way.
         if (_needShowMessages)
         {
-            PopupStack.Instance.ShowInfoPopup("Error_restore_purchases_failed");
+            PopupStack.Instance.ShowMessage("Error_restore_purchases_failed");
         }
         _needShowMessages = false;
         DebugUtils.LogError("QueryFailed:" + error);
@@ -247,24 +247,24 @@ public class ShopController : MonoBehaviour {
 				// restored purchases produce several server round trips and receipts.
 				if(p.purchaseState == PurchaseState.Purchased) {
 				restoredCnt ++;
-				KontagentEventTracker.Instance.LogMonetization("RestoreCoinsPurchase",
+				KontagentEventTracker.Instance.Track("RestoreCoinsPurchase",
                 Platform.GetOperatingSystem(), p.productId);
 
-			Request request = NetworkController.Instance.Request();
+			Request request = NetworkController.Instance.CreateRequest();
 			request.blockerMessage = Localization.Localize("blocker_waiting_for_crystals");
 
-			request.AddLoad();
-			request.AddData("verifydata", p.originalJson);
-			request.AddData("signature", p.signature);
+			request.SetMethodPOST();
+			request.AddParameter("verifydata", p.originalJson);
+			request.AddParameter("signature", p.signature);
 
-			NetworkController.Instance.Request<ShopResponse>(request, NetworkController.BASE_URL + METHOD_GOOGLEVERIFY, ShowBankReceipts);
+			NetworkController.Instance.SendRequest<ShopResponse>(request, NetworkController.BASE_URL + METHOD_GOOGLEVERIFY, ShowBankReceipts);
 				}
 				
         	});
 		// The popup depends only on the local count of purchased entries, not on the outcome of
 		// the verify requests.
 		if(restoredCnt == 0)
-		            PopupStack.Instance.ShowInfoPopup("Not_found_restorable_purchases");
+		            PopupStack.Instance.ShowMessage("Not_found_restorable_purchases");
 		}
 		// The flag is cleared on every result so a later background query does not show restore
 		// messages.
@@ -540,9 +540,9 @@ public class ShopController : MonoBehaviour {
 
     public void UpdateNow()
     {
-        Request request = NetworkController.Instance.Request();
-        request.AddLoad();
-		NetworkController.Instance.Request<ShopResponse>(request, NetworkController.BASE_URL + METHOD_SHOP, UpdateNowSuccessfully);
+        Request request = NetworkController.Instance.CreateRequest();
+        request.SetMethodPOST();
+		NetworkController.Instance.SendRequest<ShopResponse>(request, NetworkController.BASE_URL + METHOD_SHOP, UpdateNowSuccessfully);
     }
 
     /// <summary>
@@ -587,31 +587,31 @@ public class ShopController : MonoBehaviour {
 
     public void GetCardsFromServer()
 	{
-        Request request = NetworkController.Instance.Request();
-        request.AddLoad();
-		NetworkController.Instance.Request<ShopResponse>(request, NetworkController.BASE_URL + METHOD_CARDS, GetCardsFromServerSuccessfully);
+        Request request = NetworkController.Instance.CreateRequest();
+        request.SetMethodPOST();
+		NetworkController.Instance.SendRequest<ShopResponse>(request, NetworkController.BASE_URL + METHOD_CARDS, GetCardsFromServerSuccessfully);
 	}
 
     public void GetCardsFromServer(OnlineGameMode gameType, int teamType, int deck)
     {
-        Request request = NetworkController.Instance.Request();
-        request.AddLoad();
-        request.AddData("deck", deck);
-        request.AddData("level", teamType);
+        Request request = NetworkController.Instance.CreateRequest();
+        request.SetMethodPOST();
+        request.AddParameter("deck", deck);
+        request.AddParameter("level", teamType);
         if(gameType == OnlineGameMode.Blitz)
         {
-            request.AddData("blitz", 1);
+            request.AddParameter("blitz", 1);
         }        
-        NetworkController.Instance.Request<ShopResponse>(request, NetworkController.BASE_URL + METHOD_CARDS, GetCardsFromServerSuccessfully);
+        NetworkController.Instance.SendRequest<ShopResponse>(request, NetworkController.BASE_URL + METHOD_CARDS, GetCardsFromServerSuccessfully);
     }
 
     public void SendPing()
     {
-        Request request = NetworkController.Instance.Request();
+        Request request = NetworkController.Instance.CreateRequest();
         request.blockerMessage = "blocker_waiting_for_crystals";
-        request.AddLoad();
-        request.AddData("balance", currentInventory.accountBalance);
-        NetworkController.Instance.Request<ShopResponse>(request, NetworkController.BASE_URL + METHOD_PING, SendPingSuccessfully);
+        request.SetMethodPOST();
+        request.AddParameter("balance", currentInventory.accountBalance);
+        NetworkController.Instance.SendRequest<ShopResponse>(request, NetworkController.BASE_URL + METHOD_PING, SendPingSuccessfully);
     }
 
     /// <summary>
@@ -638,7 +638,7 @@ public class ShopController : MonoBehaviour {
                 break;
         }
         // The popup from the response is shown whatever the status.
-        PopupStack.Instance.ShowPopup(result.popup);
+        PopupStack.Instance.ShowMessage(result.popup);
     }
 
     /// <summary>
@@ -692,7 +692,7 @@ public class ShopController : MonoBehaviour {
                     // purchase.
                     GoogleIAB.purchaseProduct(product.sku, PlayerPrefsExt.GetInt(Prefs.Username).ToString());
 
-                    KontagentEventTracker.Instance.LogMonetization("VipPurchase",
+                    KontagentEventTracker.Instance.Track("VipPurchase",
                         Platform.GetOperatingSystem(), product.sku);
                     break;
                 case BuyButton.Methods.Steam:
@@ -706,17 +706,17 @@ public class ShopController : MonoBehaviour {
 
     private void UpdateCartOnServer(Product prod)
     {
-        Request request = NetworkController.Instance.Request();
+        Request request = NetworkController.Instance.CreateRequest();
         request.blockerMessage = "blocker_waiting_for_crystals";
 
-        request.AddLoad();
-        request.AddData("sku", prod.sku);
-        NetworkController.Instance.Request<ShopResponse>(request, NetworkController.BASE_URL + METHOD_STEAM_INIT, UpdateCartOnServerSuccessfully);
+        request.SetMethodPOST();
+        request.AddParameter("sku", prod.sku);
+        NetworkController.Instance.SendRequest<ShopResponse>(request, NetworkController.BASE_URL + METHOD_STEAM_INIT, UpdateCartOnServerSuccessfully);
     }
 
     private void UpdateCartOnServerSuccessfully(ShopResponse result)
     {
-        PopupStack.Instance.ShowPopup(result.popup);
+        PopupStack.Instance.ShowMessage(result.popup);
         if (result.status == 500)
         {
             Messenger.Broadcast<string, int>(EventId.ShopMessage, result.message, result.code);
@@ -725,14 +725,14 @@ public class ShopController : MonoBehaviour {
 
     public void UpdateCartOnServerAndroidStore(uint productID, string productName)
     {
-        Request request = NetworkController.Instance.Request();
+        Request request = NetworkController.Instance.CreateRequest();
         request.blockerMessage = "blocker_waiting_for_crystals";
 
-        request.AddLoad();
-        request.AddData("productId", (int)productID);
-        request.AddData("productName", productName);
+        request.SetMethodPOST();
+        request.AddParameter("productId", (int)productID);
+        request.AddParameter("productName", productName);
 
-        NetworkController.Instance.Request<ShopResponse>(request, NetworkController.BASE_URL + METHOD_STEAM_FINALIZE, ShowBankReceipts);
+        NetworkController.Instance.SendRequest<ShopResponse>(request, NetworkController.BASE_URL + METHOD_STEAM_FINALIZE, ShowBankReceipts);
     }
 
 	private string GenerateCheck()
@@ -742,25 +742,25 @@ public class ShopController : MonoBehaviour {
 
 	private void ShowPurchasePopup(BuyButton button)
 	{
-		Request request = NetworkController.Instance.Request();
+		Request request = NetworkController.Instance.CreateRequest();
 		request.blockerMessage = "blocker_waiting_for_crystals";
-		request.AddLoad();
+		request.SetMethodPOST();
 		// A new GUID is sent with each purchase request.
-		request.AddData("check", GenerateCheck());
-		request.AddData("mode", (int) button.Mode);
+		request.AddParameter("check", GenerateCheck());
+		request.AddParameter("mode", (int) button.Mode);
 		// VIP buttons send an amount of zero; otherwise the amount is price times quantity, for
 		// example a price of 50 and a quantity of 3 gives 150.
-		request.AddData("amount", (button.VIP ? 0 : button.Price) * button.Qty);
-		request.AddData("quantity", button.Qty);
-		request.AddData("sku", button.SKU);
+		request.AddParameter("amount", (button.VIP ? 0 : button.Price) * button.Qty);
+		request.AddParameter("quantity", button.Qty);
+		request.AddParameter("sku", button.SKU);
 		// Offline mode builds the user id from the current network id, for example an id of 42
 		// gives "local_42_user".
 		if (GameController.OfflineModeActive) {
-			request.AddData("user", "local_" + NetworkController.Instance.currentID.ToString() + "_user");
+			request.AddParameter("user", "local_" + NetworkController.Instance.currentID.ToString() + "_user");
 		} else {
-			request.AddData("user", Prefs.Local_User_Id);
+			request.AddParameter("user", Prefs.Local_User_Id);
 		}
-		NetworkController.Instance.Request<ShopResponse>(request, NetworkController.BASE_URL + METHOD_PURCHASE, ShowBankReceipts);
+		NetworkController.Instance.SendRequest<ShopResponse>(request, NetworkController.BASE_URL + METHOD_PURCHASE, ShowBankReceipts);
 	}
 
 	/// <summary>
@@ -806,7 +806,7 @@ public class ShopController : MonoBehaviour {
 		}
 
 		// The response popup is shown before any shop message, whatever the status.
-		PopupStack.Instance.ShowPopup(result.popup);
+		PopupStack.Instance.ShowMessage(result.popup);
 		if (!string.IsNullOrEmpty(errorMessage))
 		{
 			Messenger.Broadcast<string, int>(EventId.ShopMessage, errorMessage, result.code);
@@ -824,7 +824,7 @@ public class ShopController : MonoBehaviour {
     /// </summary>
     public void ShowPopupWithWaitingGiftCheckStatuses(BaseProductConfig gift)
     {
-        PopupStack.Instance.ShowWaitingPopup("blocker_waiting_for_crystals");
+        PopupStack.Instance.ShowConnectionPopup("blocker_waiting_for_crystals");
         currentPopup = PopupStack.CurrentPopup;
         NGUITools.AddMissingComponent<PopupIdentifier>(currentPopup).popupType = PopupIdentifier.PopupType.Purchase;
 
@@ -834,7 +834,7 @@ public class ShopController : MonoBehaviour {
 
     public void IM_ClosePurchasePopup()
     {
-        PopupStack.Instance.HidePopup(PopupIdentifier.PopupType.Purchase);
+        PopupStack.Instance.ClosePopUp(PopupIdentifier.PopupType.Purchase);
         if (_currentGift != null && !string.IsNullOrEmpty(_currentGift.name))
         {
             string message = string.Format(Localization.Localize("purchase_successful_text"), Localization.Localize(_currentGift.name));
@@ -853,7 +853,7 @@ public class ShopController : MonoBehaviour {
     /// </summary>
     public void ShowGiftReceipts(ShopResponse result)
     {
-        PopupStack.Instance.HidePopup(PopupIdentifier.PopupType.Purchase);
+        PopupStack.Instance.ClosePopUp(PopupIdentifier.PopupType.Purchase);
         _currentGift = null;
         if (result.status == 200)
         {
@@ -970,7 +970,7 @@ public class ShopController : MonoBehaviour {
                 errorMessage = result.message;
                 break;
         }
-        PopupStack.Instance.ShowPopup(result.popup);
+        PopupStack.Instance.ShowMessage(result.popup);
         if (!string.IsNullOrEmpty(errorMessage))
         {
             Messenger.Broadcast<string, int>(EventId.ShopMessage, errorMessage, result.code);
@@ -1028,11 +1028,11 @@ public class ShopController : MonoBehaviour {
         if(allowPurchaseCurrencyStandard)
         {
             GameObject go = (GameObject)Instantiate(bankContentPrefab);
-            PopupStack.Instance.AddShopPopupWindow(go);
+            PopupStack.Instance.AddPopUp(go);
         }
         else
         {
-            PopupStack.Instance.ShowInfoPopup(Localization.Localize("Error_mobile_store_unavailable"));
+            PopupStack.Instance.ShowMessage(Localization.Localize("Error_mobile_store_unavailable"));
         }
     }
 
@@ -1044,7 +1044,7 @@ public class ShopController : MonoBehaviour {
     {
         if(Application.internetReachability == NetworkReachability.NotReachable)
         {
-            PopupStack.Instance.ShowInfoPopup(Localization.Localize("Error_internet_connection_is_unreachabled"));
+            PopupStack.Instance.ShowMessage(Localization.Localize("Error_internet_connection_is_unreachabled"));
             return;
         }
         Messenger.Broadcast(EventId.InventoryRefreshStarted);

@@ -8,7 +8,26 @@ using System.Collections;
 public class ShopResponse : CommonResponse
 {
     /// <summary>Premium currency.</summary>
-    public int gold;
+    public int balance;
+    /// <summary>Coins the player holds.</summary>
+    public int coins;
+    /// <summary>Extra cards the player holds (shop/cards).</summary>
+    public CardProfile[] cards;
+    /// <summary>How many extra cards the player may take into a game.</summary>
+    public int allowed;
+    /// <summary>Text key of a popup the server asks to show; null for none.</summary>
+    public string popup;
+    /// <summary>Currency of the purchase answered ("coins", "crystals" …).</summary>
+    public string purchaseType;
+    public float adjustAmount;
+    /// <summary>Stamina after the purchase, when the purchase restored some.</summary>
+    public int? stamina;
+    /// <summary>Non-zero when the server reset the player's game data.</summary>
+    public int gmdd;
+    /// <summary>Sku of the product the answer is about.</summary>
+    public string shopPrdName;
+    /// <summary>Products a bought booster gives, to be activated as it opens.</summary>
+    public Product[] productsForActivation;
     /// <summary>Card products.</summary>
     public Product[] products;
     /// <summary>Level of the dungeon. Dungeon number.</summary>
@@ -44,8 +63,19 @@ public class ShopResponse : CommonResponse
         
         if (hash.Contains("gold"))
         {
-            gold = (int)hash["gold"];
+            balance = (int)hash["gold"];
         }
+
+        if (hash.Contains("coins")) coins = (int)hash["coins"];
+        if (hash.Contains("cards")) cards = ((ArrayList)hash["cards"]).toArray<CardProfile>();
+        if (hash.Contains("allowed")) allowed = (int)hash["allowed"];
+        if (hash.Contains("popup")) popup = (string)hash["popup"];
+        if (hash.Contains("purchaseType")) purchaseType = (string)hash["purchaseType"];
+        if (hash.Contains("adjustAmount")) adjustAmount = hash.GetFloat("adjustAmount");
+        if (hash.Contains("stamina")) stamina = (int)hash["stamina"];
+        if (hash.Contains("gmdd")) gmdd = (int)hash["gmdd"];
+        if (hash.Contains("shopPrdName")) shopPrdName = (string)hash["shopPrdName"];
+        if (hash.Contains("productsForActivation")) productsForActivation = ((ArrayList)hash["productsForActivation"]).toArray<Product>();
         
         if (hash.Contains("products"))
         {
@@ -129,7 +159,7 @@ public class ShopResponse : CommonResponse
             
             // Runs after the CDN prefix, so booster packs receive the full asset paths. Entries
             // that are null or not of type "booster" are filtered out.
-            BoosterPacksConfig.Instance.LoadCards(System.Array.FindAll(products, IsBoosterPack));
+            BoosterPacksConfig.Instance.LoadFromProducts(System.Array.FindAll(products, IsBoosterPack));
 
             if (!string.IsNullOrEmpty(platform) && products != null)
             {
@@ -139,7 +169,7 @@ public class ShopResponse : CommonResponse
                     if (product.priceCash != 0.0)
                     {
                         // For example, a priceCash of 1.99 with platform "ios" gives "1.99/ios".
-                        product.priceString = product.priceCash.ToString() + "/" + platform;
+                        product.priceLabel = product.priceCash.ToString() + "/" + platform;
                     }
                 }
             }
@@ -148,6 +178,6 @@ public class ShopResponse : CommonResponse
     
     static bool IsBoosterPack( Product p)
     {
-        return p != null && p.type == "booster";
+        return p != null && p.category == ShopController.ProductType.booster.ToString();
     }
 }

@@ -169,7 +169,7 @@ public class SlidingPopup : MonoBehaviour
             return;
 		
 		// The sound plays before the guard flags are set, so it plays once for each accepted hide.
-		Audio.SoundManager.Instance.PlayOneShot(SoundNameConstants.CLOSE_POPUP);
+		Audio.SoundManager.Instance.TryPlay(SoundNameConstants.CLOSE_POPUP);
         
         isActive = true;
         isOpened = false;
@@ -195,6 +195,26 @@ public class SlidingPopup : MonoBehaviour
         }
     }
     
+    /// <summary>
+    /// Puts the panel back at its closed edge at once, with no slide and no sound, as if a hide
+    /// had just ended.
+    /// </summary>
+    public void ShowBackImmediately()
+    {
+        TweenPosition panelTween = slidePanel.GetComponent<TweenPosition>();
+        if (panelTween != null) {
+            ((Behaviour)panelTween).enabled = false;
+        }
+        slidePanel.transform.position = GetGone();
+        // The shared flag belongs to the popup that is open, so only an open one clears it.
+        if (isOpened) {
+            _opened = false;
+        }
+        isOpened = false;
+        _OnResetIncidator();
+        ((Behaviour)anchor).enabled = true;
+    }
+
     void HideComplete()
     {
         _opened = false;

@@ -78,7 +78,7 @@ public class SlidingPopupForStack : Popup
 		if (this._opening) {
 			return;
 		}
-		SoundManager.Instance.PlayNGUISound(SoundList.PopupOpen);
+		SoundManager.Instance.TryPlay(SoundList.PopupOpen);
 		this._opening = true;
 		if (Opening != null)
         {
@@ -118,7 +118,7 @@ public class SlidingPopupForStack : Popup
         {
 			return;
 		}
-		SoundManager.Instance.PlayNGUISound(SoundList.PupupClose);
+		SoundManager.Instance.TryPlay(SoundList.PupupClose);
 		this._opening = true;
 		// Cleared when the hide starts, so a position shift during the slide-out puts the panel at
 		// the hidden spot.
@@ -153,7 +153,7 @@ public class SlidingPopupForStack : Popup
             Closed();
         }
         // The popup leaves the stack only after the slide-out has ended.
-        PopupStack.Instance.CloseCurrentPopup();
+        PopupStack.Instance.ClosePopUp();
     }
 
     void init()

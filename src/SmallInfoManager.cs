@@ -42,7 +42,7 @@ public class SmallInfoManager : MonoBehaviour
 	/// </summary>
 	private void HideUnitInfo(BaseUnit s)
 	{
-		if ((GameController.Instance.SelectedUnit != null) && GameController.Instance.SelectedUnit.IsHasHealth && GameController.Instance.SelectedUnit.IsSelected)
+		if ((GameController.Instance.SelectedUnit != null) && !GameController.Instance.SelectedUnit.IsDead && GameController.Instance.SelectedUnit.IsSelected)
 		{
 			IM_ShowInfo();
 		}
@@ -85,7 +85,7 @@ public class SmallInfoManager : MonoBehaviour
 			// Release cancels a pending show, so a short tap never shows info. Info stays if a
 			// unit with health is selected or a card is selected.
 			SmallInfoManager.instance.CancelInvoke("IM_ShowInfo");
-			if (((GameController.Instance.SelectedUnit == null) || !GameController.Instance.SelectedUnit.IsHasHealth || !GameController.Instance.SelectedUnit.IsSelected) && (GameController.Instance.SelectedCard == null))
+			if (((GameController.Instance.SelectedUnit == null) || GameController.Instance.SelectedUnit.IsDead || !GameController.Instance.SelectedUnit.IsSelected) && (GameController.Instance.SelectedCard == null))
 			{
 				SmallInfoManager.instance.HideUnitInfo();
 			}
@@ -101,7 +101,7 @@ public class SmallInfoManager : MonoBehaviour
 
         // Any drag cancels a pending show in the same way.
         SmallInfoManager.instance.CancelInvoke("IM_ShowInfo");
-		if (((GameController.Instance.SelectedUnit == null) || !GameController.Instance.SelectedUnit.IsHasHealth || !GameController.Instance.SelectedUnit.IsSelected) && (GameController.Instance.SelectedCard == null))
+		if (((GameController.Instance.SelectedUnit == null) || GameController.Instance.SelectedUnit.IsDead || !GameController.Instance.SelectedUnit.IsSelected) && (GameController.Instance.SelectedCard == null))
 		{
             SmallInfoManager.instance.HideUnitInfo();
 		}
@@ -109,13 +109,13 @@ public class SmallInfoManager : MonoBehaviour
 
     void IM_ShowInfo()
 	{
-        BaseUnit.ShowAllSmallInfo(true);
-		BaseUnit.ShowAllSelectInfo(true);
+        BaseUnit.SetHealthHudVisibility(true);
+		BaseUnit.ShowBalloons(true);
 	}
 
 	void HideUnitInfo()
 	{
-        BaseUnit.ShowAllSmallInfo(false);
-		BaseUnit.ShowAllSelectInfo(false);
+        BaseUnit.SetHealthHudVisibility(false);
+		BaseUnit.ShowBalloons(false);
 	}
 }

@@ -34,12 +34,12 @@ public class SoundComponent : MonoBehaviour
             return;
 
         _sound = new Sound(sound);
-        _sound.volume = volume;
-        if (typePlaying == TypeOfPlaying.Start)
+        _sound.Volume = volume;
+        if (typePlaying == TypeOfPlaying.Always)
         {
             if (loop) 
             {
-                _sound.isLoop = true;
+                _sound.Loop = true;
                 // The returned loop object is kept so that UnloadLevel and OnDestroy can remove
                 // it.
                 _loopSound = SoundManager.Instance.PlaySound(_sound, sound.length);

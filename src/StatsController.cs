@@ -81,7 +81,7 @@ public class StatsController : MonoBehaviour
 			intPropertyChangeCommand.Previous = GetTurnsCount();
 			intPropertyChangeCommand.Current = GetTurnsCount() + 1;
 			intPropertyChangeCommand.Setter(SetTurnsCount);
-			GameController.Instance.AddIntPropertyChangeCommand(intPropertyChangeCommand);
+			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 		}
 	}
 
@@ -129,7 +129,7 @@ public class StatsController : MonoBehaviour
 			intPropertyChangeCommand.Previous = GetEnemiesKilled();
 			intPropertyChangeCommand.Current = GetEnemiesKilled() + 1;
 			intPropertyChangeCommand.Setter(SetEnemiesKilled);
-			GameController.Instance.AddIntPropertyChangeCommand(intPropertyChangeCommand);
+			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 		}
 		else if (defender is VictoryUnit && defender.IsDead)
 		{
@@ -137,7 +137,7 @@ public class StatsController : MonoBehaviour
 			intPropertyChangeCommand.Previous = GetBossesKilled();
 			intPropertyChangeCommand.Current = GetBossesKilled() + 1;
 			intPropertyChangeCommand.Setter(SetBossesKilled);
-			GameController.Instance.AddIntPropertyChangeCommand(intPropertyChangeCommand);
+			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 		}
 		// Adds one per damaging hit, whatever the size of damageDone.
 		if (defender is BaseCharacter && damageDone > 0)
@@ -146,7 +146,7 @@ public class StatsController : MonoBehaviour
 			intPropertyChangeCommand.Previous = GetDamageDone();
 			intPropertyChangeCommand.Current = GetDamageDone() + 1;
 			intPropertyChangeCommand.Setter(SetDamageDone);
-			GameController.Instance.AddIntPropertyChangeCommand(intPropertyChangeCommand);
+			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 		}
 	}
 
@@ -182,7 +182,7 @@ public class StatsController : MonoBehaviour
 			intPropertyChangeCommand.Previous = GetAbilityCastCount();
 			intPropertyChangeCommand.Current = GetAbilityCastCount() + 1;
 			intPropertyChangeCommand.Setter(SetAbilityCastCount);
-			GameController.Instance.AddIntPropertyChangeCommand(intPropertyChangeCommand);
+			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 		}
 		else if (abilityUsed.abilityId == "RemoveAllWithTrapCorruption")
 		{
@@ -190,7 +190,7 @@ public class StatsController : MonoBehaviour
 			intPropertyChangeCommand2.Previous = GetAbilityOrDisarmCastCount();
 			intPropertyChangeCommand2.Current = GetAbilityOrDisarmCastCount() + 1;
 			intPropertyChangeCommand2.Setter(SetAbilityOrDisarmCastCount);
-			GameController.Instance.AddIntPropertyChangeCommand(intPropertyChangeCommand2);
+			GameController.Instance.ExecuteCommand(intPropertyChangeCommand2);
 		}
 	}
 
@@ -235,7 +235,12 @@ public class StatsController : MonoBehaviour
 			intPropertyChangeCommand.Current = GetGoldCount() + 1;
 			intPropertyChangeCommand.Setter(SetGoldCount);
 		}
-		GameController.Instance.AddIntPropertyChangeCommand(intPropertyChangeCommand);
+		else
+		{
+			// Nothing counted: no command is queued.
+			return;
+		}
+		GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 	}
 
 	private int GetReviveCount()
@@ -259,7 +264,7 @@ public class StatsController : MonoBehaviour
 			intPropertyChangeCommand.Previous = GetReviveCount();
 			intPropertyChangeCommand.Current = GetReviveCount() + 1;
 			intPropertyChangeCommand.Setter(SetReviveCount);
-			GameController.Instance.AddIntPropertyChangeCommand(intPropertyChangeCommand);
+			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 		}
 	}
 
@@ -338,7 +343,7 @@ public class StatsController : MonoBehaviour
 					intPropertyChangeCommand.Current = GetHealingPackUsed() + 1;
 					intPropertyChangeCommand.Setter(SetHealingPackUsed);
 				}
-				GameController.Instance.AddIntPropertyChangeCommand(intPropertyChangeCommand);
+				GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 			}
 		}
 		else
@@ -347,7 +352,7 @@ public class StatsController : MonoBehaviour
 			intPropertyChangeCommand.Previous = GetHpPacksUsed();
 			intPropertyChangeCommand.Current = GetHpPacksUsed() + 1;
 			intPropertyChangeCommand.Setter(SetHpPacksUsed);
-			GameController.Instance.AddIntPropertyChangeCommand(intPropertyChangeCommand);
+			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 		}
 	}
 
@@ -369,7 +374,7 @@ public class StatsController : MonoBehaviour
 			intPropertyChangeCommand.Previous = GetCollectedBoostsCount();
 			intPropertyChangeCommand.Current = GetCollectedBoostsCount() + 1;
 			intPropertyChangeCommand.Setter(SetCollectedBoostsCount);
-			GameController.Instance.AddIntPropertyChangeCommand(intPropertyChangeCommand);
+			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 		}
 	}
 }

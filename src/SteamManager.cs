@@ -131,17 +131,17 @@ internal sealed class SteamManager : MonoBehaviour
         this.userAchievementStored = Steamworks.Callback<UserAchievementStored_t>.Create(OnUserAchievementStored);
         this.userStatsReceived = Steamworks.Callback<UserStatsReceived_t>.Create(OnUserStatsReceived);
 
-        NetworkController.AddCallback<TrophiesResponse>(MatchHandler.onTrophyEarned, SaveTrophyInformation);
+        EventBus.AddListener<TrophiesResponse>(MatchHandler.onTrophyEarned, SaveTrophyInformation);
     }
 
     public void OnDisable()
     {
-        NetworkController.RemoveCallback<TrophiesResponse>(MatchHandler.onTrophyEarned, SaveTrophyInformation);
+        EventBus.RemoveListener<TrophiesResponse>(MatchHandler.onTrophyEarned, SaveTrophyInformation);
     }
 
     private void SaveTrophyInformation(TrophiesResponse aTResponse)
     {   
-        TrophyDetails[] trophyDetailsArray = aTResponse.trophies;
+        TrophyDetails[] trophyDetailsArray = aTResponse.trophiesDetails;
 
         if (earnedTrophyFilter == null)
         {
@@ -221,13 +221,13 @@ internal sealed class SteamManager : MonoBehaviour
     {
         if (aResponse.m_eResult == EResult.k_EResultOK && !NetworkController.IsAuthenticated)
         {
-            NetworkController.Instance.SendSocialAuthentication(SteamUser.GetSteamID().ToString(), BitConverter.ToString(ticketBuffer).Replace("-", string.Empty));
+            NetworkController.Instance.PlatformLogin(SteamUser.GetSteamID().ToString(), GetSteamName(), BitConverter.ToString(ticketBuffer).Replace("-", string.Empty));
         }
     }
 
     public void SendAuthSocialLog()
     {
-        NetworkController.Instance.SendSocialAuthentication(SteamUser.GetSteamID().ToString(), AuthTicket);
+        NetworkController.Instance.PlatformLogin(SteamUser.GetSteamID().ToString(), GetSteamName(), AuthTicket);
     }
 
     void OnMicroTxnAuthorizationResponse(MicroTxnAuthorizationResponse_t aResponse)

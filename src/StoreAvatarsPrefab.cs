@@ -92,7 +92,7 @@ public class StoreAvatarsPrefab : MonoBehaviour
 
     public void SM_ButtonBuyClicked()
     {
-        KontagentEventTracker.Instance.SendEvent("Clk", new object[] { "pid", config.productUID });
+        KontagentEventTracker.Instance.Track("Clk", new object[] { "pid", config.productUID });
         MAFE.Dispatch<BaseProductConfig>(ShopController.TRIGGER_BUY_PRODUCT, config);
     }
 
@@ -101,7 +101,7 @@ public class StoreAvatarsPrefab : MonoBehaviour
     /// </summary>
     public void SM_ButtonInfoClicked()
     {
-        KontagentEventTracker.Instance.SendEvent("Clk", new object[] { "pid", config.productUID });
+        KontagentEventTracker.Instance.Track("Clk", new object[] { "pid", config.productUID });
         MAFE.Dispatch<BaseProductConfig>(ShopController.TRIGGER_BUY_PRODUCT, config);
     }
 

@@ -49,7 +49,7 @@ public class StoreBoosterPrefab : MonoBehaviour
 
     public void SM_ButtonBuyClicked()
     {
-        KontagentEventTracker.Instance.SendEvent("Clk", new object[] { "pid", booster.productUID });
+        KontagentEventTracker.Instance.Track("Clk", new object[] { "pid", booster.productUID });
         MAFE.Dispatch<BaseProductConfig>(ShopController.TRIGGER_BUY_PRODUCT, booster);
     }
 

@@ -101,14 +101,14 @@ public class StoreColorsPrefab : MonoBehaviour
             int i = 0;
             foreach (TeamColorButton lTeamColorButton in hostColorSprites)
             {
-                lTeamColorButton.DisableLock();
+                lTeamColorButton.Unlock();
                 i++;
             }
 
             i = 0;
             foreach (TeamColorButton lTeamColorButton in guestColorSprites)
             {
-                lTeamColorButton.DisableLock();
+                lTeamColorButton.Unlock();
                 i++;
             }
 
@@ -126,14 +126,14 @@ public class StoreColorsPrefab : MonoBehaviour
             int i = 0;
             foreach (TeamColorButton lTeamColorButton in hostColorSprites)
             {
-                lTeamColorButton.EnableLock();
+                lTeamColorButton.Lock();
                 i++;
             }
 
             i = 0;
             foreach (TeamColorButton lTeamColorButton in guestColorSprites)
             {
-                lTeamColorButton.EnableLock();
+                lTeamColorButton.Lock();
                 i++;
             }
         }

@@ -94,7 +94,7 @@ public class StoreFeaturePrefab : MonoBehaviour {
 	
     public void SM_ButtonBuyClicked()
     {
-		KontagentEventTracker.Instance.EventTaxonomy("Store_purchase_click", new object[]{"object_type", config.sku});
+		KontagentEventTracker.Instance.Track("Store_purchase_click", new object[]{"object_type", config.sku});
 		Messenger.Broadcast<BaseProductConfig>(NotificationNames.STORE_BUY_COFFER, config);
     }
 
@@ -103,7 +103,7 @@ public class StoreFeaturePrefab : MonoBehaviour {
     /// </summary>
     public void SM_ButtonInfoClicked()
     {
-		KontagentEventTracker.Instance.EventTaxonomy("Store_purchase_click", new object[]{"object_type", config.sku});
+		KontagentEventTracker.Instance.Track("Store_purchase_click", new object[]{"object_type", config.sku});
 		Messenger.Broadcast<BaseProductConfig>(NotificationNames.STORE_BUY_COFFER, config);
     }
 

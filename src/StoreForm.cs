@@ -112,7 +112,7 @@ public class StoreForm : MonoBehaviour {
 		// Loops over the total team count but indexes the store list, so both must have the same
 		// length or the index goes out of range.
 		int i = TeamsConfig.Instance.GetCount();
-		List<TeamConfig> templist = TeamsConfig.Instance.GetTeamsForStore();	
+		List<TeamConfig> templist = TeamsConfig.Instance.Teams;	
 		GameObject obj = null;
 		for(int j = 0; j < i; j++)
 		{

@@ -78,7 +78,7 @@ public class StoreTeamPrefab : MonoBehaviour {
 	
     public void SM_ButtonBuyClicked()
     {
-		KontagentEventTracker.Instance.EventTaxonomy("Store_purchase_click", new object[]{"object_type", team.sku});
+		KontagentEventTracker.Instance.Track("Store_purchase_click", new object[]{"object_type", team.sku});
 		Messenger.Broadcast<BaseProductConfig>(NotificationNames.STORE_BUY_COFFER, team);
     }
 
@@ -88,7 +88,7 @@ public class StoreTeamPrefab : MonoBehaviour {
 
     public void SM_ButtonInfoClicked()
     {
-		KontagentEventTracker.Instance.EventTaxonomy("Store_purchase_click", new object[]{"object_type", team.sku});
+		KontagentEventTracker.Instance.Track("Store_purchase_click", new object[]{"object_type", team.sku});
 		Messenger.Broadcast<BaseProductConfig>(NotificationNames.STORE_BUY_COFFER, team);
     }
 

@@ -276,7 +276,7 @@ public class SubMeshController : MonoBehaviour {
 				cmd.sub=s;
 				cmd.isReplayExclusive=visibility;
 				cmd.operation = SubmeshChangeCommand.SubmeshOperation.SHOW;
-				GameController.Instance.EnqueueCommand(cmd);
+				GameController.Instance.ExecuteCommand(cmd);
 			}
 		} else {
 			DebugUtils.LogError("Submesh not found: " + name);	
@@ -294,7 +294,7 @@ public class SubMeshController : MonoBehaviour {
 				cmd.sub=s;
 				cmd.isReplayExclusive=visibility;
 				cmd.operation = SubmeshChangeCommand.SubmeshOperation.HIDE;
-				GameController.Instance.EnqueueCommand(cmd);
+				GameController.Instance.ExecuteCommand(cmd);
 			}
 		} else {
 			DebugUtils.LogError("Submesh not found: " + name);	

@@ -161,7 +161,7 @@ public class TapjoyPluginController : MonoBehaviour
 
 	private static void TClose()
 	{
-		PopupStack.Instance.Close();
+		PopupStack.Instance.ClosePopUp();
 		MessageController.SendMessage("RemoveTapjoyUI");
 	}
 }

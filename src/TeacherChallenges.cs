@@ -29,7 +29,7 @@ public class TeacherChallenges : MonoBehaviour
 	public void SM_EnterChallenge()
 	{
 		MessageController.SendMessage("ShowChallengeInfo", this.challenge);
-		PopupStack.Instance.Close();
+		PopupStack.Instance.ClosePopUp();
 	}
 
 	/// <summary>

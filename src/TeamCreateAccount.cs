@@ -71,7 +71,7 @@ public class TeamCreateAccount : MonoBehaviour
 		if (this.centerOnChildScript != null)
 		{
 			this.centerOnChildScript.CenterOn(base.transform);
-			SoundManager.Instance.PlayOneShot(new Sound(this.cardSelected));
+			SoundManager.Instance.PlaySound(new Sound(this.cardSelected));
 		}
 	}
 

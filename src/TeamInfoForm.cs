@@ -142,6 +142,6 @@ public class TeamInfoForm : MonoBehaviour
         }
         // The popup is shown after the panel is built so it opens with its content already in
         // place.
-        slidingPopup.ShowPopup();
+        slidingPopup.OpenPopup();
     }
 }

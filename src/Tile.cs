@@ -105,7 +105,7 @@ public class Tile : GridObject, IHasNeighbours<Tile>
             col = (this.GetGrid().IsShiftedRow(Location.r) ? 0 : 1);
         }
 
-        var res = this.GetGrid().GetTile(Point.Add(Location, new Point(col, row)));
+        var res = this.GetGrid().GetTile(Location + new Point(col, row));
         return res;
     }
 

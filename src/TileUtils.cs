@@ -48,7 +48,7 @@ public static class TileUtils
     /// </summary>
     public static BaseUnit GetHelpCritic(this Tile a)
     {
-        List<BaseUnit> units = a.Units();
+        List<BaseUnit> units = a.GetUnits();
         BaseUnit critic = null;
         // Starting at -1 lets a unit with priority 0 be picked, but a unit with a negative
         // priority never is.

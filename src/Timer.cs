@@ -21,7 +21,7 @@ public class Timer : MonoBehaviour {
             // Once Seconds reaches zero this branch runs on every frame while StartTimer stays
             // true, closing a popup and calling the callback each time.
             if(Seconds <= 0) {
-                PopupStack.Instance.Close();
+                PopupStack.Instance.ClosePopUp();
                 if (timeoutCallback != null)
                 {
                     timeoutCallback.Invoke();

@@ -8,9 +8,9 @@ public class TrashController : MonoBehaviour
 	void OnDrop(GameObject go)
 	{
 		CardViewController c = go.GetComponent<CardViewController>();
-		if(c != null && GameController.Instance.IsPlayerInputUnlocked())
+		if(c != null && GameController.Instance.CheckInput())
 		{
-			Messenger.Broadcast<Card>("discard", c.card);
+			c.card.deck.Discard(c.card);
 		}
 	}
 }

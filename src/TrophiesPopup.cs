@@ -13,7 +13,7 @@ public partial class TrophiesPopup : Popup
     /// Closes this popup and then runs the cancel callback, if one is set.
     /// </summary>
     void SM_ClosePopup() {
-        PopupStack.Instance.Close();
+        PopupStack.Instance.ClosePopUp();
 
         if (onCancel != null)
         {

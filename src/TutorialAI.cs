@@ -180,7 +180,7 @@ public class TutorialAI : MonoBehaviour {
 			if( GameController.Instance.IsAnimating() ) {
 				turnIndex--;
 			}
-			int teamIndex = ( int )GameController.Instance.GetPlayerIndex();
+			int teamIndex = ( int )GameController.Instance.CurrentTeam;
 			// check if we have more actions in list
 			if( Utils.IsInRange( teamIndex, 0, ( tutorialData.tutorialTurns.Length - 1 ) ) &&
 			    Utils.IsInRange( turnIndex, 0, tutorialData.tutorialTurns[ teamIndex ].tutorialActions.Length - 1 ) ) {
@@ -349,7 +349,7 @@ public class TutorialAI : MonoBehaviour {
 		// Looks one step ahead of the current turn so the upcoming step's indicators can be
 		// cleared in advance.
 		int turnIndex = GameController.Instance.CurrentTurn.turnIndex + 1;
-		int teamIndex = ( int )GameController.Instance.GetPlayerIndex();
+		int teamIndex = ( int )GameController.Instance.CurrentTeam;
 		// check if we have more actions in list
 		if( Utils.IsInRange( teamIndex, 0, ( tutorialData.tutorialTurns.Length - 1 ) ) &&
 		    Utils.IsInRange( turnIndex, 0, tutorialData.tutorialTurns[ teamIndex ].tutorialActions.Length - 1 ) ) {
@@ -824,7 +824,7 @@ public class TutorialAI : MonoBehaviour {
 		// as a real spawn.
 		command.runCreationCallback = false;
 		// execute command		
-		GameController.Instance.AddUnit( command );
+		GameController.Instance.ExecuteCommand( command );
 	}
 	
 	/**
@@ -997,13 +997,13 @@ public class TutorialAI : MonoBehaviour {
 		}
 		
 		// check if it's human's turn
-		if( GameController.Instance.IsHumanTurn() ) {
+		if( !GameController.Instance.IsAITurn ) {
 			// A change of team starts the step for the newly active human player once.
 			if( this.currentUserTeamIndex != GameController.Instance.CurrentTeam ) {
 				this.currentUserTeamIndex = GameController.Instance.CurrentTeam;
 				ShowTutorialAction();
 			}
-			else if( GameController.Instance.IsAITurn && !GameController.Instance.IsAnimating() && GameController.Instance.IsHumanTurn()) {
+			else if( GameController.Instance.IsAITurn && !GameController.Instance.IsAnimating() && !GameController.Instance.IsAITurn) {
 				ShowTutorialAction();
 			}
 		}

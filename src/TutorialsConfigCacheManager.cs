@@ -132,7 +132,7 @@ public class TutorialsConfigCacheManager
         // Fires only on the call that brings the count to exactly 10 while authenticated. If the
         // count passes 10 offline, this path never triggers it.
         if (NetworkController.IsAuthenticated && finalCount == 10 &&
-            !UserController.Instance.HasAchievement(Achievement.SUCCES_TUTORIALS))
+            !UserController.Instance.IsTrophyEarned(Achievement.SUCCES_TUTORIALS))
         {
             AchievementsController.Instance.succesTutorials = 1;
             updateAchievementSetting();
@@ -141,10 +141,10 @@ public class TutorialsConfigCacheManager
 
     private void updateAchievementSetting()
     {
-        var request = NetworkController.Instance.createRequest();
+        var request = NetworkController.Instance.CreateRequest();
         // Sends every registered achievement event, not just this one, and marks the profile for
         // refresh.
-        request.addParameter("data", MiniJSON.jsonEncode(AchievementsController.registeredEvents));
+        request.AddParameter("data", MiniJSON.jsonEncode(AchievementsController.registeredEvents));
         NetworkController.Instance.addRequestToQueue(request);
         NetworkController.IsProfileDirty = true;
     }

@@ -5,6 +5,11 @@ using System.Collections;
 /// Plain data for one unit. Fields left at their defaults are omitted when written.
 /// </summary>
 public class UnitInfo : JsonInterface {
+    /// <summary>
+    /// The action id of the unit-info action (GameTurn.ExtraActionIDByText).
+    /// </summary>
+    public const string API_PREFIX = "UnitInfo";
+
     public string unitId;
 
     public string displayName = string.Empty;

@@ -112,7 +112,7 @@ public partial class UnitInfoPopup : MonoBehaviour {
         }
         else
         {
-            Team team = (GameController.Instance.OwnTeam == Team.RED) ? Team.BLUE : Team.RED;
+            Team team = (GameController.Instance.OwnTeam == Team.TEAM_1) ? Team.TEAM_2 : Team.TEAM_1;
             if (card.deck != GameController.Instance.OpponentsDeck)
                 imageTexture.material.SetColor("_Color", TeamHelper.GetTeamColor(team));
             else

@@ -2,6 +2,9 @@ using UnityEngine;
 
 public class UnitPointer :BaseUnit {
 
+    // Name of the unit prefab that carries this component; the tutorial creates pointers by it.
+    public const string UNIT_POINTER = "UnitPointer";
+
     public GameObject pointerOnUnit;
     bool hasPointer;
     GameObject pointer;
@@ -20,7 +23,7 @@ public class UnitPointer :BaseUnit {
         effectInf.name = "unitPointer";
         effectInf.prefabPath = "Scenes/PvE/Particles/UFX - Diabolical- fire ball (prefab with effects)";
         effectInf.isLocal = true;
-        EffectManager.StartEffectJson(effectInf);
+        EffectManager.Add(effectInf);
 
         // The HUD pointer follows BalloonTarget and scales with camera zoom.
         pointer = NGUITools.AddChild(HUDRoot.pointersOnUnitsContainer, ResourcesHelper.Load("Scenes/PvE/Info/PointerOnUnitPrefab") as GameObject);
@@ -31,7 +34,7 @@ public class UnitPointer :BaseUnit {
 
     public void StopUsePointerOnUnit()
     {
-        EffectManager.StopEffect("unitPointer");
+        EffectManager.Remove("unitPointer");
         Destroy(pointer);
         hasPointer = false;
     }
@@ -53,7 +56,7 @@ public class UnitPointer :BaseUnit {
         StopUsePointerOnUnit();
     }
 
-    public static bool IsPointer(BaseUnit unit)
+    public static bool IsUnitPointer(BaseUnit unit)
     {
         return unit is UnitPointer;
     }

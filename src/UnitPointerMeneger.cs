@@ -11,7 +11,7 @@ public class UnitPointerMeneger {
 
     /// <summary>
     /// One manager tracks one pointer. A second call for a different unit is ignored until
-    /// StopUsePointerOnUnit runs.
+    /// RemoveUnitArrows runs.
     /// </summary>
     public void UsePointerOnUnit(BaseUnit unit)
     {
@@ -22,7 +22,7 @@ public class UnitPointerMeneger {
         effectInf.name = "unitPointer";
         effectInf.prefabPath = "Scenes/PvE/Particles/UFX - Diabolical- fire ball (prefab with effects)";
         effectInf.isLocal = true;
-        unit.EffectManager.StartEffectJson(effectInf);
+        unit.EffectManager.Add(effectInf);
 
         pointer = NGUITools.AddChild(HUDRoot.pointersOnUnitsContainer, ResourcesHelper.Load("Scenes/PvE/Info/PointerOnUnitPrefab") as GameObject);
         pointer.GetComponent<UIFollow2>().target = unit.BalloonTarget;
@@ -34,9 +34,9 @@ public class UnitPointerMeneger {
     /// The unit passed in should be the one used in UsePointerOnUnit, or the wrong effect is
     /// stopped.
     /// </summary>
-    public void StopUsePointerOnUnit(BaseUnit unit)
+    public void RemoveUnitArrows(BaseUnit unit)
     {
-        unit.EffectManager.StopEffect("unitPointer");
+        unit.EffectManager.Remove("unitPointer");
         UnityEngine.Object.Destroy(pointer);
         hasPointer = false;
     }

@@ -47,7 +47,7 @@ public class UseCardAction : GameAction
             
             
 
-            if (GameController.IsOnlineGame() && GameController.onlineGameMode == OnlineGameMode.Blitz && GameController.Instance.IsRealTimeReplaying)
+            if (GameController.IsInOnlineMode() && GameController.onlineGameMode == OnlineGameMode.Blitz && GameController.Instance.IsRealTimeReplaying)
             {
 
                 if (!card.IsExtra)
@@ -104,7 +104,7 @@ public class UseCardAction : GameAction
 
         if(!IsSelectorAction())
         {
-            card.deck.AddCardToHand(card);
+            card.deck.UseCombologyCard(card);
       
             if(card.IsExtra && GameController.gameMode != GameMode.Challenge)
             {
@@ -137,15 +137,15 @@ public class UseCardAction : GameAction
     {
         if(GameController.Instance.IsRealTimeReplaying || GameController.Instance.IsMyActionsReplay)
         {
-            card = CardUtils.GetWithUID(GameController.Instance.CurrentDeck.GetUsedCards(), gameAction.cardUID);
+            card = CardUtils.GetWithUID(GameController.Instance.CurrentDeck.GetCardsUsed(), gameAction.cardUID);
             if(card == null)
-                card = CardUtils.GetWithUID(GameController.Instance.CurrentDeck.GetHand(), gameAction.cardUID);
+                card = CardUtils.GetWithUID(GameController.Instance.CurrentDeck.GetAllAliveInHandCards(), gameAction.cardUID);
             if(card == null)
-                card = CardUtils.GetWithUID(GameController.Instance.CurrentDeck.GetUsedExtraCards(), gameAction.cardUID);
+                card = CardUtils.GetWithUID(GameController.Instance.CurrentDeck.GetCardsUsed(), gameAction.cardUID);
         }
         else
         {
-            card = CardUtils.GetWithUID(GameController.Instance.CurrentDeck.GetHand(), gameAction.cardUID);
+            card = CardUtils.GetWithUID(GameController.Instance.CurrentDeck.GetAllAliveInHandCards(), gameAction.cardUID);
         }
         
         DestinationTile = GridManager.Instance.Grid.GetTileByGridPosition(gameAction.destinationPoint);

@@ -134,7 +134,7 @@ public class UserInfoPopup : MonoBehaviour {
 
 	public void SetRoundCount() {
 		// The round index is shown one-based, so index 0 is displayed as "1".
-		int roundNumber = GameController.Instance.GetRoundNumber() + 1;
+		int roundNumber = GameController.Instance.CurrentHalfTurn() + 1;
 		labelRoundNumber.text = roundNumber.ToString();	
 	}
 
@@ -323,7 +323,7 @@ public class UserInfoPopup : MonoBehaviour {
 		if (Team == GameController.Instance.OwnTeam || ShopController.Instance.HasProduct(Consts.getIdReinforcementsProduct() + ShopController.skuSuffix) || NetworkController.Instance.currentGame.HasProduct(Consts.getopponentReinforcementsProduct())) {
 			GameObject popup = (GameObject)Instantiate(ResourcesHelper.Load("PopupReinforcement", typeof(GameObject)) as GameObject);
 			popup.GetComponentInChildren<ReinforcementContentPrefab>().Team = Team;
-			PopupStack.Instance.PushPopup(popup);			
+			PopupStack.Instance.AddPopUp(popup);			
 		} else {
 			BaseProductConfig productReinforcement = new BaseProductConfig();
 			productReinforcement.uid = Consts.getIdReinforcementsProduct();
@@ -344,8 +344,8 @@ public class UserInfoPopup : MonoBehaviour {
 			granny.GetComponent<SpyglassDescriptionPopup>().InitializeWith(productReinforcement, productReinforcementOpponent);			
 			granny.transform.parent = slidingPopup.slidePanel.transform;
 			granny.transform.localPosition = new Vector3(270, 0, -1);
-			slidingPopup.SetupPanel();				
-			PopupStack.Instance.PushPopup(popup);				
+			slidingPopup.ShowPanel();				
+			PopupStack.Instance.AddPopUp(popup);				
 		}
 	}
 
@@ -370,8 +370,8 @@ public class UserInfoPopup : MonoBehaviour {
 		foreach(UIPanel p in panels)
 			p.depth = 1;
 		
-		slidingPopup.SetupPanel();		
-		PopupStack.Instance.PushPopup(popup);
+		slidingPopup.ShowPanel();		
+		PopupStack.Instance.AddPopUp(popup);
 	}
 
 	public void ShowTabPlayerProfile() {
@@ -383,7 +383,7 @@ public class UserInfoPopup : MonoBehaviour {
 			} else {
 				// Asks for rankings and shows the loading tab. The profile is filled in later,
 				// when a preferences event calls InitializeWith.
-				NetworkController.Instance.getRankings(NetworkController.Instance.Current.profile.socialUserInfo.uid, false);								
+				NetworkController.Instance.GetUserInfo(NetworkController.Instance.Current.profile.socialUserInfo.uid, false);								
 				SelectedTab = tabLoading;				
 			}
 		}	
@@ -429,10 +429,10 @@ public class UserInfoPopup : MonoBehaviour {
 	}
 
 	private void SetFriendRequestButton() {	
-		if (Team == GameController.Instance.OwnTeam || !GameController.IsSocialGame()) {
+		if (Team == GameController.Instance.OwnTeam || !GameController.IsInOnlineMode()) {
 			FriendRequestButton.SetActive(false);
 			FriendRequestSentLabel.SetActive(false);	
-		} else if(GameController.IsSocialGame() && response != null) {			
+		} else if(GameController.IsInOnlineMode() && response != null) {			
 			// The indicator shows 1 only for status 2 and 0 for every other status.
 			FriendRequestIndicator.LablelValue = response.friendStatus==2 ? 1 : 0;
 			// Status 0 or 2 shows the request button, 3 shows the sent label, and 1 hides both.
@@ -452,14 +452,14 @@ public class UserInfoPopup : MonoBehaviour {
 
 	public void SM_ShowDailyQuests() {
 		// Closes this popup before requesting the daily quests.
-		PopupStack.Instance.PopPopup();
-		NetworkController.Instance.getDailyQuests(0, "dailyQuests", null);
+		PopupStack.Instance.ClosePopUp();
+		NetworkController.Instance.GetDailyQuests(0, "dailyQuests", null);
 	}
 
 	public void SM_SendFriendRequest() {
 		// Status 2 opens the accept/reject popup. Any other status sends a new request.
 		if(response.friendStatus != 2) {						
-			NetworkController.Instance.addFriendRequest(response);	
+			NetworkController.Instance.AddFriend(response);	
 		} else {
 			AcceptOrRejectPopup();						
 		}
@@ -474,29 +474,29 @@ public class UserInfoPopup : MonoBehaviour {
 		// Both buttons send their messages to the new instance rather than to the prefab.
 		granny.transform.FindChild("FriendButtons").FindChild("Button1").gameObject.GetComponent<UIButtonMessage>().target = granny;
 		granny.transform.FindChild("FriendButtons").FindChild("Button2").gameObject.GetComponent<UIButtonMessage>().target = granny;
-		friendDescriptionObj.initWith(response);		
+		friendDescriptionObj.SetData(response);		
 		friendDescriptionObj.onAccept = OnAcceptFriendPopup;
 		friendDescriptionObj.onDecline = OnRejectFriendPopup;
 		granny.transform.parent = slidingPopup.slidePanel.transform;
 		granny.transform.localPosition = new Vector3(0, 0, 0);
-		slidingPopup.SetupPanel();
-		PopupStack.Instance.PushPopup(popup);		
+		slidingPopup.ShowPanel();
+		PopupStack.Instance.AddPopUp(popup);		
 	}
 
 	private void OnAcceptFriendPopup() {
-		NetworkController.Instance.acceptFriendRequest(response.id, 
+		NetworkController.Instance.AcceptFriend(response.id, 
 		delegate() {					
 			// Pops twice: once for the accept/reject popup and once for the popup beneath it.
-			PopupStack.Instance.PopPopup();					
-			PopupStack.Instance.PopPopup();
+			PopupStack.Instance.ClosePopUp();					
+			PopupStack.Instance.ClosePopUp();
 		});		
 	}
 	
 	private void OnRejectFriendPopup() {
-		NetworkController.Instance.rejectFriendRequest(response.id, 
+		NetworkController.Instance.DeclineFriend(response.id, 
 		delegate() {
-			PopupStack.Instance.PopPopup();					
-			PopupStack.Instance.PopPopup();
+			PopupStack.Instance.ClosePopUp();					
+			PopupStack.Instance.ClosePopUp();
 		});	
 	}
 }

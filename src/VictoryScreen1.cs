@@ -243,7 +243,7 @@ public partial class VictoryScreen1 : MonoBehaviour
 			string cardId = (string)response.extraCardsFirstPlayerList[i];
 			// The config sprite name holds a prefix before ':'. Only the part after it is used as
 			// the atlas sprite name.
-			myExtraCards[i].spriteName = ExtraCardsConfig.instance.GetExtraCard(cardId).SpriteName.Split(':')[1];
+			myExtraCards[i].spriteName = ExtraCardsConfig.Instance.GetExtraCard(cardId).SpriteName.Split(':')[1];
 			Color color = myExtraCards[i].color;
 			// Alpha is set to 0 first so the tween fades the card in from transparent rather than
 			// from its previous alpha.
@@ -259,7 +259,7 @@ public partial class VictoryScreen1 : MonoBehaviour
 		{
 			opponentExtraCards[j].gameObject.SetActive(true);
 			string cardId = (string)response.extraCardsSecondPlayerList[j];
-			opponentExtraCards[j].spriteName = ExtraCardsConfig.instance.GetExtraCard(cardId).SpriteName.Split(':')[1];
+			opponentExtraCards[j].spriteName = ExtraCardsConfig.Instance.GetExtraCard(cardId).SpriteName.Split(':')[1];
 			Color color = opponentExtraCards[j].color;
 			color.a = 0f;
 			opponentExtraCards[j].color = color;
@@ -329,7 +329,7 @@ public partial class VictoryScreen1 : MonoBehaviour
 				currentCoinsCount = 1;
 			}
 			coinsLabel.text = num.ToString();
-			SoundManager.Instance.Play(new Sound(coinsSound));
+			SoundManager.Instance.PlaySound(new Sound(coinsSound));
 			if (isBonus)
 			{
 				bonusLabel.text = finish.ToString();
@@ -508,7 +508,7 @@ public partial class VictoryScreen1 : MonoBehaviour
 	public void SM_Rematch()
 	{
 		GUIController.Rematch(NetworkController.Instance.Current.ownerPlayer.nickname);
-		PopupStack.Instance.HideAll();
+		PopupStack.Instance.Clear();
 	}
 
 	public void SM_Exit()

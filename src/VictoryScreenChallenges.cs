@@ -116,7 +116,7 @@ public class VictoryScreenChallenges : MonoBehaviour {
 	
 	IEnumerator PlayStarAnimation()
 	{
-		int star = GameController.Instance.GetStarsForGame();
+		int star = GameController.Instance.GetStarsCount();
 		
 		// The one-turn hint shows for any result under three stars.
 		if( star < 3 )

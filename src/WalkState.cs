@@ -157,7 +157,7 @@ public class WalkState : StateBase
 				movePath.Add(Vector3.zero); // см. формулы
 				for (int i = 0; i < steps.Count ; i++)
 				{
-					movePath.Add(steps[i].CelInWorldCoord());
+					movePath.Add(steps[i].GetPosition());
                 }
 
 				movePath.Add(Vector3.zero); // см. формулы
@@ -212,7 +212,7 @@ public class WalkState : StateBase
 		}
 		
 		// This is the last real path point, just before the added end point.
-		return movePath[movePath.size-3];
+		return movePath[movePath.size-2];
 	}
 
     /// <summary>

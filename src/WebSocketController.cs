@@ -194,7 +194,7 @@ public class WebSocketController : MonoBehaviour
     //Timer ended
     private void BlitzGameTurnTimerFired()
     {
-        if (!GameController.IsGameInitialized())
+        if (!GameController.IsGame())
         {
             return;
         }
@@ -209,7 +209,7 @@ public class WebSocketController : MonoBehaviour
             return;
         }
 
-        if (!GameController.IsYourTurn())
+        if (!GameController.IsPlayerTurn())
         {
             return;
         }
@@ -220,7 +220,7 @@ public class WebSocketController : MonoBehaviour
     //My turn started
     private void BlitzGameTurnTimerStart()
     {
-        if (!GameController.IsGameInitialized())
+        if (!GameController.IsGame())
         {
             return;
         }
@@ -238,7 +238,7 @@ public class WebSocketController : MonoBehaviour
 
     private void BlitzGameAction(GameAction gameAction)
     {
-        if (!GameController.IsGameInitialized())
+        if (!GameController.IsGame())
         {
             return;
         }
@@ -248,7 +248,7 @@ public class WebSocketController : MonoBehaviour
             return;
         }
 
-        if (!GameController.IsYourTurn())
+        if (!GameController.IsPlayerTurn())
         {
             return;
         }
@@ -274,7 +274,7 @@ public class WebSocketController : MonoBehaviour
     //Game ended
     private void BlitzGameEnd()
     {
-        if (!GameController.IsGameInitialized())
+        if (!GameController.IsGame())
         {
             return;
         }
@@ -284,7 +284,7 @@ public class WebSocketController : MonoBehaviour
             return;
         }
 
-        if (!GameController.IsYourTurn())
+        if (!GameController.IsPlayerTurn())
         {
             return;
         }
@@ -304,7 +304,7 @@ public class WebSocketController : MonoBehaviour
 
     private void BlitzReleaseDraggedCard()
     {
-        if (!GameController.IsGameInitialized())
+        if (!GameController.IsGame())
         {
             return;
         }
@@ -319,7 +319,7 @@ public class WebSocketController : MonoBehaviour
 
     private void BlitzCardSelected(Card card)
     {
-        if (!GameController.IsGameInitialized())
+        if (!GameController.IsGame())
         {
             return;
         }
@@ -339,7 +339,7 @@ public class WebSocketController : MonoBehaviour
 
     private void BlitzCardClicked(Card card)
     {
-        if (!GameController.IsGameInitialized())
+        if (!GameController.IsGame())
         {
             return;
         }
@@ -364,7 +364,7 @@ public class WebSocketController : MonoBehaviour
 
     private void BlitzRandomPopupLoaded()
     {
-        if (!GameController.IsGameInitialized())
+        if (!GameController.IsGame())
         {
             return;
         }
@@ -379,7 +379,7 @@ public class WebSocketController : MonoBehaviour
 
     private void BlitzCardDrawStart(float value)
     {
-        if (!GameController.IsGameInitialized())
+        if (!GameController.IsGame())
         {
             return;
         }
@@ -394,7 +394,7 @@ public class WebSocketController : MonoBehaviour
 
     private void BlitzCardPlacedParams(Card card, Tile tile)
     {
-        if (!GameController.IsGameInitialized())
+        if (!GameController.IsGame())
         {
             return;
         }
@@ -419,7 +419,7 @@ public class WebSocketController : MonoBehaviour
 
     private void BlitzCardRevealedUnplaced(Card card)
     {
-        if (!GameController.IsGameInitialized())
+        if (!GameController.IsGame())
         {
             return;
         }
@@ -439,7 +439,7 @@ public class WebSocketController : MonoBehaviour
 
     private void BlitzLevelUpButtonTapped()
     {
-        if (!GameController.IsGameInitialized())
+        if (!GameController.IsGame())
         {
             return;
         }
@@ -449,7 +449,7 @@ public class WebSocketController : MonoBehaviour
             return;
         }
 
-        if (!GameController.IsYourTurn())
+        if (!GameController.IsPlayerTurn())
         {
             return;
         }
@@ -459,7 +459,7 @@ public class WebSocketController : MonoBehaviour
 
     private void BlitzWhatHappensButtonTapped()
     {
-        if (!GameController.IsGameInitialized())
+        if (!GameController.IsGame())
         {
             return;
         }
@@ -469,7 +469,7 @@ public class WebSocketController : MonoBehaviour
             return;
         }
 
-        if (!GameController.IsYourTurn())
+        if (!GameController.IsPlayerTurn())
         {
             return;
         }
@@ -479,7 +479,7 @@ public class WebSocketController : MonoBehaviour
 
     private void BlitzType1ButtonTapped()
     {
-        if (!GameController.IsGameInitialized())
+        if (!GameController.IsGame())
         {
             return;
         }
@@ -489,7 +489,7 @@ public class WebSocketController : MonoBehaviour
             return;
         }
 
-        if (!GameController.IsYourTurn())
+        if (!GameController.IsPlayerTurn())
         {
             return;
         }
@@ -499,7 +499,7 @@ public class WebSocketController : MonoBehaviour
 
     private void BlitzType2ButtonTapped()
     {
-        if (!GameController.IsGameInitialized())
+        if (!GameController.IsGame())
         {
             return;
         }
@@ -509,7 +509,7 @@ public class WebSocketController : MonoBehaviour
             return;
         }
 
-        if (!GameController.IsYourTurn())
+        if (!GameController.IsPlayerTurn())
         {
             return;
         }
@@ -519,7 +519,7 @@ public class WebSocketController : MonoBehaviour
 
     private void BlitzCoinShowerExitLeft()
     {
-        if (!GameController.IsGameInitialized())
+        if (!GameController.IsGame())
         {
             return;
         }
@@ -529,7 +529,7 @@ public class WebSocketController : MonoBehaviour
             return;
         }
 
-        if (!GameController.IsYourTurn())
+        if (!GameController.IsPlayerTurn())
         {
             return;
         }
@@ -539,7 +539,7 @@ public class WebSocketController : MonoBehaviour
 
     private void BlitzCoinShowerExitRight()
     {
-        if (!GameController.IsGameInitialized())
+        if (!GameController.IsGame())
         {
             return;
         }
@@ -549,7 +549,7 @@ public class WebSocketController : MonoBehaviour
             return;
         }
 
-        if (!GameController.IsYourTurn())
+        if (!GameController.IsPlayerTurn())
         {
             return;
         }
@@ -854,7 +854,7 @@ public class WebSocketController : MonoBehaviour
                                 if (GUIController.BlitzRandomPopup != null && response.type == 406)
                                 {
                                 }
-                                else if (GameController.Instance != null && GameController.IsGameInitialized() && GameController.onlineGameMode == OnlineGameMode.Blitz)
+                                else if (GameController.Instance != null && GameController.IsGame() && GameController.onlineGameMode == OnlineGameMode.Blitz)
                                 {
                                 }
                                 else

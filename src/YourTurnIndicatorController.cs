@@ -46,11 +46,11 @@ public class YourTurnIndicatorController : MonoBehaviour
 
   public void SM_GameChanges(string Value)
   {
-    NetworkController.Instance.SM_RequestGamesList(true);
+    NetworkController.Instance.IM_Lobby(true);
   }
 
   public void SM_CheckGamesNumber()
   {
-    NetworkController.Instance.SM_RequestGamesCount();
+    NetworkController.Instance.UpdatePending();
   }
 }

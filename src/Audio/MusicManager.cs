@@ -41,7 +41,7 @@ public class MusicManager
 
 	public bool Play(string resource)
 	{
-		Sound sound = ResourceManager.instance.getSound(resource);
+		Sound sound = ResourceManager.Get.GetSound(resource);
 		return PlaySound(sound);
 	}
 
@@ -62,12 +62,12 @@ public class MusicManager
 
 		AudioComponent comp = musicObject.AddComponent<AudioComponent>();
 		comp.Listner += OnComponentEvent;
-		comp.BaseVolume = sound.baseVolume;
+		comp.BaseVolume = sound.Volume;
 
 		musicObject.audio.playOnAwake = false;
-		musicObject.audio.clip = Sound.getClip(sound);
+		musicObject.audio.clip = ~sound;
 		// Master volume times sound volume: 0.5 × 0.8 gives 0.4.
-		musicObject.audio.volume = masterVolume * sound.baseVolume;
+		musicObject.audio.volume = masterVolume * sound.Volume;
 		musicObject.audio.loop = true;
 		musicObject.audio.Play();
 

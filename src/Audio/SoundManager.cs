@@ -78,8 +78,8 @@ public class SoundManager
 	/// </param>
 	public bool TryPlay(string id)
 	{
-		Sound snd = ResourceManager.Instance.GetSound(id);
-		return Play(snd);
+		Sound snd = ResourceManager.Get.GetSound(id);
+		return PlaySound(snd) != null;
 	}
 	
 	/// <summary>
@@ -88,11 +88,11 @@ public class SoundManager
 	/// <param name='sound'>
 	/// Sound.
 	/// </param>
-	public GameObject Play(Sound sound)
+	public GameObject PlaySound(Sound sound)
 	{
-		if (sound != null && sound.audioClip != null)
+		if (sound != null && sound.Clip != null)
 		{
-			return Play(sound, sound.audioClip.length);
+			return PlaySound(sound, sound.Clip.length);
 		}
 		
 		return null;
@@ -110,9 +110,9 @@ public class SoundManager
 	/// <param name='time'>
 	/// Time.
 	/// </param>
-	public GameObject Play(Sound sound, float time)
+	public GameObject PlaySound(Sound sound, float time)
 	{
-		return Play(sound, time, true);
+		return PlaySound(sound, time, true);
 	}
 
 	/// <summary>
@@ -127,9 +127,9 @@ public class SoundManager
 	/// <param name='autoDispose'>
 	/// Auto dispose.
 	/// </param>
-	public GameObject Play(Sound sound, float time, bool autoDispose)
+	public GameObject PlaySound(Sound sound, float time, bool autoDispose)
 	{
-		if (sound == null || sound.audioClip == null)
+		if (sound == null || sound.Clip == null)
 		{
 			return null;
 		}
@@ -141,15 +141,15 @@ public class SoundManager
 		AudioComponent audioComponent = obj.AddComponent<AudioComponent>();
 		// Sources leave ActiveSources only through this Destroy event or through UnregisterSource.
 		audioComponent.Listner += OnComponentEvent;
-		audioComponent.BaseVolume = sound.volume;
+		audioComponent.BaseVolume = sound.Volume;
 		
 		obj.audio.playOnAwake = false;
-		obj.audio.clip = Sound.GetAudioClip(sound);	//	Set clip
+		obj.audio.clip = ~sound;	//	Set clip
 		// For example, master 0.5 and sound 0.8 give 0.4. BaseVolume keeps the 0.8 so SetVolume
 		// can recompute the level later.
-		obj.audio.volume = MasterVolume * sound.volume;	//	Set volume
+		obj.audio.volume = MasterVolume * sound.Volume;	//	Set volume
 		
-		obj.audio.loop = sound.loop;
+		obj.audio.loop = sound.Loop;
 		
 		//	Start playing manually
 		obj.audio.Play();
@@ -160,7 +160,7 @@ public class SoundManager
 		//	Delete object after the clip expred
 		if (autoDispose)
 		{
-			// time is in seconds. Play(Sound) passes the clip length, so a 2.5 s looping clip is
+			// time is in seconds. PlaySound(Sound) passes the clip length, so a 2.5 s looping clip is
 			// still destroyed after 2.5 s.
 			Object.Destroy(obj, time);
 		}

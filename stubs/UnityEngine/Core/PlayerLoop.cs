@@ -8,7 +8,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public static class PlayerLoop
+    public static partial class PlayerLoop
     {
         /// <summary>Seconds of game time each frame lasts (before Time.timeScale).</summary>
         public static float FrameTime = 1f / 30f;

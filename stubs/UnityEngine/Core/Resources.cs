@@ -47,7 +47,7 @@ namespace UnityEngine
                 {
                     var go = new GameObject(name);
                     var component = PlayerLoop.FindType(name);
-                    if (component != null) go.AddComponent(component);
+                    if (component != null) PlayerLoop.FillBlanks(go.AddComponent(component));
                     return go;
                 }
                 finally { PlayerLoop.CreatingAssets = false; }

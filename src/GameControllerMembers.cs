@@ -1,0 +1,208 @@
+using UnityEngine;
+
+/** GameController monoBehaviour.
+  * 
+  * The questions other scripts ask about the running match.
+  */
+public partial class GameController
+{
+	/**
+	 * True while a game scene's controller exists
+	 */
+	public static bool IsGame()
+	{
+		return instance != null;
+	}
+
+	/**
+	 * True while the match is being played
+	 */
+	public bool IsGamePlay()
+	{
+		return CurrentGameState == GameState.Playing;
+	}
+
+	/**
+	 * True once the match is won or lost
+	 */
+	public bool IsGameOver()
+	{
+		return CurrentGameState != GameState.Playing;
+	}
+
+	/**
+	 * True in a hot-seat game, both players on the same device
+	 */
+	public static bool isHotSeat()
+	{
+		return gameMode == GameMode.HotSeat;
+	}
+
+	public static bool IsTutorial()
+	{
+		return gameMode == GameMode.Tutorial;
+	}
+
+	/**
+	 * True in the modes that open on a scripted setup: tutorials and challenges
+	 */
+	public static bool IsSpecialModeOnStart()
+	{
+		return gameMode == GameMode.Tutorial || gameMode == GameMode.Challenge;
+	}
+
+	/**
+	 * True when two people play: online or hot seat
+	 */
+	public static bool IsMultiplayer()
+	{
+		return gameMode == GameMode.Online || gameMode == GameMode.HotSeat || IsInOnlineMode();
+	}
+
+	/**
+	 * True in an online blitz game, played in real time
+	 */
+	public static bool IsMultiplayerRealTime()
+	{
+		return IsInOnlineMode() && onlineGameMode == OnlineGameMode.Blitz;
+	}
+
+	public static bool isDevelopment()
+	{
+		return Debug.isDebugBuild;
+	}
+
+	/**
+	 * True while the scene of the game is being loaded
+	 */
+	public bool isLoadingGame
+	{
+		get
+		{
+			return SceneLoader.Instance != null && SceneLoader.Instance.IsLoading;
+		}
+	}
+
+	/**
+	 * The half-turn being played: the server's count of actions online, the turn counter offline
+	 */
+	public int CurrentHalfTurn()
+	{
+		if (IsInOnlineMode())
+		{
+			return NetworkController.Instance.currentGame.numberOfActions;
+		}
+		return numberCurrentTurn;
+	}
+
+	/**
+	 * Number of abilities and one-shot animations now playing
+	 */
+	public int GetActiveAnimationsCount()
+	{
+		return Ability.IsPlayingAbility.Count + (CharacterAnimation.IsPlayingAnimationOnce ? 1 : 0);
+	}
+
+	/**
+	 * True while an action, ability or one-shot animation is playing
+	 */
+	public bool IsAnimating()
+	{
+		return GetActiveAnimationsCount() > 0 || (currentTurn != null && currentTurn.ActionToDo != null && currentTurn.ActionToDo.IsExecuting);
+	}
+
+	/**
+	 * True while the AI must wait: a replay, a submit, or something still playing
+	 */
+	public bool IsBusy()
+	{
+		return isReplaying || gameStateAutomaton.CurrentState is GameSubmitState || isShowingTutorialMessage || IsAnimating();
+	}
+
+	/**
+	 * True while the AI may act: it is the AI's turn of a match still being played
+	 */
+	public bool IsAIActive()
+	{
+		return aiSpawned && IsAITurn && CurrentGameState == GameState.Playing;
+	}
+
+	/**
+	 * The side to act: the enemy while the AI has actions left in its turn, else the ally
+	 */
+	public PlayerSide GetActiveSide()
+	{
+		return IsAITurn && GetActionsLeft() > 0 ? PlayerSide.Enemy : PlayerSide.Ally;
+	}
+
+	/**
+	 * True while the opponent of an online game is to move
+	 */
+	public bool IsWaitingForOpponent()
+	{
+		return !IsPlayerTurn();
+	}
+
+	/**
+	 * Number of cards in the hand of the team to move
+	 */
+	public int PlayingCardsLength()
+	{
+		return CurrentDeck != null ? CurrentDeck.GetAllAliveInHandCards().Count : 0;
+	}
+
+	/**
+	 * True if the hand of the team to move holds a card that is not a unit
+	 */
+	public bool HasSpellCards()
+	{
+		return CurrentDeck != null && CurrentDeck.GetAllAliveInHandCards().Exists(card => !card.IsUnit);
+	}
+
+	/**
+	 * The welcome message was closed without its button: the same as accepting it
+	 */
+	private void CloseWelcomeMessage(GameObject message)
+	{
+		OnWelcomeMessageAccepted();
+		if (message != null)
+		{
+			Destroy(message);
+		}
+	}
+
+	/**
+	 * A tutorial message was closed
+	 */
+	private void OnTutorialMessageClosed(GameObject popup)
+	{
+		isShowingTutorialMessage = false;
+		if (popup != null)
+		{
+			Destroy(popup);
+		}
+	}
+
+	/**
+	 * The blitz move on the tile was accepted: it is made at once
+	 */
+	private void OnMoveAccepted(Tile tile)
+	{
+		SetMoveAccepted(true);
+		HideAcceptMovePopup();
+		OnTileClick(tile);
+	}
+
+	/**
+	 * The timeout damage was dealt: the timer runs again, the result is checked and the turn goes on
+	 */
+	private void OnTimeOutDamageApplied(GameAction gameAction, Callback callback)
+	{
+		IsTurnTimerPaused = false;
+		CheckGameState();
+		if (callback != null)
+		{
+			callback();
+		}
+	}
+}

@@ -1,0 +1,176 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// The controller's answers to friend, game and blitz requests, and the sign-in entries the
+/// screens call.
+/// </summary>
+public partial class NetworkController
+{
+    private string m_ConnectCode;
+
+    /// <summary>
+    /// The signed-in player's id; 0 before the first login.
+    /// </summary>
+    public static int playerUID
+    {
+        get { return PlayerPrefsExt.GetEncryptedInt("userId"); }
+    }
+
+    /// <summary>
+    /// Connects, sending the given code along (the app's Facebook code on desktop builds); the
+    /// server answers as to a plain connect.
+    /// </summary>
+    public void Authenticate(string code)
+    {
+        m_ConnectCode = code;
+        Connect(string.Empty);
+    }
+
+    /// <summary>
+    /// Signs in, or links the current account, with the Facebook user the page reported: its id,
+    /// its access token and the user as JSON, whose "name" goes to the server.
+    /// </summary>
+    public void Connect(string facebookId, string accessToken, string userJson)
+    {
+        Hashtable user = string.IsNullOrEmpty(userJson) ? null : userJson.hashtableFromJson();
+        string name = user != null && user.Contains("name") ? (string)user["name"] : FacebookName;
+        FacebookApiMe(facebookId, name, accessToken);
+    }
+
+    /// <summary>
+    /// Logs in again with the stored user id and token.
+    /// </summary>
+    public void PerformAutoLogin()
+    {
+        StartCoroutine(Relogin());
+    }
+
+    public void GetDailyQuests()
+    {
+        GetDailyQuests(0, string.Empty, null);
+    }
+
+    public void GetDailyQuests(string currentContext)
+    {
+        GetDailyQuests(0, currentContext, null);
+    }
+
+    public void GetChallengesRewards(Callback<ChallengesRewardsResponse> callback)
+    {
+        GetChallengesRewards(callback, false);
+    }
+
+    /// <summary>
+    /// Sends a request an Init method prepared (a blitz move) to the address it was prepared for.
+    /// The answer goes out as OnMoveBlitzResponseReceive.
+    /// </summary>
+    public bool SendRequest(Request request)
+    {
+        OnTryBlock(request);
+        request.SendRequest<MoveBlitzResponce>(request.url, OnMoveBlitz, Fail);
+        return true;
+    }
+
+    private void OnMoveBlitz(MoveBlitzResponce response)
+    {
+        switch (response.type)
+        {
+            case 200:
+                RemoveBlocker(response.request);
+                EventController.SendMessage(EventNames.OnMoveBlitzResponseReceive, response);
+                break;
+            default:
+                DebugUtils.LogResponseFailure(response);
+                RemoveBlocker(response.request, response.exception);
+                break;
+        }
+    }
+
+    private void OnAddFriendResponse(PreferencesResponse response, PreferencesResponse user)
+    {
+        switch (response.type)
+        {
+            case 200:
+                RemoveBlocker(response.request);
+                EventSystem.DispatchEvent("NET_FRIEND_ADDED", user);
+                // The list is asked again, so the new friend shows at once.
+                GetFriends();
+                break;
+            default:
+                RemoveBlocker(response.request, response.exception);
+                break;
+        }
+    }
+
+    private void OnFriendAddResponse(PreferencesResponse response, Callback callback)
+    {
+        OnFriendResponse(response, callback);
+    }
+
+    private void OnFriendAcceptResponse(PreferencesResponse response, Callback callback)
+    {
+        OnFriendResponse(response, callback);
+    }
+
+    /// <summary>
+    /// A friend request sent or accepted answers with the new friends list; the callback runs once
+    /// it is in.
+    /// </summary>
+    private void OnFriendResponse(PreferencesResponse response, Callback callback)
+    {
+        FriendsListResponse(response);
+        if (response.type == 200 && callback != null)
+        {
+            callback.Invoke();
+        }
+    }
+
+    private void OnCancelGame(CommonResponse response, Callback callback)
+    {
+        OnLeave(response);
+        if (response.type == 200 && callback != null)
+        {
+            callback.Invoke();
+        }
+    }
+
+    /// <summary>
+    /// A game that could not be opened: the connection counts as lost and the caller's callback
+    /// runs.
+    /// </summary>
+    private void OnEnterGameFail(Request request, Callback callback)
+    {
+        SetIsEnteringGame(false);
+        Fail(request);
+        EventSystem.DispatchEvent("NET_GAME_OPEN_ERROR", "Network_Challenges_Failed");
+        if (callback != null)
+        {
+            callback.Invoke();
+        }
+    }
+
+    /// <summary>
+    /// A failed background poll of the game only frees the game slot; a poll the player asked for
+    /// reports the failure.
+    /// </summary>
+    private void OnUpdateGameFail(Request request, bool showBlocker)
+    {
+        m_GameRequestBlocker = null;
+        if (showBlocker)
+        {
+            Fail(request);
+        }
+    }
+
+    private void OnReplayGameFail(Request request, Callback callback)
+    {
+        m_GameRequestBlocker = null;
+        Fail(request);
+        if (callback != null)
+        {
+            callback.Invoke();
+        }
+    }
+}

@@ -1,0 +1,61 @@
+// Stand-in for what a Unity scene or prefab file supplies: the host creates scene objects through
+// CreateSceneObject; missing layout and art are blank placeholders, as Unity's loader would give
+// each serialized field a value (empty arrays and lists, "" for strings).
+using System;
+using System.Collections;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public static partial class PlayerLoop
+    {
+        /// <summary>Creates a scene object carrying the components, their unassigned fields filled with blanks, then wakes it.</summary>
+        public static GameObject CreateSceneObject(string name, params Type[] components)
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            foreach (var t in components) FillBlanks(go.AddComponent(t));
+            go.SetActive(true);
+            return go;
+        }
+
+        static bool IsEngineType(Type t)
+        {
+            string asm = t.Assembly.GetName().Name;
+            return asm == "UnityEngine" || asm == "NGUI";
+        }
+
+        /// <summary>Gives each unassigned serialized field of the game's component a blank of its type.</summary>
+        internal static void FillBlanks(Component c)
+        {
+            if (IsEngineType(c.GetType())) return;
+            foreach (var f in Object.UserFields(c.GetType()))
+            {
+                if (f.IsStatic || f.IsInitOnly || f.IsNotSerialized || f.DeclaringType.Assembly != c.GetType().Assembly && IsEngineType(f.DeclaringType)) continue;
+                if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                object value = f.GetValue(c);
+                if (value is Object o ? o != null : value != null) continue;
+                object blank = Blank(f.FieldType, f.Name, c.transform);
+                if (blank != null) f.SetValue(c, blank);
+            }
+        }
+
+        static object Blank(Type type, string name, Transform parent)
+        {
+            if (type == typeof(string)) return "";
+            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+            if (typeof(IList).IsAssignableFrom(type) && type.IsGenericType && type.GetConstructor(Type.EmptyTypes) != null) return Activator.CreateInstance(type);
+            if (type == typeof(GameObject) || type == typeof(Transform) || typeof(Component).IsAssignableFrom(type) && IsEngineType(type) && !type.IsAbstract)
+            {
+                var child = new GameObject(name);
+                child.transform.SetParent(parent, false);
+                if (type == typeof(GameObject)) return child;
+                if (type == typeof(Transform)) return child.transform;
+                return child.AddComponent(type);
+            }
+            if (typeof(Object).IsAssignableFrom(type) && IsEngineType(type) && !typeof(Component).IsAssignableFrom(type))
+                return Resources.Placeholder(name, type);
+            return null;
+        }
+    }
+}
