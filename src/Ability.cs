@@ -174,7 +174,7 @@ public class Ability : JsonInterface {
 
         if(hasEnvEffect && ownerUnit != null)
         {
-            ownerUnit.AddCallback<BaseUnit>(BaseUnit.UNIT_DESTROYED_EVENT, OnEnvAbilityExpires); 
+            ownerUnit.AddListener<BaseUnit>(BaseUnit.UNIT_DESTROYED_EVENT, OnEnvAbilityExpires); 
         }
 
         switch(frequencyType)
@@ -195,7 +195,7 @@ public class Ability : JsonInterface {
             case ExecutionFrequency.CustomEvent: 
                 if (!string.IsNullOrEmpty(envCustomEvent))
                 {
-                    unitAdded.AddCallback<BaseUnit>(envCustomEvent , OnAbilityOwnerEnvChanged);
+                    unitAdded.AddListener<BaseUnit>(envCustomEvent , OnAbilityOwnerEnvChanged);
                 }
                 else
                 {
@@ -216,7 +216,7 @@ public class Ability : JsonInterface {
     {
         if (hasEnvEffect && ownerUnit != null)
         {
-            ownerUnit.RemoveCallback<BaseUnit>(BaseUnit.UNIT_DESTROYED_EVENT, OnEnvAbilityExpires); 
+            ownerUnit.RemoveListener<BaseUnit>(BaseUnit.UNIT_DESTROYED_EVENT, OnEnvAbilityExpires); 
         }
 
         if (ownerUnit == null && owner > 0 && _haveToRetryOwnerInitialization)
@@ -235,7 +235,7 @@ public class Ability : JsonInterface {
             case ExecutionFrequency.CustomEvent: 
                 if(!string.IsNullOrEmpty(envCustomEvent))
                 {
-                    unitRemoved.RemoveCallback<BaseUnit>(envCustomEvent, OnAbilityOwnerEnvChanged); 
+                    unitRemoved.RemoveListener<BaseUnit>(envCustomEvent, OnAbilityOwnerEnvChanged); 
                 }
                 break;
         }
@@ -323,7 +323,7 @@ public class Ability : JsonInterface {
         tempTrigger.Owner = attachedUnit;
         tempTrigger.radius = rangeMax;
 
-        if(Utils.flagContains(triggerEvent, GridTriggerEvent.Enter))
+        if(Utils.HasAnyFlag(triggerEvent, GridTriggerEvent.Enter))
         {
             tempTrigger.AddCallback<HexTrigger, BaseUnit>(
                 HexTrigger.ON_ENTER, 
@@ -331,7 +331,7 @@ public class Ability : JsonInterface {
             ); 
         }
 
-        if (Utils.flagContains(triggerEvent, GridTriggerEvent.Exit))
+        if (Utils.HasAnyFlag(triggerEvent, GridTriggerEvent.Exit))
         {
             tempTrigger.AddCallback<HexTrigger, BaseUnit>(
                 HexTrigger.ON_EXIT, 
@@ -411,7 +411,7 @@ public class Ability : JsonInterface {
             return false;
         }
 
-        if (GameController.IsInOnlineMode() && !Utils.IsInRange(NetworkController.Instance.currentGame.currentTurn, costActionPoints, costEnergyPoints))
+        if (GameController.IsInOnlineMode() && !Utils.IsBetween(GameController.Instance.numberCurrentTurn, costActionPoints, costEnergyPoints))
         {
             return false;
         }
@@ -424,13 +424,13 @@ public class Ability : JsonInterface {
             {
                 if (type == AbilityType.Special && HasMovingEffect())
                 {
-                    this.Range = PathFinder.PathDistance(attachedUnit.GetTile(), dest, true, !useDirectView);
+                    this.Range = PathFinder.GetDistanceEstimate(attachedUnit.GetTile(), dest, true, !useDirectView);
                 }
                 else
                 {
-                    this.Range = attachedUnit.GetTile().DistanceToTile(dest);
+                    this.Range = attachedUnit.GetTile().GetDistance(dest);
                 }
-                if (!Utils.IsInRange(Range, rangeMin, rangeMax))
+                if (!Utils.IsBetween(Range, rangeMin, rangeMax))
                 {
                     return false;
                 }
@@ -438,12 +438,12 @@ public class Ability : JsonInterface {
 
             if (_hasDirectViewMethod)
             {
-                if (useDirectView && !attachedUnit.GetTile().TestDirectView(dest, attachedUnit, IsUnitExcluded))
+                if (useDirectView && !attachedUnit.GetTile().CanAttack(dest, attachedUnit, IsUnitExcluded))
                 {
                     return false;
                 }
             }
-            else if (useDirectView && !attachedUnit.GetTile().TestDirectView(dest, attachedUnit, directViewExpression))
+            else if (useDirectView && !attachedUnit.GetTile().CanAttack(dest, attachedUnit, directViewExpression))
             {
                 return false;
             }
@@ -457,7 +457,7 @@ public class Ability : JsonInterface {
 
         if (dest.GetUnits().Count > 0)
         {
-            if (dest.ExistsUnit(IsApplicableUnit))
+            if (dest.ContainsUnit(IsApplicableUnit))
             {
                 return true;
             }
@@ -498,7 +498,7 @@ public class Ability : JsonInterface {
 
     private void OnEnter(HexTrigger trigger, BaseUnit entered)
     {
-        if (frequencyType != ExecutionFrequency.PerTrigger || trigger != this.trigger || !Utils.flagContains(triggerEvent, GridTriggerEvent.Enter))
+        if (frequencyType != ExecutionFrequency.PerTrigger || trigger != this.trigger || !Utils.HasAnyFlag(triggerEvent, GridTriggerEvent.Enter))
         {
             return;
         }
@@ -510,7 +510,7 @@ public class Ability : JsonInterface {
 
     private void OnExit(HexTrigger trigger, BaseUnit exited)
     {
-        if (frequencyType != ExecutionFrequency.PerTrigger || trigger != this.trigger || !Utils.flagContains(triggerEvent, GridTriggerEvent.Exit) || !IsApplicable(exited))
+        if (frequencyType != ExecutionFrequency.PerTrigger || trigger != this.trigger || !Utils.HasAnyFlag(triggerEvent, GridTriggerEvent.Exit) || !IsApplicable(exited))
         {
             return;
         }
@@ -613,7 +613,7 @@ public class Ability : JsonInterface {
     {
         if(attachedUnit != null)
         {
-            attachedUnit.RemoveAbility(this);     
+            attachedUnit.RemoveAbilityForUnit(this);     
         }
     }
 
@@ -666,7 +666,7 @@ public class Ability : JsonInterface {
     {
         if(attachedUnit != null && _lastAppliedDest != null)
         {
-            return attachedUnit.GetTile().DistanceTo(_lastAppliedDest);
+            return attachedUnit.GetTile().GetDistance(_lastAppliedDest);
         }
         return 0;
     }
@@ -695,7 +695,7 @@ public class Ability : JsonInterface {
 
             if (hasEnvEffect && ownerUnit != null)
             {
-                ownerUnit.AddCallback<BaseUnit>(BaseUnit.UNIT_DESTROYED_EVENT, OnEnvAbilityExpires);
+                ownerUnit.AddListener<BaseUnit>(BaseUnit.UNIT_DESTROYED_EVENT, OnEnvAbilityExpires);
             }
         }
     }

@@ -156,12 +156,10 @@ public partial class AbilityEffect : JsonInterface
 		this.callback = callback;
 
 		// Target-dependable effects always run. Any other effect runs only while the
-		// current action log index is inside transactionFrom..transactionTo, read from the network
-		// game while play is paused and from GamePlay otherwise. A skipped effect still invokes
-		// its callback, so a parent waiting on it keeps counting down.
-		if (!(IsTargetDependable || (NetworkController.GamePlayIsPaused &&
-			                     Utils.IsConditionFit(NetworkController.Instance.currentGame.actionLogIndex, transactionFrom, transactionTo))
-			   || (!NetworkController.GamePlayIsPaused && Utils.IsConditionFit(GamePlay.actionLogIndex, transactionFrom, transactionTo))))
+		// current action log index is inside transactionFrom..transactionTo (see ActionLogIndex).
+		// A skipped effect still invokes its callback, so a parent waiting on it keeps counting
+		// down.
+		if (!(IsTargetDependable || Utils.IsBetween(ActionLogIndex(), transactionFrom, transactionTo)))
 		{
 			if (this.callback != null)
 			{
@@ -204,7 +202,7 @@ public partial class AbilityEffect : JsonInterface
 		{
 			// Every tile within TargetAreaRange of the target is tried. Each one still has to pass
 			// the unit or empty-tile condition.
-			List<Tile> areaTiles = GridHelper.GetTilesByRangeAroundTile(target, TargetAreaRange);
+			List<Tile> areaTiles = GridHelper.GetTilesAround(target, TargetAreaRange);
 			var count = areaTiles.Count;
 			for (int i = 0; i < count; i++)
 			{
@@ -295,33 +293,34 @@ public partial class AbilityEffect : JsonInterface
 				var value_min = value.MinValue;
 				if (value_min > 0)
 				{
-					var pathDirection = executePosition.GetDirection8(target);
+					var pathDirection = executePosition.GetDirection(target);
 					// When the effect is centred on the target itself, the push direction comes
 					// from the executor's tile and is one cell shorter.
 					if (executePosition == target && this.Executor != null)
 					{
-						pathDirection = this.Executor.GetTile().GetDirection8(target);
+						pathDirection = this.Executor.GetTile().GetDirection(target);
 						value_min--;
 					}
-					Vector3 executePos = executePosition.GetWorldPosition();
+					Vector3 executePos = executePosition.GetPosition();
 
-					// Aims value_min + 1 cells from the execute position. For example, with
-					// value_min 2 and CellSize 1 the point lies 3 world units along the normalized
-					// direction.
-					Point knockBackTilePoint = GridManager.Instance.Grid.GetPoint(executePos + pathDirection.normalized * GridManager.Instance.Grid.CellSize * (value_min + 1));
+					// Aims value_min + 1 cells from the execute position; a cell is the distance
+					// between neighbouring tile centres (the grid's paddingTop). For example, with
+					// value_min 2 and a cell of 1 the point lies 3 world units along the
+					// normalized direction.
+					Point knockBackTilePoint = GridManager.Instance.Grid.GetGridPointFromTouchPosition(executePos + pathDirection.normalized * GridManager.Instance.Grid.paddingTop * (value_min + 1));
 
 					{
-						var knockBackTile = GridManager.Instance.Grid.GetTile(knockBackTilePoint);
+						var knockBackTile = GridManager.Instance.Grid.GetTileByGridPosition(knockBackTilePoint);
 						if (knockBackTile == null)
 						{
-							knockBackTile = new Tile(knockBackTilePoint.x, knockBackTilePoint.y, null);
-							knockBackTile.IsPassable = false;
+							knockBackTile = new Tile(knockBackTilePoint.q, knockBackTilePoint.r, null);
+							knockBackTile.IsWalkable = false;
 						}
 
 						Tile resultKnockBackTile = null;
 						// Only a destination that differs from the target is stored. Otherwise
 						// obj keeps the ApplicationValue.
-						target.GetPathToTile(knockBackTile, targetUnits[0], ref resultKnockBackTile);
+						GetPathToTile(target, knockBackTile, targetUnits[0], ref resultKnockBackTile);
 
 						if (resultKnockBackTile != null && resultKnockBackTile != target)
 						{
@@ -458,7 +457,7 @@ public partial class AbilityEffect : JsonInterface
 			ExpressionEvalUtils.AddTileFacts(ExecuteEval, target, this.Executor, this.parentAbility.Range);
 		}
 
-		return target.GetItemsOnTile<BaseUnit>(this.IsTargetValidForExecute);
+		return target.GetUnits(this.IsTargetValidForExecute);
 	}
 
 	/// <summary>
@@ -473,7 +472,7 @@ public partial class AbilityEffect : JsonInterface
 			ExpressionEvalUtils.AddTileFacts(ExecuteEval, target, this.Executor, this.parentAbility.Range);
 		}
 
-		bool containsUnit = target.ContainsItem<BaseUnit>(this.IsTargetValidForExecute);
+		bool containsUnit = target.ContainsUnit(this.IsTargetValidForExecute);
 		if (!containsUnit)
 		{
 			if (HaveCompiledMethod)
@@ -495,6 +494,52 @@ public partial class AbilityEffect : JsonInterface
 		else
 		{
 			return true;
+		}
+	}
+
+	/// <summary>
+	/// The index of the action under way: the network game's count of actions while play is
+	/// paused (a replay), else the count of the current turn's actions, 0 outside a turn.
+	/// </summary>
+	private static int ActionLogIndex()
+	{
+		if (GameController.Instance.IsPause && NetworkController.Instance.currentGame != null)
+		{
+			return NetworkController.Instance.currentGame.numberOfActions;
+		}
+		GameTurn turn = GameController.Instance.CurrentTurn;
+		return turn != null ? turn.ActionsCount : 0;
+	}
+
+	/// <summary>
+	/// Walks from start toward end one neighbouring tile at a time, each step to the neighbour
+	/// nearest to end, and stops before a tile that is not walkable or holds a unit other than
+	/// the pushed one. result is the last tile reached: start itself when the first step is
+	/// blocked.
+	/// </summary>
+	private static void GetPathToTile(Tile start, Tile end, BaseUnit unit, ref Tile result)
+	{
+		result = start;
+		Tile current = start;
+		while (current != end)
+		{
+			Tile next = null;
+			int best = current.GetDistance(end);
+			foreach (Tile neighbour in current.AllNeighbours)
+			{
+				int distance = neighbour.GetDistance(end);
+				if (distance < best)
+				{
+					best = distance;
+					next = neighbour;
+				}
+			}
+			if (next == null || !next.IsWalkable || next.ContainsUnit(u => u != unit))
+			{
+				return;
+			}
+			current = next;
+			result = current;
 		}
 	}
 

@@ -29,6 +29,11 @@ public class BaseMessenger : MonoBehaviour
 		EventBus.AddListener(MessageKey(message), listener);
 	}
 
+	public void RemoveCallback<T, U>(string message, Callback<T, U> listener)
+	{
+		EventBus.RemoveListener(MessageKey(message), listener);
+	}
+
 	/// <summary>
 	/// Calls this object's listeners of the message: those of one argument with the target, those of
 	/// two with the sender and the target.

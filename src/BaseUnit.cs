@@ -119,44 +119,44 @@ public partial class BaseUnit : BaseMessenger
 
     public int PhysicalDamageBase
     {
-        get { return Utils.DecodeInt(_physicalDamageBase); }
-        protected set { _physicalDamageBase = Utils.EncodeInt(value); }
+        get { return Utils.DecodeValue(_physicalDamageBase); }
+        protected set { _physicalDamageBase = Utils.EncodeValue(value); }
     }
 
     public int MagicalDamageBase
     {
-        get { return Utils.DecodeInt(_magicalDamageBase); }
-        protected set { _magicalDamageBase = Utils.EncodeInt(value); }
+        get { return Utils.DecodeValue(_magicalDamageBase); }
+        protected set { _magicalDamageBase = Utils.EncodeValue(value); }
     }
 
     public int AttackRangeBase
     {
-        get { return Utils.DecodeInt(_attackRangeBase); }
-        protected set { _attackRangeBase = Utils.EncodeInt(value); }
+        get { return Utils.DecodeValue(_attackRangeBase); }
+        protected set { _attackRangeBase = Utils.EncodeValue(value); }
     }
 
     public int AttackRangeBaseMin
     {
-        get { return Utils.DecodeInt(_attackRangeBaseMin); }
-        protected set { _attackRangeBaseMin = Utils.EncodeInt(value); }
+        get { return Utils.DecodeValue(_attackRangeBaseMin); }
+        protected set { _attackRangeBaseMin = Utils.EncodeValue(value); }
     }
 
     public int SpeedBase
     {
-        get { return Utils.DecodeInt(_speedBase); }
-        protected set { _speedBase = Utils.EncodeInt(value); }
+        get { return Utils.DecodeValue(_speedBase); }
+        protected set { _speedBase = Utils.EncodeValue(value); }
     }
 
     public int HealthBase
     {
-        get { return Utils.DecodeInt(_healthBase); }
-        set { _healthBase = Utils.EncodeInt(value); }
+        get { return Utils.DecodeValue(_healthBase); }
+        set { _healthBase = Utils.EncodeValue(value); }
     }
 
     public int SpecialRangeBase
     {
-        get { return Utils.DecodeInt(_specialRangeBase); }
-        protected set { _specialRangeBase = Utils.EncodeInt(value); }
+        get { return Utils.DecodeValue(_specialRangeBase); }
+        protected set { _specialRangeBase = Utils.EncodeValue(value); }
     }
 
     public int MaxHealth
@@ -166,8 +166,8 @@ public partial class BaseUnit : BaseMessenger
 
     public int CurrentHealth
     {
-        get { return Utils.DecodeInt(_currentHealth); }
-        protected set { _currentHealth = Utils.EncodeInt(value); }
+        get { return Utils.DecodeValue(_currentHealth); }
+        protected set { _currentHealth = Utils.EncodeValue(value); }
     }
 
     public double CurrentHealthNormilized
@@ -1424,7 +1424,7 @@ public partial class BaseUnit : BaseMessenger
     {
         IsLoading = true;
         immortal = data.immortal;
-        HealthBase = data.health;
+        HealthBase = data.maxHealth;
         CurrentHealth = data.currentHealth;
         isObstacle = data.isObstacle;
         // Goes through the property, so the change takes effect only for units on a team other
@@ -1435,20 +1435,20 @@ public partial class BaseUnit : BaseMessenger
         isEmpty = data.isEmpty;
         ignoreTrigger = data.ignoreTrigger;
         preventLoss = data.preventLoss;
-        team = data.team;
+        team = data.Team;
         ID = data.id;
         knockoutDeathTurnCounter = data.knockoutDeathTurnCounter;
         autoStomp = data.autoStomp;
         healthLimit = data.healthLimit;
         canBeUpgraded = data.canBeUpgraded;
-        SetTile(GridManager.Instance.Grid.GetCellByPath(data.path));
+        SetTile(GridManager.Instance.Grid.GetTileByGridPosition(data.pos));
         Rotation = data.rotation; //Rotation in degrees
         // Abilities are replaced wholesale from the map data; after adding them, health is set
         // again from the data.
         UnsubscribeFromAllAbilities();
-        for (int i = 0; i < data.abilities.Count; i++)
+        for (int i = 0; i < data.abilitiesData.Count; i++)
         {
-            OnAbilityAdd(Ability.Construct(data.abilities[i]));
+            OnAbilityAdd(Ability.Construct(data.abilitiesData[i]));
         }
         CurrentHealth = data.currentHealth;
         IsLoading = false;
@@ -2017,10 +2017,10 @@ public partial class BaseUnit : BaseMessenger
         HexGridItemData data = new HexGridItemData();
         data.id = ID;
         // Throws if the unit is not on a tile.
-        data.path = GetTile().path;
+        data.pos = GetTile().Location;
         data.rotation = (int) Rotation;
         data.immortal = immortal;
-        data.health = HealthBase;
+        data.maxHealth = HealthBase;
         data.currentHealth = CurrentHealth;
         data.isObstacle = isObstacle;
         data.isVisibleForOpponent = isVisibleForOpponent;
@@ -2029,14 +2029,14 @@ public partial class BaseUnit : BaseMessenger
         data.isEmpty = isEmpty;
         data.ignoreTrigger = ignoreTrigger;
         data.preventLoss = preventLoss;
-        data.team = team;
+        data.Team = team;
         data.autoStomp = autoStomp;
         data.healthLimit = healthLimit;
         data.canBeUpgraded = canBeUpgraded;
-        data.abilities.Clear();
+        data.abilitiesData.Clear();
         foreach (Ability ability in abilities)
-            data.abilities.Add(ability.ToData());
-        data.unitUID = UID;
+            data.abilitiesData.Add(ability.ToData());
+        data.typeID = UID;
         data.knockoutDeathTurnCounter = knockoutDeathTurnCounter;
         return data;
     }
@@ -2099,7 +2099,7 @@ public partial class BaseUnit : BaseMessenger
         {
             // The list can shrink by more than one entry during a callback, so the index is
             // checked again.
-            if (Utils.IsInRange(i, 0, _allUnits.Count - 1))
+            if (Utils.IsBetween(i, 0, _allUnits.Count - 1))
                 _allUnits[i].OnExecute(ExecutionFrequency.PerTurnEnd, c);
         }
         for (int i = _allUnits.Count - 1; i >= 0; i--)
@@ -2145,4 +2145,21 @@ public partial class BaseUnit : BaseMessenger
     public delegate void OnKnockBackDelegate();
 
     public delegate void UnitPairSelector(ref BaseUnit bestFirst, BaseUnit first, ref BaseUnit bestSecond, BaseUnit second);
+
+    /// <summary>
+    /// Keeps the units that block the way (isObstacle).
+    /// </summary>
+    public static bool FilterByObstacles(BaseUnit unit)
+    {
+        return unit.isObstacle;
+    }
+
+    /// <summary>
+    /// Sent on the global bus with the unit once it has its ID.
+    /// </summary>
+    public const string UNIT_INITIALIZED_EVENT = "unitUGotId";
+    public const string UNIT_ENVIRONMENT_CHANGED = "UNIT_ENVIRONMENT_CHANGED";
+    public const string UNIT_DESTROYED_EVENT = "UNIT_DESTROYED_EVENT";
+    public const string UNIT_ATTACK_TILE = "UNIT_ATTACK_TILE";
+    public const string UNIT_ATTACK_TILE_RESOLVED = "UNIT_ATTACK_TILE_RESOLVED";
 }

@@ -16,4 +16,19 @@ public class BoosterPackConfig : BaseProductConfig
 	public String[] marketGroups;
 	
 	public int bundleUID;
+
+	public string description;
+
+	public string booserTypeName;
+
+	/// <summary>Name of the pack's picture in its bundle.</summary>
+	public string bundleURL;
+
+	/// <summary>Skus of the extra cards the pack holds.</summary>
+	[XmlArray("Cards"), XmlArrayItem("Card")]
+	public string[] cardsUIDs = new string[0];
+
+	/// <summary>Products the bought pack gives, set from the purchase answer.</summary>
+	[XmlIgnore]
+	public Product[] activations;
 }

@@ -26,11 +26,11 @@ public class BoosterPacksConfig
 		foreach(Product product in products)
 		{
 			BoosterPackConfig booster = new BoosterPackConfig();
-			booster.ProductOfflineUID = product.OfflineUID;
+			booster.sku = product.sku;
 			booster.name = product.name;
 			booster.description = product.description;
-			booster.booserTypeName = product.booserTypeName;
-			booster.bundleURL = product.bundleURL;
+			booster.booserTypeName = product.category;
+			booster.bundleURL = product.asset;
 			booster.bundleUID = product.bundleUID;
 			
 			packs.Add(booster);
@@ -58,7 +58,7 @@ public class BoosterPacksConfig
 	{
 		for (int i = 0; i < packs.Count; i++)
 		{
-			if(packs[i].ProductOfflineUID == boosterPackOfflineUID)
+			if(packs[i].sku == boosterPackOfflineUID)
 			{
 				return packs[i];
 			}

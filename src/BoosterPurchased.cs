@@ -75,7 +75,7 @@ public class BoosterPurchased : MonoBehaviour
 		// missing, C, card C takes slot 1 with z offset 1.2.
 		for(int i = 0; i < _boosterConfig.cardsUIDs.Length; i++) 
 		{
-			ExtraCardConfig cardConfig = ExtraCardsConfig.Instance.getExtraCardConfig(_boosterConfig.cardsUIDs[i]);
+			ExtraCardConfig cardConfig = ExtraCardsConfig.Instance.GetConfigBySKU(_boosterConfig.cardsUIDs[i]);
 			if(cardConfig == null) continue;
 			
 			GameObject card = Instantiate(cardViewObject) as GameObject;
@@ -86,7 +86,7 @@ public class BoosterPurchased : MonoBehaviour
 			card.transform.localPosition = card.transform.parent.InverseTransformPoint(boosterIcon.transform.position) +
 				new Vector3(0, 0, 1+0.1f*i);
 			
-			card.GetComponent<CardPrefab>().SetCardConfig(_boosterConfig.cardsUIDs[i]);
+			card.GetComponent<CardPrefab>().SetCardGroup(_boosterConfig.cardsUIDs[i]);
 			
 			// Only the first card is visible; each later one is shown when the card before it
 			// finishes its move.
@@ -251,7 +251,7 @@ public class BoosterPurchased : MonoBehaviour
 		// counts agree.
 		for(int i = 0; i < confg.cardsUIDs.Length; i++) 
 		{
-			ExtraCardConfig cardConfig = ExtraCardsConfig.Instance.getExtraCardConfig(confg.cardsUIDs[i]);
+			ExtraCardConfig cardConfig = ExtraCardsConfig.Instance.GetConfigBySKU(confg.cardsUIDs[i]);
 			if(cardConfig == null) continue;
 			
 			GameObject cardSlot = Instantiate(cardSlotPrefab) as GameObject;

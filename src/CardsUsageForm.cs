@@ -28,7 +28,7 @@ public partial class CardsUsageForm : MonoBehaviour
 
 	void GetKeepUpdatedWitchCards()
 	{
-		ShopController.Instance.RequestMyCardsData();
+		ShopController.Instance.GetCardsFromServer();
 	}
 
 	void OnCardCountReceived()

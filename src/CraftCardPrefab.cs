@@ -39,7 +39,7 @@ public class CraftCardPrefab : MonoBehaviour
     /// </summary>
     public void RefreshCard()
     {
-        ExtraCardConfig cardConfig = ExtraCardsConfig.Instance.GetExtraCardConfig(product.ProductId);
+        ExtraCardConfig cardConfig = ExtraCardsConfig.Instance.GetConfigBySKU(product.sku);
         // The path must have a colon; the sprite name is the part after the first one, so
         // "atlas:card" gives "card".
         sprite.spriteName = cardConfig.textureMiniCardPath346x270.Split(':')[1];

@@ -138,7 +138,7 @@ public partial class CraftCardsForm : MonoBehaviour
 
 	public void OnCraftResponse(CraftResponse craftResponse)
 	{
-		incomingIdCards = craftResponse.idCard;
+		incomingIdCards = craftResponse.sku;
 
 		// Cards moved to the animation are named Card1, Card2 and so on in slot order, counting
 		// only filled slots.

@@ -9,7 +9,7 @@ public class CraftResponse : CommonResponse
 	/// <summary>
 	/// Id карты которую создали в результате крафта.
 	/// </summary>
-	public string idCard;
+	public string sku;
 	public CardProfile[] shopCards;
 
 	public override void FromJson(Hashtable data)
@@ -18,8 +18,8 @@ public class CraftResponse : CommonResponse
 
 		if (data.Contains("id_card"))
 		{
-			// idCard keeps its earlier value when the key is missing.
-			idCard = (string)data["id_card"];
+			// sku keeps its earlier value when the key is missing.
+			sku = (string)data["id_card"];
 		}
 
 		if (data.Contains("shop_cards"))

@@ -133,6 +133,20 @@ public static class ProtocolKeys
 	public const string TEAM = "TEAM";
 	public const string TILETYPESUID = "TILETYPESUID";
 	public const string TYPEID = "TYPEID";
+	public const string ID = "ID";
+	public const string ROTATION = "ROTATION";
+	public const string IMMORTAL = "IMMORTAL";
+	public const string CURRENTHP = "CURRENTHP";
+	public const string ISOBSTACLE = "ISOBSTACLE";
+	public const string ISVISIBLE = "ISVISIBLE";
+	public const string ISKNOCKBACKABLE = "ISKNOCKBACKABLE";
+	public const string ISPULLABLE = "ISPULLABLE";
+	public const string ISEMPTY = "ISEMPTY";
+	public const string PREVENTLOSS = "PREVENTLOSS";
+	public const string AUTOSTOMP = "AUTOSTOMP";
+	public const string HEALTHLIMIT = "HEALTHLIMIT";
+	public const string CANBEUPGRADED = "CANBEUPGRADED";
+	public const string KNOCKOUTCOUNTER = "KNOCKOUTCOUNTER";
 }
 
 public static class Param

@@ -120,7 +120,7 @@ public static partial class ExpressionEvalUtils
         evaluation.FillMissingSymbols(DefaultValues);
 
         if(GameController.gameMode == GameMode.Challenge || GameController.gameMode == GameMode.Tutorial)
-            GameController.Instance.gameData2.challengeData.AppendAdditionalData(evaluation);
+            GameController.Instance.gameData2.AppendAdditionalData(evaluation);
     }
 
     /// <summary>
@@ -154,7 +154,7 @@ public static partial class ExpressionEvalUtils
         // This is true when the absolute tile distance is a multiple of 60, including 0 for the
         // same tile. For example, 120 gives true and 90 gives false. A missing tile on either unit
         // gives false.
-        if(target != null && unit != null && unit.GetTile() != null && target.GetTile() != null && Mathf.Abs(unit.GetTile().CalculateDistance(target.GetTile())) % 60 == 0){
+        if(target != null && unit != null && unit.GetTile() != null && target.GetTile() != null && Mathf.Abs(unit.GetTile().GetDistance(target.GetTile())) % 60 == 0){
             evaluation.SetSymbol(StringResolver.Resolve(1168679394), true);
         } else {
             evaluation.SetSymbol(StringResolver.Resolve(1168679394), false);
@@ -180,10 +180,10 @@ public static partial class ExpressionEvalUtils
         context.Evaluation.SetSymbol(StringResolver.Resolve(1168678939), !tile.IsDeathTile);
         context.Evaluation.SetSymbol(StringResolver.Resolve(1168679382), tile.IsBottomLeft);
         // Only obstacles count toward the empty check, so other units may still be on the tile.
-        context.Evaluation.SetSymbol(StringResolver.Resolve(1168679144), tile.GetAllUnits(BaseUnit.FilterByObstacles).Count == 0);
+        context.Evaluation.SetSymbol(StringResolver.Resolve(1168679144), tile.GetUnits(BaseUnit.FilterByObstacles).Count == 0);
         context.Evaluation.SetSymbol(StringResolver.Resolve(1168679336), aggrCount);
-        context.Evaluation.SetSymbol(StringResolver.Resolve(1168679048), tile.col);
-        context.Evaluation.SetSymbol(StringResolver.Resolve(1168679060), tile.row);
+        context.Evaluation.SetSymbol(StringResolver.Resolve(1168679048), tile.X);
+        context.Evaluation.SetSymbol(StringResolver.Resolve(1168679060), tile.Y);
         context.Evaluation.SetSymbol(StringResolver.Resolve(1168679264), tile.GetArea().Width);
         context.Evaluation.SetSymbol(StringResolver.Resolve(1168679279), tile.GetArea().Height);
         context.Evaluation.SetSymbol(StringResolver.Resolve(1168679290), tile.GetArea().Has(tile.row));
@@ -199,7 +199,7 @@ public static partial class ExpressionEvalUtils
             context.Evaluation.SetSymbol(StringResolver.Resolve(1168679413), NetworkController.Instance.currentGame.entranceTeam);  
         }
         // Every unit on the tile is passed to the context, with no obstacle filter.
-        tile.GetAllUnits().ForEach(context.InspectUnit);
+        tile.GetUnits().ForEach(context.InspectUnit);
     }
 
     /// <summary>

@@ -79,7 +79,7 @@ public class ExtraCardViewPrefab  : MonoBehaviour
 		// is the sprite name, and a path without a colon throws here.
 		icon.spriteName	= config.PrefabPath.Split(':')[1];
 		icon.material.SetColor("_TintColor", TeamHelper.GetTeamColor(Team.TEAM_1));
-		product			= ShopController.Instance.GetProductBySKU(config.SKU);
+		product			= ShopController.Instance.GetProduct(config.SKU);
         amount = profile.Amount;
         // Unlike the setter, this subtraction is not clamped, so the label can go negative.
         indicator.LablelValue = amount - cardsInSlotsCount;
@@ -87,7 +87,7 @@ public class ExtraCardViewPrefab  : MonoBehaviour
 	
 	public void UpdateAmount()
 	{
-		product = ShopController.Instance.GetProductBySKU(config.SKU);
+		product = ShopController.Instance.GetProduct(config.SKU);
 		if (product != null)
 		{
 			// A product with subscription type 1 and no copies left is hidden rather than shown

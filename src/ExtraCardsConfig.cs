@@ -30,10 +30,11 @@ public class ExtraCardsConfig
 
                 instance.extras.ForEach(extra =>
                 {
-                    extra.SKU = extra.SKU;
-                    // Registers each card's display name under its SKU in the shared product info
-                    // table; a repeated SKU overwrites the earlier name.
-                    BaseProductConfig.ProductInfo[extra.SKU] = extra.Name;
+                    // The catalogue sells every product under its sku with the shop's suffix.
+                    extra.SKU = extra.SKU + ShopController.skuSuffix;
+                    // Registers each card's display name under its SKU in the shared name table; a
+                    // repeated SKU overwrites the earlier name.
+                    BaseProductConfig.nameIDs[extra.SKU] = extra.Name;
                 });
             }
 

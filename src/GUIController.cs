@@ -1642,7 +1642,7 @@ public partial class GUIController : MonoBehaviour
     //keep in project
     public void GetCards()
     {
-        ShopController.Instance.StartSelectTeamCards(onlineGameMode, this.deckType, this.gameType);
+        ShopController.Instance.GetCardsFromServer(onlineGameMode, this.deckType, this.gameType);
     }
     
     /// <summary>

@@ -227,6 +227,23 @@ public class GameData2 : JsonInterface
 		gameOverEquation.GenerateBlocks();
 	}
 
+	/// <summary>
+	/// Gives another expression the level's variables with the values they have now in the
+	/// game-over expression (custom-variable actions may have changed them since the start).
+	/// </summary>
+	public void AppendAdditionalData(ExpressionEval evaluation)
+	{
+		if (equationParams == null || gameOverEquation == null)
+		{
+			return;
+		}
+		for (int index = 0; index < equationParams.Length; index++)
+		{
+			string name = equationParams[index].name;
+			evaluation.SetSymbol(name, gameOverEquation.EvaluateClientVariable(name));
+		}
+	}
+
 	private void OnGameActionEnd(GameAction action)
 	{
 		if (gameOverEquation != null)

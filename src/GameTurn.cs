@@ -128,7 +128,7 @@ public class GameTurn {
 		for (int i=arr.Length-1;i>=0;i--) {
 			if (arr[i] is UseCardAction) {
 				var card = (arr[i] as UseCardAction).card;
-				if (card.IsExtra) actualSC.Add( ExtraCardsConfig.Data.GetSKUByUID(card.GetUID()) );
+				if (card.IsExtra) actualSC.Add( ExtraCardsConfig.Instance.GetSKUByUID(card.GetUID()) );
 			}
 		}					
 		return actualSC;

@@ -10,6 +10,7 @@ public class GridItem : JsonInterface
 	public int id = 0;	
 	public Team team = Team.NONE;	
 	public Mirroring mirroring = Mirroring.inverted;
+	public int rotation = 0;
 	
 	
 	/// <summary>
@@ -37,6 +38,10 @@ public class GridItem : JsonInterface
 		if (item.Contains("id")) {
 			id = (int)item["id"];
 		}
+		
+		if (item.Contains("rotation")) {
+			rotation = (int)item["rotation"];
+		}
 	}
 	
 	public override void ToJsonObject(System.Collections.Hashtable item)
@@ -50,6 +55,7 @@ public class GridItem : JsonInterface
 		item["size"]=size;
 		item["unit"]=unit;
 		item["id"]=id;
+		item["rotation"]=rotation;
 	}
 	
 	

@@ -227,7 +227,7 @@ public class GridManager : MonoBehaviour
                 {
                     foreach (Ability ability in movableability)
                     {
-                        if (Utils.CheckIfTileValid(distance, ability.minDistance, ability.maxDistance) && ability.CheckIfTileValid(tile))
+                        if (Utils.IsBetween(distance, ability.minDistance, ability.maxDistance) && ability.CheckIfTileValid(tile))
                         {
                             HighlightMoveTile(tile);
                         }
@@ -237,7 +237,7 @@ public class GridManager : MonoBehaviour
                 {
                     foreach (Ability ability in attackeability)
                     {
-                        if (Utils.CheckIfTileValid(distance, ability.minDistance, ability.maxDistance) && ability.CheckIfTileValid(tile))
+                        if (Utils.IsBetween(distance, ability.minDistance, ability.maxDistance) && ability.CheckIfTileValid(tile))
                         {
                             HighlightAttackTile(tile);
                         }
@@ -247,7 +247,7 @@ public class GridManager : MonoBehaviour
                 {
                     foreach (Ability ability in specialeability)
                     {
-                        if (Utils.CheckIfTileValid(distance, ability.minDistance, ability.maxDistance) && ability.CheckIfTileValid(tile))
+                        if (Utils.IsBetween(distance, ability.minDistance, ability.maxDistance) && ability.CheckIfTileValid(tile))
                         {
                             HighlightSpecialTile(tile);
                         }

@@ -3639,7 +3639,7 @@ public class HUD : MonoBehaviour
 		{
 			// A value from 1 to turnTimeout with the timer running swaps the replay and waiting
 			// icons for the countdown.
-			if(Utils.IsInRange(value, 1, NetworkController.Instance.currentGame.turnTimeout) && GameController.Instance.IsTurnTimerStarted)
+			if(Utils.IsBetween(value, 1, NetworkController.Instance.currentGame.turnTimeout) && GameController.Instance.IsTurnTimerStarted)
 			{
 				ReplayCameraSprite.SetActive(false);
 				SpinnerWaitingBlitz.SetActive(false);

@@ -149,7 +149,7 @@ public class HexGrid
     /// <returns>Vector of the padding for the next tile</returns>
     public Vector3 GetTilePadding(Tile tile)
     {
-        return GetTilePadding(tile.gridPosition);
+        return GetTilePadding(tile.Location);
     }
 
     /// <summary>
@@ -159,7 +159,7 @@ public class HexGrid
     /// <returns>Vector of the padding for the next tile</returns>
     public Vector3 GetTilePadding(Point p)
     {
-        Vector2 v = new Vector2(p.x, p.z);
+        Vector2 v = new Vector2(p.q, p.r);
         return GetTilePadding(v);
     }
 
@@ -185,6 +185,14 @@ public class HexGrid
         // lies 15 past origin.z.
         float zPadding = origin.z + (gridPoint.y * xShift) * .75f;
         return new Vector3(xPadding, 0, zPadding);
+    }
+
+    /// <summary>
+    /// Distance between the centres of two neighbouring tiles of a row.
+    /// </summary>
+    public float TileSize
+    {
+        get { return gridX; }
     }
 
     public bool IsOffset(int col)
@@ -307,10 +315,10 @@ public class HexGrid
                 // neighbour lookups along the edge still find a tile.
                 if (i < 0 || i >= Height ||
                     j < 0 || j >= w ||
-                    emptyHexes != null && emptyHexes.Contains(tile.gridPosition))
+                    emptyHexes != null && emptyHexes.Contains(tile.Location))
                 {
-                    tile.passable = false;
-                    tile.SetAsEmpty(false);
+                    tile.IsWalkable = false;
+                    tile.SetActive(false);
                 }
             }
         }
@@ -319,7 +327,7 @@ public class HexGrid
         // complete list.
         for (int i = 0; i < tiles.Count; i++)
         {
-            tiles[i].SetNeighbours(tiles);
+            tiles[i].FindNeighbours(tiles);
         }
     }
     #endregion
@@ -327,7 +335,7 @@ public class HexGrid
     #region Get Grid Functions
 
 
-    public List<Tile> GetGridTiles()
+    public List<Tile> GetTiles()
     {
         return tiles;
     }
@@ -354,7 +362,7 @@ public class HexGrid
         // the grid.
         return tiles.Find(delegate (Tile currentTile)
         {
-            return currentTile.gridPosition == point;
+            return currentTile.Location == point;
         });
     }
 
@@ -413,14 +421,14 @@ public class HexGrid
 
         foreach (HexGridItemData hexGridItemData in data.gridItems)
         {
-            // A UnitType of 0 or less creates nothing.
-            if (hexGridItemData.UnitType > 0)
+            // A typeID of 0 or less creates nothing.
+            if (hexGridItemData.typeID > 0)
             {
-                string filePath = BaseUnitCacheManager.Instance.GetInfoByID(hexGridItemData.UnitType).UnitPrefabNameReference;
-                GameObject source = ResourcesHelper.LoadPrefab(hexGridItemData.team, filePath);
+                string filePath = BaseUnitCacheManager.Instance.parserUnitCache(hexGridItemData.typeID).path;
+                GameObject source = ResourcesHelper.LoadPrefab(hexGridItemData.Team, filePath);
                 GameObject reflectedGameObject = (GameObject)GameObject.Instantiate(source);
                 BaseUnit baseUnit = reflectedGameObject.GetComponent<BaseUnit>();
-                baseUnit.LoadJsonData(hexGridItemData);
+                baseUnit.Load_BaseUnitData(hexGridItemData);
                 EventManager.TriggerEvent(EventConstants.NEW_UNIT_Created, baseUnit);
             }
         }
@@ -440,9 +448,9 @@ public class HexGrid
         {
             // This only updates units that already exist and carry a positive Id. An Id that has
             // no live unit is skipped, and nothing gets created.
-            if (hexGridItemData.UnitType > 0 && hexGridItemData.Id > 0)
+            if (hexGridItemData.typeID > 0 && hexGridItemData.id > 0)
             {
-                BaseUnit baseUnit = BaseUnit.GetFromUid(hexGridItemData.Id);
+                BaseUnit baseUnit = BaseUnit.FindUnitById(hexGridItemData.id);
                 if (baseUnit != null)
                 {
                     baseUnit.Update(hexGridItemData);
@@ -466,7 +474,7 @@ public class HexGrid
         data.Width = Width;
         data.shiftFirstRow = shiftFirstRow;
         data.EmptyTiles = emptyHexes;
-        data.gridItems = BaseUnit.GetAllGridItemData();
+        data.gridItems = BaseUnit.GetAllUnitsData();
         return data;
     }
     #endregion
@@ -487,15 +495,15 @@ public class HexGrid
             data = new GridConfig();
         }
 
-        Width = data.Width;
-        Height = data.Height;
-        shiftFirstRow = data.shiftFirstRow;
-        emptyHexes = data.EmptyTiles;
+        // A config carries no row shift, so the grid keeps its own.
+        Width = data.width;
+        Height = data.high;
+        emptyHexes = data.blocked;
         CalculateGridSizeParameters();
 
-        for (int i = 0; i < data.UnitData.Length; i++)
+        for (int i = 0; data.items != null && i < data.items.Length; i++)
         {
-            ReadTerrainTile(data.UnitData[i]);
+            ReadTerrainTile(data.items[i]);
         }
         IsLoading = false;
         BaseUnit.MakeUnitsPassive();
@@ -507,13 +515,13 @@ public class HexGrid
     /// <param name="gridItem">Data</param>
     private void ReadTerrainTile(GridItem gridItem)
     {
-        if (string.IsNullOrEmpty(gridItem.UnitPrefabName))
+        if (string.IsNullOrEmpty(gridItem.pattern))
         {
             DebugUtils.LogError("Grid item has empty prefab name!");
             return;
         }
 
-        if (gridItem.GridReferencePoints.Length == 0)
+        if (gridItem.size == null || gridItem.size.Length == 0)
         {
             DebugUtils.LogError("Grid item has no grid reference!");
             return;
@@ -521,10 +529,10 @@ public class HexGrid
 
         // One of the reference points is chosen at random, and the mirrored copy uses that same
         // point so the two placements stay paired.
-        Point gridPoint = gridItem.GridReferencePoints[Random.Range(0, gridItem.GridReferencePoints.Length)];
+        Point gridPoint = gridItem.size[Random.Range(0, gridItem.size.Length)];
         ReadTerrainTile(gridItem, gridPoint, false);
 
-        if (gridItem.ReflectionType != Mirroring.none)
+        if (gridItem.mirroring != Mirroring.none)
         {
             ReadTerrainTile(gridItem, gridPoint, true);
         }
@@ -534,62 +542,57 @@ public class HexGrid
     {
         Team team = item.team;
         // A mirrored copy goes to the opposing side. NONE stays NONE.
-        if (reflected && item.ReflectionType != Mirroring.none && team != Team.NONE)
+        if (reflected && item.mirroring != Mirroring.none && team != Team.NONE)
         {
             team = team == Team.TEAM_2 ? Team.TEAM_1 : Team.TEAM_2;
         }
 
-        GameObject source = ResourcesHelper.LoadPrefab(team, item.UnitPrefabName);
+        GameObject source = ResourcesHelper.LoadPrefab(team, item.pattern);
         if (source == null)
         {
-            DebugUtils.LogError("Prefab for file " + item.UnitPrefabName + " can't be found!");
+            DebugUtils.LogError("Prefab for file " + item.pattern + " can't be found!");
             return;
         }
         GameObject reflectedGameObject = (GameObject)GameObject.Instantiate(source);
 
         Point reflectedPoint = new Point(gridPoint);
-        if (reflected && item.ReflectionType != Mirroring.none)
+        if (reflected && item.mirroring != Mirroring.none)
         {
             // Mirroring is across the vertical axis, and non-offset rows hold one tile less. With
             // Width 5, x = 0 becomes 4 on an offset row and 3 on another row.
-            reflectedPoint.x = Width - (IsOffset(reflectedPoint.z) ? 1 : 2) - reflectedPoint.x;
-            if (item.ReflectionType == Mirroring.inverted)
+            reflectedPoint.q = Width - (IsOffset(reflectedPoint.r) ? 1 : 2) - reflectedPoint.q;
+            if (item.mirroring == Mirroring.inverted)
             {
                 // Inverted mirroring also flips the row, so with Height 5, row 0 becomes row 4.
-                reflectedPoint.z = Height - 1 - reflectedPoint.z;
+                reflectedPoint.r = Height - 1 - reflectedPoint.r;
             }
         }
 
         BaseUnit baseUnit = reflectedGameObject.GetComponent<BaseUnit>();
         if (baseUnit == null)
         {
-            DebugUtils.LogError("The object " + reflectedGameObject.name + " placed for " + item.UnitPrefabName + " doesn't have a BaseUnit script!");
+            DebugUtils.LogError("The object " + reflectedGameObject.name + " placed for " + item.pattern + " doesn't have a BaseUnit script!");
             return;
         }
 
-        baseUnit.ResetUnit();
         // Each editor-placed unit takes the next value of the shared counter, so IDs rise across
         // every load that uses it.
         baseUnit.ID = BaseUnit.lastUID = BaseUnit.lastUID + 1;
         baseUnit.team = team;
-        if (item.AIData != null)
-        {
-            // The AI data is flagged as a cache copy before LoadJsonData reads it.
-            item.AIData.UnitGUIDisCacheAICopy = true;
-        }
-        baseUnit.LoadJsonData(item.AIData);
+        // The unit's Awake has loaded its defaults; the item's own data (if any) overrides them.
+        baseUnit.Load_BaseUnitData(item.unit);
         // GetTileByGridPosition returns null when the mirrored point has no tile, and that null is
-        // passed to Init.
-        baseUnit.Init(GetTileByGridPosition(reflectedPoint));
+        // passed to SetTile.
+        baseUnit.SetTile(GetTileByGridPosition(reflectedPoint));
 
-        if (reflected && item.ReflectionType != Mirroring.none)
+        if (reflected && item.mirroring != Mirroring.none)
         {
             // Mirrored units face the reflected direction, so a rotation of 30 becomes 150.
-            reflectedGameObject.transform.localEulerAngles = (Vector3.up) * ((180) - item.Rotation);
+            reflectedGameObject.transform.localEulerAngles = (Vector3.up) * ((180) - item.rotation);
         }
         else
         {
-            reflectedGameObject.transform.localEulerAngles = (Vector3.up) * (item.Rotation);
+            reflectedGameObject.transform.localEulerAngles = (Vector3.up) * (item.rotation);
         }
 
         EventManager.TriggerEvent(EventConstants.NEW_UNIT_Created, baseUnit);
@@ -600,7 +603,7 @@ public class HexGrid
     {
         for (int i = 0; i < tiles.Count; i++)
         {
-            List<BaseUnit> units = tiles[i].GetBaseUnits();
+            List<BaseUnit> units = tiles[i].GetUnits();
             // This destroys only the units that stand on tiles. emptyHexes and the size fields are
             // kept, and the tiles are rebuilt on the next load.
             for (int j = units.Count - 1; j >= 0; j--)
@@ -644,15 +647,15 @@ public class HexGridData : JsonInterface
         List<HexGridItemData> list2 = new List<HexGridItemData>();
         foreach (HexGridItemData data in gridItems)
         {
-			// Items whose UnitType is above 9000 go first in the clone. Both groups keep their
+			// Items whose typeID is above 9000 go first in the clone. Both groups keep their
 			// original order.
-			if (data.UnitType > 9000)
+			if (data.typeID > 9000)
 			{
-				list1.Add(data.CloneWithoutUnitControllers());                
+				list1.Add(data.Clone());                
 			}
 			else
 			{
-				list2.Add(data.CloneWithoutUnitControllers());                
+				list2.Add(data.Clone());                
 			}
         }
         hexGridData.gridItems.AddRange(list1);

@@ -49,6 +49,34 @@ public class HexGridItemData : JsonInterface
 
 	public bool isByHimself = true;
 
+	public int id;
+
+	public int rotation;
+
+	public bool immortal;
+
+	public int currentHealth = 100;
+
+	public bool isObstacle = true;
+
+	public bool isVisibleForOpponent = true;
+
+	public bool isKnockbackable = true;
+
+	public bool isPullable = true;
+
+	public bool isEmpty;
+
+	public bool preventLoss;
+
+	public bool autoStomp;
+
+	public int healthLimit = int.MaxValue;
+
+	public bool canBeUpgraded = true;
+
+	public int knockoutDeathTurnCounter;
+
 	/// <summary>
 	/// Reference instance whose field initialisers define the omitted-key values in ToJsonObject.
 	/// It must never be changed, or every saved unit would read back differently.
@@ -80,6 +108,21 @@ public class HexGridItemData : JsonInterface
 		hexGridItemData.callTakeDamage = callTakeDamage;
 		hexGridItemData.maxSpawnCount = maxSpawnCount;
 		hexGridItemData.isByHimself = isByHimself;
+		hexGridItemData.displayUnit = displayUnit;
+		hexGridItemData.id = id;
+		hexGridItemData.rotation = rotation;
+		hexGridItemData.immortal = immortal;
+		hexGridItemData.currentHealth = currentHealth;
+		hexGridItemData.isObstacle = isObstacle;
+		hexGridItemData.isVisibleForOpponent = isVisibleForOpponent;
+		hexGridItemData.isKnockbackable = isKnockbackable;
+		hexGridItemData.isPullable = isPullable;
+		hexGridItemData.isEmpty = isEmpty;
+		hexGridItemData.preventLoss = preventLoss;
+		hexGridItemData.autoStomp = autoStomp;
+		hexGridItemData.healthLimit = healthLimit;
+		hexGridItemData.canBeUpgraded = canBeUpgraded;
+		hexGridItemData.knockoutDeathTurnCounter = knockoutDeathTurnCounter;
 		foreach (AbilityData abilitiesDatum in abilitiesData)
 		{
 			hexGridItemData.abilitiesData.Add(abilitiesDatum.Clone());
@@ -183,6 +226,62 @@ public class HexGridItemData : JsonInterface
 		{
 			ignoreTrigger = (bool)json[(object)ProtocolKeys.IGNORE];
 		}
+		if (json.Contains((object)ProtocolKeys.ID))
+		{
+			id = (int)json[(object)ProtocolKeys.ID];
+		}
+		if (json.Contains((object)ProtocolKeys.ROTATION))
+		{
+			rotation = (int)json[(object)ProtocolKeys.ROTATION];
+		}
+		if (json.Contains((object)ProtocolKeys.IMMORTAL))
+		{
+			immortal = (bool)json[(object)ProtocolKeys.IMMORTAL];
+		}
+		if (json.Contains((object)ProtocolKeys.CURRENTHP))
+		{
+			currentHealth = (int)json[(object)ProtocolKeys.CURRENTHP];
+		}
+		if (json.Contains((object)ProtocolKeys.ISOBSTACLE))
+		{
+			isObstacle = (bool)json[(object)ProtocolKeys.ISOBSTACLE];
+		}
+		if (json.Contains((object)ProtocolKeys.ISVISIBLE))
+		{
+			isVisibleForOpponent = (bool)json[(object)ProtocolKeys.ISVISIBLE];
+		}
+		if (json.Contains((object)ProtocolKeys.ISKNOCKBACKABLE))
+		{
+			isKnockbackable = (bool)json[(object)ProtocolKeys.ISKNOCKBACKABLE];
+		}
+		if (json.Contains((object)ProtocolKeys.ISPULLABLE))
+		{
+			isPullable = (bool)json[(object)ProtocolKeys.ISPULLABLE];
+		}
+		if (json.Contains((object)ProtocolKeys.ISEMPTY))
+		{
+			isEmpty = (bool)json[(object)ProtocolKeys.ISEMPTY];
+		}
+		if (json.Contains((object)ProtocolKeys.PREVENTLOSS))
+		{
+			preventLoss = (bool)json[(object)ProtocolKeys.PREVENTLOSS];
+		}
+		if (json.Contains((object)ProtocolKeys.AUTOSTOMP))
+		{
+			autoStomp = (bool)json[(object)ProtocolKeys.AUTOSTOMP];
+		}
+		if (json.Contains((object)ProtocolKeys.HEALTHLIMIT))
+		{
+			healthLimit = (int)json[(object)ProtocolKeys.HEALTHLIMIT];
+		}
+		if (json.Contains((object)ProtocolKeys.CANBEUPGRADED))
+		{
+			canBeUpgraded = (bool)json[(object)ProtocolKeys.CANBEUPGRADED];
+		}
+		if (json.Contains((object)ProtocolKeys.KNOCKOUTCOUNTER))
+		{
+			knockoutDeathTurnCounter = (int)json[(object)ProtocolKeys.KNOCKOUTCOUNTER];
+		}
 	}
 
 	/// <summary>
@@ -243,9 +342,8 @@ public class HexGridItemData : JsonInterface
 		{
 			json[(object)ProtocolKeys.ARMOR] = armor;
 		}
-		// A reference comparison: DEFAULT's list is a separate instance, so this branch is taken
-		// for every other instance, even one with an empty list.
-		if (abilitiesData != DEFAULT.abilitiesData)
+		// DEFAULT holds no abilities, so the list is written only when it has entries.
+		if (abilitiesData.Count != 0)
 		{
 			json[(object)ProtocolKeys.ABILITIES] = abilitiesData;
 		}
@@ -272,6 +370,62 @@ public class HexGridItemData : JsonInterface
 		if (ignoreTrigger != DEFAULT.ignoreTrigger)
 		{
 			json[(object)ProtocolKeys.IGNORE] = ignoreTrigger;
+		}
+		if (id != DEFAULT.id)
+		{
+			json[(object)ProtocolKeys.ID] = id;
+		}
+		if (rotation != DEFAULT.rotation)
+		{
+			json[(object)ProtocolKeys.ROTATION] = rotation;
+		}
+		if (immortal != DEFAULT.immortal)
+		{
+			json[(object)ProtocolKeys.IMMORTAL] = immortal;
+		}
+		if (currentHealth != DEFAULT.currentHealth)
+		{
+			json[(object)ProtocolKeys.CURRENTHP] = currentHealth;
+		}
+		if (isObstacle != DEFAULT.isObstacle)
+		{
+			json[(object)ProtocolKeys.ISOBSTACLE] = isObstacle;
+		}
+		if (isVisibleForOpponent != DEFAULT.isVisibleForOpponent)
+		{
+			json[(object)ProtocolKeys.ISVISIBLE] = isVisibleForOpponent;
+		}
+		if (isKnockbackable != DEFAULT.isKnockbackable)
+		{
+			json[(object)ProtocolKeys.ISKNOCKBACKABLE] = isKnockbackable;
+		}
+		if (isPullable != DEFAULT.isPullable)
+		{
+			json[(object)ProtocolKeys.ISPULLABLE] = isPullable;
+		}
+		if (isEmpty != DEFAULT.isEmpty)
+		{
+			json[(object)ProtocolKeys.ISEMPTY] = isEmpty;
+		}
+		if (preventLoss != DEFAULT.preventLoss)
+		{
+			json[(object)ProtocolKeys.PREVENTLOSS] = preventLoss;
+		}
+		if (autoStomp != DEFAULT.autoStomp)
+		{
+			json[(object)ProtocolKeys.AUTOSTOMP] = autoStomp;
+		}
+		if (healthLimit != DEFAULT.healthLimit)
+		{
+			json[(object)ProtocolKeys.HEALTHLIMIT] = healthLimit;
+		}
+		if (canBeUpgraded != DEFAULT.canBeUpgraded)
+		{
+			json[(object)ProtocolKeys.CANBEUPGRADED] = canBeUpgraded;
+		}
+		if (knockoutDeathTurnCounter != DEFAULT.knockoutDeathTurnCounter)
+		{
+			json[(object)ProtocolKeys.KNOCKOUTCOUNTER] = knockoutDeathTurnCounter;
 		}
 	}
 }

@@ -660,7 +660,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
             case 500:
             default:
-                DebugUtils.LogResponseFailure(response);
+                DebugUtils.LogError(response);
                 onError = response.exception;
                 break;
         }
@@ -843,7 +843,7 @@ public partial class NetworkController : MonoBehaviour
                     // because ConfirmTwoFactor resends them. Other results clear them below.
                     waitingForConfirmation = true;
 
-                    PopupStack.Instance.ShowYesNoPopup(null, string.Format(Localization.Localize("User_Confirm_2FA"), m_Email), null, null, PopupStack.Instance.ClosePopup, ConfirmTwoFactor, false);
+                    PopupStack.Instance.ShowConfirmPopup(null, string.Format(Localization.Localize("User_Confirm_2FA"), m_Email), null, null, PopupStack.Instance.ClosePopUp, ConfirmTwoFactor, false);
                 }
                 EventSystem.DispatchEvent("User_Facebook_Failed");
                 break;
@@ -910,7 +910,7 @@ public partial class NetworkController : MonoBehaviour
                     return;
                 }
 
-                DebugUtils.LogResponseFailure("Network_Merge_Failed");
+                DebugUtils.LogError("Network_Merge_Failed");
                 break;
             case 403:
             case 500:
@@ -1465,7 +1465,7 @@ public partial class NetworkController : MonoBehaviour
             case 500:
                 break;
             default:
-                DebugUtils.LogResponseFailure(response.type);
+                DebugUtils.LogError(response.type);
                 onError = response.exception;
                 break;
         }
@@ -1484,7 +1484,7 @@ public partial class NetworkController : MonoBehaviour
         ArrayList skus = new ArrayList();
         foreach (Card card in cards)
         {
-            skus.Add(ExtraCardsConfig.def.GetSKUByUID(card.GetUID()));
+            skus.Add(ExtraCardsConfig.Instance.GetSKUByUID(card.GetUID()));
         }
         // The team's sku is appended after the card skus.
         skus.Add(teamConfig.sku);
@@ -1559,7 +1559,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
             case 500:
             default:
-                DebugUtils.LogResponseFailure(response.type);
+                DebugUtils.LogError(response.type);
                 RemoveBlocker(response.request, response.exception);
                 break;
         }
@@ -1609,7 +1609,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
             case 500:
             default:
-                DebugUtils.LogResponseFailure(response.type);
+                DebugUtils.LogError(response.type);
                 RemoveBlocker(response.request, response.exception);
                 break;
         }
@@ -1636,7 +1636,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
             case 500:
             default:
-                DebugUtils.LogResponseFailure(response.type);
+                DebugUtils.LogError(response.type);
                 RemoveBlocker(response.request, response.exception);
                 break;
         }
@@ -1671,7 +1671,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
             case 500:
             default:
-                DebugUtils.LogResponseFailure(response.type);
+                DebugUtils.LogError(response.type);
                 RemoveBlocker(response.request, response.exception);
                 break;
         }
@@ -2106,7 +2106,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
             case 500:
             default:
-                DebugUtils.LogResponseFailure(response);
+                DebugUtils.LogError(response);
                 break;
         }
     }
@@ -2154,7 +2154,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
             case 500:
             default:
-                DebugUtils.LogResponseFailure(response);
+                DebugUtils.LogError(response);
                 break;
         }
     }
@@ -2324,7 +2324,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
             case 500:
             default:
-                DebugUtils.LogResponseFailure(response);
+                DebugUtils.LogError(response);
                 break;
         }
     }
@@ -2533,7 +2533,7 @@ public partial class NetworkController : MonoBehaviour
             default:
                 onError = response.exception;
                 RemoveBlocker(response.request, onError);
-                DebugUtils.LogResponseFailure(response);
+                DebugUtils.LogError(response);
                 EventSystem.DispatchEvent("User_Facebook_Failed");
                 break;
         }
@@ -2578,7 +2578,7 @@ public partial class NetworkController : MonoBehaviour
                 EventSystem.DispatchEvent("NET_INDEX", response);
                 break;
             case 500:
-                DebugUtils.LogResponseFailure(response);
+                DebugUtils.LogError(response);
                 break;
         }
     }
@@ -2601,7 +2601,7 @@ public partial class NetworkController : MonoBehaviour
                 EventSystem.DispatchEvent("NET_MESSAGE", response);
                 break;
             case 500:
-                DebugUtils.LogResponseFailure(response);
+                DebugUtils.LogError(response);
                 break;
         }
     }
@@ -2624,7 +2624,7 @@ public partial class NetworkController : MonoBehaviour
                 EventSystem.DispatchEvent("NET_PING", response);
                 break;
             case 500:
-                DebugUtils.LogResponseFailure(response);
+                DebugUtils.LogError(response);
                 break;
         }
     }
@@ -2884,7 +2884,7 @@ public partial class NetworkController : MonoBehaviour
                 EventSystem.DispatchEvent("NET_LAST_GAME", response);
                 break;
             case 500:
-				DebugUtils.LogResponseFailure(response.type);
+				DebugUtils.LogError(response.type);
 				break;
         }
     }
@@ -2941,7 +2941,7 @@ public partial class NetworkController : MonoBehaviour
             case 200:
                 // A craft result whose sku is not in the local card config is treated as a
                 // failure, and the shop is not updated.
-                if (ExtraCardsConfig.def.GetCardBySKU(response.sku) != null)
+                if (ExtraCardsConfig.Instance.GetConfigBySKU(response.sku) != null)
                 {
                     RemoveBlocker(response.request);
                     ShopController.Instance.OnCraft(response);
@@ -3109,7 +3109,7 @@ public partial class NetworkController : MonoBehaviour
                 },
                 () =>
                 {
-                    DebugUtils.LogResponseFailure("Challenges rewards request failed");
+                    DebugUtils.LogError("Challenges rewards request failed");
                     DestroyImmediate(m_Instance.gameObject);
                     m_Instance = null;
                     DestroyImmediate(standaloneRequest.gameObject);
@@ -3198,7 +3198,7 @@ public partial class NetworkController : MonoBehaviour
     /// </summary>
     private void ConfirmTwoFactor()
     {
-        PopupStack.Instance.ClosePopup();
+        PopupStack.Instance.ClosePopUp();
         ConfirmLogin(m_Email, m_Password);
         m_Email = null;
         m_Password = null;

@@ -82,7 +82,7 @@ public partial class NetworkController
                 EventController.SendMessage(EventNames.OnMoveBlitzResponseReceive, response);
                 break;
             default:
-                DebugUtils.LogResponseFailure(response);
+                DebugUtils.LogError(response);
                 RemoveBlocker(response.request, response.exception);
                 break;
         }

@@ -18,6 +18,9 @@ public class PopupStack : MonoBehaviour {
     private static PopupStack instance = null;
     private static Stack<GameObject> popups = new Stack<GameObject>();
 
+    public const string MSG_CHECK_UPPER_HUD = "MSG_CHECK_UPPER_HUD";
+    public const string MSG_LOADING_CANCELED = "MSG_LOADING_CANCELED";
+
     static public PopupStack Instance {
         get {
             if (instance == null) {
@@ -357,7 +360,7 @@ public class PopupStack : MonoBehaviour {
         if(string.IsNullOrEmpty(request.blockerMessage)) return;
         string txt = request.blockerMessage;
         GameObject m = (GameObject)Instantiate(blocker);
-        m.AddMissingComponent<RequestBlocker>().request = request;
+        NGUITools.AddMissingComponent<RequestBlocker>(m).request = request;
         m.GetComponentInChildren<UILabel>().text = Localization.Localize(txt);
         Instance.ShowPopup(m);
     }
@@ -470,7 +473,7 @@ public class PopupStack : MonoBehaviour {
         ShowConfirmPopup(null, text, txtCancel, txtYes, onCancel, onChoice1);
     }
     public void ShowConfirmPopup(string title, string text, string txtCancel, string txtYes, Callback onCancel, Callback onChoice1) {
-        ShowConfirmPopup(null, text, txtCancel, txtYes, onCancel, onChoice1, true);
+        ShowConfirmPopup(title, text, txtCancel, txtYes, onCancel, onChoice1, true);
     }
     public void ShowConfirmPopup(string title, string text, string txtCancel, string txtYes, Callback onCancel, Callback onChoice1, bool localize) {
 
@@ -519,6 +522,72 @@ public class PopupStack : MonoBehaviour {
         popup.Lifetime = lifetime;
         popup.stopBubble = true;
         Instance.AddPopUp(gObj);
+    }
+    /// <summary>
+    /// Closes every popup on the stack, the bottom one last.
+    /// </summary>
+    public void Clear() {
+        while(popupsOpen) {
+            Destroy(popups.Pop());
+        }
+        CameraClearFlag(false);
+    }
+
+    /// <summary>
+    /// Puts the popup at the bottom of the stack, hidden until the popups above it close. With
+    /// no popup open it is shown at once.
+    /// </summary>
+    public void AddPopupToBegin(GameObject popup) {
+        if(!popupsOpen) {
+            AddPopUp(popup);
+            return;
+        }
+        if(popup.GetComponent<PopupIdentifier>() == null) {
+            popup.AddComponent<PopupIdentifier>();
+        }
+        popup.SetActive(false);
+        GameObject[] above = popups.ToArray();
+        popups.Clear();
+        popups.Push(popup);
+        for(int i = above.Length - 1; i >= 0; i--) {
+            popups.Push(above[i]);
+        }
+    }
+
+    public void AddPopupToBegin(GameObject popup, bool isTween, Vector3 startPosition) {
+        if(!popupsOpen) {
+            AddPopUp(popup, isTween, startPosition);
+            return;
+        }
+        AddPopupToBegin(popup);
+    }
+
+    /// <summary>
+    /// Lifts a popup already on the stack to the top and shows it; the one it covers is hidden.
+    /// </summary>
+    public void MoveToFront(GameObject popup) {
+        if(popup == null || !popups.Contains(popup) || popups.Peek() == popup) {
+            return;
+        }
+        GameObject[] rest = Array.FindAll(popups.ToArray(), p => p != popup);
+        popups.Clear();
+        for(int i = rest.Length - 1; i >= 0; i--) {
+            popups.Push(rest[i]);
+        }
+        if(popupsOpen) {
+            popups.Peek().SetActive(false);
+        }
+        AttachPopupToDepth(popup);
+        CameraClearFlag(true);
+    }
+
+    /// <summary>
+    /// Answers the top popup as if its positive button were pressed.
+    /// </summary>
+    public void OnQueuedPositiveClick() {
+        if(popupsOpen) {
+            popups.Peek().SendMessage("SM_Choice1");
+        }
     }
     #endregion
     #region internal work

@@ -62,7 +62,7 @@ public class PowerCardsForm : MonoBehaviour
 
   void ShopEventCardGenerationFinished ()
   {
-    ShopController.Instance.GetProfile();
+    ShopController.Instance.GetCardsFromServer();
   }
 
   void Initiate ()

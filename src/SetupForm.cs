@@ -263,7 +263,7 @@ public class SetupForm : MonoBehaviour
         int index = displayedPrefabs.FindIndex(IsToggleOn);
         // FindIndex returns -1 while no toggle is on, which happens mid-switch in a group; the
         // range check skips that case.
-        if(Utils.CheckIndex(index, 0, displayedPrefabs.Count - 1))
+        if(Utils.IsBetween(index, 0, displayedPrefabs.Count - 1))
         {
             // Teams is indexed by prefab position, which assumes it keeps the same order as
             // GetTeams when the prefabs were built.

@@ -323,7 +323,7 @@ public class ShopController : MonoBehaviour {
 	void ShopCards(ShopResponse result) {
 		// Only cards known to ExtraCardsConfig are kept, so the cache and the comparison below
 		// ignore server skus with no local config.
-		CardProfile[] allCards = Array.FindAll (result.cards, c => (ExtraCardsConfig.Instance.GetCard(c.sku) != null));
+		CardProfile[] allCards = Array.FindAll (result.cards, c => (ExtraCardsConfig.Instance.GetConfigBySKU(c.sku) != null));
 		allowedExtraCardsQuantity = result.allowed;
 		Messenger.Broadcast<int>(EventId.ExtraСardsQuantityPlayerAvailable, allowedExtraCardsQuantity);
 
@@ -340,8 +340,8 @@ public class ShopController : MonoBehaviour {
 		Messenger.Broadcast(EventId.CraftUpdateView);
 	}
 
-	public void ShopCardsFromCraftResponse(CraftResponse result) {
-		CardProfile[] allCards = Array.FindAll (result.cards, c => (ExtraCardsConfig.Instance.GetCard(c.sku) != null));
+	public void OnCraft(CraftResponse result) {
+		CardProfile[] allCards = Array.FindAll (result.shopCards, c => (ExtraCardsConfig.Instance.GetConfigBySKU(c.sku) != null));
 
 		if (!GetIsNeedUpdateStateOfExtraCardsInCache (allCards))
 			return;
@@ -370,9 +370,9 @@ public class ShopController : MonoBehaviour {
 			// count as changed.
 			for (int i = 0; i < lengh; i++) {
 				if (freshExtraCards [i].sku != currentCards [i].sku ||
-				    freshExtraCards [i].status != currentCards [i].status ||
-				    freshExtraCards [i].expire != currentCards [i].expire ||
-				    freshExtraCards [i].timetamp != currentCards [i].timetamp) {
+				    freshExtraCards [i].Available != currentCards [i].Available ||
+				    freshExtraCards [i].Counter != currentCards [i].Counter ||
+				    freshExtraCards [i].ProductCategory != currentCards [i].ProductCategory) {
 					return true;
 				}
 			}
@@ -406,7 +406,7 @@ public class ShopController : MonoBehaviour {
 			// Cached cards are filtered again because the local card config may have changed since
 			// they were saved.
 			currentCards = Array.FindAll(currentCards, 
-			                             c => (ExtraCardsConfig.Instance.GetCard (c.sku) != null));
+			                             c => (ExtraCardsConfig.Instance.GetConfigBySKU(c.sku) != null));
 		}
 
 		Messenger.Broadcast(EventId.CraftUpdateView);
@@ -432,18 +432,18 @@ public class ShopController : MonoBehaviour {
         }
 	}
 
-	public Product GetProductByEnum(ProductIDs pid) 
+	public Product GetProduct(ProductIDs pid) 
 	{
 		// Lookups scan the current catalogue in order and return the first match, or null when
 		// none matches.
 		foreach (Product prod in currentInventory.products) 
 		{
-			if (prod.name == pid) return prod;
+			if (prod.productID == pid) return prod;
 		}
 		return null;
 	}
 	
-	public Product GetProductBySKU(string pname)
+	public Product GetProduct(string pname)
 	{
 		foreach (Product prod in currentInventory.products) 
 		{
@@ -452,7 +452,22 @@ public class ShopController : MonoBehaviour {
 		return null;
 	}
 
-    public CardProfile GetCardBySKU(string pname)
+    /// <summary>
+    /// A product is in the inventory when the catalogue holds it and the player owns a unit of it.
+    /// </summary>
+    public bool IsProductInInventory(string sku)
+    {
+        Product prod = GetProduct(sku);
+        return prod != null && prod.quantity > 0;
+    }
+
+    public bool IsConsumable(string sku)
+    {
+        Product prod = GetProduct(sku);
+        return prod != null && prod.consumable == 1;
+    }
+
+    public CardProfile FindCardBySKU(string pname)
     {
         if (currentCards == null) return null;
         foreach (CardProfile prod in currentCards)
@@ -551,7 +566,7 @@ public class ShopController : MonoBehaviour {
     private void UpdateNowSuccessfully(ShopResponse result)
     {
         string errorMessage = string.Empty;
-        switch (result.status)
+        switch (result.type)
         {
             case 200:
                 GetProductsData(result, ref errorMessage);
@@ -559,19 +574,19 @@ public class ShopController : MonoBehaviour {
             case 401:
             case 500:
             default:
-                DebugUtils.LogError(result.message);
-                Messenger.Broadcast<string>(EventId.NetworkConnectionError, result.message);
+                DebugUtils.LogError(result.exception);
+                Messenger.Broadcast<string>(EventId.NetworkConnectionError, result.exception);
                 break;
         }
         if (!string.IsNullOrEmpty(errorMessage))
         {
-            Messenger.Broadcast<string, int>(EventId.ShopMessage, errorMessage, result.code);
+            Messenger.Broadcast<string, int>(EventId.ShopMessage, errorMessage, result.errorNumber);
         }
     }
 
     void GetCardsFromServerSuccessfully(ShopResponse result)
     {
-        switch (result.status)
+        switch (result.type)
         {
             case 200:
                 this.ShopCards(result);
@@ -579,8 +594,8 @@ public class ShopController : MonoBehaviour {
             case 401:
             case 500:
             default:
-                DebugUtils.LogError(result.message);
-                Messenger.Broadcast<string>(EventId.NetworkConnectionError, result.message);
+                DebugUtils.LogError(result.exception);
+                Messenger.Broadcast<string>(EventId.NetworkConnectionError, result.exception);
                 break;
         }
     }
@@ -605,7 +620,7 @@ public class ShopController : MonoBehaviour {
         NetworkController.Instance.SendRequest<ShopResponse>(request, NetworkController.BASE_URL + METHOD_CARDS, GetCardsFromServerSuccessfully);
     }
 
-    public void SendPing()
+    public void ShowAllGames()
     {
         Request request = NetworkController.Instance.CreateRequest();
         request.blockerMessage = "blocker_waiting_for_crystals";
@@ -620,7 +635,7 @@ public class ShopController : MonoBehaviour {
     /// </summary>
     void SendPingSuccessfully(ShopResponse result)
     {
-        switch (result.status)
+        switch (result.type)
         {
             case 200:
                 UpdateNow();
@@ -633,8 +648,8 @@ public class ShopController : MonoBehaviour {
             case 401:
             case 500:
             default:
-                DebugUtils.LogError(result.message);
-                Messenger.Broadcast<string>(EventId.NetworkConnectionError, result.message);
+                DebugUtils.LogError(result.exception);
+                Messenger.Broadcast<string>(EventId.NetworkConnectionError, result.exception);
                 break;
         }
         // The popup from the response is shown whatever the status.
@@ -654,7 +669,7 @@ public class ShopController : MonoBehaviour {
         for (int i = 0; i < teamsCount; i++)
         {
             TeamConfig data = TeamsConfig.Instance.Teams[i];
-            Product p = Instance.GetProductByEnum((ProductIDs)data.protuctId);
+            Product p = Instance.GetProduct((ProductIDs)data.id);
             if (p != null && p.quantity > 0)
             {
                 unlockedCount++;
@@ -663,7 +678,7 @@ public class ShopController : MonoBehaviour {
         }
         if (unlockedCount == 1 && AvatarsConfig.Instance.GetCurrentAvatar().uid == AvatarsConfig.Instance.GetDefaultAvatarUID())
         {
-            PlayerPrefsExt.SetInt(GeneralController.TEAM_KEY, unlockedTeam.levelId);
+            PlayerPrefsExt.SetInt(GeneralController.TEAM_KEY, unlockedTeam.id);
             PlayerPrefsExt.Save();
             NetworkController.IsProfileDirty = true;
             Messenger.Broadcast(EventId.TeamUnlocked);
@@ -676,7 +691,7 @@ public class ShopController : MonoBehaviour {
     /// </summary>
     private void buy(BuyButton button)
 	{
-		Product product = GetProductBySKU(button.SKU);
+		Product product = GetProduct(button.SKU);
 		if (product == null) {
 			DebugUtils.LogWarning ("ERROR buy(): Product not found in current inventory");
 			return;
@@ -717,9 +732,9 @@ public class ShopController : MonoBehaviour {
     private void UpdateCartOnServerSuccessfully(ShopResponse result)
     {
         PopupStack.Instance.ShowMessage(result.popup);
-        if (result.status == 500)
+        if (result.type == 500)
         {
-            Messenger.Broadcast<string, int>(EventId.ShopMessage, result.message, result.code);
+            Messenger.Broadcast<string, int>(EventId.ShopMessage, result.exception, result.errorNumber);
         }
     }
 
@@ -755,7 +770,7 @@ public class ShopController : MonoBehaviour {
 		request.AddParameter("sku", button.SKU);
 		// Offline mode builds the user id from the current network id, for example an id of 42
 		// gives "local_42_user".
-		if (GameController.OfflineModeActive) {
+		if (!GameController.IsInOnlineMode()) {
 			request.AddParameter("user", "local_" + NetworkController.Instance.currentID.ToString() + "_user");
 		} else {
 			request.AddParameter("user", Prefs.Local_User_Id);
@@ -770,7 +785,7 @@ public class ShopController : MonoBehaviour {
 	private void ShowBankReceipts(ShopResponse result) {
 		string errorMessage = string.Empty;
 
-		switch (result.status)
+		switch (result.type)
 		{
 			case 200:
 				// The broadcast text is the key with the purchase type and balance appended, not a
@@ -780,7 +795,7 @@ public class ShopController : MonoBehaviour {
 				{
 					Messenger.Broadcast<float, string>(EventId.BalanceVIPTrafficUpdate, result.adjustAmount, result.purchaseType);
 				}        
-				if (GameController.OfflineModeActive && result.stamina != null)
+				if (GameController.IsInOnlineMode() && result.stamina != null)
 				{
 					NetworkController.Instance.currentGame.stamina = result.stamina;
 				}
@@ -800,8 +815,8 @@ public class ShopController : MonoBehaviour {
 			    if (result.gmdd > 0) {
 				    DebugUtils.LogError("NULLed_GMDD_error_text");
 			    }
-			    DebugUtils.LogError(result.message);
-			    errorMessage = result.message;
+			    DebugUtils.LogError(result.exception);
+			    errorMessage = result.exception;
 			    break;
 		}
 
@@ -809,7 +824,7 @@ public class ShopController : MonoBehaviour {
 		PopupStack.Instance.ShowMessage(result.popup);
 		if (!string.IsNullOrEmpty(errorMessage))
 		{
-			Messenger.Broadcast<string, int>(EventId.ShopMessage, errorMessage, result.code);
+			Messenger.Broadcast<string, int>(EventId.ShopMessage, errorMessage, result.errorNumber);
 		}        
 	} 
 
@@ -855,7 +870,7 @@ public class ShopController : MonoBehaviour {
     {
         PopupStack.Instance.ClosePopUp(PopupIdentifier.PopupType.Purchase);
         _currentGift = null;
-        if (result.status == 200)
+        if (result.type == 200)
         {
             if (!string.IsNullOrEmpty(result.shopPrdName))
             {
@@ -865,12 +880,12 @@ public class ShopController : MonoBehaviour {
                     string message = string.Format(Localization.Localize("purchase_successful_text"), Localization.Localize(config));
                     if (!string.IsNullOrEmpty(message))
                     {
-                        Messenger.Broadcast<string, int>(EventId.ShopMessage, message, result.code);
+                        Messenger.Broadcast<string, int>(EventId.ShopMessage, message, result.errorNumber);
                     }
                 }
                 else if (result.productsForActivation != null && result.productsForActivation.Length > 0)
                 {
-                    BoosterPackConfig booster = BoosterPacksConfig.Instance.GetBoosterPackConfigBySku(result.shopPrdName);
+                    BoosterPackConfig booster = BoosterPacksConfig.Instance.FindPack(result.shopPrdName);
                     booster.activations = result.productsForActivation;
                     Messenger.Broadcast<BoosterPackConfig>(EventId.CardBoosterOpened, booster);
                 }
@@ -884,7 +899,7 @@ public class ShopController : MonoBehaviour {
         }
         else
         {
-            DebugUtils.LogError(result.message);
+            DebugUtils.LogError(result.exception);
         }
         UpdateNow();
     }
@@ -919,7 +934,7 @@ public class ShopController : MonoBehaviour {
 			{
 				// Activations are written onto the shared booster config object before the booster
 				// opened event is broadcast.
-				BoosterPackConfig booster = BoosterPacksConfig.Instance.GetBoosterPackConfigBySku(result.shopPrdName);
+				BoosterPackConfig booster = BoosterPacksConfig.Instance.FindPack(result.shopPrdName);
 				booster.activations = result.productsForActivation;
 				Messenger.Broadcast<BoosterPackConfig>(EventId.CardBoosterOpened, booster);
 			}
@@ -929,7 +944,7 @@ public class ShopController : MonoBehaviour {
     private void ShowConsumeShopResponse(ShopResponse result)
     {
         string errorMessage = string.Empty;
-        switch (result.status)
+        switch (result.type)
         {
             case 200:
             case 206:
@@ -940,7 +955,7 @@ public class ShopController : MonoBehaviour {
                     // and ConsumeSucceeded then sends them to the server; restricted ones skip the
                     // consume and are reported straight away from the stored purchase, which is
                     // then dropped from the list.
-                    bool needToBeConcumed = !GetProductBySKU(result.shopPrdName).isVipPlayerRestricted;
+                    bool needToBeConcumed = !GetProduct(result.shopPrdName).isVipPlayerRestricted;
                     if (needToBeConcumed)
                     {
                         GoogleIAB.consumeProduct(result.shopPrdName);
@@ -966,14 +981,14 @@ public class ShopController : MonoBehaviour {
                 {
                     DebugUtils.Log("GMDD CONSUME SHOP RESPONSE ERROR");
                 }
-                DebugUtils.LogError(result.message);
-                errorMessage = result.message;
+                DebugUtils.LogError(result.exception);
+                errorMessage = result.exception;
                 break;
         }
         PopupStack.Instance.ShowMessage(result.popup);
         if (!string.IsNullOrEmpty(errorMessage))
         {
-            Messenger.Broadcast<string, int>(EventId.ShopMessage, errorMessage, result.code);
+            Messenger.Broadcast<string, int>(EventId.ShopMessage, errorMessage, result.errorNumber);
         }
     }
 
@@ -983,7 +998,7 @@ public class ShopController : MonoBehaviour {
     /// </summary>
     public bool IsCardBlocked(string skuName)
     {
-        Product card = GetProductBySKU(skuName);
+        Product card = GetProduct(skuName);
 
         if (card == null)
             return false;
@@ -997,7 +1012,7 @@ public class ShopController : MonoBehaviour {
     /// </summary>
     public bool IsCardLimited(string skuName)
     {
-        Product card = GetProductBySKU(skuName);
+        Product card = GetProduct(skuName);
 
         if (card == null)
             return false;
@@ -1007,7 +1022,7 @@ public class ShopController : MonoBehaviour {
 
     public int GetLeftQtyCanBeActivated(string skuName)
     {
-        Product card = GetProductBySKU(skuName);
+        Product card = GetProduct(skuName);
 
         if (card == null)
             return 0;
@@ -1016,7 +1031,7 @@ public class ShopController : MonoBehaviour {
 
     public int GetAmountForShowingInProducts(string skuName)
     {
-        Product card = GetProductBySKU(skuName);
+        Product card = GetProduct(skuName);
 
         if (card == null)
             return 0;
@@ -1061,9 +1076,9 @@ public class ShopController : MonoBehaviour {
     {
         DebugUtils.Log("GoogleSkuInfo" + s);
 
-        // GetProductBySKU returns null for an sku missing from the current inventory, and the next
+        // GetProduct returns null for an sku missing from the current inventory, and the next
         // line then throws.
-        Product prod = GetProductBySKU(s.productId);
-        prod.price_real = s.price;
+        Product prod = GetProduct(s.productId);
+        prod.priceLabel = s.price;
     }
 }

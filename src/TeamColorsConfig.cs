@@ -30,10 +30,10 @@ public class TeamColorsConfig : BaseProductConfig
 				{
 					TeamColorsConfig._instance = (xmlSerializer.Deserialize(textReader) as TeamColorsConfig);
 				}
-				// The SKU suffix is appended after deserializing, and the localization entry is
-				// keyed by that suffixed id.
-				TeamColorsConfig._instance.id += ShopController.skuSuffix;
-				BaseProductConfig.localizeDictionary[TeamColorsConfig._instance.id] = TeamColorsConfig._instance.name;
+				// The SKU suffix is appended after deserializing, and the name key is registered
+				// under that suffixed sku.
+				TeamColorsConfig._instance.sku += ShopController.skuSuffix;
+				BaseProductConfig.nameIDs[TeamColorsConfig._instance.sku] = TeamColorsConfig._instance.name;
 			}
 			return TeamColorsConfig._instance;
 		}

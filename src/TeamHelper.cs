@@ -5,7 +5,7 @@ public class TeamHelper
     public static string GetTeamFractionNameFromConfig(int teamId)
     {
         var teamConfig = TeamsConfig.Instance.getTeamById(teamId);
-        return teamConfig.fraction_name;
+        return teamConfig.name;
     }
 
 

@@ -26,7 +26,7 @@ public class TeamsConfig
                 }
                 _Instance.Teams.ForEach(x =>
                 {
-                    BaseProductConfig.ConfigNames[x.sku + ShopController.skuSuffix] = x.label;
+                    BaseProductConfig.nameIDs[x.sku + ShopController.skuSuffix] = x.name;
                 });
 
                 // Outside play mode skus keep their raw value from the config.
@@ -49,7 +49,7 @@ public class TeamsConfig
     {
         for (int i = 0; i < Teams.Count; i++)
         {
-            if (Teams[i].id == id)
+            if (Teams[i].teamId == id)
                 return Teams[i];
         }
         return null;
@@ -87,16 +87,16 @@ public class TeamsConfig
 
     public int GetRandomFreeTeam()
     {
-        List<TeamConfig> configs = Teams.FindAll(x => ShopController.Instance.hasProductWithSku(x.sku));
+        List<TeamConfig> configs = Teams.FindAll(x => ShopController.Instance.IsProductInInventory(x.sku));
         // Returns 0 when no team is owned.
-        return configs.Count > 0 ? configs[UnityEngine.Random.Range(0, configs.Count)].id : 0;
+        return configs.Count > 0 ? configs[UnityEngine.Random.Range(0, configs.Count)].teamId : 0;
     }
 
     public int NumberNotBoughtTeams()
     {
         // Counts consumable teams whose product is not used up; every such team must have a
         // product, or the lookup throws.
-        List<TeamConfig> configs = Teams.FindAll(x => x.consumable == 1 && !(ShopController.Instance.getProductBySku(x.sku).amount == 0 && ShopController.Instance.getProductBySku(x.sku).consumable == 1));
+        List<TeamConfig> configs = Teams.FindAll(x => x.consumable == 1 && !(ShopController.Instance.GetProduct(x.sku).quantity == 0 && ShopController.Instance.GetProduct(x.sku).consumable == 1));
         return configs.Count;
     }
 
@@ -116,7 +116,7 @@ public class TeamsConfig
     {
         for (int i = 0; i < Teams.Count; i++)
         {
-            if (Teams[i].fraction_name == name_key)
+            if (Teams[i].name == name_key)
                 return Teams[i];
         }
         return null;

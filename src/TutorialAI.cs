@@ -182,8 +182,8 @@ public class TutorialAI : MonoBehaviour {
 			}
 			int teamIndex = ( int )GameController.Instance.CurrentTeam;
 			// check if we have more actions in list
-			if( Utils.IsInRange( teamIndex, 0, ( tutorialData.tutorialTurns.Length - 1 ) ) &&
-			    Utils.IsInRange( turnIndex, 0, tutorialData.tutorialTurns[ teamIndex ].tutorialActions.Length - 1 ) ) {
+			if( Utils.IsBetween( teamIndex, 0, ( tutorialData.tutorialTurns.Length - 1 ) ) &&
+			    Utils.IsBetween( turnIndex, 0, tutorialData.tutorialTurns[ teamIndex ].tutorialActions.Length - 1 ) ) {
 				TutorialAction action = null;
 				int invertIndex = 0;
 				TutorialTurn turn = this.tutorialData.tutorialTurns[ teamIndex ];
@@ -351,8 +351,8 @@ public class TutorialAI : MonoBehaviour {
 		int turnIndex = GameController.Instance.CurrentTurn.turnIndex + 1;
 		int teamIndex = ( int )GameController.Instance.CurrentTeam;
 		// check if we have more actions in list
-		if( Utils.IsInRange( teamIndex, 0, ( tutorialData.tutorialTurns.Length - 1 ) ) &&
-		    Utils.IsInRange( turnIndex, 0, tutorialData.tutorialTurns[ teamIndex ].tutorialActions.Length - 1 ) ) {
+		if( Utils.IsBetween( teamIndex, 0, ( tutorialData.tutorialTurns.Length - 1 ) ) &&
+		    Utils.IsBetween( turnIndex, 0, tutorialData.tutorialTurns[ teamIndex ].tutorialActions.Length - 1 ) ) {
 			// Each action with subType 1 up to the target pushes the index one further. The clamp
 			// keeps it inside the list, so the last action is reused rather than overrunning.
 			for( int i = 0; i <= turnIndex; i++ ) {
