@@ -195,7 +195,7 @@ public class AISimple : MonoBehaviour, IAgent {
 		if (pathCache.ContainsKey (from) && pathCache [from].ContainsKey (to)) {
 			return pathCache [from] [to];
 		}
-		List<Tile> path = unit.FlyRange <= 0 ? PathFinder.FindWalkPath (unit, from, to, new BooleanCallback<BaseUnit, Tile>(IsWalkable)) : PathFinder.FindFlyPath (unit, from, to, unit.FlyRange, new BooleanCallback<BaseUnit, Tile>(IsWalkable));
+		List<Tile> path = unit.FlyRange <= 0 ? PathFinder.FindPathSimple (unit, from, to, new BooleanCallback<BaseUnit, Tile>(IsWalkable)) : PathFinder.FindPathSimple (unit, from, to, unit.FlyRange, new BooleanCallback<BaseUnit, Tile>(IsWalkable));
 		if(path == null || path.Count == 0) {
 			CachePath (from, to, null);
 			return null;

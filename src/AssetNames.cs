@@ -50,6 +50,7 @@ public static class ResourcesPath
 	public const string HINTS = "Prefabs/Popups/HintsMentor";
 	public const string LOSE_CHALLENGE = "Prefabs/Popups/MultiButtonsPopup";
 	public const string TUTORIAL_TEACHER = "Prefabs/Popups/TutorialTeacherPopup";
+	public const string TUTORIALS_CHALLENGES = "Prefabs/Popups/TutorialasChallengesPopup";
 	public const string WELCOME = "Prefabs/Popups/WelcomeMessageMentor";
 }
 

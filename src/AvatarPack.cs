@@ -7,8 +7,6 @@ public class AvatarPack : BaseProductConfig
     /// Field names map to XML element names, so renaming the attribute strings breaks loading
     /// existing configs.
     /// </summary>
-    [XmlElementAttribute("Icon")]
-    public string iconName;
     [XmlElementAttribute("Description")]
     public string description;
     [XmlArrayItemAttribute("Avatar")]

@@ -43,10 +43,10 @@ public class AvatarPackDescriptionPopup : MonoBehaviour
     {
         // The bonus label starts hidden; only the last branch shows it again.
         labelBonus.gameObject.SetActive(false);
-        Product info = ShopController.Instance.GetProductByConfig(avatarPack.uid);
+        Product info = ShopController.Instance.GetProduct(avatarPack.sku);
         // A hidden product or a count of 1 counts as owned, and that check takes priority over any
         // price.
-        if (ShopController.Instance.IsHidden(avatarPack.uid) || info.count == 1)
+        if (ShopController.Instance.IsProductInInventory(avatarPack.sku) || info.consumable == 1)
         {
             buttonBuy.gameObject.SetActive(false);
             labelOwned.gameObject.SetActive(true);
@@ -54,16 +54,16 @@ public class AvatarPackDescriptionPopup : MonoBehaviour
             return;
         }
         // Any nonzero gold or silver price, or credits of 1, shows the buy button.
-        if (info.costGold != 0 || info.costSilver != 0 || info.credits == 1)
+        if (info.premiumCost != 0 || info.coinCost != 0 || info.numUnitsGranted == 1)
         {
             buttonBuy.gameObject.SetActive(true);
             buttonBuy.labelPrice.gameObject.SetActive(true);
-            buttonBuy.Init(info, avatarPack);
+            buttonBuy.UpdateData(info, avatarPack);
             labelOwned.gameObject.SetActive(false);
             return;
         }
         // Fully free packs are shown as bonus items with no buy button and no owned label.
-        if (info.costGold == 0 && info.costSilver == 0 && info.credits == 0)
+        if (info.premiumCost == 0 && info.coinCost == 0 && info.numUnitsGranted == 0)
         {
             buttonBuy.gameObject.SetActive(false);
             labelOwned.gameObject.SetActive(false);

@@ -876,7 +876,7 @@ public partial class BaseUnit : BaseMessenger
 	            modifier = AttackRangeModifier;
 	            break;
 	        default:
-	            DebugUtils.Break("Error!!! Unknown AbilityEffectType [" + ae.type + "] for unit modifier!");
+	            DebugUtils.LogError("Error!!! Unknown AbilityEffectType [" + ae.type + "] for unit modifier!");
 	            break;
 	    }
 		

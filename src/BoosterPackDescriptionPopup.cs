@@ -79,8 +79,8 @@ public class BoosterPackDescriptionPopup : MonoBehaviour
 	public void RefreshBuyButton()
 	{
 		// Needs currentBooster, which ShowPack sets.
-		Product storeProduct = ShopController.Instance.GetProductByUIDFromStore(currentBooster.ProductOfflineUID);
+		Product storeProduct = ShopController.Instance.GetProduct(currentBooster.sku);
 		
-		buttonBuy.RefreshForBooster(storeProduct, currentBooster);
+		buttonBuy.UpdateData(storeProduct, currentBooster);
 	}
 }

@@ -9,15 +9,15 @@ public class BroadcastMessage:UnitEventAction
 	public string Message;
 	
 	/// <summary>
-	/// Sends Message to the unit with the caster as its argument; a null or empty name only logs a
-	/// warning.
+	/// Sends Message to the unit's listeners with the caster (the event's initiator) as their
+	/// argument; a null or empty name only logs a warning.
 	/// </summary>
 	protected override void Execute (BaseUnit unit)
 	{
 		base.Execute (unit);
 		
 		if (!string.IsNullOrEmpty (Message)) {			
-			unit.BroadcastMessage<BaseUnit> ( Message, _caster);	
+			unit.SendMessage ( Message, unit, currentInitiator);	
 		} else {
 			DebugUtils.LogWarning ("Value 'message' is missing");
 		}

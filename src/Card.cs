@@ -137,14 +137,14 @@ public class Card : MonoBehaviour
         }
         else if (Input.GetMouseButtonUp(1))
         {
-            HUD.ShowCardInfo(this);
+            HUD.ActivateCardInfo(this);
         }
     }
     
     public void SM_OnCardDoubleClick(GameObject go)
     {
         MessageRouter.Broadcast(MessageName.ON_SELECT_CARD, this);
-        HUD.ShowCardInfo(this);
+        HUD.ActivateCardInfo(this);
     }
     
     public void SM_OnCardPressAndHold(GameObject go)
@@ -155,7 +155,7 @@ public class Card : MonoBehaviour
             return;
         
         MessageRouter.Broadcast(MessageName.ON_SELECT_CARD, this);
-        HUD.ShowCardInfo(this);
+        HUD.ActivateCardInfo(this);
     }
     
     public void SM_OnCardMouseOver(GameObject go)

@@ -123,7 +123,7 @@ public class CardViewExtraController : MonoBehaviour
 				// The click is ignored when the count is 0. In real-time multiplayer it is also
 				// ignored once the game's extra-card limit is reached or the game's clientVersion
 				// is below 5233.
-				if ((GameController.IsMultiplayerRealTime() && (GameController.Instance.countUsedExtraCard >= NetworkController.Instance.currentGame.extraCardsLimit || NetworkController.Instance.currentGame.clientVersion < 5233)) || Counter == 0)
+				if ((GameController.IsMultiplayerRealTime() && (GameController.Instance.countUsedExtraCard >= NetworkController.Instance.currentGame.maxExtraCardsCount || NetworkController.Instance.currentGame.protocolVersion < 5233)) || Counter == 0)
 						return;
 
 				card.SM_OnCardClick(gameObject.GetComponent<CardViewExtraController>().gameObject);

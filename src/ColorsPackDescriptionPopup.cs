@@ -43,10 +43,10 @@ public class ColorsPackDescriptionPopup : MonoBehaviour
     {
         labelBonus.gameObject.SetActive(false);
         
-        Product productById = ShopController.Instance.GetProductById(colorsConfig.ProductId);
+        Product productById = ShopController.Instance.GetProduct(colorsConfig.sku);
 
         // A product consumed once counts as owned, so the buy button and its price stay hidden.
-        if (ShopController.Instance.IsProductOwned(colorsConfig.ProductId) || productById.ConsumedCount == 1)
+        if (ShopController.Instance.IsProductInInventory(colorsConfig.sku) || productById.consumable == 1)
         {
             buttonBuy.gameObject.SetActive(false);
             labelOwned.gameObject.SetActive(true);
@@ -55,7 +55,7 @@ public class ColorsPackDescriptionPopup : MonoBehaviour
         else
         {
             buttonBuy.gameObject.SetActive(true);
-            buttonBuy.UpdateBuyElements(productById, colorsConfig);
+            buttonBuy.UpdateData(productById, colorsConfig);
             labelOwned.gameObject.SetActive(false);
         }
     }
@@ -68,7 +68,7 @@ public class ColorsPackDescriptionPopup : MonoBehaviour
     {
         this.colorsConfig = colorsConfig;
 
-        labelName.text = Localization.Localize(colorsConfig.NameId);
+        labelName.text = Localization.Localize(colorsConfig.name);
 
         RefreshButtons();
     }

@@ -29,7 +29,7 @@ public class CraftCardPrefab : MonoBehaviour
 
     public void SetProduct(CardProfile cardProfile)
     {
-        product = ShopController.Instance.GetProductById(cardProfile.ProductId);
+        product = ShopController.Instance.GetProduct(cardProfile.sku);
         this.cardProfile = cardProfile;
         RefreshCard();
     }
@@ -44,7 +44,7 @@ public class CraftCardPrefab : MonoBehaviour
         // "atlas:card" gives "card".
         sprite.spriteName = cardConfig.textureMiniCardPath346x270.Split(':')[1];
         sprite.material.SetColor("_Team1", TeamHelper.GetTeamColor(Team.TEAM_1));
-        amount = cardProfile.InvCount;
+        amount = cardProfile.Available;
         // Unlike the setter, this is not clamped and may go negative.
         indicator.LablelValue = amount - cardsInSlotsCount;
     }
@@ -76,7 +76,7 @@ public class CraftCardPrefab : MonoBehaviour
     public void ReturnDroppedCard(GameObject card)
     {
         DragableCraftCard dragCard = card.GetComponent<DragableCraftCard>();
-        if ((dragCard != null) && dragCard.Card.ProductId == product.ProductId)
+        if ((dragCard != null) && dragCard.Card.sku == product.sku)
         {
             PlayMoveSound();
             cardsInSlotsCount--;
@@ -153,7 +153,7 @@ public class CraftCardPrefab : MonoBehaviour
         {
             GameObject DrCraftCard = (GameObject)Instantiate(this.DragableCraftCard);
             DrCraftCard.transform.position = new Vector3(transform.position.x, transform.position.y, 0);
-            DrCraftCard.GetComponent<DragableCraftCard>().ExtraCard(this);
+            DrCraftCard.GetComponent<DragableCraftCard>().Init(this);
             DrCraftCard.collider.enabled = false;
             // A copy is made even with none left; it is marked not droppable once slots exceed
             // amount, e.g. a third drag with 2 owned gives -1.
@@ -170,7 +170,7 @@ public class CraftCardPrefab : MonoBehaviour
 
     public void SM_ShowCardInfo()
     {
-        EventBus.SendEvent("EVENT_OPEN_EXTRACARD_POPUP", product.ProductId);
+        EventBus.SendEvent("EVENT_OPEN_EXTRACARD_POPUP", product.sku);
     }
 
     /// <summary>
@@ -209,6 +209,6 @@ public class CraftCardPrefab : MonoBehaviour
 
     public string GetProductDescription()
     {
-        return product.Description;
+        return product.description;
     }
 }

@@ -30,7 +30,7 @@ public class CraftCardSlot : MonoBehaviour
 			goTransform.localScale = new Vector3(0.9f, 0.9f, 1);
 
 			card.DestoryFX();
-			EventManager.Send("Select Craft Card", card.Card.idCardLibrary);
+			EventManager.Send("Select Craft Card", card.Card.sku);
 
 			// Lowering the panel depth by one draws a slotted card beneath cards that are still
 			// being dragged.

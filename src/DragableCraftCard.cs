@@ -45,11 +45,11 @@ public class DragableCraftCard : MonoBehaviour
 
     public void Init(CraftCardPrefab view)
     {
-        this.Card = view.Card;
+        this.Card = view.GetProduct();
         this.view = view;
-        ExtraCardConfig card = ExtraCardsConfig.Instance.FindByTag(Card.ProductTag);
+        ExtraCardConfig card = ExtraCardsConfig.Instance.GetConfigBySKU(Card.sku);
         // Needs a config for this tag and an icon containing ':'; otherwise it throws.
-        icon.spriteName = card.Icon.Split(':')[1];
+        icon.spriteName = card.iconName.Split(':')[1];
     }
 
     /// <summary>
@@ -57,8 +57,8 @@ public class DragableCraftCard : MonoBehaviour
     /// </summary>
     public void Init(string TAG)
     {
-        ExtraCardConfig card = ExtraCardsConfig.Instance.FindByTag(TAG);
-        icon.spriteName = card.Icon.Split(':')[1];
+        ExtraCardConfig card = ExtraCardsConfig.Instance.GetConfigBySKU(TAG);
+        icon.spriteName = card.iconName.Split(':')[1];
     }
 
     public void OnPress(bool isPressed)
@@ -94,7 +94,7 @@ public class DragableCraftCard : MonoBehaviour
 
     public void SM_DeleteObject()
     {
-        view.OnDragErrorFlySomewhere(gameObject);
+        view.ReturnDroppedCard(gameObject);
     }
 
     public void SM_DragCardSelected()
@@ -104,7 +104,7 @@ public class DragableCraftCard : MonoBehaviour
             if (transform.parent.GetComponent<CraftCardSlot>() != null)
             {
                 // After selection the card is handed to the view the same way as a failed drop.
-                view.DragCardSelected();
+                view.PlayMoveSound();
                 SM_DeleteObject();
             }
         }

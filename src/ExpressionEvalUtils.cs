@@ -186,7 +186,7 @@ public static partial class ExpressionEvalUtils
         context.Evaluation.SetSymbol(StringResolver.Resolve(1168679060), tile.Y);
         context.Evaluation.SetSymbol(StringResolver.Resolve(1168679264), tile.GetArea().Width);
         context.Evaluation.SetSymbol(StringResolver.Resolve(1168679279), tile.GetArea().Height);
-        context.Evaluation.SetSymbol(StringResolver.Resolve(1168679290), tile.GetArea().Has(tile.row));
+        context.Evaluation.SetSymbol(StringResolver.Resolve(1168679290), tile.GetArea().Has(tile.Y));
         context.Evaluation.SetSymbol(StringResolver.Resolve(1168679247), GameController.Instance.CurrentTeam == Team.TEAM_1);
         // At most one of these two symbols is set. With no target and no current game, both keep
         // their prior values.

@@ -74,13 +74,13 @@ public class ExtraCardViewPrefab  : MonoBehaviour
 	public void SetupCard(CardProfile p)
 	{
 		profile 		= p;
-		config			= ExtraCardsConfig.Instance.GetConfigBySKU(p.SKU);
-		// PrefabPath is expected to hold a colon-separated value; the part after the first colon
-		// is the sprite name, and a path without a colon throws here.
-		icon.spriteName	= config.PrefabPath.Split(':')[1];
+		config			= ExtraCardsConfig.Instance.GetConfigBySKU(p.sku);
+		// The icon is "atlas:sprite"; the part after the first colon is the sprite name, and an
+		// icon without a colon throws here.
+		icon.spriteName	= config.iconName.Split(':')[1];
 		icon.material.SetColor("_TintColor", TeamHelper.GetTeamColor(Team.TEAM_1));
 		product			= ShopController.Instance.GetProduct(config.SKU);
-        amount = profile.Amount;
+        amount = profile.Available;
         // Unlike the setter, this subtraction is not clamped, so the label can go negative.
         indicator.LablelValue = amount - cardsInSlotsCount;
 	}
@@ -92,7 +92,7 @@ public class ExtraCardViewPrefab  : MonoBehaviour
 		{
 			// A product with subscription type 1 and no copies left is hidden rather than shown
 			// with zero.
-			if (product.SubscriptionType == 1 && product.Amount == 0)	// subscription false and amount = 0
+			if (product.consumable == 1 && product.quantity == 0)	// subscription false and amount = 0
 			{
 				gameObject.SetActive(false);				
 			} else {
@@ -104,7 +104,7 @@ public class ExtraCardViewPrefab  : MonoBehaviour
                 }
                 else
                 {
-                    amount = product.Amount;
+                    amount = product.quantity;
                 }
                 indicator.LablelValue = amount - cardsInSlotsCount;
 			}

@@ -124,7 +124,7 @@ public class FacebookController : MonoBehaviour
 
   public void SM_fbLogout()
   {
-    DebugUtils.DebugError("FB IM_fbLogout");
+    DebugUtils.LogError("FB IM_fbLogout");
     // Facebook logout runs only while a link is pending (an ID to send but no confirmed user ID);
     // stored credentials are always removed.
     if (!string.IsNullOrEmpty(fbIdToSend) && string.IsNullOrEmpty(fbUserId))
@@ -180,7 +180,7 @@ public class FacebookController : MonoBehaviour
         if (decimales < 0)
           decimales = 0;
 
-        product.priceString = StringFormatter.FormatString(discountData.GetString("message_format"), price, decimales);
+        product.priceString = StringFormatter.GetCurrencyLocalizedString(discountData.GetString("message_format"), price, decimales);
       }
     }
   }
@@ -256,7 +256,7 @@ public class FacebookController : MonoBehaviour
         var sessionValid = FacebookAndroid.isSessionValid();
 
         var accessToken = FacebookAndroid.getAccessToken();
-        DebugUtils.DebugError("Have ID STAY IN Game ID ");
+        DebugUtils.LogError("Have ID STAY IN Game ID ");
         if (!sessionValid)
         {
           // A stored user with an expired Facebook session triggers automatic re-login.

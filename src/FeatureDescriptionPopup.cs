@@ -35,9 +35,9 @@ public class FeatureDescriptionPopup : MonoBehaviour
 		// Hidden first so that only the free, non-purchasable case shows it again.
 		labelBonus.gameObject.SetActive(false);
 		// _config must be set by InitWithConfig before this runs.
-		Product prod = ShopController.Instance.GetProduct(_config.ProductID);
+		Product prod = ShopController.Instance.GetProduct(_config.sku);
 		// Owned or permanent products show only the "owned" label, whatever their price.
-		if (ShopController.Instance.IsPurchased(_config.ProductID) || prod.isPermanent == 1)
+		if (ShopController.Instance.IsProductInInventory(_config.sku) || prod.consumable == 1)
 		{
 			buttonBuy.gameObject.SetActive(false);
 			labelOwned.gameObject.SetActive(true);
@@ -47,14 +47,14 @@ public class FeatureDescriptionPopup : MonoBehaviour
 
 		// Any price, or an explicit purchasable flag, shows the buy button even when both prices
 		// are zero.
-		if (0 != prod.price || 0 != prod.rublePrice || 1 == prod.isPurchasable)
+		if (0 != prod.coinCost || 0 != prod.premiumCost || 1 == prod.numUnitsGranted)
 		{
 			buttonBuy.gameObject.SetActive(true);
 			buttonBuy.labelPrice.gameObject.SetActive(true);
-			buttonBuy.UpdatePrice(prod, _config);
+			buttonBuy.UpdateData(prod, _config);
 			labelOwned.gameObject.SetActive(false);
 		}
-		else if (0 == prod.price && 0 == prod.rublePrice && 0 == prod.isPurchasable)
+		else if (0 == prod.coinCost && 0 == prod.premiumCost && 0 == prod.numUnitsGranted)
 		{
 			buttonBuy.gameObject.SetActive(false);
 			labelOwned.gameObject.SetActive(false);
@@ -77,7 +77,7 @@ public class FeatureDescriptionPopup : MonoBehaviour
 			DebugUtils.LogWarning("Not know product");
 		}
 
-		labelName.text = Localization.Localize(config.Name);
+		labelName.text = Localization.Localize(config.name);
 		GameObject obj = new GameObject();
 
 		UpdateView();

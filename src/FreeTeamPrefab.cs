@@ -21,7 +21,7 @@ public class FreeTeamPrefab : MonoBehaviour
 	public void SetFreeTeamConfig(TeamConfig teamConfig)
 	{
 		_teamConfig = teamConfig;
-		gameObject.GetComponentInChildren<UITexture>().mainTexture = (Texture2D)ResourcesHelper.Load(teamConfig.Texture, typeof(Texture2D));
+		gameObject.GetComponentInChildren<UITexture>().mainTexture = (Texture2D)ResourcesHelper.Load(teamConfig.storePicture, typeof(Texture2D));
 		UpdateUnlockState();
 	}
 
@@ -32,6 +32,6 @@ public class FreeTeamPrefab : MonoBehaviour
 
 	public void SM_ShowInfo()
 	{
-		stf.ShowTeamInfo(_teamConfig);
+		stf.OnTeamDeckClicked(_teamConfig);
 	}
 }

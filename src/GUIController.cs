@@ -1971,7 +1971,7 @@ public partial class GUIController : MonoBehaviour
 
     void OnWheelDataLoaded(WheelResponse response)
     {
-        DebugUtils.LogInfo("OnWheelDataLoaded");
+        DebugUtils.Log("OnWheelDataLoaded");
         WheelOfFortune.initializeData = response;
         SceneLoader.LoadWheelOfFortune();
     }

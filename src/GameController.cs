@@ -949,7 +949,7 @@ public partial class GameController : MonoBehaviour
 		}
 		AchievementsController.Refresh();
 		// Calculate init time for debug
-		DebugUtils.LogTime("GameController Load: " + (Time.realtimeSinceStartup - startTime));
+		DebugUtils.Log("GameController Load: " + (Time.realtimeSinceStartup - startTime));
 	}
 
 	/**
@@ -1244,7 +1244,7 @@ public partial class GameController : MonoBehaviour
 		}
 		if (gameMode == GameMode.Challenge)
 		{
-			HUD.Instance.UpdateExtraCardButtons();
+			HUD.Instance.UpdateExtraCardsState();
 		}
 		StopCheckingGames();
 		isUndoRequested = false;
@@ -1480,7 +1480,7 @@ public partial class GameController : MonoBehaviour
 		BaseUnit unit = TileUtils.UnitOnTile(tile);
 		if (unit != null)
 		{
-			HUD.ShowHealth(unit);
+			HUD.ActivateCardInfo(unit);
 		}
 	}
 	
@@ -2299,7 +2299,7 @@ public partial class GameController : MonoBehaviour
 			if (onlineGameMode == OnlineGameMode.Blitz && IsPlayerTurn())
 			{
 				showTurnAnimation = true;
-				HUD.ShowStartTurnAnimation();
+				HUD.IM_StartOwnTurnAnimation();
 			}
 			if (!isRealTimeReplaying && !isMyActionsReplay && NetworkController.Instance.currentGame.moveDataList != null && NetworkController.Instance.currentGame.moveDataList.Length > 0)
 			{
@@ -2450,7 +2450,7 @@ public partial class GameController : MonoBehaviour
 		}
 		if (onlineGameData.IsNewGame() || isRealTimeReplaying)
 		{
-			HUD.Instance.ShowOpponentTurn();
+			HUD.IM_StartOpponentTurnAnimation();
 		}
 		if (IsInOnlineMode())
 		{
@@ -2740,7 +2740,7 @@ public partial class GameController : MonoBehaviour
 		EventController.SendMessage(EventNames.OnUndoLastAction);
 		if (gameMode == GameMode.Challenge)
 		{
-			HUD.Instance.UpdateExtraCardButtons();
+			HUD.Instance.UpdateExtraCardsState();
 		}
 		IsUndoing = true;
 		DeselectUnit();
@@ -2906,7 +2906,7 @@ public partial class GameController : MonoBehaviour
 		{
 			return true;
 		}
-		if (isReplaying || gameStateAutomaton.CurrentState is GameSubmitState || isShowingTutorialMessage)
+		if (isReplaying || gameStateAutomaton.CurrentState is GameSubmitState || isShowingTutorialMessage || HUD.IsInputLocked)
 		{
 			return true;
 		}
@@ -2968,7 +2968,7 @@ public partial class GameController : MonoBehaviour
 	/**
 	 * Can we undo the last action now?
 	 */
-	private bool CanUndoLastAction()
+	public bool CanUndoLastAction()
 	{
 		if (IsAITurn)
 		{
@@ -3268,7 +3268,7 @@ public partial class GameController : MonoBehaviour
 			}
 			if (HUD.Instance != null)
 			{
-				HUD.Instance.RefreshExtraCards();
+				HUD.Instance.RedrawExtraCards();
 			}
 		}
 	}
@@ -3484,7 +3484,7 @@ public partial class GameController : MonoBehaviour
 				{
 					Invoke("IM_ShowLoseChallengeMessage", 1f);
 					CurrentGameState = GameState.Lost;
-					HUD.Instance.OnPauseButtonClicked(null);
+					HUD.Instance.SM_ShowPausePopup();
 					Lose();
 				}
 			}
@@ -3496,7 +3496,7 @@ public partial class GameController : MonoBehaviour
 		GameObject message = (GameObject)Instantiate(ResourcesHelper.Load(ResourcesPath.LOSE_CHALLENGE, typeof(GameObject)) as GameObject);
 		message.GetComponent<MultiButtonsPopup>().Setup(string.Empty, string.Empty, null, string.Empty, null, RestartChallenge);
 		message.GetComponent<MultiButtonsPopup>().onCancel = OnLoseMessageCancel;
-		message.GetComponent<MultiButtonsPopup>().onChoice1 = HUD.Instance.Restart;
+		message.GetComponent<MultiButtonsPopup>().onChoice1 = RestartChallenge;
 		message.transform.GetChild(0).Find(UINames.PACK_IMAGE).GetComponent<UITexture>().mainTexture = ResourcesHelper.Load(ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(MapUID).backgroundTexture, typeof(Texture)) as Texture;
 		PopupStack.Instance.AddPopUp(message);
 	}

@@ -316,14 +316,14 @@ public class GameData2 : JsonInterface
 				extraCards.AddRange(player2Deck);
 			}
 
-			deckDataJson.player1Deck = new CardDataJson[extraCards.Count];
+			deckDataJson.cards = new CardDataJson[extraCards.Count];
 
 			for (int index = 0; index < extraCards.Count; index++)
 			{
-				deckDataJson.player1Deck[index] =  new CardDataJson(extraCards[index].UID,
+				deckDataJson.cards[index] =  new CardDataJson(extraCards[index].UID,
 				                                       (index < GameSettings.Instance.startingHandSize ? 
-					                                       Card.CardState.InHand : 
-					                                       Card.CardState.InDeck));
+					                                       Card.CardState.IN_HAND : 
+					                                       Card.CardState.IN_DECK));
 			}
 
 			// Highlights are applied only while a game is loading. Every configured entry with a
@@ -338,7 +338,7 @@ public class GameData2 : JsonInterface
 
 					foreach (CardData extra in extraCards)
 					{
-						if (extra.UID == card.UID)
+						if (extra.UID == card.GetUID())
 						{
 							if (!string.IsNullOrEmpty(extra.initialTutorialHighlight))
 							{
@@ -353,7 +353,7 @@ public class GameData2 : JsonInterface
 					}
 				};
 
-			deck.CreateDeckFromJson(deckDataJson, onCreateDeckCard);
+			deck.LoadData(deckDataJson, onCreateDeckCard);
 		}
 
 		return deck;
@@ -398,9 +398,9 @@ public class GameData2 : JsonInterface
 			}
 		}
 
-		// During the AI turn, an opponent deck that is done, with no living VictoryUnit seen,
-		// forces hasHeroes and hasMonsters off as well.
-		if (GameController.Instance.OpponentsDeck.IsDone() && (!hasMinions) && GameController.Instance.IsAITurn)
+		// During the AI turn, an opponent deck that is done (no unused card left), with no living
+		// VictoryUnit seen, forces hasHeroes and hasMonsters off as well.
+		if (!GameController.Instance.OpponentsDeck.HasCards() && (!hasMinions) && GameController.Instance.IsAITurn)
 		{
 			hasHeroes = false;
 			hasMonsters = false;
@@ -423,10 +423,10 @@ public class GameData2 : JsonInterface
 	public bool OnAfterPlayerAction()
 	{
 		BaseUnit unit;
-		// True only on the player's turn once the current deck is done, and it then forces the
-		// result to false.
+		// True only on the player's turn once the current deck is done (no unused card left), and
+		// it then forces the result to false.
 		bool hasVictoryObjects
-				= (!GameController.Instance.IsAITurn) && GameController.Instance.CurrentDeck.IsDone();
+				= (!GameController.Instance.IsAITurn) && !GameController.Instance.CurrentDeck.HasCards();
 		bool hasHeroes = true, hasMinions = true, hasMonsters = true;
 
 		int index;

@@ -75,6 +75,42 @@ public class GameResponse : CommonResponse
     public int opponentReinforceCards;
     public int usedReinforceCards;
     public PlayerReward[] rewards = new PlayerReward[0];
+    /// <summary>True for the player who started the game (the other one accepted it).</summary>
+    public bool isInitiator;
+    /// <summary>True when this player's side is shown first (TEAM_1) in the match views.</summary>
+    public bool isRelativeFirst;
+    /// <summary>Moves of the turn being replayed after which the blitz token switched sides; 0 when it did not.</summary>
+    public int switchTokenUsedInReplayPart;
+    /// <summary>Seconds a blitz turn may last, and the seconds left on the opponent's clock.</summary>
+    public int turnTimeout;
+    public int remainingTime;
+    /// <summary>0 when extra cards are switched off for this match.</summary>
+    public int extraCardsEnabled;
+    public int maxExtraCardsCount;
+    /// <summary>Protocol version of the opponent's client.</summary>
+    public int protocolVersion;
+    /// <summary>Store products the opponent owns.</summary>
+    public string[] opponentProducts = new string[0];
+    /// <summary>The server's count of moves, its opaque match data, and whose turn it is.</summary>
+    public int move;
+    public string serverData;
+    public string initialServerData;
+    public int playerTurn;
+    public int status;
+    public int gameHashID;
+    public CurrentStateEnum CurrentState;
+    public string winCode;
+    public string code;
+    public int? stamina;
+    public TrophyDetails[] trophiesDetails = new TrophyDetails[0];
+    public bool IsSaveMode;
+    public int entranceTeam;
+    /// <summary>JSON of the deck and of the moves sent with a saved game.</summary>
+    public string deck;
+    public string moveData;
+    public string playerProfiles;
+    public string playerSelectedParams;
+    public int playerRank;
 
     /// <summary>
     /// Settings of one match.
@@ -417,6 +453,64 @@ public class GameResponse : CommonResponse
             usedReinforceCards = o.GetInt( "usedReinforceCards" );
         if( o.Contains( "rewards" ) )
             rewards = MiniJsonExtensions.toArray<PlayerReward>( (System.Collections.ArrayList)o["rewards"] );
+        if( o.Contains( "isInitiator" ) )
+            isInitiator = (bool)o["isInitiator"];
+        if( o.Contains( "isRelativeFirst" ) )
+            isRelativeFirst = (bool)o["isRelativeFirst"];
+        if( o.Contains( "switchTokenUsedInReplayPart" ) )
+            switchTokenUsedInReplayPart = o.GetInt( "switchTokenUsedInReplayPart" );
+        if( o.Contains( "turnTimeout" ) )
+            turnTimeout = o.GetInt( "turnTimeout" );
+        if( o.Contains( "remainingTime" ) )
+            remainingTime = o.GetInt( "remainingTime" );
+        if( o.Contains( "extraCardsEnabled" ) )
+            extraCardsEnabled = o.GetInt( "extraCardsEnabled" );
+        if( o.Contains( "maxExtraCardsCount" ) )
+            maxExtraCardsCount = o.GetInt( "maxExtraCardsCount" );
+        if( o.Contains( "protocolVersion" ) )
+            protocolVersion = o.GetInt( "protocolVersion" );
+        if( o.Contains( "opponentProducts" ) )
+            opponentProducts = (string[])( (System.Collections.ArrayList)o["opponentProducts"] ).ToArray( typeof( string ) );
+        if( o.Contains( "move" ) )
+            move = o.GetInt( "move" );
+        if( o.Contains( "serverData" ) )
+            serverData = o.GetString( "serverData" );
+        if( o.Contains( "initialServerData" ) )
+            initialServerData = o.GetString( "initialServerData" );
+        if( o.Contains( "playerTurn" ) )
+            playerTurn = o.GetInt( "playerTurn" );
+        if( o.Contains( "status" ) )
+            status = o.GetInt( "status" );
+        if( o.Contains( "gameHashID" ) )
+            gameHashID = o.GetInt( "gameHashID" );
+        if( o.Contains( "winCode" ) )
+            winCode = o.GetString( "winCode" );
+        if( o.Contains( "code" ) )
+            code = o.GetString( "code" );
+        if( o.Contains( "stamina" ) )
+            stamina = o.GetInt( "stamina" );
+        if( o.Contains( "trophiesDetails" ) )
+            trophiesDetails = MiniJsonExtensions.toArray<TrophyDetails>( (System.Collections.ArrayList)o["trophiesDetails"] );
+        if( o.Contains( "IsSaveMode" ) )
+            IsSaveMode = (bool)o["IsSaveMode"];
+        if( o.Contains( "entranceTeam" ) )
+            entranceTeam = o.GetInt( "entranceTeam" );
+        if( o.Contains( "deck" ) )
+            deck = o.GetString( "deck" );
+        if( o.Contains( "moveData" ) )
+            moveData = o.GetString( "moveData" );
+        if( o.Contains( "playerProfiles" ) )
+            playerProfiles = o.GetString( "playerProfiles" );
+        if( o.Contains( "playerSelectedParams" ) )
+            playerSelectedParams = o.GetString( "playerSelectedParams" );
+        if( o.Contains( "playerRank" ) )
+            playerRank = o.GetInt( "playerRank" );
+    }
+
+    /// <summary>True when the opponent owns the store product sku.</summary>
+    public bool HasProduct(string sku)
+    {
+        return System.Array.IndexOf( opponentProducts, sku ) >= 0;
     }
 
     public bool isOpponentCard(string uid)

@@ -235,7 +235,7 @@ public class GameSubmitState : StateBase
 
     private void showConnectionLostMessage()
     {
-        DebugUtils.showPopupMessage("CONNECTION_PROBLEM");
+        PopupStack.Instance.ShowMessage("CONNECTION_PROBLEM");
     }
 
     public override void Enter(FiniteStateAutomaton fsa)

@@ -48,7 +48,7 @@ public static class GridHelper {
 		
 		var list = new List<Tile>();
 	
-		var gridList = GridManager.Instance.Grid.GetAllTiles();
+		var gridList = GridManager.Instance.Grid.GetTiles();
 		foreach(var w in gridList) {
 			if (c.GetDistance(w)<=radius) {
 				list.Add(w);	

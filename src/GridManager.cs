@@ -28,8 +28,7 @@ public class GridManager : MonoBehaviour
     private bool _onPress;
 
     /// <summary>
-    /// True when less time than the hold threshold has passed since the press, so it marks a short
-    /// press.
+    /// True when at least the hold threshold has passed since the press, so it marks a long press.
     /// </summary>
     private bool IsLongPress()
     {
@@ -44,7 +43,7 @@ public class GridManager : MonoBehaviour
         Instance = this;
         _grid = new HexGrid();
         var hexScale = Hex.GetComponent<TileBehaviour>().Size;
-        _grid.CalculateBorders(hexScale);
+        _grid.SetGridTileSize(hexScale);
 
         _unitContainer = new GameObject("UnitContainer");
         _unitContainer.transform.parent = this.transform;
@@ -69,34 +68,34 @@ public class GridManager : MonoBehaviour
 
             if (GameController.gameMode == GameMode.Tutorial || GameController.gameMode == GameMode.Challenge)
             {
-                _grid.CreateGrid(GameController.Instance.gameData2.mapInfo);
+                _grid.LoadFromEditor(GameController.Instance.gameData2.gridConfig);
             }
             else
             {
-                GridConfig cnf = GameMapCacheManager.instance.GetMap(defaultMapId).config;
-                _grid.CreateGrid(cnf);
+                GridConfig cnf = GameMapCacheManager.Instance.GetMapConfigByUID(defaultMapId).gridConfig;
+                _grid.LoadFromEditor(cnf);
             }
 
-            map.VictoryTeamUnit1 = VictoryUnit.CreateVictoryUnit(Team.TEAM_1);
-            map.VictoryTeamUnit2 = VictoryUnit.CreateVictoryUnit(Team.TEAM_2);
+            map.Team1MaxHealth = VictoryUnit.CalcTeamMaxHealth(Team.TEAM_1);
+            map.Team2MaxHealth = VictoryUnit.CalcTeamMaxHealth(Team.TEAM_2);
         }
         else
         {
             var map = GameController.Instance.CurrentMap;
 
-            if (map.gridData != null)
+            if (map.grid != null)
             {
-                _grid.SetCreateInCombat(map.gridData);
+                _grid.LoadFromInterface(map.grid);
             }
             else
             {
-                GridConfig cnf = GameMapCacheManager.instance.GetMap(map.mapId).config;
-                _grid.CreateGrid(cnf);
+                GridConfig cnf = GameMapCacheManager.Instance.GetMapConfigByUID(map.idMapInfo).gridConfig;
+                _grid.LoadFromEditor(cnf);
 
-                // Victory units are only created when a grid is built fresh, not when restoring
-                // gridData.
-                map.VictoryTeamUnit1 = VictoryUnit.CreateVictoryUnit(Team.TEAM_1);
-                map.VictoryTeamUnit2 = VictoryUnit.CreateVictoryUnit(Team.TEAM_2);
+                // The victory units' health totals are only taken when a grid is built fresh, not
+                // when restoring a saved grid.
+                map.Team1MaxHealth = VictoryUnit.CalcTeamMaxHealth(Team.TEAM_1);
+                map.Team2MaxHealth = VictoryUnit.CalcTeamMaxHealth(Team.TEAM_2);
             }
         }
 
@@ -105,7 +104,7 @@ public class GridManager : MonoBehaviour
         foreach (var tile in _grid.GetTiles())
         {
             // Tiles are instantiated after the grid exists, so GetTiles must be populated by then.
-            var go = (GameObject)Instantiate(Hex, tile.GetTileCenter(), Quaternion.identity);
+            var go = (GameObject)Instantiate(Hex, tile.GetPosition(), Quaternion.identity);
             go.name = "Hex" + tile;
             go.transform.parent = pressTransform;
             var hex = go.GetComponent<TileBehaviour>();
@@ -140,7 +139,7 @@ public class GridManager : MonoBehaviour
             box = gameObject.AddComponent<BoxCollider>();
         }
         box.isTrigger = true;
-        var size = _grid.GetBorders();
+        var size = _grid.GetGridSize();
         // Zero height makes the box a flat trigger covering the board, so taps hit it and are
         // mapped to tiles.
         size.y = 0;
@@ -164,7 +163,7 @@ public class GridManager : MonoBehaviour
             return;
         }
 
-        GetTileBehaviourfromList(pTile).ClickMoveableTile();
+        GetTileBehaviourfromList(pTile).SetMoveSprite();
     }
 
     void HighlightAttackTile(Tile pTile)
@@ -174,7 +173,7 @@ public class GridManager : MonoBehaviour
             return;
         }
 
-        GetTileBehaviourfromList(pTile).ClickAttackTile();
+        GetTileBehaviourfromList(pTile).SetAttackSprite();
     }
 
     void HighlightSpecialTile(Tile pTile)
@@ -184,7 +183,7 @@ public class GridManager : MonoBehaviour
             return;
         }
 
-        GetTileBehaviourfromList(pTile).ClickSpecialTile();
+        GetTileBehaviourfromList(pTile).ShowSpecialReticle();
     }
 
     void HighlightTile(Tile pTile)
@@ -194,7 +193,7 @@ public class GridManager : MonoBehaviour
             return;
         }
 
-        GetTileBehaviourfromList(pTile).ClickObject();
+        GetTileBehaviourfromList(pTile).SetSelectSprite();
     }
 
     public void HighlightAbilities(BaseUnit pUnit)
@@ -210,12 +209,12 @@ public class GridManager : MonoBehaviour
             else if (pUnit.SpecialRange > dist)
                 dist = pUnit.SpecialRange;
 
-            List<Tile> tiles = GridHelper.GetFreindlyUnitTiles(pUnit.GetTile(), dist);
+            List<Tile> tiles = GridHelper.GetTilesAround(pUnit.GetTile(), dist);
             Tile unitTile = pUnit.GetTile();
 
-            List<Ability> movableability = pUnit.GetAbilityByType(AbilityType.Move);
-            List<Ability> attackeability = pUnit.GetAbilityByType(AbilityType.Attack);
-            List<Ability> specialeability = pUnit.GetAbilityByType(AbilityType.Special);
+            List<Ability> movableability = pUnit.abilitiesByType(AbilityType.Move);
+            List<Ability> attackeability = pUnit.abilitiesByType(AbilityType.Attack);
+            List<Ability> specialeability = pUnit.abilitiesByType(AbilityType.Special);
 
             //Checking each tile for ability's tile
             foreach (Tile tile in tiles)
@@ -227,7 +226,7 @@ public class GridManager : MonoBehaviour
                 {
                     foreach (Ability ability in movableability)
                     {
-                        if (Utils.IsBetween(distance, ability.minDistance, ability.maxDistance) && ability.CheckIfTileValid(tile))
+                        if (Utils.IsBetween(distance, ability.rangeMin, ability.rangeMax) && ability.IsAbilityValidForDest(tile))
                         {
                             HighlightMoveTile(tile);
                         }
@@ -237,7 +236,7 @@ public class GridManager : MonoBehaviour
                 {
                     foreach (Ability ability in attackeability)
                     {
-                        if (Utils.IsBetween(distance, ability.minDistance, ability.maxDistance) && ability.CheckIfTileValid(tile))
+                        if (Utils.IsBetween(distance, ability.rangeMin, ability.rangeMax) && ability.IsAbilityValidForDest(tile))
                         {
                             HighlightAttackTile(tile);
                         }
@@ -247,7 +246,7 @@ public class GridManager : MonoBehaviour
                 {
                     foreach (Ability ability in specialeability)
                     {
-                        if (Utils.IsBetween(distance, ability.minDistance, ability.maxDistance) && ability.CheckIfTileValid(tile))
+                        if (Utils.IsBetween(distance, ability.rangeMin, ability.rangeMax) && ability.IsAbilityValidForDest(tile))
                         {
                             HighlightSpecialTile(tile);
                         }
@@ -255,33 +254,33 @@ public class GridManager : MonoBehaviour
                 }
             }
             //Highlight player tile
-            GetTileBehaviourfromList(pUnit.GetTile()).HighlightPlayer();
+            GetTileBehaviourfromList(pUnit.GetTile()).SetSelectSprite();
         }
         else
         {
-            GetTileBehaviourfromList(pUnit.GetTile()).UnHighlightPlayer();
+            GetTileBehaviourfromList(pUnit.GetTile()).ResetState();
         }            
     }
 
     public void HighlightMove(BaseUnit pUnit)
     {
-        var movableAbility = pUnit.GetAbilityByType(AbilityType.Move);
+        var movableAbility = pUnit.abilitiesByType(AbilityType.Move);
 
-        TileUtils.HighlightAbilities(GridHelper.GetFreindlyUnitTiles(pUnit.GetTile(), pUnit.MoveRange), movableAbility, HighlightMoveTile);
+        TileUtils.AddVisualEffectToTile(GridHelper.GetTilesAround(pUnit.GetTile(), pUnit.MoveRange), movableAbility, HighlightMoveTile);
     }
 
     public void HighlightAttackRange(BaseUnit pUnit)
     {
-        var attackeAbility = pUnit.GetAbilityByType(AbilityType.Attack);
+        var attackeAbility = pUnit.abilitiesByType(AbilityType.Attack);
 
-        TileUtils.HighlightAbilities(GridHelper.GetFreindlyUnitTiles(pUnit.GetTile(), pUnit.AttackRange), attackeAbility, HighlightAttackTile);
+        TileUtils.AddVisualEffectToTile(GridHelper.GetTilesAround(pUnit.GetTile(), pUnit.AttackRange), attackeAbility, HighlightAttackTile);
     }
 
     public void HighlightSpecialRange(BaseUnit pUnit)
     {
-        var specialAbilities = pUnit.GetAbilityByType(AbilityType.Special);
+        var specialAbilities = pUnit.abilitiesByType(AbilityType.Special);
 
-        TileUtils.HighlightAbilities(GridHelper.GetFreindlyUnitTiles(pUnit.GetTile(), pUnit.SpecialRange), specialAbilities, HighlightSpecialTile);
+        TileUtils.AddVisualEffectToTile(GridHelper.GetTilesAround(pUnit.GetTile(), pUnit.SpecialRange), specialAbilities, HighlightSpecialTile);
     }    
 
     public void HighlightAllTiles()
@@ -291,7 +290,7 @@ public class GridManager : MonoBehaviour
 
     public void HighlightTiles(Card pCard)
     {
-        TileUtils.HighlightAbilities(_grid.GetTiles(), pCard, HighlightTile);
+        TileUtils.AddVisualEffectToTile(_grid.GetTiles(), pCard, HighlightTile);
     }
 
     #endregion
@@ -302,11 +301,11 @@ public class GridManager : MonoBehaviour
     {
         // Taps that exceed the hold threshold are ignored here; OnPressAndHold reports them
         // instead.
-        if (!IsLongPress()) return;
+        if (IsLongPress()) return;
         // A press that turned into a drag is not a tap.
         if (UICamera.currentTouch.dragStarted) return;
 
-        var tile = _grid.GetTileFromHit(UICamera.lastHit.point);        
+        var tile = _grid.GetTileByTouchPosition(UICamera.lastHit.point);        
         if (tile != null && tile.IsActive())
         {
             MessageManager.SendWithArgument<Tile>("OnTilePress", tile);
@@ -315,9 +314,9 @@ public class GridManager : MonoBehaviour
 
     void OnDoubleClick()
     {
-        if (!IsLongPress()) return;
+        if (IsLongPress()) return;
 
-        var tile = _grid.GetTileFromHit(UICamera.lastHit.point);
+        var tile = _grid.GetTileByTouchPosition(UICamera.lastHit.point);
         if (tile != null && tile.IsActive())
         {
             MessageManager.SendWithArgument<Tile>("OnDoubleTilePress", tile);
@@ -331,7 +330,7 @@ public class GridManager : MonoBehaviour
 
     void AndHold()
     {
-        var tile = _grid.GetTileFromHit(UICamera.lastHit.point);
+        var tile = _grid.GetTileByTouchPosition(UICamera.lastHit.point);
         if (tile != null && tile.IsActive())
         {
             MessageManager.SendWithArgument<Tile>("OnPressTileAndHold", tile);
@@ -362,6 +361,6 @@ public class GridManager : MonoBehaviour
 
     void HighlightTileFromList(Tile obj)
     {
-        GetTileBehaviourfromList(obj).HighlightTile();
+        GetTileBehaviourfromList(obj).SetMoveRangeSprite();
     }
 }

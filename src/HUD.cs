@@ -471,6 +471,7 @@ public class HUD : MonoBehaviour
 		ResourcesHelper.Unload(cardBackTexture);
 		ResourcesHelper.Unload(TutorialasChallengesPopup.texture);
 
+		inputLocked = false;
 		instance = null;
 	}
 
@@ -2025,7 +2026,7 @@ public class HUD : MonoBehaviour
 	/// </summary>
 	public void UpperButton_showTeam_Click (Team team)
 	{
-		if(team == GameController.Instance.OwnTeam || ShopController.Instance.IsBought(Constants.InAppId.REINFORSMENTS_SPYGLASS_NO_ADS + ShopController.skuSuffix) || NetworkController.Instance.currentGame.isSpyglass(Constants.InAppId.REINFORSMENTS_SPYGLASS))
+		if(team == GameController.Instance.OwnTeam || ShopController.Instance.IsBought(Constants.InAppId.REINFORSMENTS_SPYGLASS_NO_ADS + ShopController.skuSuffix) || NetworkController.Instance.currentGame.HasProduct(Constants.InAppId.REINFORSMENTS_SPYGLASS))
 		{
 			GameObject popup = (GameObject) Instantiate ((ResourcesHelper.Load("Prefabs/popup_firstReinforcment", typeof(GameObject)) as GameObject));
 			popup.GetComponentInChildren<ReinforcementContentPrefab>().ShowReinforcment(team);
@@ -2693,7 +2694,7 @@ public class HUD : MonoBehaviour
 		cardsCounterLabel.text = cardCount.ToString();
 	}
 
-	private void UpdateExtraCardsState()
+	public void UpdateExtraCardsState()
 	{
 		if(!GameController.IsInOnlineMode())
 		{
@@ -2953,7 +2954,7 @@ public class HUD : MonoBehaviour
 			return;
 		}
 
-		if(gc.IsGameActionAwaitServer() && GameController.onlineGameMode == OnlineGameMode.Simple)
+		if(gc.IsGameActionAwaitServer() && GameController.onlineGameMode == OnlineGameMode.None)
 		{
 			submitToggle.Activate(true);
 			submitToggle.Set("btn_soldier_toggleWait");
@@ -2992,7 +2993,7 @@ public class HUD : MonoBehaviour
 		// the first games-list check is done.
 		bool isGamesListReady = !gc.IsFirstChecking || NetworkController.Instance.IsWSAvailable && !gc.IsFirstCheckingGamesList;
 
-		if(GameController.IsInOnlineMode() && GameController.onlineGameMode == OnlineGameMode.Simple && !gc.isLoadingGame && !gc.IsGameActionAwaitServer()
+		if(GameController.IsInOnlineMode() && GameController.onlineGameMode == OnlineGameMode.None && !gc.isLoadingGame && !gc.IsGameActionAwaitServer()
 		   && !GameController.IsPlayerTurn() && !gc.IsWaitingForOpponent() && !IsReplayAnimationPlaying && !SceneLoader.Instance.IsLoading && !NetworkController.Instance.IsEnteringGame
 		   && isGamesListReady)
 		{
@@ -3634,7 +3635,7 @@ public class HUD : MonoBehaviour
 	private void OnTurnTimerDidChange(int value)
 	{
 		if(GameController.IsInOnlineMode() 
-           && GameController.onlineGameMode != OnlineGameMode.Simple
+           && GameController.onlineGameMode != OnlineGameMode.None
            && GameController.Instance != null) 
 		{
 			// A value from 1 to turnTimeout with the timer running swaps the replay and waiting
@@ -3947,4 +3948,128 @@ public class HUD : MonoBehaviour
 		PopupStack.Instance.isGameExit = true;
 		Application.Quit();
 	}
+
+	#region Match controls
+
+	/// <summary>
+	/// True between LockInput and UnlockInput: the game is playing a step out (the AI's turn, a
+	/// replay) and takes no input from the player.
+	/// </summary>
+	private static bool inputLocked = false;
+
+	public static bool IsInputLocked {
+		get { return inputLocked; }
+	}
+
+	public static void LockInput()
+	{
+		inputLocked = true;
+	}
+
+	public static void UnlockInput()
+	{
+		inputLocked = false;
+	}
+
+	/// <summary>
+	/// Turns the player's turn controls (submit, undo, switcher, chat and help) on or off.
+	/// </summary>
+	public void SetControlsActive(bool active)
+	{
+		buttonSubmit.isEnabled = active;
+		if(undoButton != null && undoButton.GetComponent<BoxCollider>() != null) {
+			undoButton.GetComponent<BoxCollider>().enabled = active;
+		}
+		if(switcherButton != null && switcherButton.GetComponent<BoxCollider>() != null) {
+			switcherButton.GetComponent<BoxCollider>().enabled = active;
+		}
+		SetChatAndHelpButtonActive(active);
+	}
+
+	/// <summary>
+	/// The undo button shows only while the last action of the player's turn can be undone.
+	/// </summary>
+	public void UpdateUndoButton()
+	{
+		undoButton.SetActive(GameController.Instance.CanUndoLastAction());
+	}
+
+	/// <summary>
+	/// The popup that opens a tutorial or a challenge; its picture follows the game mode.
+	/// </summary>
+	public void MessageWindowPopup()
+	{
+		GameObject popup = (GameObject) Instantiate(ResourcesHelper.Load(ResourcesPath.TUTORIALS_CHALLENGES, typeof(GameObject)) as GameObject);
+		PopupStack.Instance.AddPopUp(popup);
+	}
+
+	/// <summary>
+	/// The help page on the camera's controls.
+	/// </summary>
+	public GameObject cameraControlsHelpPrefab;
+
+	public void ShowCameraControlsHelp()
+	{
+		GameObject popup = (GameObject) Instantiate(cameraControlsHelpPrefab);
+		PopupStack.Instance.AddPopUp(popup);
+	}
+	#endregion
+
+	#region Tutorial panels
+
+	/// <summary>
+	/// Tutorial help pages and their small previews, by the index the tutorial gives (0 is never
+	/// shown). Showing one hides the others.
+	/// </summary>
+	public GameObject[] helpPanels = new GameObject[0];
+	public GameObject[] previewPanels = new GameObject[0];
+
+	public void ShowHelpPanel(int index)
+	{
+		ShowOnePanel(helpPanels, index);
+	}
+
+	public void ShowPreviewPanel(int index)
+	{
+		ShowOnePanel(previewPanels, index);
+	}
+
+	private static void ShowOnePanel(GameObject[] panels, int index)
+	{
+		for(int i = 0; i < panels.Length; i++) {
+			if(panels[i] != null) {
+				panels[i].SetActive(i == index);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Takes the black blocking screen away so the pointed-at button can be pressed.
+	/// </summary>
+	public void TurnOnHideBlocking()
+	{
+		BlackScreen.SetActive(false);
+	}
+
+	/// <summary>
+	/// Tints the switcher button: green while the tutorial asks for a switch, white otherwise.
+	/// </summary>
+	public void SetGoodPolygonColor()
+	{
+		SetSwitcherButtonColor(Color.green);
+	}
+
+	public void SetNormalPolygonColor()
+	{
+		SetSwitcherButtonColor(Color.white);
+	}
+
+	private void SetSwitcherButtonColor(Color color)
+	{
+		UISprite sprite = switcherButton != null ? switcherButton.GetComponentInChildren<UISprite>() : null;
+		if(sprite != null) {
+			sprite.color = color;
+		}
+	}
+	#endregion
 }

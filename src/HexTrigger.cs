@@ -72,7 +72,7 @@ public class HexTrigger : BaseMessenger
 		}
 		else
 		{
-			list = GridHelper.GetNeibhoursRadius(Owner.GetTile(), radius);
+			list = GridHelper.GetTilesInRadius(Owner.GetTile(), radius);
 		}
 		list.Add(Owner.GetTile());
 		List<BaseUnit> list2 = new List<BaseUnit>(0);

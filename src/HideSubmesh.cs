@@ -2,7 +2,8 @@ using System;
 using System.Collections;
 
 /// <summary>
-/// Tutorial action carrying a submesh name, which is read from and written to the "M" key.
+/// Tutorial action that hides one named submesh on the unit; the name is read from and written to
+/// the "M" key.
 /// </summary>
 public class HideSubmesh : UnitEventAction
 {
@@ -11,7 +12,7 @@ public class HideSubmesh : UnitEventAction
 	protected override void Execute(BaseUnit unit)
 	{
 		base.Execute(unit);
-		unit.SetMeshActive(mesh, active: true);
+		unit.RotationSubMesh(mesh, false);
 	}
 
 	public override void FromJson(Hashtable json)

@@ -16,7 +16,7 @@ public class HideUnitPointer : UnitEventAction
 		base.Execute(unit);
 		// The tile lookup must return a tile, or GetUnits is called on null. Only units that pass
 		// UnitPointer.IsUnitPointer are returned.
-		List<BaseUnit> units = GridManager.Instance.Grid.GetTileByPosition(x, y).GetUnits(new Predicate<BaseUnit>(UnitPointer.IsUnitPointer));
+		List<BaseUnit> units = GridManager.Instance.Grid.GetTileByGridPosition(x, y).GetUnits(new Predicate<BaseUnit>(UnitPointer.IsUnitPointer));
 		foreach (BaseUnit item in units)
 		{
 			if (item is UnitPointer)

@@ -19,7 +19,7 @@ public class MessagePrefabsController : MonoBehaviour {
 
 	public DateTime TimeMessage
 	{
-		set { timeMessage.text = StringFormatter.DateTimeToLastMessageTimeSpan(value); }
+		set { timeMessage.text = StringFormatter.GetElapsedTimeLocalizedString(value); }
 	}
 	
 	public string TextMessage

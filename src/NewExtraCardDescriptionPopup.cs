@@ -22,7 +22,7 @@ public class NewExtraCardDescriptionPopup : MonoBehaviour
 		{
 			return;
 		}
-		nameLabel.text = Localization.Localize(config.nameKey);
+		nameLabel.text = Localization.Localize(config.Name);
 		// The icon name is "atlas:sprite".
 		string[] iconParts = config.iconName.Split(':');
 		icon.atlas = AtlasKeeper.Instance.GetAtlas(iconParts[0]);

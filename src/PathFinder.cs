@@ -18,8 +18,8 @@ public static class PathFinder
 	}
 	
 	/// <summary>
-	/// IndNeighbours switches expansion from Neighbours to AllNeighbours; tiles are never tested
-	/// for walkability here, so the neighbour set alone decides reachability.
+	/// Expands through walkable tiles only; IndNeighbours lets it through every neighbour, walkable
+	/// or not.
 	/// </summary>
 	static public Path<Tile> FindPath2(Tile start, Tile destination, bool IndNeighbours)
 	{
@@ -46,18 +46,10 @@ public static class PathFinder
 			closed.Add(path.LastStep);
 
 			// From here we will be getting all possible steps that can be taken next
-			IEnumerable<Tile> neighbours;
-			if (IndNeighbours) 
+			foreach (var next in path.LastStep.AllNeighbours)
 			{
-				neighbours = path.LastStep.AllNeighbours;
-			}
-			else
-			{
-				neighbours = path.LastStep.Neighbours;
-			}
-
-			foreach (var next in neighbours)
-			{
+				if (!IndNeighbours && !next.IsWalkable)
+					continue;
 				double stepCost = PathCost(path.LastStep, next); // Determine cost to move to “next”
 				var newPath = path.AddStep(next, stepCost);
 				// Priority is cost so far plus the hex estimate; with step cost 1 the estimate
@@ -150,7 +142,7 @@ public static class PathFinder
 
 			// Scans every tile in the grid per expansion, so cost grows with grid size times
 			// visited tiles.
-			foreach (var next in GridManager.Instance.Grid.Tiles)
+			foreach (var next in GridManager.Instance.Grid.GetTiles())
 			{
 				if (path.LastStep.GetDistance(next) <= distance)
 				{
@@ -189,8 +181,8 @@ public static class PathFinder
 		bool w = true;
 		if (ignoreWalkable)
 		{
-			// Temporarily marks the target walkable and restores the old flag afterwards;
-			// FindPath2 itself never reads IsWalkable.
+			// Temporarily marks the target walkable, so FindPath2 may end on it, and restores the
+			// old flag afterwards.
 			w = b.IsWalkable;
 			b.IsWalkable = true;
 		}

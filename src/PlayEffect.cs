@@ -29,7 +29,7 @@ public class PlayEffect : UnitEventAction
         data.duration = duration;
         data.isLocal = isLocal;
         data.immortal = immortal;
-        call.EffectManager.AddEffect(data);
+        call.EffectManager.Add(data);
     }
 
     public override void FromJson (Hashtable json)

@@ -83,11 +83,11 @@ public class Point : JsonInterface
 		}
 		angle = Utils.FitAngleByGridType(angle);
 		
-		// On rectangular grids with a shifted first row the point is moved by SecondPoint before
-		// it is placed.
-		Vector3 fromOrigoVector = GridManager.Instance.Grid.CubeCoordToPos(
-			GridManager.Instance.Grid.IsRectangularGrid(r) && GridManager.Instance.Grid.ShiftFirstRow ? 
-			this + Point.SecondPoint : this) - GridManager.Instance.Grid.CubeCoordToPos (origoPoint);		
+		// On offset rows of a grid with a shifted first row the point is moved by SecondPoint
+		// before it is placed.
+		Vector3 fromOrigoVector = GridManager.Instance.Grid.GetTilePadding(
+			GridManager.Instance.Grid.IsOffset(r) && GridManager.Instance.Grid.ShiftFirstRow ? 
+			this + Point.SecondPoint : this) - GridManager.Instance.Grid.GetTilePadding (origoPoint);		
 		
 		// The rounded angle of the offset from the x axis is added, made negative when z is below
 		// zero because Vector3.Angle is never negative.

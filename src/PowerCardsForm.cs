@@ -75,12 +75,12 @@ public class PowerCardsForm : MonoBehaviour
     {
       // Cards with no entry in ExtraCardsConfig are skipped, so they never count towards the
       // notice.
-      if(ExtraCardsConfig.Instance.GetCard(cards[i].sku) != null)
+      if(ExtraCardsConfig.Instance.GetConfigBySKU(cards[i].sku) != null)
       {
         GameObject card = (GameObject) Instantiate (cardPrefab);
         card.transform.parent = gridCards.transform;
         card.transform.localPosition = Vector3.zero;
-        card.GetComponent<CardPrefab> ().Setup (cards [i]);
+        card.GetComponent<CardPrefab> ().SetCardGroup (cards [i]);
 
         // Drags on a card scroll the shared panel instead of being swallowed by the card.
         card.GetComponent<UIDragScrollView>().scrollView = panel;
@@ -144,14 +144,14 @@ public class PowerCardsForm : MonoBehaviour
     foreach (GameObject card in _cardItems)
     {
       var powerCardForm = card.GetComponent<CardPrefab>();
-      if (powerCardForm.IsCommonCard() && _showCommonCards || 
-          powerCardForm.IsSeldomCard() && _showSeldomCards ||
-          powerCardForm.IsRareCard() && _showRareCards)
+      if (powerCardForm.IsCommon() && _showCommonCards || 
+          powerCardForm.IsUncommon() && _showSeldomCards ||
+          powerCardForm.IsRare() && _showRareCards)
       {
         card.SetActive (true);
         cards++;
 
-        if (_showOnlyAvailableCards && !powerCardForm.IsCardAvailableNow ())
+        if (_showOnlyAvailableCards && !powerCardForm.IsInUse ())
         {
           card.SetActive (false);
           // Undoes the count made just above, so only visible cards reach the notice.

@@ -72,7 +72,7 @@ public class PricingLabel : MonoBehaviour
     // label.
     if (Platform.IsAndroid())
     {
-      _product.priceLabel = StringFormatter.Combine("Key_1337", _product.priceForVIP, 0);
+      _product.priceLabel = StringFormatter.GetCurrencyLocalizedString("Key_1337", _product.priceForVIP, 0);
     }
 
     if (_product.priceForVIP == 0)

@@ -157,13 +157,13 @@ public class ProfileTrophyInfo : Popup {
                     if (avatar != null)
                     {
                         go = (GameObject)Instantiate(rewardAvatar);
-                        go.transform.Find("texture").GetComponent<UISprite>().spriteName =  avatar.iconName.Split(':')[1];
+                        go.transform.Find("texture").GetComponent<UISprite>().spriteName =  avatar.icon.Split(':')[1];
                         string text = string.Empty;
                         if (reward.count > 1)
                         {
                             text = " x " + reward.count.ToString();
                         }
-                        go.GetComponentInChildren<UILabel>().text = Localization.Localize(avatar.productName) + text;
+                        go.GetComponentInChildren<UILabel>().text = Localization.Localize(avatar.name) + text;
                         go.transform.parent = grid.transform;
                         go.transform.localPosition = Vector3.zero;
                         go.name = "reward" + i.ToString();

@@ -21,13 +21,13 @@ public class RemoveUnit : GameCommand {
 			var targetCharacter = unit as BaseCharacter;
 			
 			if(targetCharacter.useRemoveScaleEffect) {		
-				BaseUnitScaleTweener.Begin( targetCharacter, targetCharacter.removeTweenTime, targetCharacter.removeDelay );
+				BaseUnitScaleTweener.Begin( targetCharacter, targetCharacter.removeTweenTime, targetCharacter.removeDelay, false );
 				var tw = targetCharacter.GetComponent<BaseUnitScaleTweener>();			
 				// The end callback waits for the tween to finish. The last argument makes it a
 				// one-shot handler.
 				EventDelegate.Add(tw.onFinished, () => RemoveFromTiles(onEndCallback), true );
 			} else {
-				BaseUnitTweener.Begin( targetCharacter, targetCharacter.removeTweenTime, targetCharacter.removeDelay );
+				BaseUnitTweener.Begin( targetCharacter, targetCharacter.removeTweenTime, targetCharacter.removeDelay, false );
 				var tw = targetCharacter.GetComponent<BaseUnitTweener>();			
 				EventDelegate.Add(tw.onFinished, () => RemoveFromTiles(onEndCallback), true );
 			}		

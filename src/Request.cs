@@ -185,8 +185,8 @@ public class Request : MonoBehaviour
     }
 
     /// <summary>
-    /// The form goes as the body of a POST. A request not set to POST is sent as a GET with the
-    /// same signed fields in its query string.
+    /// Marks the request as a POST. Every request posts its signed form, so this only records what
+    /// the caller asked for.
     /// </summary>
     public void SetMethodPOST()
     {
@@ -200,21 +200,6 @@ public class Request : MonoBehaviour
     {
         SetMethodPOST();
         url = NetworkController.BASE_URL + NetworkController.METHOD_BLITZ_MOVE;
-    }
-
-    /// <summary>
-    /// Opens the transfer for the signed form: as the body of a POST, or as the query string of a
-    /// GET.
-    /// </summary>
-    private WWW Open(string address)
-    {
-        WWWForm signed = GetEncodedMessage(_parameters);
-        if (m_IsPost)
-        {
-            return new WWW(address, signed);
-        }
-        string query = Encoding.UTF8.GetString(signed.data);
-        return new WWW(address + (address.Contains("?") ? "&" : "?") + query);
     }
 
     /// <summary>
@@ -262,9 +247,9 @@ public class Request : MonoBehaviour
     }
 
     /// <summary>
-    /// The key is the server host, a fixed text, the seed and the install token, in that order, as
-    /// UTF-8. A change to any part changes every signature, so all parts must match what the server
-    /// uses.
+    /// The key is the server host, a fixed text, the seed and the install token (the client id), in
+    /// that order, as UTF-8. A change to any part changes every signature, so all parts must match
+    /// what the server uses.
     /// </summary>
     private byte[] GetHashKey()
     {
@@ -272,7 +257,7 @@ public class Request : MonoBehaviour
         Uri serverUri = new Uri(NetworkController.BASE_URL);
         string url = serverUri.DnsSafeHost;
         url += E.lk(1168641620);
-        url = url + seed + GameController.GetInstallToken();
+        url = url + seed + GameSettings.Instance.GetClientID();
         return Encoding.UTF8.GetBytes(url);
     }
 
@@ -308,7 +293,7 @@ public class Request : MonoBehaviour
             AddParameter(E.lk(1168641486), MiniJSON.jsonEncode(excludedFieldValues));
             excludedFieldValues.Clear();
         }
-        www = Open(url);
+        www = new WWW(url, GetEncodedMessage(_parameters));
         
         float maxTime = Time.realtimeSinceStartup + Timeout;
         while (!www.isDone && Time.realtimeSinceStartup < maxTime) ;
@@ -346,7 +331,7 @@ public class Request : MonoBehaviour
         if(PopupStack.Instance != null){
             PopupStack.Instance.ShowBlockerMessage(this);
         }
-        www = Open(url);
+        www = new WWW(url, GetEncodedMessage(_parameters));
 
 
         // The deadline uses real time, so it is unaffected by timeScale. Polling once a second

@@ -27,8 +27,8 @@ public class RoundItemController : MonoBehaviour
                 GameController.Instance.SelectedCard = null;
 
                 // In online blitz, the unselect event carries this item's counter while
-                // countUsedExtraCard is below the game's turn_time.
-                if (GameController.IsInOnlineMode() && GameController.onlineGameMode == OnlineGameMode.Blitz && GameController.Instance.countUsedExtraCard < NetworkController.Instance.currentGame.turn_time)
+                // countUsedExtraCard is below the match's extra-card limit.
+                if (GameController.IsInOnlineMode() && GameController.onlineGameMode == OnlineGameMode.Blitz && GameController.Instance.countUsedExtraCard < NetworkController.Instance.currentGame.maxExtraCardsCount)
                     RestKit.SendEvent<float>("BlitzUnselectCardEvent", this.counter);
             }
             

@@ -35,24 +35,24 @@ public class SelectTeamForm : MonoBehaviour
 
         teamList = new BetterList<GameObject>();
 
-        int teamsCount = TeamsConfig.Instance.Teams.Length;
+        int teamsCount = TeamsConfig.Instance.Teams.Count;
         GameObject freeTeam;
         int existsTeams = 0;
         for (int i = 0; i < teamsCount; i++)
         {
-            if (!ShopController.Instance.ExistsTeam(TeamsConfig.Instance.Teams[i].Id))
+            if (!(ShopController.Instance.GetProduct(TeamsConfig.Instance.Teams[i].sku) != null))
                 continue;
 
             freeTeam = (GameObject)Instantiate(freeTeamPrefab);
 
             freeTeam.transform.parent = grid.transform;
             freeTeam.transform.localPosition = Vector3.zero;
-            freeTeam.GetComponent<FreeTeamPrefab>().SetTeam(TeamsConfig.Instance.Teams[i]);
+            freeTeam.GetComponent<FreeTeamPrefab>().SetFreeTeamConfig(TeamsConfig.Instance.Teams[i]);
             freeTeam.GetComponent<FreeTeamPrefab>().stf = this;
             teamList.Add(freeTeam);
             // This always holds after the check above, so existsTeams equals the number of entries
             // created.
-            if (ShopController.Instance.ExistsTeam(TeamsConfig.Instance.Teams[i].Id))
+            if ((ShopController.Instance.GetProduct(TeamsConfig.Instance.Teams[i].sku) != null))
                 existsTeams++;
 
         }
@@ -78,7 +78,7 @@ public class SelectTeamForm : MonoBehaviour
         }
 
         _teamDescriptionPopup = (GameObject)Instantiate(ResourcesHelper.Load("UI/Windows/TeamDescriptionPopup", typeof(GameObject)) as GameObject);
-        _teamDescriptionPopup.GetComponent<TeamDescriptionPopup>().Populate(team, false);
+        _teamDescriptionPopup.GetComponent<TeamDescriptionPopup>().Initialize(team, false);
         _teamDescriptionPopup.transform.parent = infoHolder.transform;
         _teamDescriptionPopup.transform.localPosition = new Vector3(350, 0, 0);
 
@@ -87,12 +87,12 @@ public class SelectTeamForm : MonoBehaviour
 
     public void OnFreeTeamPopUpShowChallenge(TeamConfig team)
     {
-        GUIController.Instance.ShowTeamChallenges(team.Id);
+        GUIController.Instance.ShowTeamChallenges(team.id);
     }
 
     public void OnFreeTeamPopUpShowDeck(TeamConfig team)
     {
-        GUIController.Instance.SetCurrentTeamId(team.Id);
+        GUIController.Instance.SetCurrentTeamId(team.id);
         GUIController.Instance.SetCurrentDeckType(GUIController.DeckType.InChallenge);
         GUIController.Instance.ShowExtraCardsForm();
     }

@@ -12,7 +12,7 @@ public class ShowSubmesh : UnitEventAction
     protected override void Execute(BaseUnit unit)
     {
         base.Execute(unit);
-        unit.EnableSubmesh(submesh, true);
+        unit.RotationSubMesh(submesh, true);
     }
     
     public override void FromJson(Hashtable hash)

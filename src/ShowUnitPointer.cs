@@ -14,10 +14,8 @@ public class ShowUnitPointer : UnitEventAction
     {
         base.Execute(unit);
         CreateUnitCommand command = new CreateUnitCommand();
-        command.card = ScriptFunctions.EMPTY_CARD;
-        command.location = GridManager.Instance.Grid.GetTargetIndex(unitIndexX, unitIndexY);
-        // Skips the funds check so the placement works regardless of the player's resources.
-        command.checkForSufficientFunds = false;
+        command.unitName = ScriptFunctions.EMPTY_CARD;
+        command.tile = GridManager.Instance.Grid.GetTileByGridPosition(unitIndexX, unitIndexY);
         GameController.Instance.ExecuteCommand(command);
     }
     

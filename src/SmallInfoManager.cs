@@ -16,7 +16,7 @@ public class SmallInfoManager : MonoBehaviour
 		// A second instance only logs a warning and then takes over from the first.
 		if (instance != null)
 		{
-			DebugUtils.Log(DebugUtils.Type.WARNING, "GameController can be only 1");
+			DebugUtils.Log("GameController can be only 1");
 		}
 		
 		instance = this;

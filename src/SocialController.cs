@@ -66,7 +66,7 @@ public class SocialController : MonoBehaviour
 
 	static void esm(bool success)
 	{
-		DebugUtils.Log(DebugUtils.Type.SOCIAL, success ? "Success reset" : "Error reset");
+		DebugUtils.Log(success ? "Success reset" : "Error reset");
 	}
 
 	static void LogReportProgress(bool success)

@@ -4,8 +4,9 @@ using UnityEngine;
 
 public class SpyglassConfig : BaseProductConfig
 {
-	[XmlElement("Icon")]
-	public string Icon = string.Empty;
+	/// <summary>How near the enemy a unit must be for the spyglass to show it.</summary>
+	[XmlElement("DistanceToEnemyRequired")]
+	public int distanceToEnenmyRequired;
 
 	private static SpyglassConfig thisObject;
 
@@ -28,8 +29,8 @@ public class SpyglassConfig : BaseProductConfig
 				}
 				// The suffix is added only once, because this block runs only on first load. The
 				// distance table is keyed by the suffixed id.
-				thisObject.productId += ShopController.skuSuffix;
-				BaseProductConfig.distancesToEnemies[thisObject.productId] = thisObject.distanceToEnenmyRequired;
+				thisObject.sku += ShopController.skuSuffix;
+				BaseProductConfig.distancesToEnemies[thisObject.sku] = thisObject.distanceToEnenmyRequired;
 			}
 			return thisObject;
 		}

@@ -22,12 +22,12 @@ public class SpyglassDescriptionPopup : MonoBehaviour
 
 	public void OnEnable()
 	{
-		EventBus.Register("OnEscapeKeyPressed", OnProductsChanged);
+		EventBus.Register(EventId.ShopUpdated, OnProductsChanged);
 	}
 
 	public void OnDisable()
 	{
-		EventBus.Unregister("OnEscapeKeyPressed", OnProductsChanged);
+		EventBus.Unregister(EventId.ShopUpdated, OnProductsChanged);
 	}
 
 	public void OnProductsChanged()
@@ -57,10 +57,10 @@ public class SpyglassDescriptionPopup : MonoBehaviour
 	/// </summary>
 	public void Refresh()
 	{
-		Product product = ShopController.Instance.GetProductFromCurrencyStore(productConfigAllOffer.productId);
+		Product product = ShopController.Instance.GetProduct(productConfigAllOffer.sku);
 		// A product with quantityInTransaction of 1 is shown as owned, the same as one that
 		// IsOwned reports.
-		if (ShopController.Instance.IsOwned(productConfigAllOffer.productId) || product.quantityInTransaction == 1)
+		if (ShopController.Instance.IsProductInInventory(productConfigAllOffer.sku) || product.consumable == 1)
 		{
 			buttonBuyAllGames.gameObject.SetActive(false);
 			labelOwnedAllGames.gameObject.SetActive(true);
@@ -77,8 +77,8 @@ public class SpyglassDescriptionPopup : MonoBehaviour
 		// The second row is updated only when a specific-game config has been given.
 		if (productConfigSpecificGame != null)
 		{
-			product = ShopController.Instance.GetProductFromCurrencyStore(productConfigSpecificGame.productId);
-			if (ShopController.Instance.IsOwned(productConfigAllOffer.productId) || product.quantityInTransaction == 1)
+			product = ShopController.Instance.GetProduct(productConfigSpecificGame.sku);
+			if (ShopController.Instance.IsProductInInventory(productConfigAllOffer.sku) || product.consumable == 1)
 			{
 				buttonBuyOneGameOnly.gameObject.SetActive(false);
 				labelOwnedOneGameOnly.gameObject.SetActive(true);

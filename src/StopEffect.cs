@@ -19,7 +19,7 @@ public class StopEffect : UnitEventAction
 		base.Execute(aContext);
 
 		// Send the command
-		aContext.EffectManager.stopEffect(EffectUID);
+		aContext.EffectManager.Remove(EffectUID);
 	}
 	
 	

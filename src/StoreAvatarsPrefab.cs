@@ -23,20 +23,20 @@ public class StoreAvatarsPrefab : MonoBehaviour
     {
         if (config != null)
         {
-            product = ShopController.Instance.GetProduct(config.productUID);
+            product = ShopController.Instance.GetProduct(config.sku);
             if (product != null)
             {
                 // Unowned non-consumables are priced if they cost crystals or coins or grant one
                 // unit, a bonus if they cost nothing and grant nothing. Any other unowned mix
                 // falls through and leaves the panel as it was.
-                if (product.numUnitsOwned == 0 && !ShopController.Instance.IsConsumable(config.productUID))
+                if (product.quantity == 0 && !ShopController.Instance.IsConsumable(config.sku))
                 {
-                    if (product.crystalCost != 0 || product.coinCost != 0 || product.numUnitsGranted == 1)
+                    if (product.premiumCost != 0 || product.coinCost != 0 || product.numUnitsGranted == 1)
                     {
                         Normal();
                         return;
                     }
-                    else if (product.crystalCost == 0 && product.coinCost == 0 && product.numUnitsGranted == 0)
+                    else if (product.premiumCost == 0 && product.coinCost == 0 && product.numUnitsGranted == 0)
                     {
                         Bonus();
                         return;
@@ -46,7 +46,7 @@ public class StoreAvatarsPrefab : MonoBehaviour
                 {
                     // Owned or consumable packs with nothing left to buy are hidden unless they
                     // grant exactly one unit.
-                    if (product.numUnitsAvailable == 0 && product.numUnitsGranted != 1)
+                    if (product.quantity_own_limit == 0 && product.numUnitsGranted != 1)
                     {
                         this.gameObject.SetActive(false);
                     }
@@ -92,8 +92,8 @@ public class StoreAvatarsPrefab : MonoBehaviour
 
     public void SM_ButtonBuyClicked()
     {
-        KontagentEventTracker.Instance.Track("Clk", new object[] { "pid", config.productUID });
-        MAFE.Dispatch<BaseProductConfig>(ShopController.TRIGGER_BUY_PRODUCT, config);
+        KontagentEventTracker.Instance.Track("Clk", new object[] { "pid", config.sku });
+        MAFE.Dispatch<BaseProductConfig>(NotificationNames.STORE_BUY_COFFER, config);
     }
 
     /// <summary>
@@ -101,8 +101,8 @@ public class StoreAvatarsPrefab : MonoBehaviour
     /// </summary>
     public void SM_ButtonInfoClicked()
     {
-        KontagentEventTracker.Instance.Track("Clk", new object[] { "pid", config.productUID });
-        MAFE.Dispatch<BaseProductConfig>(ShopController.TRIGGER_BUY_PRODUCT, config);
+        KontagentEventTracker.Instance.Track("Clk", new object[] { "pid", config.sku });
+        MAFE.Dispatch<BaseProductConfig>(NotificationNames.STORE_BUY_COFFER, config);
     }
 
     /// <summary>
@@ -111,8 +111,8 @@ public class StoreAvatarsPrefab : MonoBehaviour
     /// </summary>
     public void Normal()
     {
-        labelPrice.ApplyProduct(product);
-        if (ShopController.Instance.IsConsumable(config.productUID))
+        labelPrice.SetLabel(product);
+        if (ShopController.Instance.IsConsumable(config.sku))
         {
             labelPrice.Owned();
             buttonBuy.SetActive(false);
@@ -122,7 +122,7 @@ public class StoreAvatarsPrefab : MonoBehaviour
         else
         {
             buttonBuy.SetActive(this.transform.parent.gameObject.activeInHierarchy);
-            labelPrice.Owned();
+            labelPrice.DrawTags();
             buttonInfo.SetActive(false);
         }
     }

@@ -18,13 +18,13 @@ public class StoreBoosterPrefab : MonoBehaviour
     {
         if (booster != null)
         {
-            product = ShopController.Instance.GetProduct(booster.productUID);
+            product = ShopController.Instance.GetProduct(booster.sku);
             // Only numUnitsOwned of exactly 1 counts as owned here; a null product also hides the
             // entry.
-            if (product != null && product.numUnitsOwned != 1)
+            if (product != null && product.quantity != 1)
             {
                 // The texture load is asynchronous, so Normal runs before the icon arrives.
-                BundleManager.Instance.LoadAsset(booster.bundleUID, booster.assetName, typeof(Texture2D), new Callback<Object, bool>(LoadAssetCallback));
+                BundleManager.Instance.LoadAsset(booster.bundleUID, booster.bundleURL, typeof(Texture2D), new Callback<Object, bool>(LoadAssetCallback));
                 Normal();
             }
             else
@@ -49,13 +49,13 @@ public class StoreBoosterPrefab : MonoBehaviour
 
     public void SM_ButtonBuyClicked()
     {
-        KontagentEventTracker.Instance.Track("Clk", new object[] { "pid", booster.productUID });
-        MAFE.Dispatch<BaseProductConfig>(ShopController.TRIGGER_BUY_PRODUCT, booster);
+        KontagentEventTracker.Instance.Track("Clk", new object[] { "pid", booster.sku });
+        MAFE.Dispatch<BaseProductConfig>(NotificationNames.STORE_BUY_COFFER, booster);
     }
 
     public void Normal()
     {
-        labelPrice.ApplyProduct(product);
+        labelPrice.SetLabel(product);
         buttonBuy.SetActive(this.transform.parent.gameObject.activeInHierarchy);
     }
 

@@ -19,19 +19,19 @@ public class StoreColorsPrefab : MonoBehaviour
     {
         if (config != null)
         {
-            product = ShopController.Instance.GetProduct(config.productUID);
+            product = ShopController.Instance.GetProduct(config.sku);
             if (product != null)
             {
                 // Unowned sets get a price and a buy button fed this product; owned ones are
                 // hidden when nothing is left, otherwise shown as owned.
-                if (product.numUnitsOwned == 0)
+                if (product.quantity == 0)
                 {
                     Normal();
                     BuyButton lBuyButton = buttonBuy.GetComponent<BuyButton>();
-                    lBuyButton.ApplyData(product, config);
+                    lBuyButton.UpdateData(product, config);
                     return;
                 }
-                else if (product.numUnitsAvailable == 0)
+                else if (product.quantity_own_limit == 0)
                 {
                     this.gameObject.SetActive(false);
                 }
@@ -92,11 +92,11 @@ public class StoreColorsPrefab : MonoBehaviour
 
     public void Normal()
     {
-        labelPrice.ApplyProduct(product);
+        labelPrice.SetLabel(product);
 
         // Consumable sets unlock every swatch and hide the buy button; others lock them and show
         // the button's parent only while this entry's parent is active.
-        if (ShopController.Instance.IsConsumable(config.productUID))
+        if (ShopController.Instance.IsConsumable(config.sku))
         {
             int i = 0;
             foreach (TeamColorButton lTeamColorButton in hostColorSprites)

@@ -22,23 +22,23 @@ public class StoreCurrencyPrefab : MonoBehaviour
         {
             // The zero-index crystal and coin packs use the bare UID while free currency is
             // allowed; every other lookup adds the platform SKU suffix.
-            if (("crystal_pack_0" == config.productUID && ShopController.AllowFreeCrystals) || ("coin_pack_0" == config.productUID && ShopController.AllowFreeCoins))
+            if (("crystal_pack_0" == config.sku && ShopController.AllowFreeCrystals) || ("coin_pack_0" == config.sku && ShopController.AllowFreeCoins))
             {
-                product = ShopController.Instance.GetProduct(config.productUID);
+                product = ShopController.Instance.GetProduct(config.sku);
             }
             else
             {
-                product = ShopController.Instance.GetProduct(config.productUID + ShopController.skuSuffix);
+                product = ShopController.Instance.GetProduct(config.sku + ShopController.skuSuffix);
             }
 
             // Only unowned products are shown; a missing product hides the entry.
-            if (product != null && product.numUnitsOwned == 0)
+            if (product != null && product.quantity == 0)
             {
                 Normal();
                 if (this.GetComponent<BuyButton>() != null)
                 {
                     BuyButton lBuyButton = buttonBuy.GetComponent<BuyButton>();
-                    lBuyButton.ApplyData(product, config);
+                    lBuyButton.UpdateData(product, config);
                 }
             }
             else
@@ -60,17 +60,17 @@ public class StoreCurrencyPrefab : MonoBehaviour
         icon.spriteName = config.icon;
         // The offset is added to the current position, so calling Setup twice shifts the icon
         // twice.
-        icon.transform.localPosition += config.offset;
+        icon.transform.localPosition += config.iconOffset;
         icon.MakePixelPerfect();
     }
 
     public void Normal()
     {
-        if (config.isBonus)
+        if (!config.isCoinPack)
         {
             // Pack names show the absolute value of the cost, so a negative cost still reads as a
             // positive amount.
-            config.name = string.Format(Localization.Localize("store.currency.cash.bonus"), Math.Abs(product.crystalCost));
+            config.name = string.Format(Localization.Localize("store.currency.cash.bonus"), Math.Abs(product.premiumCost));
         }
         else
         {
@@ -82,20 +82,20 @@ public class StoreCurrencyPrefab : MonoBehaviour
         {
             freeLabel.gameObject.SetActive(true);
             labelPrice.gameObject.SetActive(false);
-            config.name = Localization.Localize(config.isBonus ? "store.currency.cash.bonus.0" : config.freeName);
-            if (!config.isBonus)
+            config.name = Localization.Localize(!config.isCoinPack ? "store.currency.cash.bonus.0" : config.freeTitle);
+            if (!!config.isCoinPack)
             {
                 if (this.GetComponent<BuyButton>() != null)
                 {
                     Destroy(this.GetComponent<BuyButton>());
                 }
                 buttonBuyObj.SetActive(false);
-                freeLabel.text = Localization.Localize(config.freeLabel);
+                freeLabel.text = Localization.Localize(config.freeDescription);
                 if (this.GetComponent<FreeCoinsController>() == null)
                 {
                     FreeCoinsController lFreeCoinsController = this.gameObject.AddComponent<FreeCoinsController>();
                     // freeCoinsType 1 is the only value that makes the offer non-simple.
-                    lFreeCoinsController.isSimpleOffer = config.freeCoinsType != 1;
+                    lFreeCoinsController.isSimpleOffer = config.isVideoOffer != 1;
                 }
             }
         }
@@ -105,20 +105,20 @@ public class StoreCurrencyPrefab : MonoBehaviour
             if (Platform.IsAmazon())
             {
                 // On Amazon the price string is rebuilt from priceAmount in USD.
-                product.localizedPriceString = StringFormatter.FormatCurrency("USD", product.priceAmount, 0);
+                product.priceLabel = StringFormatter.GetCurrencyLocalizedString("USD", product.priceCash, 0);
             }
             // A zero price or empty store string leaves the label blank rather than showing a
             // placeholder.
-            if (product.priceAmount == 0)
+            if (product.priceCash == 0)
             {
                 labelPrice.text = string.Empty;
             }
             else
             {
-                if (!string.IsNullOrEmpty(product.localizedPriceString))
+                if (!string.IsNullOrEmpty(product.priceLabel))
                 {
                     labelPrice.rtlMode = NGUIText.RTLMode.OFF;
-                    labelPrice.text = product.localizedPriceString;
+                    labelPrice.text = product.priceLabel;
                 }
                 else
                 {
@@ -130,7 +130,7 @@ public class StoreCurrencyPrefab : MonoBehaviour
                 freeLabel.gameObject.SetActive(false);
         }
         // The name is keyed by UID plus SKU suffix even for the free packs looked up by bare UID.
-        BaseProductConfig.NAME_BY_UID[config.productUID + ShopController.skuSuffix] = config.name;
+        BaseProductConfig.nameIDs[config.sku + ShopController.skuSuffix] = config.name;
         labelName.text = config.name;
     }
 }

@@ -29,18 +29,18 @@ public class StoreFeaturePrefab : MonoBehaviour {
 				// the product is a color pack; otherwise the buttons are left as they were.
 				if (det.quantity == 0 && !ShopController.Instance.IsProductInInventory(config.sku))
 				{
-					if (det.quantity_purchase_limit != 0 || det.quantity_purchase_limit_coins != 0.0 || det.object_type == Product.universal_object_type.COLOR_PACK)
+					if (det.premiumCost != 0 || det.coinCost != 0 || det.category == ShopController.ProductType.colors.ToString())
 					{
 						setPrice();
 					}
 				}
-				else if (det.quantity_own_limit == 0 && det.object_type != Product.universal_object_type.COLOR_PACK)
+				else if (det.quantity_own_limit == 0 && det.category != ShopController.ProductType.colors.ToString())
 				{
 					gameObject.SetActive(false);
 				}
 				else
 				{
-					labelPrice.OnLocalize();
+					labelPrice.DrawTags();
                     buttonBuy.SetActive(false);
                     // The info button only turns on while the parent is active in the hierarchy,
                     // so rows in a hidden tab keep it off.
@@ -112,17 +112,17 @@ public class StoreFeaturePrefab : MonoBehaviour {
     /// </summary>
     public void setPrice()
     {
-        labelPrice.SetProduct(det);
+        labelPrice.SetLabel(det);
         if (ShopController.Instance.IsProductInInventory(config.sku))
         {
-            labelPrice.OnLocalize();
+            labelPrice.DrawTags();
             buttonBuy.SetActive(false);
             buttonInfo.SetActive(transform.parent.gameObject.activeInHierarchy);
         }
         else
         {
             buttonBuy.SetActive(transform.parent.gameObject.activeInHierarchy);
-            labelPrice.OnLocalize();
+            labelPrice.DrawTags();
             buttonInfo.SetActive(false);
         }
     }

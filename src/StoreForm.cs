@@ -132,7 +132,7 @@ public class StoreForm : MonoBehaviour {
 	void SetBoosterPacksPrefabs()
 	{
 		// Old booster rows are destroyed first, so this can be called again to rebuild the list.
-		CurrentCurrencyPosition = ShopController.Instance.currentInventory.purchaseCoins;
+		CurrentCurrencyPosition = ShopController.Instance.currentInventory.coins;
 		
 		//clear
 		for(int i = boosterPrefabs.size - 1; i >= 0 ; --i)
@@ -141,14 +141,14 @@ public class StoreForm : MonoBehaviour {
 		}
 		boosterPrefabs.Clear();
 		
-		int storeSkus = BoosterPacksConfig.Instance.Size();
+		int storeSkus = BoosterPacksConfig.Instance.GetPackCount();
 		GameObject obj = null;
 		for(int i = 0; i < storeSkus; i++)
 		{
 			obj = (GameObject)GameObject.Instantiate(ResourcesHelper.Load("STOREBooster", typeof(GameObject)) as GameObject);
 			obj.transform.parent = gridBoosters.transform;
 			obj.transform.localPosition = Vector3.zero;
-			obj.GetComponent<StoreBoosterPrefab>().SetConfig(BoosterPacksConfig.Instance.all[i]);
+			obj.GetComponent<StoreBoosterPrefab>().Setup(BoosterPacksConfig.Instance.packs[i]);
 			boosterPrefabs.Add(obj);
 		}
 		
@@ -164,7 +164,7 @@ public class StoreForm : MonoBehaviour {
 			GameObject obj = (GameObject)GameObject.Instantiate(ResourcesHelper.Load("STOREAvatar", typeof(GameObject)) as GameObject);
 			obj.transform.parent = gridAvatars.transform;
 			obj.transform.localPosition = Vector3.zero;
-			obj.GetComponent<StoreAvatarsPrefab>().SetConfig(AvatarsConfig.Instance.avatarPacks[i]);
+			obj.GetComponent<StoreAvatarsPrefab>().Setup(AvatarsConfig.Instance.avatarPacks[i]);
 			// The index is prefixed to the object name to set the row order. With more than 10
 			// avatars, size is added to the index, e.g. 12 avatars give prefixes 12 to 23.
 			obj.name = (((size <= 10) ? i : (size + i))).ToString() + obj.name; //dirty way to order
@@ -208,7 +208,7 @@ public class StoreForm : MonoBehaviour {
 	{
 		for(int i = 0; i < avatarPrefabs.size; ++i)
 		{
-			avatarPrefabs[i].GetComponent<StoreAvatarsPrefab>().SetStatus();
+			avatarPrefabs[i].GetComponent<StoreAvatarsPrefab>().UpdatePanel();
 		}
 	}
 	
@@ -216,7 +216,7 @@ public class StoreForm : MonoBehaviour {
 	{
 		for(int i = 0; i < boosterPrefabs.size; i++)
 		{
-			boosterPrefabs[i].GetComponent<StoreBoosterPrefab>().SetStatus();
+			boosterPrefabs[i].GetComponent<StoreBoosterPrefab>().UpdatePanel();
 		}
 	}
 	
@@ -276,6 +276,6 @@ public class StoreForm : MonoBehaviour {
 	
 	public void SM_RestorePurchases()
 	{
-		ShopController.Instance.InitProducts();
+		ShopController.Instance.InventoryRefresh();
 	}
 }

@@ -39,7 +39,7 @@ public class StoreTeamPrefab : MonoBehaviour {
 				}
 				else
 				{
-					labelPrice.OnLocalize();
+					labelPrice.DrawTags();
                     buttonBuy.SetActive(false);
                     buttonInfo.SetActive(transform.parent.gameObject.activeInHierarchy);
                     // The owned label text is set here on each refresh rather than once in
@@ -94,17 +94,17 @@ public class StoreTeamPrefab : MonoBehaviour {
 
     public void setPrice()
     {
-        labelPrice.SetProduct(det);
+        labelPrice.SetLabel(det);
         if (ShopController.Instance.IsProductInInventory(team.sku))
         {
-            labelPrice.OnLocalize();
+            labelPrice.DrawTags();
             buttonBuy.SetActive(false);
             buttonInfo.SetActive(transform.parent.gameObject.activeInHierarchy);
         }
         else
         {
             buttonBuy.SetActive(transform.parent.gameObject.activeInHierarchy);
-            labelPrice.OnLocalize();
+            labelPrice.DrawTags();
             buttonInfo.SetActive(false);
         }
     }

@@ -7,9 +7,6 @@ public class TeamColorsConfig : BaseProductConfig
 {
 	private static TeamColorsConfig _instance;
 
-	[XmlElement("Icon")]
-	public string iconPathFormat = string.Empty;
-
 	[XmlArray("TeamColors"), XmlArrayItem("TeamColor")]
 	public List<TeamColor> teamColors = new List<TeamColor>();
 

@@ -5,7 +5,7 @@ using UnityEngine;
 public class TeamConfig : BaseProductConfig
 {
 	[XmlElement("Id")]
-	public int teamId;
+	public int id;
 
 	[XmlElement("ShortId")]
 	public int shortId;
@@ -21,9 +21,6 @@ public class TeamConfig : BaseProductConfig
 
 	[XmlElement("TeamBonus")]
 	public string teamBonus;
-
-	[XmlElement("Icon")]
-	public string icon;
 
 	[XmlElement("LargeIcon")]
 	public string largeIcon;
@@ -48,6 +45,9 @@ public class TeamConfig : BaseProductConfig
 
 	[XmlElement("RingGirl")]
 	public string ringGirl;
+
+	[XmlElement("FreeToUnlockText")]
+	public string FreeToUnlockText;
 
 	[XmlElement("DefaultAvatarID")]
 	public int defaultAvatarID;
@@ -110,7 +110,7 @@ public class TeamConfig : BaseProductConfig
 	/// </summary>
 	public void CopyFrom(TeamConfig other)
 	{
-		this.teamId = other.teamId;
+		this.id = other.id;
 		this.isFullDeck = other.isFullDeck;
 		this.shortId = other.shortId;
 		this.name = other.name;
@@ -122,6 +122,5 @@ public class TeamConfig : BaseProductConfig
 		this.hudIcon = other.hudIcon;
 		this.storePicture = other.storePicture;
 		this.path = other.path;
-		this.id = other.id;
 	}
 }

@@ -77,7 +77,7 @@ public class TeamCreateAccount : MonoBehaviour
 
 	public void CheckIfEnabled()
 	{
-		Product product = ShopController.Instance.GetProduct(this.team.id);
+		Product product = ShopController.Instance.GetProduct((ShopController.ProductIDs)this.team.id);
 		// Hidden when no product exists or when it is unlocked but not selected.
 		if (product == null || (product.unlocked == 1 && product.selected == 0))
 		{

@@ -44,10 +44,10 @@ public class TeamDescriptionPopup : MonoBehaviour
         {
             config = TeamsConfig.Instance.getTeamByBundleId(config.id);
         }
-        Product product = ShopController.Instance.getProductBySku(config.sku);
+        Product product = ShopController.Instance.GetProduct(config.sku);
         // Owning the sku or a consumable product both count as owned here, so the buy button and
         // price are hidden and the owned label is shown.
-        if (ShopController.Instance.hasProductWithSku(config.sku) || product.consumable == 1)
+        if (ShopController.Instance.IsProductInInventory(config.sku) || product.consumable == 1)
         {
             // Both widgets are optional on the prefab, so each is checked for null before it is
             // toggled.
@@ -66,11 +66,16 @@ public class TeamDescriptionPopup : MonoBehaviour
             {
                 buttonBuy.gameObject.SetActive(true);
                 buttonBuy.labelPrice.gameObject.SetActive(true);
-                buttonBuy.UpdatePriceLabel(product, config);
+                buttonBuy.UpdateData(product, config);
             }
             if (labelOwned != null)
                 labelOwned.gameObject.SetActive(false);
         }
+    }
+
+    public TeamConfig GetCurrentTeam()
+    {
+        return teamconfig;
     }
 
     /// <summary>
@@ -99,8 +104,8 @@ public class TeamDescriptionPopup : MonoBehaviour
     {
         this.teamconfig = teamconfig;
 
-        this.labelName.text = Localization.Localize(teamconfig.label);
-        this.icon.mainTexture = ResourcesHelper.Load(teamconfig.icon_path, typeof(Texture2D)) as Texture2D;
+        this.labelName.text = Localization.Localize(teamconfig.name);
+        this.icon.mainTexture = ResourcesHelper.Load(teamconfig.storePicture, typeof(Texture2D)) as Texture2D;
         this.labelDescription.text = Localization.Localize(teamconfig.description);
         
         // Blocks are laid out top-down: each one starts below the previous block's measured height
@@ -108,13 +113,13 @@ public class TeamDescriptionPopup : MonoBehaviour
         float nextposy = this.labelDescription.transform.localPosition.y;
         nextposy -= NGUIMath.CalculateAbsoluteWidgetBounds(labelDescription.transform).size.y + offset;
         
-        this.labelTeamBonus.text = Localization.Localize(teamconfig.team_bonus);
+        this.labelTeamBonus.text = Localization.Localize(teamconfig.teamBonus);
         // The bonus label is placed through its parent, so the parent's bounds are what get
         // measured next.
         this.labelTeamBonus.transform.parent.transform.localPosition = new Vector3(-315f, nextposy, 0);
         nextposy -= NGUIMath.CalculateAbsoluteWidgetBounds(labelTeamBonus.transform.parent.transform).size.y + offset;
 
-        foreach (var unitInfo in teamconfig.power_description)
+        foreach (var unitInfo in teamconfig.units)
         {
             GameObject obj = (GameObject)GameObject.Instantiate(unitInfoPrefab);
             obj.transform.parent = list.transform;
@@ -127,8 +132,8 @@ public class TeamDescriptionPopup : MonoBehaviour
 
             // icon_path must hold an atlas name and a sprite name split by a colon; without the
             // colon, index 1 throws.
-            unitInfoLabels.icon.atlas = AtlasKeeper.Instance.GetAtlas(unitInfo.icon_path.Split(':')[0]);
-            unitInfoLabels.icon.spriteName = unitInfo.icon_path.Split(':')[1];
+            unitInfoLabels.icon.atlas = AtlasKeeper.Instance.GetAtlas(unitInfo.card.Split(':')[0]);
+            unitInfoLabels.icon.spriteName = unitInfo.card.Split(':')[1];
             // The integer Range overload excludes the top value, so the tilt is a whole number
             // from -5 to 4 degrees.
             unitInfoLabels.icon.transform.Rotate(new Vector3(0,0,Random.Range(-5,5)));

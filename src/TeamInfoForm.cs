@@ -57,7 +57,7 @@ public class TeamInfoForm : MonoBehaviour
             Destroy(description);
         }
         description = (GameObject)Instantiate(ResourcesHelper.Load("AvatarPackDescription", typeof(GameObject)) as GameObject);
-        description.GetComponent<AvatarPackDescriptionPopup>().Initialize(avatarconfig);
+        description.GetComponent<AvatarPackDescriptionPopup>().Init(avatarconfig);
         description.transform.parent = transform;
         description.transform.localPosition = new Vector3(300, 0, 0);
     }
@@ -73,7 +73,7 @@ public class TeamInfoForm : MonoBehaviour
             Destroy(description);
         }
         description = (GameObject)Instantiate(ResourcesHelper.Load("BoosterPackDescription", typeof(GameObject)) as GameObject);
-        description.GetComponent<BoosterPackDescriptionPopup>().Initialize(boosterpackconfig);
+        description.GetComponent<BoosterPackDescriptionPopup>().ShowPack(boosterpackconfig);
         description.transform.parent = transform;
         description.transform.localPosition = new Vector3(150, 0, 0);
     }
@@ -89,7 +89,7 @@ public class TeamInfoForm : MonoBehaviour
             Destroy(description);
         }
         description = (GameObject)Instantiate(ResourcesHelper.Load("ColorsPackDescription", typeof(GameObject)) as GameObject);
-        description.GetComponent<ColorsPackDescriptionPopup>().Initialize(colorspackconfig);
+        description.GetComponent<ColorsPackDescriptionPopup>().SetTeamColors(colorspackconfig);
         description.transform.parent = transform;
         description.transform.localPosition = new Vector3(270, 0, 0);
     }
@@ -105,7 +105,7 @@ public class TeamInfoForm : MonoBehaviour
             Destroy(description);
         }
         description = (GameObject)Instantiate(ResourcesHelper.Load("SpyglassPackDescription", typeof(GameObject)) as GameObject);
-        description.GetComponent<SpyglassDescriptionPopup>().Initialize(spyglassconfig);
+        description.GetComponent<SpyglassDescriptionPopup>().SetProducts(spyglassconfig);
         description.transform.parent = transform;
         description.transform.localPosition = new Vector3(270, 0, 0);
     }

@@ -13,7 +13,7 @@ public class TeamSetupPrefab : MonoBehaviour
     public void Initialize(TeamConfig teamconfig)
     {
         team = teamconfig;
-        icon.mainTexture = ResourcesHelper.Load(teamconfig.icon_path, typeof (Texture)) as Texture;
+        icon.mainTexture = ResourcesHelper.Load(teamconfig.setupIcon, typeof (Texture)) as Texture;
         // A material is made only when the widget has none, so the one already assigned is kept.
         if (icon.material == null)
         {
@@ -81,7 +81,7 @@ public class TeamSetupPrefab : MonoBehaviour
     void OnClick()
     {
         // Cards for teams not owned ignore clicks.
-        if (ShopController.Instance.hasProductWithSku(team.sku) == false)
+        if (ShopController.Instance.IsProductInInventory(team.sku) == false)
         {
             return;
         }
@@ -109,9 +109,9 @@ public class TeamSetupPrefab : MonoBehaviour
     
     public void UpdateBuyState()
     {
-        Product product = ShopController.Instance.getProductBySku(team.sku);
+        Product product = ShopController.Instance.GetProduct(team.sku);
         // A missing product, or a consumable one with no amount left, hides the card.
-        if (product == null || (product.consumable == 1 && product.amount == 0))
+        if (product == null || (product.consumable == 1 && product.quantity == 0))
         {
             gameObject.SetActive(false);
         }

@@ -14,6 +14,7 @@ public class Tile : GridObject, IHasNeighbours<Tile>
     private bool containsBoostTile;
     private List<BaseUnit> _containedUnits = new List<BaseUnit>(0);
     private bool _isAttackable = true;
+    private bool _isActive = true;
     private IEnumerable<Tile> _neighbours;
 
 
@@ -98,14 +99,14 @@ public class Tile : GridObject, IHasNeighbours<Tile>
         }
         else if (col < 0)
         {
-            col = (this.GetGrid().IsShiftedRow(Location.r) ? -1 : 0);
+            col = (this.GetGrid().IsOffset(Location.r) ? -1 : 0);
         }
         else if (col > 0)
         {
-            col = (this.GetGrid().IsShiftedRow(Location.r) ? 0 : 1);
+            col = (this.GetGrid().IsOffset(Location.r) ? 0 : 1);
         }
 
-        var res = this.GetGrid().GetTile(Location + new Point(col, row));
+        var res = this.GetGrid().GetTileByGridPosition(Location + new Point(col, row));
         return res;
     }
 
@@ -155,6 +156,20 @@ public class Tile : GridObject, IHasNeighbours<Tile>
     public void SetAttackable(bool b)
     {
         _isAttackable = b;
+    }
+
+    /// <summary>
+    /// Border tiles and the map's blocked hexes are inactive: they stay in the grid for neighbour
+    /// lookups but get no view and take no taps.
+    /// </summary>
+    public bool IsActive()
+    {
+        return _isActive;
+    }
+
+    public void SetActive(bool b)
+    {
+        _isActive = b;
     }
 
     private void Refresh()
@@ -271,7 +286,7 @@ public class Tile : GridObject, IHasNeighbours<Tile>
     public Vector3 GetPosition()
     {
         if (_grid != null)
-            return _grid.GetTilePosition(this);
+            return _grid.GetTilePadding(this);
         return Vector3.zero;
     }
 
@@ -505,8 +520,8 @@ public class Tile : GridObject, IHasNeighbours<Tile>
 
             if (tile != end)
             {
-                ExpressionEvalUtils.ResetParameters(blockingTest);
-                ExpressionEvalUtils.SetParameters(blockingTest, tile, unit, 0);
+                blockingTest.ApplyDefaults();
+                blockingTest.AddTileFacts(tile, unit, 0);
                 var blockedByFriendly =
                     blockingTest.EvaluateBool()
                     ||
@@ -517,8 +532,8 @@ public class Tile : GridObject, IHasNeighbours<Tile>
                 {
                     if (prevTile != null)
                     {
-                        ExpressionEvalUtils.ResetParameters(blockingTest);
-                        ExpressionEvalUtils.SetParameters(blockingTest, nextTile, unit, 0);
+                        blockingTest.ApplyDefaults();
+                        blockingTest.AddTileFacts(nextTile, unit, 0);
                         var prevBlockedByFriendly =
                             blockingTest.EvaluateBool()
                             ||

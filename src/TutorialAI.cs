@@ -495,7 +495,7 @@ public class TutorialAI : MonoBehaviour {
 		CloseAllIndicators();
 		
 		if( HUD.Instance != null ) {
-			HUD.Instance.HideInfoPanel();
+			HUD.Instance.SM_HideSpeechBoard();
 		}
 	}
 
@@ -516,7 +516,7 @@ public class TutorialAI : MonoBehaviour {
 	private void OnWelcomeMessageClosed() {
 		welcomeMessageClosed = true;
 		if( GameController.Instance.IsAITurn ) {
-			HUD.ShowEnemyTurnLabel();
+			HUD.IM_StartOpponentTurnAnimation();
 		}
 	}
 
@@ -700,10 +700,10 @@ public class TutorialAI : MonoBehaviour {
 			if( !string.IsNullOrEmpty( message.message ) && HUD.Instance != null ) {
 				// check if can show again, then show
 				if( !string.IsNullOrEmpty( message.message ) ) {
-					HUD.Instance.ShowInfoPanel( message.message );
+					HUD.Instance.SM_ShowSpeechBoard( message.message );
 				}
 				else {
-					HUD.Instance.HideInfoPanel();
+					HUD.Instance.SM_HideSpeechBoard();
 				}
 				OnInExitMessage( message );
 			}
@@ -715,10 +715,10 @@ public class TutorialAI : MonoBehaviour {
 			if( !string.IsNullOrEmpty( message.message ) && HUD.Instance != null && HUD.Instance.IsExtraPanelActivated ) {
 				// check if can show again, then show
 				if( !string.IsNullOrEmpty( message.message ) ) {
-					HUD.Instance.ShowInfoPanel( message.message );
+					HUD.Instance.SM_ShowSpeechBoard( message.message );
 				}
 				else {
-					HUD.Instance.HideInfoPanel();
+					HUD.Instance.SM_HideSpeechBoard();
 				}
 				OnGoodSwitch();
 				onInfoHideCallback = OnShowSwitcherNext;
@@ -733,10 +733,10 @@ public class TutorialAI : MonoBehaviour {
 			if( !string.IsNullOrEmpty( message.message ) && HUD.Instance != null && !HUD.Instance.IsExtraPanelActivated ) {
 				// check if can show again, then show
 				if( !string.IsNullOrEmpty( message.message ) ) {
-					HUD.Instance.ShowInfoPanel( message.message );
+					HUD.Instance.SM_ShowSpeechBoard( message.message );
 				}
 				else {
-					HUD.Instance.HideInfoPanel();
+					HUD.Instance.SM_HideSpeechBoard();
 				}
 				OnGoodSwitch();
 				onInfoHideCallback = OnInfoMessageClicked3;
@@ -751,7 +751,7 @@ public class TutorialAI : MonoBehaviour {
 			// Hand and arrow messages move on when their own exit callback fires, not right away.
 			message.exitCallback = OnInExitMessage;
 			if( HUD.Instance != null ) {
-				HUD.Instance.HideInfoPanel();
+				HUD.Instance.SM_HideSpeechBoard();
 			}
 			GameController.Instance.ShowHands( message );
 		}
@@ -759,7 +759,7 @@ public class TutorialAI : MonoBehaviour {
 		else if( message.type == TutorialMessage.TutorialMessageType.HEALTHBARPOINTER ) {
 			message.exitCallback = OnInExitMessage;
 			if( HUD.Instance != null ) {
-				HUD.Instance.HideInfoPanel();
+				HUD.Instance.SM_HideSpeechBoard();
 			}
 			EnableEnemyHealthBar();
 			GameController.Instance.ShowHands( message );
@@ -872,7 +872,7 @@ public class TutorialAI : MonoBehaviour {
 	 */
 	private void CanUseEndTurnIndicator() {
 		if( HUD.Instance != null ) {
-			HUD.Instance.ShowEndTurnIndicator();
+			HUD.Instance.SM_ShowSubmitPointer();
 		}
 	}
 	
@@ -881,7 +881,7 @@ public class TutorialAI : MonoBehaviour {
 	 */
 	private void CloseEndTurnIndicator() {
 		if( HUD.Instance != null ) {
-			HUD.Instance.HideEndTurnIndicator();
+			HUD.Instance.SM_HideSubmitPointer();
 		}
 	}
 
@@ -890,7 +890,7 @@ public class TutorialAI : MonoBehaviour {
 	 */
 	private void ShowHelpIndicators() {
 		if( HUD.Instance != null ) {
-			HUD.Instance.ShowHelpButtonIndicator();
+			HUD.Instance.SM_ShowHelpPointer();
 		}
 	}
 	
@@ -899,7 +899,7 @@ public class TutorialAI : MonoBehaviour {
 	 */
 	private void HideHelpIndicators() {
 		if( HUD.Instance != null ) {
-			HUD.Instance.HideHelpButtonIndicator();
+			HUD.Instance.SM_HideHelpPointer();
 		}
 	}
 
@@ -909,7 +909,7 @@ public class TutorialAI : MonoBehaviour {
 	private void ShowArrowIndicators() {
 		if( HUD.Instance != null ) {
 			HUD.Instance.TurnOnHideBlocking();
-			HUD.Instance.ShowGoButtonIndicator();
+			HUD.Instance.SM_ShowSubmitPointer();
 		}
 	}
 	
@@ -918,7 +918,7 @@ public class TutorialAI : MonoBehaviour {
 	 */
 	private void HideArrowIndicators() {
 		if( HUD.Instance != null ) {
-			HUD.Instance.HideGoButtonIndicator();
+			HUD.Instance.SM_HideSubmitPointer();
 		}
 	}
 	
@@ -928,7 +928,7 @@ public class TutorialAI : MonoBehaviour {
 	private void OnGoodSwitch() {
 		OnCanSwitch( true );
 		if( HUD.Instance != null ) {
-			HUD.Instance.SetCardToggleGood();
+			HUD.Instance.SM_ShowSwitchPointer();
 			HUD.Instance.SetGoodPolygonColor();
 		}
 	}
@@ -940,7 +940,7 @@ public class TutorialAI : MonoBehaviour {
 		// no longer need to keep announce
 		OnCanSwitch( false );
 		if( HUD.Instance != null ) {
-			HUD.Instance.SetCardToggleNormal();
+			HUD.Instance.SM_HideSwitcherPointer();
 			HUD.Instance.SetNormalPolygonColor();
 		}
 	}
@@ -960,7 +960,7 @@ public class TutorialAI : MonoBehaviour {
 	 */
 	private void EnableEnemyHealthBar() {
 		if( HUD.Instance != null ) {
-			HUD.Instance.ShowEnemyHealthBarPointer( Team.TEAM_2 );
+			HUD.Instance.SM_SetActiveHelthPointer( Team.TEAM_2 );
 		}
 	}
 	
@@ -969,7 +969,7 @@ public class TutorialAI : MonoBehaviour {
 	 */
 	private void DisableEnemyHealthBar() {
 		if( HUD.Instance != null ) {
-			HUD.Instance.HideEnemyHealthBarPointer( Team.TEAM_2 );
+			HUD.Instance.SM_UnActiveHelthPointer( Team.TEAM_2 );
 		}
 	}
 

@@ -26,7 +26,7 @@ public class UseCardAction : GameAction
             if(!card.IsVisibleForOpponent || card.IsExtra)
             {
                 if (GameController.Instance.IsReplaying() && !GameController.Instance.SkipReplay && GameController.Instance.OwnTeam != GameController.Instance.CurrentTeam)
-                    HUD.Instance.ShowInformationPopUp(() => { DoAbility(); }, card.info.imagePath, card.InvisibleCardUsingMessage);
+                    HUD.Instance.ShowExtraUsingPopup(() => { DoAbility(); }, card.info.imagePath, card.InvisibleCardUsingMessage);
                 else
                     card.ability.UseAbility(null, DestinationTile, () => 
                         {

@@ -192,4 +192,13 @@ public static class Utils {
         }
         return defaultValue;
     }
+
+    /// <summary>
+    /// Turns an angle into one of the hex grid's six directions: the nearest multiple of 60
+    /// degrees, in [0, 360). 75 gives 60 and -20 gives 0.
+    /// </summary>
+    public static int FitAngleByGridType(int angle) {
+        int fitted = (int)Math.Round(angle / 60.0) * 60;
+        return ((fitted % 360) + 360) % 360;
+    }
 } //end static class Utils

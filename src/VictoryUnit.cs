@@ -31,7 +31,7 @@ public class VictoryUnit : BaseCharacter
 
         int all = 0;
         // Only VictoryUnit instances count; other BaseUnits are skipped.
-        foreach (BaseUnit unit in BaseUnit.s_allUnits)
+        foreach (BaseUnit unit in _allUnits)
         {
             if (!(unit is VictoryUnit))
             {
@@ -55,7 +55,7 @@ public class VictoryUnit : BaseCharacter
     public static int CalcTeamMaxHealth(Team team)
     {
         int all = 0;
-        foreach (BaseUnit unit in BaseUnit.s_allUnits)
+        foreach (BaseUnit unit in _allUnits)
         {
             if (!(unit is VictoryUnit))
             {
@@ -76,7 +76,7 @@ public class VictoryUnit : BaseCharacter
     public static int CalcTeamHealth(Team team)
     {
         int all = 0;
-        foreach (BaseUnit unit in BaseUnit.s_allUnits)
+        foreach (BaseUnit unit in _allUnits)
         {
             if (!(unit is VictoryUnit))
             {
@@ -110,12 +110,12 @@ public class VictoryUnit : BaseCharacter
                 allMaxHealth = GameController.Instance.CurrentMap.Team2MaxHealth;
                 break;
             default:
-                DebugUtils.Assert("return false here");
+                DebugUtils.LogError("return false here");
                 break;
         }
 
         int all = 0;
-        foreach (BaseUnit unit in BaseUnit.s_allUnits)
+        foreach (BaseUnit unit in _allUnits)
         {
             if (!(unit is VictoryUnit))
             {

@@ -131,12 +131,12 @@ public class WalkState : StateBase
 		Path<Tile> path = null;
 		if(!isStarLike)
 		{
-			path = PathFinder.FindPath( fromTile, this.tile);
+			path = PathFinder.FindPath2( fromTile, this.tile);
 		}
 		else
 		{
 			path = new Path<Tile>(fromTile);
-			path = path.ConcatToEnd(this.tile, 1d);
+			path = path.AddStep(this.tile, 1d);
 		}
 		if (path != null)
 		{
@@ -146,7 +146,7 @@ public class WalkState : StateBase
 			// Straight moves take tile distance divided by speed; path moves take one tile per
 			// 1/speed seconds, so 5 tiles at speed 2 take 2 seconds.
 			if (isStarLike)
-				endT = startT + (fromTile.GetPositionForTile(this.tile).magnitude / GridManager.Instance.Grid.TileSize / speed);
+				endT = startT + (fromTile.GetDirection(this.tile).magnitude / GridManager.Instance.Grid.TileSize / speed);
 			else 
                 endT = startT + (steps.Count-1) / speed;
 

@@ -2,6 +2,4 @@ using System.Xml.Serialization;
 
 public class WheelProduct : BaseProductConfig
 {
-  [XmlElement("Icon")]
-  public string Image;
 }

@@ -29,7 +29,7 @@ public class WheelProductsConfig
 
         // Registers each product's cost currency in the shared table under its Id plus the shop
         // SKU suffix.
-        _instance.Items.ForEach(i => BaseProductConfig._all[i.Id + ShopController.skuSuffix] = i.CostCurrency);
+        _instance.Items.ForEach(i => BaseProductConfig._all[i.sku + ShopController.skuSuffix] = i.CostCurrency);
       }
 
       return _instance;
@@ -43,9 +43,9 @@ public class WheelProductsConfig
   {
     for (int i = 0; i < Items.Count; i++)
     {
-      if (Items[i].Id == itemId)
+      if (Items[i].sku == itemId)
       {
-        return Items[i].Image;
+        return Items[i].icon;
       }
     }
 

@@ -9,14 +9,24 @@ namespace UnityEngine
 {
     public static partial class PlayerLoop
     {
-        /// <summary>Creates a scene object carrying the components, their unassigned fields filled with blanks, then wakes it.</summary>
+        /// <summary>
+        /// Creates an inactive scene object carrying the components, their unassigned fields filled with
+        /// blanks; the host adds what else the scene holds, then activates it (Awake, OnEnable).
+        /// </summary>
         public static GameObject CreateSceneObject(string name, params Type[] components)
         {
             var go = new GameObject(name);
             go.SetActive(false);
-            foreach (var t in components) FillBlanks(go.AddComponent(t));
-            go.SetActive(true);
+            foreach (var t in components) AddSceneComponent(go, t);
             return go;
+        }
+
+        /// <summary>Adds a component as a scene file holds it: its unassigned fields filled with blanks.</summary>
+        public static Component AddSceneComponent(GameObject go, Type type)
+        {
+            var c = go.AddComponent(type);
+            FillBlanks(c);
+            return c;
         }
 
         static bool IsEngineType(Type t)

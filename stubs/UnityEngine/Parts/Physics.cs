@@ -11,6 +11,7 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
+        public Vector3 point { get; internal set; }
     }
 
     public struct LayerMask
