@@ -64,7 +64,7 @@ public class AISimple : MonoBehaviour, IAgent {
 	/// <summary>Updates measured distance between the current attacker and target.</summary>
 	void UpdateDistance () {
 		if(attacker != null && attacker.GetTile () != null && target != null && target.GetTile () != null) {
-			distance = attacker.GetTile ().DistanceTo (target.GetTile ());
+			distance = attacker.GetTile ().GetDistance (target.GetTile ());
 		} else {
 			// MaxValue makes every range check below treat a missing pair as out of range.
 			distance = int.MaxValue;
@@ -76,7 +76,7 @@ public class AISimple : MonoBehaviour, IAgent {
 	}
 
 	public BehaveResult TickDefineTargetAction(Tree tree) {
-		BaseUnit.EvaluateUnitPairs(new Callback<BaseUnit, BaseUnit, BaseUnit, BaseUnit>(ChooseTargetAttacker), ref target, ref attacker);
+		BaseUnit.FindUnitPair(ChooseTargetAttacker, ref target, ref attacker);
 		UpdateDistance();
 		return target != null && attacker != null ? BehaveResult.Success : BehaveResult.Failure;
 	}
@@ -84,10 +84,10 @@ public class AISimple : MonoBehaviour, IAgent {
 	float GetScore (BaseUnit unit, BaseUnit enemy) {
 		// An enemy that cannot be attacked at all scores zero, so the path search is skipped for
 		// it.
-		if(!unit.CanAttack (enemy.GetTile (), false)) {
+		if(!unit.CanUseAbilityOnTile (enemy.GetTile (), false)) {
 			return 0f;
 		}
-		bool inRange = unit.GetTile ().DistanceTo (enemy.GetTile ()) <= unit.AttackRange && unit.CanAttack (enemy.GetTile ());
+		bool inRange = unit.GetTile ().GetDistance (enemy.GetTile ()) <= unit.AttackRange && unit.CanUseAbilityOnTile (enemy.GetTile ());
 		float attackerScore = unit.AttackerRank;
 		float targetScore = enemy.targetRank;
 		if(!inRange) {
@@ -123,7 +123,7 @@ public class AISimple : MonoBehaviour, IAgent {
 	public BehaveResult TickTargetInAttackRangeAction(Tree tree) {
 		// Distance alone is not enough; CanAttack must also agree before the attack branch is
 		// taken.
-		return distance > attacker.AttackRange || !attacker.CanAttack (target.GetTile ()) ? BehaveResult.Failure : BehaveResult.Success;
+		return distance > attacker.AttackRange || !attacker.CanUseAbilityOnTile (target.GetTile ()) ? BehaveResult.Failure : BehaveResult.Success;
 	}
 
 	public BehaveResult TickTargetNotInRangeAction(Tree tree) {
@@ -139,7 +139,7 @@ public class AISimple : MonoBehaviour, IAgent {
 	}
 
 	public BehaveResult TickIsTargetAttackableAction(Tree tree) {
-		return attacker != null && target != null && target.GetTile () != null && attacker.CanAttack (target.GetTile (), false) ? BehaveResult.Success : BehaveResult.Failure;
+		return attacker != null && target != null && target.GetTile () != null && attacker.CanUseAbilityOnTile (target.GetTile (), false) ? BehaveResult.Success : BehaveResult.Failure;
 	}
 
 	public BehaveResult TickResetTargetAttackerAction(Tree tree) {
@@ -151,7 +151,7 @@ public class AISimple : MonoBehaviour, IAgent {
 
 	public BehaveResult TickAttackTargetAction(Tree tree) {
 		if(attacker != null && target != null) {
-			attacker.ActOnTile (target.GetTile ());
+			attacker.ActivateAbilities (target.GetTile ());
 			return BehaveResult.Success;
 		}
 		return BehaveResult.Failure;
@@ -168,7 +168,7 @@ public class AISimple : MonoBehaviour, IAgent {
 		}
 		// The first tile is presumably the attacker's own tile; it is dropped when impassable so
 		// the step count below starts from a tile that can be entered.
-		if(!list[0].IsPassable) {
+		if(!list[0].IsWalkable) {
 			list.RemoveAt(0);
 		}
 		if(attacker.FlyRange > 0) {
@@ -180,7 +180,7 @@ public class AISimple : MonoBehaviour, IAgent {
 			// tile; Min keeps the index at zero or above on short paths.
 			tile = list [list.Count - Mathf.Min (list.Count, attacker.Speed + 1)];
 		}
-		attacker.ActOnTile(tile);
+		attacker.ActivateAbilities(tile);
 		return BehaveResult.Success;
 	}
 
@@ -220,7 +220,7 @@ public class AISimple : MonoBehaviour, IAgent {
 		if(walkableCache.ContainsKey(unit) && walkableCache[unit].ContainsKey(tile)) {
 			return walkableCache[unit][tile];
 		}
-		var walkable = unit.CanWalkOn (tile);
+		var walkable = unit.CanMoveWithAbility (tile);
 		CacheWalkable (unit, tile, walkable);
 		return walkable;
 	}
@@ -236,7 +236,7 @@ public class AISimple : MonoBehaviour, IAgent {
 		// A pairing counts only for a living, mortal AI unit with a positive attack range against
 		// a mortal enemy unit; every other pair is ignored, so both picks stay null when no pair
 		// qualifies.
-		if (candidateTarget != candidateAttacker && candidateTarget.IsEnemyUnit (null) && !candidateTarget.IsImmortal && candidateAttacker.IsAIUnit (null) && !candidateAttacker.IsImmortal && candidateAttacker.IsAlive && candidateAttacker.AttackRange > 0) {
+		if (candidateTarget != candidateAttacker && candidateTarget.isDifferentTeam (null) && !candidateTarget.IsImmortal && candidateAttacker.isSameTeam (null) && !candidateAttacker.IsImmortal && candidateAttacker.IsAlive && candidateAttacker.AttackRange > 0) {
 			// The first qualifying pair seeds both picks, so the comparisons below always have
 			// something to beat.
 			if (bestTarget == null) {

@@ -1038,4 +1038,12 @@ public class Ability : JsonInterface {
         }
         return 0;
     }
+
+    /// <summary>
+    /// Whether the ability runs when its frequency comes: a unit's death switches its abilities
+    /// off, except those that show at death, and its revival on again.
+    /// </summary>
+    public bool isAbilityActive = true;
+
+    public bool showAtDeath;
 }

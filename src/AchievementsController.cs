@@ -870,7 +870,7 @@ public class AchievementsController : MonoBehaviour
 				SetCountFirstVictory(val);
 			});
 			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
-			if (TeamHelper.TeamFlags(winnerTeam) == Team.Blue)
+			if (TeamHelper.TeamFlags(winnerTeam) == TeamFlag.Blue)
 			{
 				intPropertyChangeCommand2 = new IntPropertyChangeCommand();
 				intPropertyChangeCommand2.Current = 1;
@@ -882,7 +882,7 @@ public class AchievementsController : MonoBehaviour
 				});
 				GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 			}
-			if (TeamHelper.TeamFlags(winnerTeam) == Team.Brown)
+			if (TeamHelper.TeamFlags(winnerTeam) == TeamFlag.Brown)
 			{
 				intPropertyChangeCommand2 = new IntPropertyChangeCommand();
 				intPropertyChangeCommand2.Current = 1;
@@ -894,7 +894,7 @@ public class AchievementsController : MonoBehaviour
 				});
 				GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 			}
-			if (TeamHelper.TeamFlags(loserTeam) == Team.Green)
+			if (TeamHelper.TeamFlags(loserTeam) == TeamFlag.Green)
 			{
 				intPropertyChangeCommand2 = new IntPropertyChangeCommand();
 				intPropertyChangeCommand2.Current = 1;
@@ -927,7 +927,7 @@ public class AchievementsController : MonoBehaviour
 				SetCountCaptureTotem(val);
 			});
 			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
-			if (TeamHelper.TeamFlags(winnerTeam) == Team.Green)
+			if (TeamHelper.TeamFlags(winnerTeam) == TeamFlag.Green)
 			{
 				intPropertyChangeCommand2 = new IntPropertyChangeCommand();
 				intPropertyChangeCommand2.Current = 1;
@@ -939,7 +939,7 @@ public class AchievementsController : MonoBehaviour
 				});
 				GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 			}
-			if (TeamHelper.TeamFlags(loserTeam) == Team.Blue)
+			if (TeamHelper.TeamFlags(loserTeam) == TeamFlag.Blue)
 			{
 				intPropertyChangeCommand2 = new IntPropertyChangeCommand();
 				intPropertyChangeCommand2.Current = 1;
@@ -951,7 +951,7 @@ public class AchievementsController : MonoBehaviour
 				});
 				GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 			}
-			if (TeamHelper.TeamFlags(loserTeam) == Team.Brown)
+			if (TeamHelper.TeamFlags(loserTeam) == TeamFlag.Brown)
 			{
 				intPropertyChangeCommand2 = new IntPropertyChangeCommand();
 				intPropertyChangeCommand2.Current = 1;
@@ -1168,5 +1168,25 @@ public class AchievementsController : MonoBehaviour
 			});
 			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 		}
+	}
+
+	/// <summary>
+	/// Adds the tiles a character walked to the "StepsWalked" count, undoably like the other
+	/// counters.
+	/// </summary>
+	public void OnMove(BaseUnit unit, int steps)
+	{
+		if (IgnoreCounters() || steps <= 0 || !unit.ShouldAffectStats())
+		{
+			return;
+		}
+		IntPropertyChangeCommand intPropertyChangeCommand = new IntPropertyChangeCommand();
+		intPropertyChangeCommand.Previous = Read("StepsWalked");
+		intPropertyChangeCommand.Current = Read("StepsWalked") + steps;
+		intPropertyChangeCommand.Setter(delegate(int val)
+		{
+			Register("StepsWalked", val);
+		});
+		GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 	}
 }

@@ -13,7 +13,7 @@ public class AtlasKeeper : MonoBehaviour
 		{
 			if (instance == null)
 			{
-				// Created from the prefab on first access. FindAtlas returns null when no name
+				// Created from the prefab on first access. GetAtlas returns null when no name
 				// matches exactly.
 				GameObject obj = (GameObject) Instantiate((ResourcesHelper.Load("Prefabs/AtlasKeeper", typeof(GameObject)) as GameObject));
 				instance = obj.GetComponent<AtlasKeeper>();
@@ -23,7 +23,7 @@ public class AtlasKeeper : MonoBehaviour
 		}
 	}
 
-	public UIAtlas FindAtlas(string name)
+	public UIAtlas GetAtlas(string name)
 	{
 		return atlases.Find(it =>
 			{

@@ -105,7 +105,7 @@ public class BaseCharacter : BaseUnit
 	{
 		if(knockoutDeathTurnCounter >= BaseUnit.knockoutDeathThreshold)
 		{
-			Kill(null);
+			Kill(null, null);
 		}
 	}
 
@@ -115,7 +115,7 @@ public class BaseCharacter : BaseUnit
 		// this call is only killed on the next event.
 		if(knockoutDeathTurnCounter >= BaseUnit.knockoutDeathThreshold)
 		{
-			Kill(null);
+			Kill(null, null);
 		}
 		// Occurs after turn has started, check if the player has been knocked out and prepare for death on next turn
 		if(IsDead && CanHardReset())
@@ -132,7 +132,7 @@ public class BaseCharacter : BaseUnit
 	private void RunMoveToState(Tile destination, bool temporaryMove, Callback callback)
 	{
 		// Calculate distance
-		int stepsCount = GetTileMap().ComputeSteps(destination);
+		int stepsCount = GetTile().GetDistance(destination);
 		AchievementsController.Instance.OnMove(this, stepsCount);
 
 		// WalkTo action
@@ -146,7 +146,7 @@ public class BaseCharacter : BaseUnit
 		moveState.callback = delegate {
 			// BaseCharacter has reached destination
 			// Trigger observers
-			PostNotification<BaseCharacter>(EventId.OnUsersMoved, this);
+			EventManager.Send<BaseCharacter>(EventId.OnUsersMoved, this);
 			EventManager.PostNotification<BaseUnit, BaseUnit>(EventId.OnMineSentToDestruction, this, this);
 			// Let's give ability handlers the chance to handle execution frequency before the camera removes focus
 			callback();
@@ -196,9 +196,9 @@ public class BaseCharacter : BaseUnit
     {
         base.AttackCallback(dd);
 		// Check if powered up
-		if(GetTileMap() != null && dd.autoStomp)
+		if(GetTile() != null && dd.autoStomp)
 		{
-			List<BaseUnit> targets = GetTileMap().GetUnits();
+			List<BaseUnit> targets = GetTile().GetUnits();
 			for(int i = 0; i < targets.Count; i++)
 			{
 				BaseUnit unit = targets[i];
@@ -209,58 +209,58 @@ public class BaseCharacter : BaseUnit
 				
 				if(unit is BaseCharacter && unit.IsDead)
 				{
-					unit.Kill(this);
+					unit.ReportAboutMyDeath(this);
 				}
 			}
 		}
 	}
 
-	protected override void OnUnitStep(BaseUnit unit, Tile origin, Tile destination)
+	protected override void OnUnitStep(BaseUnit unit)
 	{
-		base.OnUnitStep(unit, origin, destination);
+		base.OnUnitStep(unit);
 		// Each of these movement hooks makes a moved character finish off all knocked-out
 		// characters on the map. Unlike AttackCallback, this loop does not skip this unit.
-		if(unit == this && GetTileMap() != null)
+		if(unit == this && GetTile() != null)
 		{
-			List<BaseUnit> targets = GetTileMap().GetUnits();
+			List<BaseUnit> targets = GetTile().GetUnits();
             for (int i = 0; i < targets.Count; i++)
             {
                 BaseUnit target = targets[i];
                 if (target is BaseCharacter && target.IsDead)
                 {
-                    target.Kill(this);
+                    target.ReportAboutMyDeath(this);
                 }
             }
         }
 	}
-	protected override void OnUnitsMoved(BaseUnit unit, Tile origin, Tile destination)
+	protected override void OnUnitKnockback(BaseUnit unit, Tile origin, Tile destination)
 	{
-		base.OnUnitsMoved(unit, origin, destination);
-        if (unit == this && GetTileMap() != null)
+		base.OnUnitKnockback(unit, origin, destination);
+        if (unit == this && GetTile() != null)
         {
-            List<BaseUnit> targets = GetTileMap().GetUnits();
+            List<BaseUnit> targets = GetTile().GetUnits();
             for (int i = 0; i < targets.Count; i++)
             {
                 BaseUnit target = targets[i];
                 if (target is BaseCharacter && target.IsDead)
                 {
-                    target.Kill(this);
+                    target.ReportAboutMyDeath(this);
                 }
             }
         }
     }
-    protected override void OnUnitTeleport(BaseUnit unit, Tile origin, Tile destination)
+    protected override void OnUnitBeforeTeleport(BaseUnit unit, Tile origin, Tile destination)
     {
-        base.OnUnitTeleport(unit, origin, destination);
-        if (unit == this && GetTileMap() != null)
+        base.OnUnitBeforeTeleport(unit, origin, destination);
+        if (unit == this && GetTile() != null)
         {
-            List<BaseUnit> targets = GetTileMap().GetUnits();
+            List<BaseUnit> targets = GetTile().GetUnits();
             for (int i = 0; i < targets.Count; i++)
             {
                 BaseUnit target = targets[i];
                 if (target is BaseCharacter && target.IsDead)
                 {
-                    target.Kill(this);
+                    target.ReportAboutMyDeath(this);
                 }
             }
         }
@@ -308,7 +308,7 @@ public class BaseCharacter : BaseUnit
         {
             // Execution frequencies are counted when the camera is done focusing, before the focus
             // is released.
-            ExecutionCounter.Instance.OnAbilityExecuted(targets, AttackCallback, ExecutionFrequency.OnAttack, ExecutionFrequency.NetworkRepeats);
+            ExecutionCounter.Instance.OnAbilityExecuted(targets, AttackCallback, ExecutionFrequency.PerAttack, ExecutionFrequency.PerAnyAction);
             CameraFollow.RemoveFocus(attackState);
         };
 
@@ -351,7 +351,7 @@ public class BaseCharacter : BaseUnit
 
         Callback focusCallback = delegate
         {
-            ExecutionCounter.Instance.OnAbilityExecuted(targets, AttackCallback, ExecutionFrequency.OnAttack, ExecutionFrequency.NetworkRepeats);
+            ExecutionCounter.Instance.OnAbilityExecuted(targets, AttackCallback, ExecutionFrequency.PerAttack, ExecutionFrequency.PerAnyAction);
             CameraFollow.RemoveFocus(stateSpecialAttack);
         };
 
@@ -391,7 +391,7 @@ public class BaseCharacter : BaseUnit
         }
 	}
 
-	public override void ModifyState(EffectTargets targets, ModifierOperation operation, Callback callback)
+	public override void PowerHealth(EffectTargets targets, ModifierOperation operation, Callback callback)
 	{
 		// A new heal state is made for each call, so heals that overlap do not share callbacks.
 		HealState healState = new HealState();
@@ -406,7 +406,7 @@ public class BaseCharacter : BaseUnit
 
         healState.OnTriggerDamageCallback = delegate
         {
-            base.ModifyState(targets, operation, callback);
+            base.PowerHealth(targets, operation, callback);
         };
 
         Callback focusCallback = delegate {
@@ -418,11 +418,11 @@ public class BaseCharacter : BaseUnit
         CameraFollow.FocusHeal(healState, this, focusCallback);
 	}
 
-	public override void ApplyModifier(EffectTargets targets, ModifierOperation operation, Callback callback)
+	public void ApplyModifier(EffectTargets targets, ModifierOperation operation, Callback callback)
 	{
 		// Applies the modifier at once through the base class, with no animation and no camera
 		// focus.
-		base.ModifyState(targets, operation, callback);
+		base.PowerHealth(targets, operation, callback);
 	}
 
 	public override void CustomAction(EffectTargets target, Callback callback, Callback<EffectTarget> targetCallback)
@@ -435,7 +435,7 @@ public class BaseCharacter : BaseUnit
 		// handed only to the base action.
 		actionState.OnComplete = delegate {
             // animation is complete
-            targetCallback(new EffectTarget(0, 0, ModifierOperation.Nothing, 0));
+            targetCallback(new EffectTarget());
 
         };
 		actionState.OnTriggerDamageCallback = delegate
@@ -445,22 +445,22 @@ public class BaseCharacter : BaseUnit
 
         Callback focusCallback = delegate
         {
-            ExecutionCounter.Instance.OnAbilityExecuted(this, AttackCallback, ExecutionFrequency.NetworkRepeats, ExecutionFrequency.OnAbilityUsed);
+            ExecutionCounter.Instance.OnAbilityExecuted(this, AttackCallback, ExecutionFrequency.PerAnyAction, ExecutionFrequency.PerOwnerAction);
             CameraFollow.RemoveFocus(actionState);
         };
 
         CameraFollow.FocusCustomAction(actionState, this, focusCallback);
 	}
 
-    public override void TeleportTo(Tile destination, Callback callback, TeleportState from)
+    public override void Teleport(Tile destination, Callback callback, TeleportState from)
     {
         TeleportingState teleportState = new TeleportingState();
         teleportState.Destination = destination;
-        teleportState.TileMap = GetTileMap();
+        teleportState.CurrentTile = GetTile();
         teleportState.OnComplete = delegate
         {
             // Teleport abilities run before the camera is unfocused.
-            ExecuteAbilities(ExecutionFrequency.OnTeleported, callback);
+            OnExecute(ExecutionFrequency.OnTeleported, callback);
             CameraFollow.UnfocusTeleport(teleportState, this);
         };
         teleportState.From = from;
@@ -489,24 +489,25 @@ public class BaseCharacter : BaseUnit
 		CameraFollow.FocusSpawn(spawnState, this);
 	}
 
-	override protected void TriggerDead(bool killedByAttack)
+	override protected void _OnDead(bool isKnockout)
 	{
-        ((DieState) stateDie).FromAttack = killedByAttack;
+        // Damage that takes the unit down is an attack; a load or a re-enable of a dead unit is not.
+        ((DieState) stateDie).FromAttack = !isKnockout;
         stateMachine.SetState(stateDie);
 	}
 
-	override protected void RestoreCharacter()
+	override protected void _OnAlive1()
 	{
 		stateMachine.SetState(stateIdle);
 	}
 	
-	protected override void OnHitBy(BaseUnit attacker, RefVal attackStrength)
+	protected override void OnDamage(BaseUnit attacker, RefVal attackStrength)
 	{
 		// The hit animation plays only for a living unit, but base hit handling always runs.
 		if(IsAlive)
 			stateMachine.SetState(stateHit);
 
-		base.OnHitBy(attacker, attackStrength);
+		base.OnDamage(attacker, attackStrength);
 	}
 
     public void LowerUnitHP(bool bLethal)
@@ -522,7 +523,7 @@ public class BaseCharacter : BaseUnit
         }
     }
 
-	public override void MoveKnockBackTo(EffectTargets targets, Callback callback)
+	public override void DoKnockBack(EffectTargets targets, Callback callback)
 	{
 		// A knockback plays only from idle or from no state. If the unit is busy, it goes to the
 		// counter-attack path.
@@ -533,7 +534,8 @@ public class BaseCharacter : BaseUnit
 			((KnockBackState)stateKnockBack).OnComplete = callback;
 			((KnockBackState)stateKnockBack).effectTargets = targets;
 			((KnockBackState)stateKnockBack).OnTriggerDamageCallback = delegate {
-				ExecutionCounter.Instance.OnAbilityExecuted(targets, AttackCallback, ExecutionFrequency.NetworkRepeats, ExecutionFrequency.OnKnockedback);
+				base.DoKnockBack(targets, null);
+				ExecutionCounter.Instance.OnAbilityExecuted(targets, AttackCallback, ExecutionFrequency.PerAnyAction, ExecutionFrequency.OnKnockedback);
 			};
 			stateMachine.SetState(stateKnockBack);
 		}
@@ -541,6 +543,14 @@ public class BaseCharacter : BaseUnit
 		{
             KnockbackCounterAttackState(targets, callback);
         }
+	}
+
+	/// <summary>
+	/// A unit busy with another state takes the knock-back at once, without its animation.
+	/// </summary>
+	private void KnockbackCounterAttackState(EffectTargets targets, Callback callback)
+	{
+		base.DoKnockBack(targets, callback);
 	}
 
     private float ComputeDirection(Tile destination)
@@ -588,7 +598,7 @@ public class BaseCharacter : BaseUnit
             unit = units[i] as BaseCharacter;
             if (unit != null && unit.knockoutDeathTurnCounter >= BaseUnit.knockoutDeathThreshold)
             {
-                unit.Kill(null);
+                unit.Kill(null, null);
             }
         }
 	}
@@ -620,6 +630,14 @@ public class BaseCharacter : BaseUnit
     }
 
     public StateBase CurrentState { get { return stateMachine.CurrentState; } }
+
+    /// <summary>
+    /// Runs the state on the character's own state machine.
+    /// </summary>
+    public void SetState(StateBase state)
+    {
+        stateMachine.SetState(state);
+    }
     #region Animations
 
     public override void OnAbilityExecuted(AbilityEffect effect)

@@ -390,7 +390,7 @@ public partial class BaseUnit : BaseMessenger
 
         Init_BaseUnitDataCash();
 
-        GridManager.Instance.AddUnitToUnitUndoBuffer(this);
+        GridManager.Instance.BindUnit(this);
 		_unitPointer = new UnitPointerMeneger();
         HighlightableComponent = gameObject.AddComponent<HighlightableObject>();
         HighlightableComponent.OccluderOn();
@@ -460,7 +460,7 @@ public partial class BaseUnit : BaseMessenger
 
         float dtime = Time.deltaTime;
 
-        EffectManager.ChangeEffects(dtime);
+        EffectManager.Update(dtime);
     }
 
     private void UpdateTeamColor()
@@ -512,7 +512,7 @@ public partial class BaseUnit : BaseMessenger
         UpdateTeamColor();
 
         foreach (var ability in abilities)
-            ability.unit = this;
+            ability.attachedUnit = this;
         // A unit enabled while already dead gets its abilities turned off again.
         if (IsDead)
             OnDead(true);
@@ -528,7 +528,7 @@ public partial class BaseUnit : BaseMessenger
         EventBus.Local.Unsubscribe<BaseUnit, Tile, Tile>("unitBeforeKnockback", OnUnitBeforeKnockback);
         _allUnits.Remove(this);
         foreach (var ability in abilities)
-            ability.unit = null;
+            ability.attachedUnit = null;
         // Clearing the tile takes the unit off the grid and sends a unitStep event.
         SetTile(null);
         _unitPointer.RemoveUnitArrows(this);
@@ -615,10 +615,10 @@ public partial class BaseUnit : BaseMessenger
             if (IsDead && !ability.showAtDeath)
                 ability.isAbilityActive = false;
             abilities.Add(ability);
-            abilities.ListSort();
-            ability.OnCreate();
-            ability.unit = this;
-            StatsController.Instance.ab_count_inc(ability);
+            IListExtensions.Sort(abilities);
+            ability.Initialize();
+            ability.attachedUnit = this;
+            StatsController.Instance.TrackAbilityUse(ability);
             AbilityAdded(ability);
         }
     }
@@ -635,7 +635,7 @@ public partial class BaseUnit : BaseMessenger
         if (abilities.Contains(ability))
         {
             abilities.Remove(ability);
-            ability.unit = null;
+            ability.attachedUnit = null;
             AbilityRemoved(ability);
         }
     }
@@ -683,25 +683,25 @@ public partial class BaseUnit : BaseMessenger
 
     private void AbilityAdded(Ability ability)
     {
-        if (!string.IsNullOrEmpty(ability.identifier))
+        if (!string.IsNullOrEmpty(ability.name))
         {
-            EventBus.Local.Send<BaseUnit>("unitGot_" + ability.identifier + "_ability", this);
-            EventBus.Global.Send<BaseUnit>("unitGot_" + ability.identifier + "_ability", this);
+            EventBus.Local.Send<BaseUnit>("unitGot_" + ability.name + "_ability", this);
+            EventBus.Global.Send<BaseUnit>("unitGot_" + ability.name + "_ability", this);
         }
 
-        _OnAddAbility(ability._type);
+        _OnAddAbility(ability.type);
     }
 
     private void AbilityRemoved(Ability ability)
     {
-        if (!string.IsNullOrEmpty(ability.identifier))
+        if (!string.IsNullOrEmpty(ability.name))
         {
             // Removal sends the same event name as addition, and only on the local bus.
-            EventBus.Local.Send<BaseUnit>("unitGot_" + ability.identifier + "_ability", this);
+            EventBus.Local.Send<BaseUnit>("unitGot_" + ability.name + "_ability", this);
         }
 
         // Ranges are recalculated from the remaining abilities after removal as well.
-        _OnAddAbility(ability._type);
+        _OnAddAbility(ability.type);
     }
 
     private void _OnAddAbility(AbilityType type)
@@ -733,10 +733,10 @@ public partial class BaseUnit : BaseMessenger
         int result = 0;
         foreach (var ability in abilities)
         {
-            if (type == ability._type)
+            if (type == ability.type)
             {
-                if (!excludingFlights || !ability.triggerAbility)
-                    result = Mathf.Max(result, ability.param1);
+                if (!excludingFlights || ability.frequencyType != ExecutionFrequency.PerTrigger)
+                    result = Mathf.Max(result, ability.rangeMax);
             }
         }
         return result;
@@ -751,8 +751,8 @@ public partial class BaseUnit : BaseMessenger
             int result = int.MaxValue;
             foreach (var ability in abilities)
             {
-                if (type == ability._type)
-                    result = Mathf.Min(result, ability.minRange);
+                if (type == ability.type)
+                    result = Mathf.Min(result, ability.rangeMin);
             }
             return result;
         }
@@ -769,9 +769,9 @@ public partial class BaseUnit : BaseMessenger
             {
                 // Only abilities with a damage effect count toward the minimum attack range.
                 // Returns int.MaxValue when none has one.
-                if (type == ability._type && ability.effects.Find(IsDamageEffect) != null)
+                if (type == ability.type && ability.effects.Find(IsDamageEffect) != null)
                 {
-                    result = Mathf.Min(result, ability.minRange);
+                    result = Mathf.Min(result, ability.rangeMin);
                 }
             }
             return result;
@@ -782,13 +782,13 @@ public partial class BaseUnit : BaseMessenger
 
     private static bool IsDamageEffect(AbilityEffect effect)
     {
-        return effect.type == AbilityEffectType.MagicalDamage || effect.type == AbilityEffectType.PhysicalDamage ||
-               effect.type == AbilityEffectType.SpecialMagicalDamage || effect.type == AbilityEffectType.SpecialPhysicalDamage;
+        return effect.Type == AbilityEffectType.MagicalDamage || effect.Type == AbilityEffectType.PhysicalDamage ||
+               effect.Type == AbilityEffectType.SpecialMagicalDamage || effect.Type == AbilityEffectType.SpecialPhysicalDamage;
     }
 
     public List<Ability> abilitiesByType(AbilityType type)
     {
-        return abilities.FindAll(a => a.enabled_ && a._type == type);
+        return abilities.FindAll(a => a.isAbilityActive && a.type == type);
     }
 
     private int _effectByType(AbilityEffectType t)
@@ -799,17 +799,17 @@ public partial class BaseUnit : BaseMessenger
             for (int k = 0; k < a.effects.Count; k++)
             {
                 AbilityEffect e = a.effects[k];
-                if (e.type == t && e.enabled_)
+                if (e.Type == t && a.isAbilityActive)
                 {
                     // Move and Teleport effects take the range from the ability's param1, not from
                     // the effect. Only the first enabled match counts.
                     if (t == AbilityEffectType.Move || t == AbilityEffectType.Teleport)
                     {
-                        return a.param1;
+                        return a.rangeMax;
                     }
                     else
                     {
-                        return e.param.value;
+                        return e.ApplicationValue.Value;
                     }
                 }
             }
@@ -822,25 +822,25 @@ public partial class BaseUnit : BaseMessenger
         List<AbilityEffect> effs = new List<AbilityEffect>();
         for (int i = 0; i < abilities.Count; i++)
         {
-            effs.AddRange(abilities[i].effectsByType(type));
+            effs.AddRange(abilities[i].GetAllEffectsOfType(type));
         }
         return effs;
     }
 
     private void UpdateStats(AbilityEffect ae)
     {
-        if (!ae.enabled_)
+        if (ae.Ability != null && !ae.Ability.isAbilityActive)
             return;
 
-        if (ae.type == AbilityEffectType.PhysicalDamage)
+        if (ae.Type == AbilityEffectType.PhysicalDamage)
 	    {
 	        PhysicalDamageBase = _effectByType(AbilityEffectType.PhysicalDamage);
 	    }
-	    else if (ae.type == AbilityEffectType.MagicalDamage)
+	    else if (ae.Type == AbilityEffectType.MagicalDamage)
 	    {
             MagicalDamageBase = _effectByType(AbilityEffectType.MagicalDamage);
 	    }
-        else if (ae.type == AbilityEffectType.Move || ae.type == AbilityEffectType.Teleport)
+        else if (ae.Type == AbilityEffectType.Move || ae.Type == AbilityEffectType.Teleport)
         {
             SpeedBase = Math.Max(_effectByType(AbilityEffectType.Move), _effectByType(AbilityEffectType.Teleport));
         }
@@ -848,11 +848,12 @@ public partial class BaseUnit : BaseMessenger
 
     private void UpdateEffects(AbilityEffect ae)
     {
-        if (!ae.isModifier)
+        // Only the stat modifiers (50 and up) change a modifier.
+        if (ae.Type < AbilityEffectType.PhysicalDefenceModifier)
             return;
 
         ModifierData modifier = null;
-	    switch (ae.type)
+	    switch (ae.Type)
 	    {
 	        case AbilityEffectType.PhysicalDefenceModifier:
 	            modifier = PhysicalDefenceModifier;
@@ -876,23 +877,23 @@ public partial class BaseUnit : BaseMessenger
 	            modifier = AttackRangeModifier;
 	            break;
 	        default:
-	            DebugUtils.LogError("Error!!! Unknown AbilityEffectType [" + ae.type + "] for unit modifier!");
+	            DebugUtils.LogError("Error!!! Unknown AbilityEffectType [" + ae.Type + "] for unit modifier!");
 	            break;
 	    }
 		
         if (modifier != null)
         {
-            var effs4modifing = effectsByType(ae.type);
+            var effs4modifing = effectsByType(ae.Type);
             modifier.ClearModifiers();
             modifier.effects.AddRange(effs4modifing);
             for (int i = 0; i < effs4modifing.Count; i++)
             {
                 AbilityEffect afc = effs4modifing[i];
-                int num = afc.param.value;
+                int num = afc.ApplicationValue.Value;
                 // Any negative value sets immunityToInvulnerability.
                 if (num < 0)
 					modifier.immunityToInvulnerability = true;
-                switch (afc.operation)
+                switch (afc.EffectOperation)
                 {
                     case ModifierOperation.AddToBaseAbs:
                         modifier.int_base += num;
@@ -921,25 +922,25 @@ public partial class BaseUnit : BaseMessenger
                         break;
                 }
             }
-            UpdateModifier(ae.type, modifier);
+            UpdateModifier(ae.Type, modifier);
         }
     }
    
     private ApplicationValue CalcModifier(ApplicationValue value, ModifierData modifier)
     {
         var dv = value.Clone();
-	    int old_val = dv.value;
+	    int old_val = dv.Value;
         // Full modifier formula with reinforcement scaling. Base and scaled additions come first,
         // then percent terms on the old value, then the multiply factors, then the final
         // additions. A scaled multiplier of exactly 1 is left out rather than multiplied by
         // reinforcement.
-        dv.value = (int) Math.Round((old_val + modifier.int_base + modifier.int_base_scaled*dv.reinforcement
-                          + (double) (old_val*(modifier.int_mult1 + modifier.int_mult1_scaled*dv.reinforcement))/100.0)*
-                         modifier.int_mult2*(modifier.double_mult2_scaled == 1 ? 1 : modifier.double_mult2_scaled*dv.reinforcement) + modifier.int_final + modifier.int_final_scaled*dv.reinforcement);
+        dv.Value = (int) Math.Round((old_val + modifier.int_base + modifier.int_base_scaled*dv.Multiplier
+                          + (double) (old_val*(modifier.int_mult1 + modifier.int_mult1_scaled*dv.Multiplier))/100.0)*
+                         modifier.int_mult2*(modifier.double_mult2_scaled == 1 ? 1 : modifier.double_mult2_scaled*dv.Multiplier) + modifier.int_final + modifier.int_final_scaled*dv.Multiplier);
         foreach(AbilityEffect st in modifier.effects)
 				{
-					if(st.sourceMod != null && st.sourceMod is BoostUnit)
-						StatsController.Instance.AddBoost(st.sourceMod as BoostUnit);
+					if(st.ParentUnit != null && st.ParentUnit is BoostUnit)
+						StatsController.Instance.TrackBoost(st.ParentUnit as BoostUnit);
 				}
 	    return dv;
     }
@@ -998,9 +999,9 @@ public partial class BaseUnit : BaseMessenger
         for (int i = 0, n = abilities.Count; i < n; i++)
         {
             Ability ability = abilities[i];
-            if (ability.activationType == AbilityActivationType.Manual && ability.CanTriggerActionOnTile(tile))
+            if (ability.frequencyType == ExecutionFrequency.PerOwnerAction && ability.IsAbilityValidForDest(tile))
             {
-                if (!checkActivation || ability.CanActivateAbilityOnTile(tile))
+                if (!checkActivation || ability.HasEnabledEffect(tile))
                 {
                     canActivate = true;
                     break;
@@ -1021,9 +1022,9 @@ public partial class BaseUnit : BaseMessenger
         for (int i = 0, n = abilities.Count; i < n; i++)
         {
             Ability ability = abilities[i];
-            if (ability._type == AbilityType.Attack || ability._type == AbilityType.Special)
+            if (ability.type == AbilityType.Attack || ability.type == AbilityType.Special)
             {
-                if (ability.CanTriggerActionOnTile(tile, !checkTargets) && ability.CanActivateAbilityOnTile(tile))
+                if (ability.IsAbilityValidForDest(tile, !checkTargets) && ability.HasEnabledEffect(tile))
                 {
                     activate = true;
                     break;
@@ -1039,8 +1040,8 @@ public partial class BaseUnit : BaseMessenger
         for (int i = 0, n = abilities.Count; i < n; i++)
         {
             Ability ability = abilities[i];
-            if (ability._type == AbilityType.Move && ability.CanTriggerActionOnTile(tile, true) &&
-                ability.CanActivateAbilityOnTile(tile))
+            if (ability.type == AbilityType.Move && ability.IsAbilityValidForDest(tile, true) &&
+                ability.HasEnabledEffect(tile))
             {
                 activate = true;
                 break;
@@ -1090,13 +1091,13 @@ public partial class BaseUnit : BaseMessenger
         command.Previous = h;
         // The new health is not clamped here; OnCurrentHealthChanged clamps it when the command
         // runs.
-        command.Current = h - (int) val.value;
+        command.Current = h - (int) val.Value;
         command.Setter(OnCurrentHealthChanged);
         GameController.Instance.ExecuteCommand(command);
         // Stats read CurrentHealth right after the command is queued, so the value depends on
         // whether AddGameCommand executes at once.
-        StatsController.Instance.RegisterDealTaken(unit, this, h, CurrentHealth);
-        AchievementsController.Instance.RegisterDealTaken(unit, this, h, CurrentHealth);
+        StatsController.Instance.TrackKill(unit, this, h - CurrentHealth, MaxHealth);
+        AchievementsController.Instance.RegisterAttack(unit, this, h - CurrentHealth, h - CurrentHealth);
         OnDamage(unit, val);
     }
     /// <summary>
@@ -1196,7 +1197,7 @@ public partial class BaseUnit : BaseMessenger
         // current health so it never exceeds what is left. Example: health 10, value 6, modified
         // value 8 gives 2*6-8 = 4 damage; if the modified value were 2, raw damage 10 would be
         // capped to 10. A modified value above twice the raw value gives a negative amount.
-        RefVal val = new RefVal { value = CurrentHealth - Math.Max(CurrentHealth - (2 * value.value - CalcModifier(value, PhysicalDefenceModifier).value), 0), type = AbilityEffectType.PhysicalDamage };
+        RefVal val = new RefVal { Value = CurrentHealth - Math.Max(CurrentHealth - (2 * value.Value - CalcModifier(value, PhysicalDefenceModifier).Value), 0), EffectType = AbilityEffectType.PhysicalDamage };
         ApplyDamage(unit, val);
     }
 
@@ -1207,7 +1208,7 @@ public partial class BaseUnit : BaseMessenger
 
         // Same formula as the physical attack, but the magical defence modifier is applied. Damage
         // is capped at current health.
-        RefVal val = new RefVal { value = CurrentHealth - Math.Max(CurrentHealth - (2 * value.value - CalcModifier(value, MagicalDefenceModifier).value), 0), type = AbilityEffectType.MagicalDamage };
+        RefVal val = new RefVal { Value = CurrentHealth - Math.Max(CurrentHealth - (2 * value.Value - CalcModifier(value, MagicalDefenceModifier).Value), 0), EffectType = AbilityEffectType.MagicalDamage };
         ApplyDamage(unit, val);
     }
 
@@ -1379,10 +1380,10 @@ public partial class BaseUnit : BaseMessenger
 				        }
 				        for (int j = 0, n = a.effects.Count; j < n; j++)
 				        {
-				            if (a.effects[j].type != AbilityEffect.DEFAULT.type)
+				            if (a.effects[j].Type != AbilityEffect.DEFAULT.Type)
 				            {
 				                loaded = true;
-				                originalAbility.effects[j].type = a.effects[j].type;
+				                originalAbility.effects[j].Type = a.effects[j].Type;
 				            }
 				        }
 				        if (loaded)
@@ -1468,6 +1469,8 @@ public partial class BaseUnit : BaseMessenger
             if (!ability.showAtDeath)
                 ability.isAbilityActive = false;
         }
+        // The tile the unit stands on hears of the death and takes it into account.
+        SendMessage("GridObjectDeath", this, this);
         _OnDead(isKnockout);
     }
 
@@ -1486,6 +1489,7 @@ public partial class BaseUnit : BaseMessenger
             if (!ability.showAtDeath)
                 ability.isAbilityActive = true;
         }
+        SendMessage("GridObjectDirty", this, this);
         _OnAlive1();
     }
 
@@ -1501,13 +1505,13 @@ public partial class BaseUnit : BaseMessenger
     /// <returns>Found ability</returns>
     public Ability GetAbilityByIdentifier(string internalName)
     {
-        return abilities.Find(a => a.identifier == internalName);
+        return abilities.Find(a => a.name == internalName);
     }
 
     public Ability GetAbilityByIdentifier(string internalName, BaseUnit owner)
     {
         return abilities.Find(
-            a => a.identifier == internalName && a.owner == owner);
+            a => a.name == internalName && a.ownerUnit == owner);
     }
 
     public Ability GetAbilityByUID(int uniqueID)
@@ -1522,7 +1526,7 @@ public partial class BaseUnit : BaseMessenger
         for (int i = 0; i < _allUnits.Count; i++)
         {
             var ability = _allUnits[i].GetAbilityByIdentifier(identifier);
-            if (ability != null && ability.owner == caster)
+            if (ability != null && ability.ownerUnit == caster)
                 units.Add(_allUnits[i]);
         }
         return units;
@@ -1551,8 +1555,8 @@ public partial class BaseUnit : BaseMessenger
     {
         if (killer != null)
             killer.ReportAboutKill();
-        StatsController.Instance.RegisterDeath(killer, this);
-        AchievementsController.Instance.RegisterDeath(killer, this);
+        // The stats counted the kill when the damage took the unit down (TrackKill).
+        AchievementsController.Instance.RegisterUnitKilled(killer, this, 0, 0);
         //Sending unit dead event
         EventBus.Local.Send<BaseUnit>("unitDead", this);
         EventBus.Global.Send<BaseUnit, BaseUnit>("unitDeadOrKnockedOut", this, this); //send when unit died or knockouted
@@ -1595,6 +1599,7 @@ public partial class BaseUnit : BaseMessenger
                 _isSelected = value;
                 EventBus.Local.Send<BaseUnit>("unitSelectChanged", this);
                 EventBus.Global.Send<BaseUnit>("unitSelectChanged", this);
+                SendBecomeActive();
                 if (value)
                 {
 				    if (selectedSound != null)
@@ -1602,9 +1607,9 @@ public partial class BaseUnit : BaseMessenger
 		
 				    if (string.IsNullOrEmpty(selectedEffect) == false && this.GetComponent<EffectsContainer>() != null)
 				    {
-				        var effectData = this.GetComponent<EffectsContainer>().GetEffect(selectedEffect);
+				        var effectData = this.GetComponent<EffectsContainer>().FindDataByName(selectedEffect);
 				        if (effectData != null)
-				            EffectManager.PlayEffect(effectData);
+				            EffectManager.Add(effectData);
 				    }
 				}
             }
@@ -1670,16 +1675,17 @@ public partial class BaseUnit : BaseMessenger
 
     public virtual void Teleport(Tile tile, Callback c, TeleportState state)
     {
+        Teleport(tile, false, c);
     }
 
     public void HealUnit(ModifierOperation op, ApplicationValue value)
     {
-        int i = value.value;
+        int i = value.Value;
         // Percentage and multiply heals are taken as a percent of HealthBase. Example: HealthBase
         // 40, value 25 heals 10.
         if (op == ModifierOperation.AddToBasePerc || op == ModifierOperation.Multiply)
             i = (int) (HealthBase*i/100.0);
-        i = value.GetCounter(i);
+        i = value.ClampToMax(i);
         IntPropertyChangeCommand command = new IntPropertyChangeCommand();
         command.Previous = CurrentHealth;
         command.Current = CurrentHealth + i;
@@ -1689,21 +1695,26 @@ public partial class BaseUnit : BaseMessenger
 
     private void Heal(EffectTarget target, ModifierOperation op)
     {
-        if (target.target != null)
+        if (target.unit != null && target.obj is ApplicationValue)
         {
-            int oldHp = target.target.CurrentHealth;
-            target.target.HealUnit(op, (ApplicationValue) target.application);
+            target.unit.HealUnit(op, (ApplicationValue) target.obj);
             if (_registerHealingStats)
             {
-                StatsController.Instance.RegisterHealing(this, target.target, oldHp, target.target.CurrentHealth);
-                AchievementsController.Instance.RegisterHealing(this, target.target, oldHp, target.target.CurrentHealth);
+                // Achievements count no healing; only the stats do.
+                StatsController.Instance.TrackScoreChange(this, target.unit);
             }
         }
     }
 
+    /// <summary>
+    /// Heals each target by its value, then calls back.
+    /// </summary>
     public virtual void PowerHealth(EffectTargets et, ModifierOperation op, Callback c)
     {
-
+        for (int i = 0; et != null && i < et.size; i++)
+            Heal(et[i], op);
+        if (c != null)
+            c();
     }
 
     public virtual void DoKnockBack(Tile tile)
@@ -1768,7 +1779,7 @@ public partial class BaseUnit : BaseMessenger
         return UnitInfo.IsActionAllowed(info, null) && info.HasProgram();
     }
 
-	protected void OnExecute(ExecutionFrequency frequency, Callback c)
+	public void OnExecute(ExecutionFrequency frequency, Callback c)
     {
         OnExecute(frequency, (RefVal) null, c);
     }
@@ -1781,7 +1792,7 @@ public partial class BaseUnit : BaseMessenger
     {
         // Only active abilities with this frequency run. The callback c fires once after every one
         // of them has called back, or right away if there are none.
-        List<Ability> lst = abilities.FindAll(a => (a.frequency == frequency) && a.isAbilityActive);
+        List<Ability> lst = abilities.FindAll(a => (a.frequencyType == frequency) && a.isAbilityActive);
         if (lst.Count == 0)
         {
             if (c != null)
@@ -1802,13 +1813,13 @@ public partial class BaseUnit : BaseMessenger
             // one.
             if (ability.isAbilityActive)
             {
-                ability.damageHolder = val;
-                ability.DoTemplate(unit, this, f);
+                ability.refVal = val;
+                ability.Resolve(unit, this, f);
             }
         }
     }
 
-    public virtual void TriggerForce(Callback c)
+    public virtual void Spawn(Callback c)
     {
         OnExecute(ExecutionFrequency.OnUnitSpawned, c);
     }

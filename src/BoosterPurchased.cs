@@ -260,6 +260,9 @@ public class BoosterPurchased : MonoBehaviour
 			cardSlot.transform.localPosition = Vector3.zero;
 		}
 		tableForSlots.repositionNow = true;
+
+		// The bought pack opens at once: unpacking starts the chain that ends in IM_UnpackFinished.
+		_UnpackPack();
 	}
 	
 	private BoosterPackConfig _boosterConfig;

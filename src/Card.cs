@@ -366,4 +366,133 @@ public class Card : MonoBehaviour
     {
         return uid;
     }
+
+    /// <summary>
+    /// Two cards are equal when they are copies of the same card definition.
+    /// </summary>
+    public bool IsEqual(Card other)
+    {
+        return other != null && other.GetUID() == GetUID();
+    }
+
+    /// <summary>
+    /// The card goes to the yard: it is used and its view is taken off the table.
+    /// </summary>
+    public void Discard()
+    {
+        _cardState = CardState.USED;
+        ClearCardView();
+    }
+
+    /// <summary>
+    /// The hand is given up to the team's counter: a card with uses left spends one and goes back
+    /// to the deck, the last use sends it to the yard.
+    /// </summary>
+    public void DiscardCardByTeamCounter()
+    {
+        if (Counter > 1)
+        {
+            Counter -= 1;
+            PutBackInDeck();
+        }
+        else
+        {
+            Counter = 0;
+            Discard();
+        }
+    }
+
+    /// <summary>
+    /// A card taken out of the swap goes back to the deck.
+    /// </summary>
+    public void RemoveFromSwap()
+    {
+        if (IsInSwap)
+        {
+            _cardState = CardState.IN_DECK;
+        }
+    }
+
+    /// <summary>
+    /// Brings the view in line with the card's state: only a card in the hand keeps a view, and an
+    /// extra card's view shows its uses left.
+    /// </summary>
+    public void ConfigureView()
+    {
+        if (!IsInHand)
+        {
+            ClearCardView();
+        }
+        DrawCounter();
+    }
+
+    /// <summary>
+    /// The view's icon sprite shows the card's sprite from its atlas.
+    /// </summary>
+    public void DrawIcon()
+    {
+        if (viewObj == null || iconAtlas == null || string.IsNullOrEmpty(spriteName))
+        {
+            return;
+        }
+        Transform icon = viewObj.transform.Find("icon");
+        UISprite sprite = icon != null ? icon.GetComponent<UISprite>() : null;
+        if (sprite != null)
+        {
+            sprite.atlas = iconAtlas;
+            sprite.spriteName = spriteName;
+        }
+    }
+
+    /// <summary>
+    /// An extra card's view shows how many uses are left.
+    /// </summary>
+    public void DrawCounter()
+    {
+        if (viewObj == null)
+        {
+            return;
+        }
+        CardViewExtraController extra = viewObj.GetComponent<CardViewExtraController>();
+        if (extra != null)
+        {
+            extra.Counter = Counter;
+        }
+    }
+
+    /// <summary>
+    /// After a change of state the view takes clicks only while the card is in the hand.
+    /// </summary>
+    public void Lock()
+    {
+        if (viewObj != null && viewObj.GetComponent<BoxCollider>() != null)
+        {
+            viewObj.GetComponent<BoxCollider>().enabled = IsInHand;
+        }
+    }
+
+    private bool _highlighted;
+    public bool IsHighlighted { get { return _highlighted; } }
+
+    /// <summary>
+    /// Marks the card for the player: its view is tinted while highlighted.
+    /// </summary>
+    public void HighLight()
+    {
+        SetHighlighted(true);
+    }
+
+    public void RemoveHighLight()
+    {
+        SetHighlighted(false);
+    }
+
+    private void SetHighlighted(bool on)
+    {
+        _highlighted = on;
+        if (viewObj != null && viewObj.GetComponentInChildren<UISprite>() != null)
+        {
+            viewObj.GetComponentInChildren<UISprite>().color = on ? Color.yellow : Color.white;
+        }
+    }
 }

@@ -5,6 +5,8 @@ public class CardDataJson : JsonInterface
 {
     public Card.CardState CardState;
     public int CardUID;
+    /// <summary>Uses left on the card (Card.Counter).</summary>
+    public int Counter;
 
     public CardDataJson() { }
 
@@ -26,11 +28,16 @@ public class CardDataJson : JsonInterface
 		{
 			CardUID = (int) h["card_uid"];
 		}
+		if (h.Contains("card_counter"))
+		{
+			Counter = (int) h["card_counter"];
+		}
     }
 	
 	public override void ToJsonObject(System.Collections.Hashtable h)
 	{
-        h["card_state"] = CardState;
+        h["card_state"] = (int)CardState;
 		h["card_uid"] = CardUID;
+		h["card_counter"] = Counter;
 	}
 }

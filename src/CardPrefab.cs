@@ -25,12 +25,12 @@ public class CardPrefab : MonoBehaviour
 
         _cardProfile = profile;
 
-        ExtraCardConfig config = ExtraCardsConfig.Instance.GetConfigForCard(_cardProfile.sku);
+        ExtraCardConfig config = ExtraCardsConfig.Instance.GetConfigBySKU(_cardProfile.sku);
         if (sprite != null)
         {
             // The sprite name is the part after the first ':' in the config value; a value without
             // ':' throws.
-            sprite.spriteName = config.spriteName.Split(':')[1];   
+            sprite.spriteName = config.iconName.Split(':')[1];   
         }
         // This runs even when sprite is null, unlike the sku overload.
         sprite.material.SetColor("_Color", TeamHelper.GetTeamColor(Team.TEAM_1));
@@ -56,10 +56,10 @@ public class CardPrefab : MonoBehaviour
 
         _cardSku = sku;
 
-        ExtraCardConfig config = ExtraCardsConfig.Instance.GetConfigForCard(sku);
+        ExtraCardConfig config = ExtraCardsConfig.Instance.GetConfigBySKU(sku);
         if (sprite != null) 
         {
-            sprite.spriteName = config.spriteName.Split(':')[1];
+            sprite.spriteName = config.iconName.Split(':')[1];
             sprite.material.SetColor("_Color", TeamHelper.GetTeamColor(Team.TEAM_1));
         }
     }

@@ -10,7 +10,7 @@ public static class CardUtils
 		{
 				list.ForEach(delegate(Card obj)
 				{
-						obj.UnselectCard();
+						obj.HideView();
 				});
 		}
 

@@ -39,9 +39,9 @@ public class CardViewExtraController : MonoBehaviour
 		{
 				// Card creation is deferred to the first interaction. Each view clones the
 				// configured card prefab and owns that clone.
-				ExtraCardConfig config = ExtraCardsConfig.Instance.GetConfigBySku(sku);
+				ExtraCardConfig config = ExtraCardsConfig.Instance.GetConfigBySKU(sku);
 
-				card = ExtraCardsConfig.Instance.GetCardByUID(config.uid);
+				card = ExtraCardsConfig.Instance.GetCardByUID(config.UID);
 				if (card != null)
 				{
 						card = (UnityEngine.Object.Instantiate(card.gameObject) as GameObject).GetComponent<Card>();
@@ -52,7 +52,7 @@ public class CardViewExtraController : MonoBehaviour
 						Counter = card.Counter;
 				} else
 				{
-						DebugUtils.LogError("No Extra card with uid " + config.uid);
+						DebugUtils.LogError("No Extra card with uid " + config.UID);
 				}
 		}
 

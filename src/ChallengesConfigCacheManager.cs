@@ -344,7 +344,7 @@ public partial class ChallengesConfigCacheManager
 
 	public void SendAchievementIncrements(){
 		var request = NetworkController.Instance.CreateRequest();
-		request.AddParamaeter("Events", MiniJSON.jsonEncode(AchievementsController.registeredEvents));
+		request.AddParameter("Events", MiniJSON.jsonEncode(AchievementsController.registeredEvents));
 		NetworkController.Instance.SendAchievementProgressOnCompleteTutorial(request);
 	}
 
@@ -545,7 +545,7 @@ public partial class ChallengesConfigCacheManager
 			if(response == null || response.challengesProgress == null)
 				return;
 			
-			if(response.httpStatus == 200 && response.errorCode == 0)
+			if(response.type == 200 && response.errorNumber == 0)
 			{			
 				foreach(Challenge chal in GetAllChallenges())
 				{
@@ -564,7 +564,7 @@ public partial class ChallengesConfigCacheManager
 				
 			}
 			else
-				Debug.LogError(response.errorDescription);
+				Debug.LogError(response.exception);
 			
 		}, isForce);
 	}

@@ -6,12 +6,12 @@ using System.Collections;
 
 public class ChallengesRewardsResponse : CommonResponse
 {
-	public ChallengeRewardFull challengeCardsCache;
+	public ChallengeRewardFull challengesProgress;
 	
 	public ChallengesRewardsResponse() : base() {}
 
 	/// <summary>
-	/// challengeCardsCache stays null when the key is absent, so readers must check it before use.
+	/// challengesProgress stays null when the key is absent, so readers must check it before use.
 	/// </summary>
 	public override void FromJson(Hashtable data)
 	{
@@ -19,7 +19,7 @@ public class ChallengesRewardsResponse : CommonResponse
 
 		if (data.Contains("challengeCardsCache"))
 		{
-			challengeCardsCache = MiniJsonExtensions.toObject<ChallengeRewardFull>((Hashtable)data["challengeCardsCache"]);
+			challengesProgress = MiniJsonExtensions.toObject<ChallengeRewardFull>((Hashtable)data["challengeCardsCache"]);
 		}
 	}
 }

@@ -56,10 +56,10 @@ public class ChangeAvatarPopup : MonoBehaviour
 		int num = AvatarsConfig.Instance.GetCurrentAvatar().uid;
 		List<AvatarPack> avatarPacks = AvatarsConfig.Instance.avatarPacks;
 		// Only packs known to the shop are listed.
-		List<AvatarPack> list = avatarPacks.FindAll((AvatarPack pack) => ShopController.Instance.HasProductByName(pack.package_name));
+		List<AvatarPack> list = avatarPacks.FindAll((AvatarPack pack) => ShopController.Instance.GetProduct(pack.sku) != null);
 		// Sorts descending on the inventory flag, so packs in inventory come before packs not in
 		// inventory.
-		list.Sort((AvatarPack first, AvatarPack second) => ShopController.Instance.HasInInventoryByName(second.package_name).CompareTo(ShopController.Instance.HasInInventoryByName(first.package_name)));
+		list.Sort((AvatarPack first, AvatarPack second) => ShopController.Instance.IsProductInInventory(second.sku).CompareTo(ShopController.Instance.IsProductInInventory(first.sku)));
 		for (i = 0; i < list.Count; i++)
 		{
 			avatarPack = list[i];
@@ -75,7 +75,7 @@ public class ChangeAvatarPopup : MonoBehaviour
 				{
 					gameObject.GetComponent<UIToggle>().startsActive = true;
 				}
-				if (ShopController.Instance.HasInInventoryByName(avatarPack.package_name))
+				if (ShopController.Instance.IsProductInInventory(avatarPack.sku))
 				{
 					gameObject.GetComponent<AvatarProfileButton>().Unblock();
 				}
@@ -110,6 +110,6 @@ public class ChangeAvatarPopup : MonoBehaviour
 	public void OnBuyAvatarsEvent()
 	{
 		PopupStack.Instance.ClosePopUp();
-		Sollavia.RPCHandlersController.ExecuteReaction("NotifyGoToShop");
+		Sollavia.RPCHandlersController.ExecuteReaction(Consts.GO_TO_SHOP);
 	}
 }

@@ -93,7 +93,8 @@ public class ChangeColorPopup : MonoBehaviour
 		PlayerPrefsExt.SetInt("TeamColor1", selectedHostColor.uid);
 		PlayerPrefsExt.Save();
 		NetworkController.IsProfileDirty = true;
-		Sollavia.RPCHandlersController.ExecuteReaction("NotifyProfileChanged");
+		// The profile screen re-reads the saved preferences on this event.
+		Sollavia.RPCHandlersController.ExecuteReaction(Consts.PREFERENCES);
 		NetworkController.Instance.UpdateProfile();
 		PopupStack.Instance.ClosePopUp();
 	}

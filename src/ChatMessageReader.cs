@@ -71,7 +71,7 @@ public class ChatMessageReader : MonoBehaviour {
 	private void Awake()
 	{
 		// Polling only runs when there is no WebSocket; with one, new messages arrive as pushes.
-		if(GameController.isCurrentMessageFinalizable() && !NetworkController.Instance.IsWSAvailable)
+		if(GameController.IsInOnlineMode() && !NetworkController.Instance.IsWSAvailable)
 		{
 			InvokeRepeating("IM_PingServer", (float)GameSettings.Instance.REFRESH_LIST_CONVERSATION_TIME, (float)GameSettings.Instance.REFRESH_LIST_CONVERSATION_TIME);
 		}
@@ -112,7 +112,7 @@ public class ChatMessageReader : MonoBehaviour {
 	public void IM_Clearing()
 	{
 		IsActiv = false;
-		if(GameController.isCurrentMessageFinalizable() && !NetworkController.Instance.IsWSAvailable)
+		if(GameController.IsInOnlineMode() && !NetworkController.Instance.IsWSAvailable)
 		{
 			CancelInvoke("IM_PingServer");
 			InvokeRepeating("IM_PingServer", (float)GameSettings.Instance.REFRESH_LIST_CONVERSATION_TIME, (float)GameSettings.Instance.REFRESH_LIST_CONVERSATION_TIME);
@@ -122,7 +122,7 @@ public class ChatMessageReader : MonoBehaviour {
 	private void SM_Processing_Messages(IndexResponse messageResult)
 	{
 		// Ignores responses for another match or when there is no current match.
-		if(NetworkController.Instance.Current != null && messageResult.id != NetworkController.Instance.Current.id || NetworkController.Instance.Current == null)
+		if(NetworkController.Instance.Current != null && messageResult.id != NetworkController.Instance.Current.Id || NetworkController.Instance.Current == null)
 		{
 			return;
 		}
@@ -177,14 +177,14 @@ public class ChatMessageReader : MonoBehaviour {
 			// Iterates the batch from the end, building rows in reverse of the received order.
 			for(int i = addedMessagesList.Count-1; i >= 0; i-- )
 			{
-				var nickname = NetworkController.Instance.Current.HostNickName;
+				var nickname = NicknamesController.GetPlayerNickname();
 				var guestNickName = PlayerPrefsExt.GetString(Constants.GUEST_NICK);
 				
 				// In save mode the host and guest prefabs swap sides, and the nickname shown on
 				// each prefab swaps too.
 				if(!NetworkController.Instance.currentGame.IsSaveMode)
 				{
-					if(NetworkController.Instance.Current.free_master == addedMessagesList[i].master_id)
+					if(NetworkController.playerUID == addedMessagesList[i].master_id)
 					{
 						go = Instantiate(hostMessagePrefab) as GameObject;
 						go.transform.parent = containerForMessage.transform;
@@ -223,7 +223,7 @@ public class ChatMessageReader : MonoBehaviour {
 				}
 				else
 				{
-					if(NetworkController.Instance.Current.free_master != addedMessagesList[i].master_id)
+					if(NetworkController.playerUID != addedMessagesList[i].master_id)
 					{
 						go = Instantiate(hostMessagePrefab) as GameObject;
 						go.transform.parent = containerForMessage.transform;
@@ -275,7 +275,7 @@ public class ChatMessageReader : MonoBehaviour {
 		
 		// SM_RefreshMessages cancels polling, so it is rescheduled here, with the faster interval
 		// while the chat is open.
-		if(GameController.isCurrentMessageFinalizable() && !NetworkController.Instance.IsWSAvailable)
+		if(GameController.IsInOnlineMode() && !NetworkController.Instance.IsWSAvailable)
 		{
 			if(IsActiv)
 			{
@@ -305,7 +305,7 @@ public class ChatMessageReader : MonoBehaviour {
 	{
 		// Ignores pings for another match; an empty list passes through and clears the unread
 		// count.
-		if(NetworkController.Instance.Current != null && pingResult.list.Length > 0 && System.Convert.ToInt32(pingResult.list[0].id) != NetworkController.Instance.Current.id || NetworkController.Instance.Current == null)
+		if(NetworkController.Instance.Current != null && pingResult.list.Length > 0 && System.Convert.ToInt32(pingResult.list[0].id) != NetworkController.Instance.Current.Id || NetworkController.Instance.Current == null)
 		{
 			return;
 		}
@@ -344,7 +344,7 @@ public class ChatMessageReader : MonoBehaviour {
 	/// </summary>
 	public void SM_RefreshMessages(string a)
 	{
-		if(GameController.isCurrentMessageFinalizable() && !ChatMessageSender.isSending && !isSending)
+		if(GameController.IsInOnlineMode() && !ChatMessageSender.isSending && !isSending)
 		{
 			isSending = true;
 			CancelInvoke("IM_PingServer");

@@ -30,7 +30,7 @@ public class ChatMessageSender : MonoBehaviour {
 	
 	private void SM_Processing_Messages(IndexResponse messageResult)
 	{
-		if(NetworkController.Instance.Current != null && messageResult.id != NetworkController.Instance.Current.id || NetworkController.Instance.Current == null)
+		if(NetworkController.Instance.Current != null && messageResult.id != NetworkController.Instance.Current.Id || NetworkController.Instance.Current == null)
 		{
 			return;
 		}
@@ -54,7 +54,7 @@ public class ChatMessageSender : MonoBehaviour {
 	{
 		inputString = input.value;
 
-		if(!string.IsNullOrEmpty(inputString) && GameController.isCurrentMessageFinalizable())
+		if(!string.IsNullOrEmpty(inputString) && GameController.IsInOnlineMode())
 		{
 			isSending = true;
 			var temp = NetworkController.Instance.CreateRequest();

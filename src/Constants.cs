@@ -22,7 +22,8 @@ public static class Constants
 	public const string EventJoinGameFindOrCreate = "EventJoinGameFindOrCreate";
 	public const string EventJoinGameFindOrCreateFailed = "EventJoinGameFindOrCreateFailed";
 	public const string EventListOfFriends = "EventListOfFriends";
-	public const string EventListOfGames = "EventListOfGames";
+	// NetworkController sends the lobby's games under this key.
+	public const string EventListOfGames = "NET_GAMES_UPDATE";
 	public const string EventMatchJoined = "EventMatchJoined";
 	public const string EventOnDailyQuestsActive = "EventOnDailyQuestsActive";
 	public const string EventOnShopResponse = "EventOnShopResponse";

@@ -207,6 +207,14 @@ public class CraftCardPrefab : MonoBehaviour
         EventBus.SendEvent("EVENT_CRAFT_CARD_CLICKED", this);
     }
 
+    /// <summary>
+    /// The card's rarity in lower case ("common", "rare", "epic"), as the craft form names them.
+    /// </summary>
+    public string c789f1bdbcd1d5562a3d9fef186369d27()
+    {
+        return (cardProfile == null || cardProfile.ProductCategory == null) ? null : cardProfile.ProductCategory.ToLower();
+    }
+
     public string GetProductDescription()
     {
         return product.description;

@@ -218,7 +218,7 @@ public partial class CraftCardsForm : MonoBehaviour
 
 		popupObject.GetComponent<Popup>().onCancel = OnPopupCancel;
 
-		popupController.c5fb3dffb2dad38651633bbe0624b3f97(incomingIdCards);
+		popupController.CreateFromResponse(incomingIdCards);
 		popupController.c9dad71fc8d342af5e9d2523505ccd212();
 
 		PopupStack.Instance.AddPopUp(popupObject, false, Vector3.zero);
@@ -416,6 +416,29 @@ public partial class CraftCardsForm : MonoBehaviour
 	/// button hidden and the availability notice refreshed. The card list itself is rebuilt when
 	/// the shop reports its cards updated.
 	/// </summary>
+	/// <summary>
+	/// The slots take cards of one rarity: once a card is placed, cards of any other rarity are
+	/// disabled, as are those of ExcludeRarity; with the slots empty every other card is enabled.
+	/// </summary>
+	private void c5408ab8a521611b2b53e8e1bf2a89f0f(string id)
+	{
+		CardProfile placed = ShopController.Instance.FindCardBySKU(id);
+		string rarity = (placed != null && GetOccupiedSlotsCount() > 0 && placed.ProductCategory != null) ? placed.ProductCategory.ToLower() : null;
+		for (int i = 0; i < items.size; i++)
+		{
+			var cardData = items[i].GetComponent<CraftCardPrefab>();
+			string cardRarity = cardData.c789f1bdbcd1d5562a3d9fef186369d27();
+			if (cardRarity == ExcludeRarity || (rarity != null && cardRarity != rarity))
+			{
+				cardData.DisableCard();
+			}
+			else
+			{
+				cardData.EnableCard();
+			}
+		}
+	}
+
 	private void ca6fe9a1b504bb1b94b46e3008348ab22()
 	{
 		ClearSlots();

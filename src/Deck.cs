@@ -42,7 +42,7 @@ public class Deck : MonoBehaviour {
 		for (int i = 0; i < cards.Count; i++){
             // Replaces each prefab reference with its own instance so the prefab's cards are never
             // changed; each instance points back to this deck.
-            cards[i] = Card.InstantiateCardFromPrefab(cards[i]);
+            cards[i] = Card.Clone(cards[i]);
             cards[i].deck = this;
 		}
 	}
@@ -65,7 +65,7 @@ public class Deck : MonoBehaviour {
         return possible.First();
 	}
 	
-	private int GetDeckCardsCount(){
+	public int GetDeckCardsCount(){
 		return cards.FindAll(x=>(x.IsInDeck || x.IsInSwap) && x.IsUnit).Count;
 	}
 
@@ -75,7 +75,7 @@ public class Deck : MonoBehaviour {
         // Keeps the first card of each ShortDescription among unused cards, so duplicates collapse
         // to one entry in list order.
         foreach (Card card in GetCardInGame()) {
-            int combologyCount = fillCards.FindAll(x => x.ShortDescription == card.ShortDescription).Count;
+            int combologyCount = fillCards.FindAll(x => x.GetUID() == card.GetUID()).Count;
             if (combologyCount == 0) {
                 fillCards.Add(card);
             }
@@ -88,7 +88,7 @@ public class Deck : MonoBehaviour {
         List<Card> fillCards = new List<Card>();
 
         foreach (Card card in GetAllUsedCombologyCard()) {
-            int combologyCount = fillCards.FindAll(x => x.ShortDescription == card.ShortDescription).Count;
+            int combologyCount = fillCards.FindAll(x => x.GetUID() == card.GetUID()).Count;
             if (combologyCount == 0) {
                 fillCards.Add(card);
             }
@@ -169,7 +169,7 @@ public class Deck : MonoBehaviour {
 			}
 			else{
 				reFill = true;
-				card.ToHand();
+				card.PutInHand();
                 _addedCards.Add(card);
             }
 		}
@@ -216,7 +216,7 @@ public class Deck : MonoBehaviour {
 
         bool cardIsInHand = card.IsInHand;
 
-        List<Card> @backHandcards = cards.FindAll(x => x.IsInHand && x.guid != card.guid);
+        List<Card> @backHandcards = cards.FindAll(x => x.IsInHand && x.GetInstanceID() != card.GetInstanceID());
 
         foreach (Card card1 in @backHandcards) {
             card1.DiscardCardByTeamCounter();
@@ -253,7 +253,7 @@ public class Deck : MonoBehaviour {
 	
 	public void UseCombologyCard(Card card){
 		if (!card.IsInHand){
-			card.ToHand();
+			card.PutInHand();
 			UpdateDeckCardsPosition();
 			UpdateCardsButtonText();
 		}
@@ -348,8 +348,9 @@ public class Deck : MonoBehaviour {
 			deckData.cards = new CardDataJson[cards.Count];
 			for (int i = 0; i < cards.Count; i++){
 				CardDataJson cardData = new CardDataJson();
-				cardData.uid = cards[i].GetUID();
-				cardData.counter = cards[i].GetStepCount();
+				cardData.CardUID = cards[i].GetUID();
+				cardData.Counter = cards[i].Counter;
+				cardData.CardState = cards[i].GetCardState();
 				deckData.cards[i] = cardData;
 			}
 		}
@@ -382,7 +383,7 @@ public class Deck : MonoBehaviour {
 		
 		for (int i = 0; i < data.cards.Length; i++){
 			
-			Card card = (Card) CardUtils.GetWithUID(current_cards, data.cards[i].uid);
+			Card card = (Card) CardUtils.GetWithUID(current_cards, data.cards[i].CardUID);
 			if (card != null){
                 if (instantiateCards) {
                     GameObject @cardGO = (GameObject) Instantiate(card.gameObject);
@@ -390,7 +391,8 @@ public class Deck : MonoBehaviour {
                     card.deck = this;
                 }
 
-                card.SetStepCount(data.cards[i].counter);
+                card.Counter = data.cards[i].Counter;
+                card.SetCardState(data.cards[i].CardState);
                 cards.Add(card);
 
                 if (onInstantiateCard != null) {
@@ -404,12 +406,13 @@ public class Deck : MonoBehaviour {
                 }
             }
             else {
-                card = (Card)ExtraCardsConfig.Instance.GetCardByUID(data.cards[i].uid);
+                card = (Card)ExtraCardsConfig.Instance.GetCardByUID(data.cards[i].CardUID);
                 if (card != null) {
                     GameObject @cardGO = (GameObject)Instantiate(card.gameObject);
                     card = @cardGO.GetComponent<Card>();
                     card.deck = this;
-                    card.SetStepCount(data.cards[i].counter);
+                    card.Counter = data.cards[i].Counter;
+                    card.SetCardState(data.cards[i].CardState);
                     cards.Add(card);
 
                     if (onInstantiateCard != null) {
@@ -418,14 +421,14 @@ public class Deck : MonoBehaviour {
 
                 }
                 else {
-                    DebugUtils.LogError("Card not found uid=" + data.cards[i].uid);
+                    DebugUtils.LogError("Card not found uid=" + data.cards[i].CardUID);
                 }
             }
 		}
 
         while (current_cards.Count > 0) {
             // Destroys the cards that matched no saved entry, or the originals in cloning modes.
-            current_cards[0].DestroyInternal();
+            current_cards[0].Destroy();
             current_cards.RemoveAt(0);
         }
 
@@ -445,7 +448,7 @@ public class Deck : MonoBehaviour {
 		// Destroys cards first, since card instances are separate objects that Destroy(gameObject)
 		// would not clean up.
 		for (int i = 0; i < cards.Count; i++){
-			cards[i].DestroyInternal();
+			cards[i].Destroy();
 		}
 		Destroy(gameObject);
 	}
@@ -493,8 +496,8 @@ public class Deck : MonoBehaviour {
             // Copies every normal card, and extra cards only once used; step counts carry over.
             if (!card.IsExtra || card.IsExtra && card.IsUsed) {
 
-                Card c = Card.InstantiateCardFromPrefab(card);
-                c.SetStepCount(card.GetStepCount());
+                Card c = Card.Clone(card);
+                c.Counter = card.Counter;
                 deck.cards.Add(c);
             }
 		}
@@ -503,5 +506,19 @@ public class Deck : MonoBehaviour {
 	}
 
     #endregion
+
+	/// <summary>
+	/// Undoing a move to the deck: the card leaves the yard for the deck pile...
+	/// </summary>
+	public void AddCardToGarbageDeckPile(Card card){
+		card.PutBackInDeck();
+	}
+
+	/// <summary>
+	/// ...and is dealt back into the hand it was taken from.
+	/// </summary>
+	public void MoveCardToGarbageDeck(Card card){
+		UseCombologyCard(card);
+	}
 
 }

@@ -125,8 +125,8 @@ public class DecksSwitcher : MonoBehaviour {
 			DoSwitchDecks(extraCardsButton, cardsButton);
 			CloseGlowExtraEffect();
 			GameController.Instance.SelectedCard = null;
-			if (CardViewExtraController.GetInstance() != null){
-				CardViewExtraController.GetInstance().viewObj.GetComponent<CardViewExtraController>().SelectedCard = null;
+			if (CardViewExtraController.GetSelectedCard() != null){
+				CardViewExtraController.GetSelectedCard().viewObj.GetComponent<CardViewExtraController>().SelectedCard = null;
 			}
 		} // else ignore
 	}
@@ -244,5 +244,23 @@ public class DecksSwitcher : MonoBehaviour {
 		// Shifts the grid left by half the balloon width, less half the resizer's x offset, so the
 		// indicators stay centred.
 		grid.transform.localPosition -= new Vector3(resizer.gameObject.GetComponent<UIBalloon>().width / 2 - resizer.offset.x/2 , 0, 0);
+	}
+
+	/// <summary>
+	/// The extra deck button takes clicks only while extra cards may be played.
+	/// </summary>
+	public void EnableExtraButton(){
+		SetExtraButtonEnabled(true);
+	}
+
+	public void DisableExtraButton(){
+		SetExtraButtonEnabled(false);
+	}
+
+	private void SetExtraButtonEnabled(bool enabled){
+		BoxCollider collider = extraCardsButton.GetComponent<BoxCollider>();
+		if (collider != null){
+			collider.enabled = enabled;
+		}
 	}
 }

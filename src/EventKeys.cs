@@ -81,7 +81,8 @@ public static class EventConstants
 	public const string INDEX_RESPONSE = "INDEX_RESPONSE";
 	public const string INTRO_DESTROYED = "INTRO_DESTROYED";
 	public const string LOBBY_FINISHED = "LOBBY_FINISHED";
-	public const string LOBBY_GET_GAMES_COMPLETE = "LOBBY_GET_GAMES_COMPLETE";
+	// NetworkController sends the lobby's games under this key.
+	public const string LOBBY_GET_GAMES_COMPLETE = "NET_GAMES_UPDATE";
 	public const string LOBBY_HIDE_LABELS = "LOBBY_HIDE_LABELS";
 	public const string NEW_UNIT_Created = "NEW_UNIT_Created";
 	public const string PLAYER_BACK_FROM_BACKGROUND = "PLAYER_BACK_FROM_BACKGROUND";

@@ -21,6 +21,10 @@ public class ExtraCardConfig
 	[XmlElement("MiniCard")]
 	public string textureMiniCardPath346x270;
 
+	/// <summary>Resources path of the card's full picture.</summary>
+	[XmlElement("Texture")]
+	public string c1b386b2e80bffa8b1a6d812b70fb9aa6;
+
 	[XmlElement("Prefab")]
 	public string PrefabPath;
 

@@ -36,6 +36,23 @@ public partial class ExtraCardsScreen : MonoBehaviour
     }
 
     private BetterList<GameObject> cardList = new BetterList<GameObject>();
+
+    /// <summary>
+    /// Takes every tile out of the grid and destroys it. Each leaves the grid first, because
+    /// Destroy waits for the end of the frame and Reposition would still count it.
+    /// </summary>
+    private void ClearCardList()
+    {
+        for (int i = 0; i < cardList.size; i++)
+        {
+            if (cardList[i] != null)
+            {
+                cardList[i].transform.parent = null;
+                Destroy(cardList[i]);
+            }
+        }
+        cardList.Clear();
+    }
     private string descriptionKey = "ExtraCardsDescription";
 
     public void OnEnable()

@@ -802,6 +802,8 @@ public partial class GUIController : MonoBehaviour
         EventManager.Instance.AddEventListener<DailyQuestsResponse>(Constants.EventOnDailyQuestsActive, OnDailyQuestsActive);
         EventManager.Instance.AddEventListener(Constants.EventCreateTutorialCompletedBuyCardsPopup, CreateTutorialCompletedBuyCardsPopup);
         EventManager.Instance.AddEventListener(Constants.EventOnShopResponse, OnPingShopResponse);
+        EventManager.Instance.AddEventListener(Consts.GO_TO_SHOP, ShowShopIfNotOpened);
+        EventManager.Instance.AddEventListener<BaseProductConfig>(Consts.GO_TO_SHOP, GoToShop);
     }
 
 	// respond to events
@@ -855,6 +857,8 @@ public partial class GUIController : MonoBehaviour
         EventManager.Instance.RemoveEventListener<DailyQuestsResponse>(Constants.EventOnDailyQuestsActive, OnDailyQuestsActive);
         EventManager.Instance.RemoveEventListener(Constants.EventCreateTutorialCompletedBuyCardsPopup, CreateTutorialCompletedBuyCardsPopup);
         EventManager.Instance.RemoveEventListener(Constants.EventOnShopResponse, OnPingShopResponse);
+        EventManager.Instance.RemoveEventListener(Consts.GO_TO_SHOP, ShowShopIfNotOpened);
+        EventManager.Instance.RemoveEventListener<BaseProductConfig>(Consts.GO_TO_SHOP, GoToShop);
 	}
     
     /// <summary>
@@ -1624,7 +1628,7 @@ public partial class GUIController : MonoBehaviour
         for (int i=0; i<size; i++)
         {
             TeamConfig teamConfig = TeamsConfig.Instance.Teams [i];
-            product = ShopController.Instance.GetProductByID (teamConfig.ProductId);
+            product = ShopController.Instance.GetProduct (teamConfig.sku);
             // A team counts as owned when its product exists and its quantity is at least 1. An
             // empty team list returns false.
             bool isTeamBought = product != null && product.quantity > 0;
@@ -2008,6 +2012,15 @@ public partial class GUIController : MonoBehaviour
             ShowShop(false);
         }
     }
+
+    /// <summary>
+    /// A screen sends the player to the shop for a product it lacks (the team colours, the
+    /// avatars): the shop opens over the menus.
+    /// </summary>
+    void GoToShop(BaseProductConfig product)
+    {
+        ShowShopIfNotOpened();
+    }
 	
 	public void SM_ShowShopCards()
 	{
@@ -2250,7 +2263,7 @@ public partial class GUIController : MonoBehaviour
     {
         // && binds tighter than ||, so the last two key checks only count together. Anything but
         // Splash, or a status other than 200, always skips the popup.
-        if(GetCurrentView().type != ViewType.Splash || dailyQuestsResponse.status != 200 || PlayerPrefsExt.GetInt(Constants.KeyDailyQuestsIsShowed) > 0 && PlayerPrefsExt.GetInt(Constants.KeyTutorialComplited, 1) < 1)
+        if(GetCurrentView().type != ViewType.Splash || dailyQuestsResponse.type != 200 || PlayerPrefsExt.GetInt(Constants.KeyDailyQuestsIsShowed) > 0 && PlayerPrefsExt.GetInt(Constants.KeyTutorialComplited, 1) < 1)
         {
             return;
         }

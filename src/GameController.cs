@@ -1432,16 +1432,16 @@ public partial class GameController : MonoBehaviour
 			{
 				return;
 			}
-			// UseCard validates the tile. Only a successful use is submitted, and an invalid
+			// IsAvailable validates the tile. Only a successful use is submitted, and an invalid
 			// target just clears the card.
-			if (SelectedCard.UseCard(tile, gameMode == GameMode.Tutorial || gameMode == GameMode.Challenge))
+			if (SelectedCard.IsAvailable(tile, gameMode == GameMode.Tutorial || gameMode == GameMode.Challenge))
 			{
 				if (IsInOnlineMode() && onlineGameMode == OnlineGameMode.Blitz && !IsMoveAccepted())
 				{
 					ShowAcceptMovePopup(tile);
 					return;
 				}
-				SelectedCard.Submit(tile);
+				SelectedCard.UseOnTile(tile);
 				haveCard = true;
 			}
 			HideAcceptMovePopup();
@@ -1501,7 +1501,7 @@ public partial class GameController : MonoBehaviour
 		if (card != null)
 		{
 			DeselectUnit();
-			card.Select();
+			card.ShowView();
 			GridManager.Instance.CardRangeCalculate(card);
 		}
 	}
@@ -1514,7 +1514,7 @@ public partial class GameController : MonoBehaviour
 		if (card != null)
 		{
 			GridManager.Instance.ResetSelecting();
-			card.Deselect();
+			card.HideView();
 		}
 	}
 
@@ -2832,7 +2832,7 @@ public partial class GameController : MonoBehaviour
 	public static string NewDeck(int teamId, List<Card> cardIdList, bool isFirst)
 	{
 		Hand gameHand = new Hand();
-		Deck gameDeck = NewDeck(!isFirst ? teamId : TeamsConfig.Instance.GetTeamByUnitId(teamId).deckId, cardIdList);
+		Deck gameDeck = NewDeck(!isFirst ? teamId : TeamsConfig.Instance.getTeamById(teamId).deckId, cardIdList);
 		gameHand.deck = gameDeck.GetData();
 		gameDeck.DestroyDeck();
 		return MiniJSON.jsonEncode(gameHand);
@@ -3293,8 +3293,8 @@ public partial class GameController : MonoBehaviour
 			ownTeam = currentTeam;
 			if (NetworkController.Instance.Current.useUnitTeams)
 			{
-				TeamId2 = TeamsConfig.Instance.GetTeamByUnitId(game.opponentTeamId).deckId;
-				TeamId1 = TeamsConfig.Instance.GetTeamByUnitId(game.teamId).deckId;
+				TeamId2 = TeamsConfig.Instance.getTeamById(game.opponentTeamId).deckId;
+				TeamId1 = TeamsConfig.Instance.getTeamById(game.teamId).deckId;
 			}
 			else
 			{
@@ -3317,8 +3317,8 @@ public partial class GameController : MonoBehaviour
 			ownTeam = currentTeam;
 			if (NetworkController.Instance.Current.useUnitTeams)
 			{
-				TeamId1 = TeamsConfig.Instance.GetTeamByUnitId(game.opponentTeamId).deckId;
-				TeamId2 = TeamsConfig.Instance.GetTeamByUnitId(game.teamId).deckId;
+				TeamId1 = TeamsConfig.Instance.getTeamById(game.opponentTeamId).deckId;
+				TeamId2 = TeamsConfig.Instance.getTeamById(game.teamId).deckId;
 			}
 			else
 			{
@@ -3491,7 +3491,7 @@ public partial class GameController : MonoBehaviour
 		}
 	}
 
-	private void IM_ShowLoseChallengeMessage()
+	public void IM_ShowLoseChallengeMessage()
 	{
 		GameObject message = (GameObject)Instantiate(ResourcesHelper.Load(ResourcesPath.LOSE_CHALLENGE, typeof(GameObject)) as GameObject);
 		message.GetComponent<MultiButtonsPopup>().Setup(string.Empty, string.Empty, null, string.Empty, null, RestartChallenge);
@@ -3739,13 +3739,13 @@ public partial class GameController : MonoBehaviour
 	public IEnumerator SC_ShowTutorialMessage(TutorialMessage message)
 	{
 		isShowingTutorialMessage = true;
-		if (message.delay > 0f)
+		if (message.Duration > 0f)
 		{
-			yield return new WaitForSeconds(message.delay);
+			yield return new WaitForSeconds(message.Duration);
 		}
 		GameObject popup = (GameObject)Instantiate(ResourcesHelper.Load(ResourcesPath.TUTORIAL_TEACHER, typeof(GameObject)) as GameObject);
 		popup.GetComponent<Popup>().onCancel = () => OnTutorialMessageClosed(popup);
-		popup.GetComponent<TutorialTeacherPopup>().Init(message, ChallengesConfigCacheManager.Instance.GetChallengeByUID(MapUID).teacher);
+		popup.GetComponent<TutorialTeacherPopup>().ApplyMessage(message, ChallengesConfigCacheManager.Instance.GetChallengeByUID(MapUID).teacher);
 		PopupStack.Instance.AddPopUp(popup);
 		// The flag is cleared once the popup is shown, so input locking covers only the delay
 		// before it appears.

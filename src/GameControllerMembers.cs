@@ -181,6 +181,27 @@ public partial class GameController
 		{
 			Destroy(popup);
 		}
+		// A hands message moves its chain on once its popup is closed.
+		TutorialMessage closed = handsMessage;
+		handsMessage = null;
+		if (closed != null && closed.OnComplete != null)
+		{
+			closed.OnComplete(closed);
+		}
+	}
+
+	/**
+	 * The tutorial hands (or arrow) message being shown, until its popup is closed
+	 */
+	private TutorialMessage handsMessage;
+
+	/**
+	 * Show a tutorial hands (or arrow) message in the teacher popup; closing it calls the message's OnComplete
+	 */
+	public void ShowHands(TutorialMessage message)
+	{
+		handsMessage = message;
+		ShowTutorialMessage(message);
 	}
 
 	/**
@@ -204,5 +225,49 @@ public partial class GameController
 		{
 			callback();
 		}
+	}
+
+	/**
+	 * True when an undo takes back only the player's own turn: online, where the opponent's turn
+	 * is the server's. The first round then spans the first two half-turns.
+	 */
+	public bool IsSimpleCardUndo()
+	{
+		return IsInOnlineMode();
+	}
+
+	/**
+	 * True while a turn of the match is being played: not replayed, not being submitted
+	 */
+	public bool IsTurnInProgress()
+	{
+		return currentTurn != null && CurrentGameState == GameState.Playing && !isReplaying && !(gameStateAutomaton.CurrentState is GameSubmitState);
+	}
+
+	/**
+	 * Hot seat: the next player has taken the device behind the black screen, so their turn starts
+	 */
+	public void ContinueGame()
+	{
+		if (gameMode == GameMode.HotSeat && CurrentGameState == GameState.Playing)
+		{
+			StartNextTurn();
+		}
+	}
+
+	/**
+	 * True when the opponent is not a second player at this device: an online game or one against the AI
+	 */
+	public static bool isServerOrOfflineGame()
+	{
+		return IsInOnlineMode() || (gameMode != GameMode.HotSeat && gameMode != GameMode.None);
+	}
+
+	/**
+	 * True when the extra-card usage indicators are shown: an online match that allows extra cards
+	 */
+	public static bool IsExtraCardUsageGlowEnabled()
+	{
+		return IsInOnlineMode() && NetworkController.Instance.currentGame != null && NetworkController.Instance.currentGame.extraCardsEnabled != 0;
 	}
 }

@@ -132,6 +132,8 @@ public enum ExecutionFrequency {
 	OnBeforeReceiveDamage = 13,
 	PreAttack = 14,
 	OnTeleported = 15,
+	OnResolveChanged = 16,
+	OnKnockedback = 17,
 }
 
 public enum GameCommandState {
@@ -288,4 +290,14 @@ public enum ViewType {
 	SelectTeam = 23,
 	MissionPacks = 24,
 	Ranks = 25,
+}
+
+/// <summary>
+/// The flag a team config flies (its "Flag" element); the achievements count wins by it.
+/// </summary>
+public enum TeamFlag {
+	None = 0,
+	Blue = 1,
+	Brown = 2,
+	Green = 3,
 }

@@ -73,6 +73,22 @@ public class GameReference : JsonInterface, IComparable<GameReference>
     /// <summary>True when the team ids name units, whose teams give the decks.</summary>
     public bool useUnitTeams;
 
+    /// <summary>
+    /// The game's state as the lobby sorts it (NetworkController.OnGamesList): 0, 1 and 4 waiting,
+    /// 2 and 3 being played (3 the player's turn), 5 to 8 ended (5 won, 6 lost).
+    /// </summary>
+    public int state;
+
+    /// <summary>The type of game (GameTypeIndicator shows it).</summary>
+    public int type;
+
+    /// <summary>The player's team and the opponent's (team config ids; 0 while not chosen).</summary>
+    public int team;
+    public int opponentTeam;
+
+    /// <summary>The UID of the opponent's team colour; 0 for the default colour.</summary>
+    public int OpponentTeamColor;
+
     public GameReference() { }
 
     public GameReference(System.Collections.Hashtable jsonObject) : base(jsonObject) { }
@@ -99,7 +115,7 @@ public class GameReference : JsonInterface, IComparable<GameReference>
     public int Ts_created
     {
         // The setter only converts the raw seconds value to a DateTime. The raw value is not kept.
-        set { ts_created = Utils.ToDateTime((double)value); }
+        set { ts_created = value.UnixTimeToLocalDateTime(); }
     }
 
     public int Ts_server
@@ -108,7 +124,7 @@ public class GameReference : JsonInterface, IComparable<GameReference>
         {
             // The raw integer is kept because CompareTo orders by it rather than by the DateTime.
             _ts_server = value;
-            ts_server = Utils.ToDateTime((double)value);
+            ts_server = value.UnixTimeToLocalDateTime();
         }
     }
 
@@ -156,12 +172,16 @@ public class GameReference : JsonInterface, IComparable<GameReference>
 
     #region opponent getter
 
+    /// <summary>
+    /// A game just set up has no details yet; its opponent's name is the one the setup answer gave.
+    /// </summary>
     public string OpponentName
     {
         get
         {
-            return DataJSON.OpponentProfile._Name;
+            return DataJSON != null ? DataJSON.OpponentProfile._Name : _opponentName;
         }
+        set { _opponentName = value; }
     }
 
     public int AvatarUID
@@ -241,6 +261,47 @@ public class GameReference : JsonInterface, IComparable<GameReference>
             currentPlayerId = jsonObject.GetInt("currentPlayerId");
         if (jsonObject.Contains("useUnitTeams"))
             useUnitTeams = (bool)jsonObject["useUnitTeams"];
+        if (jsonObject.Contains("unseen"))
+            unseen = jsonObject.GetInt("unseen") == 1;
+        if (jsonObject.Contains("isNew"))
+            isNew = jsonObject.GetInt("isNew") == 1;
+        if (jsonObject.Contains("turnTime"))
+            turnTime = jsonObject.GetInt("turnTime");
+        if (jsonObject.Contains("userpref"))
+            userpref = jsonObject.GetInt("userpref");
+        if (jsonObject.Contains("state"))
+            state = jsonObject.GetInt("state");
+        if (jsonObject.Contains("type"))
+            type = jsonObject.GetInt("type");
+        if (jsonObject.Contains("team"))
+            team = jsonObject.GetInt("team");
+        if (jsonObject.Contains("opponentTeam"))
+            opponentTeam = jsonObject.GetInt("opponentTeam");
+        if (jsonObject.Contains("OpponentTeamColor"))
+            OpponentTeamColor = jsonObject.GetInt("OpponentTeamColor");
     }
+    #endregion
+
+    #region lobby list
+    private string _opponentName;
+
+    /// <summary>A finished game the player has not looked at yet.</summary>
+    public bool unseen;
+
+    /// <summary>A challenge not yet answered.</summary>
+    public bool isNew;
+
+    /// <summary>Seconds a turn may take.</summary>
+    public int turnTime;
+
+    /// <summary>The lobby mode the player chose, sent back with a blitz challenge.</summary>
+    public int userpref;
+
+    /// <summary>The error number and message of the setup answer this game came from.</summary>
+    public int errorCode;
+    public string errorMessage;
+
+    /// <summary>The id of the player who last opened the game on this device.</summary>
+    public int lastRequest;
     #endregion
 }

@@ -89,6 +89,19 @@ public partial class GameSettings {
     public bool IsMaximized;
 
     /// <summary>
+    /// The kind of tutorial the game being loaded carries (a Constants.TUTORAL_TYPE_… value);
+    /// empty when it carries none.
+    /// </summary>
+    public string tutorialType = string.Empty;
+
+    /// <summary>
+    /// The message the menu shows for a challenge scored for the first time, and the index of
+    /// the pack that holds it (-1 while there is none).
+    /// </summary>
+    public string messageState = string.Empty;
+    public int messageStatePackIndex = -1;
+
+    /// <summary>
     /// Whether each move waits for the player's confirmation; set from the settings screen.
     /// </summary>
     public bool showAcceptMoveForm;
@@ -104,6 +117,15 @@ public partial class GameSettings {
             PlayerPrefsExt.Save();
         }
         return clientId;
+    }
+
+    public string TutorialLoaded() {
+        return tutorialType;
+    }
+
+    public void SetMessageState(string message, int packIndex) {
+        messageState = message;
+        messageStatePackIndex = packIndex;
     }
 
     public void OpenNewsPage() {

@@ -312,8 +312,8 @@ public class HUD : MonoBehaviour
 	/// </summary>
 	void Start()
 	{
-		switcher.SetSwitcher(TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.OwnTeam)));
-		opponentDecksSwitcher.SetSwitcher(TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.OpponentsTeam)));
+		switcher.ReloadCardImages(TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.OwnTeam)));
+		opponentDecksSwitcher.ReloadCardImages(TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.OpponentsTeam)));
 		currentTeamColorSprite.color = TeamHelper.GetTeamColor(GameController.Instance.OwnTeam);
 
 		// Starts with the blitz timers hidden; the clock reappears only through ClockDeckHandle or
@@ -614,7 +614,7 @@ public class HUD : MonoBehaviour
 	{
 		if(cardSwappedController != null)
 		{
-			cardSwappedController.Close();
+			cardSwappedController.OnFadedOut();
 		}
 	}
 
@@ -638,7 +638,7 @@ public class HUD : MonoBehaviour
 	{
 		if(cardSwappedController != null)
 		{
-			cardSwappedController.Close();
+			cardSwappedController.OnFadedOut();
 		}
 	}
 
@@ -672,7 +672,7 @@ public class HUD : MonoBehaviour
 		roundSplash = (GameObject)Instantiate(config.switcherViewPrefab);
 		UILabel label = roundSplash.transform.Find("RoundLabel").gameObject.GetComponent<UILabel>();
 		// The splash shows the 1-based round number; deck number 0 shows as 1.
-		label.text = (GameController.Instance.GetCurrentDeckNumber() + 1).ToString();
+		label.text = (GameController.Instance.CurrentHalfTurn() + 1).ToString();
 
 		Camera guiCamera = NGUITools.FindCameraForLayer(roundSplash.layer);
 		// Half the splash width: it starts just off the left screen edge and leaves just past the
@@ -883,7 +883,7 @@ public class HUD : MonoBehaviour
 
         // The hand is taken to hold at most 6 cards. More would give a negative start index and an
         // out-of-range slot.
-        int handStartIndex = 6 - GameController.Instance.CurrentDeck.GetCurrentHand().Count;
+        int handStartIndex = 6 - GameController.Instance.CurrentDeck.GetAllAliveInHandCards().Count;
 		TeamConfig config = TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.CurrentTeam));
 
 		for (int i = handStartIndex; i < 6; i++)
@@ -898,7 +898,7 @@ public class HUD : MonoBehaviour
 		}
 		
 		opponentExtraCarousel.Clear();
-		for (int i = 0; i < GameController.Instance.CurrentDeck.GetCards().FindAll(c => c.IsExtra).Count; i++)
+		for (int i = 0; i < GameController.Instance.CurrentDeck.cards.FindAll(c => c.IsExtra).Count; i++)
 		{
             GameObject cardBody = Instantiate(cardBackPrefab) as GameObject;
             cardBody.GetComponentInChildren<UISprite>().spriteName = "card_back_spyglass";
@@ -1203,12 +1203,12 @@ public class HUD : MonoBehaviour
 
 	private void OnShowOpponentDecks()
 	{
-		opponentDecksSwitcher.ShowExtra();
+		opponentDecksSwitcher.SwitchToExtraDeck();
 	}
 
 	private void OnHideOpponentDecks()
 	{
-		opponentDecksSwitcher.HideExtra();
+		opponentDecksSwitcher.SwitchToNormalDeck();
 	}
 
 	#endregion
@@ -1398,7 +1398,7 @@ public class HUD : MonoBehaviour
 
 		UILabel[] turnLabels = yourTurnSplash.GetComponentsInChildren<UILabel>();
 		turnLabels[0].text = Localization.Localize(positionNameKey);
-		turnLabels[1].text = Localization.Localize("Label_ClickOnToClose") + "\n" + (GameController.Instance.GetCurrentDeckNumber() + 1).ToString();
+		turnLabels[1].text = Localization.Localize("Label_ClickOnToClose") + "\n" + (GameController.Instance.CurrentHalfTurn() + 1).ToString();
 		foreach (UILabel l in turnLabels)
 		{
 			Color c = l.color;
@@ -1566,7 +1566,7 @@ public class HUD : MonoBehaviour
 	{
 		GameObject popup = (GameObject) Instantiate(victoryScreenChallenges);
 		popup.GetComponentInChildren<VictoryScreenChallenges>().Show(GameController.MapUID);
-		popup.GetComponent<Popup>().onCancel = GameController.Instance.SM_EraseMatch;
+		popup.GetComponent<Popup>().onCancel = GameController.Instance.Quit;
 
 		PopupStack.Instance.AddPopUp(popup);
 
@@ -1627,8 +1627,8 @@ public class HUD : MonoBehaviour
 	/// </summary>
 	public void OnCancelUndo()
 	{
-		if(GameController.Instance.IsSimpleCardUndo() && GameController.Instance.GetCurrentDeckNumber() <= 1 ||
-		   !GameController.Instance.IsSimpleCardUndo() && GameController.Instance.GetCurrentDeckNumber() == 0)
+		if(GameController.Instance.IsSimpleCardUndo() && GameController.Instance.CurrentHalfTurn() <= 1 ||
+		   !GameController.Instance.IsSimpleCardUndo() && GameController.Instance.CurrentHalfTurn() == 0)
 		{
 			return;
 		}
@@ -1742,8 +1742,8 @@ public class HUD : MonoBehaviour
 	public void RescheduleSwitcherDeckChange()
 	{
 		// The first round: deck numbers 0 and 1 with simple-card undo, 0 otherwise.
-		bool noUndo = (!GameController.Instance.IsSimpleCardUndo() && GameController.Instance.GetCurrentDeckNumber() == 0) || 
-			(GameController.Instance.IsSimpleCardUndo() && (GameController.Instance.GetCurrentDeckNumber() == 1 || GameController.Instance.GetCurrentDeckNumber() == 0));
+		bool noUndo = (!GameController.Instance.IsSimpleCardUndo() && GameController.Instance.CurrentHalfTurn() == 0) || 
+			(GameController.Instance.IsSimpleCardUndo() && (GameController.Instance.CurrentHalfTurn() == 1 || GameController.Instance.CurrentHalfTurn() == 0));
 		bool isVersusMode = GameController.gameMode != GameMode.Challenge && GameController.gameMode != GameMode.Tutorial && GameController.gameMode != GameMode.None;
 
 		if(noUndo && isVersusMode)
@@ -1844,7 +1844,7 @@ public class HUD : MonoBehaviour
 		}
 		else if(GameController.gameMode == GameMode.Challenge || GameController.gameMode == GameMode.Tutorial)
 		{
-			PopupStack.Instance.ShowConfirmPopup(Constants.ConfirmId.LEAVE_CHALLENGE_CONFIRMATION_ID, null, GameController.Instance.OnShowHidePopup);
+			PopupStack.Instance.ShowConfirmPopup(Constants.ConfirmId.LEAVE_CHALLENGE_CONFIRMATION_ID, null, GameController.Instance.IM_ShowLoseChallengeMessage);
 		}
 		else
 		{
@@ -1855,7 +1855,7 @@ public class HUD : MonoBehaviour
 	private void ConfirmSurrender()
 	{
 		UnRescheduleReinforsment();
-		GameController.Instance.ContinueGame();
+		GameController.Instance.Surrender();
 	}
 
 	/// <summary>
@@ -2183,7 +2183,7 @@ public class HUD : MonoBehaviour
 			}
 			else
 			{
-				GameController.Instance.OnShowHidePopup ();
+				GameController.Instance.IM_ShowLoseChallengeMessage();
 			}
 			return;
 		}
@@ -2196,7 +2196,7 @@ public class HUD : MonoBehaviour
 			}
 			else
 			{
-				GameController.Instance.OnShowHidePopup ();
+				GameController.Instance.IM_ShowLoseChallengeMessage();
 			}
 			return;
 		}
@@ -2264,8 +2264,8 @@ public class HUD : MonoBehaviour
 	/// </summary>
 	private void RedrawDeckSlots()
 	{
-		if(GameController.Instance.CurrentDeck.GetCurrentDeck().Count == 0 
-           && GameController.Instance.CurrentDeck.SpawnWarriorsCountPossibleFromDeck() == 0 
+		if(GameController.Instance.CurrentDeck.GetCombologyCardsInDeck().Count == 0 
+           && GameController.Instance.CurrentDeck.GetDeckCardsCount() == 0 
            && (deck.activeInHierarchy 
 		    && GameController.gameMode != GameMode.Tutorial )
 		  || (GameController.gameMode == GameMode.Challenge || (GameController.gameMode == GameMode.Tutorial && GameController.Instance.IsAITurn)))
@@ -2284,7 +2284,7 @@ public class HUD : MonoBehaviour
 		// so the switcher is rebuilt for the new team.
 		if(!GameController.IsInOnlineMode() && cardBack.GetComponent<UISprite>().spriteName != TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.OwnTeam)).cardBackSpriteName)
 		{
-			switcher.SetSwitcher(TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.OwnTeam)));
+			switcher.ReloadCardImages(TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.OwnTeam)));
 			currentTeamColorSprite.color = TeamHelper.GetTeamColor(GameController.Instance.OwnTeam);
 			ClockDeckHandle();
 		}
@@ -2344,7 +2344,7 @@ public class HUD : MonoBehaviour
 
 		if(switcher.IsExtraActive)
 		{
-			switcher.HideExtra();
+			switcher.SwitchToNormalDeck();
 		}
 	}
 
@@ -2486,7 +2486,7 @@ public class HUD : MonoBehaviour
 		{
 			allSlots.Add(slot);
 		}
-		foreach (Card card in GameController.Instance.CurrentDeck.GetCurrentHand())
+		foreach (Card card in GameController.Instance.CurrentDeck.GetAllAliveInHandCards())
 		{
 			if(card.slot != null)
 			{
@@ -2552,7 +2552,7 @@ public class HUD : MonoBehaviour
 
 		//Creating card or usin exist
 		BetterList<Card> allCards = new BetterList<Card>();
-		foreach (Card card in GameController.Instance.CurrentDeck.GetCurrentHand())
+		foreach (Card card in GameController.Instance.CurrentDeck.GetAllAliveInHandCards())
 		{
 			allCards.Add(card);
 		}
@@ -2688,7 +2688,7 @@ public class HUD : MonoBehaviour
 		int cardCount = 0;
 		if(GameController.Instance.CurrentDeck != null)
 		{
-			cardCount = GameController.Instance.CurrentDeck.GetRemainingCards().Count;
+			cardCount = GameController.Instance.CurrentDeck.GetCombologyCardsInDeck().Count;
 		}
 
 		cardsCounterLabel.text = cardCount.ToString();
@@ -2701,7 +2701,7 @@ public class HUD : MonoBehaviour
 			return;
 		}
 
-		switcher.UpdateState();
+		switcher.UpdateCardExtraState();
 		UpdateExtraCardBlocker();
 	}
 	
@@ -3243,7 +3243,7 @@ public class HUD : MonoBehaviour
 	public void SM_RevealCard(int uid){
 		
 		if(uid == 0){
-			GameController.Instance.CurrentDeck.GetCurrentHand()[0].viewObj.transform.Find("TweenTargetForSelectedState").gameObject.SetActive(true);
+			GameController.Instance.CurrentDeck.GetAllAliveInHandCards()[0].viewObj.transform.Find("TweenTargetForSelectedState").gameObject.SetActive(true);
 			return;
 		}
 
@@ -3268,7 +3268,7 @@ public class HUD : MonoBehaviour
 	public void SM_HideRevealCard(int uid){
 		
 		if(uid == 0){
-			GameController.Instance.CurrentDeck.GetCurrentHand()[0].viewObj.transform.Find("TweenTargetForSelectedState").gameObject.SetActive(false);
+			GameController.Instance.CurrentDeck.GetAllAliveInHandCards()[0].viewObj.transform.Find("TweenTargetForSelectedState").gameObject.SetActive(false);
 			return;
 		}
 
@@ -3311,7 +3311,7 @@ public class HUD : MonoBehaviour
 
 		foreach(TrophyDetails trophy in NetworkController.Instance.currentGame.NewTrophies)
 		{
-			KontagentEventTracker.Instance.Track(KontagentEventIDs.EVENT_ID_TROPHY,  new object[]{ trophy.code });
+			KontagentEventTracker.Instance.Track(KontagentEventIDs.EVENT_ID_TROPHY,  new object[]{ trophy.trophyCode });
 		}
 	}
 

@@ -650,7 +650,7 @@ public class InGameCamera : MonoBehaviour
         // constraint can still be met on small maps.
         max = Mathf.Min(max, Mathf.Min(innerBounds.size.x, innerBounds.size.z) / 2);
 
-        Vector2 pos = Utils.xOzPlane(t.position + t.forward * distanceIG);
+        Vector2 pos = (t.position + t.forward * distanceIG).ToVector2XZ();
 
         Vector2 viewMax = pos + new Vector2(max, max);
         Vector2 viewMin = pos + new Vector2(-max, -max);

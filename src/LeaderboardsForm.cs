@@ -160,9 +160,9 @@ public class LeaderboardsForm : MonoBehaviour {
         
         leaderboardGrid.Reposition();
 		Request req = NetworkController.Instance.CreateRequest();
-		req.addData("skip", skip);
+		req.AddParameter("skip", skip);
 		// Requests a page of 100 entries; SM_ShowMore advances the offset by the same page.
-		req.addData("take", 100);
+		req.AddParameter("take", 100);
 		
         NetworkController.Instance.IM_Scoreboard(req, type);
     }

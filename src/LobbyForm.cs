@@ -65,7 +65,7 @@ public partial class LobbyForm : MonoBehaviour {
 		Messenger.AddListener(EventConstants.LOBBY_FINISHED, CallUpdateOnLobbyGames);
 		Messenger.AddListener(EventConstants.INTRO_DESTROYED, LobbyUnseenGameAnimations);
 		Messenger.AddListener(EventConstants.PLAYER_UPDATE_PREFERENCES, OnPreferences);
-		Messenger.AddListener(EventConstants.LOBBY_GET_GAMES_COMPLETE, UpdateLobbyForm);
+		Messenger.AddListener<GameReference[]>(EventConstants.LOBBY_GET_GAMES_COMPLETE, UpdateLobbyForm);
 		
 		OnPreferences();
 		
@@ -143,11 +143,75 @@ public partial class LobbyForm : MonoBehaviour {
 		Messenger.RemoveListener(EventConstants.INTRO_DESTROYED, LobbyUnseenGameAnimations);
 		
 		Messenger.RemoveListener(EventConstants.PLAYER_UPDATE_PREFERENCES, OnPreferences);
-		Messenger.RemoveListener(EventConstants.LOBBY_GET_GAMES_COMPLETE, UpdateLobbyForm);
+		Messenger.RemoveListener<GameReference[]>(EventConstants.LOBBY_GET_GAMES_COMPLETE, UpdateLobbyForm);
 	}
 	
-	void UpdateLobbyForm() {
+	/// <summary>
+	/// Rebuilds the list from the lobby's games: the games being played, then those waiting, then
+	/// the finished ones, each group under its label; the first unseen game goes to the unseen row.
+	/// </summary>
+	void UpdateLobbyForm(GameReference[] games) {
+		ClearLabels(true);
+		currentGames.Clear();
+		waitingGames.Clear();
+		finishedGames.Clear();
+		unseenGames.Clear();
 
+		// The states are grouped as NetworkController groups them.
+		foreach (GameReference game in games) {
+			switch (game.state) {
+			case 2:
+			case 3:
+				currentGames.Add(game);
+				break;
+			case 0:
+			case 1:
+			case 4:
+				waitingGames.Add(game);
+				break;
+			default:
+				finishedGames.Add(game);
+				break;
+			}
+		}
+		if (NetworkController.Instance != null) {
+			foreach (GameReference game in NetworkController.Instance.unseenGames) {
+				unseenGames.Add(game);
+			}
+		}
+
+		startFirstGame.SetActive(games.Length == 0);
+		gamesList.SetActive(games.Length > 0);
+
+		float y = 0f;
+		y = PlaceSection(labelCurrent, currentGames, y);
+		y = PlaceSection(labelWaiting, waitingGames, y);
+		PlaceSection(labelFinished, finishedGames, y);
+
+		unseenGameLabel.SetActive(unseenGames.size > 0);
+		if (unseenGames.size > 0) {
+			unseenGameLabel.GetComponent<LobbyUnseenGame>().game = unseenGames[0];
+			unseenGameLabel.GetComponent<LobbyUnseenGame>().RefreshUnseenView();
+		}
+		PositionGames();
+	}
+
+	/// <summary>
+	/// Shows the label at y with a row for each game below it, and returns the y under the last
+	/// row; an empty group keeps its label hidden and takes no room.
+	/// </summary>
+	float PlaceSection(GameObject label, BetterList<GameReference> games, float y) {
+		if (games.size == 0) {
+			return y;
+		}
+		label.SetActive(true);
+		label.transform.localPosition = new Vector3(label.transform.localPosition.x, y, label.transform.localPosition.z);
+		y -= labelHeight + titleInterval;
+		for (int i = 0; i < games.size; i++) {
+			CreateLobbyGame(games[i], new Vector3(0f, y, 0f));
+			y -= gameHeight + gameInterval;
+		}
+		return y;
 	}
 	
 	public void LobbyUnseenGameAnimations() {

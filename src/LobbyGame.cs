@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// One lobby row for a match. Set game before calling RefreshView, because every step reads it,
-/// including opponent.user.
+/// including the opponent's Name.
 /// </summary>
 public class LobbyGame : MonoBehaviour
 {
@@ -35,8 +35,8 @@ public class LobbyGame : MonoBehaviour
 		ConfigureIcons();
 		UpdateCrowns();
 		UpdateOpponentAvatar();
-		labelGameId.text = "" + this.game.gameId;
-		this.versusIconsSwitcher.IsRanked = this.game.ranked;
+		labelGameId.text = "" + this.game.Id;
+		this.versusIconsSwitcher.IsRanked = this.game.IsRanked;
 
 		// The row's own UIPanel is destroyed after the first refresh, so later refreshes skip this
 		// step.
@@ -44,7 +44,7 @@ public class LobbyGame : MonoBehaviour
 			Destroy(this.GetComponent<UIPanel>());
 		}
 
-		this.gameTypeIndicator.SetType (this.game.garage, this.game.ranked);
+		this.gameTypeIndicator.SetType (this.game.type, this.game.IsRanked);
 	}
 
 
@@ -80,16 +80,16 @@ public class LobbyGame : MonoBehaviour
 	{
 		// Team 0, or an id TeamsConfig does not know, falls back to the default sprite. Otherwise
 		// the id is looked up a second time for its Icon.
-		if (this.game.creatorTeam == 0 || TeamsConfig.Instance.getTeamById(this.game.creatorTeam) == null) {
+		if (this.game.team == 0 || TeamsConfig.Instance.getTeamById(this.game.team) == null) {
 			this.iconMy.transform.Find("Icon").GetComponent<UISprite>().spriteName = "DefaultSliceMainIcon_icons";
 		} else {
-			this.iconMy.transform.Find("Icon").GetComponent<UISprite>().spriteName = TeamsConfig.Instance.getTeamById(this.game.creatorTeam).Icon;
+			this.iconMy.transform.Find("Icon").GetComponent<UISprite>().spriteName = TeamsConfig.Instance.getTeamById(this.game.team).icon;
 		}
 
 		if (this.game.opponentTeam == 0 || TeamsConfig.Instance.getTeamById(this.game.opponentTeam) == null) {
 			this.iconOpponent.transform.Find("Icon").GetComponent<UISprite>().spriteName = "DefaultSliceMainIcon_icons";
 		} else {
-			this.iconOpponent.transform.Find("Icon").GetComponent<UISprite>().spriteName = TeamsConfig.Instance.getTeamById(this.game.opponentTeam).Icon;
+			this.iconOpponent.transform.Find("Icon").GetComponent<UISprite>().spriteName = TeamsConfig.Instance.getTeamById(this.game.opponentTeam).icon;
 		}
 		// Rotate adds to the current rotation, so each call tilts further by 0 to 8 degrees (the
 		// int Range excludes 9). Mine turns one way and the opponent's the other.
@@ -99,17 +99,17 @@ public class LobbyGame : MonoBehaviour
 
 	public void UpdateCreatedLabel()
 	{
-		this.labelCreateAt.text = string.Format(Localization.Localize(lastOppMoveOwn), StringFormatter.SecondsToVagueTime(this.game.createdAt));
+		this.labelCreateAt.text = string.Format(Localization.Localize(lastOppMoveOwn), StringFormatter.GetElapsedTimeLocalizedString(this.game.ts_created));
 	}
 
 	public void UpdateUpdatedLabel()
 	{
 		switch (this.game.state) {
 		case 5:
-			this.labelUpdateAt.text = string.Format (Localization.Localize(lasOppMoveOpp), StringFormatter.SecondsToVagueTime(this.game.updatedAt));
+			this.labelUpdateAt.text = string.Format (Localization.Localize(lasOppMoveOpp), StringFormatter.GetElapsedTimeLocalizedString(this.game.ts_server));
 			break;
 		case 6:
-			this.labelUpdateAt.text = string.Format (Localization.Localize(lastOppAccepted), StringFormatter.SecondsToVagueTime(this.game.updatedAt));
+			this.labelUpdateAt.text = string.Format (Localization.Localize(lastOppAccepted), StringFormatter.GetElapsedTimeLocalizedString(this.game.ts_server));
 			break;
 		case 1:
 			this.labelUpdateAt.text = Localization.Localize("YOUR TURN");
@@ -121,30 +121,29 @@ public class LobbyGame : MonoBehaviour
 			this.labelUpdateAt.text = Localization.Localize("Game failed");
 			break;
 		case 7:
-			if(this.game.winnerTeam == 1){
-				this.labelUpdateAt.text = string.Format(Localization.Localize ("You won. Moved %@"), StringFormatter.SecondsToVagueTime(this.game.updatedAt));
+			if(this.game.Result == 1){
+				this.labelUpdateAt.text = string.Format(Localization.Localize ("You won. Moved %@"), StringFormatter.GetElapsedTimeLocalizedString(this.game.ts_server));
 			} else {
-				this.labelUpdateAt.text = string.Format (Localization.Localize ("You lost. %@ moved %@"), this.game.opponent.user.name, StringFormatter.SecondsToVagueTime(this.game.updatedAt));
+				this.labelUpdateAt.text = string.Format (Localization.Localize ("You lost. %@ moved %@"), this.game.Name, StringFormatter.GetElapsedTimeLocalizedString(this.game.ts_server));
 			}
 			break;
 		case 8:
-			if(this.game.winnerTeam == 1){
-				this.labelUpdateAt.text = string.Format (Localization.Localize ("You won. %@ moved %@"), this.game.opponent.user.name, StringFormatter.SecondsToVagueTime(this.game.updatedAt));
+			if(this.game.Result == 1){
+				this.labelUpdateAt.text = string.Format (Localization.Localize ("You won. %@ moved %@"), this.game.Name, StringFormatter.GetElapsedTimeLocalizedString(this.game.ts_server));
 			} else {
-				this.labelUpdateAt.text = string.Format (Localization.Localize ("You lost. Moved %@"), StringFormatter.SecondsToVagueTime(this.game.updatedAt));
+				this.labelUpdateAt.text = string.Format (Localization.Localize ("You lost. Moved %@"), StringFormatter.GetElapsedTimeLocalizedString(this.game.ts_server));
 			}
 			break;
 		default:
-			this.labelUpdateAt.text = string.Format (Localization.Localize("Resigned. Moved %@"), StringFormatter.SecondsToVagueTime(game.updatedAt));
+			this.labelUpdateAt.text = string.Format (Localization.Localize("Resigned. Moved %@"), StringFormatter.GetElapsedTimeLocalizedString(game.ts_server));
 			break;
 		}
 	}
 
 	public void UpdateNameLabel()
 	{
-		this.labelName.text = game.opponent.user.name;
-		// State 0 replaces the name, but the name is read first, so opponent.user must be set even
-		// for a new game.
+		this.labelName.text = game.Name;
+		// State 0 replaces the name, but the name is read first.
 		if (this.game.state == 0) {
 			this.labelName.text = Localization.Localize("A new game");
 		}
@@ -152,7 +151,7 @@ public class LobbyGame : MonoBehaviour
 
 	public void UpdateOpponentAvatar()
 	{
-		this.opponentAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(game.opponent.user.avatarId).IconTexture;
+		this.opponentAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(game.OpponentAvatarUID).IconTexture;
 
 		// The material is made once per row and reused. The texture is copied into it only at
 		// creation, and later calls change just the widget texture and the tint.
@@ -162,12 +161,12 @@ public class LobbyGame : MonoBehaviour
 			this.opponentAvatar.material = newMaterial;
 		}
 
-		if (this.game.opponent.user.teamId != 0) {
-			this.opponentAvatar.material.SetColor("_Color", TeamColorsConfig.Instance.GetTeamColorByUID(this.game.opponent.user.teamId));
+		if (this.game.OpponentTeamColor != 0) {
+			this.opponentAvatar.material.SetColor("_Color", TeamColorsConfig.Instance.GetTeamColorByUID(this.game.OpponentTeamColor));
 		} else {
-			// With no opponent team, any nonzero winnerTeam picks TEAM_2's color and zero picks
+			// With no opponent team colour, any nonzero Result picks TEAM_2's color and zero picks
 			// TEAM_1's.
-			this.opponentAvatar.material.SetColor("_Color", this.game.winnerTeam != 0 ? (Color)TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_2).color : (Color)TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_1).color);
+			this.opponentAvatar.material.SetColor("_Color", this.game.Result != 0 ? (Color)TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_2).color : (Color)TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_1).color);
 		}
 	}
 
@@ -181,6 +180,6 @@ public class LobbyGame : MonoBehaviour
 	
 	public void OnShowUserProfilePopupEvent()
 	{
-		NetworkController.Instance.GetUserInfo(game.opponent.user.userId);
+		NetworkController.Instance.GetUserInfo(game.OpponentUID);
 	}
 }

@@ -38,7 +38,7 @@ public class LobbyUnseenGame : MonoBehaviour
 		if (this.GetComponent<UIPanel>() != null) {
 			Destroy(this.GetComponent<UIPanel>());
 		}
-		this.versusIconsSwitcher.IsRanked = this.game.ranked;
+		this.versusIconsSwitcher.IsRanked = this.game.IsRanked;
 	}
 
 	public void UpdateUnseenCount()
@@ -53,7 +53,7 @@ public class LobbyUnseenGame : MonoBehaviour
 
 	public void UpdateNameLabel()
 	{
-		this.labelName.text = game.opponent.user.name;
+		this.labelName.text = game.Name;
 		if (this.game.state == 0) {
 			this.labelName.text = Localization.Localize("A new game");
 		}
@@ -61,7 +61,7 @@ public class LobbyUnseenGame : MonoBehaviour
 
 	public void UpdateOpponentAvatar()
 	{
-		this.opponentAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(game.opponent.user.avatarId).IconTexture;
+		this.opponentAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(game.OpponentAvatarUID).IconTexture;
 
 		if (this.opponentAvatar.material == null) {
 			var newMaterial = new Material(this.opponentAvatar.shader);
@@ -69,10 +69,10 @@ public class LobbyUnseenGame : MonoBehaviour
 			this.opponentAvatar.material = newMaterial;
 		}
 
-		if (this.game.opponent.user.teamId != 0) {
-			this.opponentAvatar.material.SetColor("_Color", TeamColorsConfig.Instance.GetTeamColorByUID(this.game.opponent.user.teamId));
+		if (this.game.OpponentTeamColor != 0) {
+			this.opponentAvatar.material.SetColor("_Color", TeamColorsConfig.Instance.GetTeamColorByUID(this.game.OpponentTeamColor));
 		} else {
-			this.opponentAvatar.material.SetColor("_Color", this.game.winnerTeam != 0 ? (Color)TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_2).color : (Color)TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_1).color);
+			this.opponentAvatar.material.SetColor("_Color", this.game.Result != 0 ? (Color)TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_2).color : (Color)TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_1).color);
 		}
 	}
 
@@ -80,7 +80,7 @@ public class LobbyUnseenGame : MonoBehaviour
 	{
 		// The server is told first, then the local list shrinks, then onInitMessagesList rebuilds
 		// the list from it.
-		NetworkController.Instance.CleanupUnseen(game.id);
+		NetworkController.Instance.CleanupUnseen(game.Id);
 		
 		NetworkController.Instance.unseenGames.Remove(game);
 

@@ -33,7 +33,7 @@ public class MapConfig : JsonInterface
         {
             for (int i = 0; i < hints.Length; i++)
             {
-                MapEnvironment mapEnv = GameMapCacheManager.Instance.GetMapEnvironment(hints[i]);
+                MapEnvironment mapEnv = GameMapCacheManager.Instance.GetMapEnvironmentByUID(hints[i]);
                 if (mapEnv != null)
                 {
                     mapEnv.AddMapInfo(this);
@@ -55,7 +55,7 @@ public class MapConfig : JsonInterface
 			idClientEnvType = idClientMapEnvironment;
 		}
 
-		return GameMapCacheManager.Instance.GetMapEnvironment(idClientEnvType);
+		return GameMapCacheManager.Instance.GetMapEnvironmentByUID(idClientEnvType);
 	}
 
 	public override void FromJson(Hashtable jsonObject)

@@ -3,32 +3,34 @@ using System.Collections.Generic;
 // Holds all parameters that could be passed to pillar
 public class ModifierData
 {
-    public int AttackBonus;
-    public int DefenseBonus;
-    public int HealthBonus;
-    public int SpeedBonus;
-    public int RangeBonus;
-    public int CostBonus;
-    public bool IsActive;
-    public double AttackMultiplier = 1.0;
-    public double HealthMultiplier = 1.0;
-    public List<AbilityEffect> Effects = new List<AbilityEffect>();
+    // Additions to the base value, percent additions, a factor, and additions to the final value;
+    // the _scaled ones are multiplied by the value's reinforcement before they apply.
+    public int int_base;
+    public int int_mult1;
+    public double int_mult2 = 1.0;
+    public int int_final;
+    public int int_base_scaled;
+    public int int_mult1_scaled;
+    public double double_mult2_scaled = 1.0;
+    public int int_final_scaled;
+    public bool immunityToInvulnerability;
+    public List<AbilityEffect> effects = new List<AbilityEffect>();
 
     /// <summary>
-    /// Restores the construction defaults: zero bonuses, multipliers of 1.0, inactive. Effects is
+    /// Restores the construction defaults: zero additions, factors of 1.0, no immunity. effects is
     /// cleared in place, so holders of the list see it empty.
     /// </summary>
-    public void Reset()
+    public void ClearModifiers()
     {
-        AttackBonus = 0;
-        DefenseBonus = 0;
-        AttackMultiplier = 1.0;
-        HealthBonus = 0;
-        SpeedBonus = 0;
-        RangeBonus = 0;
-        HealthMultiplier = 1.0;
-        CostBonus = 0;
-        IsActive = false;
-        Effects.Clear();
+        int_base = 0;
+        int_mult1 = 0;
+        int_mult2 = 1.0;
+        int_final = 0;
+        int_base_scaled = 0;
+        int_mult1_scaled = 0;
+        double_mult2_scaled = 1.0;
+        int_final_scaled = 0;
+        immunityToInvulnerability = false;
+        effects.Clear();
     }
 }

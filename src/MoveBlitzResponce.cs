@@ -3,10 +3,10 @@ using System.Collections;
 
 public class MoveBlitzResponce : CommonResponse
 {
-	public int MoveId;
+	public int moveIndex;
 	public int TargetId;
 	public int Turn;
-	public GameActionData Action;
+	public GameActionData action;
 
 	public MoveBlitzResponce ()
 	{
@@ -19,17 +19,17 @@ public class MoveBlitzResponce : CommonResponse
 	public override void FromJson (Hashtable hash)
 	{
 		base.FromJson (hash);
-		// MoveId, TargetId and Turn are read from newEnergy, newMoves and cooldownTimeLeft. Absent
+		// moveIndex, TargetId and Turn are read from newEnergy, newMoves and cooldownTimeLeft. Absent
 		// keys keep their previous values.
 		if (hash.Contains ("newEnergy")) 
-			MoveId = (int)hash ["newEnergy"];
+			moveIndex = (int)hash ["newEnergy"];
 		if (hash.Contains ("newMoves")) 
 			TargetId = (int)hash ["newMoves"];
 		if (hash.Contains ("cooldownTimeLeft")) 
 			Turn = (int)hash ["cooldownTimeLeft"];
 		if (hash.Contains ("actionData")) 
         {
-			Action = MiniJsonExtensions.toObject<GameActionData>((Hashtable)hash ["actionData"]);
+			action = MiniJsonExtensions.toObject<GameActionData>((Hashtable)hash ["actionData"]);
 		}
 	}
 }

@@ -404,14 +404,16 @@ public partial class NetworkController : MonoBehaviour
 
             if (!String.IsNullOrEmpty(message))
             {
-                EventSystem.DispatchEvent("NET_ERROR", message, delay);
+                // PopupStack shows the message; its second argument is a phase label, not the
+                // delay, so 0.
+                EventSystem.DispatchEvent(EventTypes.SHOW_MESSAGE, message, 0);
             }
         }
     }
 
     /// <summary>
-    /// With a blocker up, the callback waits until the error popup is handled (dispatched as
-    /// NET_CALLBACK, with a 3000 delay). Without a blocker it runs at once.
+    /// With a blocker up, the callback waits until the error popup is handled (dispatched with it,
+    /// with a 3000 delay). Without a blocker it runs at once.
     /// </summary>
     private void RemoveBlocker(Request request, string message, Callback callback)
     {
@@ -433,10 +435,11 @@ public partial class NetworkController : MonoBehaviour
 
             if (!String.IsNullOrEmpty(message))
             {
-                EventSystem.DispatchEvent("NET_ERROR", message, delay);
+                EventSystem.DispatchEvent(EventTypes.SHOW_MESSAGE, message, 0);
                 // The callback goes along with the error so the popup can run it once it is
-                // dismissed. With no message it runs straight away.
-                EventSystem.DispatchEvent("NET_CALLBACK", callback);
+                // dismissed (PopupStack chains it to the top popup's cancel). With no message it
+                // runs straight away.
+                EventSystem.DispatchEvent(EventTypes.SHADOW_CLICK, callback);
             }
             else
             {
@@ -977,7 +980,7 @@ public partial class NetworkController : MonoBehaviour
                 SetIsComplete(true);
                 UpdateProfile();
                 TapjoyPlugin.ActionComplete(GameSettings.tapjoyActionNameSet);
-                if (ChallengesConfigCacheManager.def.IsTutorialCompleted())
+                if (ChallengesConfigCacheManager.Instance.IsTutorialCompleted())
                 {
                     TapjoyPlugin.ActionComplete(GameSettings.tapjoyActionTutorialCompleted);
                 }
@@ -1060,8 +1063,8 @@ public partial class NetworkController : MonoBehaviour
         PlayerPrefsExt.Save();
 
         Instance.FacebookName = String.Empty;
-        TutorialsConfigCacheManager.def.FakeClear();
-        ChallengesConfigCacheManager.def.Clear();
+        TutorialsConfigCacheManager.Instance.FakeClear();
+        ChallengesConfigCacheManager.Instance.Clear();
         IsProfileDirty = false;
         
         m_LobbyUpdated = 0;
@@ -1239,7 +1242,7 @@ public partial class NetworkController : MonoBehaviour
                             {
                                 // The game the player is viewing right now is not queued as
                                 // unseen. Once GameController is gone it is queued again.
-                                if (c.id != currentID || GameController.Instance == null)
+                                if (c.Id != currentID || GameController.Instance == null)
                                 {
                                     unseenGames.Add(c);
                                 }
@@ -1267,7 +1270,7 @@ public partial class NetworkController : MonoBehaviour
 
     public int currentID
     {
-        get { return currentGameReference.id;}
+        get { return currentGameReference.Id;}
     }
 
     private string GAME_URL()
@@ -1294,14 +1297,14 @@ public partial class NetworkController : MonoBehaviour
     {
         m_GameReferenceTemp = reference;
 
-        return EnterGame(GAME_URL(), reference.id, null);
+        return EnterGame(GAME_URL(), reference.Id, null);
     }
 
     public bool EnterGame(GameReference reference, Callback callback)
     {
         m_GameReferenceTemp = reference;
 
-        return EnterGame(GAME_URL(), reference.id, callback);
+        return EnterGame(GAME_URL(), reference.Id, callback);
     }
 
     private bool EnterGame(string url, int id, Callback callback)
@@ -1320,7 +1323,7 @@ public partial class NetworkController : MonoBehaviour
         {
             // A new blitz challenge still in state 0 must be accepted through the blitz accept
             // endpoint instead of opened. Every other game uses the challenge URL.
-            if (m_GameReferenceTemp.mode == 1 && m_GameReferenceTemp.isNew && m_GameReferenceTemp.state == 0)
+            if (m_GameReferenceTemp.blitz && m_GameReferenceTemp.isNew && m_GameReferenceTemp.state == 0)
             {
                 completeUrl = m_BaseUrl + METHOD_BLITZ_ACCEPT;
             }
@@ -1406,7 +1409,7 @@ public partial class NetworkController : MonoBehaviour
 
     public bool IsCurrentGame(GameReference gameReference)
     {
-        return currentGameReference.id == gameReference.id && currentGameReference.type == gameReference.type;
+        return currentGameReference.Id == gameReference.Id && currentGameReference.type == gameReference.type;
     }
 
     public void QuitFromGame(GameReference gameReference)
@@ -1416,7 +1419,7 @@ public partial class NetworkController : MonoBehaviour
 
         request.SetMethodPOST();
         request.AddParameter("t", PlayerPrefsExt.GetEncryptedInt("userId"));
-        request.AddParameter("challengeId", gameReference.id);
+        request.AddParameter("challengeId", gameReference.Id);
 
         request.SendRequest<GameResponse>(BASE_URL + "game/quit", OnQuitFromGame, Fail);
     }
@@ -1496,7 +1499,7 @@ public partial class NetworkController : MonoBehaviour
         }
         m_GameRequestBlocker = request;
         request.SetMethodPOST();
-        request.AddParameter("challengeId", reference.id);
+        request.AddParameter("challengeId", reference.Id);
         request.AddParameter("gameType", reference.type);
         // Variant 1 plays on the map of the team's base team instead of the team's own map.
         request.AddParameter("map", MapHelper.GetMapName(variant != 1 ? teamConfig : TeamsConfig.Instance.getTeamById(teamConfig.baseTeamId)));
@@ -1527,13 +1530,13 @@ public partial class NetworkController : MonoBehaviour
             case 200:
                 GameReference reference = new GameReference();
                 // The new challenge id arrives in the response's playerTurn field.
-                reference.id = response.playerTurn;
-                reference.opponentName = response.opponentName;
+                reference.Id = response.playerTurn;
+                reference.OpponentName = response.opponentName;
                 reference.state = response.state;
                 reference.type = response.gameType;
-                reference.opponentId = response.opponentId;
+                reference.OpponentUID = response.opponentId;
                 reference.isNew = response.isNew;
-                reference.created = response.created;
+                reference.Ts_created = response.created;
                 reference.errorCode = response.errorNumber;
                 reference.errorMessage = response.exception;
                 reference.team = response.team;
@@ -1573,7 +1576,7 @@ public partial class NetworkController : MonoBehaviour
 
         m_LobbyRequestBlocker = request;
         request.SetMethodPOST();
-        request.AddParameter("challengeId", reference.id);
+        request.AddParameter("challengeId", reference.Id);
         request.AddParameter("gameType", reference.type);
 
         request.SendRequest<LobbyResponse>(BASE_URL + METHOD_REJECT, OnGamesList, Fail);
@@ -1593,7 +1596,7 @@ public partial class NetworkController : MonoBehaviour
 
         request.SetMethodPOST();
         
-        request.AddParameter("challengeId", gameReference.id);
+        request.AddParameter("challengeId", gameReference.Id);
         request.SendRequest<CommonResponse>(BASE_URL + METHOD_BLITZ_REJECT, (r) => OnCancelGame(r, callback), Fail);
 
         return true;
@@ -1620,7 +1623,7 @@ public partial class NetworkController : MonoBehaviour
         Request request = gameObject.AddComponent<Request>();
 
         request.SetMethodPOST();
-        request.AddParameter("challengeId", gameReference.id);
+        request.AddParameter("challengeId", gameReference.Id);
         request.SendRequest<BlitzPingResponse>(BASE_URL + METHOD_BLITZ_PING, CheckBlitzPingResponse, Fail);
 
         return true;
@@ -1647,7 +1650,7 @@ public partial class NetworkController : MonoBehaviour
         Request request = gameObject.AddComponent<Request>();
 
         request.SetMethodPOST();
-        request.AddParameter("challengeId", gameReference.id);
+        request.AddParameter("challengeId", gameReference.Id);
         request.SendRequest<BlitzIndexResponse>(BASE_URL + METHOD_BLITZ_CONFIRM, OnBlitzChallengePing, Fail);
 
         return true;
@@ -2218,7 +2221,7 @@ public partial class NetworkController : MonoBehaviour
                             if (loyaltyTechProducts.ContainsKey("first") && loyaltyTechProducts["first"] == "2" && !UserController.Instance.IsTrophyEarned("cards_alt2"))
                             {
                                 AchievementsController.Instance.succesTutorials = 1;
-                                ChallengesConfigCacheManager.def.CheckTask2();
+                                ChallengesConfigCacheManager.Instance.CheckTask2();
                             }
                         }
                         catch
@@ -2263,12 +2266,12 @@ public partial class NetworkController : MonoBehaviour
                  
                     if (TutorialsConfigCacheManager.def != null)
                     {
-                        TutorialsConfigCacheManager.def.FakeClear();
+                        TutorialsConfigCacheManager.Instance.FakeClear();
                     }
 
                     if (ChallengesConfigCacheManager.def != null)
                     {
-                        ChallengesConfigCacheManager.def.Clear();
+                        ChallengesConfigCacheManager.Instance.Clear();
                     }
                 }
                 // Only a plain poll (showMessage false) raises User_TypeUpdated. It must compare
@@ -3056,8 +3059,8 @@ public partial class NetworkController : MonoBehaviour
         report.AppendLine("Scene: " + Application.loadedLevelName);
         if (SceneLoader.IsGameLoaded())
         {
-            report.AppendLine("Game: " + m_Instance.Current.id);
-            report.AppendLine("Server data: " + m_Instance.Current.serverData);
+            report.AppendLine("Game: " + m_Instance.Current.Id);
+            report.AppendLine("Server data: " + (m_Instance.currentGame != null ? m_Instance.currentGame.serverData : null));
             report.AppendLine("Game mode: " + GameController.gameMode.ToString());
             report.AppendLine("Online game mode: " + GameController.onlineGameMode.ToString());
         }
@@ -3136,7 +3139,7 @@ public partial class NetworkController : MonoBehaviour
     private void OnMissionCompleted(MissionsCompletedResponse response)
     {
         RemoveBlocker(response.request);
-        EventSystem.DispatchEvent("NET_MISSION_COMPLETED", response);
+        EventSystem.DispatchEvent(EventType.Challenges_ChallengeCompleted, response);
     }
 
     public void UpdatePending()

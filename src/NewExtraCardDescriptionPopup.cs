@@ -28,4 +28,22 @@ public class NewExtraCardDescriptionPopup : MonoBehaviour
 		icon.atlas = AtlasKeeper.Instance.GetAtlas(iconParts[0]);
 		icon.spriteName = iconParts[1];
 	}
+
+	/// <summary>
+	/// Keeps the card hidden while the craft animation runs.
+	/// </summary>
+	public void c9dad71fc8d342af5e9d2523505ccd212()
+	{
+		nameLabel.gameObject.SetActive(false);
+		icon.gameObject.SetActive(false);
+	}
+
+	/// <summary>
+	/// Shows the card once the craft animation has finished.
+	/// </summary>
+	public void c984b2a57e0e3588cc04968a82683db0b()
+	{
+		nameLabel.gameObject.SetActive(true);
+		icon.gameObject.SetActive(true);
+	}
 }

@@ -69,7 +69,7 @@ public static class PathFinder
 	
 	/// <summary>
 	/// The destination is always let in even if unwalkable, so a path can end on an occupied tile;
-	/// a given walkable callback replaces the unit's own mask.
+	/// a given walkable callback replaces the unit's own move abilities.
 	/// </summary>
 	static public List<Tile> FindPathSimple(BaseUnit unit, Tile start, Tile destination, BooleanCallback<BaseUnit, Tile> walkable)
 	{
@@ -98,7 +98,7 @@ public static class PathFinder
 			{
 				// && binds tighter than ||, so the destination test bypasses both the IsWalkable
 				// and mask checks.
-				if (next.IsWalkable && ((walkable != null && walkable(unit, next)) || (walkable == null && unit.IsWalkableMask(next))) || next == destination)
+				if (next.IsWalkable && ((walkable != null && walkable(unit, next)) || (walkable == null && unit.CanMoveWithAbility(next))) || next == destination)
 				{
 					double stepCost = PathCost(path.LastStep, next); // Determine cost to move to “next”
 					var newPath = path.AddStep(next, stepCost);
@@ -148,7 +148,7 @@ public static class PathFinder
 				{
 					// The destination is accepted unwalkable only when it is adjacent to the
 					// current tile.
-					if (next.IsWalkable && ((walkable != null && walkable(unit, next)) || (walkable == null && unit.IsWalkableMask(next))) || (next == destination && destination.IsNeighbour(path.LastStep)))
+					if (next.IsWalkable && ((walkable != null && walkable(unit, next)) || (walkable == null && unit.CanMoveWithAbility(next))) || (next == destination && destination.IsNeighbour(path.LastStep)))
 					{
 						double stepCost = 1; // Determine cost to move to “next”
 						var newPath = path.AddStep(next, stepCost);

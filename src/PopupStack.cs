@@ -287,6 +287,15 @@ public class PopupStack : MonoBehaviour {
         }
     }
 
+    /// <summary>
+    /// Shows the form of that name (a prefab under Prefabs/Popups) on top of the stack.
+    /// </summary>
+    public void ShowForm(string formName) {
+        GameObject form = (GameObject)Instantiate(ResourcesHelper.Load("Prefabs/Popups/" + formName, typeof(GameObject)) as GameObject);
+        NGUITools.AddMissingComponent<Popup>(form);
+        AddPopUp(form);
+    }
+
     public void ReturnPopUp(GameObject popup) {
         ShowPopup(popup);
     }
@@ -404,10 +413,16 @@ public class PopupStack : MonoBehaviour {
         CameraClearFlag(false);
     }
 
+    /// <summary>
+    /// The loading popup ShowConnectionPopup put up, until it is taken down.
+    /// </summary>
+    public GameObject connectionPopup;
+
     public void ShowConnectionPopup(string txt)
     {
         GameObject m = (GameObject)Instantiate(blocker);
         m.GetComponentInChildren<UILabel>().text = Localization.Localize(txt);
+        connectionPopup = m;
         Instance.ShowPopup(m);
     }
     public void RemovePopup(GameObject obj) {
@@ -680,12 +695,12 @@ public class PopupStack : MonoBehaviour {
 
         if (type == LogType.Exception) {
             NetworkController.ReportError(condition, stackTrace, type.ToString());
-            FlurryController.SaveErrorDataToFlurry(condition, stackTrace, type);
+            FlurryController.LogError(condition, stackTrace, type);
         }
     }
 
     void ExitGame() {
-        GameController.Instance.ResetPreGameData();
+        GameController.Instance.Quit();
         canQuit = false;
     }
     #endregion

@@ -19,9 +19,9 @@ public class Product : JsonInterface
     [XmlElement(ElementName = "Price", DataType = "int")]
     public int coinCost
     {
-      // The stored value goes through ApplyXmlDecimal on set and ApplyDecimal on get.
-      get { return Utils.ApplyDecimal(cacheCoinCost); }
-      set { cacheCoinCost = Utils.ApplyXmlDecimal(value); }
+      // The stored value is kept encoded: EncodeValue on set, DecodeValue on get.
+      get { return cacheCoinCost.DecodeValue(); }
+      set { cacheCoinCost = value.EncodeValue(); }
     }
 
     private double cachePremiumCost;
@@ -192,7 +192,7 @@ public class Product : JsonInterface
     public override void ToJsonObject(Hashtable p_productJson)
     {
       p_productJson[Fields.Product.ID] = productID;
-      // Writes the getter value, which has already been through ApplyDecimal.
+      // Writes the getter value, which has already been through DecodeValue.
       p_productJson[Fields.Product.COIN_COST] = coinCost;
       p_productJson[Fields.Product.SKU] = sku;
       p_productJson[Fields.Product.STATUS] = bonusCanBeGeted;

@@ -33,8 +33,8 @@ public class ProductsData : JsonInterface
   public int uiOrder
   {
     // Converted the same way as Product.coinCost.
-    get { return Utils.ApplyDecimal(cacheUIOrder); }
-    set { cacheUIOrder = Utils.ApplyXmlDecimal(value); }
+    get { return cacheUIOrder.DecodeValue(); }
+    set { cacheUIOrder = value.EncodeValue(); }
   }
 
   #region serialized methods

@@ -18,7 +18,7 @@ public class ProfileCard : MonoBehaviour
   {
     _cardProfile = p_powerCard;
     // Null for an unknown SKU, and SetIcon reads it without checking.
-    _powerCardConfigTable = ExtraCardsConfig.Instance.GetCard (_cardProfile.sku);
+    _powerCardConfigTable = ExtraCardsConfig.Instance.GetConfigBySKU(_cardProfile.sku);
     SetIcon ();
 
     RedrawCard ();
@@ -26,12 +26,12 @@ public class ProfileCard : MonoBehaviour
 
   public void Refresh()
   {
-    avaliable.text = _cardProfile.available.ToString();
-    inUse.text = _cardProfile.slotted.ToString();
+    avaliable.text = _cardProfile.Available.ToString();
+    inUse.text = _cardProfile.Counter.ToString();
     // Owned count is available plus slotted.
-    owned.text = (_cardProfile.available + _cardProfile.slotted).ToString();
+    owned.text = (_cardProfile.Available + _cardProfile.Counter).ToString();
 
-    nameLabel.gameObject.GetComponent<UILocalize>().key = _powerCardConfigTable.nameKey;
+    nameLabel.gameObject.GetComponent<UILocalize>().key = _powerCardConfigTable.Name;
     nameLabel.gameObject.GetComponent<UILocalize>().Localize();
   }
 
@@ -40,7 +40,7 @@ public class ProfileCard : MonoBehaviour
     if (_powerCardConfigTable != null) 
     {
       // Fetched again by the config's SKU, so a stale profile passed to Setup gets replaced.
-      _cardProfile = ShopController.Instance.FindCardBySKU(_powerCardConfigTable.productSku);
+      _cardProfile = ShopController.Instance.FindCardBySKU(_powerCardConfigTable.SKU);
 
       if (_cardProfile != null)
       {

@@ -300,7 +300,7 @@ public partial class ProfileForm : MonoBehaviour
 		lastUpdateDailyQuest = responce.lastUpdate;
 		timerForDailyQuest.StartTime = responce.server_time;
 		timerForDailyQuest.timeoutCallback = SM_ShowTabDailyTabs;
-		if (responce.response_code == 200) {
+		if (responce.type == 200) {
 			// Children are walked from the end and detached before Destroy, because Destroy is
 			// deferred and Reposition would otherwise still count them.
 			for (int i = dailyQuestsList.transform.childCount-1; i >= 0; i--) {

@@ -132,6 +132,30 @@ public static class ResourcesHelper
         return teamConfig == null ? null : LoadPrefab(teamId, teamConfig.path);
     }
 
+    /// <summary>
+    /// Switches off the loading popup shown while something was being fetched, when one is up.
+    /// </summary>
+    public static void SwitchLoadingPopup()
+    {
+        if (PopupStack.Instance != null && PopupStack.Instance.connectionPopup != null)
+        {
+            PopupStack.Instance.RemovePopup(PopupStack.Instance.connectionPopup);
+            PopupStack.Instance.connectionPopup = null;
+        }
+    }
+
+    /// <summary>
+    /// The empty level loaded between two scenes: what the scene left behind held is gone before
+    /// the next scene loads.
+    /// </summary>
+    public const string EMPTY_LEVEL = "Empty";
+
+    public static AsyncOperation LoadLevelAsync()
+    {
+        BundleManager.Instance.Clear();
+        return Application.LoadLevelAsync(EMPTY_LEVEL);
+    }
+
     public static void Unload(Object asset)
     {
         Resources.UnloadAsset(asset);

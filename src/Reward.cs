@@ -18,7 +18,7 @@ public class Reward: JsonInterface {
 	
 	public override void ToJsonObject(Hashtable json) {
 		// Requires product to be set.
-		json[E.lk(1168675449)]			= product.id;
+		json[E.lk(1168675449)]			= product.sku;
 		json[E.lk(1168675090)]			= count;
 	}
 

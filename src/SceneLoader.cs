@@ -658,13 +658,13 @@ public class SceneLoader : MonoBehaviour
         if (game.gameType == GAME_TYPE_COOP)
         {
             loadingScreen.SetLoadingScreenAssignatedText(
-                PlayerPrefsExt.GetUserName(PlayerPrefsExt.PlayerNumber.Player_1), 
+                PlayerPrefsExt.GetEncryptedString("userName"), 
                 game.requester.profile.userName
             );
 
             loadingScreen.UpdateFloaters(
-                PlayerPrefsExt.GetHero(PlayerPrefsExt.PlayerNumber.Player_1),
-                PlayerPrefsExt.GetHero(PlayerPrefsExt.PlayerNumber.Player_2),
+                AvatarsConfig.Instance.GetCurrentAvatar().uid,
+                PlayerPrefsExt.GetEncryptedInt("TEAM_1_COLORS"),
                 game.requester.profile.firstHero,
                 game.requester.profile.secondHero
             );
@@ -681,14 +681,14 @@ public class SceneLoader : MonoBehaviour
         {
             loadingScreen.SetLoadingScreenAssignatedText(
                 game.requester.profile.userName, 
-                PlayerPrefsExt.GetUserName(PlayerPrefsExt.PlayerNumber.Player_1)
+                PlayerPrefsExt.GetEncryptedString("userName")
             );
 
             loadingScreen.UpdateFloaters(
                 game.requester.profile.firstHero, 
                 game.requester.profile.secondHero, 
-                PlayerPrefsExt.GetHero(PlayerPrefsExt.PlayerNumber.Player_1), 
-                PlayerPrefsExt.GetHero(PlayerPrefsExt.PlayerNumber.Player_2)
+                AvatarsConfig.Instance.GetCurrentAvatar().uid, 
+                PlayerPrefsExt.GetEncryptedInt("TEAM_1_COLORS")
             );
 
             loadingScreen.ToggleEnemyFlow(game.missionId == MISSION_KILL, game.missionId == MISSION_GATHER);
@@ -733,7 +733,7 @@ public class SceneLoader : MonoBehaviour
                 {
                     Instance.loadingScreen.SetMenuSprite(Constants.TRAINING_ICON);
 
-                    if (GameSettings.Instance.TutorialLoaded() == Constants.TUTORAL_TYPE_MISSION || GameSettings.Instance.ShowTutorial())
+                    if (GameSettings.Instance.TutorialLoaded() == Constants.TUTORAL_TYPE_MISSION || GameSettings.Instance.hasTutorial)
                     {
                         Instance.loadingScreen.ShowProgessBar(true);
                     }

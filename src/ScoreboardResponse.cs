@@ -5,19 +5,19 @@ using System.Collections;
 /// </summary>
 public class ScoreboardResponse : CommonResponse
 {
-    public UserScoreboard userScore;
-    public UserScoreboard[] scoreboard;
+    public UserScoreboard myScore;
+    public UserScoreboard[] users;
 
     public override void FromJson(Hashtable item)
     {
         base.FromJson(item);
         if (item.Contains("UserScore"))
         {
-            userScore = (UserScoreboard)((Hashtable)item["UserScore"]).toObject<UserScoreboard>();
+            myScore = (UserScoreboard)((Hashtable)item["UserScore"]).toObject<UserScoreboard>();
         }
         if (item.Contains("Scoreboard"))
         {
-            scoreboard = (UserScoreboard[])((ArrayList)item["Scoreboard"]).toArray<UserScoreboard>();
+            users = (UserScoreboard[])((ArrayList)item["Scoreboard"]).toArray<UserScoreboard>();
         }
     }
 }

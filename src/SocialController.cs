@@ -56,7 +56,7 @@ public class SocialController : MonoBehaviour
 
 	public void ReportUserTrophies()
 	{
-		ReportTrophyProgress(UserController.Instance.userTrophies.GetAll());
+		ReportTrophyProgress(UserController.Instance.userTrophies.trophiesDetails);
 	}
 
 	public void ReportGameTrophies(Callback cb)
@@ -95,11 +95,11 @@ public class SocialController : MonoBehaviour
 		foreach (TrophyDetails playerTrophies in _playerTrophies)
 		{
 			// The stored value must unbox as an int for the comparison.
-			if (needToSend.Contains(playerTrophies.TrophyId) && (int)needToSend[playerTrophies.TrophyId] == playerTrophies.Progress)
+			if (needToSend.Contains(playerTrophies.trophyCode) && (int)needToSend[playerTrophies.trophyCode] == playerTrophies.percent)
 			{
 				continue;
 			}
-			needToSend[playerTrophies.TrophyId] = playerTrophies.Progress;
+			needToSend[playerTrophies.trophyCode] = playerTrophies.percent;
 
 			double achivProgress = GetTrophyPercent(playerTrophies);
 
@@ -107,7 +107,7 @@ public class SocialController : MonoBehaviour
 			{
 				onReportProgress = LogReportProgress;
 			}
-			UnityEngine.Social.ReportProgress(playerTrophies.TrophyId, achivProgress, onReportProgress);
+			UnityEngine.Social.ReportProgress(playerTrophies.trophyCode, achivProgress, onReportProgress);
 		}
 		// The whole map is written back after the loop, including the entries updated this time.
 		PlayerPrefsExt.SetString(SettingTable.TROPHIESFORBAZAAR_Tag, MiniJsonExtensions.toJson(needToSend));
@@ -121,7 +121,7 @@ public class SocialController : MonoBehaviour
 	/// </summary>
 	public double GetTrophyPercent(TrophyDetails playerTrophies)
 	{
-		float progress = (float)playerTrophies.Progress / (float)playerTrophies.MaxProgress;
+		float progress = (float)playerTrophies.percent / 100f;
 		float endProgress;
 		if ( progress >= 1.0f )
 		{
@@ -134,10 +134,10 @@ public class SocialController : MonoBehaviour
 
 		double achivProgress = endProgress < 0.99 ? Math.Ceiling (endProgress * 100) : Math.Floor (endProgress * 100);
 
-		if (playerTrophies.State == 1)
+		if (playerTrophies.state == 1)
 			achivProgress = 100;
 
-		if (playerTrophies.State == 2)
+		if (playerTrophies.state == 2)
 			achivProgress = 0;
 
 		return achivProgress;

@@ -147,7 +147,7 @@ internal sealed class SteamManager : MonoBehaviour
         {
             earnedTrophyFilter = delegate (TrophyDetails aTrophy)
             {
-                return aTrophy.earned == 1;
+                return aTrophy.IsOpened;
             };
         }
 
@@ -211,7 +211,7 @@ internal sealed class SteamManager : MonoBehaviour
         {
             foreach (TrophyDetails trophyDetails in aTrophies)
             {
-                SteamUserStats.SetAchievement(trophyDetails.achievementId);
+                SteamUserStats.SetAchievement(trophyDetails.trophyCode);
             }
             SteamUserStats.StoreStats();
         }

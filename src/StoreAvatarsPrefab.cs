@@ -85,7 +85,7 @@ public class StoreAvatarsPrefab : MonoBehaviour
         if (!string.IsNullOrEmpty(config.icon))
         {
             // The icon is "atlas:sprite"; a value with no colon throws on the second part.
-            icon.atlas = AtlasKeeper.Instance.Inventory(config.icon.Split(':')[0]);
+            icon.atlas = AtlasKeeper.Instance.GetAtlas(config.icon.Split(':')[0]);
             icon.spriteName = config.icon.Split(':')[1];
         }
     }

@@ -5,11 +5,11 @@ using UnityEngine;
 /// </summary>
 public class StoreCameraStateCommand : GameCommand
 {
-    public Vector3 cueSourcePosition;
-    public Quaternion cueSourceRotation;
-    public Vector3 cueSourceScale;
+    public Vector3 cameraPosition;
+    public Quaternion cameraRotation;
+    public Vector3 targetPosition;
 
-    protected override void Execute(Callback aCallback)
+    protected override void executeCommand(Callback aCallback)
     {
         InGameCamera.Instance.Goto(this);
 
@@ -18,7 +18,7 @@ public class StoreCameraStateCommand : GameCommand
         aCallback();
     }
 
-    protected override void UnExecute(Callback aCallback)
+    protected override void undoCommand(Callback aCallback)
     {
         InGameCamera.Instance.Back(this);
 

@@ -18,7 +18,7 @@ public class SubmeshChangeCommand : GameCommand
 
 	public SubmeshChangeCommand.SubmeshOperation operation;
 
-	protected override void Execute(Callback commandExecuted)
+	protected override void executeCommand(Callback commandExecuted)
 	{
 		// A null operand still reports completion, so a command sequence never stalls on a missing
 		// submesh.
@@ -26,28 +26,28 @@ public class SubmeshChangeCommand : GameCommand
 		{
 			if (operation == SubmeshChangeCommand.SubmeshOperation.SHOW)
 			{
-				operand.SetVisible(true, this.isImmediate);
+				operand.SetEnabled(true, !this.isImmediate);
 			}
 			else if (operation == SubmeshChangeCommand.SubmeshOperation.HIDE)
 			{
-				operand.SetVisible(false, this.isImmediate);
+				operand.SetEnabled(false, !this.isImmediate);
 			}
 		}
 		commandExecuted();
 	}
 
-	protected override void ExecuteAsRewind(Callback commandRewinded)
+	protected override void undoCommand(Callback commandRewinded)
 	{
-		// Inverts the forward operation so replaying Execute after rewind restores the same state.
+		// Inverts the forward operation so replaying executeCommand after undoCommand restores the same state.
 		if (operand != null)
 		{
 			if (operation == SubmeshChangeCommand.SubmeshOperation.HIDE)
 			{
-				operand.SetVisible(true, this.isImmediate);
+				operand.SetEnabled(true, !this.isImmediate);
 			}
 			else if (operation == SubmeshChangeCommand.SubmeshOperation.SHOW)
 			{
-				operand.SetVisible(false, this.isImmediate);
+				operand.SetEnabled(false, !this.isImmediate);
 			}
 		}
 		commandRewinded();

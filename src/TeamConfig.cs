@@ -101,7 +101,7 @@ public class TeamConfig : BaseProductConfig
 			// 0..Length-1.
 			environmentUid = this.environments[Random.Range(0, this.environments.Length)];
 		}
-		return GameMapCacheManager.Instance.GetEnvironmentByUID(environmentUid);
+		return GameMapCacheManager.Instance.GetMapEnvironmentByUID(environmentUid);
 	}
 
 	/// <summary>
@@ -122,5 +122,30 @@ public class TeamConfig : BaseProductConfig
 		this.hudIcon = other.hudIcon;
 		this.storePicture = other.storePicture;
 		this.path = other.path;
+	}
+
+	/// <summary>The id of the team this one is sold in a bundle with; 0 when it is sold alone.</summary>
+	[XmlElement("BundleId")]
+	public int bundle_id;
+
+	/// <summary>The flag the team flies ("Flag": Blue, Brown or Green).</summary>
+	[XmlElement("Flag")]
+	public TeamFlag flag;
+
+	/// <summary>The team whose deck this team's units play ("DeckId"); 0 means the team's own.</summary>
+	[XmlElement("DeckId")]
+	public int deckTeamId;
+
+	public int deckId
+	{
+		get { return deckTeamId != 0 ? deckTeamId : id; }
+	}
+
+	/// <summary>
+	/// Registers the team's name key again under its current sku, as the loader does.
+	/// </summary>
+	public void UpdateData()
+	{
+		BaseProductConfig.nameIDs[this.sku] = this.name;
 	}
 }

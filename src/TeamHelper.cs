@@ -21,6 +21,15 @@ public class TeamHelper
         return -1;
     }
 
+    /// <summary>
+    /// The flag the side's team flies, as its config gives it; None when the side has no team.
+    /// </summary>
+    public static TeamFlag TeamFlags(Team team)
+    {
+        TeamConfig teamConfig = TeamsConfig.Instance.getTeamById(GetTeamIdFromTeam(team));
+        return teamConfig != null ? teamConfig.flag : TeamFlag.None;
+    }
+
     public static string GetTeamFractionNameFromConfig(Team team)
     {
         if (team == Team.TEAM_1)

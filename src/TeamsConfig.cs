@@ -49,7 +49,7 @@ public class TeamsConfig
     {
         for (int i = 0; i < Teams.Count; i++)
         {
-            if (Teams[i].teamId == id)
+            if (Teams[i].id == id)
                 return Teams[i];
         }
         return null;
@@ -89,7 +89,7 @@ public class TeamsConfig
     {
         List<TeamConfig> configs = Teams.FindAll(x => ShopController.Instance.IsProductInInventory(x.sku));
         // Returns 0 when no team is owned.
-        return configs.Count > 0 ? configs[UnityEngine.Random.Range(0, configs.Count)].teamId : 0;
+        return configs.Count > 0 ? configs[UnityEngine.Random.Range(0, configs.Count)].id : 0;
     }
 
     public int NumberNotBoughtTeams()
@@ -125,6 +125,16 @@ public class TeamsConfig
     public int GetCount()
     {
         return Teams.Count;
+    }
+
+    /// <summary>
+    /// The team at that place in the config's list, or null when the index is out of range.
+    /// </summary>
+    public TeamConfig GetTeamSetup(int teamIndex)
+    {
+        if (teamIndex < 0 || teamIndex >= Teams.Count)
+            return null;
+        return Teams[teamIndex];
     }
 
     public void UpdateTeams()

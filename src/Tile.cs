@@ -249,7 +249,7 @@ public class Tile : GridObject, IHasNeighbours<Tile>
 
     public BaseUnit GetUnit()
     {
-        return _containedUnits.Find(BaseUnit.IsMainUnit);
+        return _containedUnits.Find(BaseUnit.IsNotEmpty);
     }
 
     public bool ContainsUnit(Predicate<BaseUnit> predicate)

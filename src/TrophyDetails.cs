@@ -35,6 +35,21 @@ public class TrophyDetails : JsonInterface
     /// </summary>
     public bool syncAchieved;
 
+    /// <summary>
+    /// When a match's reward lists this trophy as new: the time the server gave for it, and how
+    /// many times it came with that reward.
+    /// </summary>
+    public string _LastTrophyTS;
+    public int NewTrophiesCount;
+
+    /// <summary>
+    /// True once the player has earned the trophy (state 1); locked (0) and secret (2) ones are not.
+    /// </summary>
+    public bool IsOpened
+    {
+        get { return state == 1; }
+    }
+
     private Reward[] _rewardsArr;
     private string _rewardsString = string.Empty;
     public string rewardsString
@@ -80,7 +95,7 @@ public class TrophyDetails : JsonInterface
                     Reward reward = new Reward
                     {
                         product = ShopController.Instance.GetProduct((ShopController.ProductIDs)int.Parse(key)),
-                            amount = (int)hash[key]
+                            count = (int)hash[key]
                     };
                     list.Add(reward);
                 }

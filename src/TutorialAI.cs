@@ -174,7 +174,7 @@ public class TutorialAI : MonoBehaviour {
 			}
 			// Tutorial turns are stored per team, and the turn index counts only player actions in
 			// that team's list, not raw array slots.
-			int turnIndex = GameController.Instance.CurrentTurn.turnIndex;
+			int turnIndex = GameController.Instance.CurrentTurn.ActionsCount;
 			// While an action animates, the controller has already advanced the turn counter, so
 			// one is taken off to keep pointing at the action still playing.
 			if( GameController.Instance.IsAnimating() ) {
@@ -183,15 +183,15 @@ public class TutorialAI : MonoBehaviour {
 			int teamIndex = ( int )GameController.Instance.CurrentTeam;
 			// check if we have more actions in list
 			if( Utils.IsBetween( teamIndex, 0, ( tutorialData.tutorialTurns.Length - 1 ) ) &&
-			    Utils.IsBetween( turnIndex, 0, tutorialData.tutorialTurns[ teamIndex ].tutorialActions.Length - 1 ) ) {
+			    Utils.IsBetween( turnIndex, 0, tutorialData.tutorialTurns[ teamIndex ].Actions.Length - 1 ) ) {
 				TutorialAction action = null;
 				int invertIndex = 0;
 				TutorialTurn turn = this.tutorialData.tutorialTurns[ teamIndex ];
 				// Walks the team's list and returns the Nth action flagged isPlayer, skipping
 				// non-player entries. Example: flags [true,false,true] with turnIndex 1 returns
 				// element 2.
-				for( int i = 0; i < turn.tutorialActions.Length; i++ ) {
-					action = turn.tutorialActions[ i ];
+				for( int i = 0; i < turn.Actions.Length; i++ ) {
+					action = turn.Actions[ i ];
 					if (action.isPlayer) {
 						if ( invertIndex == turnIndex ) {
 							return action;
@@ -214,7 +214,7 @@ public class TutorialAI : MonoBehaviour {
 		get {
 			// check if we can select card
 			return ( this.CurrentAction != null &&
-			        this.CurrentAction.type == 3 && 
+			        this.CurrentAction.actionUID == 3 && 
 			        this.CurrentAction.cardUID > 0 );
 		}
 	}
@@ -238,8 +238,8 @@ public class TutorialAI : MonoBehaviour {
 	public bool CanUseAnyUnit {
 		get {
 			return ( this.CurrentAction != null &&
-			        this.CurrentAction.type == 1 &&
-			        !Point.ReferenceEquals( CurrentAction.unitTile, null ) );
+			        this.CurrentAction.actionUID == 1 &&
+			        !Point.ReferenceEquals( CurrentAction.sourcePoint, null ) );
 		}
 	}
 
@@ -262,8 +262,8 @@ public class TutorialAI : MonoBehaviour {
 	public bool CanUseUnit( Tile unitTile ) {
 		// check if we can use that unit at all
 		return ( this.CurrentAction != null &&
-		        !Point.ReferenceEquals( this.CurrentAction.unitTile, null ) &&
-		        Point.AreEqual( this.CurrentAction.unitTile, unitTile.point ) );
+		        !Point.ReferenceEquals( this.CurrentAction.sourcePoint, null ) &&
+		        this.CurrentAction.sourcePoint.Equals( unitTile.Location ) );
 	}
 
 	/**
@@ -275,8 +275,8 @@ public class TutorialAI : MonoBehaviour {
 	public bool CanClickTile( Tile tile ) {
 		// check if we can use that unit at all
 		return ( this.CurrentAction != null &&
-		        !Point.ReferenceEquals( this.CurrentAction.clickUnitTile, null ) &&
-		        Point.AreEqual( this.CurrentAction.clickUnitTile, tile.point ) );
+		        !Point.ReferenceEquals( this.CurrentAction.destinationPoint, null ) &&
+		        this.CurrentAction.destinationPoint.Equals( tile.Location ) );
 	}
 
 	/**
@@ -326,16 +326,16 @@ public class TutorialAI : MonoBehaviour {
 		if( action is UseCardAction || action is ApplyUnitAbilitiesAction ) {
 			// Read before FinishAction and turnToWin change, because changing them may move
 			// CurrentAction on to the next step.
-			NotPointer( CurrentAction.clickUnitTile );
+			NotPointer( CurrentAction.destinationPoint );
 		}
 		// update turn action at the end && move to next action
-		CurrentAction.FinishAction( action );
+		CurrentAction.EndTurn( action );
 		// The game action takes over the tutorial action's finish and skip callbacks so that later
 		// completion reaches the tutorial step.
-		action.OnActionFinish = new Callback< GameAction >( CurrentAction.OnActionFinish );
-		action.OnActionSkip = new Callback< GameAction >( CurrentAction.OnActionSkip );
+		action.ActionFinished = new Callback< GameAction >( CurrentAction.PlayAiMessages );
+		action.SubmitFinished = new Callback< GameAction >( CurrentAction.EndTurn );
 		// Must stay last: advancing turnToWin is what marks this step done.
-		CurrentAction.turnToWin++;
+		CurrentAction.CurrentTurn++;
 		
 	}
 
@@ -348,23 +348,23 @@ public class TutorialAI : MonoBehaviour {
 		}
 		// Looks one step ahead of the current turn so the upcoming step's indicators can be
 		// cleared in advance.
-		int turnIndex = GameController.Instance.CurrentTurn.turnIndex + 1;
+		int turnIndex = GameController.Instance.CurrentTurn.ActionsCount + 1;
 		int teamIndex = ( int )GameController.Instance.CurrentTeam;
 		// check if we have more actions in list
 		if( Utils.IsBetween( teamIndex, 0, ( tutorialData.tutorialTurns.Length - 1 ) ) &&
-		    Utils.IsBetween( turnIndex, 0, tutorialData.tutorialTurns[ teamIndex ].tutorialActions.Length - 1 ) ) {
+		    Utils.IsBetween( turnIndex, 0, tutorialData.tutorialTurns[ teamIndex ].Actions.Length - 1 ) ) {
 			// Each action with subType 1 up to the target pushes the index one further. The clamp
 			// keeps it inside the list, so the last action is reused rather than overrunning.
 			for( int i = 0; i <= turnIndex; i++ ) {
-				if( tutorialData.tutorialTurns[ teamIndex ].tutorialActions[ i ].subType == 1 ) {
-					turnIndex = Mathf.Clamp( turnIndex + 1, 0, tutorialData.tutorialTurns[ teamIndex ].tutorialActions.Length - 1 );
+				if( tutorialData.tutorialTurns[ teamIndex ].Actions[ i ].subType == 1 ) {
+					turnIndex = Mathf.Clamp( turnIndex + 1, 0, tutorialData.tutorialTurns[ teamIndex ].Actions.Length - 1 );
 				}
 			}
-			TutorialAction action = tutorialData.tutorialTurns[ teamIndex ].tutorialActions[ turnIndex ];
+			TutorialAction action = tutorialData.tutorialTurns[ teamIndex ].Actions[ turnIndex ];
 			
 			CanUseHelp( action.cardUID );
-			NotPointer( action.unitTile );
-			NotPointer( action.clickUnitTile );
+			NotPointer( action.sourcePoint );
+			NotPointer( action.destinationPoint );
 		}
 	}
 
@@ -384,9 +384,9 @@ public class TutorialAI : MonoBehaviour {
 		if( GameController.Instance.IsAITurn || !CanSelectCard( card.uid ) ) {
 			return;
 		}
-		ShowMessages( CurrentAction.selectMessages );
+		ShowMessages( CurrentAction.OutroMessages );
 		CanUseHelp( CurrentAction.cardUID );
-		IsPointer( CurrentAction.clickUnitTile );
+		IsPointer( CurrentAction.destinationPoint );
 	}
 	
 	/**
@@ -415,9 +415,9 @@ public class TutorialAI : MonoBehaviour {
 		// Selecting moves the pointer from the unit to its target tile; deselecting reruns the
 		// step unless an animation is running.
 		if( unit.IsSelected ) {
-			ShowMessages( CurrentAction.selectMessages );
-			NotPointer( CurrentAction.unitTile );
-			IsPointer( CurrentAction.clickUnitTile );
+			ShowMessages( CurrentAction.OutroMessages );
+			NotPointer( CurrentAction.sourcePoint );
+			IsPointer( CurrentAction.destinationPoint );
 		}
 		else {
 			if( !GameController.Instance.IsAnimating() ) {
@@ -450,7 +450,7 @@ public class TutorialAI : MonoBehaviour {
 	 */
 	private void OnExitHelp() {
 		// Only info-panel steps react; help exits at other times are ignored.
-		if( CurrentAction != null && CurrentAction.type == GameActionData.UNITINFO_ACTION_UID ) {
+		if( CurrentAction != null && CurrentAction.actionUID == GameActionData.UNITINFO_ACTION_UID ) {
 			if( GameController.Instance.IsAITurn ) {
 				return;
 			}
@@ -473,18 +473,18 @@ public class TutorialAI : MonoBehaviour {
 	 * On enter info panel tutorial action
 	 */
 	private void OnHelpEnter() {
-		if( CurrentAction != null && CurrentAction.type == GameActionData.UNITINFO_ACTION_UID ) {
+		if( CurrentAction != null && CurrentAction.actionUID == GameActionData.UNITINFO_ACTION_UID ) {
 			HideHelpIndicators();
 			
 			// Locks the help panel open until OnExitHelp runs the stored callback and unlocks it.
 			canDeactivateHelp = false;
 			
-			ShowMessages( CurrentAction.selectMessages );
-			IsPointer( CurrentAction.clickUnitTile );
+			ShowMessages( CurrentAction.OutroMessages );
+			IsPointer( CurrentAction.destinationPoint );
 			onExitHelpCallback = new Callback( OnHidePanelsClick );
 
 			// Entering help counts as progress on this step.
-			CurrentAction.turnToWin++;
+			CurrentAction.CurrentTurn++;
 		}
 	}
 
@@ -552,10 +552,10 @@ public class TutorialAI : MonoBehaviour {
 			yield break;
 		}
 		// show help button indicator if it's needed
-		if( CurrentAction != null && CurrentAction.type == GameActionData.UNITINFO_ACTION_UID ) {
+		if( CurrentAction != null && CurrentAction.actionUID == GameActionData.UNITINFO_ACTION_UID ) {
 			ShowHelpIndicators();
 		}
-		else if( CurrentAction != null && CurrentAction.type == GameActionData.UNDO_ACTION_UID ) {
+		else if( CurrentAction != null && CurrentAction.actionUID == GameActionData.UNDO_ACTION_UID ) {
 			CanUseEndTurnIndicator();
 		}
 		// wait for user's clicks on tutorial stuff to finish
@@ -565,13 +565,13 @@ public class TutorialAI : MonoBehaviour {
 		
 		// clean indicators of current action
 		CanUseHelp( CurrentAction.cardUID );
-		NotPointer( CurrentAction.unitTile );
-		NotPointer( CurrentAction.clickUnitTile );
+		NotPointer( CurrentAction.sourcePoint );
+		NotPointer( CurrentAction.destinationPoint );
 		DisableEnemyHealthBar();
 		// wait until animation end
 		yield return new WaitForSeconds( GameController.Instance.IsAITurn ? 1.0f : 0.2f );
 		// show messages from list
-		ShowMessages( CurrentAction.infoMessages );
+		ShowMessages( CurrentAction.IntroMessages );
 		// wait for user's clicks on tutorial stuff to finish
 		while( IsMessageShowing ) {
 			yield return null;
@@ -582,13 +582,13 @@ public class TutorialAI : MonoBehaviour {
 			// Opponent moves are built from the same step data as player hints: a card on
 			// clickUnitTile, or unit abilities driven by the tutorial action.
 			if( CanUseAnyCard ) {
-				Card card = CardUtils.GetWithUID( GameController.Instance.CurrentDeck.GetCards(), CurrentAction.cardUID );
-				Tile tile = GridManager.Instance.Grid.GetTile( CurrentAction.clickUnitTile );
+				Card card = CardUtils.GetWithUID( GameController.Instance.CurrentDeck.cards, CurrentAction.cardUID );
+				Tile tile = GridManager.Instance.Grid.GetTileByGridPosition( CurrentAction.destinationPoint );
 				action = new UseCardAction( card, tile );
 			}
 			else if( CanUseAnyUnit ) {
 				action = new ApplyUnitAbilitiesAction( null, null );
-				action.SetTutorialAction( CurrentAction );
+				action.FromData( CurrentAction );
 			}
 			if( action != null ) {
 				GameController.Instance.AddAction( action );
@@ -601,25 +601,25 @@ public class TutorialAI : MonoBehaviour {
 		}
 		else if( CanUseAnyUnit ) {
 			// Avoids a second pointer when the target tile already shows one.
-			if( !IsPointerOnTile( CurrentAction.clickUnitTile ) ) {
-				IsPointer( CurrentAction.unitTile );
+			if( !IsPointerOnTile( CurrentAction.destinationPoint ) ) {
+				IsPointer( CurrentAction.sourcePoint );
 			}
 		}
-		else if( CurrentAction != null && CurrentAction.type == GameActionData.UNDO_ACTION_UID ) {
+		else if( CurrentAction != null && CurrentAction.actionUID == GameActionData.UNDO_ACTION_UID ) {
 			// Undo and submit steps finish at once and move forward on the two-direction click
 			// rather than on a game action.
-			CurrentAction.FinishAction();
-			onTwoDirClickCallback = new Callback( CurrentAction.OnInfoMessageClicked );
-			CurrentAction.turnToWin++;
+			CurrentAction.EndTurn();
+			onTwoDirClickCallback = new Callback( CurrentAction.PlayAndEndTurn );
+			CurrentAction.CurrentTurn++;
 		}
-		else if( CurrentAction != null && CurrentAction.type == GameActionData.SUBMIT_MESSAGE_UID ) {
+		else if( CurrentAction != null && CurrentAction.actionUID == GameActionData.SUBMIT_MESSAGE_UID ) {
 			ShowArrowIndicators();
-			CurrentAction.FinishAction();
-			onTwoDirClickCallback = new Callback( CurrentAction.OnInfoMessageClicked );
-			CurrentAction.turnToWin++;
+			CurrentAction.EndTurn();
+			onTwoDirClickCallback = new Callback( CurrentAction.PlayAndEndTurn );
+			CurrentAction.CurrentTurn++;
 		}
-		else if( CurrentAction != null && CurrentAction.type == GameActionData.UNITINFO_ACTION_UID ) {
-			CurrentAction.FinishAction();
+		else if( CurrentAction != null && CurrentAction.actionUID == GameActionData.UNITINFO_ACTION_UID ) {
+			CurrentAction.EndTurn();
 		}
 		// Releases the guard so the next step can be shown.
 		isShown = false;
@@ -675,7 +675,7 @@ public class TutorialAI : MonoBehaviour {
 			for( int i = 0; i < messageArray.Length; i++ ) {
 				// Links the messages into a chain; the last gets a null next, which ends the chain
 				// in OnInExitMessage.
-				messageArray[ i ].nextMessage = ( i + 1 >= messageArray.Length ) ? null : messageArray[ i + 1 ];
+				messageArray[ i ].NextMessage = ( i + 1 >= messageArray.Length ) ? null : messageArray[ i + 1 ];
 			}
 			// show first message in array
 			OnShowFirstMessage( messageArray[ 0 ] );
@@ -696,11 +696,11 @@ public class TutorialAI : MonoBehaviour {
 		// Stays true until the chain ends; routines poll this flag to wait for the player.
 		IsMessageShowing = true;
 		// check if need show hand 
-		if( message.type == TutorialMessage.TutorialMessageType.SPEECH ) {
-			if( !string.IsNullOrEmpty( message.message ) && HUD.Instance != null ) {
+		if( message.Type == TutorialMessage.TutorialMessageType.SPEECH ) {
+			if( !string.IsNullOrEmpty( message.MessageText ) && HUD.Instance != null ) {
 				// check if can show again, then show
-				if( !string.IsNullOrEmpty( message.message ) ) {
-					HUD.Instance.SM_ShowSpeechBoard( message.message );
+				if( !string.IsNullOrEmpty( message.MessageText ) ) {
+					HUD.Instance.SM_ShowSpeechBoard( message.MessageText );
 				}
 				else {
 					HUD.Instance.SM_HideSpeechBoard();
@@ -709,13 +709,13 @@ public class TutorialAI : MonoBehaviour {
 			}
 		}
 		// check if speech should be shown
-		else if( message.type == TutorialMessage.TutorialMessageType.SWITCHER ) {
+		else if( message.Type == TutorialMessage.TutorialMessageType.SWITCHER ) {
 			// SWITCHER speaks only while the extra panel is active and otherwise just skips to the
 			// next message; SWITCHEREXTRA below works the other way round.
-			if( !string.IsNullOrEmpty( message.message ) && HUD.Instance != null && HUD.Instance.IsExtraPanelActivated ) {
+			if( !string.IsNullOrEmpty( message.MessageText ) && HUD.Instance != null && HUD.Instance.IsExtraPanelActivated ) {
 				// check if can show again, then show
-				if( !string.IsNullOrEmpty( message.message ) ) {
-					HUD.Instance.SM_ShowSpeechBoard( message.message );
+				if( !string.IsNullOrEmpty( message.MessageText ) ) {
+					HUD.Instance.SM_ShowSpeechBoard( message.MessageText );
 				}
 				else {
 					HUD.Instance.SM_HideSpeechBoard();
@@ -724,16 +724,16 @@ public class TutorialAI : MonoBehaviour {
 				onInfoHideCallback = OnShowSwitcherNext;
 				onTwoDirClickCallback = OnInfoMessageClicked;
 			}
-			else if( !string.IsNullOrEmpty( message.message ) && HUD.Instance != null && !HUD.Instance.IsExtraPanelActivated ) {
+			else if( !string.IsNullOrEmpty( message.MessageText ) && HUD.Instance != null && !HUD.Instance.IsExtraPanelActivated ) {
 				OnInExitMessage( message );
 			}
 		}
 		// check if we need to show less messages
-		else if( message.type == TutorialMessage.TutorialMessageType.SWITCHEREXTRA ) {
-			if( !string.IsNullOrEmpty( message.message ) && HUD.Instance != null && !HUD.Instance.IsExtraPanelActivated ) {
+		else if( message.Type == TutorialMessage.TutorialMessageType.SWITCHEREXTRA ) {
+			if( !string.IsNullOrEmpty( message.MessageText ) && HUD.Instance != null && !HUD.Instance.IsExtraPanelActivated ) {
 				// check if can show again, then show
-				if( !string.IsNullOrEmpty( message.message ) ) {
-					HUD.Instance.SM_ShowSpeechBoard( message.message );
+				if( !string.IsNullOrEmpty( message.MessageText ) ) {
+					HUD.Instance.SM_ShowSpeechBoard( message.MessageText );
 				}
 				else {
 					HUD.Instance.SM_HideSpeechBoard();
@@ -742,22 +742,22 @@ public class TutorialAI : MonoBehaviour {
 				onInfoHideCallback = OnInfoMessageClicked3;
 				onTwoDirClickCallback = OnInfoMessageClicked2;
 			}
-			else if( !string.IsNullOrEmpty( message.message ) && HUD.Instance != null && HUD.Instance.IsExtraPanelActivated ) {
+			else if( !string.IsNullOrEmpty( message.MessageText ) && HUD.Instance != null && HUD.Instance.IsExtraPanelActivated ) {
 				OnInExitMessage( message );
 			}
 		}
 		// show hand messages - last
-		else if( message.type == TutorialMessage.TutorialMessageType.SHOW_HANDS ) {
+		else if( message.Type == TutorialMessage.TutorialMessageType.SHOW_HANDS ) {
 			// Hand and arrow messages move on when their own exit callback fires, not right away.
-			message.exitCallback = OnInExitMessage;
+			message.OnComplete = OnInExitMessage;
 			if( HUD.Instance != null ) {
 				HUD.Instance.SM_HideSpeechBoard();
 			}
 			GameController.Instance.ShowHands( message );
 		}
 		// show arrow - last
-		else if( message.type == TutorialMessage.TutorialMessageType.HEALTHBARPOINTER ) {
-			message.exitCallback = OnInExitMessage;
+		else if( message.Type == TutorialMessage.TutorialMessageType.HEALTHBARPOINTER ) {
+			message.OnComplete = OnInExitMessage;
 			if( HUD.Instance != null ) {
 				HUD.Instance.SM_HideSpeechBoard();
 			}
@@ -773,8 +773,8 @@ public class TutorialAI : MonoBehaviour {
 	 */
 	private void OnInExitMessage( TutorialMessage message ) {
 		// check if there are message again to show
-		if( message != null && message.nextMessage != null ) {
-			OnShowFirstMessage( message.nextMessage );
+		if( message != null && message.NextMessage != null ) {
+			OnShowFirstMessage( message.NextMessage );
 		}
 		else {
 			IsMessageShowing = false;
@@ -819,7 +819,7 @@ public class TutorialAI : MonoBehaviour {
 		// create unit command
 		CreateUnitCommand command = new CreateUnitCommand();
 		command.unitName = UnitPointer.UNIT_POINTER;
-		command.target = GridManager.Instance.Grid.GetTile( tilePoint );
+		command.target = GridManager.Instance.Grid.GetTileByGridPosition( tilePoint );
 		// The pointer is added as a unit; the creation callback is turned off so it does not count
 		// as a real spawn.
 		command.runCreationCallback = false;
@@ -837,7 +837,7 @@ public class TutorialAI : MonoBehaviour {
 			return;
 		}
 		// Removes every pointer on the tile, however many there are.
-		List< BaseUnit > selectedUnits = GridManager.Instance.Grid.GetTile( tilePoint ).GetAllUnits( UnitPointer.IsUnitPointer );
+		List< BaseUnit > selectedUnits = GridManager.Instance.Grid.GetTileByGridPosition( tilePoint ).GetAllUnits( UnitPointer.IsUnitPointer );
 		// select
 		foreach( BaseUnit unit in selectedUnits ) {
 			if( unit is UnitPointer ) {
@@ -857,7 +857,7 @@ public class TutorialAI : MonoBehaviour {
 		if( Point.ReferenceEquals( tilePoint, null ) ) {
 			return isPointer;
 		}
-		List< BaseUnit > selectedUnits = GridManager.Instance.Grid.GetTile( tilePoint ).GetAllUnits( UnitPointer.IsUnitPointer );
+		List< BaseUnit > selectedUnits = GridManager.Instance.Grid.GetTileByGridPosition( tilePoint ).GetAllUnits( UnitPointer.IsUnitPointer );
 		// select
 		foreach( BaseUnit unit in selectedUnits ) {
 			if( unit is UnitPointer ) {
@@ -1019,10 +1019,10 @@ public class TutorialAI : MonoBehaviour {
 	private void LoadInitialTutorialParameters() {
 		// reset counters of all tutorial actions to play tutorial again
 		for( int i = 0; i < tutorialData.tutorialTurns.Length; i++ ) {
-			for( int j = 0; j < tutorialData.tutorialTurns[ i ].tutorialActions.Length; j++ ) {
+			for( int j = 0; j < tutorialData.tutorialTurns[ i ].Actions.Length; j++ ) {
 				// turnToWin counts progress on each step; clearing all of them restarts the whole
 				// script.
-				tutorialData.tutorialTurns[ i ].tutorialActions[ j ].turnToWin = 0;
+				tutorialData.tutorialTurns[ i ].Actions[ j ].CurrentTurn = 0;
 			}
 		}
 	}
@@ -1032,7 +1032,7 @@ public class TutorialAI : MonoBehaviour {
 	 */
 	private void OnHidePanelsClick() {
 		Messenger.Broadcast( TutorialConstants.TUTORIAL_EVENT_ON_WAIT_FOR_GAME_INFO_CLOSE );
-		CurrentAction.OnInfoMessageClicked();
+		CurrentAction.PlayAndEndTurn();
 	}
 	
 	/**
@@ -1040,7 +1040,7 @@ public class TutorialAI : MonoBehaviour {
 	 */
 	private void OnInfoMessageClicked() {
 		Messenger.Broadcast( TutorialConstants.TUTORIAL_EVENT_ON_MESSAGE_CLEANUP_NEXT );
-		CurrentAction.OnInfoMessageClicked();
+		CurrentAction.PlayAndEndTurn();
 	}
 
 	/**
@@ -1062,7 +1062,7 @@ public class TutorialAI : MonoBehaviour {
 	 */
 	private void OnInfoMessageClicked2() {
 		Messenger.Broadcast( TutorialConstants.TUTORIAL_EVENT_ON_MESSAGE_CLEANUP_NEXT2 );
-		CurrentAction.OnInfoMessageClicked2();
+		CurrentAction.PlayAiMessages();
 	}
 	
 	/**
@@ -1070,6 +1070,6 @@ public class TutorialAI : MonoBehaviour {
 	 */
 	private void OnInfoMessageClicked3() {
 		Messenger.Broadcast( TutorialConstants.TUTORIAL_EVENT_ON_MESSAGE_CLEANUP_NEXT3 );
-		CurrentAction.OnInfoMessageClicked3();
+		CurrentAction.EndTurn();
 	}
 }

@@ -11,6 +11,12 @@ public class TutorialAction : GameActionData
     public TutorialMessage[] IntroMessages;
     public TutorialMessage[] OutroMessages;
     public TutorialMessage[] AiMessages;
+    /// <summary>False for a step of the script that is not the player's own move.</summary>
+    public bool isPlayer = true;
+    /// <summary>1 marks a step that the look-ahead of the next step passes over.</summary>
+    public int subType;
+    /// <summary>Optional second message of a switcher step.</summary>
+    public TutorialMessage message2;
 
     private bool isInTurn = false;
 
@@ -65,7 +71,7 @@ public class TutorialAction : GameActionData
 
     public void PlayAiMessages(GameAction gameAction)
     {
-        TutorialAI.Instance.PlayCustomMessageSequence(this.AiMessages);
+        TutorialAI.Instance.ShowMessages(this.AiMessages);
     }
 
     public void EndTurn()
@@ -112,6 +118,18 @@ public class TutorialAction : GameActionData
         {
             AiMessages = MiniJsonExtensions.toArray<TutorialMessage>((ArrayList)hashtable["actionComplete"]);
         }
+        if (hashtable.Contains("isPlayer"))
+        {
+            isPlayer = (bool)hashtable["isPlayer"];
+        }
+        if (hashtable.Contains("subType"))
+        {
+            subType = (int)hashtable["subType"];
+        }
+        if (hashtable.Contains("message2"))
+        {
+            message2 = MiniJsonExtensions.toObject<TutorialMessage>((Hashtable)hashtable["message2"]);
+        }
     }
     
     public override void ToJsonObject(System.Collections.Hashtable hashtable)
@@ -121,5 +139,8 @@ public class TutorialAction : GameActionData
         hashtable["messages"] = IntroMessages;
         hashtable["idleMessages"] = OutroMessages;
         hashtable["actionComplete"] = AiMessages;
+        hashtable["isPlayer"] = isPlayer;
+        hashtable["subType"] = subType;
+        hashtable["message2"] = message2;
     }
 }

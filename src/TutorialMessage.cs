@@ -85,5 +85,6 @@ public class TutorialMessage : JsonInterface
         SWITCHER = 2,
         SWITCHEREXTRA = 3,
         HEALTHBARPOINTER = 4,
+        SHOW_HANDS = 5,
     }
 }

@@ -72,7 +72,7 @@ public class UseCardAction : GameAction
 
             if(GameController.Instance.IsMyActionsReplay)
             {
-                card.SetState(Card.CardState.USED);
+                card.SetCardState(Card.CardState.USED);
                 card.ConfigureView();
             }
         }

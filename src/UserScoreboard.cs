@@ -6,12 +6,18 @@ using System.Collections;
 /// absent at its prior value.
 /// </summary>
 public class UserScoreboard : JsonInterface {
-    public int rank;
-    public int score;
-    public string displayName;
+    public int Place;
+    public int SkillRating;
+    public string UserName;
     public int wins;
     public int losses;
     public int trophies;
+    public int UserID;
+    public int Level;
+    /// <summary>
+    /// The rank band the skill rating falls in; it names the rank's title and icon.
+    /// </summary>
+    public int RatingLevel;
 
     public UserScoreboard() { }
     public UserScoreboard(Hashtable json) : base(json) { }
@@ -20,13 +26,13 @@ public class UserScoreboard : JsonInterface {
         // Values are unboxed with a direct cast, so a stored value of another numeric type throws
         // InvalidCastException.
         if(json.Contains(EB.ac.lk(1168639205)))
-            this.rank = (int)json[EB.ac.lk(1168639205)];
+            this.Place = (int)json[EB.ac.lk(1168639205)];
 
         if(json.Contains(EB.ac.lk(1168675425)))
-            this.score = (int)json[EB.ac.lk(1168675425)];
+            this.SkillRating = (int)json[EB.ac.lk(1168675425)];
 
         if(json.Contains(EB.ac.lk(1168675204)))
-            this.displayName = (string)json[EB.ac.lk(1168675204)];
+            this.UserName = (string)json[EB.ac.lk(1168675204)];
 
         if(json.Contains(EB.ac.lk(1168639496)))
             this.wins = (int)json[EB.ac.lk(1168639496)];
@@ -36,17 +42,29 @@ public class UserScoreboard : JsonInterface {
 
         if(json.Contains(EB.ac.lk(1168675401)))
             this.trophies = (int)json[EB.ac.lk(1168675401)];
+
+        if(json.Contains("id"))
+            this.UserID = (int)json["id"];
+
+        if(json.Contains("level"))
+            this.Level = (int)json["level"];
+
+        if(json.Contains("rank"))
+            this.RatingLevel = (int)json["rank"];
     }
 
     /// <summary>
-    /// Writes every field, including a null displayName, under the same keys FromJson reads.
+    /// Writes every field, including a null UserName, under the same keys FromJson reads.
     /// </summary>
     public override void ToJsonObject(Hashtable json) {
-        json[EB.ac.lk(1168639205)] = this.rank;
-        json[EB.ac.lk(1168675425)] = this.score;
-        json[EB.ac.lk(1168675204)] = this.displayName;
+        json[EB.ac.lk(1168639205)] = this.Place;
+        json[EB.ac.lk(1168675425)] = this.SkillRating;
+        json[EB.ac.lk(1168675204)] = this.UserName;
         json[EB.ac.lk(1168639496)] = this.wins;
         json[EB.ac.lk(1168639735)] = this.losses;
         json[EB.ac.lk(1168675401)] = this.trophies;
+        json["id"] = this.UserID;
+        json["level"] = this.Level;
+        json["rank"] = this.RatingLevel;
     }
 }

@@ -33,6 +33,11 @@ public class WalkState : StateBase
     public Tile fromTile;
 	public Callback callback = null;
 
+    /// <summary>
+    /// Set for a temporary move, the last one of a walk.
+    /// </summary>
+    public bool IsLastMove;
+
     public float speed = 2;
     private float coeff = 1f;
 

@@ -214,7 +214,7 @@ public class WebSocketController : MonoBehaviour
             return;
         }
 
-        SendMessage(NetworkController.Instance.Current.Settings.Blitz.Id.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.Settings.Blitz.Id + "|GAME_TURN_TIMER_FIRED");
+        SendMessage(NetworkController.Instance.Current.OpponentUID.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.OpponentUID + "|GAME_TURN_TIMER_FIRED");
     }
 
     //My turn started
@@ -231,9 +231,9 @@ public class WebSocketController : MonoBehaviour
         }
 
         cardCacheList.Clear();
-        cardCacheList.AddRange(GameController.Instance.CurrentDeck.GetDeckCards());
+        cardCacheList.AddRange(GameController.Instance.CurrentDeck.cards);
 
-        SendMessage(NetworkController.Instance.Current.Settings.Blitz.Id.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.Settings.Blitz.Id + "|GAME_TURN_TIMER_START");
+        SendMessage(NetworkController.Instance.Current.OpponentUID.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.OpponentUID + "|GAME_TURN_TIMER_START");
     }
 
     private void BlitzGameAction(GameAction gameAction)
@@ -268,7 +268,7 @@ public class WebSocketController : MonoBehaviour
             return;
         }
 
-        SendMessage(NetworkController.Instance.Current.Settings.Blitz.Id.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.Settings.Blitz.Id + "|GAME_ACTION|" + GameController.Instance.GetGameText());
+        SendMessage(NetworkController.Instance.Current.OpponentUID.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.OpponentUID + "|GAME_ACTION|" + GameController.Instance.GetGameText());
     }
 
     //Game ended
@@ -299,7 +299,7 @@ public class WebSocketController : MonoBehaviour
             return;
         }
 
-        SendMessage(NetworkController.Instance.Current.Settings.Blitz.Id.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.Settings.Blitz.Id + "|GAME_ACTION|" + GameController.Instance.GetGameText());
+        SendMessage(NetworkController.Instance.Current.OpponentUID.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.OpponentUID + "|GAME_ACTION|" + GameController.Instance.GetGameText());
     }
 
     private void BlitzReleaseDraggedCard()
@@ -314,7 +314,7 @@ public class WebSocketController : MonoBehaviour
             return;
         }
 
-        SendMessage(NetworkController.Instance.Current.Settings.Blitz.Id.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.Settings.Blitz.Id + "|RELEASE_DRAGGED_CARD");
+        SendMessage(NetworkController.Instance.Current.OpponentUID.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.OpponentUID + "|RELEASE_DRAGGED_CARD");
     }
 
     private void BlitzCardSelected(Card card)
@@ -334,7 +334,7 @@ public class WebSocketController : MonoBehaviour
             return;
         }
 
-        SendMessage(NetworkController.Instance.Current.Settings.Blitz.Id.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.Settings.Blitz.Id + "|CARD_SELECTED|" + (5 - cardCacheList.IndexOf(card)));
+        SendMessage(NetworkController.Instance.Current.OpponentUID.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.OpponentUID + "|CARD_SELECTED|" + (5 - cardCacheList.IndexOf(card)));
     }
 
     private void BlitzCardClicked(Card card)
@@ -359,7 +359,7 @@ public class WebSocketController : MonoBehaviour
             return;
         }
 
-        SendMessage(NetworkController.Instance.Current.Settings.Blitz.Id.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.Settings.Blitz.Id + "|CARD_CLICK|" + (5 - cardCacheList.IndexOf(card)));
+        SendMessage(NetworkController.Instance.Current.OpponentUID.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.OpponentUID + "|CARD_CLICK|" + (5 - cardCacheList.IndexOf(card)));
     }
 
     private void BlitzRandomPopupLoaded()
@@ -374,7 +374,7 @@ public class WebSocketController : MonoBehaviour
             return;
         }
 
-        SendMessage(NetworkController.Instance.Current.Settings.Blitz.Id.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.Settings.Blitz.Id + "|RANDOM_LOADED");
+        SendMessage(NetworkController.Instance.Current.OpponentUID.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.OpponentUID + "|RANDOM_LOADED");
     }
 
     private void BlitzCardDrawStart(float value)
@@ -389,7 +389,7 @@ public class WebSocketController : MonoBehaviour
             return;
         }
 
-        SendMessage(NetworkController.Instance.Current.Settings.Blitz.Id.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.Settings.Blitz.Id + "|BLITZ_CARD_DRAW_BEGIN|" + value);
+        SendMessage(NetworkController.Instance.Current.OpponentUID.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.OpponentUID + "|BLITZ_CARD_DRAW_BEGIN|" + value);
     }
 
     private void BlitzCardPlacedParams(Card card, Tile tile)
@@ -414,7 +414,7 @@ public class WebSocketController : MonoBehaviour
             return;
         }
 
-        SendMessage(NetworkController.Instance.Current.Settings.Blitz.Id.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.Settings.Blitz.Id + "|BLITZ_CARD_PLACED_WITH_PARAMS|" + (5 - cardCacheList.IndexOf(card)));
+        SendMessage(NetworkController.Instance.Current.OpponentUID.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.OpponentUID + "|BLITZ_CARD_PLACED_WITH_PARAMS|" + (5 - cardCacheList.IndexOf(card)));
     }
 
     private void BlitzCardRevealedUnplaced(Card card)
@@ -434,7 +434,7 @@ public class WebSocketController : MonoBehaviour
             return;
         }
 
-        SendMessage(NetworkController.Instance.Current.Settings.Blitz.Id.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.Settings.Blitz.Id + "|BLITZ_PRE_REVEAL_CARD|" + (5 - cardCacheList.IndexOf(card)));
+        SendMessage(NetworkController.Instance.Current.OpponentUID.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.OpponentUID + "|BLITZ_PRE_REVEAL_CARD|" + (5 - cardCacheList.IndexOf(card)));
     }
 
     private void BlitzLevelUpButtonTapped()
@@ -454,7 +454,7 @@ public class WebSocketController : MonoBehaviour
             return;
         }
 
-        SendMessage(NetworkController.Instance.Current.Settings.Blitz.Id.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.Settings.Blitz.Id + "|BLITZ_LEVEL_UP_BUTTON_PRESSED");
+        SendMessage(NetworkController.Instance.Current.OpponentUID.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.OpponentUID + "|BLITZ_LEVEL_UP_BUTTON_PRESSED");
     }
 
     private void BlitzWhatHappensButtonTapped()
@@ -474,7 +474,7 @@ public class WebSocketController : MonoBehaviour
             return;
         }
 
-        SendMessage(NetworkController.Instance.Current.Settings.Blitz.Id.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.Settings.Blitz.Id + "|BLITZ_WHAT_HAPPENS_BUTTON_PRESSED");
+        SendMessage(NetworkController.Instance.Current.OpponentUID.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.OpponentUID + "|BLITZ_WHAT_HAPPENS_BUTTON_PRESSED");
     }
 
     private void BlitzType1ButtonTapped()
@@ -494,7 +494,7 @@ public class WebSocketController : MonoBehaviour
             return;
         }
 
-        SendMessage(NetworkController.Instance.Current.Settings.Blitz.Id.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.Settings.Blitz.Id + "|BLITZ_TYPE1_BUTTON_PRESSED");
+        SendMessage(NetworkController.Instance.Current.OpponentUID.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.OpponentUID + "|BLITZ_TYPE1_BUTTON_PRESSED");
     }
 
     private void BlitzType2ButtonTapped()
@@ -514,7 +514,7 @@ public class WebSocketController : MonoBehaviour
             return;
         }
 
-        SendMessage(NetworkController.Instance.Current.Settings.Blitz.Id.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.Settings.Blitz.Id + "|BLITZ_TYPE2_BUTTON_PRESSED");
+        SendMessage(NetworkController.Instance.Current.OpponentUID.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.OpponentUID + "|BLITZ_TYPE2_BUTTON_PRESSED");
     }
 
     private void BlitzCoinShowerExitLeft()
@@ -534,7 +534,7 @@ public class WebSocketController : MonoBehaviour
             return;
         }
 
-        SendMessage(NetworkController.Instance.Current.Settings.Blitz.Id.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.Settings.Blitz.Id + "|COIN_SHOWER_EXIT_LEFT");
+        SendMessage(NetworkController.Instance.Current.OpponentUID.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.OpponentUID + "|COIN_SHOWER_EXIT_LEFT");
     }
 
     private void BlitzCoinShowerExitRight()
@@ -554,7 +554,7 @@ public class WebSocketController : MonoBehaviour
             return;
         }
 
-        SendMessage(NetworkController.Instance.Current.Settings.Blitz.Id.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.Settings.Blitz.Id + "|COIN_SHOWER_EXIT_RIGHT");
+        SendMessage(NetworkController.Instance.Current.OpponentUID.ToString(), "[BLITZ] " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.OpponentUID + "|COIN_SHOWER_EXIT_RIGHT");
     }
     #endregion
 

@@ -91,13 +91,13 @@ public class WheelOfFortune : MonoBehaviour
   /// </summary>
   private void ApplyValuesFromResponse(WheelResponse wheelResponse)
   {
-    if (wheelResponse.Status == 200)
+    if (wheelResponse.type == 200)
     {
       StartCoroutine(StartCicleOfAnimation(wheelResponse));
     }
     else
     {
-      PopupStack.Instance.ShowMessage(wheelResponse.Message);
+      PopupStack.Instance.ShowMessage(wheelResponse.exception);
     }
   }
 

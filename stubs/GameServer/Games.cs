@@ -1,0 +1,367 @@
+// Stand-in for the game's server: the games (lobby/…, api/ moves, game/…, blitz/…): setting up, accepting, listing, opening and playing turn-based games between two players.
+using System.Collections.Generic;
+using System.Linq;
+
+public sealed partial class GameServer
+{
+    void AddGameMethods()
+    {
+        Add("lobby/index", Lobby);
+        Add("lobby/setup", Setup);
+        Add("lobby/challenge", OpenGame);
+        Add("lobby/cancel", RejectGame);
+        Add("blitz/cancel", CancelGame);
+        Add("api", Move);
+        Add("game/replay", OpenGame);
+        Add("game/last", LastGame);
+        Add("game/quit", QuitGame);
+        Add("game/cleanupunseen", CleanupUnseen);
+        // Real-time (blitz) matchmaking is not served: the lobby reports it unavailable, and an
+        // accepted challenge opens like any other game.
+        Add("blitz/index", call => Answer(NotModified));
+        Add("blitz/ping", call => Error(NotAcceptable, "real-time games are not offered"));
+        Add("blitz/confirm", call => Answer(NotAcceptable));
+        Add("blitz/accept", OpenGame);
+    }
+
+    /// <summary>
+    /// all, updated: the player's games (LobbyResponse), the whole list each time ("updated" 1),
+    /// or 304 when none changed since the lastupdate the client sends back.
+    /// </summary>
+    Json Lobby(Call call)
+    {
+        if (call.Int("updated") > 0 && call.Int("updated") >= call.User.LobbyRevision)
+        {
+            return Answer(NotModified);
+        }
+        return GamesList(call.User);
+    }
+
+    Json GamesList(User me)
+    {
+        var games = store.Games.Where(g => g.Has(me.Id)).OrderByDescending(g => g.Updated).ThenByDescending(g => g.Id).ToList();
+        Json answer = Answer(Ok);
+        answer["games"] = games.Select(g => (object)Reference(g, me)).ToList();
+        answer["updated"] = 1;
+        answer["lastupdate"] = me.LobbyRevision;
+        answer["countyourturn"] = games.Count(g => g.StateFor(me.Id) == 3);
+        return answer;
+    }
+
+    /// <summary>
+    /// NetworkController.CreateGame: challengeId (0 for a new game, else the game offered to this
+    /// player, which it accepts), gameType, map, team, cards, deckHash, timeLimit, variant, and
+    /// opponentId with rated for a chosen opponent. Without an opponent the player joins the oldest
+    /// random game of the same kind that waits, or opens one. The challenger moves first.
+    /// </summary>
+    Json Setup(Call call)
+    {
+        User me = call.User;
+        if (call.Int("blitz") == 1)
+        {
+            return Error(NotAcceptable, "real-time games are not offered");
+        }
+        Game game;
+        bool created = false;
+        int challengeId = call.Int("challengeId");
+        if (challengeId != 0)
+        {
+            game = store.FindGame(challengeId);
+            if (game == null || (!game.Has(me.Id) && game.Status != GameStatus.Waiting))
+            {
+                return Error(NotFound, "no such game");
+            }
+            if (game.Status == GameStatus.Offered && game.OpponentId == me.Id)
+            {
+                Begin(game, call);
+            }
+            else if (game.Status == GameStatus.Waiting && game.ChallengerId != me.Id)
+            {
+                game.OpponentId = me.Id;
+                Begin(game, call);
+            }
+        }
+        else if (call.Has("opponentId"))
+        {
+            var opponent = store.FindUser(call.Int("opponentId"));
+            if (opponent == null || opponent == me)
+            {
+                return Error(NotFound, "no such opponent");
+            }
+            game = NewGame(call, GameStatus.Offered);
+            game.OpponentId = opponent.Id;
+            game.Invited = true;
+            game.Rated = call.Int("rated") == 1;
+            store.AddGame(game);
+            created = true;
+        }
+        else
+        {
+            game = store.Games.Where(g => g.Status == GameStatus.Waiting && g.ChallengerId != me.Id
+                && g.GameType == call.Int("gameType") && g.Variant == call.Int("variant")).OrderBy(g => g.Id).FirstOrDefault();
+            if (game != null)
+            {
+                game.OpponentId = me.Id;
+                Begin(game, call);
+            }
+            else
+            {
+                game = store.AddGame(NewGame(call, GameStatus.Waiting));
+                created = true;
+            }
+        }
+
+        int other = game.OtherOf(me.Id);
+        Json answer = Answer(Ok);
+        // LobbyResponse: the game's id comes as playerTurn (NetworkController.OnGameCreated).
+        answer["playerTurn"] = game.Id;
+        answer["opponentName"] = store.Name(other);
+        answer["opponentId"] = other;
+        answer["state"] = game.StateFor(me.Id);
+        answer["gameType"] = game.GameType;
+        answer["isNew"] = created ? 1 : 0;
+        answer["created"] = (int)game.Created;
+        answer["team"] = game.ChallengerId == me.Id ? game.ChallengerTeam : game.OpponentTeam;
+        answer["opponentTeam"] = game.ChallengerId == me.Id ? game.OpponentTeam : game.ChallengerTeam;
+        answer["turnTime"] = game.TimeLimit;
+        return answer;
+    }
+
+    Game NewGame(Call call, GameStatus status)
+    {
+        return new Game
+        {
+            ChallengerId = call.User.Id,
+            ChallengerTeam = call.Int("team"),
+            ChallengerDeck = call.Text("cards"),
+            GameType = call.Int("gameType"),
+            Map = call.Text("map"),
+            Variant = call.Int("variant"),
+            TimeLimit = call.Int("timeLimit"),
+            Status = status
+        };
+    }
+
+    /// <summary>The second player's team and cards join the game, and the challenger is to move.</summary>
+    void Begin(Game game, Call call)
+    {
+        game.OpponentTeam = call.Int("team");
+        game.OpponentDeck = call.Text("cards");
+        game.Status = GameStatus.Playing;
+        game.TurnUserId = game.ChallengerId;
+        store.TouchGame(game);
+    }
+
+    Game PlayersGame(Call call)
+    {
+        var game = store.FindGame(call.Int("challengeId"));
+        return game != null && game.Has(call.User.Id) ? game : null;
+    }
+
+    /// <summary>challengeId, gameType: declines a game offered to the player, or withdraws one it opened; answers the games list.</summary>
+    Json RejectGame(Call call)
+    {
+        Json refused = Withdraw(call);
+        return refused ?? GamesList(call.User);
+    }
+
+    /// <summary>challengeId: the same as a plain answer (NetworkController.CancelGame).</summary>
+    Json CancelGame(Call call)
+    {
+        Json refused = Withdraw(call);
+        return refused ?? Answer(Ok);
+    }
+
+    /// <summary>Cancels a game that has not begun; null when done, else the refusal.</summary>
+    Json Withdraw(Call call)
+    {
+        var game = PlayersGame(call);
+        if (game == null)
+        {
+            return Error(NotFound, "no such game");
+        }
+        if (game.Status != GameStatus.Offered && game.Status != GameStatus.Waiting)
+        {
+            return Error(Conflict, "the game has begun");
+        }
+        game.Status = GameStatus.Canceled;
+        if (game.OpponentId != 0) game.Unseen.Add(game.OtherOf(call.User.Id));
+        store.TouchGame(game);
+        return null;
+    }
+
+    /// <summary>t, challengeId (serverData when polling): the game as the player sees it; opening it marks it seen.</summary>
+    Json OpenGame(Call call)
+    {
+        var game = PlayersGame(call);
+        if (game == null)
+        {
+            return Error(NotFound, "no such game");
+        }
+        if (game.Unseen.Remove(call.User.Id))
+        {
+            call.User.LobbyRevision = store.Tick();
+        }
+        return GameAnswer(game, call.User);
+    }
+
+    Json LastGame(Call call)
+    {
+        var game = store.Games.Where(g => g.Has(call.User.Id)).OrderByDescending(g => g.Updated).ThenByDescending(g => g.Id).FirstOrDefault();
+        return game == null ? Error(NotFound, "no game yet") : GameAnswer(game, call.User);
+    }
+
+    /// <summary>t, challengeId: leaving a game that has begun gives it to the opponent; one that has not is canceled.</summary>
+    Json QuitGame(Call call)
+    {
+        var game = PlayersGame(call);
+        if (game == null)
+        {
+            return Error(NotFound, "no such game");
+        }
+        if (game.Status == GameStatus.Playing)
+        {
+            store.Finish(game, game.OtherOf(call.User.Id));
+        }
+        else if (game.Status == GameStatus.Offered || game.Status == GameStatus.Waiting)
+        {
+            Withdraw(call);
+        }
+        return GameAnswer(game, call.User);
+    }
+
+    Json CleanupUnseen(Call call)
+    {
+        var game = PlayersGame(call);
+        if (game != null && game.Unseen.Remove(call.User.Id))
+        {
+            call.User.LobbyRevision = store.Tick();
+        }
+        return Answer(Ok);
+    }
+
+    /// <summary>
+    /// A turn (NetworkController.SendMove, GameSubmitState): t, challengeId, deck, moves,
+    /// initialServerData, code, GameWonLostDraw (1 won, -1 lost, 0 the game goes on),
+    /// Achievements, TurnTimeUsed. The moves become the game's serverData and the turn passes; a
+    /// won or lost game ends and counts. A real-time move (Request.InitMoveBlitz, with
+    /// RequestParams' fields) is refused, as real-time games are not served.
+    /// </summary>
+    Json Move(Call call)
+    {
+        if (call.Has("LAST_ACTION"))
+        {
+            return Error(NotAcceptable, "real-time games are not offered");
+        }
+        var game = PlayersGame(call);
+        if (game == null)
+        {
+            return Error(NotFound, "no such game");
+        }
+        if (game.Status != GameStatus.Playing)
+        {
+            // The client reopens the game to load its state (NetworkController.OnMove).
+            return Error(NotAcceptable, "the game is not running");
+        }
+        int me = call.User.Id;
+        if (game.TurnUserId != me)
+        {
+            return Error(Forbidden, "not this player's turn");
+        }
+        game.Move++;
+        game.ServerData = call.Text("moves");
+        if (game.InitialServerData.Length == 0) game.InitialServerData = call.Text("initialServerData");
+        if (call.Has("deck"))
+        {
+            if (game.ChallengerId == me) game.ChallengerDeck = call.Text("deck");
+            else game.OpponentDeck = call.Text("deck");
+        }
+        switch (call.Int("GameWonLostDraw"))
+        {
+            case 1:
+                store.Finish(game, me);
+                break;
+            case -1:
+                store.Finish(game, game.OtherOf(me));
+                break;
+            default:
+                game.TurnUserId = game.OtherOf(me);
+                store.TouchGame(game);
+                break;
+        }
+        return GameAnswer(game, call.User);
+    }
+
+    /// <summary>
+    /// A game entry of the lobby list, under the keys GameReference.FromJson reads, and under the
+    /// names NetworkController and the lobby screens read from a GameReference (id, state, type,
+    /// mode, unseen, isNew, opponentId, opponentName, team, opponentTeam, created, turnTime), which
+    /// GameReference does not read yet.
+    /// </summary>
+    Json Reference(Game game, User me)
+    {
+        int other = game.OtherOf(me.Id);
+        var opponent = store.FindUser(other);
+        int state = game.StateFor(me.Id);
+        var entry = new Json();
+        entry["IdGame"] = game.Id;
+        entry["GameProfileUID"] = me.Id;
+        entry["OpponentUserUID"] = other;
+        entry["ts_created"] = (int)game.Created;
+        entry["ts_server"] = (int)game.Updated;
+        entry["Name"] = store.Name(other);
+        entry["Result"] = game.ResultFor(me.Id);
+        entry["BattlesWithThisOpponent"] = other == 0 ? 0 : store.Games.Count(g => g.Status == GameStatus.Finished && g.Has(me.Id) && g.Has(other));
+        entry["IsRanked"] = game.Rated ? 1 : 0;
+        entry["IsChallenge"] = game.Invited ? 1 : 0;
+        entry["blitz"] = false;
+        entry["canUndo"] = false;
+        entry["currentPlayerId"] = game.TurnUserId;
+        if (opponent != null)
+        {
+            entry["GameDetails"] = new Json { { Tokens.DetailsPreferences, Entry(opponent, me) } };
+        }
+
+        entry["id"] = game.Id;
+        entry["state"] = state;
+        entry["type"] = game.GameType;
+        entry["mode"] = 0;
+        entry["unseen"] = game.Unseen.Contains(me.Id) ? 1 : 0;
+        entry["isNew"] = state == 0 ? 1 : 0;
+        entry["opponentId"] = other;
+        entry["opponentName"] = store.Name(other);
+        entry["team"] = game.ChallengerId == me.Id ? game.ChallengerTeam : game.OpponentTeam;
+        entry["opponentTeam"] = game.ChallengerId == me.Id ? game.OpponentTeam : game.ChallengerTeam;
+        entry["created"] = (int)game.Created;
+        entry["turnTime"] = game.TimeLimit;
+        return entry;
+    }
+
+    /// <summary>
+    /// A game as GameResponse reads it (its named match fields), and under the names
+    /// NetworkController reads from the current game (move, serverData, initialServerData, deck,
+    /// playerTurn, winCode), which GameResponse does not read yet.
+    /// </summary>
+    Json GameAnswer(Game game, User me)
+    {
+        bool first = game.ChallengerId == me.Id;
+        Json answer = Answer(Ok);
+        answer["teamId"] = first ? game.ChallengerTeam : game.OpponentTeam;
+        answer["opponentTeamId"] = first ? game.OpponentTeam : game.ChallengerTeam;
+        answer["isFirstPlayer"] = first;
+        answer["eligibleMoveForCurrentUser"] = game.TurnUserId == me.Id ? 1 : 0;
+        answer["winner"] = game.ResultFor(me.Id);
+        answer["movesCount"] = game.Move;
+        answer["maximumTimePerTurn"] = game.TimeLimit;
+        answer["gameState"] = game.StateFor(me.Id);
+        answer["turnData"] = game.ServerData;
+
+        answer["move"] = game.Move;
+        answer["serverData"] = game.ServerData;
+        answer["initialServerData"] = game.InitialServerData;
+        answer["deck"] = first ? game.ChallengerDeck : game.OpponentDeck;
+        answer["playerTurn"] = game.TurnUserId;
+        answer["winCode"] = game.ResultFor(me.Id);
+        return answer;
+    }
+}

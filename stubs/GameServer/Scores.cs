@@ -1,0 +1,202 @@
+// Stand-in for the game's server: scoreboards and ranks from the games played (elo/…), and the smaller methods (achievements, quests, missions, wheel, news, rewards, reports, push channel settings).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Text.Json;
+
+public sealed partial class GameServer
+{
+    const int ScoreboardLength = 100;
+
+    void AddScoreMethods()
+    {
+        Add("elo/scoreboard", call => Scoreboard(call, GeneralRanking()));
+        Add("elo/scoreboard/friends", call => Scoreboard(call, FriendsRanking(call.User)));
+        Add("elo/scoreboard/weekly", call => Scoreboard(call, WeeklyRanking()));
+        Add("elo/rank", Ranks);
+        Add("achievement/index", Trophies);
+        Add("quests", DailyQuests);
+        Add("mission/complete", CompleteMission);
+        Add("wheel", Wheel);
+        AddOpen("news", call => Answer(Ok));
+        AddOpen("challenges/rewards", call => Answer(Ok));
+        AddOpen("report/error", Report);
+        AddOpen("report/feedback", Report);
+        AddOpen("ws", SocketConfig);
+    }
+
+    sealed class Standing
+    {
+        public User User;
+        public int Score;
+        public int Wins;
+        public int Losses;
+    }
+
+    /// <summary>Every named player by Elo rating, then wins.</summary>
+    List<Standing> GeneralRanking()
+    {
+        return store.Users.Where(u => u.IsComplete)
+            .Select(u => new Standing { User = u, Score = u.Elo, Wins = u.Wins, Losses = u.Losses })
+            .OrderByDescending(s => s.Score).ThenByDescending(s => s.Wins).ThenBy(s => s.User.Id).ToList();
+    }
+
+    List<Standing> FriendsRanking(User me)
+    {
+        var ids = new HashSet<int>(store.FriendIds(me.Id)) { me.Id };
+        return GeneralRanking().Where(s => ids.Contains(s.User.Id)).ToList();
+    }
+
+    /// <summary>Every named player by the games won in the last seven days, then fewest lost.</summary>
+    List<Standing> WeeklyRanking()
+    {
+        long since = Store.Now() - 7 * 24 * 3600;
+        var week = store.Games.Where(g => g.Status == GameStatus.Finished && g.Updated >= since).ToList();
+        return store.Users.Where(u => u.IsComplete)
+            .Select(u => new Standing
+            {
+                User = u,
+                Score = week.Count(g => g.WinnerId == u.Id),
+                Wins = week.Count(g => g.WinnerId == u.Id),
+                Losses = week.Count(g => g.Has(u.Id) && g.WinnerId != u.Id)
+            })
+            .OrderByDescending(s => s.Score).ThenBy(s => s.Losses).ThenBy(s => s.User.Id).ToList();
+    }
+
+    /// <summary>The user's place on the general scoreboard; 0 for a player without a name.</summary>
+    int Place(User user)
+    {
+        return GeneralRanking().FindIndex(s => s.User == user) + 1;
+    }
+
+    /// <summary>ScoreboardResponse: the player's own entry ("UserScore") and the top of the board ("Scoreboard").</summary>
+    Json Scoreboard(Call call, List<Standing> ranking)
+    {
+        int mine = ranking.FindIndex(s => s.User == call.User);
+        Json answer = Answer(Ok);
+        answer["UserScore"] = mine >= 0
+            ? ScoreEntry(ranking[mine], mine + 1)
+            : ScoreEntry(new Standing { User = call.User, Score = call.User.Elo, Wins = call.User.Wins, Losses = call.User.Losses }, 0);
+        answer["Scoreboard"] = ranking.Take(ScoreboardLength).Select((s, i) => (object)ScoreEntry(s, i + 1)).ToList();
+        return answer;
+    }
+
+    static Json ScoreEntry(Standing standing, int place)
+    {
+        return new Json
+        {
+            { Tokens.ScoreRank, place },
+            { Tokens.ScoreValue, standing.Score },
+            { Tokens.ScoreDisplayName, standing.User.Nickname },
+            { Tokens.ScoreWins, standing.Wins },
+            { Tokens.ScoreLosses, standing.Losses }
+        };
+    }
+
+    /// <summary>
+    /// RanksResponse: "rank" the player's place on the general board. "ranks" holds the lower
+    /// bounds of rank tiers (RankColumn); this server keeps no tier table, so the list is empty.
+    /// </summary>
+    Json Ranks(Call call)
+    {
+        Json answer = Answer(Ok);
+        answer["ranks"] = new List<object>();
+        answer["rank"] = Place(call.User);
+        return answer;
+    }
+
+    /// <summary>TrophiesResponse: this server records no trophies, so the list is empty.</summary>
+    Json Trophies(Call call)
+    {
+        Json answer = Answer(Ok);
+        answer["Trophies"] = new List<object>();
+        answer["trophiesLastTime"] = 0;
+        return answer;
+    }
+
+    /// <summary>DailyQuestsResponse: this server sets no quests.</summary>
+    Json DailyQuests(Call call)
+    {
+        Json answer = Answer(Ok);
+        answer[Tokens.QuestsCompletedCount] = 0;
+        answer[Tokens.QuestsTotalCount] = 0;
+        answer[Tokens.QuestsList] = new List<object>();
+        return answer;
+    }
+
+    /// <summary>
+    /// preferences: a JSON object of mission id to value (NetworkController.CompleteMission), kept
+    /// with the player. MissionsCompletedResponse: the missions the player completed, and no reward
+    /// (the server holds no mission table to give one from).
+    /// </summary>
+    Json CompleteMission(Call call)
+    {
+        try
+        {
+            using (var document = JsonDocument.Parse(call.Text("preferences")))
+            {
+                foreach (var property in document.RootElement.EnumerateObject())
+                {
+                    call.User.Missions[property.Name] = property.Value.ToString();
+                }
+            }
+        }
+        catch (Exception)
+        {
+            return Answer(Forbidden);
+        }
+        store.TouchProfile(call.User);
+        Json answer = Answer(Ok);
+        answer["postChallengeRating"] = call.User.Missions.Count;
+        answer["preChallengeRating"] = call.User.Missions.Count;
+        answer["reward"] = new List<object>();
+        return answer;
+    }
+
+    /// <summary>
+    /// spin 1 asks for the wheel (WheelResponse), spin 0 spins it (NetworkController.GetWheelData,
+    /// SM_RequestWheelFortune). The server gives no spins, so a spin is refused.
+    /// </summary>
+    Json Wheel(Call call)
+    {
+        if (call.Int("spin") == 0)
+        {
+            return Error(NotAcceptable, "no spins left");
+        }
+        Json answer = Answer(Ok);
+        answer["requestAvailableWheelFortuneFreeSpinsCount"] = 0;
+        answer["requestAvailableSpinCount"] = 0;
+        return answer;
+    }
+
+    /// <summary>data (base64 text, NetworkController.ReportError) or a feedback form: kept for the run.</summary>
+    Json Report(Call call)
+    {
+        string text = string.Join("&", call.Fields.Where(f => !f.Key.StartsWith("_")).Select(f => f.Key + "=" + f.Value));
+        if (call.Has("data"))
+        {
+            try
+            {
+                text = Encoding.UTF8.GetString(Convert.FromBase64String(call.Text("data")));
+            }
+            catch (FormatException)
+            {
+                text = call.Text("data");
+            }
+        }
+        store.Reports.Add(call.Method + ": " + text);
+        return Answer(Ok);
+    }
+
+    /// <summary>SocketConfigResponse: where WebSocketController signs in to the push channel.</summary>
+    Json SocketConfig(Call call)
+    {
+        Json answer = Answer(Ok);
+        answer["host"] = "ws://127.0.0.1:" + Port + "/" + ChannelPath;
+        answer["server"] = PushChannel.Domain;
+        answer["port"] = Port;
+        answer["jiddPeroid"] = 0;
+        return answer;
+    }
+}

@@ -1,0 +1,119 @@
+// Stand-in for the game's server: the shop (shop/…): the catalogue, balances, and purchases with coins or crystals; purchases with real money are refused.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+public sealed partial class GameServer
+{
+    void AddShopMethods()
+    {
+        Add("shop/index", call => ShopAnswer(call.User));
+        Add("shop/cards", ShopCards);
+        Add("shop/ping", ShopPing);
+        Add("shop/purchase", Purchase);
+        Add("shop/craft", call => Error(NotAcceptable, "crafting is not offered"));
+        // Store and Steam purchases are paid with real money: this server grants none of them.
+        foreach (string method in new[] { "shop/steam/init", "shop/steam/finalize", "shop/google", "shop/googleverify", "shop/googleorder", "shop/googleconsume" })
+        {
+            Add(method, call => Error(Forbidden, "purchases with real money are not offered"));
+        }
+    }
+
+    /// <summary>ShopResponse: crystals as "gold", coins, and the catalogue with the units the player owns.</summary>
+    Json ShopAnswer(User me)
+    {
+        Json answer = Answer(Ok);
+        answer["gold"] = me.Gems;
+        answer["coins"] = me.Coins;
+        answer["products"] = store.Products.Select(p => (object)ProductEntry(p, me)).ToList();
+        return answer;
+    }
+
+    /// <summary>A product under the keys Product.FromJson reads (Fields.Product).</summary>
+    static Json ProductEntry(Product product, User me)
+    {
+        int owned;
+        me.Owned.TryGetValue(product.Sku, out owned);
+        return new Json
+        {
+            { "ID", product.Id },
+            { "SKU", product.Sku },
+            { "CATEGORY", product.Category },
+            { "COIN_COST", product.CoinCost },
+            { "PREMIUM_COST", (double)product.CrystalCost },
+            { "PRICE_CASH", product.CashPrice },
+            { "QUANTITY", owned }
+        };
+    }
+
+    /// <summary>deck, level, blitz: the card products the player owns (CardProfile), all of which it may take into a game.</summary>
+    Json ShopCards(Call call)
+    {
+        var cards = store.Products.Where(p => p.Category == "card" && call.User.Owned.ContainsKey(p.Sku)).ToList();
+        Json answer = Answer(Ok);
+        answer["cards"] = cards.Select(p => (object)new Json
+        {
+            { "card_id", p.Sku },
+            { "available", call.User.Owned[p.Sku] },
+            { "in_use", 0 },
+            { "card_category", p.Category }
+        }).ToList();
+        answer["allowed"] = cards.Sum(p => call.User.Owned[p.Sku]);
+        return answer;
+    }
+
+    /// <summary>balance: 304 when the client's crystals match the server's, else 200 and the client fetches the shop again.</summary>
+    Json ShopPing(Call call)
+    {
+        return Answer(call.Int("balance") == call.User.Gems ? NotModified : Ok);
+    }
+
+    /// <summary>
+    /// check, mode, amount, quantity, sku, user (ShopController.ShowPurchasePopup): a product with a
+    /// coin price is paid in coins, one with a crystal price in crystals, when the player has
+    /// enough; one with only a cash price needs real money and is refused.
+    /// </summary>
+    Json Purchase(Call call)
+    {
+        User me = call.User;
+        var product = store.FindProduct(call.Text("sku"));
+        if (product == null)
+        {
+            return Error(NotFound, "no such product");
+        }
+        int quantity = Math.Max(1, call.Int("quantity"));
+        string currency;
+        if (product.CoinCost > 0)
+        {
+            int cost = product.CoinCost * quantity;
+            if (me.Coins < cost)
+            {
+                return Error(NotAcceptable, "not enough coins");
+            }
+            me.Coins -= cost;
+            currency = "coins";
+        }
+        else if (product.CrystalCost > 0)
+        {
+            int cost = product.CrystalCost * quantity;
+            if (me.Gems < cost)
+            {
+                return Error(NotAcceptable, "not enough crystals");
+            }
+            me.Gems -= cost;
+            currency = "crystals";
+        }
+        else
+        {
+            return Error(Forbidden, "purchases with real money are not offered");
+        }
+        int owned;
+        me.Owned.TryGetValue(product.Sku, out owned);
+        me.Owned[product.Sku] = owned + quantity;
+        store.TouchProfile(me);
+        Json answer = ShopAnswer(me);
+        answer["purchaseType"] = currency;
+        answer["shopPrdName"] = product.Sku;
+        return answer;
+    }
+}

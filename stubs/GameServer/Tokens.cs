@@ -1,0 +1,37 @@
+// Stand-in for the game's server: the field names and JSON keys the client hides behind StringTable ids, as the tokens those ids give ("_" and the id's digits).
+
+/// <summary>
+/// Each constant is the token StringTable.Get gives for the id in its value; the names say what the
+/// client's code uses the key for.
+/// </summary>
+internal static class Tokens
+{
+    // Request.GetEncodedMessage: the two fields of every request.
+    /// <summary>The original url-encoded form, in base64.</summary>
+    public const string SignedBody = "_1168641589";
+    /// <summary>The HMAC-SHA256 of that form, in base64.</summary>
+    public const string Signature = "_1168641578";
+
+    // Request.Awake: the common fields, under the names Request's table maps them to.
+    /// <summary>GameSettings.GetClientID: the id of the installation.</summary>
+    public const string ClientId = "_1168641522";
+    /// <summary>Version.VersionName: the client's version.</summary>
+    public const string AppVersion = "_1168675098";
+    /// <summary>Platform.GetName: the client's platform.</summary>
+    public const string Platform = "_1168675236";
+
+    // UserScoreboard: one scoreboard entry.
+    public const string ScoreRank = "_1168639205";
+    public const string ScoreValue = "_1168675425";
+    public const string ScoreDisplayName = "_1168675204";
+    public const string ScoreWins = "_1168639496";
+    public const string ScoreLosses = "_1168639735";
+
+    // DailyQuestsResponse.
+    public const string QuestsCompletedCount = "_1168675393";
+    public const string QuestsTotalCount = "_1168686234";
+    public const string QuestsList = "_1168686434";
+
+    // GameDetails (GameReference's "GameDetails"): the opponent's profile, read as PreferencesResponse.
+    public const string DetailsPreferences = "_1168675225";
+}
