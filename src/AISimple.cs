@@ -121,7 +121,7 @@ public class AISimple : MonoBehaviour, IAgent {
 	}
 
 	public BehaveResult TickTargetInAttackRangeAction(Tree tree) {
-		// Distance alone is not enough; CanAttack must also agree before the attack branch is
+		// Distance alone is not enough; CanUseAbilityOnTile must also agree before the attack branch is
 		// taken.
 		return distance > attacker.AttackRange || !attacker.CanUseAbilityOnTile (target.GetTile ()) ? BehaveResult.Failure : BehaveResult.Success;
 	}

@@ -38,11 +38,11 @@ public class AcceptOrDeclinePrefabController : MonoBehaviour {
         SendMessage("RemoveWindow");
         if (gameRef.GameRequest)
         {
-            NetworkController.Instance.AnswerGameRequest(gameRef);
+            NetworkController.Instance.RejectGame(gameRef);
         }
         else
         {
-            NetworkController.Instance.RequestChallengeGame(gameRef);
+            NetworkController.Instance.CancelGame(gameRef);
         }
 
     }
@@ -56,11 +56,11 @@ public class AcceptOrDeclinePrefabController : MonoBehaviour {
         SendMessage("RemoveWindow");
         if (gameRef.GameRequest)
         {
-            NetworkController.Instance.AnswerGameRequest(gameRef);
+            NetworkController.Instance.RejectGame(gameRef);
         }
         else
         {
-            NetworkController.Instance.RequestChallengeGame(gameRef);
+            NetworkController.Instance.CancelGame(gameRef);
         }
     }
 }

@@ -19,7 +19,7 @@ public class AchievementsController : MonoBehaviour
 	public static Hashtable registeredEvents = new Hashtable();
 
 	/// <summary>
-	/// The per-action counters below are zeroed on every "GameAction" event, so they only count
+	/// The per-action counters below are zeroed when each game action starts ("GameAction.ActionStarted"), so they only count
 	/// within one action. Only the threshold setters turn them into lasting events in
 	/// registeredEvents.
 	/// </summary>
@@ -56,12 +56,12 @@ public class AchievementsController : MonoBehaviour
 	{
 		// Listening starts in OnEnable and stops in OnDisable, so a disabled component never
 		// resets its per-action counters.
-		EventManager.StartListening<GameAction>("GameAction", ResetConterGameAction);
+		EventManager.StartListening<GameAction>("GameAction.ActionStarted", ResetConterGameAction);
 	}
 
 	private void OnDisable()
 	{
-		EventManager.StopListening<GameAction>("GameAction", ResetConterGameAction);
+		EventManager.StopListening<GameAction>("GameAction.ActionStarted", ResetConterGameAction);
 	}
 
 	/// <summary>
@@ -448,8 +448,9 @@ public class AchievementsController : MonoBehaviour
 				}
 				else if (target.identifier == "necromancerprincess" && attacker != null && attacker.identifier == "necromancerprincess")
 				{
-					// This branch reuses the command that was already executed for the kill count,
-					// changing its Previous, Current and setter before executing it again.
+					// A fresh command of its own, so the one already executed for the kill count
+					// keeps its values for undo.
+					intPropertyChangeCommand = new IntPropertyChangeCommand();
 					intPropertyChangeCommand.Previous = GetCountPrincessKillPrincess();
 					intPropertyChangeCommand.Current = GetCountPrincessKillPrincess() + 1;
 					intPropertyChangeCommand.Setter(delegate(int val)
@@ -550,7 +551,7 @@ public class AchievementsController : MonoBehaviour
 	{
 		stompTurnCounter = cnt;
 		// "StompSameTurn" appears at 3 stomps. stompTurnCounter is reset only by InitNewGame, not
-		// by "GameAction".
+		// by the start of a game action.
 		if (cnt > 2)
 		{
 			registeredEvents["StompSameTurn"] = 1;
@@ -696,7 +697,7 @@ public class AchievementsController : MonoBehaviour
 		{
 			return;
 		}
-		if (target.CanDamageWithAttack() && damage == 0)
+		if (target.CanTakeDamage(null) && damage == 0)
 		{
 			IntPropertyChangeCommand intPropertyChangeCommand = new IntPropertyChangeCommand();
 			intPropertyChangeCommand.Previous = GetCountMissedAttack();
@@ -907,7 +908,7 @@ public class AchievementsController : MonoBehaviour
 				GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 			}
 			// Reads from StatsController, not from this class's own "StompBomb" entry.
-			if (StatsController.Instance.Read("StompBomb") == 0)
+			if (StatsController.Instance.GetStat("StompBomb") == 0)
 			{
 				intPropertyChangeCommand2 = new IntPropertyChangeCommand();
 				intPropertyChangeCommand2.Current = 1;
@@ -976,7 +977,7 @@ public class AchievementsController : MonoBehaviour
 				});
 				GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 			}
-			if (StatsController.Instance.Read("StompBomb") == 0)
+			if (StatsController.Instance.GetStat("StompBomb") == 0)
 			{
 				intPropertyChangeCommand2 = new IntPropertyChangeCommand();
 				intPropertyChangeCommand2.Current = 1;

@@ -99,7 +99,7 @@ public class ArtifactsDamagingAction : GameAction
 		{
 			DebugUtils.Log("Creating " + i + " of " + allyTiles.size);
 			CreateUnitCommand createUnitCommand = new CreateUnitCommand();
-			createUnitCommand.PrefabName = "DeadKing";
+			createUnitCommand.unitName = "DeadKing";
 			createUnitCommand.tile = allyTiles[i];
 			createUnitCommand.updateNetworkOrder = false;
 
@@ -108,7 +108,7 @@ public class ArtifactsDamagingAction : GameAction
 			if (i == allyTiles.size - 1)
 			{
 				Completed += Stop;
-				createUnitCommand.callback = Completed;
+				createUnitCommand.onStarted = Completed;
 			}
 
 			GameController.Instance.ExecuteCommand(createUnitCommand);

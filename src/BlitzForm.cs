@@ -149,7 +149,7 @@ public class BlitzForm : MonoBehaviour
 	private void UpdateTabWaiting()
 	{
 		myTeamWaiting.spriteName = TeamsConfig.Instance.getTeamById(gameReference.myTeamUID).spriteName;
-		labelCreateAt.text = string.Format(Localization.Localize(WaitForOpponentLocalizedText), StringFormatter.FormatDateLocalized(gameReference.createdAt));
+		labelCreateAt.text = string.Format(Localization.Localize(WaitForOpponentLocalizedText), StringFormatter.GetLocalizedCompleteDateString(gameReference.ts_created));
 		versusIconsSwitcher.IsRanked = gameReference.event_battle;
 		if (gameReference.tournament != null) {
 			BlitzWaitingDescriptionLabel.text = string.Format(Localization.Localize(DescriptionWaitingLocalizedText), gameReference.tournament.SessionTimeout.ToString());

@@ -177,7 +177,7 @@ public class BlitzMatchListener : MonoBehaviour
 		}
 		else
 		{
-			NetworkController.Instance.BlitzCancelRequest(currentMatchState.matchID);
+			NetworkController.Instance.CancelGame(currentMatchState.matchID);
 			
 			if (GUIController.Instance.GetCurrentView().type == ViewType.ExtraCards && ExtraCardsScreen.IsStartedSetup) {
 				FrameSnapshot.Call(FrameSnapshot.Event.RequestInitialSetupFinished);
@@ -192,7 +192,7 @@ public class BlitzMatchListener : MonoBehaviour
 	{
 		if (currentMatchState != null && currentMatchState.matchState == 1)
 		{
-			NetworkController.Instance.BlitzCancelRequest(currentMatchState.matchID);
+			NetworkController.Instance.CancelGame(currentMatchState.matchID);
 		}
 
 		currentMatchState = null;

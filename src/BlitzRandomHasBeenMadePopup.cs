@@ -179,6 +179,6 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 	{
 		PopupStack.Instance.ClosePopUp();
 		// SM_ShowBlitz runs after the cancel request, which brings the blitz screen back.
-		NetworkController.Instance.CancelBlitzRequest(gameRef, GUIController.Instance.SM_ShowBlitz);
+		NetworkController.Instance.CancelGame(gameRef, GUIController.Instance.SM_ShowBlitz);
 	}
 }

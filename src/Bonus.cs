@@ -1,10 +1,10 @@
 using System.Xml.Serialization;
 
 /// <summary>
-/// Bonus given as a type with an amount.
+/// Bonus given as a type (its ID) with an amount (its Value).
 /// </summary>
 public class Bonus
 {
-	public string type;	
-	public int amount;
+	public string ID;	
+	public int Value;
 }

@@ -63,9 +63,9 @@ public class CaptainSpecialAttackState : SpecialAttackState
             Tile newTarget = _owner.GetTile();
             // The target tile is measured from the owner's current tile, so calling this again
             // after a move gives the same end tile.
-            Tile target = GridManager.Instance.Grid.GetTile(newTarget.GetPosition() + _moveDir * (newTarget.GetDistance(CurrentTile) - 1) * GridManager.Instance.Grid.TileSize);
+            Tile target = GridManager.Instance.Grid.GetTileByTouchPosition(newTarget.GetPosition() + _moveDir * (newTarget.GetDistance(CurrentTile) - 1) * GridManager.Instance.Grid.TileSize);
             
-            _owner.DirectMove(target);
+            _owner.MoveToTile(target);
         }
     }
 

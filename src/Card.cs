@@ -291,7 +291,7 @@ public class Card : MonoBehaviour
         GameController.Instance.AddAction(action);
         action.Execute();
 
-		AchievementsController.Instance.OnCardUse(this);
+		AchievementsController.Instance.RegisterArtifaceCard(this);
         
         if (!buffered || IsExtra)
         {

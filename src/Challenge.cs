@@ -17,7 +17,7 @@ public class Challenge : JsonInterface
     /// <summary>
     /// The UID
     /// </summary>
-    public int UID;
+    public int uid;
     private string _description;
     private string _extendedDescription;
 	
@@ -34,7 +34,7 @@ public class Challenge : JsonInterface
         {
             // When no text came from JSON, the pack's default text is used. This goes through the
             // cache on every read.
-            return string.IsNullOrEmpty(_description) ? ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(this.UID).challengeDefaultText : _description;
+            return string.IsNullOrEmpty(_description) ? ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(this.uid).challengeDefaultText : _description;
         }
     }
 	
@@ -50,7 +50,7 @@ public class Challenge : JsonInterface
         get
         {
             // Falls back to the pack's detailed text in the same way as description.
-            return string.IsNullOrEmpty(_extendedDescription) ? ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(this.UID).challengeDetailedText : _extendedDescription;
+            return string.IsNullOrEmpty(_extendedDescription) ? ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(this.uid).challengeDetailedText : _extendedDescription;
         }
     }
 	
@@ -62,7 +62,7 @@ public class Challenge : JsonInterface
     /// <summary>
     /// The even data2
     /// </summary>
-    public GameData2 even_data2;
+    public GameData2 gameData2;
 	
     /// <summary>
     /// The events
@@ -91,6 +91,39 @@ public class Challenge : JsonInterface
     public bool fromServer = false;
 
     /// <summary>
+    /// Rank of the mission in its pack: the pack's highest difficulty is its treasure node.
+    /// </summary>
+    public int difficulty;
+
+    /// <summary>
+    /// Missions of which one must have stars before this one opens; none means open from the start.
+    /// </summary>
+    public int[] requiredChallenges;
+
+    /// <summary>
+    /// Where the mission's marker sits on the pack's map.
+    /// </summary>
+    public UnityEngine.Vector2 DisplayPosition;
+
+    public bool isWordMash;
+    public bool isWarningPopup;
+
+    /// <summary>
+    /// Resources paths of the mission's picture, its teacher and the tutorial speech board.
+    /// </summary>
+    public string icon;
+    public string teacher;
+    public string cardBackTexturePath;
+
+    /// <summary>
+    /// The stars the player has won in this mission.
+    /// </summary>
+    public int CurrentStar
+    {
+        get { return ChallengesConfigCacheManager.Instance.GetChallengeStars(this.uid); }
+    }
+
+    /// <summary>
     /// Froms the json.
     /// </summary>
     /// <param name="__hash">The hash.</param>
@@ -100,7 +133,7 @@ public class Challenge : JsonInterface
         // hash updates only what it holds. A value of the wrong type throws on its cast.
         if (__hash.Contains("id"))
         {
-            this.UID = (int)__hash["id"];
+            this.uid = (int)__hash["id"];
         }
         if (__hash.Contains("name"))
         {
@@ -108,7 +141,7 @@ public class Challenge : JsonInterface
         }
         if (__hash.Contains("gameData2"))
         {
-            this.even_data2 = (GameData2) (((Hashtable) __hash["gameData2"]).toObject<GameData2>());
+            this.gameData2 = (GameData2) (((Hashtable) __hash["gameData2"]).toObject<GameData2>());
         }
         if (__hash.Contains("events"))
         {
@@ -146,6 +179,39 @@ public class Challenge : JsonInterface
         {
             this.fromServer = (bool)__hash["fromServer"];
         }
+        if (__hash.Contains("difficulty"))
+        {
+            this.difficulty = (int)__hash["difficulty"];
+        }
+        if (__hash.Contains("requiredChallenges"))
+        {
+            this.requiredChallenges = ((ArrayList)__hash["requiredChallenges"]).asArray<int>();
+        }
+        if (__hash.Contains("displayPosition"))
+        {
+            ArrayList position = (ArrayList)__hash["displayPosition"];
+            this.DisplayPosition = new UnityEngine.Vector2(Convert.ToSingle(position[0]), Convert.ToSingle(position[1]));
+        }
+        if (__hash.Contains("isWordMash"))
+        {
+            this.isWordMash = (bool)__hash["isWordMash"];
+        }
+        if (__hash.Contains("isWarningPopup"))
+        {
+            this.isWarningPopup = (bool)__hash["isWarningPopup"];
+        }
+        if (__hash.Contains("icon"))
+        {
+            this.icon = (string)__hash["icon"];
+        }
+        if (__hash.Contains("teacher"))
+        {
+            this.teacher = (string)__hash["teacher"];
+        }
+        if (__hash.Contains("cardBackTexturePath"))
+        {
+            this.cardBackTexturePath = (string)__hash["cardBackTexturePath"];
+        }
     }
 
     /// <summary>
@@ -156,9 +222,9 @@ public class Challenge : JsonInterface
     {
         // Writes the backing fields rather than the getters, so fallback pack texts are never
         // saved. Object and enum values are stored as they are, not converted to hashes.
-        __hash["id"] = this.UID;
+        __hash["id"] = this.uid;
         __hash["name"] = this.name;
-        __hash["gameData2"] = this.even_data2;
+        __hash["gameData2"] = this.gameData2;
         __hash["events"] = this.events;
         __hash["goal"] = this.goal;
         __hash["missionType"] = this.MissionType;
@@ -167,5 +233,13 @@ public class Challenge : JsonInterface
         __hash["extendedDescription"] = this._extendedDescription;
         __hash["description"] = this._description;
         __hash["fromServer"] =  this.fromServer;
+        __hash["difficulty"] = this.difficulty;
+        __hash["requiredChallenges"] = this.requiredChallenges;
+        __hash["displayPosition"] = new ArrayList { this.DisplayPosition.x, this.DisplayPosition.y };
+        __hash["isWordMash"] = this.isWordMash;
+        __hash["isWarningPopup"] = this.isWarningPopup;
+        __hash["icon"] = this.icon;
+        __hash["teacher"] = this.teacher;
+        __hash["cardBackTexturePath"] = this.cardBackTexturePath;
     }
 }

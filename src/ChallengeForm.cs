@@ -459,7 +459,7 @@ public class ChallengeForm : MonoBehaviour
 	
 	private void Login()
 	{
-		NetworkController.Instance.SM_OnLogin();
+		NetworkController.Instance.PerformAutoLogin();
 	}
 	
 	private void SaveSettings()

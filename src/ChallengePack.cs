@@ -23,6 +23,21 @@ public class ChallengePack : JsonInterface
 	
 	public string nameKey ;
 
+	// The team whose pack this is (its uid is 10000 + teamIndex), the scene its missions are played
+	// in, and the Resources paths and sprite names of its map: backgrounds (background0,
+	// background1 …), picture, mentor, flag and star backs.
+	public int teamIndex;
+	public string folder;
+	public string background;
+	public string backgroundTexture;
+	public string mentorAvatar;
+	public string flagSpriteName;
+	public string backSpriteName;
+
+	// Localisation keys of the texts a mission without its own shows.
+	public string challengeDefaultText;
+	public string challengeDetailedText;
+
 	public override void FromJson (Hashtable data)
 	{
 		if(data.Contains("challenges")) 
@@ -69,6 +84,42 @@ public class ChallengePack : JsonInterface
 		{
 			order = 	(int)data["order"];
 		}
+		if(data.Contains("teamIndex")) 
+		{
+			teamIndex = (int)data["teamIndex"];
+		}
+		if(data.Contains("folder")) 
+		{
+			folder = (string)data["folder"];
+		}
+		if(data.Contains("background")) 
+		{
+			background = (string)data["background"];
+		}
+		if(data.Contains("backgroundTexture")) 
+		{
+			backgroundTexture = (string)data["backgroundTexture"];
+		}
+		if(data.Contains("mentorAvatar")) 
+		{
+			mentorAvatar = (string)data["mentorAvatar"];
+		}
+		if(data.Contains("flagSpriteName")) 
+		{
+			flagSpriteName = (string)data["flagSpriteName"];
+		}
+		if(data.Contains("backSpriteName")) 
+		{
+			backSpriteName = (string)data["backSpriteName"];
+		}
+		if(data.Contains("challengeDefaultText")) 
+		{
+			challengeDefaultText = (string)data["challengeDefaultText"];
+		}
+		if(data.Contains("challengeDetailedText")) 
+		{
+			challengeDetailedText = (string)data["challengeDetailedText"];
+		}
 	}
 	
 	public override void ToJsonObject (Hashtable data)
@@ -83,6 +134,15 @@ public class ChallengePack : JsonInterface
 		data["shareTextEmail"] = shareTextEmail;
 		data["tutorialKey"] = tutorialKey;
 		data["order"] = order;
+		data["teamIndex"] = teamIndex;
+		data["folder"] = folder;
+		data["background"] = background;
+		data["backgroundTexture"] = backgroundTexture;
+		data["mentorAvatar"] = mentorAvatar;
+		data["flagSpriteName"] = flagSpriteName;
+		data["backSpriteName"] = backSpriteName;
+		data["challengeDefaultText"] = challengeDefaultText;
+		data["challengeDetailedText"] = challengeDetailedText;
 	}
 
 }

@@ -125,7 +125,7 @@ public class CharacterAnimationEventHandler : MonoBehaviour
             activeImmortalEffects[a.animationState.name].Remove(a.stringParameter);
         }
 
-        character.EffectManager.DeactivateEffect(a.stringParameter);
+        character.EffectManager.Remove(a.stringParameter);
     }
 
 

@@ -9,6 +9,21 @@ public class CreateUnitCommand : GameCommand
 
 	public Callback onStarted;
 
+	/// <summary>
+	/// False for a unit that is not a real spawn (a tutorial pointer): no creation event and no
+	/// stats for it.
+	/// </summary>
+	public bool runCreationCallback = true;
+
+	/// <summary>
+	/// False for a unit made outside the players' moves: its id comes from uidCounter and leaves
+	/// lastUID, the order the network replays, untouched.
+	/// </summary>
+	public bool updateNetworkOrder = true;
+
+	/// <summary>True once executeCommand gave the unit an id from lastUID.</summary>
+	private bool tookNetworkId;
+
 	protected GameObject unitObject;
 
 	protected override void executeCommand(Callback callback)
@@ -27,7 +42,8 @@ public class CreateUnitCommand : GameCommand
 			BaseUnit.uidCounter = BaseUnit.lastUID;
 		}
 		BaseUnit.uidCounter++;
-		if (component is UnitPointer || component.identifier == "unit_point")
+		tookNetworkId = false;
+		if (component is UnitPointer || component.identifier == "unit_point" || !updateNetworkOrder)
 		{
 			// Pointer units take their id from uidCounter without moving lastUID, so undo only
 			// checks ids of other units.
@@ -36,6 +52,7 @@ public class CreateUnitCommand : GameCommand
 		else
 		{
 			component.ID = (BaseUnit.lastUID += 1);
+			tookNetworkId = true;
 		}
 
 		if (component as BoostUnit == null)
@@ -59,7 +76,10 @@ public class CreateUnitCommand : GameCommand
 			// First-team entrance points face 180 degrees, other teams face 0.
 			component.transform.localEulerAngles = Vector3.up * 180f * (float)((component.team != Team.TEAM_1) ? 0 : 1);
 		}
-		EventManager.Send<BaseUnit>("On_Before_Create_Unit", component);
+		if (runCreationCallback)
+		{
+			EventManager.Send<BaseUnit>("On_Before_Create_Unit", component);
+		}
 		if (component is BaseCharacter)
 		{
 			(component as BaseCharacter).Spawn(this.onStarted);
@@ -77,7 +97,10 @@ public class CreateUnitCommand : GameCommand
 			}
 		}
 
-		StatsController.Instance.TrackCharacterUnit(component);
+		if (runCreationCallback)
+		{
+			StatsController.Instance.TrackCharacterUnit(component);
+		}
 
 		callback();
 	}
@@ -87,7 +110,7 @@ public class CreateUnitCommand : GameCommand
 		if (this.unitObject != null)
 		{
 			BaseUnit component = this.unitObject.GetComponent<BaseUnit>();
-			if (component != null)
+			if (component != null && tookNetworkId)
 			{
 				// Undo must run in reverse order of creation: only the newest unit id can be
 				// rolled back, and anything else throws.

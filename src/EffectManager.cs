@@ -46,6 +46,16 @@ public class EffectManager
 		}
 	}
 
+	/// <summary>
+	/// Adds the effect only when no live effect of that name is playing, so an event repeated
+	/// each loop of an animation starts it once.
+	/// </summary>
+	public void ActivateEffectIfNotExist(EffectData effectData)
+	{
+		if (effects.Find(x => x.Name == effectData.name && !Effect.Predicate(x)) == null)
+			Add(effectData);
+	}
+
 	public void Update(float deltaTime)
 	{
 		foreach (Effect effect in effects)

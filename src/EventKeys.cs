@@ -128,7 +128,8 @@ public static class EventId
 	public const string NetworkConnectionError = "NetworkConnectionError";
 	public const string NotEnoughWood = "NotEnoughWood";
 	public const string OnGameStateChanged = "OnGameStateChanged";
-	public const string OnGameSubmitStatusChanged = "OnGameSubmitStatusChanged";
+	/// <summary>The submit-status event, one key with GameEvents.SM_GameSubmitStateDidChange.</summary>
+	public const string OnGameSubmitStatusChanged = "SM_GameSubmitStateDidChange";
 	public const string OnMineDestroyed = "OnMineDestroyed";
 	public const string OnMineSentToDestruction = "OnMineSentToDestruction";
 	public const string OnTurnEnded = "OnTurnEnded";
@@ -379,7 +380,8 @@ public static class GameEvent
 	public const string GAME_SUBMITED_SUCCESSFULLY = "GAME_SUBMITED_SUCCESSFULLY";
 	public const string GUIController_Index_BackEvent = "GUIController_Index_BackEvent";
 	public const string GameController_EndGameRequestReceived = "GameController_EndGameRequestReceived";
-	public const string GameController_GameSubmitStateChange = "GameController_GameSubmitStateChange";
+	/// <summary>The submit-status event, one key with GameEvents.SM_GameSubmitStateDidChange.</summary>
+	public const string GameController_GameSubmitStateChange = "SM_GameSubmitStateDidChange";
 	public const string GameController_NotificationShow = "GameController_NotificationShow";
 	public const string GameController_TurnRequestSent = "GameController_TurnRequestSent";
 	public const string NetworkController_AuthenticationChanged = "NET_AUTHENTICATED";

@@ -170,7 +170,7 @@ public class FacebookController : MonoBehaviour
     if(user.Contains("discount_ends_in"))
     {
       Hashtable discountData = (Hashtable)user["discount_ends_in"];
-      foreach (var product in ShopController.Instance.currentInventory.AllProducts)
+      foreach (var product in ShopController.Instance.currentInventory.products)
       {
         // Rounds the discounted price to steps of 1/ends_in, e.g. price 9.99, discount 0.5,
         // ends_in 100 gives 5.00 (499.5 rounds to 500, then 500/100).
@@ -188,7 +188,7 @@ public class FacebookController : MonoBehaviour
   void SM_SendFreeItemToFriend()
   {
     GameResponse last = NetworkController.Instance.currentGame;
-    string uid = last.acceptor.uid;
+    string uid = last != null ? NetworkController.Instance.Current.OpponentUID.ToString() : null;
   }
 
   void FacebookAndroid_graphRequestCompleted(string error, object result)

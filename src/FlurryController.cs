@@ -39,7 +39,7 @@ public class FlurryController : MonoBehaviour
 	public void OnAppLaunch()
 	{
 		// The ID stored in preferences is sent as decimal text.
-		string UID = PlayerPrefsExt.GetInt(SettingsManager.UserId).ToString();
+		string UID = NetworkController.playerUID.ToString();
 		FlurryAndroid.setUserID(UID);
 	}
 

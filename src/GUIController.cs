@@ -697,7 +697,7 @@ public partial class GUIController : MonoBehaviour
 			
 			if (startView == ViewType.SubChallenges)
             {
-                GetUI(ViewType.SubChallenges).GetComponent<ChallengesForm>().Refresh();
+                GetUI(ViewType.SubChallenges).GetComponent<ChallengesForm>().ReInitializeChallengeForm();
             }
             
             // Hot-seat games always come back to Splash, overriding any forced return point set
@@ -1443,7 +1443,7 @@ public partial class GUIController : MonoBehaviour
         // that never expires on its own (Lifetime 0). Status 1 means waiting for an opponent. Any
         // other status with a known opponent (id not 0) loads the match, unless a scene is already
         // loading.
-        if (reference.status == 2)
+        if (reference.state == 2)
         {
             // If only Splash is on the path, it is faded in again so the popup has a screen behind
             // it.
@@ -1452,7 +1452,7 @@ public partial class GUIController : MonoBehaviour
                 ShowUI(viewPath.Peek().type);
             }
             accepted = reference;
-            challengedUser = reference.player1.preferences;
+            challengedUser = reference.OpponentPreferences;
             viewBlitz.GetComponent<BlitzForm>().FrameSnapshotBlitz(reference);
             GameObject blitzConfirmationPopup = (GameObject)Instantiate(ResourcesHelper.Load (GameSettings.blitzConfirmationPopupName, typeof(GameObject)) as GameObject);
             blitzConfirmationPopup.GetComponentInChildren<BlitzConfirmationPopup>().ShowFor(reference);
@@ -1464,7 +1464,7 @@ public partial class GUIController : MonoBehaviour
             confirmingPopup.stopBubble = true;
             PopupStack.Instance.AddPopUp(blitzConfirmationPopup);
         }
-        else if(reference.player1.preferences.id != 0 && reference.status != 1 && !SceneLoader.Instance.IsLoading)
+        else if(reference.OpponentUID != 0 && reference.state != 1 && !SceneLoader.Instance.IsLoading)
         {
             SceneLoader.LoadOnlineGame(reference);
         }
@@ -1498,7 +1498,7 @@ public partial class GUIController : MonoBehaviour
         }
         NetworkController.Instance.EnterGame(reference);
         accepted = reference;
-        challengedUser = reference.player1.preferences;
+        challengedUser = reference.OpponentPreferences;
         if (challengedUser != null)
         {
             // The opponent id is cleared so that setup does not treat the match as a direct
@@ -1662,10 +1662,10 @@ public partial class GUIController : MonoBehaviour
             return;
         }
         
-        if (NetworkController.Instance.JoinGameFindOrCreate (teamId, purchasedCards, this.accepted, this.challengedUser, onlineGameMode, addToFriends, gameType, deckType)) 
+        if (NetworkController.Instance.CreateGame (teamId, purchasedCards, this.accepted, this.challengedUser, onlineGameMode, addToFriends, gameType, deckType)) 
         {
         } else {
-            DebugUtils.LogError ("NetworkController.Instance.JoinGameFindOrCreate() failed!");
+            DebugUtils.LogError ("NetworkController.Instance.CreateGame() failed!");
         }
 		// Reset even when the join call failed, so the next card request does not build a boost.
 		boostIsSetup = false;// don't create boost on next cards will request
@@ -1710,7 +1710,7 @@ public partial class GUIController : MonoBehaviour
         // joined game's team. The profile is marked dirty so it gets uploaded.
         if(!isAnyTeamBought() && AvatarsConfig.Instance.GetCurrentAvatar().uid==AvatarsConfig.Instance.GetDefaultAvatarUID())
         {
-            PlayerPrefsExt.SetInt(Constants.KeySelectedAvatarID, TeamsConfig.Instance.getTeamById(reference.teamUID).DefaultAvatarUID);//setting avatar of team-apponent as default
+            PlayerPrefsExt.SetInt(Constants.KeySelectedAvatarID, TeamsConfig.Instance.getTeamById(reference.team).defaultAvatarID);//setting avatar of team-apponent as default
             PlayerPrefsExt.Save (); 
             NetworkController.IsProfileDirty = true;
             EventManager.Instance.DispatchEvent(Constants.EventAvatarChanged);
@@ -1718,16 +1718,16 @@ public partial class GUIController : MonoBehaviour
 
         // Finished non-challenge games (id above 0) and challenges at status 3 or higher go
         // straight to the accept, decline or load handling.
-        if ((reference.id > 0 && !reference.challenge) || (reference.status >= 3 && reference.challenge))
+        if ((reference.Id > 0 && !reference.IsChallenge) || (reference.state >= 3 && reference.IsChallenge))
         {
             ShowChallengeAcceptedFormOrDeclineForm(reference);
         }
-        else if(reference.challenge)
+        else if(reference.IsChallenge)
         {
-            // When the server sends no timeout, the default from GameSettings is used as the popup
+            // When the server sends no timers, the default from GameSettings is used as the popup
             // lifetime.
-            int closePopupSeconds = (reference.queuedConfirmationHideTimeout == null) ? GameSettings.MatchIsQueuedConfirmationHideTimeoutDefault : reference.queuedConfirmationHideTimeout.cookedValue;
-            if (reference.player1.preferences.id != 0)
+            int closePopupSeconds = (reference.Timers == null) ? GameSettings.MatchIsQueuedConfirmationHideTimeoutDefault : reference.Timers.QueueTimer;
+            if (reference.OpponentUID != 0)
             {
                 // Only one challenge popup is built at a time. Any later response while it exists
                 // is dropped.
@@ -1819,10 +1819,10 @@ public partial class GUIController : MonoBehaviour
 		// Shows a title popup for the pack first. The view change waits until the pack icon has
 		// loaded; that loop never ends if the texture never arrives.
 		GameObject sectionContainer = (GameObject)Instantiate(ResourcesHelper.Load(GameSettings.sectionContainer, typeof(GameObject)) as GameObject);
-		sectionContainer.transform.Find(GameSettings.ChallengeTitleLabelName).GetComponentInChildren<UILabel>().text = Localization.Localize(ChallengesForm.currentChallengePack.Title);
+		sectionContainer.transform.Find(GameSettings.ChallengeTitleLabelName).GetComponentInChildren<UILabel>().text = Localization.Localize(ChallengesForm.currentChallengePack.nameKey);
 		
 		UITexture challengeColorIcon = sectionContainer.transform.Find(GameSettings.ChallengeTitleIcon).GetComponentInChildren<UITexture>();
-		ResourcesHelper.UpdateTexture(challengeColorIcon, ChallengesForm.currentChallengePack.ImageUrl);
+		ResourcesHelper.UpdateTexture(challengeColorIcon, ChallengesForm.currentChallengePack.imageLink);
 
         while (challengeColorIcon.mainTexture == null)
         {
@@ -1889,16 +1889,16 @@ public partial class GUIController : MonoBehaviour
     void ShowChallengeAcceptedFormOrDeclineForm(GameReference gameReference)
     {
         // other user request play with you - show accept/decline panel
-        if (gameReference.status == 2)
+        if (gameReference.state == 2)
         {
             accepted = gameReference;
-            challengedUser = gameReference.player1.preferences;
+            challengedUser = gameReference.OpponentPreferences;
 
             GameObject acceptDeclimeFormContainer = (GameObject)Instantiate(ResourcesHelper.Load (GameSettings.acceptOrDeclinePopup, typeof(GameObject)) as GameObject);
             acceptDeclimeFormContainer.GetComponent<AcceptOrDeclinePrefabController>().SetCallbacks (new Callback (EvenCardWarning), gameReference);
-            acceptDeclimeFormContainer.GetComponent<AcceptOrDeclinePrefabController>().NickName.text = gameReference.player1.preferences.nickname;
+            acceptDeclimeFormContainer.GetComponent<AcceptOrDeclinePrefabController>().NickName.text = gameReference.Name;
             UITexture challengeAvatar  = acceptDeclimeFormContainer.GetComponentInChildren<UITexture>(); 
-            challengeAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(gameReference.avatarUID).IconTexture;
+            challengeAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(gameReference.OpponentAvatarUID).IconTexture;
 
             // A texture with no material gets its own material, so setting the colour does not
             // change a shared one.
@@ -1909,7 +1909,7 @@ public partial class GUIController : MonoBehaviour
                 challengeAvatar.material = avatarMaterial;
             }
 
-            Color color = TeamColorsConfig.Instance.GetTeamColorByUID(gameReference.leftButtonColorUID);
+            Color color = TeamColorsConfig.Instance.GetTeamColorByUID(gameReference.OpponentTeamColor);
             // White marks an unknown colour and is replaced by the team 1 colour here, and by the
             // team 2 colour in the waiting branch.
             if (color != Color.white)
@@ -1923,13 +1923,13 @@ public partial class GUIController : MonoBehaviour
 
             PopupStack.Instance.AddPopUp(acceptDeclimeFormContainer, false, Vector3.zero);
         }
-        else if(gameReference.status == 1)//waiting for another player
+        else if(gameReference.state == 1)//waiting for another player
         {
             GameObject challengeIsMade = (GameObject)Instantiate(ResourcesHelper.Load(GameSettings.challengeConfirmationPopup, typeof(GameObject)) as GameObject);
             challengeIsMade.GetComponent<AcceptOrDeclinePrefabController>().SetCallbacks (gameReference);
-            challengeIsMade.GetComponent<AcceptOrDeclinePrefabController>().NickName.text = gameReference.player1.preferences.nickname;
+            challengeIsMade.GetComponent<AcceptOrDeclinePrefabController>().NickName.text = gameReference.Name;
             UITexture challengeAvatar = challengeIsMade.GetComponentInChildren<UITexture>();
-            challengeAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(gameReference.avatarUID).IconTexture;
+            challengeAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(gameReference.OpponentAvatarUID).IconTexture;
 
             if(challengeAvatar.material == null)
             {
@@ -1938,7 +1938,7 @@ public partial class GUIController : MonoBehaviour
                 challengeAvatar.material = avatarMaterial;
             }
 
-            Color color = TeamColorsConfig.Instance.GetTeamColorByUID(gameReference.leftButtonColorUID);
+            Color color = TeamColorsConfig.Instance.GetTeamColorByUID(gameReference.OpponentTeamColor);
             if (color != Color.white)
             {
                 challengeAvatar.material.SetColor(Constants.BlitzAvatarColor, color);
@@ -1950,15 +1950,15 @@ public partial class GUIController : MonoBehaviour
 
             PopupStack.Instance.AddPopUp(challengeIsMade, false, Vector3.zero);
         }
-        else if (gameReference.status > 1 && gameReference.status < 7)
+        else if (gameReference.state > 1 && gameReference.state < 7)
         {
             SceneLoader.LoadOnlineGame(gameReference);
         }
-        else if (gameReference.status == 7)  // declined
+        else if (gameReference.state == 7)  // declined
         {
             PopupStack.Instance.ShowMessage("PopupText_PlayerDeclined");
         }
-        else if (gameReference.status == 8)  // accepted but expired
+        else if (gameReference.state == 8)  // accepted but expired
         {
             PopupStack.Instance.ShowMessage("PopupText_ExpiredNoGames");
         }
@@ -2075,7 +2075,7 @@ public partial class GUIController : MonoBehaviour
 	//keep in project
     void SM_MilitaryPatches()
     {
-        HotSeatController.Instance.InitMilitaryPatches();
+        HotSeatController.Instance.GoToHotSeatSetup();
         if(GameController.CheckLandscape())
         {
             SM_ShowHotSeatForm();
@@ -2184,7 +2184,7 @@ public partial class GUIController : MonoBehaviour
     {
         challengedUser = reference;
         // The final flag is false here and true in the retry after a failed find-or-create.
-        NetworkController.Instance.JoinGameFindOrCreate(teamId, new List<Card>(), this.accepted, this.challengedUser, onlineGameMode, addToFriends, gameType, deckType, false);
+        NetworkController.Instance.CreateGame(teamId, new List<Card>(), this.accepted, this.challengedUser, onlineGameMode, addToFriends, gameType, deckType, false);
     }
     
     /// <summary>
@@ -2192,7 +2192,7 @@ public partial class GUIController : MonoBehaviour
     /// </summary>
     private void JoinGameFindOrCreateFailed()
     {
-        NetworkController.Instance.JoinGameFindOrCreate (teamId, new List<Card>(), this.accepted, this.challengedUser, onlineGameMode, addToFriends, gameType, deckType, true);
+        NetworkController.Instance.CreateGame (teamId, new List<Card>(), this.accepted, this.challengedUser, onlineGameMode, addToFriends, gameType, deckType, true);
     }
     
     /// <summary>
@@ -2445,7 +2445,7 @@ public partial class GUIController : MonoBehaviour
     {
         NetworkController.Instance.EnterGame(reference);
         accepted = reference;
-        challengedUser = reference.player1.preferences;
+        challengedUser = reference.OpponentPreferences;
         if (challengedUser != null)
         {
             challengedUser.id = 0;

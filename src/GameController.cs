@@ -947,7 +947,7 @@ public partial class GameController : MonoBehaviour
 			DebugUtils.Log("Online mode");
 			SpawnOnlineGame(false);
 		}
-		AchievementsController.Refresh();
+		AchievementsController.InitNewGame();
 		// Calculate init time for debug
 		DebugUtils.Log("GameController Load: " + (Time.realtimeSinceStartup - startTime));
 	}
@@ -1339,7 +1339,7 @@ public partial class GameController : MonoBehaviour
 
 			if (gameMode == GameMode.Tutorial && TutorialAI.Instance != null)
 			{
-				if (!TutorialAI.Instance.IsRightSelectedCell(tile) || TutorialAI.Instance.IsMessageShowing || !TutorialAI.Instance.WelcomeMessageClosed)
+				if (!TutorialAI.Instance.CanUseUnit(tile) || TutorialAI.Instance.IsMessageShowing || !TutorialAI.Instance.WelcomeMessageClosed)
 				{
 					return;
 				}
@@ -1351,7 +1351,7 @@ public partial class GameController : MonoBehaviour
 		{
 			if (gameMode == GameMode.Tutorial && TutorialAI.Instance != null)
 			{
-				if (!TutorialAI.Instance.IsRightClickedCell(tile) || TutorialAI.Instance.IsMessageShowing || !TutorialAI.Instance.WelcomeMessageClosed)
+				if (!TutorialAI.Instance.CanClickTile(tile) || TutorialAI.Instance.IsMessageShowing || !TutorialAI.Instance.WelcomeMessageClosed)
 				{
 					return;
 				}
@@ -1428,7 +1428,7 @@ public partial class GameController : MonoBehaviour
 		bool haveCard = false;
 		if (SelectedCard != null)
 		{
-			if (gameMode == GameMode.Tutorial && TutorialAI.Instance != null && !TutorialAI.Instance.IsRightClickedCell(tile))
+			if (gameMode == GameMode.Tutorial && TutorialAI.Instance != null && !TutorialAI.Instance.CanClickTile(tile))
 			{
 				return;
 			}
@@ -1472,7 +1472,7 @@ public partial class GameController : MonoBehaviour
 	 */
 	private void OnTileLongPress(Tile tile)
 	{
-		if (gameMode == GameMode.Tutorial && TutorialAI.Instance.CurrentAction != null && TutorialAI.Instance.CurrentAction.actionMatchUID == GameActionData.UNITINFO_ACTION_UID)
+		if (gameMode == GameMode.Tutorial && TutorialAI.Instance.CurrentAction != null && TutorialAI.Instance.CurrentAction.actionUID == GameActionData.UNITINFO_ACTION_UID)
 		{
 			return;
 		}
@@ -1589,7 +1589,7 @@ public partial class GameController : MonoBehaviour
 		{
 			if (gameMode == GameMode.Tutorial && TutorialAI.Instance != null)
 			{
-				return TutorialAI.Instance.CanUseCard(card.GetUID());
+				return TutorialAI.Instance.CanSelectCard(card.GetUID());
 			}
 			if (!AllowCardSelection)
 			{
@@ -1720,7 +1720,7 @@ public partial class GameController : MonoBehaviour
 		}
 		GameSubmitState submitState = new GameSubmitState();
 		submitState.onCancelAction = OnSubmitCanceled;
-		submitState.onActionFinish = OnTurnSubmitted;
+		submitState.submitingEndedCallback = OnTurnSubmitted;
 		gameStateAutomaton.SetState(submitState);
 	}
 
@@ -2990,7 +2990,7 @@ public partial class GameController : MonoBehaviour
 		{
 			return false;
 		}
-		if (gameMode == GameMode.Tutorial && TutorialAI.Instance.CurrentAction != null && TutorialAI.Instance.CurrentAction.actionMatchUID != GameActionData.UNDO_ACTION_UID)
+		if (gameMode == GameMode.Tutorial && TutorialAI.Instance.CurrentAction != null && TutorialAI.Instance.CurrentAction.actionUID != GameActionData.UNDO_ACTION_UID)
 		{
 			return false;
 		}
@@ -3162,7 +3162,7 @@ public partial class GameController : MonoBehaviour
 		CurrentGameState = state;
 		if (victoryType != VictoryType.None)
 		{
-			AchievementsController.Instance.OnVictory(victoryType, CurrentTeam, OpponentsTeam);
+			AchievementsController.Instance.RegisterWinner(victoryType, CurrentTeam, OpponentsTeam);
 		}
 	}
 
@@ -3377,7 +3377,7 @@ public partial class GameController : MonoBehaviour
 		{
 			StatsController.registeredEvents = new Hashtable();
 		}
-		AchievementsController.Refresh();
+		AchievementsController.InitNewGame();
 	}
 
 	/**
@@ -3636,9 +3636,9 @@ public partial class GameController : MonoBehaviour
 		TeamId2 = gameData.team2Id;
 		numberCurrentTurn = gameData.numberCurrentTurn;
 		Deck1 = Deck.GetDeckPrefabForTeam(TeamId1);
-		Deck1.Load(gameData.SaveDeck1.deck);
+		Deck1.LoadData(gameData.SaveDeck1.deck);
 		Deck2 = Deck.GetDeckPrefabForTeam(TeamId2);
-		Deck2.Load(gameData.SaveDeck2.deck);
+		Deck2.LoadData(gameData.SaveDeck2.deck);
 		CurrentMap = gameData.CurrentMap;
 		BaseUnit.lastUID = CurrentMap.lastUID;
 		if (gameData.isFirstPlayer)
@@ -4008,7 +4008,7 @@ public partial class GameController : MonoBehaviour
 		}
 		// Moves are accepted only in sequence, or when the action match UID is 4. A gap triggers a
 		// full moves request.
-		if (response.moveIndex - lastReceivedMoveIndex == 1 || response.action.actionMatchUID == 4)
+		if (response.moveIndex - lastReceivedMoveIndex == 1 || response.action.actionUID == 4)
 		{
 			lastReceivedMoveIndex = response.moveIndex;
 			moveDataList.Add(response.action);

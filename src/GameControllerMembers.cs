@@ -270,4 +270,37 @@ public partial class GameController
 	{
 		return IsInOnlineMode() && NetworkController.Instance.currentGame != null && NetworkController.Instance.currentGame.extraCardsEnabled != 0;
 	}
+
+	/**
+	 * The hash the server checks a game's deck against: MD5 of the deck's team (the team's base
+	 * team when asked) and its card UIDs in ascending order
+	 */
+	public static string GetDeckHash(int team, System.Collections.Generic.List<Card> cards, bool useBaseTeam)
+	{
+		TeamConfig config = TeamsConfig.Instance.getTeamById(team);
+		int deckTeam = useBaseTeam && config != null ? config.deckId : team;
+		System.Collections.Generic.List<int> uids = new System.Collections.Generic.List<int>();
+		foreach (Card card in cards)
+		{
+			uids.Add(card.GetUID());
+		}
+		uids.Sort();
+		return MD5Wrapper.GetHashManaged(deckTeam + "|" + string.Join(",", uids));
+	}
+
+	/**
+	 * The actions of the turn in progress as JSON text, as a blitz peer replays them
+	 */
+	public string GetGameText()
+	{
+		return currentTurn != null ? currentTurn.GetActionsData().toJson() : "[]";
+	}
+
+	/**
+	 * True when the screen is wider than it is tall
+	 */
+	public static bool CheckLandscape()
+	{
+		return Screen.width >= Screen.height;
+	}
 }

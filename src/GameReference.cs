@@ -89,6 +89,12 @@ public class GameReference : JsonInterface, IComparable<GameReference>
     /// <summary>The UID of the opponent's team colour; 0 for the default colour.</summary>
     public int OpponentTeamColor;
 
+    /// <summary>The opponent's profile as the game's details carry it; null when they carry none.</summary>
+    public PreferencesResponse OpponentPreferences
+    {
+        get { return DataJSON != null ? DataJSON.preferences : null; }
+    }
+
     public GameReference() { }
 
     public GameReference(System.Collections.Hashtable jsonObject) : base(jsonObject) { }

@@ -20,6 +20,11 @@ public class GameSubmitState : StateBase
 
     public Callback<GameSubmitState.SubmitStatus> submitingEndedCallback;
 
+    /// <summary>
+    /// Called when the submit failed, before submitingEndedCallback.
+    /// </summary>
+    public Callback onCancelAction;
+
     private Map _tempMap;
 
     public GameSubmitState()
@@ -52,6 +57,7 @@ public class GameSubmitState : StateBase
         // Set after the callback, so a callback that reads the status still sees the previous
         // value.
         this.currentStatus = GameSubmitState.SubmitStatus.Submiting;
+        EventBus.SendEvent<GameSubmitState.SubmitStatus>(GameEvents.SM_GameSubmitStateDidChange.ToString(), this.currentStatus);
     }
 
     public override void OnUpdate(FiniteStateAutomaton fsa)
@@ -209,6 +215,11 @@ public class GameSubmitState : StateBase
             GameController.Instance.CurrentMap = this._tempMap;
             this._tempMap = null;
         }
+        if (this.currentStatus == GameSubmitState.SubmitStatus.Fail && this.onCancelAction != null)
+        {
+            this.onCancelAction();
+        }
+        EventBus.SendEvent<GameSubmitState.SubmitStatus>(GameEvents.SM_GameSubmitStateDidChange.ToString(), this.currentStatus);
         if (this.submitingEndedCallback != null)
         {
             this.submitingEndedCallback(this.currentStatus);

@@ -326,7 +326,7 @@ public class HUD : MonoBehaviour
 
 		if(GameController.IsInOnlineMode())
 		{
-			NetworkController.Instance.GetPreferences(NetworkController.Instance.Current.socialSite.info.SocialSiteIDWithString, false);
+			NetworkController.Instance.UpdatePreferences();
 			NetworkController.Instance.RequestOpponentPreferences(null);
 		}
 
@@ -3342,7 +3342,7 @@ public class HUD : MonoBehaviour
 	
 	public void OnShowVictoryScreen(Callback callback)		
 	{
-		NetworkController.Instance.SetUserProfile(NetworkController.Instance.Current);
+		NetworkController.Instance.UpdateProfile();
 		
 		GameObject popup = (GameObject) Instantiate(victoryScreen);
 		popup.GetComponentInChildren<VictoryScreen1>().UpdateData();
@@ -3354,7 +3354,7 @@ public class HUD : MonoBehaviour
 
 	private void SM_ShowVictoryScreen()			
 	{
-		NetworkController.Instance.SetUserProfile(NetworkController.Instance.Current);
+		NetworkController.Instance.UpdateProfile();
 
 		if(GameController.IsInOnlineMode() && GameController.onlineGameMode == OnlineGameMode.Blitz)
 		{
@@ -3915,7 +3915,7 @@ public class HUD : MonoBehaviour
 	
 	private void OnPreferencesCashed(PreferencesResponse[] data)
 	{
-		NetworkController.Instance.GetPreferences(NetworkController.Instance.Current.socialSite.info.SocialSiteIDWithString, false);
+		NetworkController.Instance.UpdatePreferences();
 	}
 
 	private void OnEventPopupMenu()

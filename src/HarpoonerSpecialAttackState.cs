@@ -62,8 +62,8 @@ public class HarpoonerSpecialAttackState : SpecialAttackState
         command.Previous = target.GetTile();
         // Distance is measured again from the target's tile at exit time, not taken from
         // pushOffset.
-        command.Current = GridManager.Instance.Grid.getTileAt(targetTile.GetPosition() + ( targetDirection * (targetTile.GetDistance(owner.GetTile()) - 1) * 1.7f));
-        command.Setter(target.OnStartMovingTo);
+        command.Current = GridManager.Instance.Grid.GetTileByTouchPosition(targetTile.GetPosition() + ( targetDirection * (targetTile.GetDistance(owner.GetTile()) - 1) * 1.7f));
+        command.Setter(target.SetTile);
         GameController.Instance.ExecuteCommand(command);
 
         base.RunExitCallback(sm);
@@ -79,8 +79,8 @@ public class HarpoonerSpecialAttackState : SpecialAttackState
 
             TilePropertyChangeCommand command = new TilePropertyChangeCommand();
             command.Previous = target.GetTile();
-            command.Current = GridManager.Instance.Grid.getTileAt(targetTile.GetPosition() + ( targetDirection * pushOffset ));
-            command.Setter(target.OnStartMovingTo);
+            command.Current = GridManager.Instance.Grid.GetTileByTouchPosition(targetTile.GetPosition() + ( targetDirection * pushOffset ));
+            command.Setter(target.SetTile);
             GameController.Instance.ExecuteCommand(command);
         }
 

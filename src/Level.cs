@@ -1,11 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// Holds a minimum and maximum score value.
+/// One level gained in a match: the level it was gained from, and the level reached.
 /// </summary>
 public class Level {
-	public int minScores;
-	public int maxScores;
+	public int before;
+	public int level_up;
 	
 	public Level(){
 	}

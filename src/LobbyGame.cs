@@ -44,7 +44,8 @@ public class LobbyGame : MonoBehaviour
 			Destroy(this.GetComponent<UIPanel>());
 		}
 
-		this.gameTypeIndicator.SetType (this.game.type, this.game.IsRanked);
+		// Type 1 is the quick game, as the setup screen chooses it.
+		this.gameTypeIndicator.SetType (this.game.type == 1, this.game.IsRanked);
 	}
 
 

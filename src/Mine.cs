@@ -20,17 +20,17 @@ public class Mine : BaseCharacter
         // The fade-in is skipped when spawnTweenTime is zero or the replay is being skipped.
         if (spawnTweenTime != 0 && !GameController.Instance.SkipReplay)
         {
-            BaseUnitTweener.TweenAlpha(this, spawnTweenTime, spawnDelay, true);            
-            // Set after TweenAlpha, so linear easing applies to the tween it just started.
+            BaseUnitTweener.Begin(this, spawnTweenTime, spawnDelay, true);            
+            // Set after Begin, so linear easing applies to the tween it just started.
             GetComponent<BaseUnitTweener>().method = UITweener.Method.Linear;
         }
 
         if (!string.IsNullOrEmpty(spawnEffect) && gameObject.GetComponent<EffectsContainer>() != null)
         {
-            EffectData effect = gameObject.GetComponent<EffectsContainer>().GetEffect(spawnEffect);            
+            EffectData effect = gameObject.GetComponent<EffectsContainer>().FindDataByName(spawnEffect);            
             if (effect != null)
             {
-                EffectManager.PlayEffect(effect);
+                EffectManager.Add(effect);
             }
         }
     }

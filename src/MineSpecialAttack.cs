@@ -43,10 +43,10 @@ public class MineSpecialAttack : SpecialAttackState
     {
         base.RunExitCallback(fsm);
         targetChar.isVisibleForOpponent = false;
-        // Delays are zeroed before DestroyImmediate, so the mine is removed at once with no fade.
+        // Delays are zeroed before the removal, so the mine is removed at once with no fade.
         targetChar.removeDelay = 0;
         targetChar.removeTweenTime = 0f;
-        targetChar.DestroyImmediate();
+        targetChar.RemoveFromGame();
     }
 
     public override void SetSpecialActive(bool active)

@@ -68,6 +68,7 @@ public partial class NetworkController : MonoBehaviour
 	public const string METHOD_NOTIFICATIONS = "notification";
 
 	public const string METHOD_BLITZ_MOVE = "api/";
+	public const string METHOD_VIDEO_REWARD = "shop/video";
 
     private static NetworkController m_Instance;
 
@@ -980,7 +981,7 @@ public partial class NetworkController : MonoBehaviour
                 SetIsComplete(true);
                 UpdateProfile();
                 TapjoyPlugin.ActionComplete(GameSettings.tapjoyActionNameSet);
-                if (ChallengesConfigCacheManager.Instance.IsTutorialCompleted())
+                if (TutorialsConfigCacheManager.Instance.GetCompletedCount() >= TutorialsConfigCacheManager.Instance.GetConfigCount())
                 {
                     TapjoyPlugin.ActionComplete(GameSettings.tapjoyActionTutorialCompleted);
                 }
@@ -1063,8 +1064,8 @@ public partial class NetworkController : MonoBehaviour
         PlayerPrefsExt.Save();
 
         Instance.FacebookName = String.Empty;
-        TutorialsConfigCacheManager.Instance.FakeClear();
-        ChallengesConfigCacheManager.Instance.Clear();
+        TutorialsConfigCacheManager.Instance.LoadCompletedTutorials();
+        ChallengesConfigCacheManager.Instance.LoadTutorialStars();
         IsProfileDirty = false;
         
         m_LobbyUpdated = 0;
@@ -1502,7 +1503,7 @@ public partial class NetworkController : MonoBehaviour
         request.AddParameter("challengeId", reference.Id);
         request.AddParameter("gameType", reference.type);
         // Variant 1 plays on the map of the team's base team instead of the team's own map.
-        request.AddParameter("map", MapHelper.GetMapName(variant != 1 ? teamConfig : TeamsConfig.Instance.getTeamById(teamConfig.baseTeamId)));
+        request.AddParameter("map", MapHelper.GetMultiMapJson(variant != 1 ? teamConfig : TeamsConfig.Instance.getTeamById(teamConfig.deckId)));
         request.AddParameter("team", team);
         request.AddParameter("cards", skus.toJson());
         request.AddParameter("deckHash", GameController.GetDeckHash(team, cards, variant == 1));
@@ -2221,7 +2222,7 @@ public partial class NetworkController : MonoBehaviour
                             if (loyaltyTechProducts.ContainsKey("first") && loyaltyTechProducts["first"] == "2" && !UserController.Instance.IsTrophyEarned("cards_alt2"))
                             {
                                 AchievementsController.Instance.succesTutorials = 1;
-                                ChallengesConfigCacheManager.Instance.CheckTask2();
+                                ChallengesConfigCacheManager.Instance.SendAchievementIncrements();
                             }
                         }
                         catch
@@ -2264,14 +2265,14 @@ public partial class NetworkController : MonoBehaviour
                     // Keep this call ahead of that check.
                     LoyaltyTech(loyaltyTechProducts, dictionary, "preferencesv3");
                  
-                    if (TutorialsConfigCacheManager.def != null)
+                    if (TutorialsConfigCacheManager.Instance != null)
                     {
-                        TutorialsConfigCacheManager.Instance.FakeClear();
+                        TutorialsConfigCacheManager.Instance.LoadCompletedTutorials();
                     }
 
-                    if (ChallengesConfigCacheManager.def != null)
+                    if (ChallengesConfigCacheManager.Instance != null)
                     {
-                        ChallengesConfigCacheManager.Instance.Clear();
+                        ChallengesConfigCacheManager.Instance.LoadTutorialStars();
                     }
                 }
                 // Only a plain poll (showMessage false) raises User_TypeUpdated. It must compare
@@ -3158,6 +3159,7 @@ public partial class NetworkController : MonoBehaviour
             Instance.TotalCountYourNotifications = News.Instance.UpdateNotifycationsCount(response.news, response.notifycations);
             News.Instance.SetNotifycations(response.notifycations);
             EventSystem.DispatchEvent("NET_CONTROLS");
+            m_PendingChallenge = response.currentChallenge;
             if (response.currentChallenge != null)
             {
                 EventSystem.DispatchEvent("NET_CHALLENGE_CONFIRM", response.currentChallenge);

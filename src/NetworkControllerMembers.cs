@@ -9,6 +9,7 @@ using UnityEngine;
 public partial class NetworkController
 {
     private string m_ConnectCode;
+    private GameReference m_PendingChallenge;
 
     /// <summary>
     /// The signed-in player's id; 0 before the first login.
@@ -172,5 +173,104 @@ public partial class NetworkController
         {
             callback.Invoke();
         }
+    }
+
+    /// <summary>
+    /// Withdraws a blitz challenge known only by its id.
+    /// </summary>
+    public bool CancelGame(int challengeId)
+    {
+        GameReference reference = new GameReference();
+        reference.Id = challengeId;
+        return CancelGame(reference, null);
+    }
+
+    /// <summary>
+    /// Asks for a blitz match again after the challenge was refused; the answer comes as a blitz
+    /// index does (NET_BLITZ_MESSAGE).
+    /// </summary>
+    public bool RepeatBlitzRequest(GameReference challenge)
+    {
+        if (m_BlitzIndexRequest) return false;
+
+        Request request = CreateRequest();
+        m_BlitzIndexRequest = request;
+        request.SetMethodPOST();
+        request.AddParameter("challengeId", challenge.Id);
+        request.SendRequest<BlitzIndexResponse>(BASE_URL + METHOD_BLITZ, OnBlitzIndex, Fail);
+        return true;
+    }
+
+    /// <summary>
+    /// Asks for the profile of the current game's opponent. The answer goes out as NET_USER_INFO,
+    /// and to the callback when one is given.
+    /// </summary>
+    public void RequestOpponentPreferences(Callback<PreferencesResponse> onLoaded)
+    {
+        Request request = CreateRequest();
+        request.SetMethodPOST();
+        request.AddParameter("uid", Current.OpponentUID);
+        request.SendRequest<PreferencesResponse>(BASE_URL + METHOD_USER_INFO, (response) =>
+        {
+            OnUserInfo(response);
+            if (response.type == 200 && onLoaded != null)
+            {
+                onLoaded(response);
+            }
+        }, Fail);
+    }
+
+    /// <summary>
+    /// Back from a match: the game is marked seen and the lobby list asked again, so the game moves
+    /// to the finished ones.
+    /// </summary>
+    public void ProcessGameResult()
+    {
+        if (currentID != 0)
+        {
+            unseenGames.Remove(currentGameReference);
+            CleanupUnseen(currentID);
+        }
+        IM_Lobby();
+    }
+
+    /// <summary>
+    /// The player's answer to the duel the pending poll last reported: accepted confirms it,
+    /// declined withdraws it.
+    /// </summary>
+    public void UpdateStatusOfBattle(bool accepted)
+    {
+        if (m_PendingChallenge == null) return;
+
+        if (accepted)
+        {
+            ConfirmBlitzChallenge(m_PendingChallenge);
+        }
+        else
+        {
+            CancelGame(m_PendingChallenge);
+        }
+        m_PendingChallenge = null;
+    }
+
+    /// <summary>
+    /// Sends the achievement events a request carries to the trophy list; the server counts them
+    /// and answers with the trophies, as GetTrophyList's answer.
+    /// </summary>
+    public void SendAchievementProgressOnCompleteTutorial(Request request)
+    {
+        request.SetMethodPOST();
+        request.SendRequest<TrophiesResponse>(BASE_URL + METHOD_TROPHIES, OnTrophies, Fail);
+    }
+
+    /// <summary>
+    /// Claims the crystals a watched video grants; the server answers with the preferences, whose
+    /// currencies are saved as a preferences poll saves them.
+    /// </summary>
+    public void GetGemsAfterVideo()
+    {
+        Request request = CreateRequest();
+        request.SetMethodPOST();
+        request.SendRequest<PreferencesResponse>(BASE_URL + METHOD_VIDEO_REWARD, OnPreferences, Fail);
     }
 }

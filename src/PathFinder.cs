@@ -97,7 +97,7 @@ public static class PathFinder
 			foreach (var next in neighbours)
 			{
 				// && binds tighter than ||, so the destination test bypasses both the IsWalkable
-				// and mask checks.
+				// and move-ability checks.
 				if (next.IsWalkable && ((walkable != null && walkable(unit, next)) || (walkable == null && unit.CanMoveWithAbility(next))) || next == destination)
 				{
 					double stepCost = PathCost(path.LastStep, next); // Determine cost to move to “next”

@@ -33,8 +33,8 @@ public class SpawnState : StateBase
 
         if (owner.spawnTweenTime != 0 && !GameController.Instance.SkipReplay)
         {
-            BaseUnitTweener.StartTweener(owner, owner.spawnTweenTime, owner.spawnDelay, true);
-            // The tween is set to linear easing after StartTweener has set it up.
+            BaseUnitTweener.Begin(owner, owner.spawnTweenTime, owner.spawnDelay, true);
+            // The tween is set to linear easing after Begin has set it up.
             owner.GetComponent<BaseUnitTweener>().method = UITweener.Method.Linear;
             Utils.SetTweenTarget(owner);
             // One-shot handler: when the tween ends, the owner is sent to FadeInState through the
@@ -49,11 +49,11 @@ public class SpawnState : StateBase
         // no effect.
         if (!string.IsNullOrEmpty(owner.spawnEffect) && owner.gameObject.GetComponent<EffectsContainer>() != null)
         {
-            var effectData = owner.gameObject.GetComponent<EffectsContainer>().GetEffectData(owner.spawnEffect);
+            var effectData = owner.gameObject.GetComponent<EffectsContainer>().FindDataByName(owner.spawnEffect);
             
             if (effectData != null)
             {
-                owner.EffectManager.CreateEffect(effectData);
+                owner.EffectManager.Add(effectData);
             }
         }
 		

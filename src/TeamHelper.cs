@@ -48,8 +48,8 @@ public class TeamHelper
         {
             if (team == Team.TEAM_1 || team == Team.TEAM_2)
             {
-                if (NetworkController.Instance.Current.team_id != 0)
-                    return TeamColorsConfig.Instance.GetTeamColorByUID((int)NetworkController.Instance.Current.team_id);
+                if (NetworkController.Instance.Current.OpponentTeamColor != 0)
+                    return TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.OpponentTeamColor);
                 else
                     return (Color)TeamColorsConfig.Instance.GetMainTeamColorData(team).color;
             }

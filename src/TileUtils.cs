@@ -12,7 +12,7 @@ public static class TileUtils
         {
             for (int a = 0; a < abilities.Count; a++)
             {
-                if (abilities[a].AffectsTileDelegate(tiles[t]))
+                if (abilities[a].IsAbilityValidForDest(tiles[t]))
                 {
                     action(tiles[t]);
                 }
@@ -24,7 +24,7 @@ public static class TileUtils
     {
         for (int t = 0; t < tiles.Count; t++)
         {
-            if (ability.AffectsTileDelegate(tiles[t]))
+            if (ability.IsAbilityValidForDest(tiles[t]))
             {
                 action(tiles[t]);
             }
@@ -35,7 +35,7 @@ public static class TileUtils
     {
         for (int t = 0; t < tiles.Count; t++)
         {
-            if (card.CanPlayCardOnTile(tiles[t]))
+            if (card.IsAvailable(tiles[t]))
             {
                 action(tiles[t]);
             }

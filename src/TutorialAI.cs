@@ -819,7 +819,7 @@ public class TutorialAI : MonoBehaviour {
 		// create unit command
 		CreateUnitCommand command = new CreateUnitCommand();
 		command.unitName = UnitPointer.UNIT_POINTER;
-		command.target = GridManager.Instance.Grid.GetTileByGridPosition( tilePoint );
+		command.tile = GridManager.Instance.Grid.GetTileByGridPosition( tilePoint );
 		// The pointer is added as a unit; the creation callback is turned off so it does not count
 		// as a real spawn.
 		command.runCreationCallback = false;
@@ -837,7 +837,7 @@ public class TutorialAI : MonoBehaviour {
 			return;
 		}
 		// Removes every pointer on the tile, however many there are.
-		List< BaseUnit > selectedUnits = GridManager.Instance.Grid.GetTileByGridPosition( tilePoint ).GetAllUnits( UnitPointer.IsUnitPointer );
+		List< BaseUnit > selectedUnits = GridManager.Instance.Grid.GetTileByGridPosition( tilePoint ).GetUnits( UnitPointer.IsUnitPointer );
 		// select
 		foreach( BaseUnit unit in selectedUnits ) {
 			if( unit is UnitPointer ) {
@@ -857,7 +857,7 @@ public class TutorialAI : MonoBehaviour {
 		if( Point.ReferenceEquals( tilePoint, null ) ) {
 			return isPointer;
 		}
-		List< BaseUnit > selectedUnits = GridManager.Instance.Grid.GetTileByGridPosition( tilePoint ).GetAllUnits( UnitPointer.IsUnitPointer );
+		List< BaseUnit > selectedUnits = GridManager.Instance.Grid.GetTileByGridPosition( tilePoint ).GetUnits( UnitPointer.IsUnitPointer );
 		// select
 		foreach( BaseUnit unit in selectedUnits ) {
 			if( unit is UnitPointer ) {

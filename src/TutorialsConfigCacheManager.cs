@@ -145,7 +145,7 @@ public class TutorialsConfigCacheManager
         // Sends every registered achievement event, not just this one, and marks the profile for
         // refresh.
         request.AddParameter("data", MiniJSON.jsonEncode(AchievementsController.registeredEvents));
-        NetworkController.Instance.addRequestToQueue(request);
+        NetworkController.Instance.SendAchievementProgressOnCompleteTutorial(request);
         NetworkController.IsProfileDirty = true;
     }
 

@@ -11,9 +11,9 @@ public class UnitSelection : UnitEventAction
     /// <summary>
     /// The identifier array is stored by reference, not copied.
     /// </summary>
-    protected override void DoAction(BaseUnit unit)
+    protected override void Execute(BaseUnit unit)
     {
-        base.DoAction(unit);
+        base.Execute(unit);
         GameController.Instance.AllowUnitSelection = AllowSelection;
         GameController.Instance.unitSelectionIdentifiers = unitIdentifiers;
     }

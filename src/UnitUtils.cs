@@ -9,7 +9,7 @@ public static class UnitUtils
     {
         units.ForEach(unit =>
             {
-                if(unit.Identifier != identifier)
+                if(unit.identifier != identifier)
                     unit.removeByIdentifier(identifier);
             });
     }

@@ -222,9 +222,10 @@ public sealed partial class GameServer
             return Error(NotFound, "no such game");
         }
         var last = store.Messages.LastOrDefault(m => m.Room == room);
-        if (last != null)
+        if (last != null && store.MarkRead(room, call.User.Id, last.Id))
         {
-            store.MarkRead(room, call.User.Id, last.Id);
+            // The profile's count of unread messages changed.
+            store.TouchProfile(call.User);
         }
         return Messages(room, call.Int("time"));
     }

@@ -273,11 +273,14 @@ internal sealed class Store
         return room == 0 || (FindGame(room) != null && FindGame(room).Has(userId));
     }
 
-    public void MarkRead(int room, int userId, int messageId)
+    /// <summary>True when the mark moved on.</summary>
+    public bool MarkRead(int room, int userId, int messageId)
     {
         string key = room + ":" + userId;
         int mark;
-        if (!ReadMarks.TryGetValue(key, out mark) || mark < messageId) ReadMarks[key] = messageId;
+        if (ReadMarks.TryGetValue(key, out mark) && mark >= messageId) return false;
+        ReadMarks[key] = messageId;
+        return true;
     }
 
     public int Unread(int room, int userId)

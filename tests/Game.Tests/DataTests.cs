@@ -27,15 +27,15 @@ public class DataTests
 	[Fact]
 	public void AScoreboardEntryKeepsTheFieldsItsJsonLeavesOut()
 	{
-		var entry = new UserScoreboard { rank = 4, displayName = "hex" };
+		var entry = new UserScoreboard { Place = 4, UserName = "hex" };
 		entry.FromJson(("{\"" + EB.ac.lk(1168675425) + "\":120}").hashtableFromJson());
 
-		Assert.Equal(120, entry.score);
-		Assert.Equal(4, entry.rank);
-		Assert.Equal("hex", entry.displayName);
+		Assert.Equal(120, entry.SkillRating);
+		Assert.Equal(4, entry.Place);
+		Assert.Equal("hex", entry.UserName);
 		var back = entry.ToJsonString().toObject<UserScoreboard>();
-		Assert.Equal(120, back.score);
-		Assert.Equal("hex", back.displayName);
+		Assert.Equal(120, back.SkillRating);
+		Assert.Equal("hex", back.UserName);
 	}
 
 	[Fact]
