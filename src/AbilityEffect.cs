@@ -133,7 +133,7 @@ public partial class AbilityEffect : JsonInterface
 
 	private void SetExecutor(BaseUnit executor)
 	{
-		executor.AbilityEffectStart(this);
+		executor.OnAbilityExecuted(this);
 
 		for (int i = 0; i < SubEffects.Count; i++)
 		{
@@ -143,7 +143,7 @@ public partial class AbilityEffect : JsonInterface
 
 	private void RemoveExecutor(BaseUnit value)
 	{
-		value.AbilityEffectEnd(this);
+		value.OnAbilityRemoved(this);
 
 		for (int i = 0; i < SubEffects.Count; i++)
 		{

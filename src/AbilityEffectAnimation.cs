@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using UnityEngine;
 
 public class AbilityEffectAnimation : JsonInterface
 {
@@ -10,6 +11,18 @@ public class AbilityEffectAnimation : JsonInterface
 
 	public AbilityEffectAnimation()
 	{
+	}
+
+	/// <summary>
+	/// The wrap mode type names ("Loop", "Once" …, in any case); Default when it names none.
+	/// </summary>
+	public WrapMode WrapMode
+	{
+		get
+		{
+			WrapMode mode;
+			return !string.IsNullOrEmpty( type ) && Enum.TryParse( type, true, out mode ) ? mode : WrapMode.Default;
+		}
 	}
 
 	public override void FromJson( Hashtable json )

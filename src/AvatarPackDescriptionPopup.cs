@@ -26,12 +26,12 @@ public class AvatarPackDescriptionPopup : MonoBehaviour
     /// </summary>
     public void OnEnable()
     {
-        EventManager.AddDelegateToEvent((uint)NotificationsEnum.UpdateGold, ShopUpdate);
+        EventManager.AddDelegateToEvent((uint)NotificationsEnum.ShopUpdated, ShopUpdate);
     }
 
     public void OnDisable()
     {
-        EventManager.RemoveDelegateFromEvent((uint)NotificationsEnum.UpdateGold, ShopUpdate);
+        EventManager.RemoveDelegateFromEvent((uint)NotificationsEnum.ShopUpdated, ShopUpdate);
     }
 
     public void ShopUpdate()

@@ -85,11 +85,11 @@ public class AvatarsConfig
 	}
 
 	/// <summary>
-	/// The pack sold under that product id, or null.
+	/// The pack sold under that product id (its sku), or null.
 	/// </summary>
 	public AvatarPack GetById(string id)
 	{
-		return avatarPacks.Find((AvatarPack pack) => pack.id == id);
+		return avatarPacks.Find((AvatarPack pack) => pack.sku == id);
 	}
 
 	/// <summary>

@@ -643,11 +643,11 @@ public class BaseCharacter : BaseUnit
     public override void OnAbilityExecuted(AbilityEffect effect)
     {
         base.OnAbilityExecuted(effect);
-        foreach (AbilityEffectAnimation ani in effect.Animations)
+        foreach (AbilityEffectAnimation ani in effect.VisualAnimation)
         {
-            if (!string.IsNullOrEmpty(ani.AnimationName))
+            if (!string.IsNullOrEmpty(ani.animName))
             {
-                animationController.AddStackAnimation(ani.WrapMode, ani.AnimationName);
+                animationController.AddStackAnimation(ani.WrapMode, ani.animName);
             }
         }
     }
@@ -655,11 +655,11 @@ public class BaseCharacter : BaseUnit
     {
         base.OnAbilityRemoved(effect);
 
-        foreach (AbilityEffectAnimation ani in effect.Animations)
+        foreach (AbilityEffectAnimation ani in effect.VisualAnimation)
         {
-            if (!string.IsNullOrEmpty(ani.AnimationName))
+            if (!string.IsNullOrEmpty(ani.animName))
             {
-                animationController.RemoveStackAnimation(ani.WrapMode, ani.AnimationName);
+                animationController.RemoveStackAnimation(ani.WrapMode, ani.animName);
             }
         }
     }
@@ -688,7 +688,7 @@ public class BaseCharacter : BaseUnit
 		
         // Outside PvE this is the only check; in PvE the results can be applied twice in one
         // event.
-        if (GameController.Instance.GetActiveAttacksCount() != 0 || IsDead || GameController.Instance.IsTutorialCustomAction()) return;
+        if (GameController.Instance.GetActiveAnimationsCount() != 0 || IsDead || GameController.IsTutorialMove()) return;
 
         CheckGameResults();
 	}
@@ -741,4 +741,123 @@ public class BaseCharacter : BaseUnit
         }
     }
 
+
+    #region Animation events
+
+    /// <summary>
+    /// The model's socket attacks and projectiles leave from.
+    /// </summary>
+    private const string AP_SENSOR_SOCKET = "APSensor";
+
+    /// <summary>
+    /// The strike of the playing action lands: its effect is applied now rather than when the
+    /// state ends.
+    /// </summary>
+    public void DoStrikeStart()
+    {
+        OnHitApplicable();
+    }
+
+    /// <summary>
+    /// Switches the weapon hitboxes: the colliders below the model, not the unit's own.
+    /// </summary>
+    public void EnableHitbox(bool enable)
+    {
+        foreach (Collider hitbox in GetComponentsInChildren<Collider>(true))
+        {
+            if (hitbox.gameObject != gameObject)
+            {
+                hitbox.enabled = enable;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Where attacks leave from: the model's AP sensor socket, else the character itself.
+    /// </summary>
+    public Vector3 GetAPSensor()
+    {
+        return ObjectSocketSystem != null ? ObjectSocketSystem.GetSocketPosition(AP_SENSOR_SOCKET) : transform.position;
+    }
+
+    private WeaponTrailData GetTrailData(string trailName)
+    {
+        CharacterAnimationEventHandler handler = GetComponentInChildren<CharacterAnimationEventHandler>();
+        if (handler == null || handler.weaponTrailsContainer == null)
+        {
+            return null;
+        }
+        return handler.weaponTrailsContainer.GetByName(trailName);
+    }
+
+    /// <summary>
+    /// Starts laying the named weapon trail; with clear, the points laid before are dropped.
+    /// </summary>
+    public void TurnOnTrail(string trailName, bool clear)
+    {
+        WeaponTrailData data = GetTrailData(trailName);
+        if (data == null)
+        {
+            return;
+        }
+        if (clear)
+        {
+            animationController.clearAllTails(data);
+        }
+        animationController.activateTrail(data);
+    }
+
+    /// <summary>
+    /// Stops laying the named weapon trail; the laid points fade, or with clear go at once.
+    /// </summary>
+    public void TurnOffTrail(string trailName, bool clear)
+    {
+        WeaponTrailData data = GetTrailData(trailName);
+        if (data == null)
+        {
+            return;
+        }
+        animationController.deactivateTail(data);
+        if (clear)
+        {
+            animationController.clearAllTails(data);
+        }
+    }
+
+    /// <summary>
+    /// The animation lets the playing action go on (or holds it): a held action finishes once it
+    /// is let go.
+    /// </summary>
+    public void EnableAction(bool enable)
+    {
+        ApplicableState state = stateMachine.CurrentState as ApplicableState;
+        if (state == null)
+        {
+            return;
+        }
+        state.isHeld = !enable;
+        if (enable)
+        {
+            state.TryFinish();
+        }
+    }
+
+    #endregion
+
+    /// <summary>
+    /// A knocked-out character counts its turns toward final death unless it is immortal or
+    /// already being removed.
+    /// </summary>
+    private bool CanHardReset()
+    {
+        return !IsImmortal && !IsMarkedAsRemoved;
+    }
+
+    /// <summary>
+    /// The health packs a game uses: one for each of the player's own characters down.
+    /// </summary>
+    public static int GetHpUsagePerGame()
+    {
+        return _allUnits.FindAll(unit => unit is BaseCharacter && unit.IsDead && unit.team == GameController.Instance.OwnTeam).Count;
+    }
 }

@@ -503,7 +503,7 @@ public partial class BaseUnit : BaseMessenger
     protected virtual void OnEnable()
     {
         if (subMeshController != null)
-            subMeshController.sub_mesh_on_load_finish += SubMeshLoadFinish;
+            subMeshController.onChanged += SubMeshLoadFinish;
         EventBus.Local.Subscribe<BaseUnit>("unitStep", OnUnitStep);
         EventBus.Local.Subscribe<BaseUnit, Tile, Tile>("unitOnKnockback", OnUnitKnockback);
         EventBus.Local.Subscribe<BaseUnit, Tile, Tile>("unitBeforeTeleport", OnUnitBeforeTeleport);
@@ -521,7 +521,7 @@ public partial class BaseUnit : BaseMessenger
     protected virtual void OnDisable()
     {
         if (subMeshController != null)
-            subMeshController.sub_mesh_on_load_finish -= SubMeshLoadFinish;
+            subMeshController.onChanged -= SubMeshLoadFinish;
         EventBus.Local.Unsubscribe<BaseUnit>("unitStep", OnUnitStep);
         EventBus.Local.Unsubscribe<BaseUnit, Tile, Tile>("unitOnKnockback", OnUnitKnockback);
         EventBus.Local.Unsubscribe<BaseUnit, Tile, Tile>("unitBeforeTeleport", OnUnitBeforeTeleport);
@@ -1574,14 +1574,23 @@ public partial class BaseUnit : BaseMessenger
 	
 	public void SetRendererVisible(string name, bool value)
     {
-        if (subMeshController != null)
-            subMeshController.SetRendererVisible(name, value);
+        SubMesh subMesh = subMeshController != null ? subMeshController.GetSubMesh(name) : null;
+        if (subMesh != null)
+            subMesh.Enabled = value;
     }
 
+    /// <summary>
+    /// Shows or hides the submesh through the command queue, so an undo takes it back; the mesh is
+    /// rebuilt at the next RebuildSubMeshes.
+    /// </summary>
     public void RotationSubMesh(string name, bool value)
     {
-        if (subMeshController != null)
-            subMeshController.RotationSubMesh(name, value);
+        if (subMeshController == null)
+            return;
+        if (value)
+            subMeshController.SetCIModel(name, false);
+        else
+            subMeshController.SetCIModeModel(name, false);
     }
 
     private void SubMeshLoadFinish()
@@ -2121,7 +2130,7 @@ public partial class BaseUnit : BaseMessenger
     {
         if (unit != null && unit.subMeshController != null && unit.subMeshController.needRebuild)
         {
-            unit.subMeshController.Rebuild();
+            unit.subMeshController.RebuildMesh();
             unit.HighlightableComponent.ReinitMaterials();
         }
     }

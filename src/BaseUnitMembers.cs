@@ -204,7 +204,8 @@ public partial class BaseUnit
     }
 
     /// <summary>
-    /// Called when one of the unit's ability effects has run, and when it is taken off again.
+    /// Called when an ability effect is put on the unit (the unit becomes its executor), and when
+    /// it is taken off again.
     /// </summary>
     public virtual void OnAbilityExecuted(AbilityEffect effect)
     {
@@ -268,5 +269,50 @@ public partial class BaseUnit
         ReportAboutMyDeath(et != null ? UnitAt(et.source) : null);
         if (c != null)
             c();
+    }
+
+    /// <summary>
+    /// True when other can reach this unit with an attack from where it stands.
+    /// </summary>
+    public bool IsTargetedBy(BaseUnit other)
+    {
+        return other != null && other.IsTargeting(this);
+    }
+
+    /// <summary>
+    /// True when this unit, able to attack, has other within its attack range (AttackRangeMin to
+    /// AttackRange tiles away).
+    /// </summary>
+    public bool IsTargeting(BaseUnit other)
+    {
+        if (other == null || other == this || !canAttack || GetTile() == null || other.GetTile() == null)
+            return false;
+        int distance = GetTile().GetDistance(other.GetTile());
+        return distance >= AttackRangeMin && distance <= AttackRange;
+    }
+
+    /// <summary>
+    /// True when the unit stands on the grid and is not marked for removal; with a tile given,
+    /// on that tile.
+    /// </summary>
+    public bool IsDeployed(Tile tile)
+    {
+        return GetTile() != null && !IsMarkedAsRemoved && (tile == null || GetTile() == tile);
+    }
+
+    /// <summary>
+    /// A deployed unit that takes part in the match: not an empty marker, and its object active.
+    /// </summary>
+    public bool IsInPlay(Tile tile)
+    {
+        return IsDeployed(tile) && !isEmpty && gameObject.activeInHierarchy;
+    }
+
+    /// <summary>
+    /// The larger of the unit's physical and magical damage.
+    /// </summary>
+    public int maxdamage
+    {
+        get { return Mathf.Max(PhysicalDamage, MagicalDamage); }
     }
 }

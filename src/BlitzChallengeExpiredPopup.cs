@@ -38,15 +38,15 @@ public class BlitzChallengeExpiredPopup : MonoBehaviour
 			this.avatarMy.material = material;
 		}
 		this.avatarMy.material.SetColor("_InnerColor", TeamHelper.GetTeamColor(Team.TEAM_1));
-		// Level 0 is treated as an opponent without a profile: avatar UID -1, the localized
+		// An opponent id of 0 is treated as an opponent without a profile: avatar UID -1, the localized
 		// placeholder nickname, and no inner colour set.
-		if (this.opponent.Level == 0)
+		if (this.opponent.OpponentUID == 0)
 		{
 			this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(-1).IconTexture;
 		}
 		else
 		{
-			this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(this.opponent.Avatar).IconTexture;
+			this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(this.opponent.OpponentAvatarUID).IconTexture;
 		}
 		if (this.avatarOpponent.material == null)
 		{
@@ -54,9 +54,9 @@ public class BlitzChallengeExpiredPopup : MonoBehaviour
 			material2.mainTexture = this.avatarOpponent.mainTexture;
 			this.avatarOpponent.material = material2;
 		}
-		if (this.opponent.Level != 0)
+		if (this.opponent.OpponentUID != 0)
 		{
-			Color teamColorByUID = TeamColorsConfig.Instance.GetTeamColorByUID(this.opponent.TeamColor);
+			Color teamColorByUID = TeamColorsConfig.Instance.GetTeamColorByUID(this.opponent.OpponentTeamColor);
 			// A white result from GetTeamColorByUID is replaced by the TEAM_2 colour, so the
 			// opponent's inner colour is never white.
 			if (teamColorByUID != Color.white)
@@ -68,9 +68,9 @@ public class BlitzChallengeExpiredPopup : MonoBehaviour
 				this.avatarOpponent.material.SetColor("_InnerColor", TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_2).color);
 			}
 		}
-		this.nicknameOpponent.text = (this.opponent.Level == 0) ? Localization.Localize(this.randomNick) : this.opponent.Nickname;
+		this.nicknameOpponent.text = (this.opponent.OpponentUID == 0) ? Localization.Localize(this.randomNick) : this.opponent.Name;
 		this.nicknameMy.text = PlayerPrefsExt.GetString("CurrentPlayerName");
 		this.title.text = Localization.Localize(this.type);
-		this.description.text = string.Format(Localization.Localize(this.description1), this.opponent.Nickname);
+		this.description.text = string.Format(Localization.Localize(this.description1), this.opponent.Name);
 	}
 }

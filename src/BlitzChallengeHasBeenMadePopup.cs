@@ -75,13 +75,13 @@ public partial class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 		}
 		this.avatarMy.material.SetColor("_InnerColor", TeamHelper.GetTeamColor(Team.TEAM_1));
 		this.timerBackground.color = TeamHelper.GetTeamColor(Team.TEAM_1);
-		if (this.opponent.Level == 0)
+		if (this.opponent.OpponentUID == 0)
 		{
 			this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(-1).IconTexture;
 		}
 		else
 		{
-			this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(this.opponent.Avatar).IconTexture;
+			this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(this.opponent.OpponentAvatarUID).IconTexture;
 		}
 		if (this.avatarOpponent.material == null)
 		{
@@ -89,9 +89,9 @@ public partial class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 			material2.mainTexture = this.avatarOpponent.mainTexture;
 			this.avatarOpponent.material = material2;
 		}
-		if (this.opponent.Level != 0)
+		if (this.opponent.OpponentUID != 0)
 		{
-			Color teamColorByUID = TeamColorsConfig.Instance.GetTeamColorByUID(this.opponent.TeamColor);
+			Color teamColorByUID = TeamColorsConfig.Instance.GetTeamColorByUID(this.opponent.OpponentTeamColor);
 			if (teamColorByUID != Color.white)
 			{
 				this.avatarOpponent.material.SetColor("_InnerColor", teamColorByUID);
@@ -101,10 +101,10 @@ public partial class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 				this.avatarOpponent.material.SetColor("_InnerColor", TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_2).color);
 			}
 		}
-		this.nicknameOpponent.text = (this.opponent.Level == 0) ? Localization.Localize(this.randomNick) : this.opponent.Nickname;
+		this.nicknameOpponent.text = (this.opponent.OpponentUID == 0) ? Localization.Localize(this.randomNick) : this.opponent.Name;
 		this.nicknameMy.text = PlayerPrefsExt.GetString("CurrentPlayerName");
 		this.title.text = Localization.Localize(this.type1);
-		this.description.text = string.Format(Localization.Localize(this.oppDenied), this.opponent.Nickname);
+		this.description.text = string.Format(Localization.Localize(this.oppDenied), this.opponent.Name);
 		// Starting layout: only withdraw is shown, while try-again, close and the versus icons
 		// stay hidden.
 		this.buttonWidthdraw.SetActive(true);
@@ -134,7 +134,7 @@ public partial class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 			component2.onCancel = null;
 			component2.onChoice1 = new Callback(this.TimerTryAgainPressed);
 			this.title.text = Localization.Localize(this.type);
-			this.description.text = string.Format(Localization.Localize(this.description1), this.opponent.Nickname);
+			this.description.text = string.Format(Localization.Localize(this.description1), this.opponent.Name);
 			this.ConnectionTimerUpdated(false);
 		}
 		else if (time == -1)
@@ -143,7 +143,7 @@ public partial class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 			component3.onCancel = null;
 			component3.onChoice1 = null;
 			this.title.text = Localization.Localize(this.expired);
-			this.description.text = string.Format(Localization.Localize(this.dExpired), this.opponent.Nickname);
+			this.description.text = string.Format(Localization.Localize(this.dExpired), this.opponent.Name);
 			this.ConnectionTimerUpdated(false);
 			// Must come after ConnectionTimerUpdated(false), which turns try-again back on.
 			this.burronTryAgain.SetActive(false);
@@ -159,11 +159,11 @@ public partial class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 		ConfirmPopup confirmPopup = base.gameObject.GetComponent<ConfirmPopup>();
 		// Uses the challenge's own connection time when preferences are present, otherwise the
 		// default blitz timer.
-		int num = (gameReference.preferences != null) ? gameReference.preferences.connectionTime : GameSettings.BLITZ_CONNECTION_TIMER;
+		int num = (gameReference.OpponentPreferences != null) ? gameReference.OpponentPreferences.connectionTime : GameSettings.BLITZ_CONNECTION_TIMER;
 		confirmPopup.onCancel = new Callback(confirmState.Cancel);
 		confirmPopup.onChoice1 = new Callback(confirmState.TryAgain);
 		this.title.text = Localization.Localize(this.type1);
-		this.description.text = string.Format(Localization.Localize(this.oppDenied), this.opponent.Nickname);
+		this.description.text = string.Format(Localization.Localize(this.oppDenied), this.opponent.Name);
 		this.ConnectionTimerUpdated(true);
 		// Set after the layout switches to the waiting state, so the countdown starts with the
 		// timer visible.
@@ -205,7 +205,7 @@ public partial class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 
 	private void TimerTryAgainPressed()
 	{
-		EventBus.TriggerEvent<PreferencesResponse>("PREFERENCES_EVENT", this.opponent.RequestData.Preferences);
+		EventBus.TriggerEvent<PreferencesResponse>("PREFERENCES_EVENT", this.opponent.OpponentPreferences);
 	}
 
 	private sealed partial class ConfirmState

@@ -81,13 +81,13 @@ public class BlitzConfirmationPopup : MonoBehaviour
 			this.avatarMy.material = material;
 		}
 		this.avatarMy.material.SetColor("_InnerColor", TeamHelper.GetTeamColor(Team.TEAM_2));
-		if (this.opponent.Level == 0)
+		if (this.opponent.OpponentUID == 0)
 		{
 			this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(-1).IconTexture;
 		}
 		else
 		{
-			this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(this.opponent.Avatar).IconTexture;
+			this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(this.opponent.OpponentAvatarUID).IconTexture;
 		}
 		if (this.avatarOpponent.material == null)
 		{
@@ -95,9 +95,9 @@ public class BlitzConfirmationPopup : MonoBehaviour
 			material2.mainTexture = this.avatarOpponent.mainTexture;
 			this.avatarOpponent.material = material2;
 		}
-		if (this.opponent.Level != 0)
+		if (this.opponent.OpponentUID != 0)
 		{
-			Color teamColorByUID = TeamColorsConfig.Instance.GetTeamColorByUID(this.opponent.TeamColor);
+			Color teamColorByUID = TeamColorsConfig.Instance.GetTeamColorByUID(this.opponent.OpponentTeamColor);
 			if (teamColorByUID != Color.white)
 			{
 				this.avatarOpponent.material.SetColor("_InnerColor", teamColorByUID);
@@ -107,11 +107,11 @@ public class BlitzConfirmationPopup : MonoBehaviour
 				this.avatarOpponent.material.SetColor("_InnerColor", TeamColorsConfig.Instance.GetMainTeamColorData(Team.TEAM_1).color);
 			}
 		}
-		this.nicknameOpponent.text = (this.opponent.Level == 0) ? Localization.Localize(this.randomNick) : this.opponent.Nickname;
+		this.nicknameOpponent.text = (this.opponent.OpponentUID == 0) ? Localization.Localize(this.randomNick) : this.opponent.Name;
 		this.nicknameMy.text = PlayerPrefsExt.GetString("CurrentPlayerName");
-		// Level 0 gets texts without the opponent's nickname. Both labels are null-checked, so a
-		// prefab may leave either one out.
-		if (this.opponent.Level == 0)
+		// An opponent id of 0 (a random opponent) gets texts without the opponent's nickname. Both
+		// labels are null-checked, so a prefab may leave either one out.
+		if (this.opponent.OpponentUID == 0)
 		{
 			if (this.title != null)
 			{
@@ -130,11 +130,11 @@ public class BlitzConfirmationPopup : MonoBehaviour
 			}
 			if (this.description != null)
 			{
-				this.description.text = string.Format(Localization.Localize(this.description1), this.opponent.Nickname);
+				this.description.text = string.Format(Localization.Localize(this.description1), this.opponent.Name);
 			}
 		}
 		this.versusIconsSwitcher.IsRanked = this.opponent.IsRanked;
 		// The indicator colour depends on both the game context and whether the match is ranked.
-		this.gameTypeIndicator.SetType(this.opponent.GameContext, this.opponent.IsRanked);
+		this.gameTypeIndicator.SetType(this.opponent.type == 1, this.opponent.IsRanked);
 	}
 }

@@ -133,12 +133,12 @@ public class BlitzForm : MonoBehaviour
 
 	private void UpdateTabNewGame()
 	{
-		// With no tournament, the default timers fill the text, e.g. the setup and turn defaults
+		// With no timers, the default timers fill the text, e.g. the setup and turn defaults
 		// from GameSettings.
-		if (gameReference == null || gameReference.tournament == null) {
+		if (gameReference == null || gameReference.Timers == null) {
 			NewBlitzDescriptionLabel.text = string.Format(Localization.Localize(BlitzAvailableLocalizedText), GameSettings.SetupBasedTimerDefault, GameSettings.TurnBasedTimerDefault);
 		} else {
-			NewBlitzDescriptionLabel.text = string.Format(Localization.Localize(BlitzAvailableLocalizedText), gameReference.tournament.SetupBasedTimer, gameReference.tournament.TurnBasedTimer);
+			NewBlitzDescriptionLabel.text = string.Format(Localization.Localize(BlitzAvailableLocalizedText), gameReference.Timers.SetupBasedTimer, gameReference.Timers.TurnBasedTimer);
 		}
 	}
 	
@@ -148,16 +148,16 @@ public class BlitzForm : MonoBehaviour
 	/// </summary>
 	private void UpdateTabWaiting()
 	{
-		myTeamWaiting.spriteName = TeamsConfig.Instance.getTeamById(gameReference.myTeamUID).spriteName;
+		myTeamWaiting.spriteName = TeamsConfig.Instance.getTeamById(gameReference.team).spriteName;
 		labelCreateAt.text = string.Format(Localization.Localize(WaitForOpponentLocalizedText), StringFormatter.GetLocalizedCompleteDateString(gameReference.ts_created));
-		versusIconsSwitcher.IsRanked = gameReference.event_battle;
-		if (gameReference.tournament != null) {
-			BlitzWaitingDescriptionLabel.text = string.Format(Localization.Localize(DescriptionWaitingLocalizedText), gameReference.tournament.SessionTimeout.ToString());
+		versusIconsSwitcher.IsRanked = gameReference.IsRanked;
+		if (gameReference.Timers != null) {
+			BlitzWaitingDescriptionLabel.text = string.Format(Localization.Localize(DescriptionWaitingLocalizedText), gameReference.Timers.SessionTimeout.ToString());
 		} else {
 			BlitzWaitingDescriptionLabel.text = string.Format(Localization.Localize(DescriptionWaitingLocalizedText), GameSettings.SessionTimeoutDefault);
 		}
 
-		gameTypeIndicator.SetType(gameReference.setup_type, gameReference.event_battle);
+		gameTypeIndicator.SetType(gameReference.type == 1, gameReference.IsRanked);
 	}
 
 	private void OnPreferences()

@@ -64,7 +64,7 @@ public class BlitzMatchListener : MonoBehaviour
 	private void FrameSnapshotBlitzListener(GameReference gameRef)
 	{
 		if ((GUIController.BlitzChallengePopup != null || GUIController.BlitzRandomPopup != null)
-			&& otherRef != null && otherRef.matchID != gameRef.matchID 
+			&& otherRef != null && otherRef.Id != gameRef.Id 
 		) {
 			return;
 		}
@@ -126,7 +126,7 @@ public class BlitzMatchListener : MonoBehaviour
 		
 		// The pop-up lifetime is the tournament session timeout, or the default when there is no
 		// tournament.
-		int countDown = currentMatchState.tournament == null ? GameSettings.SessionTimeoutDefault : currentMatchState.tournament.SessionTimeout;
+		int countDown = currentMatchState.Timers == null ? GameSettings.SessionTimeoutDefault : currentMatchState.Timers.SessionTimeout;
 		
 		confirmPopupReference = (GameObject)GameObject.Instantiate(ResourcesHelper.Load("Prefabs/Popups/BlitzConfirmationPopup", typeof(GameObject)) as GameObject);
 		confirmPopupReference.GetComponentInChildren<BlitzConfirmationPopup>().ShowFor(currentMatchState);
@@ -177,7 +177,7 @@ public class BlitzMatchListener : MonoBehaviour
 		}
 		else
 		{
-			NetworkController.Instance.CancelGame(currentMatchState.matchID);
+			NetworkController.Instance.CancelGame(currentMatchState.Id);
 			
 			if (GUIController.Instance.GetCurrentView().type == ViewType.ExtraCards && ExtraCardsScreen.IsStartedSetup) {
 				FrameSnapshot.Call(FrameSnapshot.Event.RequestInitialSetupFinished);
@@ -192,7 +192,7 @@ public class BlitzMatchListener : MonoBehaviour
 	{
 		if (currentMatchState != null && currentMatchState.matchState == 1)
 		{
-			NetworkController.Instance.CancelGame(currentMatchState.matchID);
+			NetworkController.Instance.CancelGame(currentMatchState.Id);
 		}
 
 		currentMatchState = null;

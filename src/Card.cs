@@ -106,7 +106,7 @@ public class Card : MonoBehaviour
             GameController.gameMode != GameMode.Challenge &&
             GameController.gameMode != GameMode.Tutorial)
         {
-            if (!GameController.Instance.CurrentTurn.HasCardPlayed(uid))
+            if (!GameController.Instance.CurrentTurn.HaveExtraInCast(uid))
                 _cardState = CardState.IN_DECK;
         }
         else

@@ -42,13 +42,13 @@ public class ChallengePackPrefab : MonoBehaviour
 
 	private void UpdateProgressBars()
 	{
-		int maxProgress = ChallengesConfigCacheManager.Instance.GetMaxProgressForAllChallenges( challengePack.challengePackUID );
-		int progress = ChallengesConfigCacheManager.Instance.GetProgressForAllChallenges( challengePack.challengePackUID );
+		int maxProgress = ChallengesConfigCacheManager.Instance.GetChallengePackLastElementUID( challengePack.challengePackUID );
+		int progress = ChallengesConfigCacheManager.Instance.GetChallengePackStars( challengePack.challengePackUID );
         
 		progressStars.text = progress.ToString() + "/" + maxProgress.ToString();
 
 		// The chest is shown open only once the pack counts as completed.
-		chestSprite.spriteName = !ChallengesConfigCacheManager.Instance.IsChallengePackCommpleted(challengePack.challengePackUID, true, true) ? "chestClosed" : "chestOpen";
+		chestSprite.spriteName = !ChallengesConfigCacheManager.Instance.IsChallengePackPassed(challengePack.challengePackUID, true, true) ? "chestClosed" : "chestOpen";
 
 	}
 
@@ -64,7 +64,7 @@ public class ChallengePackPrefab : MonoBehaviour
 
 	public void ResetLabels()
 	{
-		int completedChallenges = ChallengesConfigCacheManager.Instance.GetChallengePackCompleted(challengePack.challengePackUID);
+		int completedChallenges = ChallengesConfigCacheManager.Instance.GetChallengesWithGemsInPack(challengePack.challengePackUID);
 		
 		int maxChallenges = challengePack.challenges.Count;
 		

@@ -14,13 +14,13 @@ public class ChallengePrefab : MonoBehaviour
 	public void Initialize( Challenge data )
 	{
 		this.challenge = data;
-		name.text = Localization.Localize( challenge.challengeKey );
+		name.text = Localization.Localize( challenge.name );
 		Initialize();
 	}
 
 	public void Initialize()
 	{
-		int challengeWonAmount = ChallengesConfigCacheManager.Instance.GetHowManyStarsWonInChallenge( challenge.challengeUID );
+		int challengeWonAmount = ChallengesConfigCacheManager.Instance.GetGemsInChallenge( challenge.uid );
 		// The star count is hidden when no stars are won.
 		score.gameObject.SetActive(challengeWonAmount > 0);
 		score.text = challengeWonAmount.ToString();
@@ -29,7 +29,7 @@ public class ChallengePrefab : MonoBehaviour
 	public void SM_ButtonClicked()
 	{
 		// Disabled challenges show a prompt asking to complete the previous mission first.
-		if( ChallengesConfigCacheManager.Instance.IsChallengeEnabled( challenge.challengeUID ) == true )
+		if( ChallengesConfigCacheManager.Instance.IsChallengeUnlocked( challenge.uid ) == true )
 		{
 			EventDispatcher.DispatchEvent<Challenge>( Events.SET_CHALLENGE_PARAMETERS_AND_RUN, challenge );
 		}

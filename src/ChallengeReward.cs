@@ -107,12 +107,12 @@ public class ChallengeRewardFull : JsonInterface
 		// loaded before these rewards; keys for other challenges are ignored.
 		foreach(Challenge challenge in ChallengesConfigCacheManager.Instance.GetAllChallenges())
 		{
-			if(data.Contains( challenge.challengeUID.ToString()) )
+			if(data.Contains( challenge.uid.ToString()) )
 			{
-				challengeRewards.Add( ((Hashtable)(data[challenge.challengeUID.ToString()])).toObject<ChallengeRewards>() );
+				challengeRewards.Add( ((Hashtable)(data[challenge.uid.ToString()])).toObject<ChallengeRewards>() );
 				// The id is not part of the per-challenge JSON, so it is taken from the key the
 				// entry was found under.
-				challengeRewards[challengeRewards.Count -1].challengeId = challenge.challengeUID ;
+				challengeRewards[challengeRewards.Count -1].challengeId = challenge.uid ;
 			}
 		}
 

@@ -27,17 +27,21 @@ public partial class ChallengesConfigCacheManager
 
 
     public static ChallengesConfigCacheManager Instance {
-        get { return _instance; }
+        get
+        {
+            CreateInstance();
+            return _instance;
+        }
     }
 
 	public static void CreateInstance()
 	{
-        // Only the first call creates and loads the instance; Instance stays null until this is
-        // called.
+        // Only the first call creates and loads the instance; Instance calls this on first use.
         if(_instance == null)
 		{
 			_instance = new ChallengesConfigCacheManager();
 			_instance.LoadCache();
+			_instance.LoadTutorialStars();
 		}
 	}
 
@@ -72,7 +76,7 @@ public partial class ChallengesConfigCacheManager
 	{
 		foreach(ChallengePack pck in packsList)
 		{
-			foreach(Challenge ch in pck.challengesList)
+			foreach(Challenge ch in pck.challenges)
 			{
                 if (((Challenge)ch).uid == id)
 					return (Challenge)ch;
@@ -85,7 +89,7 @@ public partial class ChallengesConfigCacheManager
     public List<Challenge> GetAllChallenges(){
         List<Challenge> list = new List<Challenge>();
         foreach (ChallengePack pck in packsList) {  
-            list.AddRange(pck.challengesList);
+            list.AddRange(pck.challenges);
         }
 
         return list;
@@ -96,7 +100,7 @@ public partial class ChallengesConfigCacheManager
 	{
         foreach (ChallengePack pck in packsList)
 		{
-            if ((pck).uid == id)
+            if ((pck).challengePackUID == id)
 				return pck;
 		}
 
@@ -110,7 +114,7 @@ public partial class ChallengesConfigCacheManager
         ChallengePack chpack = GetChallengePackByUID(packIdx);
         // Returns true only when uid is greater than or equal to the uid of the last list entry,
         // so this depends on the list order of uids. Throws if no pack has packIdx.
-        if (uid < chpack.challengesList[chpack.challengesList.Count - 1].uid)
+        if (uid < chpack.challenges[chpack.challenges.Count - 1].uid)
             return false;
 
         return true;
@@ -125,7 +129,7 @@ public partial class ChallengesConfigCacheManager
 		int maxDif = -1;
 		int maxUid = -1;
 
-        foreach (Challenge ch in chpack.challengesList)
+        foreach (Challenge ch in chpack.challenges)
         {
 			if (ch.difficulty > maxDif)
 			{
@@ -158,15 +162,15 @@ public partial class ChallengesConfigCacheManager
     {
 		foreach(ChallengePack pck in packsList)
 		{
-			for (int i = 0; i < pck.challengesList.Count; i++)
+			for (int i = 0; i < pck.challenges.Count; i++)
 			{
-				if (pck.challengesList[i].uid == currentChallengeID)
+				if (pck.challenges[i].uid == currentChallengeID)
 				{
                     // The index past the end throws and is mapped to -1, so the last challenge in
                     // a pack has no next challenge.
                     try
                     {
-					return pck.challengesList[i + 1].uid;
+					return pck.challenges[i + 1].uid;
                     }
                     catch
                     {
@@ -184,11 +188,11 @@ public partial class ChallengesConfigCacheManager
 		int charPackID = -1;
 		foreach(ChallengePack pck in packsList)
 		{
-			for (int i = 0; i < pck.challengesList.Count; i++)
+			for (int i = 0; i < pck.challenges.Count; i++)
 			{
-				if (pck.challengesList[i].uid == currentChallengeID)
+				if (pck.challenges[i].uid == currentChallengeID)
 				{
-					charPackID = pck.uid;
+					charPackID = pck.challengePackUID;
 				}
 			}
 		}
@@ -208,7 +212,7 @@ public partial class ChallengesConfigCacheManager
 		
         // Among unlocked challenges, picks the one with the highest difficulty; returns -1 if none
         // is unlocked.
-        foreach(Challenge ch in currentPack.challengesList)
+        foreach(Challenge ch in currentPack.challenges)
         {
             if (IsChallengeUnlocked(ch.uid) == false)
                 continue;
@@ -261,14 +265,14 @@ public partial class ChallengesConfigCacheManager
         // The message state is set only the first time this challenge gets a score.
         if (!_tutorialStars.ContainsKey(uid.ToString()))
         {
-            GameSettings.Instance.SetMessageState(Localization.Localize(GetChallengeByUID(uid).challengeText), FindPackIndexByChallengeUID(uid));
+            GameSettings.Instance.SetMessageState(Localization.Localize(GetChallengeByUID(uid).name), FindPackIndexByChallengeUID(uid));
         }
 
         var packList = FindPackByChallengeUID(uid);
 
 		// Counted before the score is stored so it can be compared with the count after; the block
 		// event fires only on the play that crosses the threshold.
-		int applesBefore = GetChallengesWithGemsInPack(packList.uid);
+		int applesBefore = GetChallengesWithGemsInPack(packList.challengePackUID);
 
 
         var prevGemsInChallenge = GetGemsInChallenge(uid);
@@ -283,7 +287,7 @@ public partial class ChallengesConfigCacheManager
         PlayerPrefsExt.SetString(TutorialsStarsKey, MiniJSON.jsonEncode(_tutorialStars));
         PlayerPrefsExt.Save();
 
-        GetChallengeByUID(uid).currentSessionAchievements.UpdateStarsRewards(prevGemsInChallenge, stars);
+        GetChallengeByUID(uid).challengeReward.UpdateReward(prevGemsInChallenge, stars);
 
 
 		if (NetworkController.IsAuthenticated)
@@ -291,11 +295,11 @@ public partial class ChallengesConfigCacheManager
 			NetworkController.IsProfileDirty = true;
 		}
 
-        int challengePackId = ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(uid).uid; 
+        int challengePackId = ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(uid).challengePackUID; 
 		if(ChallengesConfigCacheManager.Instance.IsChallengePackPassed(challengePackId, true, true))
 		{
 			KontagentEventTracker.Instance.Track("tutorial_completed", new object[] {
-				ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(uid).uid
+				ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(uid).challengePackUID
 			});
 		}
 
@@ -303,7 +307,7 @@ public partial class ChallengesConfigCacheManager
         // the first.
         if (GameController.gameMode == GameMode.Tutorial && stars == 3) {
 			KontagentEventTracker.Instance.Track("challenge_complete", new object[] {
-				uid, Localization.Localize(ChallengesForm.currentChallengePack.challengeText)
+				uid, Localization.Localize(ChallengesForm.currentChallengePack.nameKey)
 			});
 
 			TapjoyPlugin.ActionComplete(GameSettings.tapjoyTutorialComplete);
@@ -315,7 +319,7 @@ public partial class ChallengesConfigCacheManager
         }
 
 
-		var applesAfter = GetChallengesWithGemsInPack(packList.uid);
+		var applesAfter = GetChallengesWithGemsInPack(packList.challengePackUID);
 		
 		
 		// Achievement increments for challenge 100 are sent only on three stars and only while the
@@ -329,7 +333,7 @@ public partial class ChallengesConfigCacheManager
 
 		// Threshold is half the pack rounded up: a pack of 5 challenges needs 3 scored challenges,
 		// a pack of 4 needs 2.
-		var apples = (int)Math.Ceiling(packList.challengesList.Count / 2.0);
+		var apples = (int)Math.Ceiling(packList.challenges.Count / 2.0);
 		
 		ChallengePack nextPack = GetNextChallengePack(packList);
 		if (applesBefore < apples && applesAfter >= apples && nextPack != null)
@@ -371,7 +375,7 @@ public partial class ChallengesConfigCacheManager
 	{
 		var pack = GetChallengePackByUID(packId);
 		
-		foreach(Challenge chal in pack.challengesList)
+		foreach(Challenge chal in pack.challenges)
 		{
 			if (GetGemsInChallenge(chal.uid) < 1)
 				return false;
@@ -389,7 +393,7 @@ public partial class ChallengesConfigCacheManager
 		
 		// The highest-difficulty challenge is the first one met with the largest difficulty; later
 		// ties do not replace it.
-		foreach(Challenge ch in pack.challengesList)
+		foreach(Challenge ch in pack.challenges)
 		{
 			if (ch.difficulty > maxDif)
 			{
@@ -398,7 +402,7 @@ public partial class ChallengesConfigCacheManager
 			}
 		}
 		
-		foreach(Challenge chal in pack.challengesList)
+		foreach(Challenge chal in pack.challenges)
 		{
 			// When isGemsOnNodeMap is true each challenge needs 3 stars, otherwise 1.
 			int need = (!isGemsOnNodeMap) ? 1 : 3;
@@ -420,11 +424,11 @@ public partial class ChallengesConfigCacheManager
 	}
 	
 	public bool IsCurrentChallengePackCompleted(){
-		var pack = GetChallengePackByUID(ChallengesForm.currentChallengePack.uid);
+		var pack = GetChallengePackByUID(ChallengesForm.currentChallengePack.challengePackUID);
 		int maxDif = -1;
 		int maxUid = -1;
 		
-		foreach(Challenge ch in pack.challengesList)
+		foreach(Challenge ch in pack.challenges)
 		{
 			if (ch.difficulty > maxDif)
 			{
@@ -441,7 +445,7 @@ public partial class ChallengesConfigCacheManager
 		var pack = GetChallengePackByUID(uid);
 		int apples = 0;
 		if (pack != null)
-		foreach(Challenge chal in pack.challengesList)
+		foreach(Challenge chal in pack.challenges)
 		{
 			if (GetGemsInChallenge(chal.uid) > 0)
 			{
@@ -456,7 +460,7 @@ public partial class ChallengesConfigCacheManager
     {
         var pack = GetChallengePackByUID(packUID);
 
-        return pack.challengesList.FindAll(challenge => GetGemsInChallenge(challenge.uid) > 0);
+        return pack.challenges.FindAll(challenge => GetGemsInChallenge(challenge.uid) > 0);
     }
 
 	
@@ -505,9 +509,9 @@ public partial class ChallengesConfigCacheManager
         int index = 1;
         foreach (ChallengePack ch in packsList)
         {
-            for (int i = 0; i < ch.challengesList.Count; i++)
+            for (int i = 0; i < ch.challenges.Count; i++)
             {
-                if (ch.challengesList[i].uid == uid)
+                if (ch.challenges[i].uid == uid)
                     return index;
             }
             index ++;
@@ -520,9 +524,9 @@ public partial class ChallengesConfigCacheManager
     {
         foreach (ChallengePack ch in packsList)
         {
-            for (int i = 0; i < ch.challengesList.Count; i++)
+            for (int i = 0; i < ch.challenges.Count; i++)
             {
-                if (ch.challengesList[i].uid == uid)
+                if (ch.challenges[i].uid == uid)
                     return ch;
             }
         }
@@ -549,15 +553,15 @@ public partial class ChallengesConfigCacheManager
 			{			
 				foreach(Challenge chal in GetAllChallenges())
 				{
-					for (int k=0; k < chal.currentSessionAchievements.rewards.Length; k++)
+					for (int k=0; k < chal.challengeReward.rewards.Length; k++)
 					{
 						// Copies server rewards by slot index, so the server entry needs at least
 						// as many rewards as the local challenge.
-						var serverRewards = response.challengesProgress.items.Find(item => item.challengeID == chal.uid);
+						var serverRewards = response.challengesProgress.challengeRewards.Find(item => item.challengeId == chal.uid);
 						
 						if (serverRewards != null)
 						{
-							chal.currentSessionAchievements.rewards[k] = serverRewards.rewards[k];
+							chal.challengeReward.rewards[k] = serverRewards.rewards[k];
 						}							
 					}
 				}
@@ -573,7 +577,7 @@ public partial class ChallengesConfigCacheManager
 	public Challenge GetFirstChallenge()
 	{
 		// Throws when no packs are loaded or the first pack is empty.
-		return packsList[0].challengesList[0];
+		return packsList[0].challenges[0];
 	}
 
     public bool IsPrevChallengeComplete(int uidIndex)
@@ -585,7 +589,7 @@ public partial class ChallengesConfigCacheManager
 		int minDif = 1000;
 		int minUid = 1000;
 
-		foreach (Challenge ch in pckr.challengesList)
+		foreach (Challenge ch in pckr.challenges)
 		{
 			if (ch.difficulty < minDif)
 			{
@@ -604,7 +608,7 @@ public partial class ChallengesConfigCacheManager
 		bool isCompleted = false;
 		foreach(ChallengePack pack in packsList)
 		{
-			if (IsPrevChallengeComplete(pack.uid))
+			if (IsPrevChallengeComplete(pack.challengePackUID))
 			{
 				isCompleted = true;
 			}
@@ -622,7 +626,7 @@ public partial class ChallengesConfigCacheManager
 		int minDif = 1000;
 		int minUid = 1000;
 
-		foreach (Challenge ch in pckr.challengesList)
+		foreach (Challenge ch in pckr.challenges)
 		{
 			if (ch.difficulty < minDif)
 			{
@@ -631,7 +635,7 @@ public partial class ChallengesConfigCacheManager
 			}
 		}
 
-		foreach (Challenge ch in pckr.challengesList)
+		foreach (Challenge ch in pckr.challenges)
 		{
             // True once any challenge other than the lowest-difficulty one has stars.
             if (GetGemsInChallenge(ch.uid) > 0 && ch.uid != minUid )
@@ -644,7 +648,7 @@ public partial class ChallengesConfigCacheManager
     public Challenge GetCurrentChallenge(){
         int currUid = -1;
         int maxDif = -1;
-        foreach(Challenge ch in ChallengesForm.currentChallengePack .challengesList)
+        foreach(Challenge ch in ChallengesForm.currentChallengePack .challenges)
         {
             if (ch.difficulty > maxDif)
             {
@@ -661,7 +665,7 @@ public partial class ChallengesConfigCacheManager
         int currUid = -1;
         int maxDif = -1;
         int currChallengePackCurrUID = GetCurrentChallenge().uid;
-        foreach(Challenge ch in ChallengesForm.currentChallengePack .challengesList)
+        foreach(Challenge ch in ChallengesForm.currentChallengePack .challenges)
         {
             // Picks the highest-difficulty challenge other than the one GetCurrentChallenge
             // returns.
@@ -679,7 +683,7 @@ public partial class ChallengesConfigCacheManager
     public int GetChallengePackLastElementUID(int uidChallPack)
     {
         // Example: a pack with 5 challenges gives (5 - 1) * 3 = 12.
-        return (GetChallengePackByUID(uidChallPack).challengesList.Count - 1) * 3;
+        return (GetChallengePackByUID(uidChallPack).challenges.Count - 1) * 3;
     }
 	
 	public int GetChallengePackStars(int uid)
@@ -687,7 +691,7 @@ public partial class ChallengesConfigCacheManager
 		var pack = GetChallengePackByUID(uid);
 
 	    int result = 0;
-		foreach(Challenge chal in pack.challengesList)
+		foreach(Challenge chal in pack.challenges)
 		{
             // Stars from challenges that IsChallengeFirstInPack reports as first are left out of
             // the pack total.
@@ -697,5 +701,112 @@ public partial class ChallengesConfigCacheManager
 
         return result;
 		
+	}
+
+	// The mission map's reading of the cache: which mission of a pack is open now, its treasure
+	// node (the mission of highest difficulty, opened once the others have three stars) and the
+	// popups already shown.
+
+	// Set once the mission-map-complete popup has been shown, so it is not shown again.
+	private const string AirhornedKey = "MissionMapAirhorned";
+
+	// Written by ChallengesForm when the tutorial-complete popup is shown.
+	private const string TutorialCompletePopupKey = "ShowTutorialCompletePopup";
+
+	/// <summary>
+	/// Points ChallengesForm at the cached copy of the pack it shows (the first pack when none is
+	/// chosen), reloading the saved stars first unless told not to.
+	/// </summary>
+	public void ResetCurrentPackUI(bool reloadStars = true)
+	{
+		if (reloadStars)
+			LoadTutorialStars();
+
+		ChallengePack pack = ChallengesForm.currentChallengePack != null ? GetChallengePackByUID(ChallengesForm.currentChallengePack.challengePackUID) : null;
+		if (pack == null && packsList.Count > 0)
+			pack = packsList[0];
+		ChallengesForm.currentChallengePack = pack;
+	}
+
+	public bool TutorialPassed(int packUID)
+	{
+		return GetChallengePackByUID(packUID) != null && PlayerPrefsExt.GetInt(TutorialCompletePopupKey, 0) > 0;
+	}
+
+	public bool IsAirhorned()
+	{
+		return PlayerPrefsExt.GetInt(AirhornedKey, 0) > 0;
+	}
+
+	public void SetAirhorned()
+	{
+		PlayerPrefsExt.SetInt(AirhornedKey, 1);
+		PlayerPrefsExt.Save();
+	}
+
+	/// <summary>
+	/// The last open mission of the whole map, in pack order; null when none is open.
+	/// </summary>
+	public Challenge GetLastChallengeUIDInProgress()
+	{
+		Challenge last = null;
+		foreach (ChallengePack pack in packsList)
+		{
+			Challenge inPack = GetLastOpenChallenge(pack);
+			if (inPack != null)
+				last = inPack;
+		}
+		return last;
+	}
+
+	/// <summary>
+	/// The last open mission of the pack ChallengesForm shows; null when none is open.
+	/// </summary>
+	public Challenge GetLastInProgressOrAvailableChallengeUIDByPack()
+	{
+		return GetLastOpenChallenge(ChallengesForm.currentChallengePack);
+	}
+
+	/// <summary>
+	/// One of the current pack's missions without stars, picked at random; null when all have stars.
+	/// </summary>
+	public Challenge GetRandomNotCompleteChallengeFromCurrentPack()
+	{
+		List<Challenge> notComplete = ChallengesForm.currentChallengePack.challenges.FindAll(challenge => GetGemsInChallenge(challenge.uid) == 0);
+		return notComplete.Count > 0 ? notComplete[UnityEngine.Random.Range(0, notComplete.Count)] : null;
+	}
+
+	/// <summary>
+	/// Opens the pack's treasure: once every other mission has three stars, its treasure mission
+	/// is completed with three stars, on the server and in the cache.
+	/// </summary>
+	public void DeclareCollect(ChallengePack pack)
+	{
+		if (!IsChallengePackPassed(pack.challengePackUID, false, true))
+			return;
+
+		Challenge treasure = null;
+		foreach (Challenge challenge in pack.challenges)
+		{
+			if (treasure == null || challenge.difficulty > treasure.difficulty)
+				treasure = challenge;
+		}
+
+		NetworkController.Instance.CompleteMission(treasure.uid, 3);
+		SetTutorialStars(treasure.uid, 3);
+	}
+
+	private Challenge GetLastOpenChallenge(ChallengePack pack)
+	{
+		Challenge last = null;
+		if (pack != null)
+		{
+			foreach (Challenge challenge in pack.challenges)
+			{
+				if (IsChallengeUnlocked(challenge.uid))
+					last = challenge;
+			}
+		}
+		return last;
 	}
 }

@@ -84,7 +84,7 @@ public partial class ChallengesForm : MonoBehaviour
 		
 		ChallengeCompleteCheck();
 		
-		ChallengesConfigCacheManager.instance.ResetCurrentPackUI(false);
+		ChallengesConfigCacheManager.Instance.ResetCurrentPackUI(false);
 	}
 	
 	public void OnDisable()
@@ -142,7 +142,7 @@ public partial class ChallengesForm : MonoBehaviour
 	
 	public void _Challenges_StartChallengeHandler(Challenge request)
     {
-		enteredChallengeUID = request.UID;
+		enteredChallengeUID = request.uid;
 		SceneLoader.LoadChallenge(request);
     }
 	
@@ -189,16 +189,16 @@ public partial class ChallengesForm : MonoBehaviour
 		{
 			// Any recorded attempt marks a mission as passed, whether or not it is in progress.
 			// Missions that are neither attempted, in progress nor treasure get no marker at all.
-			if (ChallengesConfigCacheManager.instance.GetChallengeAttemptsByPackUID(challenges[i].UID) > 0)
+			if (ChallengesConfigCacheManager.Instance.GetGemsInChallenge(challenges[i].uid) > 0)
 			{
 				prefab = NGUITools.AddChild(missionsContainer, 
-					!ChallengesConfigCacheManager.instance.ChallengeUIDContaintsTreasure(challenges[i].UID) ? missionPassedPrefab : missionTreasureOpenPrefab);
+					!ChallengesConfigCacheManager.Instance.IsChallengeLastInPack(challenges[i].uid) ? missionPassedPrefab : missionTreasureOpenPrefab);
 				prefab.transform.localPosition = new Vector3(challenges[i].DisplayPosition.x, challenges[i].DisplayPosition.y, 0.0f);
-				prefab.GetComponent<MissionPassedPrefab>().Initialize(challenges[i]);
+				prefab.GetComponent<MissionPassedPrefab>().SetChallenge(challenges[i]);
 			
 				misssionPrefabs.Add(prefab);
 			}
-			else if (ChallengesConfigCacheManager.instance.ChallengeInProgress(challenges[i].UID))
+			else if (ChallengesConfigCacheManager.Instance.IsChallengeUnlocked(challenges[i].uid))
 			{
 				// A word-game mission opens only when it is not a word game, the device is
 				// offline, or the cached word expiry is not before the stored current time. Both
@@ -209,11 +209,11 @@ public partial class ChallengesForm : MonoBehaviour
 					|| PlayerPrefsExt.GetInt("AvailableWordsCacheExpiryTime", 0) >= PlayerPrefsExt.GetInt("CurrentTime", 1))
 				{
 					prefab = NGUITools.AddChild(missionsContainer, 
-						!ChallengesConfigCacheManager.instance.ChallengeUIDContaintsTreasure(challenges[i].UID) ? missionOpenedPrefab 
-						: !ChallengesConfigCacheManager.instance.ChallengeUIDiSTreasureClosed(currentChallengePack.UID, false, true) ? missionTreasureClosePrefab 
+						!ChallengesConfigCacheManager.Instance.IsChallengeLastInPack(challenges[i].uid) ? missionOpenedPrefab 
+						: !ChallengesConfigCacheManager.Instance.IsChallengePackPassed(currentChallengePack.challengePackUID, false, true) ? missionTreasureClosePrefab 
 						: missionTreasureOpenPrefab);
 					prefab.transform.localPosition = new Vector3(challenges[i].DisplayPosition.x, challenges[i].DisplayPosition.y, 0.0f);
-					prefab.GetComponent<MissionPassedPrefab>().Initialize(currentChallengePack.challenges[i]);
+					prefab.GetComponent<MissionPassedPrefab>().SetChallenge(currentChallengePack.challenges[i]);
 			
 					misssionPrefabs.Add(prefab);
 				}
@@ -224,7 +224,7 @@ public partial class ChallengesForm : MonoBehaviour
 					prefab = NGUITools.AddChild(missionsContainer, missionBlocker);
 			
 					prefab.transform.localPosition = new Vector3(challenges[i].DisplayPosition.x, challenges[i].DisplayPosition.y, 0.0f);
-					prefab.GetComponent<MissionPassedPrefab>().Initialize(currentChallengePack.challenges[i]);
+					prefab.GetComponent<MissionPassedPrefab>().SetChallenge(currentChallengePack.challenges[i]);
 			
 					misssionPrefabs.Add(prefab);
 				
@@ -232,16 +232,16 @@ public partial class ChallengesForm : MonoBehaviour
 					// is set every pass afterwards, so later rebuilds stay silent.
 					if (PlayerPrefsExt.GetInt("ShowWordMashMessage", 0) == 0)
 						KontagentEventTracker.Instance.Track("mission_word_network_https",
-							new object[] {"level_id", (currentChallengePack.UID - 10000).ToString()});		
+							new object[] {"level_id", (currentChallengePack.challengePackUID - 10000).ToString()});		
 					PlayerPrefsExt.SetInt("ShowWordMashMessage", 1);
 				}
 			}
-			else if (ChallengesConfigCacheManager.instance.ChallengeUIDContaintsTreasure(challenges[i].UID))
+			else if (ChallengesConfigCacheManager.Instance.IsChallengeLastInPack(challenges[i].uid))
 			{
 				prefab = NGUITools.AddChild(missionsContainer, missionTreasureClosePrefab);
 			
 				prefab.transform.localPosition = new Vector3(challenges[i].DisplayPosition.x, challenges[i].DisplayPosition.y, 0.0f);
-				prefab.GetComponent<MissionPassedPrefab>().Initialize(currentChallengePack.challenges[i]);
+				prefab.GetComponent<MissionPassedPrefab>().SetChallenge(currentChallengePack.challenges[i]);
 			
 				misssionPrefabs.Add(prefab);
 			}
@@ -250,10 +250,10 @@ public partial class ChallengesForm : MonoBehaviour
 	
 	private void UpdateNextMissionLabel()
 	{
-		int nextChallengeUID = ChallengesConfigCacheManager.instance.ReturnNextChallengeUIDNodeByPackUID(currentChallengePack.UID);
-		int lastUID = ChallengesConfigCacheManager.instance.
-			GetLastInProgressOrAvailableChallengeUIDByPack().UID;
-		Challenge curChallenge = ChallengesConfigCacheManager.instance.GetChallengeByUID(nextChallengeUID);
+		int nextChallengeUID = ChallengesConfigCacheManager.Instance.ReturnNextChallengeUIDNodeByPackUID(currentChallengePack.challengePackUID);
+		int lastUID = ChallengesConfigCacheManager.Instance.
+			GetLastInProgressOrAvailableChallengeUIDByPack().uid;
+		Challenge curChallenge = ChallengesConfigCacheManager.Instance.GetChallengeByUID(nextChallengeUID);
 		
 		// This message applies when a next mission exists and differs from the last open one.
 		// Otherwise it falls back to "no challenge" while the last open mission has no attempts,
@@ -261,13 +261,13 @@ public partial class ChallengesForm : MonoBehaviour
 		if (curChallenge != null && nextChallengeUID != lastUID)
 		{
 			string thisIsMissionLabel = Localization.Localize("R_MISSION") + " " + 
-										Localization.Localize(curChallenge.cannonicalLocaName) +
+										Localization.Localize(curChallenge.name) +
 										" is blocked. Word Mash available when in IMA Connect";
 			
 			NextMissionLable.transform.parent.gameObject.SetActive(true);
 			NextMissionLable.text = thisIsMissionLabel;
 		}
-		else if (ChallengesConfigCacheManager.instance.GetChallengeAttemptsByPackUID(lastUID) == 0)
+		else if (ChallengesConfigCacheManager.Instance.GetGemsInChallenge(lastUID) == 0)
 		{
 			NextMissionLable.transform.parent.gameObject.SetActive(true);
 			NextMissionLable.text = Localization.Localize("CHALLANGE_NO_CHALLENGE");
@@ -280,15 +280,15 @@ public partial class ChallengesForm : MonoBehaviour
 	
 	private void ShowNextMission()
 	{
-		int nextChallengeUID = ChallengesConfigCacheManager.instance.ReturnNextChallengeUIDNodeByPackUID(currentChallengePack.UID);
-		Challenge nextChallenge = ChallengesConfigCacheManager.instance.GetChallengeByUID(nextChallengeUID);
+		int nextChallengeUID = ChallengesConfigCacheManager.Instance.ReturnNextChallengeUIDNodeByPackUID(currentChallengePack.challengePackUID);
+		Challenge nextChallenge = ChallengesConfigCacheManager.Instance.GetChallengeByUID(nextChallengeUID);
 		
 		// When there is no next node, fall back to the last open mission. If none exists either,
 		// the player is sent to Blitz.
 		if (nextChallenge == null)
 		{
-			nextChallengeUID = ChallengesConfigCacheManager.instance.GetLastInProgressOrAvailableChallengeUIDByPack().UID;
-			nextChallenge = ChallengesConfigCacheManager.instance.GetChallengeByUID(nextChallengeUID);
+			nextChallengeUID = ChallengesConfigCacheManager.Instance.GetLastInProgressOrAvailableChallengeUIDByPack().uid;
+			nextChallenge = ChallengesConfigCacheManager.Instance.GetChallengeByUID(nextChallengeUID);
 		}
 		
 		if (nextChallenge != null)
@@ -351,16 +351,16 @@ public partial class ChallengesForm : MonoBehaviour
 		// that load.
 		if (guiController.IsSubChallengesloading) return;
 
-		if(ChallengesConfigCacheManager.instance.ChallengeUIDiSTreasureClosed(currentChallengePack.UID, false, true))
+		if(ChallengesConfigCacheManager.Instance.IsChallengePackPassed(currentChallengePack.challengePackUID, false, true))
 		{
 			ShowChallengeRewardComplitionOnlinePopup();
 		}
 		else 
-		if (ChallengesConfigCacheManager.instance.ChallengeUIDiSTreasureClosed(currentChallengePack.UID, true, true) && !onStartup)
+		if (ChallengesConfigCacheManager.Instance.IsChallengePackPassed(currentChallengePack.challengePackUID, true, true) && !onStartup)
 		{
 			GameObject teacherRewardComeBackPopup = (GameObject)Instantiate(teacherChallengeRewardComeback);
 			
-			teacherRewardComeBackPopup.GetComponent<MissionMapMentorPopup>().Initialize(currentChallengePack.audio);
+			teacherRewardComeBackPopup.GetComponent<MissionMapMentorPopup>().SetMentorTexture(currentChallengePack.mentorAvatar);
 			PopupStack.Instance.AddPopUp(teacherRewardComeBackPopup);
 		}
 		else 
@@ -368,12 +368,12 @@ public partial class ChallengesForm : MonoBehaviour
 		{
 			GameObject teacherRewardPreviewPopup = (GameObject)Instantiate(teacherChallengeRewardPreview);
 			
-			teacherRewardPreviewPopup.GetComponent<MissionMapMentorPopup>().Initialize(currentChallengePack.audio);
+			teacherRewardPreviewPopup.GetComponent<MissionMapMentorPopup>().SetMentorTexture(currentChallengePack.mentorAvatar);
 			PopupStack.Instance.AddPopUp(teacherRewardPreviewPopup);
 		}
 		else
-		if (ChallengesConfigCacheManager.instance.EndedChallengeUIDByPackUID(currentChallengePack.UID) && 
-			!ChallengesConfigCacheManager.instance.TutorialPassed(currentChallengePack.UID))
+		if (ChallengesConfigCacheManager.Instance.IsChallengePackCleared(currentChallengePack.challengePackUID) && 
+			!ChallengesConfigCacheManager.Instance.TutorialPassed(currentChallengePack.challengePackUID))
 		{
 			if (PlayerPrefsExt.GetInt("ChallengeAttemptProgress", 1) > 0)
 			{
@@ -381,9 +381,9 @@ public partial class ChallengesForm : MonoBehaviour
 			}
 		}
 		else
-		if (ChallengesConfigCacheManager.instance.GetChallengeAttemptsByPackUID(ChallengesConfigCacheManager.instance.GetLastChallengeUIDInProgress().UID)> 0
-			&& !ChallengesConfigCacheManager.instance.IsAirhorned()
-			&& enteredChallengeUID == ChallengesConfigCacheManager.instance.GetLastChallengeUIDInProgress().UID)
+		if (ChallengesConfigCacheManager.Instance.GetGemsInChallenge(ChallengesConfigCacheManager.Instance.GetLastChallengeUIDInProgress().uid)> 0
+			&& !ChallengesConfigCacheManager.Instance.IsAirhorned()
+			&& enteredChallengeUID == ChallengesConfigCacheManager.Instance.GetLastChallengeUIDInProgress().uid)
 		{
 			enteredChallengeUID = 0;
 			ShowMissionMapCompletePopup();
@@ -394,7 +394,7 @@ public partial class ChallengesForm : MonoBehaviour
 	{
 		GameObject teacherRewardCompletePopup = (GameObject)Instantiate(teacherChallengeRewardPreview);
 			
-		teacherRewardCompletePopup.GetComponent<MissionMapMentorPopup>().Initialize(currentChallengePack.audio);
+		teacherRewardCompletePopup.GetComponent<MissionMapMentorPopup>().SetMentorTexture(currentChallengePack.mentorAvatar);
 		PopupStack.Instance.AddPopUp(teacherRewardCompletePopup);
 	}
 	
@@ -406,12 +406,12 @@ public partial class ChallengesForm : MonoBehaviour
 		if(PopupStack.CurrentPopupType == PopupIdentifier.PopupType.TeacherChallenges)
 			return;
 		
-		if (ChallengesConfigCacheManager.instance.ChallengeUIDContaintsTreasure(challenge.UID))
+		if (ChallengesConfigCacheManager.Instance.IsChallengeLastInPack(challenge.uid))
 		{
 			ChallengeMentor(false);
 		}
 		else
-		if (ChallengesConfigCacheManager.instance.GetChallengeAttemptsByPackUID(challenge.UID) <= 0 && 
+		if (ChallengesConfigCacheManager.Instance.GetGemsInChallenge(challenge.uid) <= 0 && 
 			challenge.isWordMash && NetworkController.IsConnected && 
 			PlayerPrefsExt.GetInt("AvailableWordsCacheExpiryTime", 0) < PlayerPrefsExt.GetInt("CurrentTime", 1))
 		{
@@ -420,7 +420,7 @@ public partial class ChallengesForm : MonoBehaviour
 		else
 		{
 			teacherChallenges = (GameObject)Instantiate(teacherPopup);
-			teacherChallenges.GetComponent<TeacherChallenges>().Initialize(challenge);
+			teacherChallenges.GetComponent<TeacherChallenges>().UpdateView(challenge);
 			
 			teacherChallenges.GetComponent<Popup>().onCancel = ChallengesTeacherCloseHandler;
 			
@@ -447,7 +447,7 @@ public partial class ChallengesForm : MonoBehaviour
 	private void ShowBlockerPopup(Challenge request)
 	{
 		teacherChallenges = (GameObject)Instantiate(teacherBlockerPopup);
-		teacherChallenges.GetComponent<MissionBlockerController>().Initialize(request);
+		teacherChallenges.GetComponent<MissionBlockerController>().SetChallenge(request);
 		
 		teacherChallenges.GetComponent<Popup>().onCancel = ChallengesTeacherCloseHandler;
 			
@@ -477,13 +477,13 @@ public partial class ChallengesForm : MonoBehaviour
 		if(NetworkController.IsConnected && NetworkController.IsAuthenticated && NetworkController.IsComplete)
 		{
 			GameObject teacherRewardOnlinePopup = (GameObject)Instantiate(teacherChallengeRewardOnline);
-			teacherRewardOnlinePopup.GetComponent<MissionMapMentorPopup>().Initialize(currentChallengePack.audio);
+			teacherRewardOnlinePopup.GetComponent<MissionMapMentorPopup>().SetMentorTexture(currentChallengePack.mentorAvatar);
 			PopupStack.Instance.AddPopUp(teacherRewardOnlinePopup);
 		}
 		else
 		{
 			GameObject teacherRewardOfflinePopup = (GameObject)Instantiate(teacherChallengeRewardOffline);
-			teacherRewardOfflinePopup.GetComponent<MissionMapMentorPopup>().Initialize(currentChallengePack.audio);
+			teacherRewardOfflinePopup.GetComponent<MissionMapMentorPopup>().SetMentorTexture(currentChallengePack.mentorAvatar);
 			PopupStack.Instance.AddPopUp(teacherRewardOfflinePopup);
 		}	
 	}
@@ -501,7 +501,7 @@ public partial class ChallengesForm : MonoBehaviour
 			if(!NetworkController.IsAuthenticated || !NetworkController.IsComplete)
 			{
 				GameObject teacherTutorialCompletePopup = (GameObject)Instantiate(tutorialComplete);
-				teacherTutorialCompletePopup.GetComponent<MissionMapMentorPopup>().Initialize(currentChallengePack.audio);
+				teacherTutorialCompletePopup.GetComponent<MissionMapMentorPopup>().SetMentorTexture(currentChallengePack.mentorAvatar);
 				PopupStack.Instance.AddPopUp(teacherTutorialCompletePopup);
 				
 				KontagentEventTracker.Instance.Track("tutorial_complete_https",
@@ -521,8 +521,9 @@ public partial class ChallengesForm : MonoBehaviour
 			if(!NetworkController.IsAuthenticated || !NetworkController.IsComplete)
 			{
 				GameObject teacherMissionMapCompletePopup = (GameObject)Instantiate(missionMapComplete);
-				teacherMissionMapCompletePopup.GetComponent<MissionMapMentorPopup>().Initialize(currentChallengePack.audio);
+				teacherMissionMapCompletePopup.GetComponent<MissionMapMentorPopup>().SetMentorTexture(currentChallengePack.mentorAvatar);
 				PopupStack.Instance.AddPopupToBegin(teacherMissionMapCompletePopup);
+				ChallengesConfigCacheManager.Instance.SetAirhorned();
 			}
 		}
 	}
@@ -548,7 +549,7 @@ public partial class ChallengesForm : MonoBehaviour
 	/// </summary>
 	private void DoFormTweening ()
 	{
-		ChallengesConfigCacheManager.instance.ResetCurrentPackUI();
+		ChallengesConfigCacheManager.Instance.ResetCurrentPackUI();
 		ResetBackgrounds();
 		ReInitializeChallengeForm();
 		UpdateNextMissionLabel();
@@ -572,11 +573,11 @@ public partial class ChallengesForm : MonoBehaviour
 	{
 		foreach (MissionReward reward in rewards)
 		{
-			if (reward.type == MissionRewardTypes.Card)
+			if (reward.ItemName == MissionRewardTypes.Card)
 			{
 				ExtraCardConfig eCard = new ExtraCardConfig();
 						
-				var worldcards = GameController.GetController().DataController.ExtraCardConfigs;
+				var worldcards = ExtraCardsConfig.Instance.GetAllExtras();
 				
 				// No break, so the last config that contains the card wins. If none matches, an
 				// empty config is attached.
@@ -586,11 +587,10 @@ public partial class ChallengesForm : MonoBehaviour
 						eCard = card;
 				}
 				
-				GameController.GetController().CardController.recentlyUnlockedCards.Add(reward.id);
 				reward.contentConfig = eCard;
 				
 				GameObject rPopup = (GameObject)Instantiate(missionRewardCard);
-				rPopup.GetComponent<RewardPopupController>().Initialize(reward);
+				rPopup.GetComponent<RewardPopupController>().UpdatePopup(reward.contentConfig.iconName, Localization.Localize(reward.contentConfig.Name));
 				
 				PopupStack.Instance.AddPopUp(rPopup, false, Vector3.zero);
 			}
@@ -607,9 +607,22 @@ public partial class ChallengesForm : MonoBehaviour
 	private GameObject ShowCoinReward(int value, Callback onCancel)
     {
         GameObject coinPopup = (GameObject) Instantiate(missionRewardCoins);
-        coinPopup.GetComponent<RewardPopupController>().Initialize(null, value.ToString());
+        coinPopup.GetComponent<RewardPopupController>().UpdatePopup(null, value.ToString());
         PopupStack.Instance.AddPopupToBegin(coinPopup, false, Vector3.zero);
 		        
         return coinPopup;
     }
+	
+	/// <summary>
+	/// Runs when the markers' panel changes: the map scrolls back to its start, unless
+	/// RestorePanelPosition is putting it back where the player left it.
+	/// </summary>
+	private void ResetDragablePanelWithoutBounds()
+	{
+		ResetPosition resetPos = dragablePanel.GetComponent<ResetPosition>();
+		if (resetPos != null && resetPos.skipOnce)
+			return;
+		
+		dragablePanelScrollView.ResetPosition();
+	}
 }

@@ -166,7 +166,7 @@ public class CharacterAnimationEventHandler : MonoBehaviour
                     }
                     else
                     {
-                        tempProjectile.startPoint = character.GetAPSensor().GetPosition();
+                        tempProjectile.startPoint = character.GetAPSensor();
                     }
                     tempProjectile.targetPoint = state.CurrentTile.GetPosition() + Vector3.up * tempProjectile.heightOfTarget;
 

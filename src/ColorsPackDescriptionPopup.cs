@@ -18,12 +18,12 @@ public class ColorsPackDescriptionPopup : MonoBehaviour
     /// </summary>
     public void OnEnable()
     {
-        EventBus.AddListener("EVENT_INVENTORY_CHANGED", HandleShopUpdate);
+        EventBus.AddListener(EventId.ShopUpdated, HandleShopUpdate);
     }
 
     public void OnDisable()
     {
-        EventBus.RemoveListener("EVENT_INVENTORY_CHANGED", HandleShopUpdate);
+        EventBus.RemoveListener(EventId.ShopUpdated, HandleShopUpdate);
     }
 
     #endregion

@@ -26,7 +26,8 @@ public static class Constants
 	public const string EventListOfGames = "NET_GAMES_UPDATE";
 	public const string EventMatchJoined = "EventMatchJoined";
 	public const string EventOnDailyQuestsActive = "EventOnDailyQuestsActive";
-	public const string EventOnShopResponse = "EventOnShopResponse";
+	// ShopController's answer to a shop ping: it sends EventId.ShopUpdated.
+	public const string EventOnShopResponse = "ShopUpdated";
 	public const string EventPlayerAcceptsDuel = "EventPlayerAcceptsDuel";
 	public const string EventPlayerDeclinesDuel = "EventPlayerDeclinesDuel";
 	public const string EventPlayerNotificationHide = "EventPlayerNotificationHide";

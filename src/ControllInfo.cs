@@ -45,7 +45,7 @@ public class ControllInfo : MonoBehaviour
 
     public void ApplyInfo(InfoData data)
     {
-        string teamTextureString = TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.OwnTeam)).texture480x320;
+        string teamTextureString = TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.OwnTeam)).storePicture;
         controllInfoData.Name = data.Name;
         controllInfoData.Description = data.Description;
         

@@ -10,6 +10,6 @@ public class ControllInfoDeck : MonoBehaviour
     public void OnEnable()
     {
         TeamConfig teamConfig = TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.OwnTeam));
-        teamTexture.mainTexture = (Texture2D)ResourcesHelper.Load(teamConfig.texture480x320, typeof(Texture2D));
+        teamTexture.mainTexture = (Texture2D)ResourcesHelper.Load(teamConfig.storePicture, typeof(Texture2D));
     }
 }

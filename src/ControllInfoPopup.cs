@@ -6,7 +6,7 @@ public class ControllInfoPopup : MonoBehaviour
 	public UILabel labelDescription;
 	public UITexture imageTexture;
 	
-	public void ShowInfo(InfoData infoData)
+	public void Setup(InfoData infoData)
 	{
 		labelName.text = Localization.Localize(infoData.Name);
 		labelDescription.text = Localization.Localize(infoData.Description);

@@ -521,4 +521,28 @@ public class Deck : MonoBehaviour {
 		UseCombologyCard(card);
 	}
 
+	/// <summary>
+	/// The deck's name, that of the team deck it was made from.
+	/// </summary>
+	public string deckId { get { return gameObject.name; } }
+
+	/// <summary>
+	/// The cards of this deck the opponent gets to know of.
+	/// </summary>
+	public List<Card> opponentCards { get { return cards.FindAll(x => x.IsVisibleForOpponent); } }
+
+	/// <summary>
+	/// Copies of the card its owner can still play.
+	/// </summary>
+	public int getMyCardsNumbers(Card card){
+		return cards.FindAll(x => !x.IsUsed && card.IsEqual(x)).Count;
+	}
+
+	/// <summary>
+	/// Copies of the card still to be played that the opponent knows of.
+	/// </summary>
+	public int getOpponentCardsNumbers(Card card){
+		return cards.FindAll(x => !x.IsUsed && x.IsVisibleForOpponent && card.IsEqual(x)).Count;
+	}
+
 }

@@ -16,14 +16,14 @@ public class EffectManager
 	{
 		// Dead effects are purged before each add.
 		effects.RemoveAll(Effect.Predicate);
-		// During replay skip, end line or loading, only immortal effects are accepted.
-		if (GameController.Instance.SkipReplay || GameController.Instance.playerState == GameController.PlayerState.ENDLINE 
+		// During replay skip, once the match is over or while loading, only immortal effects are accepted.
+		if (GameController.Instance.SkipReplay || GameController.Instance.IsGameOver() 
 			|| parent.IsLoading || GridManager.Instance.Grid.IsLoading)
 		{
 			if (!effectData.immortal)
 				return;
 		}
-		if(GameController.Instance.playerState == GameController.PlayerState.ENDLINE && effectData.immortal)
+		if(GameController.Instance.IsGameOver() && effectData.immortal)
 		{
 			// This changes the caller's data object, not a copy.
 			effectData.delay = 0;

@@ -127,8 +127,9 @@ public static class Events
 	public const string INGAME_FRIENDS_LOADED = "INGAME_FRIENDS_LOADED";
 	public const string ON_USER_CHANGED = "ON_USER_CHANGED";
 	public const string ON_FACEBOOK_AVAILABILITY_CHANGED = "ON_FACEBOOK_AVAILABILITY_CHANGED";
-	public const string SET_CHALLENGE_PARAMETERS_AND_RUN = "SET_CHALLENGE_PARAMETERS_AND_RUN";
-	public const string CHALLENGE_PACK_SELECTED = "CHALLENGE_PACK_SELECTED";
+	// A mission or a pack chosen on the mission map: the events ChallengesForm and MissionPacksScreen listen to.
+	public const string SET_CHALLENGE_PARAMETERS_AND_RUN = EventBus.ENTER_CHALLENGE;
+	public const string CHALLENGE_PACK_SELECTED = EventBus.START_MISSION_PACK;
 	public const string SM_fbLogout = "SM_fbLogout";
 	public const string SM_fbInviteFriends = "SM_fbInviteFriends";
 	public const string SM_loadFriends = "SM_loadFriends";

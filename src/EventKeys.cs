@@ -222,14 +222,15 @@ public enum EventName
 }
 
 /// <summary>
-/// The game's; it is not UnityEngine's EventType.
+/// The game's; it is not UnityEngine's EventType. The mission map's markers and popups send a
+/// mission entered, a blocker asked for and a pack chosen under EventBus's names.
 /// </summary>
 public static class EventType
 {
-	public const string ChallengeMentor = "ChallengeMentor";
-	public const string Challenges_AttemptChallenge = "Challenges_AttemptChallenge";
+	public const string ChallengeMentor = EventBus.CHALLENGE_COMPLETE_BLOCKER;
+	public const string Challenges_AttemptChallenge = EventBus.ENTER_CHALLENGE;
 	public const string Challenges_ChallengeCompleted = "Challenges_ChallengeCompleted";
-	public const string Challenges_Change_ChallengePack = "Challenges_Change_ChallengePack";
+	public const string Challenges_Change_ChallengePack = EventBus.START_MISSION_PACK;
 	public const string MissionMap_PassedCardReward_fr_am = "MissionMap_PassedCardReward_fr_am";
 	public const string MissionMap_TeacherRestart = "MissionMap_TeacherRestart";
 	public const string OpenMentor = "OpenMentor";
@@ -300,12 +301,14 @@ public static class NotificationNames
 public enum NotificationsEnum
 {
 	TestChangeAvatarEvent,
-	UpdateGold
+	// The shop's change, keyed "ShopUpdated" as EventId.ShopUpdated.
+	ShopUpdated
 }
 
 public static class NotificationEvents
 {
-	public const string RESTORE_NOT_CONSUMABLE_PURCHASED = "RESTORE_NOT_CONSUMABLE_PURCHASED";
+	// Restored purchases reach the shop's listeners as its change (EventId.ShopUpdated).
+	public const string RESTORE_NOT_CONSUMABLE_PURCHASED = EventId.ShopUpdated;
 }
 
 /// <summary>

@@ -177,7 +177,7 @@ public static partial class ExpressionEvalUtils
         context.Unit = target;
         context.Evaluation = evaluation;
 
-        context.Evaluation.SetSymbol(StringResolver.Resolve(1168678939), !tile.IsDeathTile);
+        context.Evaluation.SetSymbol(StringResolver.Resolve(1168678939), !tile.IsDirty);
         context.Evaluation.SetSymbol(StringResolver.Resolve(1168679382), tile.IsBottomLeft);
         // Only obstacles count toward the empty check, so other units may still be on the tile.
         context.Evaluation.SetSymbol(StringResolver.Resolve(1168679144), tile.GetUnits(BaseUnit.FilterByObstacles).Count == 0);

@@ -168,7 +168,7 @@ public partial class ExtraCardsScreen : MonoBehaviour
 
         if (GameController.gameMode == GameMode.HotSeat)
         {
-            HotSeatController.Instance.StartByExtras(extra);
+            HotSeatController.Instance.AddCardsToTeam(extra);
         }
         else
         {
@@ -190,7 +190,7 @@ public partial class ExtraCardsScreen : MonoBehaviour
             {
                 // Leave the game only when an opponent has already accepted; otherwise return to
                 // the Blitz screen.
-                if (guiController.accepted != null && guiController.accepted.opponentUID != null)
+                if (guiController.accepted != null && guiController.accepted.OpponentUID != 0)
                 {
                     NetworkController.Instance.CancelGame(guiController.accepted);
                 }

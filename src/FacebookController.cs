@@ -174,13 +174,13 @@ public class FacebookController : MonoBehaviour
       {
         // Rounds the discounted price to steps of 1/ends_in, e.g. price 9.99, discount 0.5,
         // ends_in 100 gives 5.00 (499.5 rounds to 500, then 500/100).
-        var price = System.Math.Round ((product.price * discountData.GetDouble("discount") * discountData.GetInt("ends_in"))) / discountData.GetInt("ends_in");
+        var price = System.Math.Round ((product.priceCash * discountData.GetDouble("discount") * discountData.GetInt("ends_in"))) / discountData.GetInt("ends_in");
         // Decimal places follow ends_in: 100 gives 2, 1 gives 0; values below 1 are clamped to 0.
         int decimales = (int)System.Math.Round (System.Math.Log10(discountData.GetDouble("ends_in")));
         if (decimales < 0)
           decimales = 0;
 
-        product.priceString = StringFormatter.GetCurrencyLocalizedString(discountData.GetString("message_format"), price, decimales);
+        product.priceLabel = StringFormatter.GetCurrencyLocalizedString(discountData.GetString("message_format"), price, decimales);
       }
     }
   }

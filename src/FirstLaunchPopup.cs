@@ -12,8 +12,8 @@ public class FirstLaunchPopup : MonoBehaviour
 		SendMessage("HidePopup");
 
 		// The popup is hidden before the scene load starts.
-		Challenge challenge = ChallengesConfigCacheManager.Instance.AdvancedTutorialChallenge();
-		ChallengesForm.currentChallengePack = ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challenge.ChallengeUID);
+		Challenge challenge = ChallengesConfigCacheManager.Instance.GetFirstChallenge();
+		ChallengesForm.currentChallengePack = ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challenge.uid);
 		guiController.ShowGuiObjects();
 		SceneLoader.LoadChallenge(challenge);
 	}

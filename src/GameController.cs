@@ -1009,7 +1009,7 @@ public partial class GameController : MonoBehaviour
 				int mapUid = (map != null) ? map.idMapInfo : 0;
 				int visualUid = (map != null) ? map.idMapEnvironment : 0;
 
-				MapEnvironment env = GameMapCacheManager.Instance.GetMapEnvironmentsByMapUID(mapUid).GetMapEnvironmentByUID(visualUid);
+				MapEnvironment env = GameMapCacheManager.Instance.GetMapConfigByUID(mapUid).GetMapEnvironment(visualUid);
 				if (env != null)
 				{
 					levelName = env.prefabName;
@@ -1025,7 +1025,7 @@ public partial class GameController : MonoBehaviour
 					int mapUid = (map != null) ? map.idMapInfo : 0;
 					int visualUid = (map != null) ? map.idMapEnvironment : 0;
 					
-					levelName = GameMapCacheManager.Instance.GetMapEnvironmentsByMapUID(mapUid).GetMapEnvironmentByUID(visualUid).prefabName;
+					levelName = GameMapCacheManager.Instance.GetMapConfigByUID(mapUid).GetMapEnvironment(visualUid).prefabName;
 				}
 			}
 		}
@@ -1172,7 +1172,7 @@ public partial class GameController : MonoBehaviour
 			return;
 		selectedUnit = unit;
 		selectedUnit.IsSelected = true;
-		GridManager.Instance.RangeCalculate(selectedUnit);
+		GridManager.Instance.HighlightAbilities(selectedUnit);
 	}
 
 	/**
@@ -1351,7 +1351,7 @@ public partial class GameController : MonoBehaviour
 		{
 			if (gameMode == GameMode.Tutorial && TutorialAI.Instance != null)
 			{
-				if (!TutorialAI.Instance.CanClickTile(tile) || TutorialAI.Instance.IsMessageShowing || !TutorialAI.Instance.WelcomeMessageClosed)
+				if (!TutorialAI.Instance.CanSelectTile(tile) || TutorialAI.Instance.IsMessageShowing || !TutorialAI.Instance.WelcomeMessageClosed)
 				{
 					return;
 				}
@@ -1359,7 +1359,7 @@ public partial class GameController : MonoBehaviour
 			// Local copy of the field, because DeselectUnit below clears the field while this unit
 			// is still needed.
 			BaseUnit selectedUnit = this.selectedUnit;
-			if (selectedUnit.CanAct(null) && tile != selectedUnit.GetCurrentTile() && selectedUnit.IsAlive)
+			if (selectedUnit.CanAct(null) && tile != selectedUnit.GetTile() && selectedUnit.IsAlive)
 			{
 				// A tile the unit cannot target switches the selection to whatever unit stands
 				// there, or clears it if the tile is empty.
@@ -1380,7 +1380,7 @@ public partial class GameController : MonoBehaviour
 				}
 			}
 			//Try select new unit.
-			else if (unit != null && tile != selectedUnit.GetCurrentTile())
+			else if (unit != null && tile != selectedUnit.GetTile())
 			{
 				DeselectUnit();
 				SelectUnit(unit);
@@ -1428,7 +1428,7 @@ public partial class GameController : MonoBehaviour
 		bool haveCard = false;
 		if (SelectedCard != null)
 		{
-			if (gameMode == GameMode.Tutorial && TutorialAI.Instance != null && !TutorialAI.Instance.CanClickTile(tile))
+			if (gameMode == GameMode.Tutorial && TutorialAI.Instance != null && !TutorialAI.Instance.CanSelectTile(tile))
 			{
 				return;
 			}
@@ -1502,7 +1502,7 @@ public partial class GameController : MonoBehaviour
 		{
 			DeselectUnit();
 			card.ShowView();
-			GridManager.Instance.CardRangeCalculate(card);
+			GridManager.Instance.HighlightTiles(card);
 		}
 	}
 
@@ -3470,11 +3470,11 @@ public partial class GameController : MonoBehaviour
 					int stars = (challengeByUID != null && challengeByUID.MissionType != TypeOfMission.Tutorial) ? Mathf.Max(3 - numberCurrentTurn / 2, 1) : 3;
 					if (gameMode == GameMode.Tutorial && challengeByUID == null)
 					{
-						TutorialsConfigCacheManager.Instance.SetComplete(MapUID);
+						TutorialsConfigCacheManager.Instance.MarkCompleted(MapUID);
 					}
 					if (gameMode == GameMode.Challenge || challengeByUID != null)
 					{
-						ChallengesConfigCacheManager.Instance.SetComplete(MapUID, stars);
+						ChallengesConfigCacheManager.Instance.SetTutorialStars(MapUID, stars);
 					}
 					CurrentGameState = GameState.Won;
 					Victory();
@@ -3608,7 +3608,7 @@ public partial class GameController : MonoBehaviour
 	{
 		Ability.Clear();
 		CharacterAnimation.Clear();
-		BaseUnit.Clear();
+		BaseUnit.ClearAllUnits();
 		GameAction.Clear();
 		CameraFollow.Clear();
 	}
@@ -4027,7 +4027,7 @@ public partial class GameController : MonoBehaviour
 	{
 		HideAcceptMovePopup();
 		acceptMovePopupInstance = (GameObject)Instantiate(acceptMovePopup);
-		acceptMovePopupInstance.AddComponent<UIFollow2>().target = GridManager.Instance.GetTileView(tile).transform;
+		acceptMovePopupInstance.AddComponent<UIFollow2>().target = GridManager.Instance.GetTileBehaviourfromList(tile).transform;
 		acceptMovePopupInstance.GetComponent<UIFollow2>().NeedZoom = true;
 		EventDelegate.Add(acceptMovePopupInstance.GetComponent<MoveAcceptPopup>().triger.onClick, new EventDelegate.Callback(() => OnMoveAccepted(tile)));
 	}

@@ -303,4 +303,52 @@ public partial class GameController
 	{
 		return Screen.width >= Screen.height;
 	}
+
+	/**
+	 * True in a tutorial outside its undo step: the tutorial then keeps the undo button to itself
+	 */
+	public bool allTutorByPass()
+	{
+		return gameMode == GameMode.Tutorial && (TutorialAI.Instance == null || TutorialAI.Instance.CurrentAction == null || TutorialAI.Instance.CurrentAction.actionUID != GameActionData.UNDO_ACTION_UID);
+	}
+
+	/**
+	 * True while the tutorial's scripted opponent makes its move
+	 */
+	public static bool IsTutorialMove()
+	{
+		return gameMode == GameMode.Tutorial && instance != null && instance.IsAITurn;
+	}
+
+	/**
+	 * True while the camera must not follow the player's input: a popup is open or a turn is replayed
+	 */
+	public static bool IsCameraProtect()
+	{
+		return PopupStack.popupsOpen || (instance != null && instance.isReplaying);
+	}
+
+	/**
+	 * True once the player has played the first tutorial battle (the tutorial counts as done unless recorded otherwise)
+	 */
+	public static bool IsTutorialFirstBatleIsPlayed()
+	{
+		return PlayerPrefsExt.GetInt(Constants.KeyTutorialComplited, 1) >= 1;
+	}
+
+	/**
+	 * True while the board is rebuilt without being shown: a game loading, or a replay being skipped
+	 */
+	public bool IsSimulating()
+	{
+		return isLoadingGame || (isReplaying && SkipReplay);
+	}
+
+	/**
+	 * True while a tutorial sets its board up, before its welcome message is closed
+	 */
+	public bool IsTutorialPositioningActive()
+	{
+		return gameMode == GameMode.Tutorial && TutorialAI.Instance != null && !TutorialAI.Instance.WelcomeMessageClosed;
+	}
 }

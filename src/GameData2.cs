@@ -51,6 +51,9 @@ public class GameData2 : JsonInterface
 		public string message = string.Empty;
 		public string card = string.Empty;
 		public string unit = string.Empty;
+		// The mentor popup's title key and picture path (HintsMentor); empty for none.
+		public string hintTitle = string.Empty;
+		public string hintPicture = string.Empty;
 		
 		public HintData()
 		{}
@@ -71,6 +74,16 @@ public class GameData2 : JsonInterface
 			{
 				unit = (string)json[HeartbeatEvent.FunctionToken.NewMethod(1168675425)];
 			}
+			
+			if (json.Contains("hintTitle"))
+			{
+				hintTitle = (string)json["hintTitle"];
+			}
+			
+			if (json.Contains("hintPicture"))
+			{
+				hintPicture = (string)json["hintPicture"];
+			}
 		}
 		
 		public override void ToJsonObject(Hashtable json)
@@ -78,6 +91,8 @@ public class GameData2 : JsonInterface
 			json[HeartbeatEvent.FunctionToken.NewMethod(1168675393)] = message;
 			json[HeartbeatEvent.FunctionToken.NewMethod(1168675306)] = card;
 			json[HeartbeatEvent.FunctionToken.NewMethod(1168675425)] = unit;
+			json["hintTitle"] = hintTitle;
+			json["hintPicture"] = hintPicture;
 		}
 	}
 
@@ -270,7 +285,7 @@ public class GameData2 : JsonInterface
 		{
 			gameOverEquation.SetSymbol(HeartbeatEvent.FunctionToken.NewMethod(1168691002), false);
 			gameOverEquation.SetSymbol(HeartbeatEvent.FunctionToken.NewMethod(1168690963),
-			                             GameController.Instance.GetTutorialType());
+			                             GameSettings.Instance.TutorialLoaded());
 		}
 	}
 
@@ -279,7 +294,7 @@ public class GameData2 : JsonInterface
 		if (gameOverEquation != null)
 		{
 			gameOverEquation.SetSymbol(HeartbeatEvent.FunctionToken.NewMethod(1168690963),
-			                             GameController.Instance.GetTutorialType());
+			                             GameSettings.Instance.TutorialLoaded());
 		}
 	}
 

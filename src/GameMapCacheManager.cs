@@ -3,7 +3,7 @@ using U = UnityEngine;
 
 /// <summary>
 /// Holds map and environment configs loaded from resources, looked up by UID with a linear scan.
-/// Instance stays null until Init is called.
+/// Instance loads the configs on its first use.
 /// </summary>
 public class GameMapCacheManager
 {
@@ -17,7 +17,10 @@ public class GameMapCacheManager
     public static GameMapCacheManager Instance
     {
         get
-        { return cache; }
+        {
+            Init();
+            return cache;
+        }
     }
     #endregion
 
@@ -47,11 +50,11 @@ public class GameMapCacheManager
         // this call is dropped.
         environments = ResourcesHelper.LoadJsonToList<MapEnvironment>(MapEnvironment.PATH_CONFIGS);
         maps = ResourcesHelper.LoadJsonToList<MapConfig>(MapConfig.PATH_CONFIGS);
-        // Each map parses its JSON here once, at load time, so lookups can return configs that are
-        // ready to use.
+        // Each map registers with the environments it lists, once, at load time, so lookups can
+        // return configs that are ready to use.
         foreach (MapConfig map in maps)
         {
-            map.Json2Object();
+            map.OnDownLoad();
         }
     }
 

@@ -111,6 +111,13 @@ public class GameResponse : CommonResponse
     public string playerProfiles;
     public string playerSelectedParams;
     public int playerRank;
+    /// <summary>Goals scored less goals conceded, from this player's side: above 0 a win, below 0 a loss.</summary>
+    public int goalsDiff;
+    /// <summary>Coins the match earned, bonuses included.</summary>
+    public int earnedCoins;
+    /// <summary>Ids of the extra cards each player used in the match.</summary>
+    public System.Collections.ArrayList extraCardsFirstPlayerList = new System.Collections.ArrayList();
+    public System.Collections.ArrayList extraCardsSecondPlayerList = new System.Collections.ArrayList();
 
     /// <summary>
     /// Settings of one match.
@@ -505,6 +512,14 @@ public class GameResponse : CommonResponse
             playerSelectedParams = o.GetString( "playerSelectedParams" );
         if( o.Contains( "playerRank" ) )
             playerRank = o.GetInt( "playerRank" );
+        if( o.Contains( "goalsDiff" ) )
+            goalsDiff = o.GetInt( "goalsDiff" );
+        if( o.Contains( "earnedCoins" ) )
+            earnedCoins = o.GetInt( "earnedCoins" );
+        if( o.Contains( "extraCardsFirstPlayerList" ) )
+            extraCardsFirstPlayerList = (System.Collections.ArrayList)o["extraCardsFirstPlayerList"];
+        if( o.Contains( "extraCardsSecondPlayerList" ) )
+            extraCardsSecondPlayerList = (System.Collections.ArrayList)o["extraCardsSecondPlayerList"];
     }
 
     /// <summary>True when the opponent owns the store product sku.</summary>

@@ -37,13 +37,13 @@ public class GameSubmitState : StateBase
     }
 
     /// <summary>
-    /// Only top-rank players listen for server results. For others the status becomes Success
+    /// Only online games listen for server results. For others the status becomes Success
     /// synchronously in OnUpdate.
     /// </summary>
     public override void OnStart(FiniteStateAutomaton fsa)
     {
         base.OnStart(fsa);
-        this.isTopRankPlayer = GameController.isTopRankPlayer();
+        this.isTopRankPlayer = GameController.IsInOnlineMode();
         if (this.isTopRankPlayer)
         {
             EventMessenger.AddListener(GameEvent.GAME_SUBMITED_SUCCESSFULLY, new Callback(this.OnGameSubmitSuccessfully));

@@ -363,4 +363,19 @@ public class GridManager : MonoBehaviour
     {
         GetTileBehaviourfromList(obj).SetMoveRangeSprite();
     }
+
+    /// <summary>
+    /// Every tile drops its selection and range highlight.
+    /// </summary>
+    public void ResetSelecting()
+    {
+        foreach (Tile tile in _grid.GetTiles())
+        {
+            TileBehaviour view = GetTileBehaviourfromList(tile);
+            if (view != null)
+            {
+                view.ResetState();
+            }
+        }
+    }
 }

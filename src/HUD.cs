@@ -772,13 +772,13 @@ public class HUD : MonoBehaviour
 				avatarTexture.material.SetColor (ShaderProperty.Wrap.Transform.r, TeamHelper.GetTeamColor (GameController.Instance.OwnTeam));
 			} 
 			else {
-				nameLabel.text = string.Format(Localization.Localize("Label_switcherPopup_opponent_turn"), NetworkController.Instance.Current.firstName);
-				avatarTexture.mainTexture = AvatarsConfig.Instance.GetAvatarByUID (NetworkController.Instance.Current.avatarId).IconTexture;
+				nameLabel.text = string.Format(Localization.Localize("Label_switcherPopup_opponent_turn"), NetworkController.Instance.Current.OpponentName);
+				avatarTexture.mainTexture = AvatarsConfig.Instance.GetAvatarByUID (NetworkController.Instance.Current.OpponentAvatarUID).IconTexture;
 
-				Color col = TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.teamColorId);
+				Color col = TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.OpponentTeamColor);
 
 				//if team color id is 0, opponent team color should be taken from the current team
-				if(NetworkController.Instance.Current.teamColorId == 0)
+				if(NetworkController.Instance.Current.OpponentTeamColor == 0)
 				{
 					col = TeamHelper.GetTeamColor(GameController.Instance.CurrentTeam);
 				}
@@ -1908,16 +1908,16 @@ public class HUD : MonoBehaviour
 
 			// The opponent's avatar, from NetworkController.Current, takes the initiator's side
 			// when the local player is not the initiator.
-			Texture initiatorAvatar = AvatarsConfig.Instance.GetAvatarByUID(NetworkController.Instance.Current.avatarId).IconTexture; 
+			Texture initiatorAvatar = AvatarsConfig.Instance.GetAvatarByUID(NetworkController.Instance.Current.OpponentAvatarUID).IconTexture; 
 			Texture recepientAvatar = AvatarsConfig.Instance.GetCurrentAvatar().IconTexture; 
 
-			Color color = TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.teamColorId);
+			Color color = TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.OpponentTeamColor);
 			Color ownColor = TeamHelper.GetTeamColor(GameController.Instance.OwnTeam);
 			
 			if(avatar1 != null) 
 			{
 				//if team color id is 0, opponent team color is the color of the team
-				if(NetworkController.Instance.Current.teamColorId == 0)
+				if(NetworkController.Instance.Current.OpponentTeamColor == 0)
 				{
 					color = TeamHelper.GetTeamColor(Team.TEAM_1);
 				}
@@ -1937,7 +1937,7 @@ public class HUD : MonoBehaviour
 			if(avatar2 != null) 
 			{
 				//if team color id is 0, opponent team color is the color of the team
-				if(NetworkController.Instance.Current.teamColorId == 0)
+				if(NetworkController.Instance.Current.OpponentTeamColor == 0)
 				{
 					color = TeamHelper.GetTeamColor(Team.TEAM_2);
 				} 
@@ -2029,7 +2029,7 @@ public class HUD : MonoBehaviour
 		if(team == GameController.Instance.OwnTeam || ShopController.Instance.IsBought(Constants.InAppId.REINFORSMENTS_SPYGLASS_NO_ADS + ShopController.skuSuffix) || NetworkController.Instance.currentGame.HasProduct(Constants.InAppId.REINFORSMENTS_SPYGLASS))
 		{
 			GameObject popup = (GameObject) Instantiate ((ResourcesHelper.Load("Prefabs/popup_firstReinforcment", typeof(GameObject)) as GameObject));
-			popup.GetComponentInChildren<ReinforcementContentPrefab>().ShowReinforcment(team);
+			popup.GetComponentInChildren<ReinforcementContentPrefab>().UpdateView(team);
 			PopupStack.Instance.AddPopUp(popup);
 		}
 		else
@@ -2858,7 +2858,7 @@ public class HUD : MonoBehaviour
 		AviableReinforsment();
 		UpdateExtraCardsState();
 
-		versusIconsSwitcher.IsRanked = NetworkController.Instance.Current.isRanked;
+		versusIconsSwitcher.IsRanked = NetworkController.Instance.Current.IsRanked;
 		if(GameController.gameMode == GameMode.Tutorial || GameController.gameMode == GameMode.Challenge)
 		{
 			versusIconsSwitcher.IsRanked = false;

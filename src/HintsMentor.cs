@@ -16,9 +16,9 @@ public class HintsMentor : MonoBehaviour
 	/// Fills the mentor pop-up from hintData. A hint without a title falls back to the localised
 	/// "mentor" key.
 	/// </summary>
-	public void InitHint(GameData2.HintData hintData)
+	public void SetData(GameData2.HintData hintData)
 	{
-		hint.text = Localization.Localize(hintData.hintText);
+		hint.text = Localization.Localize(hintData.message);
 		if (!string.IsNullOrEmpty(hintData.hintTitle))
 		{
 			title.text = Localization.Localize(hintData.hintTitle);
@@ -36,7 +36,7 @@ public class HintsMentor : MonoBehaviour
 			hintPicture.width = 128;
 			hintPicture.height = (int)((float)hintPicture.mainTexture.height * (128f / (float)hintPicture.mainTexture.width));
 		}
-		mentor.mainTexture = ResourcesHelper.Load(ChallengesConfigCacheManager.ConfigCache.FindPackByChallengeUID(GameController.MapUID).MentorTextureName, typeof(Texture)) as Texture;
+		mentor.mainTexture = ResourcesHelper.Load(ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(GameController.MapUID).mentorAvatar, typeof(Texture)) as Texture;
 		// Sizes the background to the text block's height plus 120, clamped to 300..1000. This
 		// measures the hint's parent, so it runs after the texts are set.
 		background.height = Mathf.Clamp((int)NGUIMath.CalculateAbsoluteWidgetBounds(hint.transform.parent).size.y + 120, 300, 1000);

@@ -54,14 +54,14 @@ public class IdleState : StateBase
             isIdle == false &&
             GameAction.endGameTime > 0 &&
             Time.time > GameAction.endGameTime + GameSettings.Instance .idleStateIdleIntervalExpiration &&
-            GameController.Instance.IsCameraModeFocusOnCharacter() == false)
+            CameraFollow.IsCameraFollow == false)
         {
             RandomIdleInterval(0f);
         }
         else if (ownerCharacter.IsSelected == false && 
             GameAction.endGameTime > 0 &&
             Time.time < GameAction.endGameTime + GameSettings.Instance.idleStateIdleIntervalExpiration &&
-            GameController.Instance.IsCameraModeFocusOnCharacter() == false)
+            CameraFollow.IsCameraFollow == false)
         {
             isIdle = false;
         }
@@ -69,7 +69,7 @@ public class IdleState : StateBase
 
         // When the timer fires, the next one is scheduled after the current animation's length
         // plus a random gap.
-        if (ownerCharacter.IsSelected == false && isIdle && Time.time >= idleInterval&& GameController.Instance.IsCameraModeFocusOnCharacter() == false)
+        if (ownerCharacter.IsSelected == false && isIdle && Time.time >= idleInterval&& CameraFollow.IsCameraFollow == false)
         {
             float animDuration = ownerCharacter.animationController.GetAnimationDuration();
 

@@ -250,7 +250,7 @@ public class InGameCamera : MonoBehaviour
     {
         // Icons are rescaled only once client entities exist. ZoomScaleUpdated goes to this object
         // and its children only.
-        if (GameController.Instance.ClientEntityNB() > 0)
+        if (BaseUnit.GetAllUnits().Count > 0)
         {
             InvokeScaleUpdate();
         }

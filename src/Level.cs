@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// One level gained in a match: the level it was gained from, and the level reached.
+/// One level-up of a match (RewardExpirience.GetLevelRewards): before counts up from the
+/// reward's value, level_up is the entry the server listed.
 /// </summary>
 public class Level {
 	public int before;

@@ -18,8 +18,8 @@ public class LevelUpPopup : MonoBehaviour {
 		TweenScale ts = TweenScale.Begin(background.gameObject, 0.26f, new Vector3(1.22f, 1.22f, 1.22f));
 		 
 		EventDelegate.Add(ts.onFinished, OnScaleFinished, true);
-		Invoke("Effect", 0.4f);
-		Invoke("FadeText", 0.16f);
+		Invoke("IM_Effect", 0.4f);
+		Invoke("IM_FadeText", 0.16f);
 	}
 	
 	public void IM_FadeText () {

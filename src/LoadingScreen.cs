@@ -201,7 +201,7 @@ public class LoadingScreen : MonoBehaviour
 		if(playersData	!= null) {
 			playersData.SetActive( screenActive );
 			if (screenActive && game != null)
-				versusIconsSwitcher.IsRanked = game.isRanked;
+				versusIconsSwitcher.IsRanked = game.IsRanked;
 		}
 	}
 	
@@ -267,7 +267,7 @@ public class LoadingScreen : MonoBehaviour
 	// Shows the mode of the game and whether it is ranked.
 	public void ShowHeroGreetings (GameReference game)
 	{
-		gameTypeIndicator.SetType(game.gameMode, game.isRanked);
+		gameTypeIndicator.SetType(game.gameMode, game.IsRanked);
 	}
 
 	// Fills the stats of both players.

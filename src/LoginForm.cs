@@ -46,11 +46,11 @@ public class LoginForm : MonoBehaviour
 
 	void OnEnable()
 	{
-		EventBus.Subscribe( "onNetworkSessionAuthenticateReceipt", new Callback<bool>( opLoginRequestReceipt ) );
+		EventBus.Subscribe( "NET_AUTHENTICATED", new Callback<bool>( opLoginRequestReceipt ) );
 		EventBus.Subscribe( "onInitUserNameChecker", new Callback( OnShowRandomName ) );
 		// Data loading clears only the password and keeps the email.
 		EventBus.Subscribe( "onInitDataLoading", new Callback( OnResetPassword ) );
-		EventBus.Subscribe( "onAuthFormSubmit", new Callback<bool>( OnLoggedIn ) );
+		EventBus.Subscribe( "NET_COMPLETE", new Callback<bool>( OnLoggedIn ) );
 	}
 	
 	void OnDisable()
@@ -60,9 +60,9 @@ public class LoginForm : MonoBehaviour
 		Reset();
 		
 		EventBus.Unsubscribe("onInitDataLoading", new Callback(OnResetPassword));
-		EventBus.Unsubscribe<bool>("onNetworkSessionAuthenticateReceipt", new Callback<bool>(opLoginRequestReceipt));
+		EventBus.Unsubscribe<bool>("NET_AUTHENTICATED", new Callback<bool>(opLoginRequestReceipt));
 		EventBus.Unsubscribe("onInitUserNameChecker", new Callback(OnShowRandomName));
-		EventBus.Unsubscribe<bool>("onAuthFormSubmit", new Callback<bool>(OnLoggedIn));
+		EventBus.Unsubscribe<bool>("NET_COMPLETE", new Callback<bool>(OnLoggedIn));
 	}
 	
 	public void OnSubmitEvent()

@@ -4,8 +4,13 @@ using UnityEngine;
 
 public class MapConfig : JsonInterface
 {
+	/// <summary>
+	/// The Resources list GameMapCacheManager loads the maps from.
+	/// </summary>
+	public const string PATH_CONFIGS = "Configs/MAPS";
+
 	public string name;
-	public int idMapEnvironment;
+	public int UID;
 	public GridConfig gridConfig;
 	/// <summary>
 	/// This defaults to 1, so JSON without the key still resolves to an environment.
@@ -40,7 +45,7 @@ public class MapConfig : JsonInterface
                 }
                 else
                 {
-                    Debug.LogError("MapConfig[" + idMapEnvironment + "]: wrong id of map environment - " + hints[i]);
+                    Debug.LogError("MapConfig[" + UID + "]: wrong id of map environment - " + hints[i]);
                 }
             }
         }
@@ -65,9 +70,9 @@ public class MapConfig : JsonInterface
 			name = (string)jsonObject["name"];
 		}
 
-		if (jsonObject.Contains("idMapEnvironment"))
+		if (jsonObject.Contains("idMapInfo"))
 		{
-			idMapEnvironment = (int)jsonObject["idMapEnvironment"];
+			UID = (int)jsonObject["idMapInfo"];
 		}
 
 		if (jsonObject.Contains("gridConfig"))
@@ -95,7 +100,7 @@ public class MapConfig : JsonInterface
 	public override void ToJsonObject(Hashtable jsonObject)
 	{
 		jsonObject["name"] = name;
-		jsonObject["idMapEnvironment"] = idMapEnvironment;
+		jsonObject["idMapInfo"] = UID;
 		jsonObject["gridConfig"] = gridConfig;
 		jsonObject["idClientMapEnvironment"] = idClientMapEnvironment;
 		jsonObject["hints"] = hints;

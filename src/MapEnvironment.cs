@@ -17,8 +17,18 @@ public class MapEnvironment : JsonInterface
 	#region public properties
 	public static int DEFAULT_ENVIRONMENT_UID = 1;
 
-	public int idMapEnvironment;
+	/// <summary>
+	/// The Resources list GameMapCacheManager loads the environments from.
+	/// </summary>
+	public const string PATH_CONFIGS = "Configs/MAP_ENVIRONMENTS";
+
+	public int UID;
 	public string shaderName;
+
+	/// <summary>
+	/// The scene a game in this environment is played in.
+	/// </summary>
+	public string prefabName;
 
 	#endregion
 
@@ -59,7 +69,12 @@ public class MapEnvironment : JsonInterface
 	{
 		if (jsonObject.Contains("idMapEnvironment"))
 		{
-			idMapEnvironment = (int)jsonObject["idMapEnvironment"];
+			UID = (int)jsonObject["idMapEnvironment"];
+		}
+
+		if (jsonObject.Contains("prefabName"))
+		{
+			prefabName = (string)jsonObject["prefabName"];
 		}
 
 		if (jsonObject.Contains("shaderName"))
@@ -73,8 +88,9 @@ public class MapEnvironment : JsonInterface
 	/// </summary>
 	public override void ToJsonObject(Hashtable jsonObject)
 	{
-		jsonObject["idMapEnvironment"] = idMapEnvironment;
+		jsonObject["idMapEnvironment"] = UID;
 		jsonObject["shaderName"] = shaderName;
+		jsonObject["prefabName"] = prefabName;
 	}
 
 	#endregion

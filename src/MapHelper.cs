@@ -11,12 +11,12 @@ public static class MapHelper
 	{
 		
 		Map map = new Map();
-		MapEnvironment mapEnv		= team.GetMapEnvironment();
+		MapEnvironment mapEnv		= team.GetRandomEnvironment();
 		MapConfig randomMapInfo	= mapEnv.GetRandomHintMap();
-		// The picked config's environment id is stored in idMapEnvironment, and the team
-		// environment's id is stored in idMapInfo.
-		map.idMapEnvironment = randomMapInfo.idMapEnvironment;
-		map.idMapInfo = mapEnv.idMapEnvironment;
+		// The picked config's id is the map's idMapInfo, and the team environment's id its
+		// idMapEnvironment (GridManager and GameController read them so).
+		map.idMapEnvironment = mapEnv.UID;
+		map.idMapInfo = randomMapInfo.UID;
 		
 		return map;
 	}

@@ -36,11 +36,11 @@ public class MissionBlockerController : MonoBehaviour
         {
             // Reports the pack uid minus 10000. The challenge must belong to a cached pack for the
             // lookup to succeed.
-            KontagentEventTracker.Instance.Track(KontagentEventTracker.EventType.DesignEvent_1, new object[]{"new_pack_continue", (ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challenge.uid).uid-10000).ToString()});
+            KontagentEventTracker.Instance.Track(KontagentEventTracker.EventType.DesignEvent_1, new object[]{"new_pack_continue", (ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challenge.uid).challengePackUID-10000).ToString()});
         }
         else
         {
-            KontagentEventTracker.Instance.Track(KontagentEventTracker.EventType.DesignEvent_1, new object[]{"new_pack_close", (ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challenge.uid).uid-10000).ToString()});
+            KontagentEventTracker.Instance.Track(KontagentEventTracker.EventType.DesignEvent_1, new object[]{"new_pack_close", (ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challenge.uid).challengePackUID-10000).ToString()});
         }
     }
 
@@ -51,7 +51,7 @@ public class MissionBlockerController : MonoBehaviour
         
         // This event is tracked only for authenticated users.
         if(NetworkController.IsAuthenticated)
-            KontagentEventTracker.Instance.Track(KontagentEventTracker.EventType.DesignEvent_1, new object[]{"new_pack_continue_now", (ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challenge.uid).uid-10000).ToString()});
+            KontagentEventTracker.Instance.Track(KontagentEventTracker.EventType.DesignEvent_1, new object[]{"new_pack_continue_now", (ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challenge.uid).challengePackUID-10000).ToString()});
     }
     
     void SM_CloseClick()
@@ -63,7 +63,7 @@ public class MissionBlockerController : MonoBehaviour
         challenge.isWarningPopup = false;
         EventBus.SendEvent(EventBus.ENTER_CHALLENGE, challenge);
         challenge.isWarningPopup = isWraningPopup;
-        KontagentEventTracker.Instance.Track(KontagentEventTracker.EventType.DesignEvent_1, new object[]{"new_pack_close", (ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challenge.uid).uid-10000).ToString()});
+        KontagentEventTracker.Instance.Track(KontagentEventTracker.EventType.DesignEvent_1, new object[]{"new_pack_close", (ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challenge.uid).challengePackUID-10000).ToString()});
     }
 
     void Update()

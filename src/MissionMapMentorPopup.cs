@@ -26,13 +26,12 @@ public class MissionMapMentorPopup : MonoBehaviour
         // Rating 3 is sent to the server and also recorded in the local cache, so the map can
         // update without waiting for a reply.
         NetworkController.Instance.CompleteMission(challengeUID, 3);
-        ChallengesConfigCacheManager.Instance.RegisterChallengeAsComplete(challengeUID, 3);
+        ChallengesConfigCacheManager.Instance.SetTutorialStars(challengeUID, 3);
     }
 
     public void SM_CreateAccount()
     {
-        SendMessage("SM_HidePopup");
-        // SM_LogIn sends SM_HidePopup again, so the hide message goes out twice.
+        // SM_LogIn hides the popup.
         SM_LogIn();
     }
 
@@ -40,17 +39,17 @@ public class MissionMapMentorPopup : MonoBehaviour
     {
         PopupStack.Instance.Clear();
         int nextTeamIndex =
-            ChallengesConfigCacheManager.Instance.GetCachedChallengePackList().IndexOf(ChallengesForm.currentChallengePack);
+            ChallengesConfigCacheManager.Instance.GetAllPacks().IndexOf(ChallengesForm.currentChallengePack);
         // Wraps from the last pack to the first. With 4 packs, index 3 goes to pack 0 and index 1
         // goes to pack 2. A pack not in the list gives -1 and also starts pack 0.
         if ((nextTeamIndex) ==
-            (ChallengesConfigCacheManager.Instance.GetCachedChallengePackList().Count - 1))
+            (ChallengesConfigCacheManager.Instance.GetAllPacks().Count - 1))
         {
-            EventBus.SendEvent(EventBus.START_MISSION_PACK, ChallengesConfigCacheManager.Instance.GetCachedChallengePackList()[0]);
+            EventBus.SendEvent(EventBus.START_MISSION_PACK, ChallengesConfigCacheManager.Instance.GetAllPacks()[0]);
         }
         else
         {
-            EventBus.SendEvent(EventBus.START_MISSION_PACK, ChallengesConfigCacheManager.Instance.GetCachedChallengePackList()[nextTeamIndex + 1]);
+            EventBus.SendEvent(EventBus.START_MISSION_PACK, ChallengesConfigCacheManager.Instance.GetAllPacks()[nextTeamIndex + 1]);
         }
     }
 

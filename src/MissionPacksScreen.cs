@@ -33,11 +33,11 @@ public class MissionPacksScreen : MonoBehaviour
 
     void Reset()
     {
-        ChallengesConfigCacheManager.Instance.UpdateNotCompletedChallenges();
+        ChallengesConfigCacheManager.Instance.LoadTutorialStars();
         
         // The loop indexes packs by this count, so it must not exceed the cached list's length.
-        int packCount = ChallengesConfigCacheManager.Instance.GetChallengePackCount();
-        var packs = ChallengesConfigCacheManager.Instance.GetCachedChallengePackList();
+        int packCount = ChallengesConfigCacheManager.Instance.GetPacksCount();
+        var packs = ChallengesConfigCacheManager.Instance.GetAllPacks();
         // The container's parent must hold the UIScrollView.
         UIScrollView scroll = missionContainer.transform.parent.gameObject.GetComponent<UIScrollView>();
         
@@ -45,14 +45,14 @@ public class MissionPacksScreen : MonoBehaviour
         {
             if(TeamsConfig.Instance.GetTeamSetup(packs[i].teamIndex) !=null)
             {
-                var prod = ShopController.Instance.GetProductByUID(TeamsConfig.Instance.GetTeamSetup(packs[i].teamIndex).ProductUID);
+                var prod = ShopController.Instance.GetProduct(TeamsConfig.Instance.GetTeamSetup(packs[i].teamIndex).sku);
             
                 // A row is added only when the team setup and its product both exist and the
-                // product's Count is 0. Other packs are skipped.
-                if(prod!=null && prod.Count==0)
+                // product's quantity is 0. Other packs are skipped.
+                if(prod!=null && prod.quantity==0)
                 {
                     GameObject go = NGUITools.AddChild (missionContainer.gameObject, missionPackPrefab);
-                    go.GetComponent<ChallengePackPrefab>().SetParamentrs(packs [i]);
+                    go.GetComponent<ChallengePackPrefab>().Initialize(packs [i]);
                     // Lets a drag that starts on a row scroll the parent list.
                     go.AddComponent<UIDragScrollView>().scrollView = scroll;
                 }

@@ -21,7 +21,7 @@ public class MissionPassedPrefab : MonoBehaviour {
 
     public void RefreshView()
     {
-        var completeRating = ChallengesConfigCacheManager.Instance.GetChallengeRating(_challenge.uid);
+        var completeRating = ChallengesConfigCacheManager.Instance.GetGemsInChallenge(_challenge.uid);
         int n = 0;
         foreach (var sprite in stars)
         {
@@ -48,10 +48,9 @@ public class MissionPassedPrefab : MonoBehaviour {
 
     public void SM_EnterChallenge()
     {
-        // Entering is allowed only for a challenge rated one, two or three.
-        if (ChallengesConfigCacheManager.Instance.IsChallengeRateOne(_challenge.uid) ||
-            ChallengesConfigCacheManager.Instance.IsChallengeRateTwo(_challenge.uid) ||
-            ChallengesConfigCacheManager.Instance.IsChallengeRateThree(_challenge.uid))
+        // Entering is allowed only for a challenge rated one, two or three stars.
+        int rating = ChallengesConfigCacheManager.Instance.GetGemsInChallenge(_challenge.uid);
+        if (rating >= 1 && rating <= 3)
         {
             EventBus.SendEvent(EventBus.ENTER_CHALLENGE, _challenge);
         }

@@ -68,16 +68,16 @@ public class NameForm : MonoBehaviour
 			SM_OnTextChange(Username.GetComponent<LengthValidator>().IsValid);
 		// Listeners are added on enable and removed in OnDisable in matching pairs, so re-enabling
 		// the form never subscribes twice.
-		Messenger.AddListener<Boolean>("SM_OnUsernameSubmitted", SM_OnUsernameSubmitted);
+		Messenger.AddListener<Boolean>("NET_COMPLETE", SM_OnUsernameSubmitted);
 		Messenger.AddListener<int>("onPlayerRegistrated", SM_OnPlayerAuthorized);
-		Messenger.AddListener("SM_OnMergeNeeded", SM_OnMergeNeeded);
+		Messenger.AddListener("NET_MERGEFORM", SM_OnMergeNeeded);
 	}
 	void OnDisable()
 	{
 
-		Messenger.RemoveListener<Boolean>("SM_OnUsernameSubmitted", SM_OnUsernameSubmitted);
+		Messenger.RemoveListener<Boolean>("NET_COMPLETE", SM_OnUsernameSubmitted);
 		Messenger.RemoveListener<int>("onPlayerRegistrated", SM_OnPlayerAuthorized);
-		Messenger.RemoveListener("SM_OnMergeNeeded", SM_OnMergeNeeded);
+		Messenger.RemoveListener("NET_MERGEFORM", SM_OnMergeNeeded);
 	}
 
 	/// <summary>

@@ -6,12 +6,27 @@ using System.Collections.Generic;
 public class PlayerReward : JsonInterface
 {
 	public string id;
-	public RewardBalance balance;
-	public RewardExpirience experience;
+	public RewardBalance Currency;
+	public RewardExpirience Expirience;
 	public Hashtable items;
-	public ArrayList cardsWon;
+	public ArrayList CardProfileDeck;
 	public ArrayList cardsLost;
-	public RewardElo elo;
+	public RewardElo Elo;
+
+	/// <summary>
+	/// The cards of a chest the match gave, as the reward's card profiles.
+	/// </summary>
+	public ArrayList CardProfileDeckSelection;
+
+	/// <summary>
+	/// The session's own reward as JSON text, read when the coins of the session are asked for.
+	/// </summary>
+	public string SessionJson;
+
+	/// <summary>
+	/// Trophies the match earned: trophy code to the time it was earned.
+	/// </summary>
+	public Hashtable NewTrophies;
 	
 	public Hashtable bonuses = new Hashtable();
 	
@@ -26,25 +41,34 @@ public class PlayerReward : JsonInterface
 	public override void FromJson(Hashtable json)
 	{
 		if (json.Contains ("balance")) {
-			balance = ((Hashtable)json["balance"]).toObject<RewardBalance>();
+			Currency = ((Hashtable)json["balance"]).toObject<RewardBalance>();
 		}
 		if (json.Contains ("cardsWon")) {
-			cardsWon = (ArrayList)json["cardsWon"];
+			CardProfileDeck = (ArrayList)json["cardsWon"];
 		}
 		if (json.Contains ("cardsLost")) {
 			cardsLost = (ArrayList)json["cardsLost"];
 		}
 		if (json.Contains ("elo")) {
-			elo = ((Hashtable)json["elo"]).toObject<RewardElo>();
+			Elo = ((Hashtable)json["elo"]).toObject<RewardElo>();
 		}
 		if (json.Contains ("items")) {
 			items = (Hashtable)json["items"];
 		}
 		if (json.Contains ("experience")) {
-			experience = ((Hashtable)json["experience"]).toObject<RewardExpirience>();
+			Expirience = ((Hashtable)json["experience"]).toObject<RewardExpirience>();
 		}
 		if (json.Contains ("bonuses")) {
 			bonuses = (Hashtable)json["bonuses"];
+		}
+		if (json.Contains ("CardProfileDeckSelection")) {
+			CardProfileDeckSelection = (ArrayList)json["CardProfileDeckSelection"];
+		}
+		if (json.Contains ("SessionJson")) {
+			SessionJson = (string)json["SessionJson"];
+		}
+		if (json.Contains ("NewTrophies")) {
+			NewTrophies = (Hashtable)json["NewTrophies"];
 		}
 		
 	}

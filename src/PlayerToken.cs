@@ -3,7 +3,7 @@ using System.Collections;
 
 public class PlayerToken : JsonInterface
 {
-	public string uniqueIdentifier;
+	public string InstanceId;
 	public int startCount;
 	
 	public PlayerToken(){}
@@ -11,12 +11,12 @@ public class PlayerToken : JsonInterface
 	public PlayerToken(System.Collections.Hashtable dictionary) : base(dictionary) {}
 	
 	/// <summary>
-	/// A missing key leaves uniqueIdentifier null and startCount zero.
+	/// A missing key leaves InstanceId null and startCount zero.
 	/// </summary>
 	public override void FromJson(Hashtable json)
 	{
 		if (json.Contains ("uniqueIdentifier")) {
-			uniqueIdentifier = (string)json["uniqueIdentifier"];
+			InstanceId = (string)json["uniqueIdentifier"];
 		}
 		if (json.Contains ("startCount")) {
 			// The unboxing cast throws unless the stored value is exactly an int.

@@ -71,6 +71,10 @@ public class PreferencesResponse : CommonResponse {
   public int videotutorial;
   public int lastblitzping;
   public bool IsAllowableBlitz;
+  /// <summary>
+  /// Seconds the player's blitz challenge waits for the opponent to connect.
+  /// </summary>
+  public int connectionTime;
 
   /// <summary>
   /// 0 none, 1 friends, 2 a request to the current player, 3 a request sent by the current player.
@@ -356,6 +360,10 @@ public class PreferencesResponse : CommonResponse {
     {
       // Each friend entry is parsed as another PreferencesResponse.
       this.friends = MiniJsonExtensions.toArray<PreferencesResponse>((ArrayList)response["friends"]);
+    }
+    if (response.Contains("connectionTime"))
+    {
+      this.connectionTime = (int)response["connectionTime"];
     }
   }
 }

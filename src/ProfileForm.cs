@@ -327,9 +327,9 @@ public partial class ProfileForm : MonoBehaviour
 
 	public void SM_ShowChangeColorPopup()
 	{
-		// Owning the second team colour product opens the colour popup; otherwise the shop opens
+		// Owning the team colours product opens the colour popup; otherwise the shop opens
 		// on the team colours config.
-		if (ShopController.Instance.IsHaveProduct (TeamColorsConfig.Instance.TEAM_2)) {
+		if (ShopController.Instance.IsProductInInventory (TeamColorsConfig.Instance.sku)) {
             GameObject go = (GameObject)Instantiate(changeColorPopup);
             PopupStack.Instance.AddPopUp(go);
 		} else {

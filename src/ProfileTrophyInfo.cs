@@ -134,7 +134,7 @@ public class ProfileTrophyInfo : Popup {
                 go.transform.localPosition = Vector3.zero;
                 go.name = "reward" + i.ToString();
             } else {
-                string id = reward.product.id;
+                string id = reward.product.sku;
                 ExtraCardConfig card = ExtraCardsConfig.Instance.GetById(id);
                 if (card != null)
                 {

@@ -415,15 +415,15 @@ public class ReinforcementContentPrefab : MonoBehaviour {
 			// Online without a current game, the avatar and tint are left unchanged.
 			if(NetworkController.Instance.currentGame == null) { return; }
 			
-			Texture competitorsAvatar = AvatarsConfig.Instance.GetAvatarByUID(NetworkController.Instance.Current.avatarUid).IconTexture;
+			Texture competitorsAvatar = AvatarsConfig.Instance.GetAvatarByUID(NetworkController.Instance.Current.OpponentAvatarUID).IconTexture;
 			Texture ownAvatar = AvatarsConfig.Instance.GetCurrentAvatar().IconTexture;
 			
-			Color competitorsColor = TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.teamColorUid);
+			Color competitorsColor = TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.OpponentTeamColor);
 			Color ownColor = TeamHelper.GetTeamColor( GameController.Instance.OwnTeam );
 			
 			if(avatarTeam == Team.TEAM_1) {
 				// A colour uid of 0 falls back to the default colour of that team.
-				if(NetworkController.Instance.Current.teamColorUid == 0) {
+				if(NetworkController.Instance.Current.OpponentTeamColor == 0) {
 					competitorsColor = TeamHelper.GetTeamColor( Team.TEAM_1 );
 				}
 				
@@ -433,7 +433,7 @@ public class ReinforcementContentPrefab : MonoBehaviour {
 				Color tempColor = NetworkController.Instance.currentGame.isMainGamer ? ownColor : competitorsColor;
 				mainColor = tempColor;
 			} else if(avatarTeam == Team.TEAM_2) {
-				if(NetworkController.Instance.Current.teamColorUid == 0) {
+				if(NetworkController.Instance.Current.OpponentTeamColor == 0) {
 					competitorsColor = TeamHelper.GetTeamColor(Team.TEAM_2);
 				}
 				

@@ -2,7 +2,7 @@ using System.Collections;
 
 public class RewardBalance : JsonInterface
 {
-    public int balance;
+    public int Gold;
 
     public RewardBalance()
     {
@@ -20,7 +20,7 @@ public class RewardBalance : JsonInterface
     public override void FromJson(Hashtable data)
     {
         if (data.Contains("balance"))
-            this.balance = (int) data["balance"];
+            this.Gold = (int) data["balance"];
     }
 
     public override void ToJsonObject(Hashtable data)

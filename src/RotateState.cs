@@ -80,7 +80,7 @@ public class RotateState : ApplicableState
             changeCommand.Previous = this.srcRot;
             changeCommand.Current = this.srcRot + this.rotation;
 
-            changeCommand.Setter(new Callback<float>(owner.OnRotationChanged));
+            changeCommand.Setter(new Callback<float>(owner.BaseUnit_SetRotation));
             GameController.Instance.ExecuteCommand(changeCommand);
         }
 
@@ -106,7 +106,7 @@ public class RotateState : ApplicableState
         changeCommand.Previous = this.srcRot;
         changeCommand.Current = this.srcRot + this.rotation;
 
-        changeCommand.Setter(new Callback<float>(owner.OnRotationChanged));
+        changeCommand.Setter(new Callback<float>(owner.BaseUnit_SetRotation));
         GameController.Instance.ExecuteCommand(changeCommand);
 
         base.Enter(fsm);

@@ -802,9 +802,9 @@ public class SceneLoader : MonoBehaviour
     {
         if (Instance.loadingScreen != null)
         {
-            Instance.loadingScreen.SetMissionTitle(Localization.Localize(tutorial.subTitle));
+            Instance.loadingScreen.SetMissionTitle(Localization.Localize(tutorial.LocalizationKey));
             loadingScreen.SetMessage(Localization.Localize("loader_text_cwf_preparing"));
-            this.currentGameScene = tutorial.tutorial.sceneName;
+            this.currentGameScene = tutorial.gameData2.sceneName;
         }
     }
 
@@ -812,22 +812,22 @@ public class SceneLoader : MonoBehaviour
     {
         if (Instance.loadingScreen != null)
         {
-            Instance.loadingScreen.SetMissionTitle(Localization.Localize(challenge.subTitle));
+            Instance.loadingScreen.SetMissionTitle(Localization.Localize(challenge.name));
             loadingScreen.SetMessage(Localization.Localize("loader_text_cwf_preparing"));
 
-            this.currentGameScene = challenge.tutorial.sceneName;
+            this.currentGameScene = challenge.gameData2.sceneName;
 
-            ChallengePack pack = ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challenge.challengeUid);
+            ChallengePack pack = ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challenge.uid);
 
             // This assumes FindPackByChallengeUID finds a pack. A null result would throw here.
             challengeMap = pack.folder;
-            challengeName = pack.subTitle;
+            challengeName = pack.nameKey;
 
             if (ChallengesForm.teacherShowedAfterBlocker)
             {
                 // The tracked value is the pack's UID minus 10000. The flag is cleared so the
                 // event is sent once per blocker display.
-                KontagentEventTracker.Instance.Track(KontagentEventTracker.EventNames.GAME_PLAY_STARTED, new object[] { KontagentEventTracker.EventParams.GAME_PLAY_MESSAGE_TYPE, (ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challenge.challengeUid).challengeUid-10000).ToString() });
+                KontagentEventTracker.Instance.Track(KontagentEventTracker.EventNames.GAME_PLAY_STARTED, new object[] { KontagentEventTracker.EventParams.GAME_PLAY_MESSAGE_TYPE, (ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challenge.uid).challengePackUID-10000).ToString() });
 
                 ChallengesForm.teacherShowedAfterBlocker = false;
             }
@@ -839,21 +839,21 @@ public class SceneLoader : MonoBehaviour
     {
         if (Instance.loadingScreen != null)
         {
-            Instance.loadingScreen.SetMissionTitle(Localization.Localize(challenge.subTitle));
+            Instance.loadingScreen.SetMissionTitle(Localization.Localize(challenge.name));
             Instance.loadingScreen.SetMessage(Localization.Localize("loader_text_cwf_preparing"));
 
             
-            Instance.currentGameScene = challenge.tutorial.sceneName;
+            Instance.currentGameScene = challenge.gameData2.sceneName;
 
-            ChallengePack pack = ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challenge.challengeUid);
+            ChallengePack pack = ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challenge.uid);
 
             challengeMap = pack.folder;
-            challengeName = pack.subTitle;
+            challengeName = pack.nameKey;
         }
 
         // Any item type other than Challenge is treated as a tutorial.
-        GameController.gameMode = challenge.itemType == TypeOfMission.Challenge ?  GameMode.Challenge : GameMode.Tutorial;
-        GameController.MapUID = challenge.challengeUid;
+        GameController.gameMode = challenge.MissionType == TypeOfMission.Challenge ?  GameMode.Challenge : GameMode.Tutorial;
+        GameController.MapUID = challenge.uid;
 
         LoadGame();
     }

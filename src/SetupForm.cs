@@ -69,7 +69,7 @@ public class SetupForm : MonoBehaviour
                 foreach(GameObject go in displayedPrefabs)
                 {
                     TeamSetupPrefab setup = go.GetComponent<TeamSetupPrefab>();
-                    setup.ActivateOnEnable(grid.GetComponent<UICenterOnChild>());
+                    setup.SetCenterOnChild(grid.GetComponent<UICenterOnChild>());
                 }
                 return;
             }
@@ -125,7 +125,7 @@ public class SetupForm : MonoBehaviour
             GameObject prefab = (GameObject)(Instantiate(ResourcesHelper.Load(AppConst.sf9103bdb0a464469cab9311ee14c5545, typeof(GameObject)) as GameObject));
             prefab.transform.parent = grid.transform;
             prefab.transform.localPosition = Vector3.zero;
-            prefab.GetComponent<TeamSetupPrefab>().SetTeamConfig(teams[i]);
+            prefab.GetComponent<TeamSetupPrefab>().Initialize(teams[i]);
             UIToggle toggle = prefab.AddComponent<UIToggle>();
             toggle.activeSprite = prefab.transform.FindChild(AppConst.s4a5830ddc89eb77865ee671f0caeab9c).GetComponent<UISprite>();
             // All team toggles share group 1, so only one team can be on at a time.
@@ -134,7 +134,7 @@ public class SetupForm : MonoBehaviour
 
             // Only the first unlocked team that matches the saved uid is selected, or the first
             // unlocked team when nothing is saved; every other toggle is forced off.
-            if (!set && ShopController.Instance.IsTeamUnlocked(teams[i].uniqueName) && (_type == -1 || _type == teams[i].uid))
+            if (!set && ShopController.Instance.IsProductInInventory(teams[i].sku) && (_type == -1 || _type == teams[i].id))
             {
                 selectedConfig = teams[i];
                 toggle.value = true;
@@ -147,7 +147,7 @@ public class SetupForm : MonoBehaviour
             }
             displayedPrefabs.Add(prefab);
             // gloryTeam counts teams flagged as new.
-            if(ShopController.Instance.IsTeamNew(teams[i].uniqueName))
+            if(ShopController.Instance.IsTeamNew(teams[i].sku))
                 gloryTeam++;
         }
 
@@ -177,35 +177,35 @@ public class SetupForm : MonoBehaviour
     /// </summary>
     void SetupInfo()
     {
-        if(GuiController.accepted != null && GuiController.accepted.uid != null)
+        if(GuiController.accepted != null && GuiController.accepted.Id != 0)
         {
-            casualToggle.value = !GuiController.accepted.mmg;
-            rankedToggle.value = GuiController.accepted.mmg;
+            casualToggle.value = !GuiController.accepted.IsRanked;
+            rankedToggle.value = GuiController.accepted.IsRanked;
 
-            quickToggle.value = GuiController.accepted.sd;
-            standardToggle.value = !GuiController.accepted.sd;
+            quickToggle.value = GuiController.accepted.type == 1;
+            standardToggle.value = GuiController.accepted.type != 1;
 
-            TypeCollider(quickToggle.transform, GuiController.accepted.sd);
-            TypeCollider(standardToggle.transform, !GuiController.accepted.sd);
+            TypeCollider(quickToggle.transform, GuiController.accepted.type == 1);
+            TypeCollider(standardToggle.transform, GuiController.accepted.type != 1);
 
-            TypeCollider(casualToggle.transform, !GuiController.accepted.mmg);
-            TypeCollider(rankedToggle.transform, GuiController.accepted.mmg);
+            TypeCollider(casualToggle.transform, !GuiController.accepted.IsRanked);
+            TypeCollider(rankedToggle.transform, GuiController.accepted.IsRanked);
 
-            rankedToggle.transform.FindChild(AppConst.scd451652d2ea232bf051e6048271815f6).gameObject.SetActive(GuiController.accepted.mmg);
-            casualToggle.transform.FindChild(AppConst.scd451652d2ea232bf051e6048271815f6).gameObject.SetActive(!GuiController.accepted.mmg);
+            rankedToggle.transform.FindChild(AppConst.scd451652d2ea232bf051e6048271815f6).gameObject.SetActive(GuiController.accepted.IsRanked);
+            casualToggle.transform.FindChild(AppConst.scd451652d2ea232bf051e6048271815f6).gameObject.SetActive(!GuiController.accepted.IsRanked);
 
-            quickToggle.transform.FindChild(AppConst.scd451652d2ea232bf051e6048271815f6).gameObject.SetActive(GuiController.accepted.sd);
-            standardToggle.transform.FindChild(AppConst.scd451652d2ea232bf051e6048271815f6).gameObject.SetActive(!GuiController.accepted.sd);
+            quickToggle.transform.FindChild(AppConst.scd451652d2ea232bf051e6048271815f6).gameObject.SetActive(GuiController.accepted.type == 1);
+            standardToggle.transform.FindChild(AppConst.scd451652d2ea232bf051e6048271815f6).gameObject.SetActive(GuiController.accepted.type != 1);
 
-            rankedLabel.color = GuiController.accepted.mmg == false ? new Color(1f, 1f, 1f, 0.3f) : new Color(1f, 0.934f, 0.738f);
-            casualLabel.color = GuiController.accepted.mmg == true ? new Color(1f, 1f, 1f, 0.3f) : new Color(1f, 0.934f, 0.738f);
+            rankedLabel.color = GuiController.accepted.IsRanked == false ? new Color(1f, 1f, 1f, 0.3f) : new Color(1f, 0.934f, 0.738f);
+            casualLabel.color = GuiController.accepted.IsRanked == true ? new Color(1f, 1f, 1f, 0.3f) : new Color(1f, 0.934f, 0.738f);
 
-            quickLabel.color = GuiController.accepted.sd == false ? new Color(1f, 1f, 1f, 0.3f) : new Color(1f, 0.934f, 0.738f);
-            standardLabel.color = GuiController.accepted.sd == true ? new Color(1f, 1f, 1f, 0.3f) : new Color(1f, 0.934f, 0.738f);
+            quickLabel.color = GuiController.accepted.type != 1 ? new Color(1f, 1f, 1f, 0.3f) : new Color(1f, 0.934f, 0.738f);
+            standardLabel.color = GuiController.accepted.type == 1 ? new Color(1f, 1f, 1f, 0.3f) : new Color(1f, 0.934f, 0.738f);
 
             // Field mapping: deck 1 means quick (sd) and type 1 means ranked (mmg).
-            deck = GuiController.accepted.sd == true ? 1 : 0;
-            type = GuiController.accepted.mmg == true ? 1 : 0;
+            deck = GuiController.accepted.type == 1 ? 1 : 0;
+            type = GuiController.accepted.IsRanked == true ? 1 : 0;
         }
         else
         {
@@ -248,7 +248,7 @@ public class SetupForm : MonoBehaviour
 
         Messenger.RemoveListener(MessageId.PopulateWithUserPreferences, SetupInfo);
 
-        PlayerPrefsExt.SetInt(AppConst.scf07f93dfe97be26ad81bb73439ab7cd9, selectedConfig.uid);
+        PlayerPrefsExt.SetInt(AppConst.scf07f93dfe97be26ad81bb73439ab7cd9, selectedConfig.id);
         PlayerPrefsExt.SetInt(AppConst.sdcdba56413f5ac9ffd15674122dbea97, type);
         PlayerPrefsExt.SetInt(AppConst.scc5166c70b34f426de13ef287f8402115, deck);
         PlayerPrefsExt.Save();
@@ -267,9 +267,9 @@ public class SetupForm : MonoBehaviour
         {
             // Teams is indexed by prefab position, which assumes it keeps the same order as
             // GetTeams when the prefabs were built.
-            if(ShopController.Instance.IsTeamUnlocked(TeamsConfig.Instance.Teams[index].uniqueName))
+            if(ShopController.Instance.IsProductInInventory(TeamsConfig.Instance.Teams[index].sku))
             {
-                currentTeamNameLabel.text = Localization.Localize(TeamsConfig.Instance.Teams[index].nameKey);
+                currentTeamNameLabel.text = Localization.Localize(TeamsConfig.Instance.Teams[index].name);
                 current = displayedPrefabs[index].GetComponent<UIToggle>();
                 selectedConfig = TeamsConfig.Instance.Teams[index];
             }
@@ -290,7 +290,7 @@ public class SetupForm : MonoBehaviour
             rankedLabel.color = new Color(1f, 0.934f, 0.738f);
             // With an accepted challenge the unchosen option stays dimmed at 0.3 alpha; otherwise
             // it is shown in plain white.
-            if(GuiController.accepted != null && GuiController.accepted.uid != null)
+            if(GuiController.accepted != null && GuiController.accepted.Id != 0)
                 casualLabel.color = new Color(1f, 1f, 1f, 0.3f);
             else
                 casualLabel.color = new Color(1f, 1f, 1f);
@@ -303,7 +303,7 @@ public class SetupForm : MonoBehaviour
         if(casualToggle.value)
         {
             casualLabel.color = new Color(1f, 0.934f, 0.738f);
-            if(GuiController.accepted != null && GuiController.accepted.uid != null)
+            if(GuiController.accepted != null && GuiController.accepted.Id != 0)
                 rankedLabel.color = new Color(1f, 1f, 1f, 0.3f);
             else
                 rankedLabel.color = new Color(1f, 1f, 1f);
@@ -318,7 +318,7 @@ public class SetupForm : MonoBehaviour
         if(quickToggle.value)
         {
             quickLabel.color = new Color(1f, 0.934f, 0.738f);
-            if(GuiController.accepted != null && GuiController.accepted.uid != null)
+            if(GuiController.accepted != null && GuiController.accepted.Id != 0)
                 standardLabel.color = new Color(1f, 1f, 1f, 0.3f);
             else
                 standardLabel.color = new Color(1f, 1f, 1f);
@@ -329,7 +329,7 @@ public class SetupForm : MonoBehaviour
         if(standardToggle.value)
         {
             standardLabel.color = new Color(1f, 0.934f, 0.738f);
-            if(GuiController.accepted != null && GuiController.accepted.uid != null)
+            if(GuiController.accepted != null && GuiController.accepted.Id != 0)
                 quickLabel.color = new Color(1f, 1f, 1f, 0.3f);
             else
                 quickLabel.color = new Color(1f, 1f, 1f);
@@ -543,18 +543,18 @@ public class SetupForm : MonoBehaviour
     /// </summary>
     public void SM_NextGame()
     {
-        if(ShopController.Instance.IsTeamUnlocked(selectedConfig.uniqueName))
+        if(ShopController.Instance.IsProductInInventory(selectedConfig.sku))
         {
             // Hot seat stores the team and typed nickname on the local controller. Online play
             // stores the team, type (1 ranked) and deck (1 quick) on the GUI controller.
             if(GameController.gameMode == GameMode.HotSeat)
             {
-                HotSeatController.Instance.ChooseTeamLocal(selectedConfig.uid);
-                HotSeatController.Instance.ChooseNicknameLocal(nickName.value);
+                HotSeatController.Instance.SetTeamID(selectedConfig.id);
+                HotSeatController.Instance.SetUserNameToPlayer(nickName.value);
             }
             else
             {
-                GuiController.SetCurrentTeamId(selectedConfig.uid);
+                GuiController.SetCurrentTeamId(selectedConfig.id);
                 GuiController.SetCurrentGameType(type);
                 GuiController.SetCurrentDeckType(deck);
             }
@@ -581,7 +581,7 @@ public class SetupForm : MonoBehaviour
             if(GUIController.onlineGameMode == OnlineGameMode.Blitz)
             {
 
-                if(GuiController.accepted != null && GuiController.accepted.uid != null)
+                if(GuiController.accepted != null && GuiController.accepted.Id != 0)
                 {
                     NetworkController.Instance.CancelGame(GuiController.accepted);
                 }

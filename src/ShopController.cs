@@ -922,6 +922,8 @@ public class ShopController : MonoBehaviour {
 		}
 
 		ShopInit(result);
+		// The description popups and GUIController hear of each catalogue and inventory change.
+		Messenger.Broadcast(EventId.ShopUpdated);
 		
 		if (!string.IsNullOrEmpty(result.shopPrdName))
 		{

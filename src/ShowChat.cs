@@ -46,7 +46,7 @@ public class ShowChat : MonoBehaviour
 		TweenPosition.Begin(chat.gameObject, 0.2f, new Vector3(0, 0, -60));
 		TweenScale.Begin(chat.gameObject, 0.2f, Vector3.one);
 		chat.GetComponentInChildren<ChatMessageReader>().IsActiv = true;
-		chat.GetComponentInChildren<ChatMessageReader>().ShowMessage("PUSH_MESSAGES");
+		chat.GetComponentInChildren<ChatMessageReader>().SM_RefreshMessages("PUSH_MESSAGES");
     }
     
     private void OnChatReceived(int messagesCount)

@@ -234,7 +234,7 @@ internal sealed class SteamManager : MonoBehaviour
     {
         if (aResponse.m_bAuthorized == 1)
         {
-            ShopController.Instance.OnProductPurchaseSuccess(aResponse.m_unAppID, aResponse.m_ulOrderID.ToString());
+            ShopController.Instance.UpdateCartOnServerAndroidStore(aResponse.m_unAppID, aResponse.m_ulOrderID.ToString());
         }
     }
 

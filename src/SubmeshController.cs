@@ -273,8 +273,8 @@ public class SubMeshController : MonoBehaviour {
 		if (s!=null) {
 			if (!s.Enabled) {
 				SubmeshChangeCommand cmd = new SubmeshChangeCommand();
-				cmd.sub=s;
-				cmd.isReplayExclusive=visibility;
+				cmd.operand=s;
+				cmd.isImmediate=visibility;
 				cmd.operation = SubmeshChangeCommand.SubmeshOperation.SHOW;
 				GameController.Instance.ExecuteCommand(cmd);
 			}
@@ -291,8 +291,8 @@ public class SubMeshController : MonoBehaviour {
 		if (s!=null) {
 			if (s.Enabled) {
 				SubmeshChangeCommand cmd = new SubmeshChangeCommand();
-				cmd.sub=s;
-				cmd.isReplayExclusive=visibility;
+				cmd.operand=s;
+				cmd.isImmediate=visibility;
 				cmd.operation = SubmeshChangeCommand.SubmeshOperation.HIDE;
 				GameController.Instance.ExecuteCommand(cmd);
 			}

@@ -13,22 +13,22 @@ public class TeacherChallenges : MonoBehaviour
 	private Challenge challenge;
 
 	/// <summary>
-	/// Challenge must be non-null with a non-null extraRequirement; its texts are localization keys
-	/// and its images are resource paths.
+	/// Challenge must be non-null; its texts are localization keys and its images are resource
+	/// paths.
 	/// </summary>
 	public void UpdateView(Challenge challenge)
 	{
 		this.challenge = challenge;
 		this.title.text = Localization.Localize(challenge.name);
-		this.description.text = Localization.Localize(challenge.extraRequirement.description);
-		string path = challenge.teacherDeckroomPicture;
+		this.description.text = Localization.Localize(challenge.extendedDescription);
+		string path = challenge.teacher;
 		this.teacher.mainTexture = (ResourcesHelper.Load(path, typeof(Texture)) as Texture);
-		this.icon.mainTexture = (ResourcesHelper.Load(challenge.extraRequirement.gfx, typeof(Texture)) as Texture);
+		this.icon.mainTexture = (ResourcesHelper.Load(challenge.icon, typeof(Texture)) as Texture);
 	}
 
 	public void SM_EnterChallenge()
 	{
-		MessageController.SendMessage("ShowChallengeInfo", this.challenge);
+		MessageController.SendMessage(EventType.Challenges_AttemptChallenge, this.challenge);
 		PopupStack.Instance.ClosePopUp();
 	}
 

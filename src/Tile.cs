@@ -766,4 +766,41 @@ public class Tile : GridObject, IHasNeighbours<Tile>
     {
         return t.IsWalkable;
     }
+
+    /// <summary>
+    /// True when the tile lies in the grid's bottom-left quarter: left of its middle column and
+    /// below its middle row (row 0 is nearest the camera's bottom edge).
+    /// </summary>
+    public bool IsBottomLeft
+    {
+        get { return _grid != null && X * 2 < _grid.Width && Y * 2 < _grid.Height; }
+    }
+
+    /// <summary>
+    /// The rows and columns of the grid the tile belongs to.
+    /// </summary>
+    public Area GetArea()
+    {
+        return _grid != null ? new Area(_grid.Width, _grid.Height) : new Area(0, 0);
+    }
+
+    public struct Area
+    {
+        public readonly int Width;
+        public readonly int Height;
+
+        public Area(int width, int height)
+        {
+            Width = width;
+            Height = height;
+        }
+
+        /// <summary>
+        /// True when the row lies on the grid.
+        /// </summary>
+        public bool Has(int row)
+        {
+            return row >= 0 && row < Height;
+        }
+    }
 }

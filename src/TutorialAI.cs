@@ -272,7 +272,7 @@ public class TutorialAI : MonoBehaviour {
 	 * @param tile Tile we used to check
 	 * @return True if can click
 	 */
-	public bool CanClickTile( Tile tile ) {
+	public bool CanSelectTile( Tile tile ) {
 		// check if we can use that unit at all
 		return ( this.CurrentAction != null &&
 		        !Point.ReferenceEquals( this.CurrentAction.destinationPoint, null ) &&

@@ -7,7 +7,7 @@ public class TutorialConfig : JsonInterface
 {
     public int Uid;
     public string LocalizationKey;
-    public GameData2 ConfigData;
+    public GameData2 gameData2;
 
     public TutorialConfig()
     {
@@ -30,7 +30,7 @@ public class TutorialConfig : JsonInterface
         }
         if (hashtable.Contains("gameData"))
         {
-            ConfigData = MiniJsonExtensions.toObject<GameData2>((Hashtable)hashtable["gameData"]);
+            gameData2 = MiniJsonExtensions.toObject<GameData2>((Hashtable)hashtable["gameData"]);
         }
     }
 
@@ -38,6 +38,6 @@ public class TutorialConfig : JsonInterface
     {
         hashtable["id"] = Uid;
         hashtable["nameKey"] = LocalizationKey;
-        hashtable["gameData"] = ConfigData;
+        hashtable["gameData"] = gameData2;
     }
 }

@@ -7,12 +7,13 @@ public class TutorialsConfigCacheManager
     private List<int> wonTutorials = new List<int>();
 
     /// <summary>
-    /// Null until Initialize has been called.
+    /// Initialized on first use.
     /// </summary>
     public static TutorialsConfigCacheManager Instance
     {
         get
         {
+            Initialize();
             return _instance;
         }
     }
@@ -26,6 +27,7 @@ public class TutorialsConfigCacheManager
         {
             _instance = new TutorialsConfigCacheManager();
             _instance.LoadConfigs();
+            _instance.LoadCompletedTutorials();
         }
     }
 

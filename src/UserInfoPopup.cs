@@ -217,13 +217,13 @@ public class UserInfoPopup : MonoBehaviour {
 		} else {
 			if (NetworkController.Instance.currentGame == null)
 				return;
-			Texture avatarForPlayer = AvatarsConfig.Instance.GetAvatarByUID(NetworkController.Instance.Current.avatarUID).IconTexture;
+			Texture avatarForPlayer = AvatarsConfig.Instance.GetAvatarByUID(NetworkController.Instance.Current.OpponentAvatarUID).IconTexture;
 			Texture avatarForOwner = AvatarsConfig.Instance.GetCurrentAvatar().IconTexture;
-			Color playerTeamColor = TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.colorUID);
+			Color playerTeamColor = TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.OpponentTeamColor);
 			Color ownTeamColor = (TeamHelper.GetTeamColor(GameController.Instance.OwnTeam));
 			if (Team == Team.TEAM_1) {								
 				// A colorUID of 0 falls back to the in-game color for this team slot.
-				if (NetworkController.Instance.Current.colorUID == 0)
+				if (NetworkController.Instance.Current.OpponentTeamColor == 0)
 					playerTeamColor = TeamHelper.GetTeamColor(Team.TEAM_1);
 				
 				// When isRelativeFirst is true, TEAM_1 shows the owner's avatar and color and
@@ -238,7 +238,7 @@ public class UserInfoPopup : MonoBehaviour {
 				}
 				avatar.material.SetColor("_TintColor", teamColor);
 			} else if (Team == Team.TEAM_2) {
-				if (NetworkController.Instance.Current.colorUID == 0)
+				if (NetworkController.Instance.Current.OpponentTeamColor == 0)
 					playerTeamColor = TeamHelper.GetTeamColor(Team.TEAM_2);
 				
 				avatar.mainTexture = NetworkController.Instance.currentGame.isRelativeFirst ? avatarForPlayer : avatarForOwner;
@@ -274,7 +274,7 @@ public class UserInfoPopup : MonoBehaviour {
 		// stays 0 for both teams.
 		if (GameController.gameMode == GameMode.Challenge || GameController.gameMode == GameMode.Tutorial) {
 			if (Team == GameController.Instance.OwnTeam) {
-				cardsCount = GameController.Instance.CurrentDeck.GetAllCards().FindAll(delegate(Card obj) {
+				cardsCount = GameController.Instance.CurrentDeck.cards.FindAll(delegate(Card obj) {
 					return !obj.IsExtra;
 				}).Count;
 			} else {
@@ -287,31 +287,31 @@ public class UserInfoPopup : MonoBehaviour {
 			// When it is the own team's turn, CurrentDeck is read for the own team and
 			// OpponentsDeck for the other. When it is not, the two are swapped.
 			if (GameController.Instance.OwnTeam == GameController.Instance.CurrentTeam) {
-				cardsCount = GameController.Instance.CurrentDeck.GetAllCards().FindAll(delegate(Card obj) {
+				cardsCount = GameController.Instance.CurrentDeck.cards.FindAll(delegate(Card obj) {
 					return !obj.IsExtra;
 				}).Count;
-				reinforcementCount = GameController.Instance.CurrentDeck.GetDiscardCount();						
+				reinforcementCount = GameController.Instance.CurrentDeck.GetCardsUsed().Count;						
 			} else {				
-				cardsCount = GameController.Instance.OpponentsDeck.GetAllCards().FindAll(delegate(Card obj) {
+				cardsCount = GameController.Instance.OpponentsDeck.cards.FindAll(delegate(Card obj) {
 					return !obj.IsExtra;
 				}).Count;				
-				reinforcementCount = GameController.Instance.OpponentsDeck.GetDiscardCount();
+				reinforcementCount = GameController.Instance.OpponentsDeck.GetCardsUsed().Count;
 			}
 		} else {
 			if (GameController.Instance.OwnTeam == GameController.Instance.CurrentTeam) {
 				// The other team's count also includes its extra cards. The own team's count
 				// leaves them out.
-				cardsCount = GameController.Instance.OpponentsDeck.GetAllCards().FindAll(delegate(Card obj) {
+				cardsCount = GameController.Instance.OpponentsDeck.cards.FindAll(delegate(Card obj) {
 					return !obj.IsExtra;
 				}).Count +
-					GameController.Instance.OpponentsDeck.GetExtraCards().Count;
-				reinforcementCount = GameController.Instance.OpponentsDeck.GetDiscardCount();			
+					GameController.Instance.OpponentsDeck.GetExtraCardsInDeck().Count;
+				reinforcementCount = GameController.Instance.OpponentsDeck.GetCardsUsed().Count;			
 			} else {
-				cardsCount = GameController.Instance.CurrentDeck.GetAllCards().FindAll(delegate(Card obj) {
+				cardsCount = GameController.Instance.CurrentDeck.cards.FindAll(delegate(Card obj) {
 					return !obj.IsExtra;
 				}).Count +
-					GameController.Instance.CurrentDeck.GetExtraCards().Count;
-				reinforcementCount = GameController.Instance.CurrentDeck.GetDiscardCount();
+					GameController.Instance.CurrentDeck.GetExtraCardsInDeck().Count;
+				reinforcementCount = GameController.Instance.CurrentDeck.GetCardsUsed().Count;
 			}					
 		}
 		labelCardsCount.text = cardsCount.ToString();
@@ -322,7 +322,7 @@ public class UserInfoPopup : MonoBehaviour {
 		// game already holds the matching product. Otherwise it shows a purchase offer.
 		if (Team == GameController.Instance.OwnTeam || ShopController.Instance.HasProduct(Consts.getIdReinforcementsProduct() + ShopController.skuSuffix) || NetworkController.Instance.currentGame.HasProduct(Consts.getopponentReinforcementsProduct())) {
 			GameObject popup = (GameObject)Instantiate(ResourcesHelper.Load("PopupReinforcement", typeof(GameObject)) as GameObject);
-			popup.GetComponentInChildren<ReinforcementContentPrefab>().Team = Team;
+			popup.GetComponentInChildren<ReinforcementContentPrefab>().UpdateView(Team);
 			PopupStack.Instance.AddPopUp(popup);			
 		} else {
 			BaseProductConfig productReinforcement = new BaseProductConfig();

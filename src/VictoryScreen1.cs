@@ -180,7 +180,7 @@ public partial class VictoryScreen1 : MonoBehaviour
 		}
 		opponentAvatar.material.SetColor("_Color", color);
 		opponentColorSprite.color = color;
-		opponentNickname.text = gameRef.OpponentUsername;
+		opponentNickname.text = gameRef.OpponentName;
 		myNickname.text = PlayerPrefsExt.GetString("playerNickname");
 		// goalsDiff is from this player's side: positive means a win, negative a loss. On a draw,
 		// neither crown shows.
@@ -280,8 +280,8 @@ public partial class VictoryScreen1 : MonoBehaviour
 			bonusNameLabel.transform.parent.gameObject.SetActive(true);
 			// bonusesRemains is the index of the next bonus to show. It is advanced here, so each
 			// chained call picks up the following entry.
-			Bonus bonus = response.additionalCoins.GetBonuses()[bonusesRemains];
-			bonusNameLabel.text = bonus.Name;
+			Bonus bonus = response.ReceivedReward.GetBonusData()[bonusesRemains];
+			bonusNameLabel.text = bonus.ID;
 			bonusLabel.text = bonus.Value.ToString();
 			bonusesRemains++;
 			yield return new WaitForSeconds(1.2f);
@@ -343,10 +343,10 @@ public partial class VictoryScreen1 : MonoBehaviour
 		}
 		// Chains the next bonus segment after a short pause. When none are left, the XP animation
 		// runs instead, so XP always follows the coins.
-		if (bonusesRemains < response.additionalCoins.GetBonuses().Count)
+		if (bonusesRemains < response.ReceivedReward.GetBonusData().Count)
 		{
 			yield return new WaitForSeconds(1f);
-			StartCoroutine(DrawCoins(num, response.additionalCoins.GetBonuses()[bonusesRemains].Value, true));
+			StartCoroutine(DrawCoins(num, response.ReceivedReward.GetBonusData()[bonusesRemains].Value, true));
 		}
 		else
 		{
@@ -390,7 +390,7 @@ public partial class VictoryScreen1 : MonoBehaviour
 			GameObject newObj = Instantiate(levelUpPopup) as GameObject;
 			newObj.transform.parent = transform;
 			LevelUpPopup popup = newObj.GetComponent<LevelUpPopup>();
-			popup.UpdateWindow(newLevel);
+			popup.Setup(newLevel);
 			yield return new WaitForSeconds(3f);
 			// The popup may already have been closed by the player during the wait. The check
 			// avoids closing a destroyed object.
@@ -486,7 +486,7 @@ public partial class VictoryScreen1 : MonoBehaviour
 	public int GetBonusesCoinsCount()
 	{
 		int num = 0;
-		List<Bonus> bonuses = response.additionalCoins.GetBonuses();
+		List<Bonus> bonuses = response.ReceivedReward.GetBonusData();
 		Bonus bonus;
 		using (List<Bonus>.Enumerator enumerator = bonuses.GetEnumerator())
 		{
@@ -507,7 +507,7 @@ public partial class VictoryScreen1 : MonoBehaviour
 
 	public void SM_Rematch()
 	{
-		GUIController.Rematch(NetworkController.Instance.Current.ownerPlayer.nickname);
+		GUIController.Rematch(NetworkController.Instance.Current.OpponentName);
 		PopupStack.Instance.Clear();
 	}
 

@@ -24,7 +24,7 @@ public class VictoryScreenChallenges : MonoBehaviour {
 	private Challenge challenge;
 	
 	/// <summary>
-	/// Must run before UpdateView, which reads challenge.Data and later challenge.Reward.
+	/// Must run before UpdateView, which reads the challenge and later its reward.
 	/// </summary>
 	public void Show( int challengeUid ) {
 		challenge = ChallengesConfigCacheManager.Instance.GetChallengeByUID( challengeUid );
@@ -48,8 +48,8 @@ public class VictoryScreenChallenges : MonoBehaviour {
 		var nick = PlayerPrefsExt.GetString( "nickname" );
 		myNickname.text = string.IsNullOrEmpty( nick ) ? Localization.Localize( "Player" ) : nick;
 		
-		challengePicture.mainTexture = ResourcesHelper.Load( challenge.Data.Icon ,typeof( Texture )  ) as Texture;
-		challengeDescription.text = Localization.Localize( challenge.Data.DescriptionLocalizationKey );
+		challengePicture.mainTexture = ResourcesHelper.Load( challenge.icon ,typeof( Texture )  ) as Texture;
+		challengeDescription.text = Localization.Localize( challenge.description );
 		
 		coins.text = "0";
 		expirience.text = "0";
@@ -76,7 +76,7 @@ public class VictoryScreenChallenges : MonoBehaviour {
 	
 	IEnumerator AnimateExp()
 	{
-		int count = challenge.Reward.Value.Experience;
+		int count = challenge.challengeReward.challengeExtraReward.tput;
 		int increment = 1;
 		if( count != 0 )
 		{
@@ -99,7 +99,7 @@ public class VictoryScreenChallenges : MonoBehaviour {
 	
 	IEnumerator AnimateCoins()
 	{
-		int count = challenge.Reward.Value.Coins;
+		int count = challenge.challengeReward.challengeExtraReward.gold;
 		int increment = 1;
 		if( count != 0 )
 		{

@@ -50,8 +50,8 @@ public class WelcomeMessageMentor : MonoBehaviour
     // The mentor image comes from the challenge for the current map UID, not from the challenge
     // argument passed in.
     mentor.mainTexture =
-      ResourcesHelper.Load(ChallengesConfigCacheManager.Instance.GameDataConfig.GetChallengeByUID(
-        GameController.MapUID).IntroImage, typeof(Texture)) as Texture;
+      ResourcesHelper.Load(ChallengesConfigCacheManager.Instance.GetChallengeByUID(
+        GameController.MapUID).teacher, typeof(Texture)) as Texture;
     triggerListener = listener;
   }
 

@@ -13,16 +13,16 @@ public class YourTurnIndicator : MonoBehaviour
   private void OnEnable()
   {
     OnGamesList();
-    N.AddListener<GameReference[]>("GamesList", OnGamesList);
+    N.AddListener<GameReference[]>("NET_GAMES_UPDATE", OnGamesList);
     N.AddListener("ResponseYourTurnGames", ResponseYourTurnGames);
-    N.AddListener("NetworkController.OnLogin", OnGamesList);
+    N.AddListener("NET_LOGGED_IN", OnGamesList);
   }
 
   private void OnDisable()
   {
-    N.RemoveListener<GameReference[]>("GamesList", OnGamesList);
+    N.RemoveListener<GameReference[]>("NET_GAMES_UPDATE", OnGamesList);
     N.RemoveListener("ResponseYourTurnGames", ResponseYourTurnGames);
-    N.RemoveListener("NetworkController.OnLogin", OnGamesList);
+    N.RemoveListener("NET_LOGGED_IN", OnGamesList);
   }
 
   private void OnGamesList(GameReference[] arg0)

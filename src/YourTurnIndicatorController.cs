@@ -5,12 +5,12 @@ public class YourTurnIndicatorController : MonoBehaviour
   private void OnEnable()
   {
     OnAuthenticated(NetworkController.IsAuthenticated);
-    N.AddListener<bool>("NetworkController.OnAuthenticated", OnAuthenticated);
+    N.AddListener<bool>("NET_AUTHENTICATED", OnAuthenticated);
   }
 
   private void OnDisable()
   {
-    N.RemoveListener<bool>("NetworkController.OnAuthenticated", OnAuthenticated);
+    N.RemoveListener<bool>("NET_AUTHENTICATED", OnAuthenticated);
     if (IsInvoking("IM_CheckGamesCount"))
     {
       CancelInvoke("IM_CheckGamesCount");

@@ -2,6 +2,8 @@
 using System.Collections.Generic;
 using System.Linq;
 
+namespace GameServerStandIn;
+
 public sealed partial class GameServer
 {
     void AddAccountMethods()

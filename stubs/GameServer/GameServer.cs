@@ -11,6 +11,8 @@ using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
 
+namespace GameServerStandIn;
+
 /// <summary>
 /// One run of the server. Every answer is HTTP 200 with a JSON object whose "code" is the result
 /// the client reads (CommonResponse.type): the client takes an HTTP error for a lost connection, and

@@ -2,6 +2,8 @@
 using System.Collections.Generic;
 using System.Linq;
 
+namespace GameServerStandIn;
+
 public sealed partial class GameServer
 {
     void AddGameMethods()
@@ -150,6 +152,7 @@ public sealed partial class GameServer
         game.Status = GameStatus.Playing;
         game.TurnUserId = game.ChallengerId;
         store.TouchGame(game);
+        game.InitialServerData = game.ServerData;
     }
 
     Game PlayersGame(Call call)
@@ -243,7 +246,7 @@ public sealed partial class GameServer
     /// <summary>
     /// A turn (NetworkController.SendMove, GameSubmitState): t, challengeId, deck, moves,
     /// initialServerData, code, GameWonLostDraw (1 won, -1 lost, 0 the game goes on),
-    /// Achievements, TurnTimeUsed. The moves become the game's serverData and the turn passes; a
+    /// Achievements, TurnTimeUsed. The moves and the mover's deck are kept and the turn passes; a
     /// won or lost game ends and counts. A real-time move (Request.InitMoveBlitz, with
     /// RequestParams' fields) is refused, as real-time games are not served.
     /// </summary>
@@ -269,8 +272,7 @@ public sealed partial class GameServer
             return Error(Forbidden, "not this player's turn");
         }
         game.Move++;
-        game.ServerData = call.Text("moves");
-        if (game.InitialServerData.Length == 0) game.InitialServerData = call.Text("initialServerData");
+        game.MoveData = call.Text("moves");
         if (call.Has("deck"))
         {
             if (game.ChallengerId == me) game.ChallengerDeck = call.Text("deck");
@@ -292,12 +294,7 @@ public sealed partial class GameServer
         return GameAnswer(game, call.User);
     }
 
-    /// <summary>
-    /// A game entry of the lobby list, under the keys GameReference.FromJson reads, and under the
-    /// names NetworkController and the lobby screens read from a GameReference (id, state, type,
-    /// mode, unseen, isNew, opponentId, opponentName, team, opponentTeam, created, turnTime), which
-    /// GameReference does not read yet.
-    /// </summary>
+    /// <summary>A game entry of the lobby list, under the keys GameReference.FromJson reads.</summary>
     Json Reference(Game game, User me)
     {
         int other = game.OtherOf(me.Id);
@@ -321,26 +318,19 @@ public sealed partial class GameServer
         {
             entry["GameDetails"] = new Json { { Tokens.DetailsPreferences, Entry(opponent, me) } };
         }
-
-        entry["id"] = game.Id;
         entry["state"] = state;
         entry["type"] = game.GameType;
-        entry["mode"] = 0;
         entry["unseen"] = game.Unseen.Contains(me.Id) ? 1 : 0;
         entry["isNew"] = state == 0 ? 1 : 0;
-        entry["opponentId"] = other;
-        entry["opponentName"] = store.Name(other);
         entry["team"] = game.ChallengerId == me.Id ? game.ChallengerTeam : game.OpponentTeam;
         entry["opponentTeam"] = game.ChallengerId == me.Id ? game.OpponentTeam : game.ChallengerTeam;
-        entry["created"] = (int)game.Created;
         entry["turnTime"] = game.TimeLimit;
         return entry;
     }
 
     /// <summary>
-    /// A game as GameResponse reads it (its named match fields), and under the names
-    /// NetworkController reads from the current game (move, serverData, initialServerData, deck,
-    /// playerTurn, winCode), which GameResponse does not read yet.
+    /// A game as GameResponse reads it. The game's own code (posted as "code" with a move) is not
+    /// sent back: "code" is the answer's result code.
     /// </summary>
     Json GameAnswer(Game game, User me)
     {
@@ -349,19 +339,19 @@ public sealed partial class GameServer
         answer["teamId"] = first ? game.ChallengerTeam : game.OpponentTeam;
         answer["opponentTeamId"] = first ? game.OpponentTeam : game.ChallengerTeam;
         answer["isFirstPlayer"] = first;
+        answer["isInitiator"] = first;
         answer["eligibleMoveForCurrentUser"] = game.TurnUserId == me.Id ? 1 : 0;
         answer["winner"] = game.ResultFor(me.Id);
         answer["movesCount"] = game.Move;
         answer["maximumTimePerTurn"] = game.TimeLimit;
         answer["gameState"] = game.StateFor(me.Id);
-        answer["turnData"] = game.ServerData;
-
         answer["move"] = game.Move;
         answer["serverData"] = game.ServerData;
         answer["initialServerData"] = game.InitialServerData;
+        answer["moveData"] = game.MoveData;
         answer["deck"] = first ? game.ChallengerDeck : game.OpponentDeck;
         answer["playerTurn"] = game.TurnUserId;
-        answer["winCode"] = game.ResultFor(me.Id);
+        answer["winCode"] = game.ResultFor(me.Id).ToString();
         return answer;
     }
 }

@@ -2,6 +2,8 @@
 using System;
 using System.Threading;
 
+namespace GameServerStandIn;
+
 internal static class Program
 {
     static int Main(string[] args)

@@ -10,6 +10,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 
+namespace GameServerStandIn;
+
 internal sealed class PushChannel
 {
     /// <summary>The XMPP domain: the server's host (WebSocketConfig.SERVER is the channel's host name).</summary>

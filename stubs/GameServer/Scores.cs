@@ -5,6 +5,8 @@ using System.Linq;
 using System.Text;
 using System.Text.Json;
 
+namespace GameServerStandIn;
+
 public sealed partial class GameServer
 {
     const int ScoreboardLength = 100;
@@ -86,11 +88,12 @@ public sealed partial class GameServer
     {
         return new Json
         {
-            { Tokens.ScoreRank, place },
-            { Tokens.ScoreValue, standing.Score },
-            { Tokens.ScoreDisplayName, standing.User.Nickname },
+            { Tokens.ScorePlace, place },
+            { Tokens.ScoreSkillRating, standing.Score },
+            { Tokens.ScoreUserName, standing.User.Nickname },
             { Tokens.ScoreWins, standing.Wins },
-            { Tokens.ScoreLosses, standing.Losses }
+            { Tokens.ScoreLosses, standing.Losses },
+            { "id", standing.User.Id }
         };
     }
 
@@ -122,6 +125,7 @@ public sealed partial class GameServer
         answer[Tokens.QuestsCompletedCount] = 0;
         answer[Tokens.QuestsTotalCount] = 0;
         answer[Tokens.QuestsList] = new List<object>();
+        answer["server_time"] = (int)Store.Now();
         return answer;
     }
 

@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
+namespace GameServerStandIn;
+
 public sealed partial class GameServer
 {
     void AddShopMethods()
@@ -12,6 +14,9 @@ public sealed partial class GameServer
         Add("shop/ping", ShopPing);
         Add("shop/purchase", Purchase);
         Add("shop/craft", call => Error(NotAcceptable, "crafting is not offered"));
+        // The crystals a watched video grants (NetworkController.GetGemsAfterVideo): the ads
+        // stand-ins show no video, so none is granted.
+        Add("shop/video", call => Error(NotAcceptable, "no video was watched"));
         // Store and Steam purchases are paid with real money: this server grants none of them.
         foreach (string method in new[] { "shop/steam/init", "shop/steam/finalize", "shop/google", "shop/googleverify", "shop/googleorder", "shop/googleconsume" })
         {

@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
+namespace GameServerStandIn;
+
 public sealed partial class GameServer
 {
     void AddSocialMethods()

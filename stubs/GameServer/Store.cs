@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
+namespace GameServerStandIn;
+
 internal sealed class User
 {
     public int Id;
@@ -64,7 +66,11 @@ internal sealed class Game
     public long Updated;
     public int TurnUserId;
     public int Move;
+    /// <summary>The moves as the last mover posted them.</summary>
+    public string MoveData = string.Empty;
+    /// <summary>The server's mark of the game's state: it changes with every change of the game.</summary>
     public string ServerData = string.Empty;
+    /// <summary>The mark the game began with.</summary>
     public string InitialServerData = string.Empty;
     public int WinnerId;
     /// <summary>Players who have not looked at the game since it ended.</summary>
@@ -194,6 +200,7 @@ internal sealed class Store
     {
         game.Updated = Now();
         int stamp = Tick();
+        game.ServerData = game.Id + "." + stamp;
         foreach (int id in new[] { game.ChallengerId, game.OpponentId })
         {
             var user = FindUser(id);

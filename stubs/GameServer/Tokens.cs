@@ -1,5 +1,7 @@
 // Stand-in for the game's server: the field names and JSON keys the client hides behind StringTable ids, as the tokens those ids give ("_" and the id's digits).
 
+namespace GameServerStandIn;
+
 /// <summary>
 /// Each constant is the token StringTable.Get gives for the id in its value; the names say what the
 /// client's code uses the key for.
@@ -21,9 +23,9 @@ internal static class Tokens
     public const string Platform = "_1168675236";
 
     // UserScoreboard: one scoreboard entry.
-    public const string ScoreRank = "_1168639205";
-    public const string ScoreValue = "_1168675425";
-    public const string ScoreDisplayName = "_1168675204";
+    public const string ScorePlace = "_1168639205";
+    public const string ScoreSkillRating = "_1168675425";
+    public const string ScoreUserName = "_1168675204";
     public const string ScoreWins = "_1168639496";
     public const string ScoreLosses = "_1168639735";
 
