@@ -29,14 +29,14 @@ public class AcceptOrDeclinePrefabController : MonoBehaviour {
     }
 
     /// <summary>
-    /// A game request gets an answer; otherwise the challenge request is sent again for the same
+    /// A game request (state 2, another player asked) gets an answer; otherwise the challenge request is sent again for the same
     /// game.
     /// </summary>
     public void SM_OnDecline()
     {
 
         SendMessage("RemoveWindow");
-        if (gameRef.GameRequest)
+        if (gameRef.state == 2)
         {
             NetworkController.Instance.RejectGame(gameRef);
         }
@@ -49,12 +49,12 @@ public class AcceptOrDeclinePrefabController : MonoBehaviour {
 
     /// <summary>
     /// Same steps as SM_OnDecline: the window is removed first, then the reply picked by
-    /// gameRef.GameRequest is sent.
+    /// gameRef.state is sent.
     /// </summary>
     public void SM_UnChalengeGame()
     {
         SendMessage("RemoveWindow");
-        if (gameRef.GameRequest)
+        if (gameRef.state == 2)
         {
             NetworkController.Instance.RejectGame(gameRef);
         }

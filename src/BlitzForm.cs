@@ -144,11 +144,11 @@ public class BlitzForm : MonoBehaviour
 	
 	/// <summary>
 	/// Requires gameReference with a team UID that TeamsConfig knows; an unknown UID would fail on
-	/// spriteName.
+	/// icon.
 	/// </summary>
 	private void UpdateTabWaiting()
 	{
-		myTeamWaiting.spriteName = TeamsConfig.Instance.getTeamById(gameReference.team).spriteName;
+		myTeamWaiting.spriteName = TeamsConfig.Instance.getTeamById(gameReference.team).icon;
 		labelCreateAt.text = string.Format(Localization.Localize(WaitForOpponentLocalizedText), StringFormatter.GetLocalizedCompleteDateString(gameReference.ts_created));
 		versusIconsSwitcher.IsRanked = gameReference.IsRanked;
 		if (gameReference.Timers != null) {

@@ -47,7 +47,7 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 		if (this.gameRef.playerNew == 0) {
 			avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(-1).IconTexture;
 		} else {
-			avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(this.gameRef.rAvatarUid).IconTexture;
+			avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(this.gameRef.OpponentAvatarUID).IconTexture;
 		}
 		if (avatarOpponent.material == null) {
 			Material m =  new Material(avatarOpponent.shader);
@@ -57,7 +57,7 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 		
 		// set color
 		if (this.gameRef.playerNew != 0) {
-			Color clr = TeamColorsConfig.Instance.GetTeamColorByUID(this.gameRef.teamOpponentUID);
+			Color clr = TeamColorsConfig.Instance.GetTeamColorByUID(this.gameRef.OpponentTeamColor);
 			// The lookup returns white when nothing matches, so the tint falls back to the TEAM_2
 			// color.
 			if (clr != Color.white) {
@@ -67,10 +67,10 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 			}
 		}
 		
-		nicknameOpponent.text = this.gameRef.playerNew != 0 ? this.gameRef.rname : Localization.Localize(waitingRandomPlayer);
+		nicknameOpponent.text = this.gameRef.playerNew != 0 ? this.gameRef.OpponentName : Localization.Localize(waitingRandomPlayer);
 		nicknameMy.text = PlayerPrefsExt.GetString("player.username");
 		title.text = Localization.Localize(titleBlitzRandom);
-		description.text = string.Format(Localization.Localize(blitzWaitForAmount), this.gameRef.rname);
+		description.text = string.Format(Localization.Localize(blitzWaitForAmount), this.gameRef.OpponentName);
 		
 		buttonQueue.SetActive(false);
 		versusIconsSwitcher.gameObject.SetActive(false);
@@ -101,15 +101,15 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 		confirmPopup.onChoice2 = OnBlitzCancelEvent;
 		
 		buttonQueue.SetActive(true);
-		buttonQueue.GetComponentInChildren<UILabel>().text = !gameRef.hasAiming ? Localization.Localize(buttonActionChallenge) : Localization.Localize(buttonActionRandom);
+		buttonQueue.GetComponentInChildren<UILabel>().text = !gameRef.IsChallenge ? Localization.Localize(buttonActionChallenge) : Localization.Localize(buttonActionRandom);
 		versusIconsSwitcher.gameObject.SetActive(true);
-		versusIconsSwitcher.IsRanked = gameRef.event_battle;
+		versusIconsSwitcher.IsRanked = gameRef.IsRanked;
 		timer.SetActive(false);
 		buttonCancel.SetActive(true);
 		buttonCancel.transform.localPosition = new Vector3(-200, 0, 0);
 		buttonQueue.transform.localPosition = new Vector3(200, 0, 0);
 		
-		if (this.gameRef.hasAiming) {//challenge
+		if (this.gameRef.IsChallenge) {//challenge
 			title.text = Localization.Localize(descriptionBlitzMatchInitExpire);
 			description.text = Localization.Localize(descriptionChallengeRequest);
 			confirmPopup.onChoice1 = OnBlitzChallengeCancelEvent;

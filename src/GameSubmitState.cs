@@ -12,7 +12,7 @@ public class GameSubmitState : StateBase
 
     private GameSubmitState.SubmitStatus currentStatus;
 
-    private List<Card> cardRestoreReference;
+    private Dictionary<Card, Card.CardState> cardRestoreReference;
 
     private bool isTopRankPlayer;
 
@@ -64,10 +64,16 @@ public class GameSubmitState : StateBase
     {
         base.OnUpdate(fsa);
         GameController gameController = (GameController)fsa.Owner;
-        // The deck is snapshotted before sending so its cards can be healed in RunExitCallback if the submit
-        // fails.
-        this.cardRestoreReference = gameController.CurrentDeck.CloneCardList(true, false);
-        this._tempMap = gameController.CurrentMap.EncodeForJSON();
+        // The deck's card states are snapshotted before sending so RunExitCallback can put them
+        // back if the submit fails.
+        this.cardRestoreReference = new Dictionary<Card, Card.CardState>();
+        foreach (Card card in gameController.CurrentDeck.cards)
+        {
+            this.cardRestoreReference[card] = card.GetCardState();
+        }
+        // The map sent and kept is a copy, so a failed submit leaves the live map as it was.
+        this._tempMap = gameController.CurrentMap != null ? gameController.CurrentMap.Clone() : new Map();
+        this._tempMap.lastUID = BaseUnit.lastUID;
         if (this.isTopRankPlayer)
         {
             GameResponse currentGame = NetworkController.Instance.currentGame;
@@ -77,14 +83,14 @@ public class GameSubmitState : StateBase
             {
                 // The full grid is sent only when an online game has finished. Otherwise the map
                 // is sent without it.
-                this._tempMap.grid = GridManager.Instance.Grid.gridForJsonSerialization();
+                this._tempMap.grid = GridManager.Instance.Grid.SaveGridData();
             }
-            this._tempMap.turn = gameController.CurrentTurn.getIndexInList();
+            // The map carries the turn's actions, which the opponent replays.
+            this._tempMap.actions = gameController.CurrentTurn.GetActionsData();
             request.AddParameter("Map", MiniJSON.jsonEncode(this._tempMap));
-            Deck deck = Deck.cloneStringIDOnlyDeck(gameController.CurrentDeck);
             Hand hand = new Hand();
-            hand.cards = deck.getStringIDList();
-            request.AddParameter("Turns", MiniJSON.jsonEncode(gameController.CurrentTurn.ToJson()));
+            hand.deck = gameController.CurrentDeck.GetData();
+            request.AddParameter("Turns", MiniJSON.jsonEncode(this._tempMap.actions));
             request.AddParameter("Status", "submitted");
             request.AddParameter("Deck", MiniJSON.jsonEncode(hand));
             request.AddParameter("Players", currentGame.playerProfiles);
@@ -120,7 +126,6 @@ public class GameSubmitState : StateBase
             {
                 this.OnGameSubmitFail();
             }
-            deck.CleanUp();
         }
         else
         {
@@ -131,23 +136,25 @@ public class GameSubmitState : StateBase
             {
                 if (gameController.IsGameOver() && !GameController.isHotSeat())
                 {
-                    this._tempMap.grid = GridManager.Instance.Grid.gridForJsonSerialization();
+                    this._tempMap.grid = GridManager.Instance.Grid.SaveGridData();
                 }
-                this._tempMap.turn = gameController.CurrentTurn.getIndexInList();
+                this._tempMap.actions = gameController.CurrentTurn.GetActionsData();
                 // A team other than TEAM_1 or TEAM_2 saves no cards but still advances the round
                 // and the saved map.
                 if (gameController.CurrentTeam != Team.TEAM_1)
                 {
                     if (gameController.CurrentTeam == Team.TEAM_2)
                     {
-                        HotSeatController.Instance.currentHotSeatData.player2Data.cards = gameController.CurrentDeck.getStringIDList();
+                        HotSeatController.Instance.currentHotSeatData.SaveDeck2 = new Hand();
+                        HotSeatController.Instance.currentHotSeatData.SaveDeck2.deck = gameController.CurrentDeck.GetData();
                     }
                 }
                 else
                 {
-                    HotSeatController.Instance.currentHotSeatData.player1Data.cards = gameController.CurrentDeck.getStringIDList();
+                    HotSeatController.Instance.currentHotSeatData.SaveDeck1 = new Hand();
+                    HotSeatController.Instance.currentHotSeatData.SaveDeck1.deck = gameController.CurrentDeck.GetData();
                 }
-                HotSeatController.Instance.currentHotSeatData.round = GameController.Instance.numberCurrentTurn + 1;
+                HotSeatController.Instance.currentHotSeatData.numberCurrentTurn = GameController.Instance.numberCurrentTurn + 1;
                 GameData currentHotSeatData = HotSeatController.Instance.currentHotSeatData;
                 int team;
                 if (gameController.CurrentTeam == Team.TEAM_1)
@@ -158,10 +165,10 @@ public class GameSubmitState : StateBase
                 {
                     team = 1;
                 }
-                // Any team other than TEAM_1 marks the next turn as P2's.
-                currentHotSeatData.nextTurnIsP2 = team != 0;
-                HotSeatController.Instance.currentHotSeatData.lastMap = this._tempMap;
-                PlayerPrefsExt.SetString("HotSeatGameData", MiniJSON.jsonEncode(HotSeatController.Instance.currentHotSeatData));
+                // Any team other than TEAM_1 marks the saved turn as the second player's.
+                currentHotSeatData.isFirstPlayer = team == 0;
+                HotSeatController.Instance.currentHotSeatData.CurrentMap = this._tempMap;
+                PlayerPrefsExt.SetString(PPConst.GameData, MiniJSON.jsonEncode(HotSeatController.Instance.currentHotSeatData));
                 PlayerPrefsExt.Save();
             }
         }
@@ -192,14 +199,14 @@ public class GameSubmitState : StateBase
             EventMessenger.RemoveListener(GameEvent.GAME_SUBMITED_FAIL, new Callback(this.OnGameSubmitFail));
             EventMessenger.RemoveListener(GameEvent.GAME_SUBMITED_FAIL_CONNECTION, new Callback(this.OnGameSubmitFailConnection));
         }
-        // On failure, healing the cards rolls back damage done during the turn.
+        // On failure, the cards go back to the states they had before the submit.
         if (this.currentStatus == GameSubmitState.SubmitStatus.Fail && this.cardRestoreReference != null)
         {
-            using (List<Card>.Enumerator enumerator = this.cardRestoreReference.GetEnumerator())
+            foreach (KeyValuePair<Card, Card.CardState> entry in this.cardRestoreReference)
             {
-                while (enumerator.MoveNext())
+                if (entry.Key != null)
                 {
-                    enumerator.Current.HealCard();
+                    entry.Key.SetCardState(entry.Value);
                 }
             }
         }
