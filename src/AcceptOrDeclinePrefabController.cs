@@ -29,8 +29,8 @@ public class AcceptOrDeclinePrefabController : MonoBehaviour {
     }
 
     /// <summary>
-    /// A game request (state 2, another player asked) gets an answer; otherwise the challenge request is sent again for the same
-    /// game.
+    /// A game request (state 2: another player asked) gets an answer; otherwise the challenge
+    /// request is sent again for the same game.
     /// </summary>
     public void SM_OnDecline()
     {

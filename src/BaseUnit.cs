@@ -969,7 +969,7 @@ public partial class BaseUnit : BaseMessenger
     public bool ActivateAbilities(Tile tile, bool checkIfCanBeActivated)
     {
         if (GameController.gameMode == GameMode.Tutorial &&
-            TutorialAI.Instance.CheckForTutorialOnActivateAbility(tile) == false)
+            TutorialAI.Instance.CanSelectTile(tile) == false)
         {
             return false;
         }
@@ -986,7 +986,7 @@ public partial class BaseUnit : BaseMessenger
             GameAction action = new ApplyUnitAbilitiesAction(GetTile(), tile);
             GameController.Instance.AddAction(action);
             //We are start game action and it will execute self, we don not need wait response from server
-            action.CheckRepsonseIntegrity();
+            action.Execute();
         }
 
         return abilityCanBePlacedHere;
@@ -1780,12 +1780,12 @@ public partial class BaseUnit : BaseMessenger
     }
 
 	/// <summary>
-    /// Checks if this program can attack
+    /// Checks if this program can attack: its card info names a unit that deals damage
     /// </summary>
     /// <returns>Whether the program can attack or not</returns>
     public bool CanProgramAttack()
     {
-        return UnitInfo.IsActionAllowed(info, null) && info.HasProgram();
+        return info != null && info.HasNameKey() && info.attack > 0;
     }
 
 	public void OnExecute(ExecutionFrequency frequency, Callback c)

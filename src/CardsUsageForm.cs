@@ -41,8 +41,8 @@ public partial class CardsUsageForm : MonoBehaviour
 		// Destroys the old rows so repeated rebuilds don't pile up duplicates.
 		ClearCardsList();
 
-		// Only cards the player owns are listed, counting both purchased and gifted.
-		CardProfile[] cards = Array.FindAll<CardProfile>(ShopController.Instance.currentCards, cca => cca.countPurchased + cca.countGifted > 0);
+		// Only cards the player owns are listed, counting both available and in use.
+		CardProfile[] cards = Array.FindAll<CardProfile>(ShopController.Instance.currentCards, cca => cca.Available + cca.Counter > 0);
 
 		foreach (CardProfile c in cards)
 		{
@@ -63,7 +63,7 @@ public partial class CardsUsageForm : MonoBehaviour
 
 	public void CheckEmptyCardsList()
 	{
-		CardProfile[] cards = Array.FindAll<CardProfile>(ShopController.Instance.currentCards, cca => cca.countPurchased + cca.countGifted > 0);
+		CardProfile[] cards = Array.FindAll<CardProfile>(ShopController.Instance.currentCards, cca => cca.Available + cca.Counter > 0);
 		// With no owned cards, the empty-state panel is shown and no rows are built.
 		if (cards == null || cards.Length == 0)
 		{

@@ -26,6 +26,41 @@ public class GameData : JsonInterface
 	public int bossStartingPhase = 1;
 	public int channelStartingPhase = 1;
 
+	/// <summary>
+	/// The hot-seat game: the two players' teams, avatars and names, the decks and map saved at
+	/// the end of the last turn, the turn count, and whether that turn was the first player's.
+	/// </summary>
+	public int team1Id;
+	public int team2Id;
+	public int team1AvatarId;
+	public int team2AvatarId;
+	public string storagePlayerName1 = string.Empty;
+	public string storagePlayerName2 = string.Empty;
+	public Hand SaveDeck1;
+	public Hand SaveDeck2;
+	public Map CurrentMap;
+	public int numberCurrentTurn;
+	public bool isFirstPlayer = true;
+
+	/// <summary>
+	/// The short names of the first and the second player's teams; empty for an unknown team.
+	/// </summary>
+	public string ownShortName
+	{
+		get { return TeamShortName(team1Id); }
+	}
+
+	public string opponentsShortName
+	{
+		get { return TeamShortName(team2Id); }
+	}
+
+	private static string TeamShortName(int teamId)
+	{
+		TeamConfig team = TeamsConfig.Instance.getTeamById(teamId);
+		return team != null ? team.shortName : string.Empty;
+	}
+
 	public GameData()
 	{}
 
@@ -92,6 +127,51 @@ public class GameData : JsonInterface
 		{
 			map = MiniJsonExtensions.toObject<Map>((Hashtable)json[HeartbeatEvent.FunctionToken.NewMethod(1168675260)]);
 		}
+
+		if (json.Contains("team1Id"))
+		{
+			team1Id = json.GetInt("team1Id");
+		}
+		if (json.Contains("team2Id"))
+		{
+			team2Id = json.GetInt("team2Id");
+		}
+		if (json.Contains("team1AvatarId"))
+		{
+			team1AvatarId = json.GetInt("team1AvatarId");
+		}
+		if (json.Contains("team2AvatarId"))
+		{
+			team2AvatarId = json.GetInt("team2AvatarId");
+		}
+		if (json.Contains("storagePlayerName1"))
+		{
+			storagePlayerName1 = (string)json["storagePlayerName1"];
+		}
+		if (json.Contains("storagePlayerName2"))
+		{
+			storagePlayerName2 = (string)json["storagePlayerName2"];
+		}
+		if (json["SaveDeck1"] is Hashtable)
+		{
+			SaveDeck1 = MiniJsonExtensions.toObject<Hand>((Hashtable)json["SaveDeck1"]);
+		}
+		if (json["SaveDeck2"] is Hashtable)
+		{
+			SaveDeck2 = MiniJsonExtensions.toObject<Hand>((Hashtable)json["SaveDeck2"]);
+		}
+		if (json["CurrentMap"] is Hashtable)
+		{
+			CurrentMap = MiniJsonExtensions.toObject<Map>((Hashtable)json["CurrentMap"]);
+		}
+		if (json.Contains("numberCurrentTurn"))
+		{
+			numberCurrentTurn = json.GetInt("numberCurrentTurn");
+		}
+		if (json.Contains("isFirstPlayer"))
+		{
+			isFirstPlayer = (bool)json["isFirstPlayer"];
+		}
 	}
 
 	/// <summary>
@@ -111,5 +191,16 @@ public class GameData : JsonInterface
 		json[HeartbeatEvent.FunctionToken.NewMethod(1168690734)] = myHand;
 		json[HeartbeatEvent.FunctionToken.NewMethod(1168690745)] = opponentsHand;
 		json[HeartbeatEvent.FunctionToken.NewMethod(1168675260)] = map;
+		json["team1Id"] = team1Id;
+		json["team2Id"] = team2Id;
+		json["team1AvatarId"] = team1AvatarId;
+		json["team2AvatarId"] = team2AvatarId;
+		json["storagePlayerName1"] = storagePlayerName1;
+		json["storagePlayerName2"] = storagePlayerName2;
+		json["SaveDeck1"] = SaveDeck1;
+		json["SaveDeck2"] = SaveDeck2;
+		json["CurrentMap"] = CurrentMap;
+		json["numberCurrentTurn"] = numberCurrentTurn;
+		json["isFirstPlayer"] = isFirstPlayer;
 	}
 }

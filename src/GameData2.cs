@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using ExpressionEvaluation;
 
 /// <summary>
-/// Level setup: teams, decks, tutorial and hint data, and the game-over expression. ApplyDefaults
+/// Level setup: teams, decks, tutorial and hint data, and the game-over expression. Init
 /// must run before OnBeforeAIPhase or OnAfterPlayerAction, because both dereference
 /// gameOverEquation without a null check.
 /// </summary>
@@ -98,7 +98,9 @@ public class GameData2 : JsonInterface
 
 	public class HintsData : JsonInterface
 	{
-		public int index;
+		// The number of the player's actions in the mission, over all its attempts, after which
+		// this step's hints are shown.
+		public int uses;
 		
 		public HintData[] hints = new HintData[0];
 		
@@ -109,7 +111,7 @@ public class GameData2 : JsonInterface
 		{
 			if (json.Contains(HeartbeatEvent.FunctionToken.NewMethod(1168675298)))
 			{
-				index = (int)json[HeartbeatEvent.FunctionToken.NewMethod(1168675298)];
+				uses = (int)json[HeartbeatEvent.FunctionToken.NewMethod(1168675298)];
 			}
 			
 			if (json.Contains(HeartbeatEvent.FunctionToken.NewMethod(1168690706)))
@@ -120,7 +122,7 @@ public class GameData2 : JsonInterface
 		
 		public override void ToJsonObject(Hashtable json)
 		{
-			json[HeartbeatEvent.FunctionToken.NewMethod(1168675298)] = index;
+			json[HeartbeatEvent.FunctionToken.NewMethod(1168675298)] = uses;
 			json[HeartbeatEvent.FunctionToken.NewMethod(1168690706)] = hints;
 		}
 	}
@@ -143,7 +145,7 @@ public class GameData2 : JsonInterface
 	public string gameString = HeartbeatEvent.FunctionToken.NewMethod(1168690833);
 
 	public string gameOverCondition;
-	public string levelName;
+	public string sceneName;
 
 	public string mapString = string.Empty;
 	public string mapToken = string.Empty;
@@ -159,11 +161,22 @@ public class GameData2 : JsonInterface
 	public ExpressionVariable[] equationParams;
 	public ExpressionEval gameOverEquation;
 	public TutorialTurn[] tutorialTurns;
-	public HintsData[] hints;
+	public HintsData[] arrayHints;
 
 	public Team player1Faction = Team.TEAM_2;
 
-	public Team player2Faction = Team.TEAM_2;
+	// Player 2 is the AI: its team.
+	public Team aiTeam = Team.TEAM_2;
+
+	// The team that takes the first turn.
+	public Team teamTurn = Team.TEAM_1;
+
+	// The TeamsConfig ids of player 1's and player 2's teams.
+	public int teamId1 = 1;
+	public int teamId2 = 2;
+
+	// The avatar shown for the AI opponent; -1 for none (the player's own is shown).
+	public int EnemyAvatarUID = -1;
 
 	/// <summary>
 	/// Every instance subscribes to global events. The listeners go away only in the finalizer, so
@@ -198,7 +211,7 @@ public class GameData2 : JsonInterface
 	/// Example: deckCount 0 and turnTimer 0 become 1 and 1; deckCount 3 and turnTimer 0 become 3
 	/// and 3.
 	/// </summary>
-	public void ApplyDefaults()
+	public void Init()
 	{
 		if (deckCount == 0)
 		{
@@ -307,13 +320,14 @@ public class GameData2 : JsonInterface
 	}
 
 	/// <summary>
-	/// Builds player 1's deck from both configured lists, player 1's cards first, then player 2's.
+	/// Builds player 1's deck, on player 1's team deck, from both configured lists, player 1's
+	/// cards first, then player 2's.
 	/// The first startingHandSize cards start in hand and the rest start in the deck. With no
 	/// player 1 cards, the deck comes back empty, even if player 2 cards are configured.
 	/// </summary>
-	public Deck BuildPlayer1Deck()
+	public Deck CreateDeck()
 	{
-		Deck deck = Deck.FromHPI(deckCount);
+		Deck deck = Deck.GetDeckPrefabForTeam(GameController.TeamId1);
 
 		if (player1Deck == null || player1Deck.Length == 0)
 		{
@@ -341,8 +355,8 @@ public class GameData2 : JsonInterface
 					                                       Card.CardState.IN_DECK));
 			}
 
-			// Highlights are applied only while a game is loading. Every configured entry with a
-			// matching UID applies its highlights, so duplicate UIDs stack them.
+			// Highlights are applied only while a game is loading: a card whose configured entry
+			// names a highlight (tutorial or plain) starts highlighted.
 			Callback<Card, int> onCreateDeckCard
 				= delegate(Card card, int position)
 				{
@@ -357,12 +371,12 @@ public class GameData2 : JsonInterface
 						{
 							if (!string.IsNullOrEmpty(extra.initialTutorialHighlight))
 							{
-								card.AddTutorialHighlight(extra.initialTutorialHighlight);
+								card.HighLight();
 							}
 
 							if (!string.IsNullOrEmpty(extra.initialHighlight))
 							{
-								card.AddHighlight(extra.initialHighlight);
+								card.HighLight();
 							}
 						}
 					}
@@ -539,7 +553,7 @@ public class GameData2 : JsonInterface
 
 		if (json.Contains(HeartbeatEvent.FunctionToken.NewMethod(1168675314)))
 		{
-			levelName = (string)json[HeartbeatEvent.FunctionToken.NewMethod(1168675314)];
+			sceneName = (string)json[HeartbeatEvent.FunctionToken.NewMethod(1168675314)];
 		}
 
 		if (json.Contains(HeartbeatEvent.FunctionToken.NewMethod(1168699427)))
@@ -603,12 +617,57 @@ public class GameData2 : JsonInterface
 
 		if (json.Contains(HeartbeatEvent.FunctionToken.NewMethod(1168699416)))
 		{
-			player2Faction = (Team)(int)json[HeartbeatEvent.FunctionToken.NewMethod(1168699416)];
+			aiTeam = (Team)(int)json[HeartbeatEvent.FunctionToken.NewMethod(1168699416)];
 		}
 
 		if (json.Contains(HeartbeatEvent.FunctionToken.NewMethod(1168675284)))
 		{
-			hints = MiniJsonExtensions.toArray<HintsData>((ArrayList)json[HeartbeatEvent.FunctionToken.NewMethod(1168675284)]);
+			arrayHints = MiniJsonExtensions.toArray<HintsData>((ArrayList)json[HeartbeatEvent.FunctionToken.NewMethod(1168675284)]);
+		}
+
+		if (json.Contains("teamTurn"))
+		{
+			teamTurn = (Team)(int)json["teamTurn"];
+		}
+
+		if (json.Contains("teamId1"))
+		{
+			teamId1 = (int)json["teamId1"];
+		}
+
+		if (json.Contains("teamId2"))
+		{
+			teamId2 = (int)json["teamId2"];
+		}
+
+		if (json.Contains("EnemyAvatarUID"))
+		{
+			EnemyAvatarUID = (int)json["EnemyAvatarUID"];
+		}
+
+		if (json.Contains("ChallengeIntroduction1_Title"))
+		{
+			ChallengeIntroduction1_Title = (string)json["ChallengeIntroduction1_Title"];
+		}
+
+		if (json.Contains("ChallengeIntroduction1_Text"))
+		{
+			ChallengeIntroduction1_Text = (string)json["ChallengeIntroduction1_Text"];
+		}
+
+		if (json.Contains("ChallengeIntroduction2_Title"))
+		{
+			ChallengeIntroduction2_Title = (string)json["ChallengeIntroduction2_Title"];
+		}
+
+		if (json.Contains("ChallengeIntroduction2_Text"))
+		{
+			ChallengeIntroduction2_Text = (string)json["ChallengeIntroduction2_Text"];
+		}
+
+		if (json.Contains("interactionName"))
+		{
+			interactionName = (string)json["interactionName"];
 		}
 	}
 
@@ -624,7 +683,7 @@ public class GameData2 : JsonInterface
 		json[HeartbeatEvent.FunctionToken.NewMethod(1168686067)] = gameToken;
 		json[HeartbeatEvent.FunctionToken.NewMethod(1168699473)] = gameString;
 		json[HeartbeatEvent.FunctionToken.NewMethod(1168699480)] = gameOverCondition;
-		json[HeartbeatEvent.FunctionToken.NewMethod(1168675314)] = levelName;
+		json[HeartbeatEvent.FunctionToken.NewMethod(1168675314)] = sceneName;
 		json[HeartbeatEvent.FunctionToken.NewMethod(1168699427)] = gridConfig;
 		json[HeartbeatEvent.FunctionToken.NewMethod(1168690780)] = deckCount;
 		json[HeartbeatEvent.FunctionToken.NewMethod(1168690727)] = turnTimer;
@@ -636,7 +695,26 @@ public class GameData2 : JsonInterface
 		json[HeartbeatEvent.FunctionToken.NewMethod(1168699452)] = mapToken;
 		json[HeartbeatEvent.FunctionToken.NewMethod(1168699399)] = player2MonsterCount;
 		json[HeartbeatEvent.FunctionToken.NewMethod(1168699406)] = player1Faction;
-		json[HeartbeatEvent.FunctionToken.NewMethod(1168699416)] = player2Faction;
-		json[HeartbeatEvent.FunctionToken.NewMethod(1168675284)] = hints;
+		json[HeartbeatEvent.FunctionToken.NewMethod(1168699416)] = aiTeam;
+		json[HeartbeatEvent.FunctionToken.NewMethod(1168675284)] = arrayHints;
+		json["teamTurn"] = (int)teamTurn;
+		json["teamId1"] = teamId1;
+		json["teamId2"] = teamId2;
+		json["EnemyAvatarUID"] = EnemyAvatarUID;
+		json["ChallengeIntroduction1_Title"] = ChallengeIntroduction1_Title;
+		json["ChallengeIntroduction1_Text"] = ChallengeIntroduction1_Text;
+		json["ChallengeIntroduction2_Title"] = ChallengeIntroduction2_Title;
+		json["ChallengeIntroduction2_Text"] = ChallengeIntroduction2_Text;
+		json["interactionName"] = interactionName;
 	}
+
+	/// <summary>
+	/// The welcome message's localization keys: title and text of its first page and of its
+	/// second page, which is shown only when the level names an interaction.
+	/// </summary>
+	public string ChallengeIntroduction1_Title;
+	public string ChallengeIntroduction1_Text;
+	public string ChallengeIntroduction2_Title;
+	public string ChallengeIntroduction2_Text;
+	public string interactionName;
 }

@@ -285,6 +285,16 @@ public class GameReference : JsonInterface, IComparable<GameReference>
             opponentTeam = jsonObject.GetInt("opponentTeam");
         if (jsonObject.Contains("OpponentTeamColor"))
             OpponentTeamColor = jsonObject.GetInt("OpponentTeamColor");
+        if (jsonObject.Contains("matchState"))
+            matchState = jsonObject.GetInt("matchState");
+        if (jsonObject.Contains("playerNew"))
+            playerNew = jsonObject.GetInt("playerNew");
+        if (jsonObject.Contains("playerUpdate"))
+            playerUpdate = MiniJsonExtensions.toObject<BlitzPlayerUpdate>((System.Collections.Hashtable)jsonObject["playerUpdate"]);
+        if (jsonObject.Contains("creator_uid"))
+            creator_uid = jsonObject.GetInt("creator_uid");
+        if (jsonObject.Contains("path"))
+            path = jsonObject.GetString("path");
     }
     #endregion
 
@@ -309,5 +319,23 @@ public class GameReference : JsonInterface, IComparable<GameReference>
 
     /// <summary>The id of the player who last opened the game on this device.</summary>
     public int lastRequest;
+    #endregion
+
+    #region blitz match
+    /// <summary>The real-time match's state: 1 once the match is made and can start.</summary>
+    public int matchState;
+
+    /// <summary>
+    /// The opponent's part: 0 none known yet, 1 waiting on the player's own request, 2 a challenge
+    /// to answer.
+    /// </summary>
+    public int playerNew;
+
+    /// <summary>The player's last session update; session state 0 while the session has not started.</summary>
+    public BlitzPlayerUpdate playerUpdate = new BlitzPlayerUpdate();
+
+    /// <summary>The UID of the match's creator, and the match's server path (shown for testing).</summary>
+    public int creator_uid;
+    public string path;
     #endregion
 }

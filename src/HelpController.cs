@@ -183,7 +183,7 @@ public class HelpController : MonoBehaviour
 	{
 		// During the tutorial's unit-info step, help cannot be turned off until TutorialAI sets
 		// canDeactivateHelp.
-		if (GameController.gameMode == GameMode.Tutorial && TutorialAI.Instance != null && TutorialAI.Instance.CurrentAction != null && TutorialAI.Instance.CurrentAction.idInArray == GameActionData.UNITINFO_ACTION_UID && !TutorialAI.Instance.canDeactivateHelp)
+		if (GameController.gameMode == GameMode.Tutorial && TutorialAI.Instance != null && TutorialAI.Instance.CurrentAction != null && TutorialAI.Instance.CurrentAction.actionUID == GameActionData.UNITINFO_ACTION_UID && !TutorialAI.Instance.canDeactivateHelp)
 		{
 			return;
 		}
@@ -234,7 +234,7 @@ public class HelpController : MonoBehaviour
 		{
 			return;
 		}
-		BaseUnit baseUnit = TileUtils.GetUnitOnTile(tile);
+		BaseUnit baseUnit = tile.GetUnit();
 		if (baseUnit != null)
 		{
 			// Every controller receives tile clicks; only the one on the clicked unit opens info.
@@ -242,7 +242,7 @@ public class HelpController : MonoBehaviour
 			{
 				// The tutorial's unit-info step blocks info for the unit on the step's target
 				// tile.
-				if (GameController.gameMode == GameMode.Tutorial && TutorialAI.Instance.CurrentAction != null && TutorialAI.Instance.CurrentAction.idInArray == GameActionData.UNITINFO_ACTION_UID && Point.AreEqual(baseUnit.GetCurrentTile().position, TutorialAI.Instance.CurrentAction.targetPosition))
+				if (GameController.gameMode == GameMode.Tutorial && TutorialAI.Instance.CurrentAction != null && TutorialAI.Instance.CurrentAction.actionUID == GameActionData.UNITINFO_ACTION_UID && baseUnit.GetTile().Location.Equals(TutorialAI.Instance.CurrentAction.destinationPoint))
 				{
 					return;
 				}
@@ -267,7 +267,7 @@ public class HelpController : MonoBehaviour
 				if (this.target.parent.GetComponent<BaseUnit>() != null)
 				{
 					BaseUnit component = this.target.parent.GetComponent<BaseUnit>();
-					if (GameController.gameMode == GameMode.Tutorial && TutorialAI.Instance.CurrentAction != null && TutorialAI.Instance.CurrentAction.idInArray == GameActionData.UNITINFO_ACTION_UID && Point.AreEqual(component.GetCurrentTile().position, TutorialAI.Instance.CurrentAction.targetPosition))
+					if (GameController.gameMode == GameMode.Tutorial && TutorialAI.Instance.CurrentAction != null && TutorialAI.Instance.CurrentAction.actionUID == GameActionData.UNITINFO_ACTION_UID && component.GetTile().Location.Equals(TutorialAI.Instance.CurrentAction.destinationPoint))
 					{
 						return;
 					}
@@ -277,7 +277,7 @@ public class HelpController : MonoBehaviour
 				else
 				{
 					// During the unit-info step, balloons on non-unit targets open nothing.
-					if (GameController.gameMode == GameMode.Tutorial && TutorialAI.Instance.CurrentAction != null && TutorialAI.Instance.CurrentAction.idInArray == GameActionData.UNITINFO_ACTION_UID)
+					if (GameController.gameMode == GameMode.Tutorial && TutorialAI.Instance.CurrentAction != null && TutorialAI.Instance.CurrentAction.actionUID == GameActionData.UNITINFO_ACTION_UID)
 					{
 						return;
 					}
@@ -295,7 +295,7 @@ public class HelpController : MonoBehaviour
 			}
 			else
 			{
-				if (GameController.gameMode == GameMode.Tutorial && TutorialAI.Instance.CurrentAction != null && TutorialAI.Instance.CurrentAction.idInArray == GameActionData.UNITINFO_ACTION_UID)
+				if (GameController.gameMode == GameMode.Tutorial && TutorialAI.Instance.CurrentAction != null && TutorialAI.Instance.CurrentAction.actionUID == GameActionData.UNITINFO_ACTION_UID)
 				{
 					return;
 				}

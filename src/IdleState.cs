@@ -48,19 +48,19 @@ public class IdleState : StateBase
             return new StateResult(StateResult.Code.RunNewState, dieState);
         }
         
-        // Once the game-end grace period has passed, restart the random idle timer if it is not
-        // running.
+        // Once the grace period after the last finished action has passed, restart the random
+        // idle timer if it is not running.
         if (ownerCharacter.IsSelected == false && 
             isIdle == false &&
-            GameAction.endGameTime > 0 &&
-            Time.time > GameAction.endGameTime + GameSettings.Instance .idleStateIdleIntervalExpiration &&
+            GameAction.ExecutionCompleteTime > 0 &&
+            Time.time > GameAction.ExecutionCompleteTime + GameSettings.Instance .idleStateIdleIntervalExpiration &&
             CameraFollow.IsCameraFollow == false)
         {
             RandomIdleInterval(0f);
         }
         else if (ownerCharacter.IsSelected == false && 
-            GameAction.endGameTime > 0 &&
-            Time.time < GameAction.endGameTime + GameSettings.Instance.idleStateIdleIntervalExpiration &&
+            GameAction.ExecutionCompleteTime > 0 &&
+            Time.time < GameAction.ExecutionCompleteTime + GameSettings.Instance.idleStateIdleIntervalExpiration &&
             CameraFollow.IsCameraFollow == false)
         {
             isIdle = false;

@@ -72,4 +72,11 @@ public class ProductsData : JsonInterface
     productJson[CommonFields.COINS] = coins;
   }
   #endregion
+
+  /// <summary>
+  /// The day the daily bonus coins were last collected; 0 (as a language change sets it) means
+  /// not collected yet.
+  /// </summary>
+  [XmlIgnore]
+  public int lastDayCollectedBonusCoins;
 }

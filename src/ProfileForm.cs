@@ -182,7 +182,7 @@ public partial class ProfileForm : MonoBehaviour
 
 	private void LoadUserProducts()
 	{
-		ShopController.Instance.GetUserProducts ();
+		ShopController.Instance.GetCardsFromServer ();
 	}
 
 	/// <summary>
@@ -359,7 +359,7 @@ public partial class ProfileForm : MonoBehaviour
 
 	/// <summary>
 	/// Rebuilds the cards tab from the shop's card list: a row for each card the player owns
-	/// (purchased or gifted), or the empty state when there is none.
+	/// (available or in use), or the empty state when there is none.
 	/// </summary>
 	private void UpdateCardsList()
 	{
@@ -367,7 +367,7 @@ public partial class ProfileForm : MonoBehaviour
 			Destroy(instantiatedCards[i]);
 		}
 		instantiatedCards.Clear();
-		CardProfile[] cards = Array.FindAll<CardProfile>(ShopController.Instance.currentCards, cca => cca.countPurchased + cca.countGifted > 0);
+		CardProfile[] cards = Array.FindAll<CardProfile>(ShopController.Instance.currentCards, cca => cca.Available + cca.Counter > 0);
 		cardsEmpty.SetActive(cards.Length == 0);
 		cardsOwned.SetActive(cards.Length > 0);
 		foreach (CardProfile c in cards) {

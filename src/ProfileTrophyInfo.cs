@@ -135,7 +135,7 @@ public class ProfileTrophyInfo : Popup {
                 go.name = "reward" + i.ToString();
             } else {
                 string id = reward.product.sku;
-                ExtraCardConfig card = ExtraCardsConfig.Instance.GetById(id);
+                ExtraCardConfig card = ExtraCardsConfig.Instance.GetConfigBySKU(id);
                 if (card != null)
                 {
                     go = (GameObject)Instantiate(rewardCard);
@@ -148,7 +148,7 @@ public class ProfileTrophyInfo : Popup {
                     {
                         text = " x " + reward.count.ToString();
                     }
-                    go.GetComponentInChildren<UILabel>().text = Localization.Localize(card.productName) + text;
+                    go.GetComponentInChildren<UILabel>().text = Localization.Localize(card.Name) + text;
                     go.transform.parent = grid.transform;
                     go.transform.localPosition = Vector3.zero;
                     go.name = "reward" + i.ToString();

@@ -147,7 +147,7 @@ public class SetupForm : MonoBehaviour
             }
             displayedPrefabs.Add(prefab);
             // gloryTeam counts teams flagged as new.
-            if(ShopController.Instance.IsTeamNew(teams[i].sku))
+            if(TeamsConfig.Instance.IsTeamNew(teams[i].sku))
                 gloryTeam++;
         }
 

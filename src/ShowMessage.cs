@@ -3,7 +3,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Tutorial action that queues a message bubble on the game controller.
+/// Tutorial action that shows a message bubble through the game controller.
 /// </summary>
 public class ShowMessage : UnitEventAction
 {
@@ -20,11 +20,12 @@ public class ShowMessage : UnitEventAction
         if(!string.IsNullOrEmpty(text))
         {
             TutorialMessage message = new TutorialMessage();
-            message.textType = textType;
-            message.text = text;
-            message.bubbleAppearingDelay = bubbleAppearingDelay;
+            message.Type = (TutorialMessage.TutorialMessageType)textType;
+            message.MessageText = text;
+            // The game controller waits the message's Duration before the bubble appears.
+            message.Duration = bubbleAppearingDelay;
             message.element = element;
-			GameController.Instance.EnqueueMessage(message);
+			GameController.Instance.ShowTutorialMessage(message);
         }
     }
     

@@ -176,7 +176,8 @@ public class StatsController : MonoBehaviour
 		{
 			return;
 		}
-		if (abilityUsed.appliableEffectClassName && abilityUsed.Target.CanTakeDamage(null))
+		// An ability another unit puts on one that can still be hurt counts as a cast.
+		if (abilityUsed.ownerUnit != null && abilityUsed.ownerUnit != abilityUsed.attachedUnit && abilityUsed.attachedUnit != null && abilityUsed.attachedUnit.CanTakeDamage(null))
 		{
 			IntPropertyChangeCommand intPropertyChangeCommand = new IntPropertyChangeCommand();
 			intPropertyChangeCommand.Previous = GetAbilityCastCount();
@@ -184,7 +185,7 @@ public class StatsController : MonoBehaviour
 			intPropertyChangeCommand.Setter(SetAbilityCastCount);
 			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 		}
-		else if (abilityUsed.abilityId == "RemoveAllWithTrapCorruption")
+		else if (abilityUsed.name == "RemoveAllWithTrapCorruption")
 		{
 			IntPropertyChangeCommand intPropertyChangeCommand2 = new IntPropertyChangeCommand();
 			intPropertyChangeCommand2.Previous = GetAbilityOrDisarmCastCount();

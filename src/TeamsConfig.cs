@@ -144,4 +144,28 @@ public class TeamsConfig
             Teams[i].UpdateData();
         }
     }
+
+    private const string PREFS_KEY_SEEN_TEAMS = "SeenTeams";
+
+    /// <summary>The skus of the teams the last CheckGlory found owned but not seen before.</summary>
+    private List<string> newTeams = new List<string>();
+
+    /// <summary>
+    /// Finds the teams owned now that were not owned at the previous check (they are shown as new
+    /// in the setup), then remembers every owned team as seen.
+    /// </summary>
+    public void CheckGlory()
+    {
+        List<string> seen = new List<string>(PlayerPrefsExt.GetString(PREFS_KEY_SEEN_TEAMS, string.Empty).Split(','));
+        List<string> owned = Teams.FindAll(x => ShopController.Instance.IsProductInInventory(x.sku)).ConvertAll(x => x.sku);
+        newTeams = owned.FindAll(sku => !seen.Contains(sku));
+        PlayerPrefsExt.SetString(PREFS_KEY_SEEN_TEAMS, string.Join(",", owned.ToArray()));
+        PlayerPrefsExt.Save();
+    }
+
+    /// <summary>True when the last CheckGlory found the team newly owned.</summary>
+    public bool IsTeamNew(string sku)
+    {
+        return newTeams.Contains(sku);
+    }
 }

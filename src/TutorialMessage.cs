@@ -87,4 +87,10 @@ public class TutorialMessage : JsonInterface
         HEALTHBARPOINTER = 4,
         SHOW_HANDS = 5,
     }
+
+    /// <summary>
+    /// The name of the element the message is about, as a ShowMessage action gives it; set only
+    /// at runtime.
+    /// </summary>
+    public string element;
 }

@@ -27,14 +27,14 @@ public class WelcomeMessageMentor : MonoBehaviour
   public void InitWelcomeMessage(GameData2 challenge, bool cyclic, Callback listener)
   {
     _cyclic = cyclic;
-    if (!string.IsNullOrEmpty(challenge.ChallengeIntrodaction1_Title))
+    if (!string.IsNullOrEmpty(challenge.ChallengeIntroduction1_Title))
     {
-      title1.text = Localization.Localize(challenge.ChallengeIntrodaction1_Title);
+      title1.text = Localization.Localize(challenge.ChallengeIntroduction1_Title);
     }
 
-    if (!string.IsNullOrEmpty(challenge.ChallengeIntrodaction2_Title))
+    if (!string.IsNullOrEmpty(challenge.ChallengeIntroduction2_Title))
     {
-      title2.text = Localization.Localize(challenge.ChallengeIntrodaction2_Title);
+      title2.text = Localization.Localize(challenge.ChallengeIntroduction2_Title);
     }
 
     if (!string.IsNullOrEmpty(challenge.ChallengeIntroduction1_Text))
