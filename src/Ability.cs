@@ -780,6 +780,7 @@ public class Ability : JsonInterface {
         ability.hideSymbolForExcluded = hideSymbolForExcluded;
         ability.costActionPoints = costActionPoints;
         ability.costEnergyPoints = costEnergyPoints;
+        ability.priority = priority;
 
         foreach (ExcludeAbility excludeAbility in excludeAbilities)
         {
@@ -908,6 +909,9 @@ public class Ability : JsonInterface {
 
         if (node.Contains(KEY_ABILITY_COSTENERGYPOINTS))
             costEnergyPoints = (int)node[KEY_ABILITY_COSTENERGYPOINTS];
+
+        if (node.Contains(KEY_ABILITY_PRIORITY))
+            priority = (int)node[KEY_ABILITY_PRIORITY];
     }
 
     public override void ToJsonObject(Hashtable node)
@@ -989,6 +993,9 @@ public class Ability : JsonInterface {
 
         if (costEnergyPoints != DEFAULT.costEnergyPoints)
             node[KEY_ABILITY_COSTENERGYPOINTS] = costEnergyPoints;
+
+        if (priority != DEFAULT.priority)
+            node[KEY_ABILITY_PRIORITY] = priority;
     }
 	#endregion
 
@@ -1024,6 +1031,7 @@ public class Ability : JsonInterface {
     public const string KEY_ABILITY_OWNER = "KEY_ABILITY_OWNER";
     public const string KEY_ABILITY_COSTACTIONPOINTS = "KEY_ABILITY_COSTACTIONPOINTS";
     public const string KEY_ABILITY_COSTENERGYPOINTS = "KEY_ABILITY_COSTENERGYPOINTS";
+    public const string KEY_ABILITY_PRIORITY = "KEY_ABILITY_PRIORITY";
     #endregion
 
     /// <summary>
@@ -1046,4 +1054,9 @@ public class Ability : JsonInterface {
     public bool isAbilityActive = true;
 
     public bool showAtDeath;
+
+    /// <summary>
+    /// The ability's rank when a list of abilities is sorted (IListExtensions.Sort): higher first.
+    /// </summary>
+    public int priority;
 }

@@ -2100,7 +2100,7 @@ public partial class BaseUnit : BaseMessenger
     /// <summary>
     /// Notifies all units about new game turn
     /// </summary>
-    public static void NotifyTurnStart()
+    public static void NextTurn()
     {
         // Units are walked from the end so that units removed during the triggers do not shift the
         // ones still to come.
@@ -2111,9 +2111,10 @@ public partial class BaseUnit : BaseMessenger
     }
 
     /// <summary>
-    /// Notifies all units about the end of the game turn
+    /// Notifies all units about the end of the game turn; c is called once per unit, when that
+    /// unit's turn-end abilities have finished
     /// </summary>
-    public static void NotifyTurnEnd(Callback c)
+    public static void WaitAllUnits(Callback c)
     {
         for (int i = _allUnits.Count - 1; i >= 0; i--)
         {

@@ -61,7 +61,7 @@ public class CardData : JsonInterface
 		}
 		else
 		{
-			InfoOverride = BaseUnitCacheManager.Instance.GetUnitDataByUID(UnitUID);
+			InfoOverride = BaseUnitCacheManager.Instance.getUnit(UnitUID);
 		}
 	}
 	
@@ -103,7 +103,7 @@ public class CardData : JsonInterface
 		{
 			h["_invisible_card_using_message"] = _InvisibleCardUsingMessage;
 		}
-		if (UnitInfo.IsEqual(InfoOverride, DEFAULT.InfoOverride))
+		if (InfoOverride != DEFAULT.InfoOverride)
 		{
 			h["info_override"] = InfoOverride;
 		}

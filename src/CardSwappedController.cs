@@ -54,7 +54,7 @@ public class CardSwappedController : MonoBehaviour
 				if (!UseSpecialInfo)
 				{
 						TeamConfig teamConfig = TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.CurrentTeam));
-						cardTexture.material.mainTexture = ResourcesHelper.Load(teamConfig.cardTexturePath, typeof(Texture)) as Texture;
+						cardTexture.material.mainTexture = ResourcesHelper.Load(teamConfig.RandomCardBackPath, typeof(Texture)) as Texture;
 				} else
 				{
 						cardTexture.material.mainTexture = ResourcesHelper.Load(PathTexture, typeof(Texture)) as Texture;

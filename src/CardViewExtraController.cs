@@ -174,8 +174,8 @@ public class CardViewExtraController : MonoBehaviour
 				// The popup grows from near zero to full size in 0.1 s and moves to height 210 in
 				// multiplayer, otherwise 165.
 				infoPopup.transform.localScale = new UnityEngine.Vector3(0.0001f, 0.0001f, 0.0001f);
-				labelName.text = Localization.Localize(card.info.cardName) + " (" + Counter.ToString() + ")";
-				labelType.text = Localization.Localize(card.info.typeDescription);
+				labelName.text = Localization.Localize(card.info.displayName) + " (" + Counter.ToString() + ")";
+				labelType.text = Localization.Localize(card.info.unitType);
 
 				if (infoPopup.GetComponent<TweenScale>() != null)
 				{

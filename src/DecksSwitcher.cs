@@ -34,7 +34,7 @@ public class DecksSwitcher : MonoBehaviour {
 	private BetterList<GameObject> cardGOList = new BetterList<GameObject>();
 	public void ReloadCardImages(TeamConfig config)
 	{
-		cardsButton.GetComponentInChildren<UITexture>().mainTexture = (Texture2D) ResourcesHelper.Load(config.DeckCardImage, typeof (Texture2D));
+		cardsButton.GetComponentInChildren<UITexture>().mainTexture = (Texture2D) ResourcesHelper.Load(config.RandomCardBackPath, typeof (Texture2D));
 	}
 	
 	public void UpdateCardExtraState(){

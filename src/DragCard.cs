@@ -19,7 +19,7 @@ public class DragCard : MonoBehaviour
         this.view = view;
         // Takes the part after the first ':' of the icon string; an icon with no ':' throws
         // IndexOutOfRange.
-        icon.spriteName = card.Icon.Split(':')[1];
+        icon.spriteName = card.iconName.Split(':')[1];
         icon.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
     }
 
@@ -53,7 +53,7 @@ public class DragCard : MonoBehaviour
             // The shortage event is sent even when the card landed on a slot.
             if (!CanBeDropped)
             {
-                EventManager.SendEvent<BaseProductConfig>(EventId.NotEnoughWood, view.config);
+                EventManager.SendEvent<ExtraCardConfig>(EventId.NotEnoughWood, view.config);
             }
         }
     }

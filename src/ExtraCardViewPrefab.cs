@@ -113,4 +113,25 @@ public class ExtraCardViewPrefab  : MonoBehaviour
 			gameObject.SetActive(false);
 		}
 	}
+
+	/// <summary>
+	/// A dragged copy flew back to this view (dropped off a slot, or not droppable): it moves home
+	/// with the moving-card sound and goes away.
+	/// </summary>
+	public void OnDragErrorFlySomewhere(GameObject dragCard)
+	{
+		PlayMovingCardSound();
+		// Destroy waits for the end of the frame, so the copy leaves the hierarchy at once.
+		dragCard.transform.parent = null;
+		Destroy(dragCard);
+	}
+
+	/// <summary>
+	/// A copy in a slot was taken back out (DragCard counts it out of the slots): it moves home
+	/// with the moving-card sound.
+	/// </summary>
+	public void DragCardSelected()
+	{
+		PlayMovingCardSound();
+	}
 }

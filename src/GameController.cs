@@ -3221,10 +3221,10 @@ public partial class GameController : MonoBehaviour
 				{
 					if (profile.Counter > 0)
 					{
-						ExtraCardConfig config = ExtraCardsConfig.Instance.GetExtraCardConfig(profile.uid);
+						ExtraCardConfig config = ExtraCardsConfig.Instance.GetConfigBySKU(profile.sku);
 						if (config != null)
 						{
-							Card card = ExtraCardsConfig.Instance.GetCardByUID(config.cardUID);
+							Card card = ExtraCardsConfig.Instance.GetCardByUID(config.UID);
 							if (card != null)
 							{
 								card = (Instantiate(card.gameObject) as GameObject).GetComponent<Card>();
@@ -3252,10 +3252,10 @@ public partial class GameController : MonoBehaviour
 			{
 				if (profile.Counter > 0)
 				{
-					ExtraCardConfig config = ExtraCardsConfig.Instance.GetExtraCardConfig(profile.uid);
+					ExtraCardConfig config = ExtraCardsConfig.Instance.GetConfigBySKU(profile.sku);
 					if (config != null)
 					{
-						Card card = ExtraCardsConfig.Instance.GetCardByUID(config.cardUID);
+						Card card = ExtraCardsConfig.Instance.GetCardByUID(config.UID);
 						if (card != null)
 						{
 							card = (Instantiate(card.gameObject) as GameObject).GetComponent<Card>();

@@ -44,9 +44,18 @@ public partial class GameController
 	}
 
 	/**
-	 * True in the modes that open on a scripted setup: tutorials and challenges
+	 * True when the match starts on the map the game brings with it: an online game, whose map
+	 * (and grid, once played) comes from the server; the other modes build theirs at the start
 	 */
 	public static bool IsSpecialModeOnStart()
+	{
+		return gameMode == GameMode.Online || IsInOnlineMode();
+	}
+
+	/**
+	 * True in the modes played from the mission packs: tutorials and challenges
+	 */
+	public static bool IsGoldpack()
 	{
 		return gameMode == GameMode.Tutorial || gameMode == GameMode.Challenge;
 	}

@@ -272,6 +272,67 @@ public class GameData2 : JsonInterface
 		}
 	}
 
+	/// <summary>
+	/// The player's goal: the game-over expression holds over the AI's side of the board.
+	/// </summary>
+	public bool IsPlayerGoalReached()
+	{
+		return IsSideBeaten(aiTeam);
+	}
+
+	/// <summary>
+	/// The AI's goal: the same expression holds over the player's side. The symbols are set back
+	/// to the AI's side afterwards, so the expression's state stays the player's goal's.
+	/// </summary>
+	public bool IsAIGoalReached()
+	{
+		bool reached = IsSideBeaten(aiTeam == Team.TEAM_1 ? Team.TEAM_2 : Team.TEAM_1);
+		SetSideSymbols(aiTeam);
+		return reached;
+	}
+
+	private bool IsSideBeaten(Team side)
+	{
+		if (gameOverEquation == null)
+		{
+			Init();
+		}
+		SetSideSymbols(side);
+		return gameOverEquation.EvaluateBool();
+	}
+
+	/// <summary>
+	/// Sets the board symbols of the game-over expression for one side: 1168691172 true when the
+	/// side has no living character in play, 1168691197 true when it has no living victory unit in
+	/// play, 1168691109 true when it has no living unit in play and no unit card left in its deck.
+	/// </summary>
+	private void SetSideSymbols(Team side)
+	{
+		bool hasCharacter = false, hasVictoryUnit = false;
+		List<BaseUnit> allUnits = BaseUnit.GetAllUnits();
+		for (int index = 0; index < allUnits.Count; index++)
+		{
+			BaseUnit unit = allUnits[index];
+			if (unit != null && unit.team == side && unit.IsInPlay(null) && unit.IsAlive)
+			{
+				if (unit is VictoryUnit)
+				{
+					hasVictoryUnit = true;
+				}
+				else
+				{
+					hasCharacter = true;
+				}
+			}
+		}
+		Deck deck = (side == GameController.Instance.CurrentTeam) ? GameController.Instance.CurrentDeck : GameController.Instance.OpponentsDeck;
+		bool hasCards = deck != null && deck.HasUnitCards();
+
+		gameOverEquation.SetSymbol(HeartbeatEvent.FunctionToken.NewMethod(1168691172), !hasCharacter);
+		gameOverEquation.SetSymbol(HeartbeatEvent.FunctionToken.NewMethod(1168691197), !hasVictoryUnit);
+		gameOverEquation.SetSymbol(HeartbeatEvent.FunctionToken.NewMethod(1168691109), !hasCharacter && !hasVictoryUnit && !hasCards);
+	}
+
 	private void OnGameActionEnd(GameAction action)
 	{
 		if (gameOverEquation != null)

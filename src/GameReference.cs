@@ -273,6 +273,16 @@ public class GameReference : JsonInterface, IComparable<GameReference>
             isNew = jsonObject.GetInt("isNew") == 1;
         if (jsonObject.Contains("turnTime"))
             turnTime = jsonObject.GetInt("turnTime");
+        if (jsonObject.Contains("turnNumber"))
+            turnNumber = jsonObject.GetInt("turnNumber");
+        if (jsonObject.Contains("myIndex"))
+            myIndex = jsonObject.GetInt("myIndex");
+        if (jsonObject.Contains("missionId"))
+            missionId = jsonObject.GetInt("missionId");
+        if (jsonObject.Contains("requesterMissionParam"))
+            requesterMissionParam = jsonObject.GetInt("requesterMissionParam");
+        if (jsonObject.Contains("opponentMissionParam"))
+            opponentMissionParam = jsonObject.GetInt("opponentMissionParam");
         if (jsonObject.Contains("userpref"))
             userpref = jsonObject.GetInt("userpref");
         if (jsonObject.Contains("state"))
@@ -295,6 +305,8 @@ public class GameReference : JsonInterface, IComparable<GameReference>
             creator_uid = jsonObject.GetInt("creator_uid");
         if (jsonObject.Contains("path"))
             path = jsonObject.GetString("path");
+        if (jsonObject.Contains("isMapGenerate"))
+            isMapGenerate = (bool)jsonObject["isMapGenerate"];
     }
     #endregion
 
@@ -319,6 +331,20 @@ public class GameReference : JsonInterface, IComparable<GameReference>
 
     /// <summary>The id of the player who last opened the game on this device.</summary>
     public int lastRequest;
+
+    /// <summary>The number of turns played so far.</summary>
+    public int turnNumber;
+
+    /// <summary>The player's side in the game: 1 the host, else the guest.</summary>
+    public int myIndex;
+
+    /// <summary>
+    /// The co-op mission (SceneLoader: 5 gather, 6 kill) and the team ids the requester's and the
+    /// opponent's sides play it with.
+    /// </summary>
+    public int missionId;
+    public int requesterMissionParam;
+    public int opponentMissionParam;
     #endregion
 
     #region blitz match
@@ -338,4 +364,7 @@ public class GameReference : JsonInterface, IComparable<GameReference>
     public int creator_uid;
     public string path;
     #endregion
+
+    /// <summary>The game is played on a generated map rather than a designed one (the camera starts closer).</summary>
+    public bool isMapGenerate;
 }

@@ -189,11 +189,11 @@ public class GameResponse : CommonResponse
         get
         {
             System.Collections.Generic.List<Card> list = new System.Collections.Generic.List<Card>();
-            // These getters throw if the deck array was never parsed, or if an instance id has no
+            // These getters throw if the deck array was never parsed, or if a sku has no
             // matching config, because cfg is used without a null check.
             foreach (CardProfile cp in this.CardProfileDeckSelection)
             {
-                ExtraCardConfig cfg = ExtraCardsConfig.Instance.GetConfigByInstanceId(cp.InstanceId);
+                ExtraCardConfig cfg = ExtraCardsConfig.Instance.GetConfigBySKU(cp.sku);
                 list.Add(ExtraCardsConfig.Instance.GetCardByUID(cfg.UID));
             }
             return list.ToArray();
@@ -207,7 +207,7 @@ public class GameResponse : CommonResponse
             System.Collections.Generic.List<Card> list = new System.Collections.Generic.List<Card>();
             foreach (CardProfile cp in this.CardProfileDeck)
             {
-                ExtraCardConfig cfg = ExtraCardsConfig.Instance.GetConfigByInstanceId(cp.InstanceId);
+                ExtraCardConfig cfg = ExtraCardsConfig.Instance.GetConfigBySKU(cp.sku);
                 list.Add(ExtraCardsConfig.Instance.GetCardByUID(cfg.UID));
             }
             return list.ToArray();

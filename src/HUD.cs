@@ -2026,7 +2026,7 @@ public class HUD : MonoBehaviour
 	/// </summary>
 	public void UpperButton_showTeam_Click (Team team)
 	{
-		if(team == GameController.Instance.OwnTeam || ShopController.Instance.IsBought(Constants.InAppId.REINFORSMENTS_SPYGLASS_NO_ADS + ShopController.skuSuffix) || NetworkController.Instance.currentGame.HasProduct(Constants.InAppId.REINFORSMENTS_SPYGLASS))
+		if(team == GameController.Instance.OwnTeam || ShopController.Instance.IsProductInInventory(Constants.InAppId.REINFORSMENTS_SPYGLASS_NO_ADS + ShopController.skuSuffix) || NetworkController.Instance.currentGame.HasProduct(Constants.InAppId.REINFORSMENTS_SPYGLASS))
 		{
 			GameObject popup = (GameObject) Instantiate ((ResourcesHelper.Load("Prefabs/popup_firstReinforcment", typeof(GameObject)) as GameObject));
 			popup.GetComponentInChildren<ReinforcementContentPrefab>().UpdateView(team);
@@ -2036,30 +2036,30 @@ public class HUD : MonoBehaviour
 		{
 			//buy spyglass.
 			BaseProductConfig spyglass = new BaseProductConfig();
-			spyglass.uid = Constants.InAppId.REINFORSMENTS_SPYGLASS_NO_ADS;
-			spyglass.localizedNameKey = Constants.SpyglassItemModel.Defaults.LOCALIZED_NAME_KEY;
+			spyglass.sku = Constants.InAppId.REINFORSMENTS_SPYGLASS_NO_ADS;
+			spyglass.name = Constants.SpyglassItemModel.Defaults.LOCALIZED_NAME_KEY;
 
 			// BaseProductConfig is a class here, so this is the same object; adding the SKU suffix
 			// also changes spyglass.
 			BaseProductConfig ownSpyglass = spyglass;
-			ownSpyglass.uid = ownSpyglass.uid + ShopController.skuSuffix;
+			ownSpyglass.sku = ownSpyglass.sku + ShopController.skuSuffix;
 
-			BaseProductConfig.SpyglassNames[ownSpyglass.uid] = ownSpyglass.localizedNameKey; 
+			BaseProductConfig.nameIDs[ownSpyglass.sku] = ownSpyglass.name; 
 			
 			spyglass = new BaseProductConfig();
-			spyglass.uid = Constants.InAppId.REINFORSMENTS_SPYGLASS;
-			spyglass.localizedNameKey = Constants.SpyglassItemModel.Defaults.LOCALIZED_NAME_KEY;
+			spyglass.sku = Constants.InAppId.REINFORSMENTS_SPYGLASS;
+			spyglass.name = Constants.SpyglassItemModel.Defaults.LOCALIZED_NAME_KEY;
 			BaseProductConfig opponentSpyglass = spyglass;
 			
 			// The opponent spyglass is registered under the own spyglass name key.
-			BaseProductConfig.SpyglassNames[opponentSpyglass.uid] = ownSpyglass.localizedNameKey; 
+			BaseProductConfig.nameIDs[opponentSpyglass.sku] = ownSpyglass.name; 
 			
 			GameObject js = (GameObject) Instantiate (slidingPopup.gameObject);
 			SlidingPopupForStack slidingPopupForStack = js.GetComponent<SlidingPopupForStack>(); 
 			slidingPopupForStack.width = 800f;
 			
 			GameObject svedennia = (GameObject)Instantiate ((ResourcesHelper.Load("Prefabs/popup_buyProduct_description", typeof(GameObject)) as GameObject));
-			svedennia.GetComponent<SpyglassDescriptionPopup>().UpdateData(ownSpyglass, opponentSpyglass);
+			svedennia.GetComponent<SpyglassDescriptionPopup>().SetProducts(ownSpyglass, opponentSpyglass);
 			
 			svedennia.transform.parent = slidingPopupForStack.slidePanel.transform;
 			svedennia.transform.localPosition = new Vector3(270.0f, 0f, -1f);
@@ -2113,10 +2113,10 @@ public class HUD : MonoBehaviour
 		}
 
 		Challenge challange = ChallengesConfigCacheManager.Instance.GetChallengeByUID(GameController.MapUID);
-		// Tutorial, or a challenge with no stars, reports progress step 1 before leaving.
+		// Tutorial, or a challenge with no stars, is stored with 1 star before leaving.
 		if(GameController.gameMode == GameMode.Tutorial || (challange != null && challange.CurrentStar == 0))
 		{
-			ChallengesConfigCacheManager.Instance.CallingChallengeMethod (GameController.MapUID, 1);
+			ChallengesConfigCacheManager.Instance.SetTutorialStars (GameController.MapUID, 1);
 		}
 		
 		if(GameController.gameMode == GameMode.Challenge)
@@ -2734,13 +2734,13 @@ public class HUD : MonoBehaviour
 			Vector3 touchPosition = currentCamera.WorldToScreenPoint(unit.transform.position);
 			touchPosition = NGUITools.FindCameraForLayer (16).ScreenToWorldPoint (touchPosition);
 			
-			if(unit.info.CardType != Constants.Cards.TYPE_NAME_ARTILLERY &&
-			   unit.info.CardType != Constants.Cards.TYPE_NAME_TRANSPORT)
+			if(unit.info.unitType != Constants.Cards.TYPE_NAME_ARTILLERY &&
+			   unit.info.unitType != Constants.Cards.TYPE_NAME_TRANSPORT)
 			{
 				unitInfo = (GameObject) Instantiate (ResourcesHelper.Load("Prefabs/popup_unitInfo", typeof(GameObject)) as GameObject);
 				unitInfo.GetComponentInChildren<UnitInfoPopup>().Show(unit.info);
 			}
-			else if(unit.info.CardType == Constants.Cards.TYPE_NAME_TRANSPORT)
+			else if(unit.info.unitType == Constants.Cards.TYPE_NAME_TRANSPORT)
 			{
 				unitInfo = (GameObject) Instantiate (ResourcesHelper.Load("Prefabs/popup_unitWithControllInfo", typeof(GameObject)) as GameObject);
 				unitInfo.GetComponentInChildren<UnitInfoPopup>().Show(unit.info);
@@ -2778,7 +2778,7 @@ public class HUD : MonoBehaviour
 		if(instance != null && card != null)
 		{
 			GameObject unitInfo = null;
-			if(card.info.CardType == Constants.Cards.TYPE_NAME_ARTILLERY)
+			if(card.info.unitType == Constants.Cards.TYPE_NAME_ARTILLERY)
 			{
 				unitInfo = (GameObject) Instantiate (ResourcesHelper.Load("Prefabs/popup_artilleryInfo", typeof(GameObject)) as GameObject);
 				unitInfo.GetComponentInChildren<UnitInfoPopup>().ShowCard(card);
@@ -2845,14 +2845,14 @@ public class HUD : MonoBehaviour
 	{
 		if(unit is VictoryUnit)
 		{
-			SM_TeamLiveChanged(unit.team, VictoryUnit.GetTeamHealthFraction(unit.team));
+			SM_TeamLiveChanged(unit.team, VictoryUnit.CalcHealthPercentForTeam(unit.team));
 		}
 	}
 
 	private void SM_RefreshGameState()
 	{
-		SM_TeamLiveChanged(Team.TEAM_1, VictoryUnit.GetTeamHealthFraction(Team.TEAM_1));
-		SM_TeamLiveChanged(Team.TEAM_2, VictoryUnit.GetTeamHealthFraction(Team.TEAM_2));
+		SM_TeamLiveChanged(Team.TEAM_1, VictoryUnit.CalcHealthPercentForTeam(Team.TEAM_1));
+		SM_TeamLiveChanged(Team.TEAM_2, VictoryUnit.CalcHealthPercentForTeam(Team.TEAM_2));
 		UpdateLablesData();
 		UpdateAvatarTextureData();
 		AviableReinforsment();

@@ -31,11 +31,11 @@ public class HotSeatController : MonoBehaviour
         // player.
         if (currentHotSeatUserCounter == 0)
         {
-            currentHotSeatData.team1DeckData = GameController.AddTextIdsToBoard(currentHotSeatData.team1Id, cards);
+            currentHotSeatData.SaveDeck1 = GameController.NewDeckHand(currentHotSeatData.team1Id, cards);
         }
         else if (currentHotSeatUserCounter >= 1)
         {
-            currentHotSeatData.team2DeckData = GameController.AddTextIdsToBoard(currentHotSeatData.team2Id, cards);
+            currentHotSeatData.SaveDeck2 = GameController.NewDeckHand(currentHotSeatData.team2Id, cards);
         }
 
         // Advancing the counter here is what switches SetTeamID and the name accessors over to the
@@ -62,12 +62,13 @@ public class HotSeatController : MonoBehaviour
 
         // Reset before loading so a later setup starts again with the first player.
         currentHotSeatUserCounter = 0;
-        currentHotSeatData.physicalMapId = MapHelper.GetRandomMapKey(cfg);
+        currentHotSeatData.CurrentMap = MapHelper.GenerateRandomMapForTeam(cfg);
         // Each avatar is drawn on its own, so both teams may get the same avatar.
         currentHotSeatData.team1AvatarId = AvatarsConfig.Instance.GetRandomAvatarItem().uid;
         currentHotSeatData.team2AvatarId = AvatarsConfig.Instance.GetRandomAvatarItem().uid;
 
-        GameController.InitDataFromHotSeatToMatch(currentHotSeatData);
+        // The match loads the hot-seat game from the saved game data.
+        GameController.SaveGame(currentHotSeatData);
 
         SceneLoader.LoadGame();
     }

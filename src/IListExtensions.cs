@@ -25,11 +25,11 @@ public static class IListExtensions {
 	}
 
     /// <summary>
-    /// Remove excludeabilities with no concrete game play ability class.
+    /// Remove excludeabilities with no concrete game play ability class (their Note names none).
     /// </summary>
     public static void FilterFromNotExistAbilitise(this List<ExcludeAbility> original)
     {
-        original.RemoveAll(ea => string.IsNullOrEmpty(ea.ability));
+        original.RemoveAll(ea => string.IsNullOrEmpty(ea.Note));
     }
 
 	public static void Swap<T>(this IList<T> list, int indexA, int indexB ) 

@@ -570,7 +570,7 @@ public class InGameCamera : MonoBehaviour
         float maxIconSizePx = 140f; // pixel icons size
         float heightGHUDPx = 60; // pixel size of GHUD
 
-        Vector3 gridSize = GridManager.Instance.Grid.GetWorldVertexBounds();
+        Vector3 gridSize = GridManager.Instance.Grid.GetGridSize();
         // Compares the grid aspect ratio with the screen. If the screen is relatively wider, the
         // grid depth along Z limits the fit, so the vertical FOV is used.
         bool widthBigger = gridSize.x / gridSize.z < envCamera.aspect;

@@ -248,11 +248,11 @@ public class LoadingScreen : MonoBehaviour
 	public void UpdateMissionStuff(int t1, int t2) {
 		
 		TeamConfig team = TeamsConfig.Instance.getTeamById(t1);
-		hostTeam.mainTexture = (Texture2D)ResourcesHelper.Load(team.texture, typeof(Texture2D));
+		hostTeam.mainTexture = (Texture2D)ResourcesHelper.Load(team.largeIcon, typeof(Texture2D));
 		hostTeamName.text = Localization.Localize(team.name);
 		
 		team = TeamsConfig.Instance.getTeamById(t2);
-		guestTeam.mainTexture = (Texture2D)ResourcesHelper.Load(team.texture, typeof(Texture2D));
+		guestTeam.mainTexture = (Texture2D)ResourcesHelper.Load(team.largeIcon, typeof(Texture2D));
 		guestTeamName.text = Localization.Localize(team.name);
 	}	
 	
@@ -261,19 +261,19 @@ public class LoadingScreen : MonoBehaviour
 	{
 		// Shows the next turn as 1-based, e.g. turnNumber 3 shows 4, except in game states 5 and 6
 		// where the number is shown unchanged.
-		LabelTurn.text = (game.turnNumber + ((game.gameState == 6 || game.gameState == 5)? 0 : 1)).ToString();
+		LabelTurn.text = (game.turnNumber + ((game.state == 6 || game.state == 5)? 0 : 1)).ToString();
 	}
 
 	// Shows the mode of the game and whether it is ranked.
 	public void ShowHeroGreetings (GameReference game)
 	{
-		gameTypeIndicator.SetType(game.gameMode, game.IsRanked);
+		gameTypeIndicator.SetType(game.type == 1, game.IsRanked);
 	}
 
 	// Fills the stats of both players.
 	public void ShowLoadingScreenNpc (GameReference game)
 	{
-		PreferencesResponse prefs = game.gameMessage.opponentPreferences;
+		PreferencesResponse prefs = game.OpponentPreferences;
 		
 		// When myIndex is 1 the opponent fills the guest side and the local stats the host side;
 		// otherwise the sides swap.

@@ -33,4 +33,22 @@ public class ModifierData
         immunityToInvulnerability = false;
         effects.Clear();
     }
+
+    /// <summary>
+    /// The flat amount the modifier adds (base and final additions, scaled ones at a reinforcement
+    /// of 1); for a stat with no base of its own, such as a defence, this is the stat's value.
+    /// </summary>
+    public int number
+    {
+        get { return int_base + int_base_scaled + int_final + int_final_scaled; }
+    }
+
+    /// <summary>
+    /// True when the modifier lowers what it modifies: a negative flat or percent addition, or a
+    /// factor below 1.
+    /// </summary>
+    public bool isLessThanBase
+    {
+        get { return number < 0 || int_mult1 + int_mult1_scaled < 0 || int_mult2 * double_mult2_scaled < 1.0; }
+    }
 }

@@ -12,14 +12,14 @@ public class PerTurnAction : GameAction
     /// </summary>
     public override void Execute()
     {
-        if (!_WaitOnAllUnits || BaseUnit.GetUnits().Count == 0)
+        if (!_WaitOnAllUnits || BaseUnit.GetAllUnits().Count == 0)
         {
             BaseUnit.NextTurn();
         }
         else
         {
             IsExecuting = true;
-            var count = BaseUnit.GetUnits().Count;
+            var count = BaseUnit.GetAllUnits().Count;
 
             Callback cb = delegate(){
                 // Count is captured once, so units added or removed while waiting skew the

@@ -125,9 +125,11 @@ public partial class ProfileForm : MonoBehaviour
 		// Handlers are added on every enable and removed in OnDisable with the same delegates; the
 		// two lists must stay paired or handlers pile up across enables.
 		NotificationController.Instance.addEventHandler (Consts.TRANSACTIONS_LIST_LOADED, LoadUserProducts);
-		NotificationController.Instance.addEventHandler (Consts.USER_PURCHASES_LOADED, UpdateCardsList);
+		// The shop announces the player's card list, loaded or changed, as CraftUpdateView.
+		NotificationController.Instance.addEventHandler (EventId.CraftUpdateView, UpdateCardsList);
 		NotificationController.Instance.addEventHandler (Consts.PREFERENCES, OnPreferences);
-		NotificationController.Instance.addEventHandler (Consts.TROPHIES_LIST_LOADED, UpdateProfile);
+		// UserController announces the trophies synced from the server as OnTrophiesSynced.
+		NotificationController.Instance.addEventHandler (Constants.OnTrophiesSynced, UpdateProfile);
 		NotificationController.Instance.addEventHandler (Consts.USER_SCORES_UPDATED, OnUserScoresUpdated);
 		NotificationController.Instance.addEventHandler (Consts.USER_SCORE_LOADED, OnUserScoreLoaded);
 		NotificationController.Instance.addEventHandler<DailyQuestsResponse> (Consts.DAILY_QUESTS_RESPONCE, ShowTabDailyQuests);
@@ -136,9 +138,9 @@ public partial class ProfileForm : MonoBehaviour
 	void OnDisable ()
 	{
 		NotificationController.Instance.removeEventHandler (Consts.TRANSACTIONS_LIST_LOADED, LoadUserProducts);
-		NotificationController.Instance.removeEventHandler (Consts.USER_PURCHASES_LOADED, UpdateCardsList);
+		NotificationController.Instance.removeEventHandler (EventId.CraftUpdateView, UpdateCardsList);
 		NotificationController.Instance.removeEventHandler (Consts.PREFERENCES, OnPreferences);
-		NotificationController.Instance.removeEventHandler (Consts.TROPHIES_LIST_LOADED, UpdateProfile);
+		NotificationController.Instance.removeEventHandler (Constants.OnTrophiesSynced, UpdateProfile);
 		NotificationController.Instance.removeEventHandler (Consts.USER_SCORES_UPDATED, OnUserScoresUpdated);
 		NotificationController.Instance.removeEventHandler (Consts.USER_SCORE_LOADED, OnUserScoreLoaded);
 		NotificationController.Instance.removeEventHandler<DailyQuestsResponse> (Consts.DAILY_QUESTS_RESPONCE, ShowTabDailyQuests);

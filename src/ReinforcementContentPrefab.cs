@@ -391,9 +391,9 @@ public class ReinforcementContentPrefab : MonoBehaviour {
 	private void UpdateDeckInfo() {
 		TeamConfig team = TeamsConfig.Instance.getTeamById( TeamHelper.GetTeamIdFromTeam(avatarTeam) );		
 		
-		teamName.text = Localization.Localize( team.teamNameKey  );
+		teamName.text = Localization.Localize( team.name  );
 		cardsButton.GetComponentInChildren<UITexture>().mainTexture 
-			= (Texture2D) ResourcesHelper.Load(team.cardButtonTechnoTexture, typeof(Texture2D));		
+			= (Texture2D) ResourcesHelper.Load(team.RandomCardBackPath, typeof(Texture2D));		
 	}
 	
 	private void UpdateAvatar() {

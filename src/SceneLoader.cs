@@ -654,19 +654,20 @@ public class SceneLoader : MonoBehaviour
         var game = gameReference;
 
         // The two sides are mirrored. In co-op the local player is listed first, otherwise the
-        // requester is first. Enemy-flow flags and mission params swap order to match.
-        if (game.gameType == GAME_TYPE_COOP)
+        // requester (the opponent: its name, avatar and team colour) is first. Enemy-flow flags
+        // and mission params swap order to match.
+        if (game.type == GAME_TYPE_COOP)
         {
             loadingScreen.SetLoadingScreenAssignatedText(
                 PlayerPrefsExt.GetEncryptedString("userName"), 
-                game.requester.profile.userName
+                game.OpponentName
             );
 
             loadingScreen.UpdateFloaters(
                 AvatarsConfig.Instance.GetCurrentAvatar().uid,
                 PlayerPrefsExt.GetEncryptedInt("TEAM_1_COLORS"),
-                game.requester.profile.firstHero,
-                game.requester.profile.secondHero
+                game.OpponentAvatarUID,
+                game.OpponentTeamColor
             );
 
             loadingScreen.ToggleEnemyFlow(game.missionId == MISSION_GATHER, game.missionId == MISSION_KILL);
@@ -680,13 +681,13 @@ public class SceneLoader : MonoBehaviour
         else
         {
             loadingScreen.SetLoadingScreenAssignatedText(
-                game.requester.profile.userName, 
+                game.OpponentName, 
                 PlayerPrefsExt.GetEncryptedString("userName")
             );
 
             loadingScreen.UpdateFloaters(
-                game.requester.profile.firstHero, 
-                game.requester.profile.secondHero, 
+                game.OpponentAvatarUID, 
+                game.OpponentTeamColor, 
                 AvatarsConfig.Instance.GetCurrentAvatar().uid, 
                 PlayerPrefsExt.GetEncryptedInt("TEAM_1_COLORS")
             );

@@ -148,4 +148,49 @@ public class TeamConfig : BaseProductConfig
 	{
 		BaseProductConfig.nameIDs[this.sku] = this.name;
 	}
+
+	/// <summary>Prefab path of the round splash shown when the turn passes to this team.</summary>
+	[XmlElement("SwitcherView")]
+	public string switcherView;
+
+	[XmlIgnore]
+	private GameObject _switcherViewPrefab;
+
+	/// <summary>
+	/// Loads the round splash prefab on first access and keeps it, as RingGirlPrefab does.
+	/// </summary>
+	public GameObject switcherViewPrefab
+	{
+		get
+		{
+			if (this._switcherViewPrefab == null)
+			{
+				this._switcherViewPrefab = (ResourcesHelper.Load(this.switcherView, typeof(GameObject)) as GameObject);
+			}
+			return this._switcherViewPrefab;
+		}
+	}
+
+	/// <summary>Sprite name of the back of this team's cards.</summary>
+	[XmlElement("CardBackSprite")]
+	public string cardBackSpriteName;
+
+	/// <summary>Texture paths of the pictures shown on this team's card backs.</summary>
+	[XmlArray("CardBacks"), XmlArrayItem("CardBack")]
+	public string[] cardBacks;
+
+	/// <summary>
+	/// One of cardBacks picked uniformly; empty when the team lists none.
+	/// </summary>
+	public string RandomCardBackPath
+	{
+		get
+		{
+			if (this.cardBacks == null || this.cardBacks.Length == 0)
+			{
+				return string.Empty;
+			}
+			return this.cardBacks[Random.Range(0, this.cardBacks.Length)];
+		}
+	}
 }

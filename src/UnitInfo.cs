@@ -10,6 +10,13 @@ public class UnitInfo : JsonInterface {
     /// </summary>
     public const string API_PREFIX = "UnitInfo";
 
+    /// <summary>
+    /// The two kinds of damage a unit's attack deals (damageType).
+    /// </summary>
+    public const string PHYSICAL = "PHYSICAL";
+
+    public const string MAGIC = "MAGIC";
+
     public string unitId;
 
     public string displayName = string.Empty;
@@ -33,6 +40,28 @@ public class UnitInfo : JsonInterface {
     public int range;
 
     public int rarity;
+
+    /// <summary>
+    /// Resources path of the unit's picture.
+    /// </summary>
+    public string imagePath = string.Empty;
+
+    /// <summary>
+    /// The kind of damage attack deals: PHYSICAL or MAGIC.
+    /// </summary>
+    public string damageType = PHYSICAL;
+
+    public int magicalDefence;
+
+    /// <summary>
+    /// The nearest distance the unit can attack at; range is the farthest.
+    /// </summary>
+    public int attackRangeMin;
+
+    /// <summary>
+    /// Name of the unit's component class (e.g. "UnitWarden").
+    /// </summary>
+    public string unitClass = string.Empty;
 
     /// <summary>
     /// Empty when unitId is empty; otherwise a fixed prefix followed by the upper-cased id. The
@@ -101,6 +130,21 @@ public class UnitInfo : JsonInterface {
         if (data.Contains(ac.lk(1168675252))) {
             rarity = (int)data[ac.lk(1168675252)];
         }
+        if (data.Contains("imagePath")) {
+            imagePath = (string)data["imagePath"];
+        }
+        if (data.Contains("damageType")) {
+            damageType = (string)data["damageType"];
+        }
+        if (data.Contains("magicalDefence")) {
+            magicalDefence = (int)data["magicalDefence"];
+        }
+        if (data.Contains("attackRangeMin")) {
+            attackRangeMin = (int)data["attackRangeMin"];
+        }
+        if (data.Contains("unitClass")) {
+            unitClass = (string)data["unitClass"];
+        }
     }
 
     /// <summary>
@@ -145,13 +189,28 @@ public class UnitInfo : JsonInterface {
         if (rarity != DEFAULT.rarity) {
             data[ac.lk(1168675252)] = rarity;
         }
+        if (imagePath != DEFAULT.imagePath) {
+            data["imagePath"] = imagePath;
+        }
+        if (damageType != DEFAULT.damageType) {
+            data["damageType"] = damageType;
+        }
+        if (magicalDefence != DEFAULT.magicalDefence) {
+            data["magicalDefence"] = magicalDefence;
+        }
+        if (attackRangeMin != DEFAULT.attackRangeMin) {
+            data["attackRangeMin"] = attackRangeMin;
+        }
+        if (unitClass != DEFAULT.unitClass) {
+            data["unitClass"] = unitClass;
+        }
     }
 
     /// <summary>
     /// Compares every field by value, so two separately loaded copies of the same unit are equal.
     /// </summary>
     public override bool Equals(object other) {
-        if (other is UnitInfo && ((UnitInfo)other).unitId == unitId && ((UnitInfo)other).displayName == displayName && ((UnitInfo)other).description == description && ((UnitInfo)other).flavorText == flavorText && ((UnitInfo)other).cost == cost && ((UnitInfo)other).attack == attack && ((UnitInfo)other).unitType == unitType && ((UnitInfo)other).health == health && ((UnitInfo)other).armor == armor && ((UnitInfo)other).speed == speed && ((UnitInfo)other).range == range && ((UnitInfo)other).rarity == rarity) {
+        if (other is UnitInfo && ((UnitInfo)other).unitId == unitId && ((UnitInfo)other).displayName == displayName && ((UnitInfo)other).description == description && ((UnitInfo)other).flavorText == flavorText && ((UnitInfo)other).cost == cost && ((UnitInfo)other).attack == attack && ((UnitInfo)other).unitType == unitType && ((UnitInfo)other).health == health && ((UnitInfo)other).armor == armor && ((UnitInfo)other).speed == speed && ((UnitInfo)other).range == range && ((UnitInfo)other).rarity == rarity && ((UnitInfo)other).imagePath == imagePath && ((UnitInfo)other).damageType == damageType && ((UnitInfo)other).magicalDefence == magicalDefence && ((UnitInfo)other).attackRangeMin == attackRangeMin && ((UnitInfo)other).unitClass == unitClass) {
             return true;
         }
         return false;

@@ -89,8 +89,8 @@ public partial class UnitInfoPopup : MonoBehaviour {
             imageTexture.material = newMaterial;
         }
 
-        labelName.text = Localization.Localize(info.uname);
-        labelType.text = Localization.Localize(info.utype);
+        labelName.text = Localization.Localize(info.displayName);
+        labelType.text = Localization.Localize(info.unitType);
         // Literal "\n" sequences become real newlines and then spaces, so the description renders
         // as one line; "!image!" markers are stripped.
         labelDescription.text = Localization.Localize(info.description.Replace("\\n", "\n").Replace('\n', ' ').Replace("!image!", ""));
@@ -148,15 +148,15 @@ public partial class UnitInfoPopup : MonoBehaviour {
 
     /// <summary>
     /// With zero damage, the label shows "0" with the physical icon. With nonzero damage, the icon
-    /// follows damageType and the number always comes from physicalDamage.
+    /// follows damageType and the number always comes from attack.
     /// </summary>
     private void ShowBaseStats(UnitInfo info)
     {
-        if (info.physicalDamage != 0)
+        if (info.attack != 0)
         {
             string damageType = (info.damageType == UnitInfo.MAGIC) ? Localization.Localize("ui.magic") : Localization.Localize("ui.physics");
 
-            labelDamage.text = string.Format("{0} {1}", info.physicalDamage, damageType);
+            labelDamage.text = string.Format("{0} {1}", info.attack, damageType);
 
             magDamage.gameObject.SetActive((info.damageType == UnitInfo.MAGIC) ? true : false);
             phyDamage.gameObject.SetActive((info.damageType == UnitInfo.PHYSICAL) ? true : false);
@@ -165,7 +165,7 @@ public partial class UnitInfoPopup : MonoBehaviour {
         }
         else
         {
-            labelDamage.text = string.Format("{0}", info.physicalDamage);
+            labelDamage.text = string.Format("{0}", info.attack);
             magDamage.gameObject.SetActive(false);
             phyDamage.gameObject.SetActive(true);
 
@@ -174,12 +174,12 @@ public partial class UnitInfoPopup : MonoBehaviour {
 
 
         Show(labelDefMagical, info.magicalDefence);
-        Show(labelDefPhysical, info.physicalDefence);
+        Show(labelDefPhysical, info.armor);
         // Range is drawn from min to max in the spec-skill color; speed passes the same value
         // twice, so no hex gets the reduced color.
-        Show(rangeHex, info.attackRangeMin, info.attackRange, labelRange, GameSettings.Instance.specSkyllColor);
+        Show(rangeHex, info.attackRangeMin, info.range, labelRange, GameSettings.Instance.specSkyllColor);
         Show(speedHex, info.speed, info.speed, labelSpeed, blue);
-        Show(info.upgrages, info.upgrages);
+        Show(info.health, info.health);
     }
 
     private void ShowUnit(BaseUnit unit)

@@ -107,10 +107,10 @@ public class UserInfoPopup : MonoBehaviour {
 		} else {
 			Debug.LogWarning("No response");
 		}		
-		lableTeamName.text = Localization.Localize(TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(team)).nameID);				
+		lableTeamName.text = Localization.Localize(TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(team)).name);				
 		TeamConfig teamConfig = TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(team));
 
-		teamIcon.mainTexture = (Texture2D)ResourcesHelper.Load(teamConfig.iconPath, typeof(Texture2D));
+		teamIcon.mainTexture = (Texture2D)ResourcesHelper.Load(teamConfig.icon, typeof(Texture2D));
 		SetSendDailyQuestsButton();
 		SetFriendRequestButton();
 		SetRoundCount();
@@ -207,11 +207,11 @@ public class UserInfoPopup : MonoBehaviour {
 				avatar.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().IconTexture;
 				avatar.material.SetColor("_TintColor", TeamHelper.GetTeamColor(Team.TEAM_1));
 			} else if (Team == Team.TEAM_2) {
-				// If there is no second player's data, or its uid is -1, this falls back to the
+				// If there is no second player's data, or its EnemyAvatarUID is -1, this falls back to the
 				// local player's avatar.
-				avatar.mainTexture = (GameController.Instance.gameData2 == null || GameController.Instance.gameData2.uid == -1) ? 
+				avatar.mainTexture = (GameController.Instance.gameData2 == null || GameController.Instance.gameData2.EnemyAvatarUID == -1) ? 
 					AvatarsConfig.Instance.GetCurrentAvatar().IconTexture : 
-					AvatarsConfig.Instance.GetAvatarByUID(GameController.Instance.gameData2.uid).IconTexture;
+					AvatarsConfig.Instance.GetAvatarByUID(GameController.Instance.gameData2.EnemyAvatarUID).IconTexture;
 				avatar.material.SetColor("_TintColor", TeamHelper.GetTeamColor(Team.TEAM_2));
 			}
 		} else {
@@ -320,28 +320,28 @@ public class UserInfoPopup : MonoBehaviour {
 	public void SM_ShowReinforcements() {
 		// Opens the reinforcements directly for the own team, or when the player or the current
 		// game already holds the matching product. Otherwise it shows a purchase offer.
-		if (Team == GameController.Instance.OwnTeam || ShopController.Instance.HasProduct(Consts.getIdReinforcementsProduct() + ShopController.skuSuffix) || NetworkController.Instance.currentGame.HasProduct(Consts.getopponentReinforcementsProduct())) {
+		if (Team == GameController.Instance.OwnTeam || ShopController.Instance.IsProductInInventory(Consts.getIdReinforcementsProduct() + ShopController.skuSuffix) || NetworkController.Instance.currentGame.HasProduct(Consts.getopponentReinforcementsProduct())) {
 			GameObject popup = (GameObject)Instantiate(ResourcesHelper.Load("PopupReinforcement", typeof(GameObject)) as GameObject);
 			popup.GetComponentInChildren<ReinforcementContentPrefab>().UpdateView(Team);
 			PopupStack.Instance.AddPopUp(popup);			
 		} else {
 			BaseProductConfig productReinforcement = new BaseProductConfig();
-			productReinforcement.uid = Consts.getIdReinforcementsProduct();
-			productReinforcement.nameID = "ProductDescriptionReinforcements";
+			productReinforcement.sku = Consts.getIdReinforcementsProduct();
+			productReinforcement.name = "ProductDescriptionReinforcements";
 			// Only the player's product uid gets the SKU suffix. The opponent product keeps its
 			// plain id.
-			productReinforcement.uid = productReinforcement.uid + ShopController.skuSuffix;
-			BaseProductConfig.nameIDs[productReinforcement.uid] = productReinforcement.nameID;
+			productReinforcement.sku = productReinforcement.sku + ShopController.skuSuffix;
+			BaseProductConfig.nameIDs[productReinforcement.sku] = productReinforcement.name;
 			BaseProductConfig productReinforcementOpponent = new BaseProductConfig();
-			productReinforcementOpponent.uid = Consts.getopponentReinforcementsProduct();
-			productReinforcementOpponent.nameID = "ProductDescriptionReinforcements";
+			productReinforcementOpponent.sku = Consts.getopponentReinforcementsProduct();
+			productReinforcementOpponent.name = "ProductDescriptionReinforcements";
 			// Both product ids are registered under the same description key.
-			BaseProductConfig.nameIDs[productReinforcementOpponent.uid] = productReinforcement.nameID;
+			BaseProductConfig.nameIDs[productReinforcementOpponent.sku] = productReinforcement.name;
 			GameObject popup = (GameObject)Instantiate(this.slidingPopup.gameObject);
 			SlidingPopupForStack slidingPopup = popup.GetComponent<SlidingPopupForStack>();
 			slidingPopup.width = 800;
 			GameObject granny = (GameObject)Instantiate(ResourcesHelper.Load("PopupPurchaseConfirmDescription", typeof(GameObject)) as GameObject);
-			granny.GetComponent<SpyglassDescriptionPopup>().InitializeWith(productReinforcement, productReinforcementOpponent);			
+			granny.GetComponent<SpyglassDescriptionPopup>().SetProducts(productReinforcement, productReinforcementOpponent);			
 			granny.transform.parent = slidingPopup.slidePanel.transform;
 			granny.transform.localPosition = new Vector3(270, 0, -1);
 			slidingPopup.ShowPanel();				
@@ -351,16 +351,16 @@ public class UserInfoPopup : MonoBehaviour {
 
 	public void SM_ShowTeamInfo() {
 		BaseProductConfig product = new BaseProductConfig();
-		product.uid = Consts.getIdSpyGlass();
-		product.nameID = "ProductDescriptionReinforcements";
-		product.uid = product.uid + ShopController.skuSuffix;
-		BaseProductConfig.nameIDs[product.uid] = product.nameID;
+		product.sku = Consts.getIdSpyGlass();
+		product.name = "ProductDescriptionReinforcements";
+		product.sku = product.sku + ShopController.skuSuffix;
+		BaseProductConfig.nameIDs[product.sku] = product.name;
 		GameObject popup = (GameObject)Instantiate(this.slidingPopup.gameObject);
 		SlidingPopupForStack slidingPopup = popup.GetComponent<SlidingPopupForStack>();
 		slidingPopup.width = 850;
 		GameObject granny = (GameObject)Instantiate(ResourcesHelper.Load("TeamDescriptionPopup", typeof(GameObject)) as GameObject);
 		granny.GetComponent<TeamDescriptionPopup>().team = Team;
-		granny.GetComponent<TeamDescriptionPopup>().InitializeWith(TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(Team)));
+		granny.GetComponent<TeamDescriptionPopup>().Initialize(TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(Team)));
 		granny.transform.parent = slidingPopup.slidePanel.transform;
 		granny.transform.localPosition = new Vector3(330, 0, -1);
 		
@@ -383,7 +383,7 @@ public class UserInfoPopup : MonoBehaviour {
 			} else {
 				// Asks for rankings and shows the loading tab. The profile is filled in later,
 				// when a preferences event calls InitializeWith.
-				NetworkController.Instance.GetUserInfo(NetworkController.Instance.Current.profile.socialUserInfo.uid, false);								
+				NetworkController.Instance.GetUserInfo(NetworkController.Instance.Current.OpponentUID, false);								
 				SelectedTab = tabLoading;				
 			}
 		}	

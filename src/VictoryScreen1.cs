@@ -129,18 +129,18 @@ public partial class VictoryScreen1 : MonoBehaviour
 		// CurrentHalfTurn is zero-based; the label shows it one-based.
 		currentTurnLabel.text = (GameController.Instance.CurrentHalfTurn() + 1).ToString();
 		TeamConfig teamConfig = TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.OwnTeam));
-		myTeam.mainTexture = (Texture2D)ResourcesHelper.Load(teamConfig.TeamIcon, typeof(Texture2D));
+		myTeam.mainTexture = (Texture2D)ResourcesHelper.Load(teamConfig.largeIcon, typeof(Texture2D));
 		// The opponent icon comes from OpponentsTeam when it is the player's turn, and from
 		// CurrentTeam otherwise.
 		if (GameController.Instance.CurrentTeam == GameController.Instance.OwnTeam)
 		{
 			teamConfig = TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.OpponentsTeam));
-			opponentTeam.mainTexture = (Texture2D)ResourcesHelper.Load(teamConfig.TeamIcon, typeof(Texture2D));
+			opponentTeam.mainTexture = (Texture2D)ResourcesHelper.Load(teamConfig.largeIcon, typeof(Texture2D));
 		}
 		else
 		{
 			teamConfig = TeamsConfig.Instance.getTeamById(TeamHelper.GetTeamIdFromTeam(GameController.Instance.CurrentTeam));
-			opponentTeam.mainTexture = (Texture2D)ResourcesHelper.Load(teamConfig.TeamIcon, typeof(Texture2D));
+			opponentTeam.mainTexture = (Texture2D)ResourcesHelper.Load(teamConfig.largeIcon, typeof(Texture2D));
 		}
 	}
 
@@ -243,7 +243,7 @@ public partial class VictoryScreen1 : MonoBehaviour
 			string cardId = (string)response.extraCardsFirstPlayerList[i];
 			// The config sprite name holds a prefix before ':'. Only the part after it is used as
 			// the atlas sprite name.
-			myExtraCards[i].spriteName = ExtraCardsConfig.Instance.GetExtraCard(cardId).SpriteName.Split(':')[1];
+			myExtraCards[i].spriteName = ExtraCardsConfig.Instance.GetConfigBySKU(cardId).iconName.Split(':')[1];
 			Color color = myExtraCards[i].color;
 			// Alpha is set to 0 first so the tween fades the card in from transparent rather than
 			// from its previous alpha.
@@ -259,7 +259,7 @@ public partial class VictoryScreen1 : MonoBehaviour
 		{
 			opponentExtraCards[j].gameObject.SetActive(true);
 			string cardId = (string)response.extraCardsSecondPlayerList[j];
-			opponentExtraCards[j].spriteName = ExtraCardsConfig.Instance.GetExtraCard(cardId).SpriteName.Split(':')[1];
+			opponentExtraCards[j].spriteName = ExtraCardsConfig.Instance.GetConfigBySKU(cardId).iconName.Split(':')[1];
 			Color color = opponentExtraCards[j].color;
 			color.a = 0f;
 			opponentExtraCards[j].color = color;
@@ -357,9 +357,10 @@ public partial class VictoryScreen1 : MonoBehaviour
 
 	private IEnumerator DrawCoinsAndCheckLevelUp()
 	{
-		int coinsGot = response.currentXP.XPDif;
+		RewardExpirience experience = response.ReceivedReward.Expirience ?? new RewardExpirience();
+		int coinsGot = experience.by;
 		int nextLevel = 1;
-		if (response.currentXP.XPDif != 0)
+		if (experience.by != 0)
 		{
 			float label = 0f;
 			// Rises at coinsGot per second, so the count-up takes about one second. The loop is
@@ -372,17 +373,13 @@ public partial class VictoryScreen1 : MonoBehaviour
 			}
 			XPScoresLabel.text = coinsGot.ToString();
 		}
-		List<Level> levels = response.currentXP.GetLevels();
+		List<Level> levels = experience.GetLevelRewards();
 		int newLevel = 0;
-		// Starts at index 1, so the first entry never counts as a level-up. newLevel ends as the
-		// last listed level whose ReqXP the current XP reaches. A result of 0 means no popup is
-		// shown.
-		for (int i = 1; i < levels.Count; i++)
+		// Each entry is a level the match's experience reached, as the server lists them; newLevel
+		// ends as the last one. A result of 0 (no level reached) means no popup is shown.
+		for (int i = 0; i < levels.Count; i++)
 		{
-			if (response.currentXP.CurrentXP >= levels[i].ReqXP)
-			{
-				newLevel = levels[i].Level;
-			}
+			newLevel = levels[i].level_up;
 		}
 		if (newLevel > 0)
 		{
@@ -418,15 +415,17 @@ public partial class VictoryScreen1 : MonoBehaviour
 	public void DrawWindowInfo()
 	{
 		current = TabSecond;
-		skillRatingLabel.text = response.updateSkillRating.NewRatingLocalized.ToString();
-		if (response.updateSkillRating.Delta > 0)
+		// The rating is the reward's elo: after the match, and the change it made.
+		RewardElo elo = response.ReceivedReward.Elo ?? new RewardElo();
+		skillRatingLabel.text = elo.after.ToString();
+		if (elo.by > 0)
 		{
-			skillRatingDeltaLabel.text = "(" + response.updateSkillRating.Delta.ToString() + ")";
+			skillRatingDeltaLabel.text = "(" + elo.by.ToString() + ")";
 			skillRatingDeltaLabel.color = Color.green;
 		}
-		else if (response.updateSkillRating.Delta < 0)
+		else if (elo.by < 0)
 		{
-			skillRatingDeltaLabel.text = "(" + response.updateSkillRating.Delta.ToString() + ")";
+			skillRatingDeltaLabel.text = "(" + elo.by.ToString() + ")";
 			skillRatingDeltaLabel.color = Color.red;
 		}
 		else
@@ -434,21 +433,21 @@ public partial class VictoryScreen1 : MonoBehaviour
 			// A zero delta hides the label rather than showing "(0)".
 			skillRatingDeltaLabel.gameObject.SetActive(false);
 		}
-		skillRatingNameLabel.text = Localization.Localize("RankName" + response.updateSkillRating.RankName.ToString());
-		rankPicture.mainTexture = ResourcesHelper.Load("RANK_" + response.updateSkillRating.RankName.ToString()) as Texture2D;
+		skillRatingNameLabel.text = Localization.Localize("RankName" + response.playerRank.ToString());
+		rankPicture.mainTexture = ResourcesHelper.Load("RANK_" + response.playerRank.ToString()) as Texture2D;
 		if (rankPicture.material == null)
 		{
 			Material material = new Material(rankPicture.shader);
 			material.mainTexture = rankPicture.mainTexture;
 			rankPicture.material = material;
 		}
-		// The lose-rank warning is shown only after a non-winning game in which rank could be
+		// The lose-rank warning is shown only after a non-winning game in which rating was
 		// lost.
 		if (response.goalsDiff > 0)
 		{
 			looseRankLabel.gameObject.SetActive(false);
 		}
-		else if (response.updateSkillRating.LosedNothing)
+		else if (elo.by >= 0)
 		{
 			looseRankLabel.gameObject.SetActive(false);
 		}
@@ -507,7 +506,7 @@ public partial class VictoryScreen1 : MonoBehaviour
 
 	public void SM_Rematch()
 	{
-		GUIController.Rematch(NetworkController.Instance.Current.OpponentName);
+		GUIController.Rematch(NetworkController.Instance.Current.OpponentPreferences);
 		PopupStack.Instance.Clear();
 	}
 
