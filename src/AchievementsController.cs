@@ -964,8 +964,9 @@ public class AchievementsController : MonoBehaviour
 				});
 				GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 			}
-			// Only desecration victories check VictoryUnit.CheckState for the winning team.
-			if (VictoryUnit.CheckState(winnerTeam))
+			// Only desecration victories check whether the winning team's victory units kept all their
+			// health.
+			if (VictoryUnit.IsTeamHaveAllHealthInAllMaps(winnerTeam))
 			{
 				intPropertyChangeCommand2 = new IntPropertyChangeCommand();
 				intPropertyChangeCommand2.Current = 1;

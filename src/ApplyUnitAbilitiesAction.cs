@@ -20,10 +20,11 @@ public class ApplyUnitAbilitiesAction : GameAction
 		IsExecuting = true;
 		_unit = SourceTile.GetUnit();
 		
-		// Only Active abilities are queued; selection is checked when each is dequeued.
+		// Only the abilities the owner's action sets off are queued; whether each applies to the
+		// destination is checked when it is dequeued.
 		foreach (Ability current in _unit.abilities)
 		{
-			if (current.ability_type == AbilityType.Active)
+			if (current.frequencyType == ExecutionFrequency.PerOwnerAction)
 			{
 				_next.Enqueue(current);
 			}
@@ -32,16 +33,17 @@ public class ApplyUnitAbilitiesAction : GameAction
 	}
 	
 	/// <summary>
-	/// Runs selected abilities one at a time; each starts from the previous one's callback.
+	/// Runs the abilities valid for the destination one at a time; each starts from the previous
+	/// one's callback.
 	/// </summary>
 	private void checkNextAction()
 	{
 		if (_next.Count > 0)
 		{
 			Ability ability = _next.Dequeue();
-			if (ability.wasSelected)
+			if (ability.IsAbilityValidForDest(DestinationTile))
 			{
-				ability.applyActionToTeam(SourceTile, DestinationTile, new Callback(onNextAction));
+				ability.Resolve(SourceTile, DestinationTile, new Callback(onNextAction));
 			}
 			else
 			{

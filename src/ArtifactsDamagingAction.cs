@@ -32,24 +32,24 @@ public class ArtifactsDamagingAction : GameAction
 		int maxHealth = 0;
 		Tile maxHealthTile = null;
 
-		foreach (var unit in BaseUnit.getManagedObjects())
+		foreach (var unit in BaseUnit.GetAllUnits())
 		{
 			ally = unit as VictoryUnit;
 
-			if (ally != null && ally.isAlly(null))
+			if (ally != null && ally.team == GameController.Instance.CurrentTeam)
 			{
 				if(!isFinishGame)
 				{
 					if(ally.CurrentHealth > maxHealth && ally.CurrentHealth > minHelth)
 					{
 						maxHealth = ally.CurrentHealth;
-						maxHealthTile = ally.getCachedTile();
+						maxHealthTile = ally.GetTile();
 					}
 				}
 
 				if(isFinishGame && ally.CurrentHealth > minHelth)
 				{
-					allyTiles.Add(ally.getCachedTile());
+					allyTiles.Add(ally.GetTile());
 				}
 			}
 		}

@@ -860,4 +860,14 @@ public class BaseCharacter : BaseUnit
     {
         return _allUnits.FindAll(unit => unit is BaseCharacter && unit.IsDead && unit.team == GameController.Instance.OwnTeam).Count;
     }
+
+    /// <summary>
+    /// After a submitted turn the random picks of the next one (the random-target attacks) start
+    /// again from the map's seed and unit count, so both sides of a game draw the same sequence.
+    /// </summary>
+    public static void ResetCardRandom()
+    {
+        Map map = GameController.Instance.CurrentMap;
+        Random.InitState(map != null ? map.seed + lastUID : lastUID);
+    }
 }

@@ -315,4 +315,38 @@ public partial class BaseUnit
     {
         get { return Mathf.Max(PhysicalDamage, MagicalDamage); }
     }
+
+    /// <summary>
+    /// True while the team has a living unit in play besides its victory units.
+    /// </summary>
+    public static bool HasUnits(Team team)
+    {
+        foreach (BaseUnit unit in _allUnits)
+        {
+            if (unit.team == team && !(unit is VictoryUnit) && unit.IsAlive && unit.IsInPlay(null))
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// Both id counters back to zero: the next game numbers its units from 1 (a loaded game then
+    /// takes lastUID from its map).
+    /// </summary>
+    public static void ResetUIDs()
+    {
+        lastUID = 0;
+        uidCounter = 0;
+    }
+
+    /// <summary>
+    /// Once an undo or a replay ends, the ids given outside the network order (uidCounter) follow
+    /// lastUID again, which the undo may have taken back.
+    /// </summary>
+    public static void UnSetLast()
+    {
+        uidCounter = lastUID;
+    }
 }

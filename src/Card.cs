@@ -88,13 +88,13 @@ public class Card : MonoBehaviour
         IsVisible = true;
         
         _cardState = CardState.IN_DECK;
-        // Card data is loaded before ability.Awake, because LoadCardData replaces ability with a
-        // clone.
+        // Card data is loaded before ability.Initialize, because LoadCardData replaces ability with
+        // a clone.
         LoadCardData();
               
         if (ability != null)
         {
-            ability.Awake();
+            ability.Initialize();
         }
     }
     
@@ -259,13 +259,13 @@ public class Card : MonoBehaviour
         }
         else if (last)
         {
-            // When this is the last use, the ability must also have exactly one item, and that
-            // item must accept the tile.
-            return ability != null && ability.TargetRule(t) && ability.items.Count == 1 && ability.items[0].TargetRule(t);
+            // When this is the last use, the ability must also have exactly one effect, and that
+            // effect must accept the tile.
+            return ability != null && ability.IsAbilityValidForDest(t) && ability.effects.Count == 1 && ability.effects[0].IsExecutableOnTile(t);
         }
         else
         {
-            return ability != null && ability.TargetRule(t);
+            return ability != null && ability.IsAbilityValidForDest(t);
         }
     }
 

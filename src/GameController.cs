@@ -1110,7 +1110,7 @@ public partial class GameController : MonoBehaviour
 		{
 			Time.timeScale = 1f;
 		}
-		BaseUnit.ResetLast();
+		BaseUnit.ResetUIDs();
 		if (gameMode == GameMode.Challenge)
 		{
 			// Adds this session's challenge action count to the stored hint progress. A new entry
@@ -1363,7 +1363,7 @@ public partial class GameController : MonoBehaviour
 			{
 				// A tile the unit cannot target switches the selection to whatever unit stands
 				// there, or clears it if the tile is empty.
-				if (!selectedUnit.IsValidTargetTile(tile))
+				if (!selectedUnit.CanAbilityBeActivatedOnTile(tile))
 				{
 					HideAcceptMovePopup();
 					DeselectUnit();
@@ -1375,7 +1375,7 @@ public partial class GameController : MonoBehaviour
 				}
 				else
 				{
-					selectedUnit.DoAction(tile);
+					selectedUnit.ActivateAbilities(tile);
 					DeselectUnit();
 				}
 			}
@@ -1477,7 +1477,7 @@ public partial class GameController : MonoBehaviour
 			return;
 		}
 		DeselectUnit();
-		BaseUnit unit = TileUtils.UnitOnTile(tile);
+		BaseUnit unit = tile.GetUnit();
 		if (unit != null)
 		{
 			HUD.ActivateCardInfo(unit);
@@ -1761,7 +1761,8 @@ public partial class GameController : MonoBehaviour
 	 */
 	public bool IsGameActionAwaitServer()
 	{
-		return (gameStateAutomaton.CurrentState is GameSubmitState) && !gameStateAutomaton.IsCurrentStateSet;
+		GameSubmitState submitState = gameStateAutomaton.CurrentState as GameSubmitState;
+		return submitState != null && submitState.IsSubmitting;
 	}
 
 	/**
@@ -3607,7 +3608,7 @@ public partial class GameController : MonoBehaviour
 	static private void ClearAllStatics()
 	{
 		Ability.Clear();
-		CharacterAnimation.Clear();
+		CharacterAnimation.resetPlayingAnimationsOnce();
 		BaseUnit.ClearAllUnits();
 		GameAction.Clear();
 		CameraFollow.Clear();

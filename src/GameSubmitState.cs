@@ -267,4 +267,12 @@ public class GameSubmitState : StateBase
     {
         this.currentStatus = GameSubmitState.SubmitStatus.Fail;
     }
+
+    /// <summary>
+    /// True while the submit waits for its answer (the server's, in an online game).
+    /// </summary>
+    public bool IsSubmitting
+    {
+        get { return this.currentStatus == GameSubmitState.SubmitStatus.Submiting; }
+    }
 }

@@ -28,19 +28,19 @@ public class UseCardAction : GameAction
                 if (GameController.Instance.IsReplaying() && !GameController.Instance.SkipReplay && GameController.Instance.OwnTeam != GameController.Instance.CurrentTeam)
                     HUD.Instance.ShowExtraUsingPopup(() => { DoAbility(); }, card.info.imagePath, card.InvisibleCardUsingMessage);
                 else
-                    card.ability.UseAbility(null, DestinationTile, () => 
+                    card.ability.Resolve(null, DestinationTile, () => 
                         {
                             IsExecuting = false;
-                            StatsController.Instance.UseAbilityCardOnBoard(card);
+                            StatsController.Instance.TrackExtraCard(card);
                         }
                     );
             }
             else
             {
-                card.ability.UseAbility(null, DestinationTile, () => 
+                card.ability.Resolve(null, DestinationTile, () => 
                     {
                         IsExecuting = false;
-                        StatsController.Instance.UseAbilityCardOnBoard(card);
+                        StatsController.Instance.TrackExtraCard(card);
                     }
                 );
             }
@@ -87,10 +87,10 @@ public class UseCardAction : GameAction
 
     void DoAbility()
     {
-        card.ability.UseAbility(null, DestinationTile, () => 
+        card.ability.Resolve(null, DestinationTile, () => 
             {
                 IsExecuting = false;
-                StatsController.Instance.UseAbilityCardOnBoard(card);
+                StatsController.Instance.TrackExtraCard(card);
             }
         );
     }

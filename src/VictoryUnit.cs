@@ -134,4 +134,20 @@ public class VictoryUnit : BaseCharacter
     }
 
     #endregion
+
+    /// <summary>
+    /// The number of the team's victory units still standing on the board.
+    /// </summary>
+    public static int GetCount(Team team)
+    {
+        int count = 0;
+        foreach (BaseUnit unit in _allUnits)
+        {
+            if (unit is VictoryUnit && unit.team == team && unit.IsAlive && unit.IsDeployed(null))
+            {
+                count++;
+            }
+        }
+        return count;
+    }
 }
