@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Singleton cache of Ability entries; Init must run before Instance is used, otherwise Instance is
-/// null.
+/// Singleton cache of Ability entries; Instance loads them on its first use.
 /// </summary>
 public class AbilityCacheManager
 {
@@ -10,7 +9,14 @@ public class AbilityCacheManager
 
 	private List<Ability> abilities = new List<Ability>();
 
-	public static AbilityCacheManager Instance => instance;
+	public static AbilityCacheManager Instance
+	{
+		get
+		{
+			Init();
+			return instance;
+		}
+	}
 
 	public static void Init()
 	{

@@ -213,7 +213,7 @@ public partial class AbilityEffect : JsonInterface
 
 		if (targets.size > 0)
 		{
-			NextSubEffect();
+			NextSubEffect(targets);
 		}
 		else if (this.callback != null)
 		{

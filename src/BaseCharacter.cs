@@ -298,10 +298,11 @@ public class BaseCharacter : BaseUnit
             callback();
         };
         // Damage is applied by the base class only when the animation reaches its hit point, not
-        // when the attack begins.
+        // when the attack begins. The caller hears the end through OnComplete alone, so the base
+        // class (here and in the attacks and heal below) gets no callback.
         attackState.OnTriggerDamageCallback = delegate
         {
-            base.AttackTo(targets, type, source, callback);
+            base.AttackTo(targets, type, source, null);
         };
 
         Callback focusCallback = delegate
@@ -346,7 +347,7 @@ public class BaseCharacter : BaseUnit
 
         stateSpecialAttack.OnTriggerDamageCallback = delegate
         {
-            base.AttackRandomTo(targets, type, source, callback);
+            base.AttackRandomTo(targets, type, source, null);
         };
 
         Callback focusCallback = delegate
@@ -375,7 +376,7 @@ public class BaseCharacter : BaseUnit
         };
         stompState.OnTriggerDamageCallback = delegate
         {
-            base.AttackOperation(targets, callback);
+            base.AttackOperation(targets, null);
         };
 
         // The stomp does not move the camera. It rotates toward the target first when the turn is
@@ -406,7 +407,7 @@ public class BaseCharacter : BaseUnit
 
         healState.OnTriggerDamageCallback = delegate
         {
-            base.PowerHealth(targets, operation, callback);
+            base.PowerHealth(targets, operation, null);
         };
 
         Callback focusCallback = delegate {

@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Holds the preset units loaded from Config.BASE_UNIT_CACHE_PATH. Instance stays null until Init
-/// has been called.
+/// Holds the preset units loaded from Config.BASE_UNIT_CACHE_PATH. Instance loads them on its first
+/// use.
 /// </summary>
 public class BaseUnitCacheManager
 {
@@ -14,6 +14,7 @@ public class BaseUnitCacheManager
     {
         get
         {
+            Init();
             return _Instance;
         }
     }

@@ -35,7 +35,7 @@ public class BuyButton : MonoBehaviour
 		}
 		SKU = product.sku;
 		Price = product.coinCost != 0 ? product.coinCost : (int)product.premiumCost;
-		VIP = Price == 0 && product.priceForVIP != 0;
+		VIP = Price == 0 && product.priceCash != 0;
 		if (labelPrice != null)
 		{
 			labelPrice.SetLabel(product, Qty);

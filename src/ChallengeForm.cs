@@ -93,7 +93,7 @@ public class ChallengeForm : MonoBehaviour
 		// Every observer added here must be removed in OnDisable with the same handler, or a
 		// disabled form would keep rebuilding its lists.
 		EventDispatcher.AddObserver(Events.CANCEL_FRIEND_REQUEST, BuildChallengeFriendList);
-        EventDispatcher.AddObserver(Events.SUCCESS_FRIEND_REQUEST, BuildChallengeFriendList2);
+        EventDispatcher.AddObserver<PreferencesResponse[]>(Events.SUCCESS_FRIEND_REQUEST, BuildChallengeFriendList2);
         EventDispatcher.AddObserver<PreferencesResponse>(Events.SHOW_USER_PROFILE, OnShowUserProfileEvent);
         EventDispatcher.AddObserver(Events.UPDATE_FRIEND_LIST, BuildFacebookList);
         EventDispatcher.AddObserver(Events.INGAME_FRIENDS_LOADED, SM_ShowTabFacebook);
@@ -116,7 +116,7 @@ public class ChallengeForm : MonoBehaviour
 		DestroyInstances();
 		
 		EventDispatcher.RemoveObserver(Events.CANCEL_FRIEND_REQUEST, BuildChallengeFriendList);
-        EventDispatcher.RemoveObserver(Events.SUCCESS_FRIEND_REQUEST, BuildChallengeFriendList2);
+        EventDispatcher.RemoveObserver<PreferencesResponse[]>(Events.SUCCESS_FRIEND_REQUEST, BuildChallengeFriendList2);
         EventDispatcher.RemoveObserver<PreferencesResponse>(Events.SHOW_USER_PROFILE, OnShowUserProfileEvent);
         EventDispatcher.RemoveObserver(Events.UPDATE_FRIEND_LIST, BuildFacebookList);
         EventDispatcher.RemoveObserver(Events.INGAME_FRIENDS_LOADED, SM_ShowTabFacebook);
@@ -449,10 +449,10 @@ public class ChallengeForm : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Parameterless wrapper so the success event has a handler distinct from the cancel event,
-	/// letting each be removed on its own.
+	/// The success event's handler: it carries the new list, which NetworkController has already
+	/// sorted into its cache, so the rows are built from there as for the cancel event.
 	/// </summary>
-	private void BuildChallengeFriendList2()
+	private void BuildChallengeFriendList2(PreferencesResponse[] friends)
 	{
 		BuildChallengeFriendList();
 	}

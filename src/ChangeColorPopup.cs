@@ -52,13 +52,13 @@ public class ChangeColorPopup : MonoBehaviour
 	{
 		this.config = config;
 		// A stored zero counts as unset, so the config's selected colour is written in its place.
-		if (PlayerPrefsExt.GetInt("TeamColor1") == 0)
+		if (PlayerPrefsExt.GetEncryptedInt("TEAM_1_COLORS") == 0)
 		{
-			PlayerPrefsExt.SetInt("TeamColor1", this.config.GetMainTeamColorData(Team.TEAM_1).uid);
+			PlayerPrefsExt.SetEncryptedInt("TEAM_1_COLORS", this.config.GetMainTeamColorData(Team.TEAM_1).uid);
 		}
-		if (PlayerPrefsExt.GetInt("TeamColor2") == 0)
+		if (PlayerPrefsExt.GetEncryptedInt("TEAM_2_COLORS") == 0)
 		{
-			PlayerPrefsExt.SetInt("TeamColor2", this.config.GetMainTeamColorData(Team.TEAM_2).uid);
+			PlayerPrefsExt.SetEncryptedInt("TEAM_2_COLORS", this.config.GetMainTeamColorData(Team.TEAM_2).uid);
 		}
 		InitControls();
 	}
@@ -89,8 +89,8 @@ public class ChangeColorPopup : MonoBehaviour
 	{
 		// Each side left unselected still holds its field's default value, which is written here
 		// as is.
-		PlayerPrefsExt.SetInt("TeamColor2", selectedGuestColor.uid);
-		PlayerPrefsExt.SetInt("TeamColor1", selectedHostColor.uid);
+		PlayerPrefsExt.SetEncryptedInt("TEAM_2_COLORS", selectedGuestColor.uid);
+		PlayerPrefsExt.SetEncryptedInt("TEAM_1_COLORS", selectedHostColor.uid);
 		PlayerPrefsExt.Save();
 		NetworkController.IsProfileDirty = true;
 		// The profile screen re-reads the saved preferences on this event.

@@ -46,7 +46,7 @@ public partial class CraftCardsForm : MonoBehaviour
 		EventManager.Subscribe("Craft Card Completed", ca6fe9a1b504bb1b94b46e3008348ab22);
 		EventManager.Subscribe<CraftResponse>("Craft Response", OnCraftResponse);
 		EventManager.Subscribe<CraftCardPrefab>("CraftCardPrefab_Click", OnCraftCardPrefabClick);
-		EventManager.Subscribe("Shop Cards Updated", OnShopCardsUpdated);
+		EventManager.Subscribe(EventId.CraftUpdateView, OnShopCardsUpdated);
 
 		// Slots are cleared and the card list rebuilt each time the form is enabled, so no state
 		// carries over from an earlier opening.
@@ -73,7 +73,7 @@ public partial class CraftCardsForm : MonoBehaviour
 		EventManager.Unsubscribe("Craft Card Completed", ca6fe9a1b504bb1b94b46e3008348ab22);
 		EventManager.Unsubscribe<CraftResponse>("Craft Response", OnCraftResponse);
 		EventManager.Unsubscribe<CraftCardPrefab>("CraftCardPrefab_Click", OnCraftCardPrefabClick);
-		EventManager.Unsubscribe("Shop Cards Updated", OnShopCardsUpdated);
+		EventManager.Unsubscribe(EventId.CraftUpdateView, OnShopCardsUpdated);
 
 		if (rays != null) Destroy(rays);
 

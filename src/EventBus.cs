@@ -227,7 +227,18 @@ public static class EventBus
 		public void Unsubscribe<T>(string key, Callback<T> listener) { RemoveListener(prefix + key, listener); }
 		public void Unsubscribe<T, U, V>(string key, Callback<T, U, V> listener) { RemoveListener(prefix + key, listener); }
 
-		public void Send<T>(string key, T first) { SendEvent(prefix + key, first); }
+		/// <summary>
+		/// On the Local channel a unit that sends itself also reaches the listeners it holds of its own
+		/// (BaseMessenger.AddListener), which hear that one unit's events only.
+		/// </summary>
+		public void Send<T>(string key, T first)
+		{
+			SendEvent(prefix + key, first);
+			BaseMessenger sender = (object)first as BaseMessenger;
+			if (this == Local && sender != null)
+				sender.SendMessage(key, sender, sender as BaseUnit);
+		}
+
 		public void Send<T, U>(string key, T first, U second) { SendEvent(prefix + key, first, second); }
 		public void Send<T, U, V>(string key, T first, U second, V third) { SendEvent(prefix + key, first, second, third); }
 	}

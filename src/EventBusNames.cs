@@ -122,8 +122,9 @@ public static class Events
 {
 	public const string SHOW_USER_PROFILE = "SHOW_USER_PROFILE";
 	public const string UPDATE_FRIEND_LIST = "UPDATE_FRIEND_LIST";
-	public const string SUCCESS_FRIEND_REQUEST = "SUCCESS_FRIEND_REQUEST";
-	public const string CANCEL_FRIEND_REQUEST = "CANCEL_FRIEND_REQUEST";
+	// The friends list's answer: the new list, or none changed since the last one.
+	public const string SUCCESS_FRIEND_REQUEST = "NET_FRIENDS";
+	public const string CANCEL_FRIEND_REQUEST = "Network_Frends_LastRequest";
 	public const string INGAME_FRIENDS_LOADED = "INGAME_FRIENDS_LOADED";
 	public const string ON_USER_CHANGED = "ON_USER_CHANGED";
 	public const string ON_FACEBOOK_AVAILABILITY_CHANGED = "ON_FACEBOOK_AVAILABILITY_CHANGED";

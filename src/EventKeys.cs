@@ -27,6 +27,7 @@ public static class EventNames
 	public const string OnHaveNotActionsForUndo = "OnHaveNotActionsForUndo";
 	public const string OnInterstitialClosed = "OnInterstitialClosed";
 	public const string OnInterstitialLoadFinished = "OnInterstitialLoadFinished";
+	public const string GridLoaded = "GridLoaded";
 	public const string OnLoadNextTurn = "OnLoadNextTurn";
 	public const string OnMapSaved = "OnMapSaved";
 	public const string OnMaximumTurnTimerReached = "OnMaximumTurnTimerReached";
@@ -51,7 +52,7 @@ public static class EventNames
 	public const string OnTurnTimerStarted = "OnTurnTimerStarted";
 	public const string OnUndoLastAction = "OnUndoLastAction";
 	public const string OnUnitDie = "OnUnitDie";
-	public const string OnUnitDying = "OnUnitDying";
+	public const string OnUnitDying = "unitOnDeath";
 	public const string OnUnitMouseExit = "OnUnitMouseExit";
 	public const string OnUnitMouseOver = "OnUnitMouseOver";
 	public const string OnUnitMove = "OnUnitMove";
@@ -340,8 +341,10 @@ public static class DataDownloadServices
 {
 	public const string MSG_CHALLENGES_DOWNLOAD_ICON_FINISHED = "MSG_CHALLENGES_DOWNLOAD_ICON_FINISHED";
 	public const string MSG_CHALLENGE_DOWNLOAD_JSON_FINISHED = "MSG_CHALLENGE_DOWNLOAD_JSON_FINISHED";
-	public const string MSG_TUTORIALS_DOWNLOAD_ICON_FINISHED = "MSG_TUTORIALS_DOWNLOAD_ICON_FINISHED";
-	public const string MSG_TUTORIALS_DOWNLOAD_JSON_FINISHED = "MSG_TUTORIALS_DOWNLOAD_JSON_FINISHED";
+	// SceneLoader takes the scene of the mission or tutorial about to be loaded from these: the
+	// restart of a mission and the move to the next tutorial send them just before loading.
+	public const string MSG_TUTORIALS_DOWNLOAD_ICON_FINISHED = EventNames.OnChallengeSelect;
+	public const string MSG_TUTORIALS_DOWNLOAD_JSON_FINISHED = EventNames.OnToNextTutorialSelect;
 }
 
 public static class EM

@@ -1062,6 +1062,7 @@ public partial class GameController : MonoBehaviour
 		EventController.AddEvent(EventNames.OnActionRandomizeFirstTurnEnd, SpawnAI);
 		EventController.AddEvent<Card>(EventNames.OnUnitDie, OnCardReturnedToDeck);
 		EventController.AddEvent(EventNames.OnLoadNextTurn, OnLoadNextTurnHandle);
+		EventController.AddEvent(EventNames.GridLoaded, OnGridLoaded);
 		EventController.AddEvent(EventNames.OnSelectCellArrow, OnGamesListChecked);
 		EventController.AddEvent(EventNames.OnInterstitialLoadFinished, OnTurnRejected);
 		EventController.AddEvent(EventNames.OnShowCustomAd, ReloadOnlineGame);
@@ -1094,6 +1095,7 @@ public partial class GameController : MonoBehaviour
 		EventController.RemoveEvent(EventNames.OnActionRandomizeFirstTurnEnd, SpawnAI);
 		EventController.RemoveEvent<Card>(EventNames.OnUnitDie, OnCardReturnedToDeck);
 		EventController.RemoveEvent(EventNames.OnLoadNextTurn, OnLoadNextTurnHandle);
+		EventController.RemoveEvent(EventNames.GridLoaded, OnGridLoaded);
 		EventController.RemoveEvent(EventNames.OnSelectCellArrow, OnGamesListChecked);
 		EventController.RemoveEvent(EventNames.OnInterstitialLoadFinished, OnTurnRejected);
 		EventController.RemoveEvent(EventNames.OnShowCustomAd, ReloadOnlineGame);
@@ -2188,6 +2190,12 @@ public partial class GameController : MonoBehaviour
 			{
 				StartNextTurn();
 			}
+			else
+			{
+				// The board is put away behind the black screen until the next player takes the
+				// device (HUD.SM_ClickOnBlackScreen, then ContinueGame).
+				EventBus.SendEvent(GameEvents.SM_DestroyBoardContent.ToString());
+			}
 			if (gameMode == GameMode.SinglePlayer)
 			{
 				AddAction(new PerTurnAction(true)).Execute();
@@ -2804,9 +2812,9 @@ public partial class GameController : MonoBehaviour
 	 */
 	public void ExecuteCommand(GameCommand command)
 	{
-		// Commands that can be queued wait behind the current action, and the rest execute
-		// immediately.
-		if (currentTurn != null && currentTurn.ActionToDo != null && !command.IsInstantaneous)
+		// A command made while the turn has an action goes onto that action's stack (executed at
+		// once), so undoing the action takes it back; with no action it just executes.
+		if (currentTurn != null && currentTurn.ActionToDo != null)
 		{
 			currentTurn.ActionToDo.executeCommand(command);
 		}

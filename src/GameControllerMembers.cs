@@ -169,6 +169,16 @@ public partial class GameController
 	}
 
 	/**
+	 * The board is built (GridManager sends GridLoaded once its tiles and units exist): the AI of a
+	 * tutorial or challenge is spawned and the first turn is loaded
+	 */
+	private void OnGridLoaded()
+	{
+		SpawnAI();
+		OnLoadNextTurnHandle();
+	}
+
+	/**
 	 * The welcome message was closed without its button: the same as accepting it
 	 */
 	private void CloseWelcomeMessage(GameObject message)
@@ -254,13 +264,15 @@ public partial class GameController
 	}
 
 	/**
-	 * Hot seat: the next player has taken the device behind the black screen, so their turn starts
+	 * Hot seat: the next player has taken the device behind the black screen. The game saved when
+	 * the turn was submitted is loaded again, so the next player sees the last turn replayed from
+	 * the board it started on, then plays
 	 */
 	public void ContinueGame()
 	{
 		if (gameMode == GameMode.HotSeat && CurrentGameState == GameState.Playing)
 		{
-			StartNextTurn();
+			SceneLoader.LoadGame();
 		}
 	}
 

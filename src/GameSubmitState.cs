@@ -165,8 +165,9 @@ public class GameSubmitState : StateBase
                 {
                     team = 1;
                 }
-                // Any team other than TEAM_1 marks the saved turn as the second player's.
-                currentHotSeatData.isFirstPlayer = team == 0;
+                // The game is loaded with the next player to move: after TEAM_1's turn the second
+                // player's, after any other team's the first player's.
+                currentHotSeatData.isFirstPlayer = team != 0;
                 HotSeatController.Instance.currentHotSeatData.CurrentMap = this._tempMap;
                 PlayerPrefsExt.SetString(PPConst.GameData, MiniJSON.jsonEncode(HotSeatController.Instance.currentHotSeatData));
                 PlayerPrefsExt.Save();

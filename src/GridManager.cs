@@ -308,7 +308,7 @@ public class GridManager : MonoBehaviour
         var tile = _grid.GetTileByTouchPosition(UICamera.lastHit.point);        
         if (tile != null && tile.IsActive())
         {
-            MessageManager.SendWithArgument<Tile>("OnTilePress", tile);
+            MessageManager.SendWithArgument<Tile>(EventNames.OnUnitSelect, tile);
         }
     }
 
@@ -333,7 +333,7 @@ public class GridManager : MonoBehaviour
         var tile = _grid.GetTileByTouchPosition(UICamera.lastHit.point);
         if (tile != null && tile.IsActive())
         {
-            MessageManager.SendWithArgument<Tile>("OnPressTileAndHold", tile);
+            MessageManager.SendWithArgument<Tile>(EventNames.OnUnitMouseOver, tile);
         }
     }
 

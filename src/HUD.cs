@@ -2112,13 +2112,8 @@ public class HUD : MonoBehaviour
 			}
 		}
 
-		Challenge challange = ChallengesConfigCacheManager.Instance.GetChallengeByUID(GameController.MapUID);
-		// Tutorial, or a challenge with no stars, is stored with 1 star before leaving.
-		if(GameController.gameMode == GameMode.Tutorial || (challange != null && challange.CurrentStar == 0))
-		{
-			ChallengesConfigCacheManager.Instance.SetTutorialStars (GameController.MapUID, 1);
-		}
-		
+		// Leaving unwon stores nothing: stars (and the missions they open) come only from a win in
+		// GameController.CheckChallengeEnd.
 		if(GameController.gameMode == GameMode.Challenge)
 		{
 			PopupStack.Instance.ClosePopUp();

@@ -1069,6 +1069,7 @@ public partial class NetworkController : MonoBehaviour
         IsProfileDirty = false;
         
         m_LobbyUpdated = 0;
+        m_LastFriendUpdate = -1;
         EventSystem.DispatchEvent("IM_CONTROLS", 0, false);
     }
 
@@ -2949,7 +2950,8 @@ public partial class NetworkController : MonoBehaviour
                 {
                     RemoveBlocker(response.request);
                     ShopController.Instance.OnCraft(response);
-                    EventSystem.DispatchEvent("NET_CRAFT", response);
+                    // CraftCardsForm plays the crafting of the card the answer names.
+                    EventSystem.DispatchEvent("Craft Response", response);
                 }
                 else
                 {

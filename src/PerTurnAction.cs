@@ -14,7 +14,10 @@ public class PerTurnAction : GameAction
     {
         if (!_WaitOnAllUnits || BaseUnit.GetAllUnits().Count == 0)
         {
+            // Started and finished at once, so its listeners hear it applied as in the waiting case.
+            IsExecuting = true;
             BaseUnit.NextTurn();
+            IsExecuting = false;
         }
         else
         {

@@ -215,7 +215,7 @@ public partial class ProfileForm : MonoBehaviour
 	public void UpdateUserProfile()
 	{
 		UpdateProfile ();
-		nickName.text = PlayerPrefsExt.GetString (Consts.UserData.nickName);
+		nickName.text = NicknamesController.GetPlayerNickname ();
 		gamesWon.text = PlayerPrefsExt.GetInt (Consts.UserData.win).ToString ();
 		gamesLost.text = PlayerPrefsExt.GetInt (Consts.UserData.losses).ToString ();
 		skillRatingLabel.text = PlayerPrefsExt.GetInt (Consts.UserData.skillRating).ToString ();

@@ -49,7 +49,7 @@ public class ProfileLeaderboardNew : MonoBehaviour {
     public void SetHero()
     {
         position.text = "-";
-        username.text = PlayerPrefsExt.GetString(Consts.UserData.nickName);
+        username.text = NicknamesController.GetPlayerNickname();
         elo.text = PlayerPrefsExt.GetInt(Consts.UserData.skillRating).ToString();
         level.text = PlayerPrefsExt.GetInt(Consts.UserData.level).ToString();
         if (rankName != null) {

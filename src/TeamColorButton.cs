@@ -21,7 +21,7 @@ public class TeamColorButton : MonoBehaviour
 			this.teamColor = value;
 			this.colorSprite.color = this.teamColor.color;
 			// The checkbox is ticked when this colour is the saved clothe of either team.
-			base.gameObject.GetComponent<UIToggle>().value = (this.teamColor.uid == PlayerPrefsExt.GetInt("PlayerTeam1AvatarClothe") || this.teamColor.uid == PlayerPrefsExt.GetInt("PlayerTeam2AvatarClothe"));
+			base.gameObject.GetComponent<UIToggle>().value = (this.teamColor.uid == PlayerPrefsExt.GetEncryptedInt("TEAM_1_COLORS") || this.teamColor.uid == PlayerPrefsExt.GetEncryptedInt("TEAM_2_COLORS"));
 		}
 	}
 
@@ -45,11 +45,11 @@ public class TeamColorButton : MonoBehaviour
 		{
 			if (this.teamColor.team == Team.TEAM_1)
 			{
-				PlayerPrefsExt.SetInt("PlayerTeam1AvatarClothe", this.teamColor.uid);
+				PlayerPrefsExt.SetEncryptedInt("TEAM_1_COLORS", this.teamColor.uid);
 			}
 			if (this.teamColor.team == Team.TEAM_2)
 			{
-				PlayerPrefsExt.SetInt("PlayerTeam2AvatarClothe", this.teamColor.uid);
+				PlayerPrefsExt.SetEncryptedInt("TEAM_2_COLORS", this.teamColor.uid);
 			}
 			NetworkController.IsProfileDirty = true;
 		}

@@ -20,7 +20,7 @@ public class TeamColorProfileButton : MonoBehaviour
 		{
 			this.teamColor = value;
 			this.colorSprite.color = this.teamColor.color;
-			base.gameObject.GetComponent<UIToggle>().value = (this.teamColor.uid == PlayerPrefsExt.GetInt("PlayerTeam1AvatarClothe") || this.teamColor.uid == PlayerPrefsExt.GetInt("PlayerTeam2AvatarClothe"));
+			base.gameObject.GetComponent<UIToggle>().value = (this.teamColor.uid == PlayerPrefsExt.GetEncryptedInt("TEAM_1_COLORS") || this.teamColor.uid == PlayerPrefsExt.GetEncryptedInt("TEAM_2_COLORS"));
 		}
 	}
 
@@ -41,7 +41,7 @@ public class TeamColorProfileButton : MonoBehaviour
 	{
 		if (activate)
 		{
-			MessageController.SendMessage("TeamColorSelected", this.teamColor);
+			MessageController.SendMessage("NotifySelectColor", this.teamColor);
 		}
 	}
 }

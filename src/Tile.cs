@@ -726,7 +726,9 @@ public class Tile : GridObject, IHasNeighbours<Tile>
     public int GetDistance(Tile to)
     {
         int dy, dx;
-        if (GetGrid().ShiftFirstRow)
+        // The rows GetTilePadding shifts right are odd ones without ShiftFirstRow, even ones with
+        // it; their half-row rounding differs accordingly.
+        if (!GetGrid().ShiftFirstRow)
         {
             dy = to.Location.q -
                  to.Location.HalfRowFloor -

@@ -98,13 +98,15 @@ public sealed partial class GameServer
     /// <summary>
     /// Puts a product in the shop's catalogue. A product with a coin or crystal cost is sold for
     /// that currency; one with only a cash price is a store purchase, which this server refuses.
+    /// ownLimit is how many units a player may own (0 for no more once owned); a consumable one is
+    /// used up as it is used.
     /// </summary>
-    public void AddProduct(int id, string sku, string category, int coinCost, int crystalCost, double cashPrice)
+    public void AddProduct(int id, string sku, string category, int coinCost, int crystalCost, double cashPrice, int ownLimit = 0, bool consumable = false)
     {
         lock (storeLock)
         {
             store.Products.RemoveAll(p => p.Sku == sku);
-            store.Products.Add(new Product { Id = id, Sku = sku, Category = category, CoinCost = coinCost, CrystalCost = crystalCost, CashPrice = cashPrice });
+            store.Products.Add(new Product { Id = id, Sku = sku, Category = category, CoinCost = coinCost, CrystalCost = crystalCost, CashPrice = cashPrice, OwnLimit = ownLimit, Consumable = consumable });
         }
     }
 

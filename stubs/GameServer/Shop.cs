@@ -47,7 +47,9 @@ public sealed partial class GameServer
             { "COIN_COST", product.CoinCost },
             { "PREMIUM_COST", (double)product.CrystalCost },
             { "PRICE_CASH", product.CashPrice },
-            { "QUANTITY", owned }
+            { "QUANTITY", owned },
+            { "QUANTITY_OWN_LIMIT", product.OwnLimit },
+            { "CONSUMABLE", product.Consumable ? 1 : 0 }
         };
     }
 

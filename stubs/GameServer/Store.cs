@@ -130,6 +130,8 @@ internal sealed class Product
     public int CoinCost;
     public int CrystalCost;
     public double CashPrice;
+    public int OwnLimit;
+    public bool Consumable;
 }
 
 internal sealed class Store

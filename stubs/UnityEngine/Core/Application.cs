@@ -64,10 +64,14 @@ namespace UnityEngine
         public static void RegisterLogCallback(LogCallback handler) { s_LogCallback = handler; }
         public static void RegisterLogCallbackThreaded(LogCallback handler) { s_LogCallbackThreaded = handler; }
 
+        /// <summary>Hands a message to the log callbacks; one that throws is reported and the player goes on.</summary>
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
-            s_LogCallback?.Invoke(condition, stackTrace, type);
-            s_LogCallbackThreaded?.Invoke(condition, stackTrace, type);
+            foreach (var callback in new[] { s_LogCallback, s_LogCallbackThreaded })
+            {
+                try { callback?.Invoke(condition, stackTrace, type); }
+                catch (Exception e) { Console.WriteLine("Exception in a log callback: " + e); }
+            }
         }
     }
 }

@@ -3,6 +3,7 @@
 // each serialized field a value (empty arrays and lists, "" for strings).
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine
@@ -35,10 +36,23 @@ namespace UnityEngine
             return asm == "UnityEngine" || asm == "NGUI";
         }
 
-        /// <summary>Gives each unassigned serialized field of the game's component a blank of its type.</summary>
+        static readonly Stack<Type> s_Filling = new Stack<Type>();
+
+        /// <summary>
+        /// Gives each unassigned serialized field of the game's component a blank of its type; a field of
+        /// one of the game's component types refers to the object of that type the scene already holds,
+        /// else to a blank object carrying it.
+        /// </summary>
         internal static void FillBlanks(Component c)
         {
-            if (IsEngineType(c.GetType())) return;
+            if (IsEngineType(c.GetType()) || s_Filling.Contains(c.GetType())) return;
+            s_Filling.Push(c.GetType());
+            try { FillFields(c); }
+            finally { s_Filling.Pop(); }
+        }
+
+        static void FillFields(Component c)
+        {
             foreach (var f in Object.UserFields(c.GetType()))
             {
                 if (f.IsStatic || f.IsInitOnly || f.IsNotSerialized || f.DeclaringType.Assembly != c.GetType().Assembly && IsEngineType(f.DeclaringType)) continue;
@@ -55,13 +69,22 @@ namespace UnityEngine
             if (type == typeof(string)) return "";
             if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
             if (typeof(IList).IsAssignableFrom(type) && type.IsGenericType && type.GetConstructor(Type.EmptyTypes) != null) return Activator.CreateInstance(type);
-            if (type == typeof(GameObject) || type == typeof(Transform) || typeof(Component).IsAssignableFrom(type) && IsEngineType(type) && !type.IsAbstract)
+            if (typeof(Component).IsAssignableFrom(type) && !IsEngineType(type))
+            {
+                var existing = parent.root.GetComponentsInChildren(type, true);
+                if (existing.Length > 0) return existing[0];
+                if (type.IsAbstract || s_Filling.Contains(type)) return null;
+            }
+            if (type == typeof(GameObject) || type == typeof(Transform) || typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
             {
                 var child = new GameObject(name);
-                child.transform.SetParent(parent, false);
+                // A part of the game's own kind is placed at the top of the scene, awake before the screens that use it.
+                child.transform.SetParent(IsEngineType(type) || !typeof(Component).IsAssignableFrom(type) ? parent : parent.root, false);
                 if (type == typeof(GameObject)) return child;
                 if (type == typeof(Transform)) return child.transform;
-                return child.AddComponent(type);
+                var component = child.AddComponent(type);
+                FillBlanks(component);
+                return component;
             }
             if (typeof(Object).IsAssignableFrom(type) && IsEngineType(type) && !typeof(Component).IsAssignableFrom(type))
                 return Resources.Placeholder(name, type);

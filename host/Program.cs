@@ -1,0 +1,100 @@
+// The start: does the Unity player's part and no more. It sets the data folder, builds each scene from
+// the game's real classes when the game loads it (no scene files exist: the Unity stand-in gives their
+// missing layout and art as blank placeholders) and runs frames, printing what Debug.Log prints.
+using System;
+using System.IO;
+using UnityEngine;
+
+public static class GameHost
+{
+	public const string MainScene = "Main", GameScene = "Game", WheelScene = "WheelOfFortune";
+
+	/// <summary>The screens GUIController references, and the screen class each one carries.</summary>
+	static readonly (string field, Type screen)[] Screens =
+	{
+		("viewSplash", typeof(MainMenuForm)), ("viewLogin", typeof(LoginForm)), ("viewSignup", typeof(LoginForm)),
+		("viewSelectTeam", typeof(SelectTeamForm)), ("viewName", typeof(NameForm)), ("viewLobby", typeof(LobbyForm)),
+		("viewSetup", typeof(SetupForm)), ("viewChallenge", typeof(ChallengeForm)), ("viewExtraCards", typeof(ExtraCardsScreen)),
+		("viewProfile", typeof(ProfileForm)), ("viewHotSeat", typeof(HotSeatForm)), ("viewSubChallenges", typeof(ChallengesForm)),
+		("viewShop", typeof(StoreForm)), ("viewMerge", typeof(MergeForm)), ("viewMergeWithFacebook", typeof(MergeWithFacebookForm)),
+		("viewCredits", typeof(CreditsForm)), ("viewPowerCards", typeof(PowerCardsForm)), ("viewBoosterPackPurchased", typeof(BoosterPurchased)),
+		("viewCraftCards", typeof(CraftCardsForm)), ("viewCardsUsage", typeof(CardsUsageForm)), ("viewLeaderboards", typeof(LeaderboardsForm)),
+		("viewRanks", typeof(RanksForm)), ("viewBlitz", typeof(BlitzForm)), ("viewMissionsPacks", typeof(MissionPacksScreen)),
+	};
+
+	/// <summary>host [--data FOLDER] [--frames COUNT]: runs until the game quits or COUNT frames have run.</summary>
+	public static int Main(string[] args)
+	{
+		string data = null;
+		int frames = int.MaxValue;
+		for (int i = 0; i + 1 < args.Length; i += 2)
+		{
+			if (args[i] == "--data") data = args[i + 1];
+			else if (args[i] == "--frames") frames = int.Parse(args[i + 1]);
+		}
+		Console.WriteLine("Server: " + (Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "(the address in the code)"));
+		Start(data ?? Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N")));
+		PlayerLoop.RunFrames(frames);
+		Console.WriteLine("Stopped after " + Time.frameCount + " frames in scene " + Application.loadedLevelName + ", screen " + GlobalController.Instance.GetCurrentView());
+		return 0;
+	}
+
+	/// <summary>Starts the player as Unity does: the data folder set, the first scene loaded.</summary>
+	public static void Start(string dataPath)
+	{
+		Application.persistentDataPath = dataPath;
+		Application.LevelNames = new[] { MainScene, GameScene, WheelScene };
+		PlayerLoop.SceneBuilder = BuildScene;
+		Application.LoadLevel(MainScene);
+	}
+
+	public static void BuildScene(string name)
+	{
+		if (name == MainScene) BuildMain();
+		else if (name == GameScene) BuildGame();
+		else if (name == WheelScene) PlayerLoop.CreateSceneObject(WheelScene, typeof(WheelOfFortune)).SetActive(true);
+		else Debug.LogError("The host has no scene named " + name);
+	}
+
+	/// <summary>
+	/// The menu scene: an NGUI root (UIRoot, UIPanel, its UI camera) with GUIController, PopupStack and
+	/// SceneLoader, and each screen under it, hidden, a panel of its own; the background a panel too.
+	/// </summary>
+	static void BuildMain()
+	{
+		var root = PlayerLoop.CreateSceneObject("GUI", typeof(UIRoot), typeof(UIPanel), typeof(GUIController), typeof(PopupStack), typeof(SceneLoader));
+		var camera = new GameObject("Camera", typeof(Camera), typeof(UICamera)).GetComponent<Camera>();
+		camera.isOrthoGraphic = true;
+		camera.orthographicSize = 1f;
+		camera.transform.parent = root.transform;
+		var gui = root.GetComponent<GUIController>();
+		gui.background.AddComponent<UIPanel>();
+		// PopupStack's popup prefabs: a blank popup carrying the confirm popup and its labels.
+		var popups = root.GetComponent<PopupStack>();
+		popups.blocker = popups.blockerTimer = popups.message = popups.confirmSimple = popups.confirmTimer = popups.alert = Resources.Load<GameObject>("ConfirmPopup");
+		// The shade behind popups: a sprite that closes the popup on a click and fades in and out.
+		popups.shaderSimple.AddComponent<UISprite>();
+		popups.shaderSimple.AddComponent<UIButtonMessage>();
+		popups.shaderSimple.AddComponent<TweenColor>().enabled = false;
+		foreach (var (field, screen) in Screens)
+		{
+			var view = (GameObject)typeof(GUIController).GetField(field).GetValue(gui);
+			view.SetActive(false);
+			view.AddComponent<UIPanel>();
+			var form = PlayerLoop.AddSceneComponent(view, screen);
+			// The sign-in screens hold the GUI root object itself.
+			screen.GetField("GUIController")?.SetValue(form, root);
+		}
+		root.SetActive(true);
+	}
+
+	/// <summary>The match scene: GameInitializer with the GameController and HUD prefabs.</summary>
+	static void BuildGame()
+	{
+		var go = PlayerLoop.CreateSceneObject("GameInitializer", typeof(GameInitializer));
+		var initializer = go.GetComponent<GameInitializer>();
+		initializer.gameControllerPrefab = Resources.Load<GameObject>("GameController");
+		initializer.gameHUDPrefab = Resources.Load<GameObject>("HUD");
+		go.SetActive(true);
+	}
+}

@@ -1,0 +1,100 @@
+public partial class AbilityEffect
+{
+	/// <summary>
+	/// Applies the effect to the targets Execute collected, through the executor's own action for
+	/// the effect's type (its attack, heal, knock-back, move …), and runs the sub-effects once that
+	/// action calls back. Passive types (modifiers, unit properties, absorption) act through the
+	/// unit's ability list rather than here, so they go straight on to the sub-effects, as does an
+	/// effect with no executor.
+	/// </summary>
+	private void NextSubEffect(EffectTargets targets)
+	{
+		BaseUnit unit = this.Executor;
+		if (unit == null)
+		{
+			NextSubEffect();
+			return;
+		}
+		switch (Type)
+		{
+			case AbilityEffectType.PhysicalDamage:
+				unit.AttackTo(targets, AttackType.Physical, NextSubEffect);
+				break;
+			case AbilityEffectType.MagicalDamage:
+				unit.AttackTo(targets, AttackType.Magical, NextSubEffect);
+				break;
+			case AbilityEffectType.SpecialPhysicalDamage:
+				unit.AttackRandomTo(targets, AttackType.Physical, NextSubEffect);
+				break;
+			case AbilityEffectType.SpecialMagicalDamage:
+				unit.AttackRandomTo(targets, AttackType.Magical, NextSubEffect);
+				break;
+			case AbilityEffectType.Heal:
+			case AbilityEffectType.SimpleHeal:
+				unit.PowerHealth(targets, EffectOperation, NextSubEffect);
+				break;
+			case AbilityEffectType.KnockBack:
+				unit.KnockBack(targets, AttackType.Physical, NextSubEffect);
+				break;
+			case AbilityEffectType.Move:
+				unit.MoveToTile(targets.target, false, NextSubEffect);
+				break;
+			case AbilityEffectType.Teleport:
+				unit.Teleport(targets.target, NextSubEffect, teleportState);
+				break;
+			case AbilityEffectType.CustomAction:
+				unit.CustomAction(targets, NextSubEffect, delegate(EffectTarget target) { });
+				break;
+			case AbilityEffectType.StompUnit:
+			case AbilityEffectType.SpecialStompUnit:
+				unit.AttackOperation(targets, NextSubEffect);
+				break;
+			case AbilityEffectType.RemoveUnit:
+				unit.Kill(targets, NextSubEffect);
+				break;
+			case AbilityEffectType.AddAbility:
+			case AbilityEffectType.RemoveAbility:
+				ChangeTargetAbilities(targets, unit);
+				NextSubEffect();
+				break;
+			default:
+				NextSubEffect();
+				break;
+		}
+	}
+
+	/// <summary>
+	/// AddAbility gives each target unit its own copy of the effect's ability, owned by the
+	/// executor; RemoveAbility takes the target's ability of the same UID away. Both go through the
+	/// unit's commands, so an undo of the action reverts them.
+	/// </summary>
+	private void ChangeTargetAbilities(EffectTargets targets, BaseUnit executor)
+	{
+		if (Ability == null)
+		{
+			return;
+		}
+		for (int i = 0; i < targets.size; i++)
+		{
+			BaseUnit target = targets[i].unit;
+			if (target == null)
+			{
+				continue;
+			}
+			if (Type == AbilityEffectType.AddAbility)
+			{
+				Ability added = Ability.Clone();
+				added.ownerUnit = executor;
+				target.AddAbilityForUnit(added);
+			}
+			else
+			{
+				Ability owned = target.GetAbilityByUID(Ability.UID);
+				if (owned != null)
+				{
+					target.RemoveAbilityForUnit(owned);
+				}
+			}
+		}
+	}
+}

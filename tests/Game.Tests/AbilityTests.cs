@@ -1,0 +1,134 @@
+using System.Collections;
+using System.Collections.Generic;
+using ExpressionEvaluation;
+using UnityEngine;
+using Xunit;
+
+public class AbilityTests : PlayerTest
+{
+	static int s_mapId = 1000;
+
+	// A 6x6 hex board of the given unit items, built by GridManager from map JSON with a
+	// GameController beside it, as the Game scene holds them.
+	static GridManager Board(params string[] units)
+	{
+		int id = ++s_mapId;
+		var map = ("{\"idMapInfo\":" + id + ",\"gridConfig\":{\"width\":6,\"high\":6,\"hex\":true,\"items\":[" + string.Join(",", units) + "]}}").hashtableFromJson().toObject<MapConfig>();
+		GameMapCacheManager.Instance.Add(map);
+		PlayerLoop.CreateSceneObject("GameController", typeof(GameController), typeof(StatsController), typeof(AchievementsController)).SetActive(true);
+		var go = PlayerLoop.CreateSceneObject("GridManager", typeof(GridManager));
+		var grid = go.GetComponent<GridManager>();
+		grid.Hex = Resources.Load<GameObject>("Prefabs/TileBehaviour");
+		var hex = grid.Hex.GetComponent<TileBehaviour>();
+		foreach (var atlas in new[] { hex.defaultAtlas, hex.moveAtlas, hex.selectAtlas, hex.attackAtlas })
+			atlas.spriteMaterial = new Material((Shader)null);
+		grid.defaultMapId = id;
+		go.SetActive(true);
+		PlayerLoop.RunFrame();
+		return grid;
+	}
+
+	static string Unit(int q, int r, int team, int hp, int health, string more = "")
+	{
+		return "{\"pattern\":\"Units/Character\",\"team\":" + team + ",\"mirroring\":0,\"size\":[{\"q\":" + q + ",\"r\":" + r + "}],\"unit\":{\"HP\":" + hp + ",\"savedCurrentHealth\":" + health + more + "}}";
+	}
+
+	static BaseUnit At(GridManager grid, int q, int r)
+	{
+		return grid.Grid.GetTileByGridPosition(q, r).GetUnit();
+	}
+
+	static Ability AbilityFrom(string json)
+	{
+		return json.Replace('\'', '"').hashtableFromJson().toObject<Ability>();
+	}
+
+	// The frames an ability's effects take to play out, with the callback its resolution ends on.
+	static void Resolve(Ability ability, Tile from, Tile to)
+	{
+		bool done = false;
+		ability.Resolve(from, to, () => done = true);
+		for (int i = 0; i < 300 && !done; i++)
+			PlayerLoop.RunFrame();
+		Assert.True(done);
+	}
+
+	[Fact]
+	public void AnAbilitysCheckHoldsOnTheTileOfAWoundedUnitAndNotOnAnUnhurtOnes()
+	{
+		var grid = Board(Unit(1, 1, 0, 30, 30), Unit(2, 1, 0, 20, 8), Unit(1, 3, 0, 20, 20));
+		var healer = At(grid, 1, 1);
+		healer.AddAbilityForUnit(AbilityFrom("{'KEY_ABILITY_UID':501,'KEY_ABILITY_NAME':'mend','KEY_ABILITY_TYPE':2,'KEY_ABILITY_RANGEMAX':3,"
+			+ "'KEY_ABILITY_CHECK':'" + StringTable.Get(1168679021) + " < 100','KEY_ABILITY_EFFECTS':[{'type':2,'value':{'baseValue':50}}]}"));
+		var ability = healer.GetAbilityByIdentifier("mend");
+
+		Assert.True(ability.IsAbilityValidForDest(grid.Grid.GetTileByGridPosition(2, 1)));
+		Assert.False(ability.IsAbilityValidForDest(grid.Grid.GetTileByGridPosition(1, 3)));
+	}
+
+	[Fact]
+	public void AHealingEffectHealsTheWoundedInItsAreaAndLeavesTheOneOutsideIt()
+	{
+		var grid = Board(Unit(1, 1, 0, 30, 30), Unit(3, 3, 0, 20, 4), Unit(4, 3, 0, 20, 4), Unit(5, 5, 0, 20, 4));
+		var healer = At(grid, 1, 1);
+		healer.AddAbilityForUnit(AbilityFrom("{'KEY_ABILITY_UID':502,'KEY_ABILITY_NAME':'rain','KEY_ABILITY_TYPE':2,'KEY_ABILITY_RANGEMAX':4,"
+			+ "'KEY_ABILITY_EFFECTS':[{'type':2,'value':{'baseValue':50},'targetArea':2,'targetAreaRange':1}]}"));
+
+		Resolve(healer.GetAbilityByIdentifier("rain"), healer.GetTile(), grid.Grid.GetTileByGridPosition(3, 3));
+
+		Assert.Equal(14, At(grid, 3, 3).CurrentHealth);
+		Assert.Equal(14, At(grid, 4, 3).CurrentHealth);
+		Assert.Equal(4, At(grid, 5, 5).CurrentHealth);
+	}
+
+	[Fact]
+	public void AnEffectWhoseFilterIsAnAECachePredicateStrikesTheEnemiesInItsAreaAndSparesTheAlly()
+	{
+		var grid = Board(Unit(1, 1, 0, 30, 30), Unit(3, 3, 1, 20, 20), Unit(4, 3, 0, 20, 20));
+		var striker = At(grid, 1, 1);
+		striker.AddAbilityForUnit(AbilityFrom("{'KEY_ABILITY_UID':503,'KEY_ABILITY_NAME':'quake','KEY_ABILITY_TYPE':1,'KEY_ABILITY_RANGEMAX':4,"
+			+ "'KEY_ABILITY_EFFECTS':[{'type':0,'value':{'baseValue':5},'targetArea':2,'targetAreaRange':1,'executeString':'cb4c20ac177df1ecbaa6b8e8b7cd5f3d3'}]}"));
+
+		Resolve(striker.GetAbilityByIdentifier("quake"), striker.GetTile(), grid.Grid.GetTileByGridPosition(3, 3));
+
+		Assert.True(At(grid, 3, 3).CurrentHealth < 20);
+		Assert.Equal(20, At(grid, 4, 3).CurrentHealth);
+	}
+
+	[Fact]
+	public void AUnitEventInTheUnitsDataRunsItsActionWhenTheUnitIsSelectedAndItsConditionHolds()
+	{
+		string handler = ",'eventHandlers':[{'" + StringTable.Get(1168675314) + "':'unitSelectChanged','" + StringTable.Get(1168675298) + "':'" + StringTable.Get(1168679021) + " < 50','"
+			+ StringTable.Get(1168675090) + "':[{'" + StringTable.Get(1168650227) + "':'UnitSelection','AllowSelection':false,'unitIdentifiers':['scout']}]}]";
+		var grid = Board(Unit(1, 1, 0, 20, 20, handler.Replace('\'', '"')), Unit(3, 3, 0, 20, 8, handler.Replace('\'', '"')));
+		var game = GameController.Instance;
+
+		At(grid, 1, 1).IsSelected = true;
+		Assert.True(game.AllowUnitSelection);
+
+		At(grid, 3, 3).IsSelected = true;
+		Assert.False(game.AllowUnitSelection);
+		Assert.Equal(new[] { "scout" }, game.unitSelectionIdentifiers);
+	}
+
+	[Fact]
+	public void UndoingTheActionThatGaveAUnitAnAbilityTakesTheAbilityAway()
+	{
+		var grid = Board(Unit(1, 1, 0, 30, 30), Unit(2, 1, 0, 20, 20));
+		var priest = At(grid, 1, 1);
+		var knight = At(grid, 2, 1);
+		priest.AddAbilityForUnit(AbilityFrom("{'KEY_ABILITY_UID':504,'KEY_ABILITY_NAME':'bless','KEY_ABILITY_TYPE':2,'KEY_ABILITY_RANGEMAX':2,"
+			+ "'KEY_ABILITY_EFFECTS':[{'type':41,'ability':{'KEY_ABILITY_UID':505,'KEY_ABILITY_NAME':'shield','KEY_ABILITY_TYPE':3}}]}"));
+		var game = GameController.Instance;
+
+		game.AddAction(new ApplyUnitAbilitiesAction(priest.GetTile(), knight.GetTile())).Execute();
+		for (int i = 0; i < 10; i++)
+			PlayerLoop.RunFrame();
+		Assert.NotNull(knight.GetAbilityByIdentifier("shield"));
+
+		game.UndoLastAction();
+
+		Assert.Null(knight.GetAbilityByIdentifier("shield"));
+		Assert.NotNull(priest.GetAbilityByIdentifier("bless"));
+	}
+}

@@ -1,0 +1,359 @@
+using System;
+using System.Diagnostics;
+using System.Net;
+using System.Text;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using GameServerStandIn;
+using UnityEngine;
+using Xunit;
+
+public class NetworkTests : PlayerTest
+{
+	readonly GameServer server = GameServer.Start(0);
+
+	public NetworkTests()
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
+		ScenePopups();
+	}
+
+	/// <summary>The player started again on this device: its prefs kept, its objects and the controller's statics new.</summary>
+	static void Restart()
+	{
+		PlayerLoop.Reset();
+		foreach (string name in new[] { "m_isConnected", "m_isAuthenticated", "m_isCompleted", "m_IsManualLogout" })
+			typeof(NetworkController).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		ScenePopups();
+	}
+
+	/// <summary>PopupStack as the first scene holds it, with the prefabs a request's blocker and message need.</summary>
+	static void ScenePopups()
+	{
+		var popups = PlayerLoop.CreateSceneObject("PopupStack", typeof(PopupStack));
+		var stack = popups.GetComponent<PopupStack>();
+		stack.blocker = PopupPrefab("Blocker");
+		stack.message = PopupPrefab("Message");
+		stack.shaderSimple.AddComponent<UISprite>();
+		stack.shaderSimple.AddComponent<UIButtonMessage>();
+		stack.shaderSimple.AddComponent<TweenColor>();
+		popups.SetActive(true);
+	}
+
+	/// <summary>A popup prefab as the scene gives PopupStack: a Popup with its text label.</summary>
+	static GameObject PopupPrefab(string name)
+	{
+		var prefab = new GameObject(name);
+		prefab.AddComponent<Popup>();
+		new GameObject("text").AddComponent<UILabel>().transform.parent = prefab.transform;
+		return prefab;
+	}
+
+	public override void Dispose()
+	{
+		base.Dispose();
+		server.Stop();
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+	}
+
+	static NetworkController Net { get { return NetworkController.Instance; } }
+
+	static bool RunUntil(Func<bool> done)
+	{
+		var clock = Stopwatch.StartNew();
+		while (!done() && clock.Elapsed.TotalSeconds < 20)
+		{
+			PlayerLoop.RunFrame();
+			System.Threading.Thread.Sleep(1);
+		}
+		return done();
+	}
+
+	/// <summary>Signs up through the game's sign-up and returns the new player's id.</summary>
+	static int SignUp(string email)
+	{
+		Net.ConfirmLogin(email, "secret");
+		Assert.True(RunUntil(() => NetworkController.IsAuthenticated));
+		return NetworkController.playerUID;
+	}
+
+	[Fact]
+	public void SignUpThenLogInAgainByEmailGivesTheSameAccount()
+	{
+		int id = SignUp("ann@example.org");
+		Assert.NotEqual(0, id);
+		Assert.False(string.IsNullOrEmpty(NetworkController.Token));
+
+		Net.LogoutRequest();
+		Assert.True(RunUntil(() => NetworkController.playerUID == 0));
+		Net.Login("ann@example.org", "secret");
+
+		Assert.True(RunUntil(() => NetworkController.IsAuthenticated));
+		Assert.Equal(id, NetworkController.playerUID);
+	}
+
+	/// <summary>The text of the message popup on top, null while none is shown.</summary>
+	static string Message()
+	{
+		if (!PopupStack.popupsOpen || PopupStack.CurrentPopup.GetComponent<RequestBlocker>() != null) return null;
+		return PopupStack.CurrentPopup.GetComponentInChildren<UILabel>().text;
+	}
+
+	[Theory]
+	[InlineData(true, "User_Email_Taked")]
+	[InlineData(false, "wrong e-mail or password")]
+	public void ATakenEmailOrAWrongPasswordIsRefusedWithItsMessage(bool signUp, string message)
+	{
+		SignUp("ann@example.org");
+		Net.LogoutRequest();
+
+		if (signUp) Net.ConfirmLogin("ann@example.org", "other");
+		else Net.Login("ann@example.org", "wrong");
+
+		Assert.True(RunUntil(() => Message() != null));
+		Assert.Equal(message, Message());
+		Assert.False(NetworkController.IsAuthenticated);
+		Assert.Equal(0, NetworkController.playerUID);
+	}
+
+	[Fact]
+	public void AStartConnectsAndLogsInWithTheStoredIdAndToken()
+	{
+		int id = SignUp("ann@example.org");
+		Restart();
+		Assert.False(NetworkController.IsAuthenticated);
+
+		Net.Authenticate(string.Empty);
+
+		Assert.True(RunUntil(() => NetworkController.IsAuthenticated));
+		Assert.True(NetworkController.IsConnected);
+		Assert.True(Net.IsAppUnblocked);
+		Assert.Equal(id, NetworkController.playerUID);
+	}
+
+	[Fact]
+	public void ANameIsSetAndANameAnotherPlayerHoldsIsRefused()
+	{
+		SignUp("bob@example.org");
+		Net.SetName("Bob");
+		Assert.True(RunUntil(() => NetworkController.IsComplete));
+		Assert.Equal("Bob", PlayerPrefsExt.GetEncryptedString("userName"));
+
+		Net.LogoutRequest();
+		SignUp("ann@example.org");
+		Net.SetName("Bob");
+
+		Assert.True(RunUntil(() => Message() != null));
+		Assert.False(NetworkController.IsComplete);
+		Assert.Equal("User_Name_Taked", Message());
+	}
+
+	[Fact]
+	public void CoinsChangedOnThisDeviceAreUploadedAndComeBackAtTheNextLogin()
+	{
+		SignUp("ann@example.org");
+		Net.Authenticate(string.Empty);
+		Assert.True(RunUntil(() => NetworkController.IsConnected));
+		PlayerPrefsExt.SetEncryptedInt("userCoins", 50);
+		NetworkController.IsProfileDirty = true;
+
+		Net.UpdateProfile();
+		Assert.True(RunUntil(() => !NetworkController.IsProfileDirty));
+		Net.LogoutRequest();
+		Assert.Equal(0, PlayerPrefsExt.GetEncryptedInt("userCoins"));
+		Net.Login("ann@example.org", "secret");
+
+		Assert.True(RunUntil(() => NetworkController.IsAuthenticated));
+		Assert.Equal(50, PlayerPrefsExt.GetEncryptedInt("userCoins"));
+	}
+
+	[Fact]
+	public void TheLobbyListsAGameWaitingAndThenOnTheChallengersTurnOnceJoined()
+	{
+		SignUp("ann@example.org");
+		GameReference created = null;
+		EventSystem.AddEventListener<GameReference>("NET_GAME_CREATED", r => created = r);
+		Net.CreateGame(1, new System.Collections.Generic.List<Card>(), new GameReference(), null, OnlineGameMode.None, false, 0, 0);
+		Assert.True(RunUntil(() => created != null));
+		Net.IM_Lobby("Lobby");
+		Assert.True(RunUntil(() => Net.waitingGames.size == 1));
+		Assert.Equal(created.Id, Net.waitingGames[0].Id);
+
+		Net.LogoutRequest();
+		SignUp("bob@example.org");
+		Net.CreateGame(2, new System.Collections.Generic.List<Card>(), new GameReference(), null, OnlineGameMode.None, false, 0, 0);
+		Net.LogoutRequest();
+		Net.Login("ann@example.org", "secret");
+		Assert.True(RunUntil(() => NetworkController.IsAuthenticated));
+		Net.IM_Lobby("Lobby");
+
+		Assert.True(RunUntil(() => Net.readyGames.Count == 1));
+		Assert.Equal(created.Id, Net.readyGames[0].Id);
+		Assert.Equal(0, Net.waitingGames.size);
+		Assert.Equal(1, Net.TotalCountYourTurnGames);
+	}
+
+	[Fact]
+	public void AFriendRequestIsAcceptedByTheOtherPlayer()
+	{
+		int bob = SignUp("bob@example.org");
+		Net.SetName("Bob");
+		Assert.True(RunUntil(() => NetworkController.IsComplete));
+		Net.LogoutRequest();
+		int ann = SignUp("ann@example.org");
+		Net.SetName("Ann");
+		Assert.True(RunUntil(() => NetworkController.IsComplete));
+		bool sent = false;
+		Net.AddFriend(bob, () => sent = true);
+		Assert.True(RunUntil(() => sent));
+
+		Net.LogoutRequest();
+		Net.Login("bob@example.org", "secret");
+		Assert.True(RunUntil(() => NetworkController.IsAuthenticated));
+		Net.GetFriendsList("Friends");
+		Assert.True(RunUntil(() => Net.currentFriendsRequsted.Count == 1));
+		Assert.Equal(ann, Net.currentFriendsRequsted[0].id);
+		Net.AcceptFriend(ann);
+
+		Assert.True(RunUntil(() => Net.currentFriends.Count == 1));
+		Assert.Equal("Ann", Net.currentFriends[0].nickname);
+		Assert.Empty(Net.currentFriendsRequsted);
+	}
+
+	[Fact]
+	public void AChatMessageSentByOnePlayerIsReadByAnother()
+	{
+		int bob = SignUp("bob@example.org");
+		var sending = Net.CreateRequest();
+		sending.AddParameter("text", "hello");
+		sending.AddParameter("time", 0);
+		IndexResponse sent = null;
+		EventSystem.AddEventListener<IndexResponse>("NET_MESSAGE", r => sent = r);
+		Net.IM_Send(sending);
+		Assert.True(RunUntil(() => sent != null));
+		Assert.Equal(200, sent.type);
+
+		Net.LogoutRequest();
+		SignUp("ann@example.org");
+		IndexResponse read = null;
+		EventSystem.AddEventListener<IndexResponse>("NET_INDEX", r => read = r);
+		Net.IM_Index(Net.CreateRequest());
+
+		Assert.True(RunUntil(() => read != null));
+		var message = Assert.Single(read.messages);
+		Assert.Equal("hello", message.text);
+		Assert.Equal(bob, message.master_id);
+	}
+
+	[Fact]
+	public void TheScoreboardRanksTheNamedPlayers()
+	{
+		SignUp("bob@example.org");
+		Net.SetName("Bob");
+		Assert.True(RunUntil(() => NetworkController.IsComplete));
+		Net.LogoutRequest();
+		SignUp("ann@example.org");
+		Net.SetName("Ann");
+		Assert.True(RunUntil(() => NetworkController.IsComplete));
+
+		Net.IM_Scoreboard(Net.CreateRequest(), ScoreboardType.General);
+
+		Assert.True(RunUntil(() => Net.currentScoreboard != null));
+		Assert.Equal(new[] { "Ann", "Bob" }, Net.currentScoreboard.users.Select(u => u.UserName).OrderBy(n => n));
+		Assert.Equal("Ann", Net.currentScoreboard.myScore.UserName);
+		Assert.Equal(new[] { 1, 2 }, Net.currentScoreboard.users.Select(u => u.Place));
+	}
+
+	/// <summary>A server that answers every request with the same body, as a broken one would; its address goes to GAME_SERVER_URL.</summary>
+	static HttpListener Answering(string body)
+	{
+		var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+		probe.Stop();
+		var listener = new HttpListener();
+		listener.Prefixes.Add(url);
+		listener.Start();
+		Task.Run(async () =>
+		{
+			while (listener.IsListening)
+			{
+				var context = await listener.GetContextAsync();
+				byte[] bytes = Encoding.UTF8.GetBytes(body);
+				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+				context.Response.Close();
+			}
+		});
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
+		return listener;
+	}
+
+	[Fact]
+	public void ARequestAnswered401LogsInAgainAndIsSentAgain()
+	{
+		SignUp("ann@example.org");
+		server.DropSessions();
+
+		Net.IM_Scoreboard(Net.CreateRequest(), ScoreboardType.General);
+
+		Assert.True(RunUntil(() => Net.currentScoreboard != null));
+		Assert.Equal(200, Net.currentScoreboard.type);
+		Assert.True(NetworkController.IsAuthenticated);
+	}
+
+	[Theory]
+	[InlineData("", 500, (int)CommonResponse.ErrorCode.EMPTY_RESPONSE)]
+	[InlineData("<b>PARSE</b>", 500, (int)CommonResponse.ErrorCode.PARSING_ERROR)]
+	[InlineData("<html>", 0, 0)]
+	public void AnEmptyOrUnparsableAnswerReachesTheCallerAsAnError(string body, int type, int error)
+	{
+		using (var broken = Answering(body.Replace("PARSE", StringTable.Get(1168640986))))
+		{
+			SocketConfigResponse answer = null;
+			Net.GetSocketConfig(r => answer = r, null);
+
+			Assert.True(RunUntil(() => answer != null));
+			Assert.Equal(type, answer.type);
+			Assert.Equal(error, answer.errorNumber);
+		}
+	}
+
+	[Fact]
+	public void AVersionTheServerNoLongerServesDisconnectsWithoutAnAnswer()
+	{
+		SignUp("ann@example.org");
+		Net.Authenticate(string.Empty);
+		Assert.True(RunUntil(() => NetworkController.IsConnected));
+		server.RequiredVersion = "0.0.0";
+
+		bool answered = false;
+		Net.GetSocketConfig(r => answered = true, r => answered = true);
+
+		Assert.True(RunUntil(() => !NetworkController.IsConnected));
+		PlayerLoop.RunFrames(60);
+		Assert.False(answered);
+		Assert.False(Net.IsAppUnblocked);
+	}
+
+	[Fact]
+	public void AConnectionThatFailsBlocksTheAppAndIsRetriedUntilTheServerAnswers()
+	{
+		int port = server.Port;
+		server.Stop();
+
+		Net.Authenticate(string.Empty);
+		Assert.True(RunUntil(() => !Net.IsAppUnblocked));
+		Assert.False(NetworkController.IsConnected);
+
+		var restarted = GameServer.Start(port);
+		try
+		{
+			Assert.True(RunUntil(() => NetworkController.IsConnected));
+		}
+		finally
+		{
+			restarted.Stop();
+		}
+	}
+}
