@@ -47,7 +47,7 @@ public static class Constants
 	public const string EventTriggerGoToBlitzForm = "EventTriggerGoToBlitzForm";
 	public const string EventTutorialCompleted = "EventTutorialCompleted";
 	public const string EventUserHasActiveBlitz = "EventUserHasActiveBlitz";
-	public const string EventWheelDataLoaded = "EventWheelDataLoaded";
+	public const string EventWheelDataLoaded = "NET_WHEEL";
 
 	public const string ClosePopup = "ClosePopup";
 	public const string OnTrophiesLoaded = "OnTrophiesLoaded";

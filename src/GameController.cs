@@ -2444,7 +2444,8 @@ public partial class GameController : MonoBehaviour
 		if (!isRealTimeReplaying && !isMyActionsReplay)
 		{
 			currentTurn.ApplyTurnActionDataList(CurrentMap.actions);
-			if (NetworkController.Instance.currentGame.moveDataList != null && NetworkController.Instance.currentGame.moveDataList.Length > 0)
+			// Moves queued on the server come only with an online game; a hot-seat replay has none.
+			if (IsInOnlineMode() && NetworkController.Instance.currentGame.moveDataList != null && NetworkController.Instance.currentGame.moveDataList.Length > 0)
 			{
 				SkipReplay = true;
 				moveDataList.AddRange(NetworkController.Instance.currentGame.moveDataList.ToList());

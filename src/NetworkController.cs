@@ -2604,6 +2604,8 @@ public partial class NetworkController : MonoBehaviour
         {
             case 200:
                 EventSystem.DispatchEvent("NET_MESSAGE", response);
+                // The answer carries the messages newer than the reader's time, the sent one too.
+                EventSystem.DispatchEvent("NET_INDEX", response);
                 break;
             case 500:
                 DebugUtils.LogError(response);
@@ -2921,7 +2923,7 @@ public partial class NetworkController : MonoBehaviour
     private void OnWheelSpin(WheelResponse response)
     {
         RemoveBlocker(response.request);
-        EventSystem.DispatchEvent("NET_WHEEL_SPIN", response);
+        EventSystem.DispatchEvent("WheelFortuneReceived", response);
     }
 
     public bool CraftCards(ArrayList cards)

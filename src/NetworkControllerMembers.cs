@@ -96,8 +96,9 @@ public partial class NetworkController
             case 200:
                 RemoveBlocker(response.request);
                 EventSystem.DispatchEvent("NET_FRIEND_ADDED", user);
-                // The list is asked again, so the new friend shows at once.
-                GetFriends();
+                // The list is asked again with the requests, so the new friend shows at once and an
+                // accepted request leaves the requests.
+                GetFriendsList(String.Empty);
                 break;
             default:
                 RemoveBlocker(response.request, response.exception);

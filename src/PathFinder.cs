@@ -204,16 +204,11 @@ public static class PathFinder
 	}
 
 	/// <summary>
-	/// Hex distance in cube coordinates, with the third axis being -(X+Y). Example: (0,0) to (2,-1)
-	/// gives max(2,1,1)=2.
+	/// Hex distance as the grid lays its rows out. The tiles' q/r are offset coordinates, so the cube
+	/// distance taken on them straight overstates some steps and the search lost shortest paths.
 	/// </summary>
 	public static double HeuristicFor(Tile a, Tile b)
 	{
-		float absDif1 = Mathf.Abs(b.X - a.X);
-		float absDif2 = Mathf.Abs(b.Y - a.Y);
-		int c1 = -(a.X + a.Y);
-		int c2 = -(b.X + b.Y);
-		float absDif3 = Mathf.Abs(c2 - c1);
-		return Mathf.Max(absDif1, absDif2, absDif3);
+		return a.GetDistance(b);
 	}
 }

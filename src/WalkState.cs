@@ -60,7 +60,7 @@ public class WalkState : StateBase
         // On replay skip the unit jumps to the target tile at once.
         if(GameController.Instance.SkipReplay)
         {
-            unit.SetTile(tile);
+            unit.MoveToTile(tile);
             return new StateResult(StateResult.Code.RunNewState, unit.stateIdle);
         }
 
@@ -77,7 +77,7 @@ public class WalkState : StateBase
 
 			if(finish)
 			{
-				unit.SetTile(tile);
+				unit.MoveToTile(tile);
 				return new StateResult (StateResult.Code.RunNewState, unit.stateIdle);
 			}
 
@@ -87,7 +87,7 @@ public class WalkState : StateBase
 
 			if(finish)
 			{
-				unit.SetTile(this.tile);
+				unit.MoveToTile(this.tile);
 				return new StateResult (StateResult.Code.RunNewState, unit.stateIdle);
 			}
 
@@ -226,7 +226,7 @@ public class WalkState : StateBase
     public override void Enter(FiniteStateAutomaton fsa)
     {
         var unit = (BaseCharacter)fsa.Owner;
-        unit.SetTile(tile);
+        unit.MoveToTile(tile);
         fsa.SetState(unit.stateIdle);
     }
 }

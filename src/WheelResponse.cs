@@ -10,7 +10,7 @@ public class WheelResponse : CommonResponse
 
   private string _brick;
 
-  public List<string> LastPrizeItems;
+  public List<string> LastPrizeItems = new List<string>();
 
   private Hashtable _brickHashTable = new Hashtable();
 

@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using ExpressionEvaluation;
 using UnityEngine;
@@ -54,14 +53,14 @@ public class AbilityTests : PlayerTest
 	}
 
 	[Fact]
-	public void AnAbilitysCheckHoldsOnTheTileOfAWoundedUnitAndNotOnAnUnhurtOnes()
+	public void AnAbilityFromTheUnitsDataHoldsItsCheckOnTheTileOfAWoundedUnitAndNotOnAnUnhurtOnes()
 	{
-		var grid = Board(Unit(1, 1, 0, 30, 30), Unit(2, 1, 0, 20, 8), Unit(1, 3, 0, 20, 20));
-		var healer = At(grid, 1, 1);
-		healer.AddAbilityForUnit(AbilityFrom("{'KEY_ABILITY_UID':501,'KEY_ABILITY_NAME':'mend','KEY_ABILITY_TYPE':2,'KEY_ABILITY_RANGEMAX':3,"
+		AbilityCacheManager.Instance.CacheAbility(AbilityFrom("{'KEY_ABILITY_UID':501,'KEY_ABILITY_NAME':'mend','KEY_ABILITY_TYPE':2,'KEY_ABILITY_RANGEMAX':3,"
 			+ "'KEY_ABILITY_CHECK':'" + StringTable.Get(1168679021) + " < 100','KEY_ABILITY_EFFECTS':[{'type':2,'value':{'baseValue':50}}]}"));
-		var ability = healer.GetAbilityByIdentifier("mend");
+		var grid = Board(Unit(1, 1, 0, 30, 30, ",\"abilities\":[{\"KEY_ABILITY_UID\":501}]"), Unit(2, 1, 0, 20, 8), Unit(1, 3, 0, 20, 20));
+		var ability = At(grid, 1, 1).GetAbilityByUID(501);
 
+		Assert.NotSame(AbilityCacheManager.Instance.GetAbility(501), ability);
 		Assert.True(ability.IsAbilityValidForDest(grid.Grid.GetTileByGridPosition(2, 1)));
 		Assert.False(ability.IsAbilityValidForDest(grid.Grid.GetTileByGridPosition(1, 3)));
 	}
@@ -79,6 +78,24 @@ public class AbilityTests : PlayerTest
 		Assert.Equal(14, At(grid, 3, 3).CurrentHealth);
 		Assert.Equal(14, At(grid, 4, 3).CurrentHealth);
 		Assert.Equal(4, At(grid, 5, 5).CurrentHealth);
+	}
+
+	[Fact]
+	public void AnAbilityOfTwoUsesIsGoneAfterItsSecondResolutionOnly()
+	{
+		var grid = Board(Unit(1, 1, 0, 30, 30), Unit(2, 1, 0, 20, 4));
+		var healer = At(grid, 1, 1);
+		healer.AddAbilityForUnit(AbilityFrom("{'KEY_ABILITY_UID':506,'KEY_ABILITY_NAME':'salve','KEY_ABILITY_TYPE':2,'KEY_ABILITY_RANGEMAX':2,"
+			+ "'KEY_ABILITY_DURATIONTYPE':2,'KEY_ABILITY_DURATION':2,'KEY_ABILITY_EFFECTS':[{'type':2,'value':{'baseValue':10}}]}"));
+		var salve = healer.GetAbilityByIdentifier("salve");
+
+		Resolve(salve, healer.GetTile(), grid.Grid.GetTileByGridPosition(2, 1));
+		Assert.Same(salve, healer.GetAbilityByIdentifier("salve"));
+		Assert.Equal(6, At(grid, 2, 1).CurrentHealth);
+
+		Resolve(salve, healer.GetTile(), grid.Grid.GetTileByGridPosition(2, 1));
+		Assert.Null(healer.GetAbilityByIdentifier("salve"));
+		Assert.Equal(8, At(grid, 2, 1).CurrentHealth);
 	}
 
 	[Fact]
@@ -126,9 +143,68 @@ public class AbilityTests : PlayerTest
 			PlayerLoop.RunFrame();
 		Assert.NotNull(knight.GetAbilityByIdentifier("shield"));
 
-		game.UndoLastAction();
+		game.CurrentTurn.UndoLastAction();
 
 		Assert.Null(knight.GetAbilityByIdentifier("shield"));
 		Assert.NotNull(priest.GetAbilityByIdentifier("bless"));
+	}
+
+	[Theory]
+	[InlineData("1 + 2 * 3 == 7")]
+	[InlineData("(1 + 2) * 3 == 9")]
+	[InlineData("10 - 4 - 3 == 3")]
+	[InlineData("7 / 2 == 3 and 7.0 / 2 == 3.5 and 7 % 4 = 3")]
+	[InlineData("-2 * -3 == 6")]
+	[InlineData("not 1 > 2 && !false")]
+	[InlineData("true or false and false")]
+	[InlineData("false && 1 / 0 == 0 || true || 1 / 0 == 0")]
+	[InlineData("2 == 2.0 and 'ab' == \"ab\" and 'a' + 1 == 'a1' and 'b' > 'a' and 1 <> 2")]
+	[InlineData("true == 1 and null == missing and not missing")]
+	public void TheEvaluatorHoldsToItsGrammar(string text)
+	{
+		Assert.True(new ExpressionEval(text).EvaluateBool());
+	}
+
+	[Fact]
+	public void SymbolsAreSetBeforeEvaluationAndHiddenNamesAreSymbolsToo()
+	{
+		string hp = StringTable.Get(1168679021);
+		var eval = new ExpressionEval(hp + " < 50 and unit.tag == 'scout'");
+		eval.SetSymbol(hp, 40);
+		eval.FillMissingSymbols(new Dictionary<string, object> { { hp, 90 }, { "unit.tag", "scout" } });
+		Assert.True(eval.EvaluateBool());
+
+		eval.SetSymbol(hp, 60);
+		Assert.False(eval.EvaluateBool());
+
+		eval.Expression = hp + " * 2";
+		Assert.Equal(120, eval.Evaluate());
+	}
+
+	[Theory]
+	[InlineData("1 +")]
+	[InlineData("(1 < 2")]
+	[InlineData("1 < 2 < 3")]
+	[InlineData("a == == b")]
+	[InlineData("'open")]
+	[InlineData("1 # 2")]
+	[InlineData("1.2.3 > 0")]
+	[InlineData("and true")]
+	public void MalformedTextIsRefusedWhenCompiled(string text)
+	{
+		Assert.Throws<ExpressionException>(() => new ExpressionEval(text).GenerateBlocks());
+	}
+
+	[Theory]
+	[InlineData("1 / 0 == 0")]
+	[InlineData("5 % 0 == 0")]
+	[InlineData("'a' < 1")]
+	[InlineData("-'a' == 0")]
+	[InlineData("missing * 2 == 0")]
+	public void OperationsTheValuesDoNotAllowFailWhenEvaluated(string text)
+	{
+		var eval = new ExpressionEval(text);
+		eval.GenerateBlocks();
+		Assert.Throws<ExpressionException>(() => eval.EvaluateBool());
 	}
 }

@@ -1,8 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Net;
-using System.Text;
 using System.Linq;
+using System.Text;
 using System.Reflection;
 using System.Threading.Tasks;
 using GameServerStandIn;
@@ -19,11 +20,11 @@ public class NetworkTests : PlayerTest
 		ScenePopups();
 	}
 
-	/// <summary>The player started again on this device: its prefs kept, its objects and the controller's statics new.</summary>
+	/// <summary>The player started again on this device: its prefs kept, its objects new and the controller neither connected nor signed in.</summary>
 	static void Restart()
 	{
 		PlayerLoop.Reset();
-		foreach (string name in new[] { "m_isConnected", "m_isAuthenticated", "m_isCompleted", "m_IsManualLogout" })
+		foreach (string name in new[] { "m_isConnected", "m_isAuthenticated" })
 			typeof(NetworkController).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		ScenePopups();
 	}
@@ -78,6 +79,20 @@ public class NetworkTests : PlayerTest
 		return NetworkController.playerUID;
 	}
 
+	/// <summary>The text of the message popup on top, null while none is shown.</summary>
+	static string Message()
+	{
+		if (!PopupStack.popupsOpen || PopupStack.CurrentPopup.GetComponent<RequestBlocker>() != null) return null;
+		return PopupStack.CurrentPopup.GetComponentInChildren<UILabel>().text;
+	}
+
+	/// <summary>Logs out through the game and waits until the server has answered it.</summary>
+	static void LogOut()
+	{
+		Net.LogoutRequest();
+		Assert.True(RunUntil(() => Net.GetComponents<Request>().Length == 0));
+	}
+
 	[Fact]
 	public void SignUpThenLogInAgainByEmailGivesTheSameAccount()
 	{
@@ -85,19 +100,12 @@ public class NetworkTests : PlayerTest
 		Assert.NotEqual(0, id);
 		Assert.False(string.IsNullOrEmpty(NetworkController.Token));
 
-		Net.LogoutRequest();
-		Assert.True(RunUntil(() => NetworkController.playerUID == 0));
+		LogOut();
+		Assert.Equal(0, NetworkController.playerUID);
 		Net.Login("ann@example.org", "secret");
 
 		Assert.True(RunUntil(() => NetworkController.IsAuthenticated));
 		Assert.Equal(id, NetworkController.playerUID);
-	}
-
-	/// <summary>The text of the message popup on top, null while none is shown.</summary>
-	static string Message()
-	{
-		if (!PopupStack.popupsOpen || PopupStack.CurrentPopup.GetComponent<RequestBlocker>() != null) return null;
-		return PopupStack.CurrentPopup.GetComponentInChildren<UILabel>().text;
 	}
 
 	[Theory]
@@ -106,7 +114,7 @@ public class NetworkTests : PlayerTest
 	public void ATakenEmailOrAWrongPasswordIsRefusedWithItsMessage(bool signUp, string message)
 	{
 		SignUp("ann@example.org");
-		Net.LogoutRequest();
+		LogOut();
 
 		if (signUp) Net.ConfirmLogin("ann@example.org", "other");
 		else Net.Login("ann@example.org", "wrong");
@@ -140,7 +148,7 @@ public class NetworkTests : PlayerTest
 		Assert.True(RunUntil(() => NetworkController.IsComplete));
 		Assert.Equal("Bob", PlayerPrefsExt.GetEncryptedString("userName"));
 
-		Net.LogoutRequest();
+		LogOut();
 		SignUp("ann@example.org");
 		Net.SetName("Bob");
 
@@ -160,7 +168,7 @@ public class NetworkTests : PlayerTest
 
 		Net.UpdateProfile();
 		Assert.True(RunUntil(() => !NetworkController.IsProfileDirty));
-		Net.LogoutRequest();
+		LogOut();
 		Assert.Equal(0, PlayerPrefsExt.GetEncryptedInt("userCoins"));
 		Net.Login("ann@example.org", "secret");
 
@@ -172,24 +180,25 @@ public class NetworkTests : PlayerTest
 	public void TheLobbyListsAGameWaitingAndThenOnTheChallengersTurnOnceJoined()
 	{
 		SignUp("ann@example.org");
-		GameReference created = null;
-		EventSystem.AddEventListener<GameReference>("NET_GAME_CREATED", r => created = r);
-		Net.CreateGame(1, new System.Collections.Generic.List<Card>(), new GameReference(), null, OnlineGameMode.None, false, 0, 0);
-		Assert.True(RunUntil(() => created != null));
+		var created = new List<GameReference>();
+		EventSystem.AddEventListener<GameReference>("NET_GAME_CREATED", created.Add);
+		Net.CreateGame(1, new List<Card>(), new GameReference(), null, OnlineGameMode.None, false, 0, 0);
+		Assert.True(RunUntil(() => created.Count == 1));
 		Net.IM_Lobby("Lobby");
 		Assert.True(RunUntil(() => Net.waitingGames.size == 1));
-		Assert.Equal(created.Id, Net.waitingGames[0].Id);
+		Assert.Equal(created[0].Id, Net.waitingGames[0].Id);
 
-		Net.LogoutRequest();
+		LogOut();
 		SignUp("bob@example.org");
-		Net.CreateGame(2, new System.Collections.Generic.List<Card>(), new GameReference(), null, OnlineGameMode.None, false, 0, 0);
-		Net.LogoutRequest();
+		Net.CreateGame(2, new List<Card>(), new GameReference(), null, OnlineGameMode.None, false, 0, 0);
+		Assert.True(RunUntil(() => created.Count == 2));
+		LogOut();
 		Net.Login("ann@example.org", "secret");
 		Assert.True(RunUntil(() => NetworkController.IsAuthenticated));
 		Net.IM_Lobby("Lobby");
 
 		Assert.True(RunUntil(() => Net.readyGames.Count == 1));
-		Assert.Equal(created.Id, Net.readyGames[0].Id);
+		Assert.Equal(created[0].Id, Net.readyGames[0].Id);
 		Assert.Equal(0, Net.waitingGames.size);
 		Assert.Equal(1, Net.TotalCountYourTurnGames);
 	}
@@ -200,7 +209,7 @@ public class NetworkTests : PlayerTest
 		int bob = SignUp("bob@example.org");
 		Net.SetName("Bob");
 		Assert.True(RunUntil(() => NetworkController.IsComplete));
-		Net.LogoutRequest();
+		LogOut();
 		int ann = SignUp("ann@example.org");
 		Net.SetName("Ann");
 		Assert.True(RunUntil(() => NetworkController.IsComplete));
@@ -208,7 +217,7 @@ public class NetworkTests : PlayerTest
 		Net.AddFriend(bob, () => sent = true);
 		Assert.True(RunUntil(() => sent));
 
-		Net.LogoutRequest();
+		LogOut();
 		Net.Login("bob@example.org", "secret");
 		Assert.True(RunUntil(() => NetworkController.IsAuthenticated));
 		Net.GetFriendsList("Friends");
@@ -234,7 +243,7 @@ public class NetworkTests : PlayerTest
 		Assert.True(RunUntil(() => sent != null));
 		Assert.Equal(200, sent.type);
 
-		Net.LogoutRequest();
+		LogOut();
 		SignUp("ann@example.org");
 		IndexResponse read = null;
 		EventSystem.AddEventListener<IndexResponse>("NET_INDEX", r => read = r);
@@ -252,7 +261,7 @@ public class NetworkTests : PlayerTest
 		SignUp("bob@example.org");
 		Net.SetName("Bob");
 		Assert.True(RunUntil(() => NetworkController.IsComplete));
-		Net.LogoutRequest();
+		LogOut();
 		SignUp("ann@example.org");
 		Net.SetName("Ann");
 		Assert.True(RunUntil(() => NetworkController.IsComplete));

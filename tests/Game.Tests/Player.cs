@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -37,7 +38,10 @@ public abstract class PlayerTest : IDisposable
 	static List<(FieldInfo, object)> Snapshot()
 	{
 		var list = new List<(FieldInfo, object)>();
-		foreach (var type in typeof(GUIController).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+		var types = typeof(GUIController).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters).ToList();
+		// Every static initializer runs first, so one that subscribes to the bus is in the bus's first contents.
+		foreach (var type in types) RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+		foreach (var type in types)
 			foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				if (!f.IsLiteral) list.Add((f, Copy(f.GetValue(null))));
 		return list;

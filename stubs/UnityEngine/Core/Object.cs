@@ -104,10 +104,44 @@ namespace UnityEngine
             return s_Fields[t] = list.ToArray();
         }
 
+        /// <summary>
+        /// Whether the serializer keeps the field: public or [SerializeField], not readonly or
+        /// [NonSerialized], of a value, string, Unity object, array, List (which scene objects get
+        /// blank) or [Serializable] class type.
+        /// </summary>
+        static bool IsSerialized(FieldInfo f)
+        {
+            if (f.IsInitOnly || f.IsNotSerialized || !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) return false;
+            Type t = f.FieldType;
+            if (t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return true;
+            return t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
+                || !typeof(Delegate).IsAssignableFrom(t) && !t.IsGenericType && t.IsClass && t.IsSerializable;
+        }
+
+        /// <summary>The stand-ins' own components (engine, NGUI, SDKs) keep all their fields on a copy.</summary>
+        static bool IsStandIn(Type t)
+        {
+            string asm = t.Assembly.GetName().Name;
+            return asm == "UnityEngine" || asm == "NGUI" || asm == "Plugins";
+        }
+
         static void RemapFields(Component c, Dictionary<Object, Object> map)
         {
+            // A field Unity does not serialize is not copied: the copy has it as a new component
+            // of its type would (its own states, caches, callbacks), not shared with the original.
+            object fresh = null;
             foreach (var f in UserFields(c.GetType()))
             {
+                if (!IsSerialized(f) && !IsStandIn(f.DeclaringType))
+                {
+                    if (fresh == null)
+                    {
+                        try { fresh = Activator.CreateInstance(c.GetType(), true); }
+                        catch (Exception) { fresh = c; }
+                    }
+                    if (fresh != c) f.SetValue(c, f.GetValue(fresh));
+                    continue;
+                }
                 if (f.IsInitOnly && f.FieldType.IsValueType) continue;
                 object v = f.GetValue(c);
                 if (v == null) continue;

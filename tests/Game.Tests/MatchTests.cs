@@ -1,0 +1,254 @@
+using UnityEngine;
+using Xunit;
+
+public class MatchTests : PlayerTest
+{
+	const int Knight = 1, MoveAbility = 1, AttackAbility = 2;
+
+	/// <summary>The game's data the small map needs: the teams' deck prefabs, a unit type, and its move (1-2 tiles onto a free tile) and attack (4 damage, 1 tile).</summary>
+	static void MatchData()
+	{
+		TeamsConfig.Instance.getTeamById(1).path = "Prefabs/Deck";
+		TeamsConfig.Instance.getTeamById(2).path = "Prefabs/Deck";
+		BaseUnitCacheManager.Init();
+		if (BaseUnitCacheManager.Instance.parserUnitCache(Knight) == null)
+			BaseUnitCacheManager.Instance.AddBaseUnitCache(new BaseUnitCache { UID = Knight, path = "Prefabs/BaseCharacter" });
+		Resources.Load<GameObject>("Prefabs/BaseCharacter").GetComponent<BaseUnit>().UID = Knight;
+		AbilityCacheManager.Init();
+		if (AbilityCacheManager.Instance.GetAbility(MoveAbility) == null)
+		{
+			AbilityCacheManager.Instance.CacheAbility(new Ability { UID = MoveAbility, type = AbilityType.Move, rangeMin = 1, rangeMax = 2, frequencyType = ExecutionFrequency.PerOwnerAction, check = StringTable.Get(1168679144),
+				effects = { new AbilityEffect { Type = AbilityEffectType.Move, RunFunctionOnLoad = "true" } } });
+			AbilityCacheManager.Instance.CacheAbility(new Ability { UID = AttackAbility, type = AbilityType.Attack, rangeMin = 1, rangeMax = 1, frequencyType = ExecutionFrequency.PerOwnerAction, check = "true",
+				effects = { new AbilityEffect { Type = AbilityEffectType.PhysicalDamage, ApplicationValue = new ApplicationValue { MinValue = 4, MaxValue = 4 }, RunFunctionOnLoad = "true" } } });
+		}
+	}
+
+	static HexGridItemData Unit(int id, Team team, int q, int r)
+	{
+		var data = new HexGridItemData { id = id, typeID = Knight, Team = team, pos = new Point(q, r), maxHealth = 10, currentHealth = 10, isObstacle = true };
+		data.abilitiesData.Add(new AbilityData { UID = MoveAbility });
+		data.abilitiesData.Add(new AbilityData { UID = AttackAbility });
+		return data;
+	}
+
+	/// <summary>A hot-seat game as the setup saves it: team 1 to move first, a 5x3 board with the units given.</summary>
+	static void SaveHotSeatGame(params HexGridItemData[] units)
+	{
+		var map = new Map { idMapInfo = 1, grid = new HexGridData { Width = 5, Height = 3 }, lastUID = units.Length };
+		map.grid.gridItems.AddRange(units);
+		var data = new GameData { team1Id = 1, team2Id = 2, CurrentMap = map, SaveDeck1 = new Hand { deck = new DeckDataJson() }, SaveDeck2 = new Hand { deck = new DeckDataJson() } };
+		HotSeatController.Instance.InitData();
+		HotSeatController.Instance.currentHotSeatData = data;
+		GameController.gameMode = GameMode.HotSeat;
+		GameController.SaveGame(data);
+	}
+
+	/// <summary>The player as the menu scene leaves it for a match: SceneLoader kept across loads (with no loading screen); the Game scene is built when the game loads it.</summary>
+	static void StartMatch()
+	{
+		var loader = PlayerLoop.CreateSceneObject("SceneLoader", typeof(SceneLoader)).GetComponent<SceneLoader>();
+		loader.loadingScreenObj = loader.loadingScreenBackgroundObj = null;
+		loader.loadingScreen = null;
+		loader.gameObject.SetActive(true);
+		PlayerLoop.SceneBuilder = name => { if (name == SceneLoader.SCENE_GAME) LoadGameScene(); };
+		Application.LoadLevel(SceneLoader.SCENE_GAME);
+		PlayerLoop.RunFrames(10);
+	}
+
+	/// <summary>The Game scene: GameInitializer with the GameController and HUD prefabs, and the board.</summary>
+	static void LoadGameScene()
+	{
+		MatchData();
+		var init = PlayerLoop.CreateSceneObject("GameInitializer", typeof(GameInitializer)).GetComponent<GameInitializer>();
+		var controller = Resources.Load<GameObject>("Prefabs/GameController");
+		if (controller.GetComponent<StatsController>() == null)
+		{
+			PlayerLoop.AddSceneComponent(controller, typeof(StatsController));
+			PlayerLoop.AddSceneComponent(controller, typeof(AchievementsController));
+		}
+		init.gameControllerPrefab = controller;
+		var hud = Resources.Load<GameObject>("Prefabs/HUD");
+		var layout = hud.GetComponent<HUD>();
+		if (layout.buttonSubmit.GetComponent<UIToggleButton>() == null)
+		{
+			// The parts of the HUD's layout a turn touches: the submit button's toggle, the chat and help buttons, the card back, the decks' card images.
+			layout.buttonSubmit.gameObject.AddComponent<BoxCollider>();
+			PlayerLoop.AddSceneComponent(layout.buttonSubmit.gameObject, typeof(UIToggleButton));
+			layout.cardBack.AddComponent<UISprite>();
+			foreach (var button in new[] { layout.chatButton, layout.helpButton })
+			{
+				button.AddComponent<BoxCollider>();
+				button.AddComponent<UIButton>();
+			}
+			foreach (var switcher in new[] { layout.switcher, layout.opponentDecksSwitcher })
+				foreach (var button in new[] { switcher.cardsButton, switcher.extraCardsButton })
+				{
+					button.AddComponent<UIPanel>();
+					new GameObject("image", typeof(UITexture)).transform.parent = button.transform;
+				}
+		}
+		init.gameHUDPrefab = hud;
+		var grid = PlayerLoop.CreateSceneObject("GridManager", typeof(GridManager)).GetComponent<GridManager>();
+		grid.Hex = Resources.Load<GameObject>("Prefabs/TileBehaviour");
+		init.gameObject.SetActive(true);
+		grid.gameObject.SetActive(true);
+	}
+
+	static Tile At(int q, int r) { return GridManager.Instance.Grid.GetTileByGridPosition(q, r); }
+
+	/// <summary>A tap on the tile, as GridManager reports it, then frames until the action has played.</summary>
+	static void Tap(int q, int r)
+	{
+		MessageManager.SendWithArgument(EventNames.OnUnitSelect, At(q, r));
+		PlayerLoop.RunFrames(60);
+	}
+
+	static GameController Game { get { return GameController.Instance; } }
+
+	/// <summary>Frames until the game has loaded the Game scene again and its GameController runs.</summary>
+	static void WaitForTheGameToLoadAgain()
+	{
+		var old = Game;
+		for (int i = 0; i < 300 && (Game == old || Game == null || Game.CurrentTurn == null); i++)
+			PlayerLoop.RunFrame();
+	}
+
+	[Fact]
+	public void AHotSeatTurnIsSavedForTheOtherPlayerWhoTakesTheDeviceBehindTheBlackScreen()
+	{
+		SaveHotSeatGame(Unit(1, Team.TEAM_1, 0, 1), Unit(2, Team.TEAM_2, 4, 1));
+		StartMatch();
+		Assert.Equal(Team.TEAM_1, Game.CurrentTeam);
+		Assert.False(Game.CanEndTurn());
+
+		Tap(0, 1); Tap(1, 1);
+		Game.OnMainButtonClick();
+		PlayerLoop.RunFrames(10);
+
+		Assert.Equal(Team.TEAM_2, Game.CurrentTeam);
+		Assert.True(HUD.Instance.BlackScreen.activeSelf);
+		var saved = PlayerPrefsExt.GetString(PPConst.GameData).toObject<GameData>();
+		Assert.Equal(1, saved.numberCurrentTurn);
+		Assert.False(saved.isFirstPlayer);
+		Assert.Single(saved.CurrentMap.actions);
+		Assert.Equal(new Point(0, 1), saved.CurrentMap.grid.gridItems.Find(unit => unit.id == 1).pos);
+
+		var before = Game;
+		HUD.Instance.SM_ClickOnBlackScreen();
+		WaitForTheGameToLoadAgain();
+		Assert.NotSame(before, Game);
+		Assert.False(HUD.Instance.BlackScreen.activeSelf);
+	}
+
+	[Fact]
+	public void AUnitMovesToAFreeTileAndAttacksAnEnemyBesideIt()
+	{
+		SaveHotSeatGame(Unit(1, Team.TEAM_1, 0, 1), Unit(2, Team.TEAM_2, 3, 1));
+		StartMatch();
+		var knight = BaseUnit.FindUnitById(1);
+		var enemy = BaseUnit.FindUnitById(2);
+
+		Tap(0, 1); Tap(3, 1);
+		Assert.Equal(0, Game.GetActionsCount());
+		Tap(0, 1); Tap(2, 1);
+		Assert.Same(At(2, 1), knight.GetTile());
+		Tap(2, 1); Tap(3, 1);
+
+		Assert.Equal(6, enemy.CurrentHealth);
+		Assert.Equal(2, Game.GetActionsCount());
+	}
+
+	[Fact]
+	public void UndoTakesBackTheLastActionOnly()
+	{
+		SaveHotSeatGame(Unit(1, Team.TEAM_1, 0, 1), Unit(2, Team.TEAM_2, 4, 1));
+		StartMatch();
+		var knight = BaseUnit.FindUnitById(1);
+		Tap(0, 1); Tap(1, 1);
+		Tap(1, 1); Tap(2, 1);
+		Assert.Equal(2, Game.GetActionsCount());
+
+		Game.UndoLastAction();
+		PlayerLoop.RunFrames(5);
+
+		Assert.Equal(1, Game.GetActionsCount());
+		Assert.Same(At(1, 1), knight.GetTile());
+	}
+
+	[Fact]
+	public void ThreeActionsAreAllATurnMayDo()
+	{
+		SaveHotSeatGame(Unit(1, Team.TEAM_1, 0, 1), Unit(2, Team.TEAM_2, 4, 1));
+		StartMatch();
+		Tap(0, 1); Tap(1, 1);
+		Tap(1, 1); Tap(0, 1);
+		Tap(0, 1); Tap(1, 1);
+		Assert.Equal(3, Game.GetActionsCount());
+		Assert.False(Game.CheckInput());
+
+		Tap(1, 1); Tap(0, 1);
+
+		Assert.Equal(3, Game.GetActionsCount());
+		Assert.Same(At(1, 1), BaseUnit.FindUnitById(1).GetTile());
+	}
+
+	[Fact]
+	public void TheLastEnemyDyingWinsTheMatch()
+	{
+		SaveHotSeatGame(Unit(1, Team.TEAM_1, 0, 1), Unit(2, Team.TEAM_2, 4, 1));
+		StartMatch();
+
+		BaseUnit.FindUnitById(2).UnitChangeHp(0);
+
+		Assert.Equal(GameState.Won, Game.CurrentGameState);
+	}
+
+	[Fact]
+	public void SurrenderingLosesTheMatch()
+	{
+		SaveHotSeatGame(Unit(1, Team.TEAM_1, 0, 1), Unit(2, Team.TEAM_2, 4, 1));
+		StartMatch();
+
+		Game.Surrender();
+		PlayerLoop.RunFrames(10);
+
+		Assert.Equal(GameState.Lost, Game.CurrentGameState);
+	}
+
+	/// <summary>Team 1 moved its knight from (0,1) to (2,1) and ended the turn; the other player took the device.</summary>
+	static void PlayATurnAndLoadTheSavedGame()
+	{
+		SaveHotSeatGame(Unit(1, Team.TEAM_1, 0, 1), Unit(2, Team.TEAM_2, 4, 1));
+		StartMatch();
+		Tap(0, 1); Tap(2, 1);
+		Game.OnMainButtonClick();
+		PlayerLoop.RunFrames(10);
+		HUD.Instance.SM_ClickOnBlackScreen();
+		WaitForTheGameToLoadAgain();
+	}
+
+	[Fact]
+	public void ASavedHotSeatGameLoadsOnTheBoardItsLastTurnStartedFromAndReplaysThatTurnAsItsPlayer()
+	{
+		PlayATurnAndLoadTheSavedGame();
+
+		Assert.Equal(2, BaseUnit.GetAllUnits().Count);
+		Assert.Same(At(0, 1), BaseUnit.FindUnitById(1).GetTile());
+		Assert.True(Game.IsReplaying());
+		Assert.Equal(Team.TEAM_1, Game.CurrentTeam);
+		Assert.Equal(1, Game.numberCurrentTurn);
+	}
+
+	[Fact(Skip = "The replay waits on HUD's opponent-turn animation chain, which stops on the HUD layout (panels, splash) a blank HUD prefab lacks")]
+	public void AReplayedTurnEndsWithItsMovesMadeAndTheOtherPlayerToMove()
+	{
+		PlayATurnAndLoadTheSavedGame();
+		PlayerLoop.RunFrames(300);
+
+		Assert.False(Game.IsReplaying());
+		Assert.Same(At(2, 1), BaseUnit.FindUnitById(1).GetTile());
+		Assert.Equal(Team.TEAM_2, Game.CurrentTeam);
+		Assert.Equal(0, Game.GetActionsCount());
+	}
+}

@@ -1,0 +1,327 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Text.Json;
+using GameServerStandIn;
+using UnityEngine;
+using Xunit;
+
+public class MenuTests : PlayerTest
+{
+	readonly GameServer server = GameServer.Start(0);
+
+	public MenuTests()
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
+	}
+
+	public override void Dispose()
+	{
+		base.Dispose();
+		server.Stop();
+	}
+
+	static void RunUntil(Func<bool> done, int frames = 600)
+	{
+		for (int i = 0; i < frames && !done(); i++)
+		{
+			PlayerLoop.RunFrame();
+			System.Threading.Thread.Sleep(2);
+		}
+	}
+
+	/// <summary>The menu scene started by the host, connected to the server.</summary>
+	GUIController StartMenu()
+	{
+		GameHost.Start(DataPath);
+		RunUntil(() => GUIController.Instance != null && NetworkController.IsConnected);
+		var gui = GUIController.Instance;
+		var profile = gui.viewProfile.GetComponent<ProfileForm>();
+		var friends = gui.viewChallenge.GetComponent<ChallengeForm>();
+		Panels(profile.tabProfile, profile.tabCards, profile.tabTrophies, profile.tabDailyQuests,
+			friends.tabNickName, friends.tabFacebook, friends.tabNoFacebookAvailable, friends.slidingPopup.gameObject);
+		return gui;
+	}
+
+	/// <summary>The menu with a player signed up and named, as the sign-up and name screens leave it.</summary>
+	GUIController SignIn(string name)
+	{
+		var gui = StartMenu();
+		var signup = gui.viewSignup.GetComponent<LoginForm>();
+		signup.Mode = LoginForm.Methods.Signup;
+		signup.email = "player@example.org";
+		signup.password = "secret";
+		signup.SM_OnSubmit();
+		RunUntil(() => PlayerPrefsExt.GetEncryptedInt("userId") != 0);
+		if (name.Length > 0)
+		{
+			gui.viewName.GetComponent<NameForm>().Username.value = name;
+			gui.viewName.GetComponent<NameForm>().SM_OnSubmit();
+			RunUntil(() => NetworkController.IsComplete && NicknamesController.GetPlayerNickname() == name);
+		}
+		return gui;
+	}
+
+	/// <summary>Another player on an installation of its own, calling the server's methods with plain forms.</summary>
+	class OtherPlayer
+	{
+		static readonly HttpClient http = new HttpClient();
+		readonly string url;
+		readonly string install = Guid.NewGuid().ToString("N");
+		public readonly int Id;
+
+		public OtherPlayer(GameServer server, string name)
+		{
+			url = server.BaseUrl;
+			Id = Call("user/signup", "email", name + "@example.org", "password", "secret").GetProperty("id").GetInt32();
+			Call("user/name", "userName", name);
+		}
+
+		public JsonElement Call(string method, params string[] fields)
+		{
+			var form = new Dictionary<string, string> { { StringTable.Get(1168641522), install } };
+			for (int i = 0; i < fields.Length; i += 2) form[fields[i]] = fields[i + 1];
+			var reply = http.PostAsync(url + method, new FormUrlEncodedContent(form)).Result;
+			return JsonDocument.Parse(reply.Content.ReadAsStringAsync().Result).RootElement;
+		}
+	}
+
+	static string Screen() { return GlobalController.Instance.GetCurrentView(); }
+
+	/// <summary>Gives the scene's pages their panel: a page shown through GUIController.ShowObject fades in by it.</summary>
+	static void Panels(params GameObject[] pages)
+	{
+		foreach (var page in pages) page.AddComponent<UIPanel>();
+	}
+
+	/// <summary>The lobby's row prefab: a LobbyGame whose team icons hold their sprite.</summary>
+	static void LobbyRows(LobbyForm lobby)
+	{
+		lobby.lobbyGamePrefab = Resources.Load<GameObject>("LobbyGame");
+		var row = lobby.lobbyGamePrefab.GetComponent<LobbyGame>();
+		foreach (var icon in new[] { row.iconMy, row.iconOpponent })
+			if (icon.transform.Find("Icon") == null) new GameObject("Icon", typeof(UISprite)).transform.parent = icon.transform;
+	}
+
+	/// <summary>Puts the list under a scroll view, as the scene holds it.</summary>
+	static void InScrollView(GameObject list)
+	{
+		var view = new GameObject("Scroll View");
+		view.transform.parent = list.transform.parent;
+		view.AddComponent<UIScrollView>();
+		list.transform.parent = view.transform;
+	}
+
+	[Fact]
+	public void AScreenOpensOverTheLobbyAndBackReturnsToTheLobby()
+	{
+		var gui = SignIn("Walker");
+		gui.SM_ShowLobby();
+		gui.SM_ShowProfile();
+		PlayerLoop.RunFrames(10);
+
+		Assert.Equal("Profile", Screen());
+		Assert.True(gui.viewProfile.activeSelf);
+		Assert.False(gui.viewLobby.activeSelf);
+
+		gui.SM_OnBack();
+		PlayerLoop.RunFrames(10);
+
+		Assert.Equal("Lobby", Screen());
+		Assert.True(gui.viewLobby.activeSelf);
+		Assert.False(gui.viewProfile.activeSelf);
+	}
+
+	[Fact]
+	public void BackPassesOverScreensKeptOffThePathAndAScreenOnThePathIsNotPushedTwice()
+	{
+		var gui = SignIn("Pathfinder");
+		gui.SM_ShowLobby();
+		gui.SM_ShowChallengeForm();
+		gui.SM_ShowLeaderboards();
+		PlayerLoop.RunFrames(10);
+
+		gui.SM_OnBack();
+		PlayerLoop.RunFrames(10);
+
+		Assert.Equal("Lobby", Screen());
+		Assert.False(gui.viewChallenge.activeSelf);
+		Assert.False(gui.viewLeaderboards.activeSelf);
+
+		gui.SM_ShowProfile();
+		gui.SM_ShowLobby();
+		Assert.Equal(new[] { ViewType.Lobby, ViewType.Splash }, gui.viewPath.ToArray().Select(v => v.type));
+	}
+
+	[Fact]
+	public void AScreenThatNeedsAProfileShowsTheNameScreenToAPlayerWithoutAName()
+	{
+		var gui = SignIn("");
+		gui.SM_ShowProfile();
+		PlayerLoop.RunFrames(10);
+
+		Assert.Equal("Nickname", Screen());
+		Assert.False(gui.viewProfile.activeSelf);
+	}
+
+	[Fact]
+	public void APopupStackedOverAnotherClosesAndTheOneBelowShowsAgain()
+	{
+		StartMenu();
+		var stack = PopupStack.Instance;
+		stack.ShowTimerConfirmPopup("first", null, null, 0f);
+		var first = PopupStack.CurrentPopup;
+		stack.ShowMessage("second");
+		var second = PopupStack.CurrentPopup;
+		PlayerLoop.RunFrame();
+
+		Assert.NotSame(first, second);
+		Assert.False(first.activeSelf);
+
+		second.GetComponent<Popup>().SM_ClosePopup();
+		PlayerLoop.RunFrame();
+
+		Assert.True(second == null);
+		Assert.Same(first, PopupStack.CurrentPopup);
+		Assert.True(first.activeSelf);
+	}
+
+	[Fact]
+	public void ClosingAPopupClosesThoseBelowUpToOneThatStopsItAndACancelHandlerReplacesTheClose()
+	{
+		StartMenu();
+		var stack = PopupStack.Instance;
+		stack.ShowMessage("first");
+		var first = PopupStack.CurrentPopup;
+		stack.ShowMessage("second");
+		stack.ClosePopUp();
+		PlayerLoop.RunFrame();
+
+		Assert.False(PopupStack.popupsOpen);
+		Assert.True(first == null);
+
+		bool cancelled = false;
+		stack.ShowMessage("third", () => cancelled = true);
+		PopupStack.CurrentPopup.GetComponent<Popup>().SM_ClosePopup();
+
+		Assert.True(cancelled);
+		Assert.True(PopupStack.popupsOpen);
+	}
+
+	[Fact]
+	public void TheProfileShowsThePlayersNameAndChosenAvatar()
+	{
+		var gui = SignIn("Portrait");
+		var profile = gui.viewProfile.GetComponent<ProfileForm>();
+		PlayerPrefsExt.SetInt(Constants.KeySelectedAvatarID, 2);
+		gui.SM_ShowProfile();
+		PlayerLoop.RunFrames(10);
+
+		Assert.Equal("Portrait", profile.nickName.text);
+		Assert.Same(AvatarsConfig.Instance.GetAvatarByUID(2).BigIconTexture, profile.avatar.mainTexture);
+		Assert.NotSame(AvatarsConfig.Instance.GetAvatarByUID(1).BigIconTexture, profile.avatar.mainTexture);
+	}
+
+	[Fact]
+	public void TheLobbyListsTheGamesOfTheLobbyResponse()
+	{
+		var gui = SignIn("Host");
+		var rival = new OtherPlayer(server, "Rival");
+		rival.Call("lobby/setup", "opponentId", PlayerPrefsExt.GetEncryptedInt("userId").ToString(), "team", "1", "gameType", "0");
+		var lobby = gui.viewLobby.GetComponent<LobbyForm>();
+		LobbyRows(lobby);
+		gui.SM_ShowLobby();
+		RunUntil(() => lobby.grid.transform.childCount > 0);
+
+		Assert.Equal(1, lobby.grid.transform.childCount);
+		var row = lobby.grid.transform.GetChild(0).GetComponent<LobbyGame>();
+		Assert.Equal("Rival", row.game.Name);
+		Assert.Equal(1, lobby.waitingGames.size);
+		Assert.True(lobby.labelWaiting.activeSelf);
+		Assert.False(lobby.labelCurrent.activeSelf);
+		Assert.False(lobby.startFirstGame.activeSelf);
+	}
+
+	[Fact]
+	public void AFriendRequestIsListedAndAcceptedFromTheList()
+	{
+		var gui = SignIn("Sociable");
+		var friend = new OtherPlayer(server, "Asker");
+		friend.Call("friend/add", "t", PlayerPrefsExt.GetEncryptedInt("userId").ToString());
+		var form = gui.viewChallenge.GetComponent<ChallengeForm>();
+		form.challengeFriendPrefab = Resources.Load<GameObject>("ChallengeFriendPrefab");
+		InScrollView(form.grid);
+		gui.SM_ShowLobby();
+		gui.SM_ShowChallengeForm();
+		RunUntil(() => form.gridRequestedFriends.transform.childCount > 0);
+
+		Assert.True(form.labelRequestedFriend.activeSelf);
+		var row = form.gridRequestedFriends.transform.GetChild(0).GetComponent<ChallengeFriendPrefab>();
+		Assert.Equal("Asker", row.nickName.text);
+
+		row.SM_OnChallenge();
+		Assert.True(form.friendDescription.buttonAcceptFriend.activeSelf);
+		form.SendMessage("AddToFriend");
+		RunUntil(() => form.grid.transform.childCount > 0 && form.gridRequestedFriends.transform.childCount == 0);
+
+		Assert.Equal("Asker", form.grid.transform.GetChild(0).GetComponent<ChallengeFriendPrefab>().nickName.text);
+		Assert.False(form.labelRequestedFriend.activeSelf);
+		Assert.Equal(1, friend.Call("friend").GetProperty("friends")[0].GetProperty("friendStatus").GetInt32());
+	}
+
+	[Fact]
+	public void TheWheelOpensFromTheMenuWithTheServersCountsAndASpinTheServerRefusesShowsItsAnswer()
+	{
+		var gui = SignIn("Spinner");
+		gui.SendMessage("WheelOfFortuneDataLoaded");
+		RunUntil(() => Application.loadedLevelName == GameHost.WheelScene);
+		var wheel = UnityEngine.Object.FindObjectOfType<WheelOfFortune>();
+		wheel._girlAnimation.gameObject.AddComponent<Animator>();
+		PlayerLoop.RunFrame();
+
+		Assert.Equal(0, WheelOfFortune.initializeData.RequestAvailableFreeSpinCount);
+		Assert.EndsWith(" 0", wheel._freeSpinsLabel.text);
+
+		wheel.SM_Spin();
+		RunUntil(() => PopupStack.popupsOpen);
+
+		Console.WriteLine("WHEEL [" + PopupStack.CurrentPopup.GetComponentInChildren<UILabel>().text + "]");
+		Assert.True(PopupStack.popupsOpen);
+	}
+
+	[Fact]
+	public void AChatLineSentInAGameIsShownInTheChat()
+	{
+		var gui = SignIn("Talker");
+		var rival = new OtherPlayer(server, "Listener");
+		rival.Call("lobby/setup", "opponentId", PlayerPrefsExt.GetEncryptedInt("userId").ToString(), "team", "1", "gameType", "0");
+		var lobby = gui.viewLobby.GetComponent<LobbyForm>();
+		LobbyRows(lobby);
+		gui.SM_ShowLobby();
+		RunUntil(() => lobby.waitingGames.size > 0);
+		NetworkController.Instance.EnterGame(lobby.waitingGames[0]);
+		RunUntil(() => GameController.IsInOnlineMode());
+
+		var chat = PlayerLoop.CreateSceneObject("Chat", typeof(ChatMessageReader), typeof(ChatMessageSender));
+		var reader = chat.GetComponent<ChatMessageReader>();
+		reader.hostMessagePrefab = Resources.Load<GameObject>("MessagePrefabsController");
+		new GameObject("avatar", typeof(UITexture)).transform.parent = reader.hostMessagePrefab.GetComponent<MessagePrefabsController>().avatar.transform;
+		reader.avatarHost.material = new Material(reader.avatarHost.shader);
+		reader.containerForMessage.AddComponent<UITablePositioned>();
+		InScrollView(reader.containerForMessage);
+		chat.SetActive(true);
+		PlayerLoop.RunFrame();
+		var sender = chat.GetComponent<ChatMessageSender>();
+		sender.input.value = "good luck";
+		sender.OnSendEvent();
+		RunUntil(() => reader.containerForMessage.transform.childCount > 0);
+
+		Assert.Equal(1, reader.containerForMessage.transform.childCount);
+		var line = reader.containerForMessage.transform.GetChild(0).GetComponent<MessagePrefabsController>();
+		Assert.Equal("good luck", line.TextMessage);
+		Assert.Equal("Talker:", line.nickName.text);
+		Assert.Equal("", sender.input.value);
+		Assert.False(reader.noMessages.activeSelf);
+	}
+}
