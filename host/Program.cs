@@ -88,13 +88,48 @@ public static class GameHost
 		root.SetActive(true);
 	}
 
-	/// <summary>The match scene: GameInitializer with the GameController and HUD prefabs.</summary>
+	/// <summary>
+	/// The match scene: GameInitializer with the GameController prefab (with its stats and achievements)
+	/// and the HUD prefab, and the board's GridManager with its tile prefab.
+	/// </summary>
 	static void BuildGame()
 	{
 		var go = PlayerLoop.CreateSceneObject("GameInitializer", typeof(GameInitializer));
 		var initializer = go.GetComponent<GameInitializer>();
-		initializer.gameControllerPrefab = Resources.Load<GameObject>("GameController");
-		initializer.gameHUDPrefab = Resources.Load<GameObject>("HUD");
+		var controller = Resources.Load<GameObject>("Prefabs/GameController");
+		if (controller.GetComponent<StatsController>() == null)
+		{
+			PlayerLoop.AddSceneComponent(controller, typeof(StatsController));
+			PlayerLoop.AddSceneComponent(controller, typeof(AchievementsController));
+		}
+		initializer.gameControllerPrefab = controller;
+		initializer.gameHUDPrefab = HudPrefab();
+		var grid = PlayerLoop.CreateSceneObject("GridManager", typeof(GridManager)).GetComponent<GridManager>();
+		grid.Hex = Resources.Load<GameObject>("Prefabs/TileBehaviour");
 		go.SetActive(true);
+		grid.gameObject.SetActive(true);
+	}
+
+	/// <summary>The HUD prefab, with the parts of its layout a turn touches: the submit button's toggle, the chat and help buttons, the card back, the decks' card images.</summary>
+	static GameObject HudPrefab()
+	{
+		var hud = Resources.Load<GameObject>("Prefabs/HUD");
+		var layout = hud.GetComponent<HUD>();
+		if (layout.buttonSubmit.GetComponent<UIToggleButton>() != null) return hud;
+		layout.buttonSubmit.gameObject.AddComponent<BoxCollider>();
+		PlayerLoop.AddSceneComponent(layout.buttonSubmit.gameObject, typeof(UIToggleButton));
+		layout.cardBack.AddComponent<UISprite>();
+		foreach (var button in new[] { layout.chatButton, layout.helpButton })
+		{
+			button.AddComponent<BoxCollider>();
+			button.AddComponent<UIButton>();
+		}
+		foreach (var switcher in new[] { layout.switcher, layout.opponentDecksSwitcher })
+			foreach (var button in new[] { switcher.cardsButton, switcher.extraCardsButton })
+			{
+				button.AddComponent<UIPanel>();
+				new GameObject("image", typeof(UITexture)).transform.parent = button.transform;
+			}
+		return hud;
 	}
 }

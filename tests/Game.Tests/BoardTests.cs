@@ -1,17 +1,24 @@
-using System.Collections;
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class BoardTests : PlayerTest
 {
-	static int s_mapId = 900;
-
-	static GridManager Board(string items)
+	/// <summary>
+	/// The board of a match: the GameController (with the stats it carries) and the GridManager with
+	/// its hex prefab, building the map of the JSON given (a 6x6 grid, its blocked hexes and its units)
+	/// on its first frame, as the game builds a map it got from its config.
+	/// </summary>
+	static GridManager Board(string items, string blocked = "")
 	{
-		int id = ++s_mapId;
-		var map = ("{\"idMapInfo\":" + id + ",\"gridConfig\":{\"width\":6,\"high\":6,\"hex\":true,\"items\":[" + items + "]}}").hashtableFromJson().toObject<MapConfig>();
-		GameMapCacheManager.Instance.Add(map);
+		const int id = 77;
+		GameMapCacheManager.Instance.Add(("{\"idMapInfo\":" + id + ",\"gridConfig\":{\"width\":6,\"high\":6,\"hex\":true,\"items\":[" + items + "],\"blocked\":[" + blocked + "]}}").hashtableFromJson().toObject<MapConfig>());
+		var unit = Resources.Load<GameObject>("Units/Character").GetComponent<Character>();
+		unit.hudHealthbarPrefab = Resources.Load<GameObject>("Prefabs/HUDHealthbar");
+		if (unit.subMeshController.GetComponent<SkinnedMeshRenderer>() == null)
+			unit.subMeshController.gameObject.AddComponent<SkinnedMeshRenderer>();
 		PlayerLoop.CreateSceneObject("GameController", typeof(GameController), typeof(StatsController), typeof(AchievementsController)).SetActive(true);
 		var go = PlayerLoop.CreateSceneObject("GridManager", typeof(GridManager));
 		var grid = go.GetComponent<GridManager>();
@@ -19,93 +26,257 @@ public class BoardTests : PlayerTest
 		var hex = grid.Hex.GetComponent<TileBehaviour>();
 		foreach (var atlas in new[] { hex.defaultAtlas, hex.moveAtlas, hex.selectAtlas, hex.attackAtlas })
 			atlas.spriteMaterial = new Material((Shader)null);
+		hex.reticlePrefab = Resources.Load<GameObject>("Prefabs/HUDReticle");
 		grid.defaultMapId = id;
 		go.SetActive(true);
 		PlayerLoop.RunFrame();
 		return grid;
 	}
 
-	static string Unit(int q, int r, int team, int hp)
+	static string Unit(int q, int r, Team team, int hp, string more = "")
 	{
-		return "{\"pattern\":\"Units/Character\",\"team\":" + team + ",\"mirroring\":0,\"size\":[{\"q\":" + q + ",\"r\":" + r + "}],\"unit\":{\"HP\":" + hp + "}}";
+		return "{\"pattern\":\"Units/Character\",\"team\":" + (int)team + ",\"mirroring\":0,\"size\":[{\"q\":" + q + ",\"r\":" + r + "}],\"unit\":{\"HP\":" + hp + more + "}}";
 	}
 
-	static int Bfs(Tile a, Tile b, bool walk)
+	static string Hex(int q, int r) { return "{\"q\":" + q + ",\"r\":" + r + "}"; }
+
+	static Tile At(int q, int r) { return GridManager.Instance.Grid.GetTileByGridPosition(q, r); }
+
+	static BaseCharacter UnitAt(int q, int r) { return (BaseCharacter)At(q, r).GetUnit(); }
+
+	static void RunUntil(Func<bool> done)
 	{
-		var dist = new Dictionary<Tile, int> { [a] = 0 };
-		var q = new Queue<Tile>(); q.Enqueue(a);
-		while (q.Count > 0) { var t = q.Dequeue(); if (t == b) return dist[t]; foreach (var n in t.AllNeighbours) if (!dist.ContainsKey(n) && (!walk || n.IsWalkable)) { dist[n] = dist[t] + 1; q.Enqueue(n); } }
-		return int.MaxValue;
+		for (int i = 0; i < 300 && !done(); i++)
+			PlayerLoop.RunFrame();
+		Assert.True(done());
+	}
+
+	/// <summary>What an ability effect hands a unit's action: each target unit with its value (the damage, or the tile it is pushed to).</summary>
+	static EffectTargets Targets(Tile source, BaseUnit target, object value)
+	{
+		var targets = new EffectTargets { source = source, target = target.GetTile() };
+		targets.Add(new EffectTarget { tile = target.GetTile(), unit = target, obj = value });
+		return targets;
+	}
+
+	static ApplicationValue Damage(int value) { return new ApplicationValue { BaseValue = value, MinValue = value, MaxValue = value }; }
+
+	[Fact]
+	public void TheMapsGridAndUnitsAreBuiltFromItsJson()
+	{
+		var board = Board(Unit(1, 1, Team.TEAM_1, 30) + "," + Unit(4, 3, Team.TEAM_2, 20), Hex(2, 2));
+
+		var tiles = board.Grid.GetTiles();
+		// Six rows of 6 and 5 hexes (the shifted rows hold one less), less the blocked one; a ring of border tiles round them.
+		Assert.Equal(3 * 6 + 3 * 5 - 1, tiles.FindAll(t => t.IsActive()).Count);
+		Assert.False(At(2, 2).IsActive());
+		Assert.False(At(2, 2).IsWalkable);
+		Assert.False(At(-1, 0).IsActive());
+		Assert.Same(At(3, 0), board.GetTileBehaviourfromList(At(3, 0)).tile);
+
+		var own = UnitAt(1, 1);
+		var enemy = UnitAt(4, 3);
+		Assert.Equal(Team.TEAM_1, own.team);
+		Assert.Equal(30, own.CurrentHealth);
+		Assert.Equal(Team.TEAM_2, enemy.team);
+		Assert.Equal(20, enemy.MaxHealth);
+		Assert.Equal(At(4, 3).GetPosition(), enemy.transform.position);
+		Assert.False(At(4, 3).IsWalkable);
+		Assert.IsType<IdleState>(own.CurrentState);
+		Assert.Equal(2, BaseUnit.GetAllUnits().Count);
 	}
 
 	[Fact]
-	public void Explore3()
+	public void HexDistanceAndNeighboursFollowHowTheRowsAreLaidOut()
 	{
-		var gm = Board("");
-		foreach (bool shift in new[] { false, true })
+		var board = Board("");
+		var shifted = new HexGrid();
+		shifted.SetGridTileSize(board.Grid.GetGridTileSize());
+		shifted.LoadFromString("{\"Width\":6,\"Height\":6,\"shiftFirstRow\":true}");
+
+		foreach (var grid in new[] { board.Grid, shifted })
 		{
-			var g = new HexGrid();
-			g.LoadFromString("{\"Width\":6,\"Height\":6,\"shiftFirstRow\":" + (shift ? "true" : "false") + "}");
-			int bad = 0;
-			foreach (var a in g.GetTiles()) foreach (var b in g.GetTiles()) if (a.GetDistance(b) != Bfs(a, b, false)) bad++;
-			System.Console.WriteLine("SHIFT " + shift + " BADDIST " + bad);
-			var rnd = new System.Random(1);
-			int badp = 0;
-			for (int k = 0; k < 30; k++)
+			foreach (var point in new[] { new Point(2, 2), new Point(2, 3) })
 			{
-				foreach (var t in g.GetTiles()) t.IsWalkable = t.IsActive() && rnd.Next(4) != 0;
-				foreach (var a in g.GetTiles()) foreach (var b in g.GetTiles()) if (a.IsWalkable && b.IsWalkable)
+				var tile = grid.GetTileByGridPosition(point);
+				Assert.Equal(6, new List<Tile>(tile.AllNeighbours).Count);
+				foreach (var n in tile.AllNeighbours)
 				{
-					int e = PathFinder.GetDistanceEstimate(a, b); int f = Bfs(a, b, true);
-					if (e != f) { if (badp++ < 3) System.Console.WriteLine("PATH " + a + b + " astar=" + e + " bfs=" + f); }
+					Assert.Equal(1, tile.GetDistance(n));
+					Assert.Equal(grid.TileSize, Vector3.Distance(tile.GetPosition(), n.GetPosition()), 2);
 				}
 			}
-			System.Console.WriteLine("SHIFT " + shift + " BADPATH " + badp);
+			Assert.Equal(2, grid.GetTileByGridPosition(2, 2).GetDistance(grid.GetTileByGridPosition(2, 4)));
+			Assert.Equal(4, grid.GetTileByGridPosition(0, 0).GetDistance(grid.GetTileByGridPosition(4, 0)));
 		}
+		// The range a unit's abilities are highlighted in: every hex within so many steps, itself included.
+		var around = GridHelper.GetTilesAround(At(2, 2), 2);
+		Assert.Equal(1 + 6 + 12, around.Count);
+		Assert.All(around, t => Assert.InRange(At(2, 2).GetDistance(t), 0, 2));
+		Assert.Empty(GridHelper.GetTilesAround(At(2, 2), 0));
+		// Which rows are shifted decides the diagonal: (1,1) lies beside (0,0) only when the first row is shifted.
+		Assert.Equal(2, board.Grid.GetTileByGridPosition(0, 0).GetDistance(board.Grid.GetTileByGridPosition(1, 1)));
+		Assert.Equal(1, shifted.GetTileByGridPosition(0, 0).GetDistance(shifted.GetTileByGridPosition(1, 1)));
+		Assert.Equal(4, board.Grid.GetTileByGridPosition(0, 0).GetDistance(board.Grid.GetTileByGridPosition(2, 3)));
+		Assert.Equal(3, shifted.GetTileByGridPosition(0, 0).GetDistance(shifted.GetTileByGridPosition(2, 3)));
 	}
 
 	[Fact]
-	public void Explore2()
+	public void APathGoesAroundTheUnitsInTheWayAndCountsItsSteps()
 	{
-		var gm = Board("");
-		int bad = 0;
-		var tiles = gm.Grid.GetTiles().FindAll(t => t.IsActive());
-		System.Console.WriteLine("ACTIVE " + tiles.Count + " ALL " + gm.Grid.GetTiles().Count);
-		foreach (var a in tiles) foreach (var b in tiles)
-		{
-			int d = a.GetDistance(b);
-			int p = PathFinder.GetDistanceEstimate(a, b);
-			if (d != p) { if (bad++ < 10) System.Console.WriteLine("MISMATCH " + a + " " + b + " d=" + d + " path=" + p + " h=" + PathFinder.HeuristicFor(a, b)); }
-		}
-		System.Console.WriteLine("BAD " + bad);
-		var t = gm.Grid.GetTileByGridPosition(2, 2);
-		foreach (var n in t.AllNeighbours) System.Console.WriteLine("N22 " + n + " " + t.GetDistance(n));
-		t = gm.Grid.GetTileByGridPosition(2, 3);
-		foreach (var n in t.AllNeighbours) System.Console.WriteLine("N23 " + n + " " + t.GetDistance(n));
+		// A wall of units across column 2, open only at the top row.
+		Board(Unit(2, 1, Team.TEAM_2, 10) + "," + Unit(2, 2, Team.TEAM_2, 10) + "," + Unit(2, 3, Team.TEAM_2, 10) + "," + Unit(2, 4, Team.TEAM_2, 10));
+		var from = At(1, 2);
+		var to = At(3, 2);
+
+		var path = PathFinder.FindPath2(from, to).ToList();
+
+		Assert.Equal(2, from.GetDistance(to));
+		Assert.Equal(5, path.Count - 1);
+		Assert.Equal(5, PathFinder.GetDistanceEstimate(from, to));
+		Assert.DoesNotContain(path, t => !t.IsWalkable);
+		for (int i = 1; i < path.Count; i++)
+			Assert.True(path[i - 1].IsNeighbour(path[i]));
 	}
 
 	[Fact]
-	public void Explore()
+	public void APathEndsOnAnOccupiedTileOnlyWhenAskedAndNotAtAllWhenWalledIn()
 	{
-		var gm = Board(Unit(1, 1, 0, 30) + "," + Unit(4, 3, 1, 20));
-		var tiles = gm.Grid.GetTiles();
-		Assert.NotEmpty(tiles);
-		var a = (BaseCharacter)gm.Grid.GetTileByGridPosition(1, 1).GetUnit();
-		Assert.NotNull(a);
-		Assert.Equal(30, a.CurrentHealth);
-		System.Console.WriteLine("STATE " + a.CurrentState);
-		var dest = gm.Grid.GetTileByGridPosition(3, 3);
-		bool done = false;
-		System.Console.WriteLine("FROM " + a.GetTile().GetPosition() + " TO " + dest.GetPosition() + " at " + a.transform.position);
-		a.MoveToTile(dest, false, () => done = true);
-		for (int i = 0; i < 200 && !done; i++) { PlayerLoop.RunFrame(); if (i % 3 == 0) System.Console.WriteLine("POS " + a.transform.position + " " + a.CurrentState); }
-		System.Console.WriteLine("DONE " + done + " " + a.GetTile() + " " + a.CurrentState + " " + Time.time);
-		var b = gm.Grid.GetTileByGridPosition(4, 3).GetUnit();
-		var targets = new EffectTargets { source = a.GetTile(), target = b.GetTile() };
-		targets.Add(new EffectTarget { tile = b.GetTile(), unit = b, obj = new ApplicationValue { BaseValue = 8, MinValue = 8, MaxValue = 8 } });
-		done = false;
-		a.AttackTo(targets, AttackType.Physical, () => done = true);
-		for (int i = 0; i < 200 && !done; i++) PlayerLoop.RunFrame();
-		System.Console.WriteLine("ATTACK " + done + " " + b.CurrentHealth + " " + a.CurrentState + " " + Time.time);
+		Board(Unit(1, 1, Team.TEAM_1, 10) + "," + Unit(3, 1, Team.TEAM_2, 10)
+			+ "," + Unit(4, 4, Team.TEAM_2, 10) + "," + Unit(3, 4, Team.TEAM_2, 10) + "," + Unit(5, 4, Team.TEAM_2, 10)
+			+ "," + Unit(4, 3, Team.TEAM_2, 10) + "," + Unit(3, 3, Team.TEAM_2, 10) + "," + Unit(4, 5, Team.TEAM_2, 10) + "," + Unit(3, 5, Team.TEAM_2, 10));
+
+		Assert.Equal(int.MaxValue, PathFinder.GetDistanceEstimate(At(1, 1), At(3, 1)));
+		Assert.Equal(2, PathFinder.GetDistanceEstimate(At(1, 1), At(3, 1), true));
+		Assert.False(At(3, 1).IsWalkable);
+		Assert.Null(PathFinder.FindPath2(At(0, 0), At(4, 4)));
+		Assert.Equal(int.MaxValue, PathFinder.GetDistanceEstimate(At(0, 0), At(4, 4), true));
+	}
+
+	[Fact]
+	public void AUnitWalksItsPathToTheTileAndGoesBackToIdle()
+	{
+		Board(Unit(0, 2, Team.TEAM_1, 10) + "," + Unit(1, 2, Team.TEAM_2, 10));
+		var walker = UnitAt(0, 2);
+		var start = walker.transform.position;
+		int arrived = 0;
+		var moved = new List<BaseCharacter>();
+		EventManager.AddObserver<BaseCharacter>(EventId.OnUsersMoved, moved.Add);
+
+		walker.MoveToTile(At(2, 2), false, () => arrived++);
+		PlayerLoop.RunFrames(20);
+
+		Assert.IsType<WalkState>(walker.CurrentState);
+		Assert.NotEqual(start, walker.transform.position);
+		Assert.NotEqual(At(2, 2).GetPosition(), walker.transform.position);
+		Assert.Equal(0, arrived);
+
+		RunUntil(() => arrived > 0);
+		PlayerLoop.RunFrames(5);
+		Assert.Equal(1, arrived);
+		Assert.Same(At(2, 2), walker.GetTile());
+		Assert.Equal(At(2, 2).GetPosition(), walker.transform.position);
+		Assert.True(At(0, 2).IsWalkable);
+		Assert.Null(At(0, 2).GetUnit());
+		Assert.IsType<IdleState>(walker.CurrentState);
+		Assert.Equal(new List<BaseCharacter> { walker }, moved);
+		// Round the unit at (1,2): three steps at the unit's speed of two tiles a second.
+		Assert.InRange(Time.time, 1.5f, 1.8f);
+	}
+
+	[Fact]
+	public void AnAttackLowersTheTargetsHealthAndAKillingBlowKnocksItOut()
+	{
+		Board(Unit(1, 2, Team.TEAM_1, 30) + "," + Unit(2, 2, Team.TEAM_2, 20) + "," + Unit(5, 5, Team.TEAM_2, 20));
+		var attacker = UnitAt(1, 2);
+		var target = UnitAt(2, 2);
+		var dying = new List<BaseUnit>();
+		EventController.AddEvent<BaseUnit>(EventNames.OnUnitDying, dying.Add);
+		int done = 0;
+
+		attacker.AttackTo(Targets(attacker.GetTile(), target, Damage(8)), AttackType.Physical, () => done++);
+		RunUntil(() => done > 0);
+
+		Assert.Equal(12, target.CurrentHealth);
+		Assert.True(target.IsAlive);
+		Assert.IsType<IdleState>(attacker.CurrentState);
+
+		attacker.AttackTo(Targets(attacker.GetTile(), target, Damage(15)), AttackType.Physical, () => done++);
+		RunUntil(() => done > 1);
+		PlayerLoop.RunFrame();
+
+		Assert.Equal(0, target.CurrentHealth);
+		Assert.True(target.IsDead);
+		Assert.IsType<DieState>(target.CurrentState);
+		Assert.Equal(new List<BaseUnit> { target }, dying);
+		// Knocked out, it still lies on its tile, which can now be walked onto.
+		Assert.Same(At(2, 2), target.GetTile());
+		Assert.True(At(2, 2).IsWalkable);
+		Assert.True(At(2, 2).IsDirty);
+	}
+
+	[Fact]
+	public void ACharacterSteppingOnAKnockedOutUnitFinishesItOff()
+	{
+		Board(Unit(1, 2, Team.TEAM_1, 30) + "," + Unit(2, 2, Team.TEAM_2, 5) + "," + Unit(5, 5, Team.TEAM_2, 20));
+		var attacker = UnitAt(1, 2);
+		var target = UnitAt(2, 2);
+		int done = 0;
+		attacker.AttackTo(Targets(attacker.GetTile(), target, Damage(9)), AttackType.Physical, () => done++);
+		RunUntil(() => done > 0);
+
+		attacker.MoveToTile(At(2, 2), false, () => done++);
+		RunUntil(() => done > 1);
+
+		Assert.True(target.IsMarkedAsRemoved);
+		Assert.False(target.gameObject.activeSelf);
+		Assert.Same(attacker, At(2, 2).GetUnit());
+		Assert.False(At(2, 2).IsWalkable);
+	}
+
+	[Fact]
+	public void AKnockBackPushesTheTargetToItsTileButNotAnUnmovableOne()
+	{
+		Board(Unit(1, 2, Team.TEAM_1, 30) + "," + Unit(2, 2, Team.TEAM_2, 20) + "," + Unit(2, 4, Team.TEAM_2, 20, ",\"isKnockbackable\":false"));
+		var pushed = UnitAt(2, 2);
+		var rooted = UnitAt(2, 4);
+		var heard = new List<Tile>();
+		EventBus.Local.Subscribe<BaseUnit, Tile, Tile>("unitOnKnockback", (unit, from, to) => heard.Add(to));
+		int done = 0;
+
+		pushed.DoKnockBack(Targets(At(1, 2), pushed, At(3, 2)), () => done++);
+		rooted.DoKnockBack(Targets(At(1, 2), rooted, At(3, 4)), () => done++);
+		RunUntil(() => done == 2);
+
+		Assert.Same(At(3, 2), pushed.GetTile());
+		Assert.Equal(At(3, 2).GetPosition(), pushed.transform.position);
+		Assert.True(At(2, 2).IsWalkable);
+		Assert.Equal(new List<Tile> { At(3, 2) }, heard);
+		Assert.Same(At(2, 4), rooted.GetTile());
+		Assert.IsType<IdleState>(pushed.CurrentState);
+	}
+
+	[Fact]
+	public void UndoingTheActionTakesTheDamageBackAndTheKnockedOutUnitRises()
+	{
+		Board(Unit(1, 2, Team.TEAM_1, 30) + "," + Unit(2, 2, Team.TEAM_2, 20) + "," + Unit(5, 5, Team.TEAM_2, 20));
+		var attacker = UnitAt(1, 2);
+		var target = UnitAt(2, 2);
+		var risen = new List<BaseUnit>();
+		EventBus.Global.Subscribe<BaseUnit>("unitOnRisen", risen.Add);
+		int done = 0;
+		attacker.AttackTo(Targets(attacker.GetTile(), target, Damage(25)), AttackType.Physical, () => done++);
+		RunUntil(() => done > 0);
+		PlayerLoop.RunFrame();
+		Assert.True(target.IsDead);
+
+		GameController.Instance.UndoLastAction();
+		PlayerLoop.RunFrames(2);
+
+		Assert.Equal(20, target.CurrentHealth);
+		Assert.True(target.IsAlive);
+		Assert.Equal(new List<BaseUnit> { target }, risen);
+		Assert.IsType<IdleState>(target.CurrentState);
+		Assert.False(At(2, 2).IsWalkable);
 	}
 }

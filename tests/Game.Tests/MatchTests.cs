@@ -240,7 +240,7 @@ public class MatchTests : PlayerTest
 		Assert.Equal(1, Game.numberCurrentTurn);
 	}
 
-	[Fact(Skip = "The replay waits on HUD's opponent-turn animation chain, which stops on the HUD layout (panels, splash) a blank HUD prefab lacks")]
+	[Fact]
 	public void AReplayedTurnEndsWithItsMovesMadeAndTheOtherPlayerToMove()
 	{
 		PlayATurnAndLoadTheSavedGame();

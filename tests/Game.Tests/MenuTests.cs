@@ -214,6 +214,7 @@ public class MenuTests : PlayerTest
 	{
 		var gui = SignIn("Portrait");
 		var profile = gui.viewProfile.GetComponent<ProfileForm>();
+		Console.WriteLine("CARDS " + (ShopController.Instance.currentCards == null) + " " + PlayerPrefsExt.GetString("cards") + "|" + DataPath + "|" + Application.persistentDataPath);
 		PlayerPrefsExt.SetInt(Constants.KeySelectedAvatarID, 2);
 		gui.SM_ShowProfile();
 		PlayerLoop.RunFrames(10);
