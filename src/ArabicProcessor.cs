@@ -95,13 +95,13 @@ public partial class ArabicProcessor
 			}
 			else if (regArabic.IsMatch(words[i]))
 			{
-				// Pieces with an Arabic letter are prepended unchanged; only the other pieces go
-				// through ProcessKalima.
-				result = words[i] + result;
+				// Pieces with an Arabic letter are shaped by ProcessKalima; the other pieces are
+				// prepended unchanged.
+				result = ProcessKalima(words[i]) + result;
 			}
 			else
 			{
-				result = ProcessKalima(words[i]) + result;
+				result = words[i] + result;
 			}
 		}
 		// Any '(' pieces still pending are placed at the front.

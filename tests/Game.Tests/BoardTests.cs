@@ -140,6 +140,15 @@ public class BoardTests : PlayerTest
 	}
 
 	[Fact]
+	public void AUnitBesideTheWayLeavesThePathAsShortAsTheHexDistance()
+	{
+		Board(Unit(1, 1, Team.TEAM_2, 10));
+
+		Assert.Equal(4, At(1, 0).GetDistance(At(2, 4)));
+		Assert.Equal(4, PathFinder.GetDistanceEstimate(At(1, 0), At(2, 4)));
+	}
+
+	[Fact]
 	public void APathEndsOnAnOccupiedTileOnlyWhenAskedAndNotAtAllWhenWalledIn()
 	{
 		Board(Unit(1, 1, Team.TEAM_1, 10) + "," + Unit(3, 1, Team.TEAM_2, 10)

@@ -87,6 +87,21 @@ public class MatchTests : PlayerTest
 					button.AddComponent<UIPanel>();
 					new GameObject("image", typeof(UITexture)).transform.parent = button.transform;
 				}
+			// The parts the turn handover animates: the black screen's nickname, the carousel inside its panel and the panel's holder, the skip bubble's
+			// label, the turn splash's two labels, the player title's name and avatar, and the UI camera they are placed by.
+			var holder = new GameObject("carouselHolder");
+			holder.transform.parent = hud.transform;
+			var panel = new GameObject("carouselPanel");
+			panel.transform.parent = holder.transform;
+			layout.carousel.transform.parent = panel.transform;
+			new GameObject("label", typeof(UILabel)).transform.parent = layout.skipPopup.transform;
+			new GameObject("title", typeof(UILabel)).transform.parent = layout.yourTurnSplash.transform;
+			new GameObject("hint", typeof(UILabel)).transform.parent = layout.yourTurnSplash.transform;
+			layout.yourTurnSplash.AddComponent<BoxCollider>();
+			new GameObject("nickname", typeof(UILabel)).transform.parent = layout.BlackScreen.transform;
+			new GameObject("name", typeof(UILabel)).transform.parent = layout.playerLabel.transform;
+			new GameObject("avatar", typeof(UITexture)).transform.parent = layout.playerLabel.transform;
+			new GameObject("Camera", typeof(Camera), typeof(UICamera)).transform.parent = hud.transform;
 		}
 		init.gameHUDPrefab = hud;
 		var grid = PlayerLoop.CreateSceneObject("GridManager", typeof(GridManager)).GetComponent<GridManager>();
@@ -243,9 +258,11 @@ public class MatchTests : PlayerTest
 	[Fact]
 	public void AReplayedTurnEndsWithItsMovesMadeAndTheOtherPlayerToMove()
 	{
+		System.Console.SetOut(new System.IO.StreamWriter("/tmp/t11b/log.txt") { AutoFlush = true }); // DEBUG
 		PlayATurnAndLoadTheSavedGame();
 		PlayerLoop.RunFrames(300);
 
+		Assert.False(HUD.IsReplayAnimationPlaying);
 		Assert.False(Game.IsReplaying());
 		Assert.Same(At(2, 1), BaseUnit.FindUnitById(1).GetTile());
 		Assert.Equal(Team.TEAM_2, Game.CurrentTeam);

@@ -31,7 +31,7 @@ public class MenuTests : PlayerTest
 		}
 	}
 
-	/// <summary>The menu scene started by the host, connected to the server.</summary>
+	/// <summary>The menu scene started by the host, connected to the server; its tab pages and sliding popup carry their panel.</summary>
 	GUIController StartMenu()
 	{
 		GameHost.Start(DataPath);
@@ -214,7 +214,6 @@ public class MenuTests : PlayerTest
 	{
 		var gui = SignIn("Portrait");
 		var profile = gui.viewProfile.GetComponent<ProfileForm>();
-		Console.WriteLine("CARDS " + (ShopController.Instance.currentCards == null) + " " + PlayerPrefsExt.GetString("cards") + "|" + DataPath + "|" + Application.persistentDataPath);
 		PlayerPrefsExt.SetInt(Constants.KeySelectedAvatarID, 2);
 		gui.SM_ShowProfile();
 		PlayerLoop.RunFrames(10);
@@ -242,6 +241,20 @@ public class MenuTests : PlayerTest
 		Assert.True(lobby.labelWaiting.activeSelf);
 		Assert.False(lobby.labelCurrent.activeSelf);
 		Assert.False(lobby.startFirstGame.activeSelf);
+	}
+
+	[Fact]
+	public void AnEmptyLobbyOffersTheFirstGameInPlaceOfTheList()
+	{
+		var gui = SignIn("Newcomer");
+		var lobby = gui.viewLobby.GetComponent<LobbyForm>();
+		gui.SM_ShowLobby();
+		RunUntil(() => !lobby.gamesList.activeSelf);
+
+		Assert.False(lobby.gamesList.activeSelf);
+		Assert.True(lobby.startFirstGame.activeSelf);
+		Assert.False(lobby.labelWaiting.activeSelf);
+		Assert.Equal(0, lobby.grid.transform.childCount);
 	}
 
 	[Fact]
@@ -285,10 +298,9 @@ public class MenuTests : PlayerTest
 		Assert.EndsWith(" 0", wheel._freeSpinsLabel.text);
 
 		wheel.SM_Spin();
-		RunUntil(() => PopupStack.popupsOpen);
+		RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.GetComponentInChildren<UILabel>().text == "no spins left");
 
-		Console.WriteLine("WHEEL [" + PopupStack.CurrentPopup.GetComponentInChildren<UILabel>().text + "]");
-		Assert.True(PopupStack.popupsOpen);
+		Assert.Equal("no spins left", PopupStack.CurrentPopup.GetComponentInChildren<UILabel>().text);
 	}
 
 	[Fact]

@@ -71,4 +71,13 @@ public class UtilsTests
 		Assert.Equal(3, back["wins"]);
 		Assert.Equal(1, back["loses"]);
 	}
+
+	[Fact]
+	public void ArabicWordsAreShapedByTheirNeighboursAndLaidOutRightToLeft()
+	{
+		Assert.Equal("\u0645\uFEFC\uFEB3", ArabicProcessor.ProcessText("\u0633\u0644\u0627\u0645"));
+		Assert.Equal("12 \uFE96\uFEF4\uFE91", ArabicProcessor.ProcessText("\u0628\u064A\u062A 12"));
+		Assert.True(ArabicProcessor.ContainsArabic("\u0628\u064A\u062A"));
+		Assert.False(ArabicProcessor.ContainsArabic("abc"));
+	}
 }
