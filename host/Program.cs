@@ -53,6 +53,7 @@ public static class GameHost
 		if (name == MainScene) BuildMain();
 		else if (name == GameScene) BuildGame();
 		else if (name == WheelScene) PlayerLoop.CreateSceneObject(WheelScene, typeof(WheelOfFortune)).SetActive(true);
+		else if (name == ResourcesHelper.EMPTY_LEVEL) { }
 		else Debug.LogError("The host has no scene named " + name);
 	}
 

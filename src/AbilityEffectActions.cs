@@ -9,6 +9,11 @@ public partial class AbilityEffect
 	/// </summary>
 	private void NextSubEffect(EffectTargets targets)
 	{
+		if (Type == AbilityEffectType.CreateUnit)
+		{
+			CreateUnits(targets);
+			return;
+		}
 		BaseUnit unit = this.Executor;
 		if (unit == null)
 		{
@@ -61,6 +66,24 @@ public partial class AbilityEffect
 				NextSubEffect();
 				break;
 		}
+	}
+
+	/// <summary>
+	/// CreateUnit needs no executor (a played card has none): it puts a unit of the type the
+	/// effect's value names (its UID in the unit cache) on each target tile, for the team whose turn
+	/// it is, through CreateUnitCommand, so that an undo of the action takes it off again.
+	/// </summary>
+	private void CreateUnits(EffectTargets targets)
+	{
+		BaseUnitCache unitType = BaseUnitCacheManager.Instance.parserUnitCache(ApplicationValue.Value);
+		for (int i = 0; unitType != null && i < targets.size; i++)
+		{
+			CreateUnitCommand command = new CreateUnitCommand();
+			command.unitName = unitType.path;
+			command.tile = targets[i].tile;
+			GameController.Instance.ExecuteCommand(command);
+		}
+		NextSubEffect();
 	}
 
 	/// <summary>

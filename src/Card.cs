@@ -130,10 +130,11 @@ public class Card : MonoBehaviour
     
     public void SM_OnCardClick(GameObject go)
     {
-        // Extra cards open the info on any click; other cards only do so on left button release.
+        // A left click (any click on an extra card) is the card's click that GameController
+        // hears to select it; the right button opens the card's info.
         if (Input.GetMouseButtonUp(0) || IsExtra)
         {
-            MessageRouter.Broadcast(MessageName.ON_CARD_INFO_SHOW_UP, this);
+            MessageRouter.Broadcast(EventNames.OnCardSelect, this);
         }
         else if (Input.GetMouseButtonUp(1))
         {

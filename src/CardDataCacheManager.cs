@@ -11,7 +11,11 @@ public class CardDataCacheManager
 
     public static CardDataCacheManager Instance
     {
-        get { return _instance; }
+        get
+        {
+            Init();
+            return _instance;
+        }
     }
 
     public static void Init()

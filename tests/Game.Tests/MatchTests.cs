@@ -3,13 +3,32 @@ using Xunit;
 
 public class MatchTests : PlayerTest
 {
-	const int Knight = 1, MoveAbility = 1, AttackAbility = 2;
+	const int Knight = 1, MoveAbility = 1, AttackAbility = 2, KnightCard = 10;
 
-	/// <summary>The game's data the small map needs: the teams' deck prefabs, a unit type, and its move (1-2 tiles onto a free tile) and attack (4 damage, 1 tile).</summary>
+	/// <summary>The team decks' prefabs (the paths the teams config gives) are left as shipped: blank.</summary>
+	public override void Dispose()
+	{
+		Resources.Load<GameObject>("Prefabs/Decks/Team1/Deck").GetComponent<Deck>().cards.Clear();
+		base.Dispose();
+	}
+
+	/// <summary>Team 1's deck prefab holds a knight card, whose ability puts a knight on a free tile; the saved game deals it to the hand.</summary>
+	static void DealAKnightCard()
+	{
+		if (CardDataCacheManager.Instance.GetCardDataByUID(KnightCard) == null)
+			CardDataCacheManager.Instance.Add(new CardData { UID = KnightCard, IsUnit = true, UnitUID = Knight, Ability = new Ability { check = StringTable.Get(1168679144),
+				effects = { new AbilityEffect { Type = AbilityEffectType.CreateUnit, ApplicationValue = new ApplicationValue { MinValue = Knight, MaxValue = Knight }, RunFunctionOnLoad = "true" } } } });
+		var card = Resources.Load<GameObject>("Prefabs/Card").GetComponent<Card>();
+		card.uid = KnightCard;
+		Resources.Load<GameObject>("Prefabs/Decks/Team1/Deck").GetComponent<Deck>().cards.Add(card);
+		var data = HotSeatController.Instance.currentHotSeatData;
+		data.SaveDeck1.deck.cards = new[] { new CardDataJson(KnightCard, Card.CardState.IN_HAND) };
+		GameController.SaveGame(data);
+	}
+
+	/// <summary>The game's data the small map needs: a unit type, and its move (1-2 tiles onto a free tile) and attack (4 damage, 1 tile).</summary>
 	static void MatchData()
 	{
-		TeamsConfig.Instance.getTeamById(1).path = "Prefabs/Deck";
-		TeamsConfig.Instance.getTeamById(2).path = "Prefabs/Deck";
 		BaseUnitCacheManager.Init();
 		if (BaseUnitCacheManager.Instance.parserUnitCache(Knight) == null)
 			BaseUnitCacheManager.Instance.AddBaseUnitCache(new BaseUnitCache { UID = Knight, path = "Prefabs/BaseCharacter" });
@@ -175,6 +194,25 @@ public class MatchTests : PlayerTest
 	}
 
 	[Fact]
+	public void AUnitCardPlayedFromTheHandPutsItsUnitOnTheTappedTile()
+	{
+		SaveHotSeatGame(Unit(1, Team.TEAM_1, 0, 1), Unit(2, Team.TEAM_2, 4, 1));
+		DealAKnightCard();
+		System.Console.SetOut(new System.IO.StreamWriter("/tmp/t11b/log.txt") { AutoFlush = true }); // DEBUG
+		StartMatch();
+		var card = Game.CurrentDeck.GetAllAliveInHandCards().Find(c => c.GetUID() == KnightCard);
+
+		MessageRouter.Broadcast(EventNames.OnCardSelect, card);
+		Tap(2, 0);
+
+		var knight = At(2, 0).GetUnits().Find(unit => unit is BaseCharacter);
+		Assert.NotNull(knight);
+		Assert.Equal(Team.TEAM_1, knight.team);
+		Assert.True(card.IsUsed);
+		Assert.Equal(1, Game.GetActionsCount());
+	}
+
+	[Fact]
 	public void UndoTakesBackTheLastActionOnly()
 	{
 		SaveHotSeatGame(Unit(1, Team.TEAM_1, 0, 1), Unit(2, Team.TEAM_2, 4, 1));
@@ -258,7 +296,6 @@ public class MatchTests : PlayerTest
 	[Fact]
 	public void AReplayedTurnEndsWithItsMovesMadeAndTheOtherPlayerToMove()
 	{
-		System.Console.SetOut(new System.IO.StreamWriter("/tmp/t11b/log.txt") { AutoFlush = true }); // DEBUG
 		PlayATurnAndLoadTheSavedGame();
 		PlayerLoop.RunFrames(300);
 

@@ -69,12 +69,11 @@ public class MenuTests : PlayerTest
 		static readonly HttpClient http = new HttpClient();
 		readonly string url;
 		readonly string install = Guid.NewGuid().ToString("N");
-		public readonly int Id;
 
 		public OtherPlayer(GameServer server, string name)
 		{
 			url = server.BaseUrl;
-			Id = Call("user/signup", "email", name + "@example.org", "password", "secret").GetProperty("id").GetInt32();
+			Call("user/signup", "email", name + "@example.org", "password", "secret");
 			Call("user/name", "userName", name);
 		}
 

@@ -9,8 +9,6 @@ public class MissionTests : PlayerTest
 	static ChallengesForm OpenMissionMap()
 	{
 		PlayerLoop.SceneBuilder = name => { if (name == SceneLoader.SCENE_GAME) BuildGameScene(); };
-		TeamsConfig.Instance.getTeamById(1).path = "Prefabs/Deck";
-		TeamsConfig.Instance.getTeamById(2).path = "Prefabs/Deck";
 		var intro = Resources.Load<GameObject>(ResourcesPath.TUTORIALS_CHALLENGES);
 		intro.AddComponent<Popup>();
 		new GameObject("image").AddComponent<UITexture>().transform.parent = intro.transform;

@@ -23,6 +23,7 @@ namespace UnityEngine
         static readonly List<InvokeCall> s_Invokes = new List<InvokeCall>();
         static readonly List<KeyValuePair<Object, float>> s_DestroyQueue = new List<KeyValuePair<Object, float>>();
         static string s_PendingLevel;
+        static float s_FixedTime;
         static AsyncOperation s_PendingOperation;
         internal static bool CreatingAssets;
 
@@ -33,6 +34,14 @@ namespace UnityEngine
         {
             Time.Advance(FrameTime);
             RunStarts();
+            // FixedUpdate runs once for each fixed step the frame's time covers, with deltaTime the fixed step.
+            for (s_FixedTime += Time.deltaTime; s_FixedTime >= Time.fixedDeltaTime; s_FixedTime -= Time.fixedDeltaTime)
+            {
+                Time.InFixedStep = true;
+                foreach (var b in s_Behaviours.ToList())
+                    if (b.m_Started && b.m_EnabledFired && !b.m_Destroyed) CallMessage(b, "FixedUpdate");
+                Time.InFixedStep = false;
+            }
             foreach (var b in s_Behaviours.ToList())
                 if (b.m_Started && b.m_EnabledFired && !b.m_Destroyed) CallMessage(b, "Update");
             RunInvokes();
@@ -54,7 +63,7 @@ namespace UnityEngine
         {
             foreach (var go in s_Objects.ToList()) if (go.transform.parent == null) go.DestroyNow();
             s_Objects.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_DestroyQueue.Clear();
-            s_PendingLevel = null; s_PendingOperation = null;
+            s_PendingLevel = null; s_PendingOperation = null; s_FixedTime = 0f;
             QuitRequested = false;
             Time.ResetClock();
             Application.loadedLevelName = "";

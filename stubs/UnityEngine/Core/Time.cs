@@ -7,7 +7,9 @@ namespace UnityEngine
         static readonly System.Diagnostics.Stopwatch s_Clock = System.Diagnostics.Stopwatch.StartNew();
 
         public static float time { get; private set; }
-        public static float deltaTime { get; private set; }
+        public static float deltaTime { get { return InFixedStep ? fixedDeltaTime : s_DeltaTime; } private set { s_DeltaTime = value; } }
+        static float s_DeltaTime;
+        internal static bool InFixedStep;
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         /// <summary>Wall-clock seconds since the player started, as in Unity.</summary>
