@@ -2,6 +2,7 @@
 // the game's real classes when the game loads it (no scene files exist: the Unity stand-in gives their
 // missing layout and art as blank placeholders) and runs frames, printing what Debug.Log prints.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
@@ -20,6 +21,14 @@ public static class GameHost
 		("viewCredits", typeof(CreditsForm)), ("viewPowerCards", typeof(PowerCardsForm)), ("viewBoosterPackPurchased", typeof(BoosterPurchased)),
 		("viewCraftCards", typeof(CraftCardsForm)), ("viewCardsUsage", typeof(CardsUsageForm)), ("viewLeaderboards", typeof(LeaderboardsForm)),
 		("viewRanks", typeof(RanksForm)), ("viewBlitz", typeof(BlitzForm)), ("viewMissionsPacks", typeof(MissionPacksScreen)),
+	};
+
+	/// <summary>The tab pages each screen switches through GUIController.ShowObject and HideObject, which fade a page by its own panel.</summary>
+	static readonly Dictionary<Type, string[]> TabPages = new Dictionary<Type, string[]>
+	{
+		{ typeof(ProfileForm), new[] { "tabProfile", "tabTrophies", "tabDailyQuests" } },
+		{ typeof(ChallengeForm), new[] { "tabNickName", "tabFacebook", "tabNoFacebookAvailable" } },
+		{ typeof(StoreForm), new[] { "tabTeams", "tabCards", "tabAvatars", "tabFeatures", "tabFreeCoins" } },
 	};
 
 	/// <summary>host [--data FOLDER] [--frames COUNT]: runs until the game quits or COUNT frames have run.</summary>
@@ -85,7 +94,18 @@ public static class GameHost
 			var form = PlayerLoop.AddSceneComponent(view, screen);
 			// The sign-in screens hold the GUI root object itself.
 			screen.GetField("GUIController")?.SetValue(form, root);
+			if (TabPages.TryGetValue(screen, out var pages))
+				foreach (var page in pages) ((GameObject)screen.GetField(page).GetValue(form)).AddComponent<UIPanel>();
 		}
+		// A sliding popup slides a panel of its own; an input shows its text on its label.
+		foreach (var popup in root.GetComponentsInChildren<SlidingPopup>(true))
+			if (popup.GetComponent<UIPanel>() == null) popup.gameObject.AddComponent<UIPanel>();
+		foreach (var input in root.GetComponentsInChildren<UIInput>(true))
+			if (input.label == null)
+			{
+				input.label = new GameObject("Label", typeof(UILabel)).GetComponent<UILabel>();
+				input.label.transform.parent = input.transform;
+			}
 		root.SetActive(true);
 	}
 
@@ -111,7 +131,12 @@ public static class GameHost
 		grid.gameObject.SetActive(true);
 	}
 
-	/// <summary>The HUD prefab, with the parts of its layout a turn touches: the submit button's toggle, the chat and help buttons, the card back, the decks' card images.</summary>
+	/// <summary>
+	/// The HUD prefab, with the parts of its layout a turn touches: the submit button's toggle, the chat and
+	/// help buttons, the card back, the decks' card images; and those the turn handover animates: the black
+	/// screen's nickname, the carousel inside its panel and the panel's holder, the skip bubble's label, the
+	/// turn splash's two labels, the player title's name and avatar, and the UI camera they are placed by.
+	/// </summary>
 	static GameObject HudPrefab()
 	{
 		var hud = Resources.Load<GameObject>("Prefabs/HUD");
@@ -131,6 +156,19 @@ public static class GameHost
 				button.AddComponent<UIPanel>();
 				new GameObject("image", typeof(UITexture)).transform.parent = button.transform;
 			}
+		var holder = new GameObject("carouselHolder");
+		holder.transform.parent = hud.transform;
+		var panel = new GameObject("carouselPanel");
+		panel.transform.parent = holder.transform;
+		layout.carousel.transform.parent = panel.transform;
+		new GameObject("label", typeof(UILabel)).transform.parent = layout.skipPopup.transform;
+		new GameObject("title", typeof(UILabel)).transform.parent = layout.yourTurnSplash.transform;
+		new GameObject("hint", typeof(UILabel)).transform.parent = layout.yourTurnSplash.transform;
+		layout.yourTurnSplash.AddComponent<BoxCollider>();
+		new GameObject("nickname", typeof(UILabel)).transform.parent = layout.BlackScreen.transform;
+		new GameObject("name", typeof(UILabel)).transform.parent = layout.playerLabel.transform;
+		new GameObject("avatar", typeof(UITexture)).transform.parent = layout.playerLabel.transform;
+		new GameObject("Camera", typeof(Camera), typeof(UICamera)).transform.parent = hud.transform;
 		return hud;
 	}
 }

@@ -410,8 +410,9 @@ namespace Neon
 
 public static class TutorialConstants
 {
-	public const string TUTORIAL_EVENT_ACTION_FINISHED = "TUTORIAL_EVENT_ACTION_FINISHED";
-	public const string TUTORIAL_EVENT_ACTION_STARTED = "TUTORIAL_EVENT_ACTION_STARTED";
+	// What GameAction sends when an action starts and finishes.
+	public const string TUTORIAL_EVENT_ACTION_FINISHED = "GameAction.ActionFinished";
+	public const string TUTORIAL_EVENT_ACTION_STARTED = "GameAction.ActionStarted";
 	public const string TUTORIAL_EVENT_ON_CLEAN_NEXT_ACTION = "TUTORIAL_EVENT_ON_CLEAN_NEXT_ACTION";
 	public const string TUTORIAL_EVENT_ON_DESELECT_CARD = "TUTORIAL_EVENT_ON_DESELECT_CARD";
 	public const string TUTORIAL_EVENT_ON_ENTER_GO_BUTTON = "TUTORIAL_EVENT_ON_ENTER_GO_BUTTON";

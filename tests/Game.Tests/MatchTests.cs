@@ -20,6 +20,13 @@ public class MatchTests : PlayerTest
 				effects = { new AbilityEffect { Type = AbilityEffectType.CreateUnit, ApplicationValue = new ApplicationValue { MinValue = Knight, MaxValue = Knight }, RunFunctionOnLoad = "true" } } } });
 		var card = Resources.Load<GameObject>("Prefabs/Card").GetComponent<Card>();
 		card.uid = KnightCard;
+		// The view in the hand and its slot are the HUD's to make; the prefab holds the view's pattern: its picture and the mark of its selected state.
+		card.viewObj = card.slot = null;
+		if (card.cardView.transform.Find("body") == null)
+		{
+			new GameObject("body", typeof(UISprite)).transform.parent = card.cardView.transform;
+			new GameObject("TweenTargetForSelectedState").transform.parent = card.cardView.transform;
+		}
 		Resources.Load<GameObject>("Prefabs/Decks/Team1/Deck").GetComponent<Deck>().cards.Add(card);
 		var data = HotSeatController.Instance.currentHotSeatData;
 		data.SaveDeck1.deck.cards = new[] { new CardDataJson(KnightCard, Card.CardState.IN_HAND) };
@@ -75,59 +82,50 @@ public class MatchTests : PlayerTest
 		PlayerLoop.RunFrames(10);
 	}
 
-	/// <summary>The Game scene: GameInitializer with the GameController and HUD prefabs, and the board.</summary>
+	/// <summary>The Game scene as the program builds it, with the match's data.</summary>
 	static void LoadGameScene()
 	{
 		MatchData();
-		var init = PlayerLoop.CreateSceneObject("GameInitializer", typeof(GameInitializer)).GetComponent<GameInitializer>();
-		var controller = Resources.Load<GameObject>("Prefabs/GameController");
-		if (controller.GetComponent<StatsController>() == null)
-		{
-			PlayerLoop.AddSceneComponent(controller, typeof(StatsController));
-			PlayerLoop.AddSceneComponent(controller, typeof(AchievementsController));
-		}
-		init.gameControllerPrefab = controller;
-		var hud = Resources.Load<GameObject>("Prefabs/HUD");
-		var layout = hud.GetComponent<HUD>();
-		if (layout.buttonSubmit.GetComponent<UIToggleButton>() == null)
-		{
-			// The parts of the HUD's layout a turn touches: the submit button's toggle, the chat and help buttons, the card back, the decks' card images.
-			layout.buttonSubmit.gameObject.AddComponent<BoxCollider>();
-			PlayerLoop.AddSceneComponent(layout.buttonSubmit.gameObject, typeof(UIToggleButton));
-			layout.cardBack.AddComponent<UISprite>();
-			foreach (var button in new[] { layout.chatButton, layout.helpButton })
-			{
-				button.AddComponent<BoxCollider>();
-				button.AddComponent<UIButton>();
-			}
-			foreach (var switcher in new[] { layout.switcher, layout.opponentDecksSwitcher })
-				foreach (var button in new[] { switcher.cardsButton, switcher.extraCardsButton })
-				{
-					button.AddComponent<UIPanel>();
-					new GameObject("image", typeof(UITexture)).transform.parent = button.transform;
-				}
-			// The parts the turn handover animates: the black screen's nickname, the carousel inside its panel and the panel's holder, the skip bubble's
-			// label, the turn splash's two labels, the player title's name and avatar, and the UI camera they are placed by.
-			var holder = new GameObject("carouselHolder");
-			holder.transform.parent = hud.transform;
-			var panel = new GameObject("carouselPanel");
-			panel.transform.parent = holder.transform;
-			layout.carousel.transform.parent = panel.transform;
-			new GameObject("label", typeof(UILabel)).transform.parent = layout.skipPopup.transform;
-			new GameObject("title", typeof(UILabel)).transform.parent = layout.yourTurnSplash.transform;
-			new GameObject("hint", typeof(UILabel)).transform.parent = layout.yourTurnSplash.transform;
-			layout.yourTurnSplash.AddComponent<BoxCollider>();
-			new GameObject("nickname", typeof(UILabel)).transform.parent = layout.BlackScreen.transform;
-			new GameObject("name", typeof(UILabel)).transform.parent = layout.playerLabel.transform;
-			new GameObject("avatar", typeof(UITexture)).transform.parent = layout.playerLabel.transform;
-			new GameObject("Camera", typeof(Camera), typeof(UICamera)).transform.parent = hud.transform;
-		}
-		init.gameHUDPrefab = hud;
-		var grid = PlayerLoop.CreateSceneObject("GridManager", typeof(GridManager)).GetComponent<GridManager>();
-		grid.Hex = Resources.Load<GameObject>("Prefabs/TileBehaviour");
-		init.gameObject.SetActive(true);
-		grid.gameObject.SetActive(true);
+		GameHost.BuildScene(GameHost.GameScene);
 	}
+
+	/// <summary>
+	/// A challenge against the AI (team 2) on a 5x3 board with the knights given, started as the mission map starts one; its
+	/// game-over expression is the shipped missions' (the side has no unit in play and no unit card left).
+	/// </summary>
+	static void StartChallenge(params GridItem[] knights)
+	{
+		var pack = new ChallengePack { challengePackUID = 90001 };
+		pack.challenges.Add(new Challenge { uid = 901, gameData2 = new GameData2 { sceneName = SceneLoader.SCENE_GAME, gameOverCondition = StringTable.Get(1168691109),
+			gridConfig = new GridConfig { width = 5, high = 3, items = knights } } });
+		ChallengesConfigCacheManager.Instance.AddPackToCache(pack);
+		GameController.gameMode = GameMode.Challenge;
+		GameController.MapUID = 901;
+		// The menu's popup stack, kept across loads, and the layout of the challenge's opening popup: its picture.
+		var popups = PlayerLoop.CreateSceneObject("PopupStack", typeof(PopupStack)).GetComponent<PopupStack>();
+		popups.shaderSimple.AddComponent<UISprite>();
+		popups.shaderSimple.AddComponent<UIButtonMessage>();
+		popups.shaderSimple.AddComponent<TweenColor>();
+		popups.gameObject.SetActive(true);
+		Object.DontDestroyOnLoad(popups.gameObject);
+		var intro = Resources.Load<GameObject>(ResourcesPath.TUTORIALS_CHALLENGES);
+		if (intro.GetComponent<Popup>() == null)
+		{
+			intro.AddComponent<Popup>();
+			new GameObject("image", typeof(UITexture)).transform.parent = intro.transform;
+		}
+		StartMatch();
+	}
+
+	static GridItem KnightAt(Team team, int q, int r, int health)
+	{
+		var unit = new BaseUnitData { HP = health };
+		unit.abilities.Add(new Ability { UID = MoveAbility });
+		unit.abilities.Add(new Ability { UID = AttackAbility });
+		return new GridItem { pattern = "Prefabs/BaseCharacter", size = new[] { new Point(q, r) }, team = team, mirroring = Mirroring.none, unit = unit };
+	}
+
+	static BaseUnit UnitAt(int q, int r) { return At(q, r).GetUnits().Find(unit => unit is BaseCharacter); }
 
 	static Tile At(int q, int r) { return GridManager.Instance.Grid.GetTileByGridPosition(q, r); }
 
@@ -198,7 +196,6 @@ public class MatchTests : PlayerTest
 	{
 		SaveHotSeatGame(Unit(1, Team.TEAM_1, 0, 1), Unit(2, Team.TEAM_2, 4, 1));
 		DealAKnightCard();
-		System.Console.SetOut(new System.IO.StreamWriter("/tmp/t11b/log.txt") { AutoFlush = true }); // DEBUG
 		StartMatch();
 		var card = Game.CurrentDeck.GetAllAliveInHandCards().Find(c => c.GetUID() == KnightCard);
 
@@ -210,6 +207,47 @@ public class MatchTests : PlayerTest
 		Assert.Equal(Team.TEAM_1, knight.team);
 		Assert.True(card.IsUsed);
 		Assert.Equal(1, Game.GetActionsCount());
+	}
+
+	[Fact]
+	public void OnItsTurnTheAIApproachesTheEnemyAttacksItOnceInRangeAndPassesTheTurnBack()
+	{
+		StartChallenge(KnightAt(Team.TEAM_1, 0, 1, 10), KnightAt(Team.TEAM_2, 4, 1, 10));
+		var player = UnitAt(0, 1);
+		var ai = UnitAt(4, 1);
+		Tap(0, 1); Tap(1, 1);
+
+		Game.OnMainButtonClick();
+		PlayerLoop.RunFrames(300);
+
+		Assert.Equal(1, ai.GetTile().GetDistance(player.GetTile()));
+		Assert.Equal(2, player.CurrentHealth);
+		Assert.Equal(Team.TEAM_1, Game.CurrentTeam);
+	}
+
+	[Fact]
+	public void AChallengeIsWonWhenTheAIHasNoUnitLeftWithItsStarsGiven()
+	{
+		StartChallenge(KnightAt(Team.TEAM_1, 0, 1, 10), KnightAt(Team.TEAM_2, 1, 1, 4));
+
+		Tap(0, 1); Tap(1, 1);
+
+		Assert.Equal(GameState.Won, Game.CurrentGameState);
+		Assert.Equal(3, ChallengesConfigCacheManager.Instance.GetChallengeStars(901));
+	}
+
+	[Fact]
+	public void AChallengeIsLostWhenTheAIKillsThePlayersLastUnitWithNoStarGiven()
+	{
+		StartChallenge(KnightAt(Team.TEAM_1, 0, 1, 4), KnightAt(Team.TEAM_2, 4, 1, 10));
+		Tap(0, 1); Tap(1, 1);
+
+		Game.OnMainButtonClick();
+		PlayerLoop.RunFrames(300);
+
+		Assert.True(UnitAt(1, 1) == null || UnitAt(1, 1).IsDead);
+		Assert.Equal(GameState.Lost, Game.CurrentGameState);
+		Assert.Equal(0, ChallengesConfigCacheManager.Instance.GetChallengeStars(901));
 	}
 
 	[Fact]

@@ -8,7 +8,7 @@ public class MissionTests : PlayerTest
 	/// <summary>The menu scene's part the mission map needs: PopupStack and SceneLoader on the root, the map's view under it.</summary>
 	static ChallengesForm OpenMissionMap()
 	{
-		PlayerLoop.SceneBuilder = name => { if (name == SceneLoader.SCENE_GAME) BuildGameScene(); };
+		PlayerLoop.SceneBuilder = GameHost.BuildScene;
 		var intro = Resources.Load<GameObject>(ResourcesPath.TUTORIALS_CHALLENGES);
 		intro.AddComponent<Popup>();
 		new GameObject("image").AddComponent<UITexture>().transform.parent = intro.transform;
@@ -47,17 +47,6 @@ public class MissionTests : PlayerTest
 		GameController.MapUID = uid;
 		EventController.SendMessage<TutorialConfig>(EventNames.OnToNextTutorialSelect, TutorialsConfigCacheManager.Instance.GetTutorialByUID(uid));
 		SceneLoader.LoadGame();
-	}
-
-	static void BuildGameScene()
-	{
-		var init = PlayerLoop.CreateSceneObject("GameInitializer", typeof(GameInitializer)).GetComponent<GameInitializer>();
-		init.gameControllerPrefab = Resources.Load<GameObject>("Prefabs/GameController");
-		init.gameHUDPrefab = Resources.Load<GameObject>("Prefabs/HUD");
-		var grid = PlayerLoop.CreateSceneObject("GridManager", typeof(GridManager)).GetComponent<GridManager>();
-		grid.Hex = Resources.Load<GameObject>("Prefabs/TileBehaviour");
-		init.gameObject.SetActive(true);
-		grid.gameObject.SetActive(true);
 	}
 
 	/// <summary>The mission's teacher popup, whose button enters it.</summary>
