@@ -61,7 +61,7 @@ public static class GameHost
 	{
 		if (name == MainScene) BuildMain();
 		else if (name == GameScene) BuildGame();
-		else if (name == WheelScene) PlayerLoop.CreateSceneObject(WheelScene, typeof(WheelOfFortune)).SetActive(true);
+		else if (name == WheelScene) BuildWheel();
 		else if (name == ResourcesHelper.EMPTY_LEVEL) { }
 		else Debug.LogError("The host has no scene named " + name);
 	}
@@ -107,6 +107,16 @@ public static class GameHost
 				input.label.transform.parent = input.transform;
 			}
 		root.SetActive(true);
+	}
+
+	/// <summary>The wheel of fortune's scene: the wheel, its turning speed (degrees a second), the girl animated by an Animator.</summary>
+	static void BuildWheel()
+	{
+		var go = PlayerLoop.CreateSceneObject(WheelScene, typeof(WheelOfFortune));
+		var wheel = go.GetComponent<WheelOfFortune>();
+		wheel.wheel.maxSpeed = 720f;
+		wheel._girlAnimation.gameObject.AddComponent<Animator>();
+		go.SetActive(true);
 	}
 
 	/// <summary>

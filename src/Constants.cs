@@ -181,15 +181,16 @@ public static class Consts
 	}
 
 	/// <summary>
-	/// Player preference keys of the user's profile.
+	/// Player preference keys of the user's profile. The level, wins, losses and skill rating are the
+	/// encrypted values NetworkController.SaveUserPreferences stores from the server's profile.
 	/// </summary>
 	public static class UserData
 	{
 		public const string nickName = "nickName";
-		public const string level = "level";
-		public const string win = "win";
+		public const string level = "userLevel";
+		public const string win = "wins";
 		public const string losses = "losses";
-		public const string skillRating = "skillRating";
+		public const string skillRating = "rating";
 		public const string skillRatingLevel = "skillRatingLevel";
 		public const string twoWinsPoints = "twoWinsPoints";
 		public const string pointsNextLevel = "pointsNextLevel";

@@ -194,6 +194,9 @@ public partial class GameSettings {
 				if (_instance.isEditingMultiplayerOptions () && !_instance._optionSettings.Contains (Options.LANGUAGE.ToString ())) {
 					_instance._optionSettings [Options.LANGUAGE.ToString ()] = _instance.currentLanguage;
 				}
+				// A fresh install takes the device's language when the game has it (the language
+				// configs load from its folder); a stored choice is kept.
+				_instance.isDeviceLanguageAvailable ();
 				
 				if (!_instance._optionSettings.Contains (Options.SOUND_MUTE.ToString ())) {
 					_instance._optionSettings [Options.SOUND_MUTE.ToString ()] = false;

@@ -540,8 +540,10 @@ public partial class NetworkController : MonoBehaviour
             // A good login lifts the block a lost connection or failed login set.
             m_AppBlocked = false;
         }
-        else
+        else if (!m_isConnected)
         {
+            // Only an unreached server blocks: connected with no stored account (a fresh install)
+            // there is nothing to block.
             EventSystem.DispatchEvent("NET_NOT_REACHABLE");
             m_AppBlocked = true;
         }

@@ -216,9 +216,9 @@ public partial class ProfileForm : MonoBehaviour
 	{
 		UpdateProfile ();
 		nickName.text = NicknamesController.GetPlayerNickname ();
-		gamesWon.text = PlayerPrefsExt.GetInt (Consts.UserData.win).ToString ();
-		gamesLost.text = PlayerPrefsExt.GetInt (Consts.UserData.losses).ToString ();
-		skillRatingLabel.text = PlayerPrefsExt.GetInt (Consts.UserData.skillRating).ToString ();
+		gamesWon.text = PlayerPrefsExt.GetEncryptedInt (Consts.UserData.win).ToString ();
+		gamesLost.text = PlayerPrefsExt.GetEncryptedInt (Consts.UserData.losses).ToString ();
+		skillRatingLabel.text = PlayerPrefsExt.GetEncryptedInt (Consts.UserData.skillRating).ToString ();
 		skillRatingNameLabel.text = Localization.Localize("Skills_Level_" + PlayerPrefsExt.GetInt (Consts.UserData.skillRatingLevel).ToString ());
 		rankPicture.mainTexture = ResourcesHelper.Load ("Textures/Profile/Leaderboard/ratingIcon" + PlayerPrefsExt.GetInt (Consts.UserData.skillRatingLevel).ToString ()) as Texture2D;
 		// A material is made only once, from the widget's shader, so later calls just swap
@@ -229,7 +229,7 @@ public partial class ProfileForm : MonoBehaviour
 			
 			rankPicture.material = mat;
 		}
-		XPLevelLabel.text = PlayerPrefsExt.GetInt (Consts.UserData.level) .ToString();
+		XPLevelLabel.text = PlayerPrefsExt.GetEncryptedInt (Consts.UserData.level) .ToString();
 		XPScoresLabel.text = PlayerPrefsExt.GetInt (Consts.UserData.twoWinsPoints) .ToString ()+"/"+PlayerPrefsExt.GetInt (Consts.UserData.pointsNextLevel).ToString ();
 		// A pointsNextLevel of zero is treated as no level data and empties the bar, avoiding a
 		// division by zero.
@@ -341,7 +341,7 @@ public partial class ProfileForm : MonoBehaviour
 
 	private void OnUserScoreLoaded()
 	{
-		skillRatingLabel.text = PlayerPrefsExt.GetInt (Consts.UserData.skillRating).ToString ();
+		skillRatingLabel.text = PlayerPrefsExt.GetEncryptedInt (Consts.UserData.skillRating).ToString ();
 		skillRatingNameLabel.text = Localization.Localize("Skills_Level_" + PlayerPrefsExt.GetInt (Consts.UserData.skillRatingLevel).ToString ());
 		rankPicture.mainTexture = ResourcesHelper.Load ("Textures/Profile/Leaderboard/ratingIcon" + PlayerPrefsExt.GetInt (Consts.UserData.skillRatingLevel).ToString ()) as Texture2D;
 		if (rankPicture.material == null) {

@@ -50,8 +50,8 @@ public class ProfileLeaderboardNew : MonoBehaviour {
     {
         position.text = "-";
         username.text = NicknamesController.GetPlayerNickname();
-        elo.text = PlayerPrefsExt.GetInt(Consts.UserData.skillRating).ToString();
-        level.text = PlayerPrefsExt.GetInt(Consts.UserData.level).ToString();
+        elo.text = PlayerPrefsExt.GetEncryptedInt(Consts.UserData.skillRating).ToString();
+        level.text = PlayerPrefsExt.GetEncryptedInt(Consts.UserData.level).ToString();
         if (rankName != null) {
             rankName.text =  Localization.Localize("Skills_Level_" + PlayerPrefsExt.GetInt (Consts.UserData.skillRatingLevel).ToString ());
         }

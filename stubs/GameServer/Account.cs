@@ -183,6 +183,8 @@ public sealed partial class GameServer
         entry["id"] = user.Id;
         entry["nickname"] = user.Nickname;
         entry["elo"] = user.Elo;
+        // The skill rating the player's own profile shows (NetworkController.SaveUserPreferences): the Elo rating.
+        entry["rating"] = user.Elo;
         entry["wins"] = user.Wins;
         entry["losses"] = user.Losses;
         entry["gamesplayed"] = user.Wins + user.Losses;

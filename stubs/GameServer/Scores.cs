@@ -159,17 +159,41 @@ public sealed partial class GameServer
     }
 
     /// <summary>
+    /// The wheel's prizes, numbered from 1 in this order: the number is the result the client's wheel
+    /// turns to (WheelRotation.wheelConfig holds the prize number of each segment). Each gives coins or
+    /// crystals; no paid item or VIP time is among them.
+    /// </summary>
+    public static readonly (string Sku, int Coins, int Crystals)[] WheelPrizes =
+    {
+        ("wheel_coins_50", 50, 0), ("wheel_coins_100", 100, 0), ("wheel_crystals_2", 0, 2), ("wheel_coins_250", 250, 0)
+    };
+
+    /// <summary>
     /// spin 1 asks for the wheel (WheelResponse), spin 0 spins it (NetworkController.GetWheelData,
-    /// SM_RequestWheelFortune). The server gives no spins, so a spin is refused.
+    /// SM_RequestWheelFortune). Each player has one free spin a day (UTC); a spin picks one of the
+    /// prizes at random, adds its coins or crystals to the player's balance and answers the prize's
+    /// number. Spins are not sold, so with the day's spin used a spin is refused.
     /// </summary>
     Json Wheel(Call call)
     {
+        long today = Store.Now() / (24 * 3600);
+        int freeSpins = call.User.WheelSpinDay == today ? 0 : 1;
+        Json answer = Answer(Ok);
         if (call.Int("spin") == 0)
         {
-            return Error(NotAcceptable, "no spins left");
+            if (freeSpins == 0)
+            {
+                return Error(NotAcceptable, "no spins left");
+            }
+            int number = Random.Shared.Next(WheelPrizes.Length) + 1;
+            call.User.Coins += WheelPrizes[number - 1].Coins;
+            call.User.Gems += WheelPrizes[number - 1].Crystals;
+            call.User.WheelSpinDay = today;
+            store.TouchProfile(call.User);
+            freeSpins = 0;
+            answer["wheelFortuneResultPosition"] = number;
         }
-        Json answer = Answer(Ok);
-        answer["requestAvailableWheelFortuneFreeSpinsCount"] = 0;
+        answer["requestAvailableWheelFortuneFreeSpinsCount"] = freeSpins;
         answer["requestAvailableSpinCount"] = 0;
         return answer;
     }

@@ -28,6 +28,8 @@ internal sealed class User
     public int LobbyRevision;
     public int FriendsRevision;
     public readonly Dictionary<string, string> Missions = new Dictionary<string, string>();
+    /// <summary>The UTC day (days since 1970) of the player's last free spin of the wheel; 0 never.</summary>
+    public long WheelSpinDay;
     /// <summary>Units owned per product sku.</summary>
     public readonly Dictionary<string, int> Owned = new Dictionary<string, int>();
 

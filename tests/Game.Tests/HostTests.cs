@@ -36,6 +36,7 @@ public class HostTests : PlayerTest
 		Assert.Equal("Main", Application.loadedLevelName);
 		Assert.True(NetworkController.IsConnected);
 		Assert.Equal("Splash", GlobalController.Instance.GetCurrentView());
+		Assert.True(NetworkController.Instance.IsAppUnblocked);
 
 		var signup = GUIController.Instance.viewSignup.GetComponent<LoginForm>();
 		signup.Mode = LoginForm.Methods.Signup;

@@ -31,17 +31,12 @@ public class MenuTests : PlayerTest
 		}
 	}
 
-	/// <summary>The menu scene started by the host, connected to the server; its tab pages and sliding popup carry their panel.</summary>
+	/// <summary>The menu scene started by the host, connected to the server.</summary>
 	GUIController StartMenu()
 	{
 		GameHost.Start(DataPath);
 		RunUntil(() => GUIController.Instance != null && NetworkController.IsConnected);
-		var gui = GUIController.Instance;
-		var profile = gui.viewProfile.GetComponent<ProfileForm>();
-		var friends = gui.viewChallenge.GetComponent<ChallengeForm>();
-		Panels(profile.tabProfile, profile.tabCards, profile.tabTrophies, profile.tabDailyQuests,
-			friends.tabNickName, friends.tabFacebook, friends.tabNoFacebookAvailable, friends.slidingPopup.gameObject);
-		return gui;
+		return GUIController.Instance;
 	}
 
 	/// <summary>The menu with a player signed up and named, as the sign-up and name screens leave it.</summary>
@@ -77,6 +72,13 @@ public class MenuTests : PlayerTest
 			Call("user/name", "userName", name);
 		}
 
+		/// <summary>An account's own player on another installation, signed in by e-mail and password.</summary>
+		public OtherPlayer(GameServer server, string email, string password)
+		{
+			url = server.BaseUrl;
+			Call("user/login", "email", email, "password", password);
+		}
+
 		public JsonElement Call(string method, params string[] fields)
 		{
 			var form = new Dictionary<string, string> { { StringTable.Get(1168641522), install } };
@@ -87,12 +89,6 @@ public class MenuTests : PlayerTest
 	}
 
 	static string Screen() { return GlobalController.Instance.GetCurrentView(); }
-
-	/// <summary>Gives the scene's pages their panel: a page shown through GUIController.ShowObject fades in by it.</summary>
-	static void Panels(params GameObject[] pages)
-	{
-		foreach (var page in pages) page.AddComponent<UIPanel>();
-	}
 
 	/// <summary>The lobby's row prefab: a LobbyGame whose team icons hold their sprite.</summary>
 	static void LobbyRows(LobbyForm lobby)
@@ -154,7 +150,7 @@ public class MenuTests : PlayerTest
 	}
 
 	[Fact]
-	public void AScreenThatNeedsAProfileShowsTheNameScreenToAPlayerWithoutAName()
+	public void AScreenThatNeedsAProfileShowsTheNameScreenToAPlayerWithoutANameAndANameTakenThereGoesOn()
 	{
 		var gui = SignIn("");
 		gui.SM_ShowProfile();
@@ -162,6 +158,14 @@ public class MenuTests : PlayerTest
 
 		Assert.Equal("Nickname", Screen());
 		Assert.False(gui.viewProfile.activeSelf);
+
+		var form = gui.viewName.GetComponent<NameForm>();
+		form.Username.value = "Latecomer";
+		form.SM_OnSubmit();
+		RunUntil(() => Screen() != "Nickname");
+
+		Assert.Equal("Splash", Screen());
+		Assert.Equal("Latecomer", NicknamesController.GetPlayerNickname());
 	}
 
 	[Fact]
@@ -209,9 +213,15 @@ public class MenuTests : PlayerTest
 	}
 
 	[Fact]
-	public void TheProfileShowsThePlayersNameAndChosenAvatar()
+	public void TheProfileShowsThePlayersNameChosenAvatarAndStats()
 	{
 		var gui = SignIn("Portrait");
+		// A rated game won on another device: the rival gives it up.
+		var rival = new OtherPlayer(server, "Sitter");
+		string game = rival.Call("lobby/setup", "opponentId", PlayerPrefsExt.GetEncryptedInt("userId").ToString(), "team", "1", "gameType", "0", "rated", "1").GetProperty("playerTurn").ToString();
+		new OtherPlayer(server, "player@example.org", "secret").Call("lobby/setup", "challengeId", game, "team", "2");
+		rival.Call("game/quit", "challengeId", game);
+		RunUntil(() => !NetworkController.Instance.UpdatePreferences() && PlayerPrefsExt.GetEncryptedInt("wins") == 1);
 		var profile = gui.viewProfile.GetComponent<ProfileForm>();
 		PlayerPrefsExt.SetInt(Constants.KeySelectedAvatarID, 2);
 		gui.SM_ShowProfile();
@@ -220,6 +230,7 @@ public class MenuTests : PlayerTest
 		Assert.Equal("Portrait", profile.nickName.text);
 		Assert.Same(AvatarsConfig.Instance.GetAvatarByUID(2).BigIconTexture, profile.avatar.mainTexture);
 		Assert.NotSame(AvatarsConfig.Instance.GetAvatarByUID(1).BigIconTexture, profile.avatar.mainTexture);
+		Assert.Equal(new[] { "1", "0", "1016" }, new[] { profile.gamesWon.text, profile.gamesLost.text, profile.skillRatingLabel.text });
 	}
 
 	[Fact]
@@ -284,22 +295,57 @@ public class MenuTests : PlayerTest
 	}
 
 	[Fact]
-	public void TheWheelOpensFromTheMenuWithTheServersCountsAndASpinTheServerRefusesShowsItsAnswer()
+	public void TheWheelOpensWithTheDaysFreeSpinTurnsToThePrizeTheServerChoseAndRefusesASecondSpin()
 	{
 		var gui = SignIn("Spinner");
+		int coins = PlayerPrefsExt.GetEncryptedInt("userCoins"), crystals = PlayerPrefsExt.GetEncryptedInt("userGems");
 		gui.SendMessage("WheelOfFortuneDataLoaded");
 		RunUntil(() => Application.loadedLevelName == GameHost.WheelScene);
 		var wheel = UnityEngine.Object.FindObjectOfType<WheelOfFortune>();
-		wheel._girlAnimation.gameObject.AddComponent<Animator>();
+		var girl = wheel._girlAnimation.GetComponent<Animator>();
 		PlayerLoop.RunFrame();
 
-		Assert.Equal(0, WheelOfFortune.initializeData.RequestAvailableFreeSpinCount);
-		Assert.EndsWith(" 0", wheel._freeSpinsLabel.text);
+		Assert.EndsWith(" 1", wheel._freeSpinsLabel.text);
+
+		WheelResponse answer = null;
+		bool stopped = false;
+		N.AddListener<WheelResponse>("WheelFortuneReceived", r => answer = r);
+		N.AddListener("EndOfWheelAnimation", () => stopped = true);
+		wheel.SM_Spin();
+		RunUntil(() => stopped, 1200);
+
+		// The wheel turns clockwise from segment 8 at the pointer and stops at the middle of the first segment of the prize.
+		float turned = (360f - wheel.wheel.transform.eulerAngles.z) % 360f;
+		int segment = (8 + Mathf.RoundToInt((turned - 18f) / 36f)) % 10;
+		Assert.Equal(Array.IndexOf(wheel.wheel.wheelConfig, answer.SpinResultIndex), segment);
+		Assert.True(Mathf.Abs(Mathf.DeltaAngle(turned, (segment + 2) * 36f + 18f)) < 1f);
+		Assert.True(girl.GetBool("SpecReset"));
+		var prize = GameServer.WheelPrizes[answer.SpinResultIndex - 1];
+		RunUntil(() => !NetworkController.Instance.UpdatePreferences() && PlayerPrefsExt.GetEncryptedInt("userCoins") + PlayerPrefsExt.GetEncryptedInt("userGems") != coins + crystals);
+		Assert.Equal(coins + prize.Coins, PlayerPrefsExt.GetEncryptedInt("userCoins"));
+		Assert.Equal(crystals + prize.Crystals, PlayerPrefsExt.GetEncryptedInt("userGems"));
 
 		wheel.SM_Spin();
 		RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.GetComponentInChildren<UILabel>().text == "no spins left");
 
 		Assert.Equal("no spins left", PopupStack.CurrentPopup.GetComponentInChildren<UILabel>().text);
+	}
+
+	[Fact]
+	public void TheCreditsScreenShowsTheBlocksOfTheCreditsData()
+	{
+		var gui = StartMenu();
+		var credits = gui.viewCredits.GetComponent<CreditsForm>();
+		foreach (int id in new[] { 1168685968, 1168685980 })
+			new GameObject(StringTable.Get(id), typeof(UILabel)).transform.parent = credits.textPrefab.transform;
+		gui.SM_ShowCreditsForm();
+		PlayerLoop.RunFrames(10);
+
+		Assert.Equal("Credits", Screen());
+		Assert.Equal(2, credits.panel.transform.childCount);
+		var first = credits.panel.transform.GetChild(0);
+		Assert.Equal("Development", first.Find(StringTable.Get(1168685968)).GetComponent<UILabel>().text);
+		Assert.Equal("The development team", first.Find(StringTable.Get(1168685980)).GetComponent<UILabel>().text);
 	}
 
 	[Fact]
