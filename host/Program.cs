@@ -145,7 +145,8 @@ public static class GameHost
 	/// The HUD prefab, with the parts of its layout a turn touches: the submit button's toggle, the chat and
 	/// help buttons, the card back, the decks' card images; and those the turn handover animates: the black
 	/// screen's nickname, the carousel inside its panel and the panel's holder, the skip bubble's label, the
-	/// turn splash's two labels, the player title's name and avatar, and the UI camera they are placed by.
+	/// turn splash's two labels, the player title's name and avatar, and the UI camera they are placed by;
+	/// and a tutorial's parts.
 	/// </summary>
 	static GameObject HudPrefab()
 	{
@@ -179,6 +180,18 @@ public static class GameHost
 		new GameObject("name", typeof(UILabel)).transform.parent = layout.playerLabel.transform;
 		new GameObject("avatar", typeof(UITexture)).transform.parent = layout.playerLabel.transform;
 		new GameObject("Camera", typeof(Camera), typeof(UICamera)).transform.parent = hud.transform;
+		// A tutorial's speech board (its text and guide picture) and the reinforcement buttons, each in a holder a tutorial hides.
+		new GameObject("label", typeof(UILabel)).transform.parent = layout.speechBoard.transform;
+		new GameObject("guide", typeof(UITexture)).transform.parent = layout.speechBoard.transform;
+		foreach (var button in new[] { layout.reinforcment1Button, layout.reinforcment2Button })
+		{
+			var buttonHolder = new GameObject("holder");
+			buttonHolder.transform.parent = hud.transform;
+			button.transform.parent = buttonHolder.transform;
+		}
+		// The tutorial's welcome message is a popup, and its unit pointer follows the unit.
+		Resources.Load<GameObject>(ResourcesPath.WELCOME).AddComponent<Popup>();
+		Resources.Load<GameObject>("Scenes/PvE/Info/PointerOnUnitPrefab").AddComponent<UIFollow2>();
 		return hud;
 	}
 }

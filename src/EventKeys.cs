@@ -426,9 +426,11 @@ public static class TutorialConstants
 	public const string TUTORIAL_EVENT_ON_MESSAGE_CLEANUP_NEXT3 = "TUTORIAL_EVENT_ON_MESSAGE_CLEANUP_NEXT3";
 	public const string TUTORIAL_EVENT_ON_SELECT_CARD = "TUTORIAL_EVENT_ON_SELECT_CARD";
 	public const string TUTORIAL_EVENT_ON_TWO_CLICK_DIRECTION = "TUTORIAL_EVENT_ON_TWO_CLICK_DIRECTION";
-	public const string TUTORIAL_EVENT_ON_UNIT_SELECTED = "TUTORIAL_EVENT_ON_UNIT_SELECTED";
+	// What a unit sends when it is selected or deselected (BaseUnit.IsSelected).
+	public const string TUTORIAL_EVENT_ON_UNIT_SELECTED = "unitSelectChanged";
 	public const string TUTORIAL_EVENT_ON_WAIT_FOR_GAME_INFO_CLOSE = "TUTORIAL_EVENT_ON_WAIT_FOR_GAME_INFO_CLOSE";
-	public const string TUTORIAL_EVENT_ON_WELCOME_MESSAGE_CLOSED = "TUTORIAL_EVENT_ON_WELCOME_MESSAGE_CLOSED";
+	// What GameController sends when the tutorial's welcome message is closed.
+	public const string TUTORIAL_EVENT_ON_WELCOME_MESSAGE_CLOSED = EventNames.OnWelcomeMesageClosed;
 }
 
 public static class CrossPlatformInput

@@ -34,6 +34,8 @@ public class TutorialAI : MonoBehaviour {
 	private bool canSwitchCards = false;
 	/** Flag to check if help can be disabled */
 	public bool canDeactivateHelp = true;
+	/** Tutorial action the player's game action in progress plays */
+	private TutorialAction playingAction;
 
 	// ================================================================================================================
 	// ACCESSORS ----------------------------------------------------------------------------------------------------
@@ -309,6 +311,8 @@ public class TutorialAI : MonoBehaviour {
 		if( GameController.Instance.IsAITurn || action is PerTurnAction ) {
 			return;
 		}
+		// Kept for the completion: by then the game action is counted and CurrentAction is the next one.
+		playingAction = CurrentAction;
 		ShowTutorialAction();
 	}
 
@@ -319,23 +323,25 @@ public class TutorialAI : MonoBehaviour {
 	 */
 	private void OnTutorialActionComplete( GameAction action ) {
 		// check if we have more actions in list
-		if( GameController.Instance.IsAITurn || action is PerTurnAction ) {
+		if( GameController.Instance.IsAITurn || action is PerTurnAction || playingAction == null ) {
 			return;
 		}
+		TutorialAction tutorialAction = playingAction;
+		playingAction = null;
 		// remove pointer from clicked tile
 		if( action is UseCardAction || action is ApplyUnitAbilitiesAction ) {
 			// Read before FinishAction and turnToWin change, because changing them may move
 			// CurrentAction on to the next step.
-			NotPointer( CurrentAction.destinationPoint );
+			NotPointer( tutorialAction.destinationPoint );
 		}
 		// update turn action at the end && move to next action
-		CurrentAction.EndTurn( action );
+		tutorialAction.EndTurn( action );
 		// The game action takes over the tutorial action's finish and skip callbacks so that later
 		// completion reaches the tutorial step.
-		action.ActionFinished = new Callback< GameAction >( CurrentAction.PlayAiMessages );
-		action.SubmitFinished = new Callback< GameAction >( CurrentAction.EndTurn );
+		action.ActionFinished = new Callback< GameAction >( tutorialAction.PlayAiMessages );
+		action.SubmitFinished = new Callback< GameAction >( tutorialAction.EndTurn );
 		// Must stay last: advancing turnToWin is what marks this step done.
-		CurrentAction.CurrentTurn++;
+		tutorialAction.CurrentTurn++;
 		
 	}
 

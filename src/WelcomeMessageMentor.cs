@@ -48,10 +48,13 @@ public class WelcomeMessageMentor : MonoBehaviour
     }
 
     // The mentor image comes from the challenge for the current map UID, not from the challenge
-    // argument passed in.
-    mentor.mainTexture =
-      ResourcesHelper.Load(ChallengesConfigCacheManager.Instance.GetChallengeByUID(
-        GameController.MapUID).teacher, typeof(Texture)) as Texture;
+    // argument passed in; a tutorial of the tutorials config has no challenge, and its mentor keeps
+    // its picture.
+    Challenge mission = ChallengesConfigCacheManager.Instance.GetChallengeByUID(GameController.MapUID);
+    if (mission != null)
+    {
+      mentor.mainTexture = ResourcesHelper.Load(mission.teacher, typeof(Texture)) as Texture;
+    }
     triggerListener = listener;
   }
 

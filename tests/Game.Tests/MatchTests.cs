@@ -33,21 +33,10 @@ public class MatchTests : PlayerTest
 		GameController.SaveGame(data);
 	}
 
-	/// <summary>The game's data the small map needs: a unit type, and its move (1-2 tiles onto a free tile) and attack (4 damage, 1 tile).</summary>
+	/// <summary>The knight's prefab, as the shipped unit cache names it (its move and attack ship in the ability data): the unit type it is.</summary>
 	static void MatchData()
 	{
-		BaseUnitCacheManager.Init();
-		if (BaseUnitCacheManager.Instance.parserUnitCache(Knight) == null)
-			BaseUnitCacheManager.Instance.AddBaseUnitCache(new BaseUnitCache { UID = Knight, path = "Prefabs/BaseCharacter" });
 		Resources.Load<GameObject>("Prefabs/BaseCharacter").GetComponent<BaseUnit>().UID = Knight;
-		AbilityCacheManager.Init();
-		if (AbilityCacheManager.Instance.GetAbility(MoveAbility) == null)
-		{
-			AbilityCacheManager.Instance.CacheAbility(new Ability { UID = MoveAbility, type = AbilityType.Move, rangeMin = 1, rangeMax = 2, frequencyType = ExecutionFrequency.PerOwnerAction, check = StringTable.Get(1168679144),
-				effects = { new AbilityEffect { Type = AbilityEffectType.Move, RunFunctionOnLoad = "true" } } });
-			AbilityCacheManager.Instance.CacheAbility(new Ability { UID = AttackAbility, type = AbilityType.Attack, rangeMin = 1, rangeMax = 1, frequencyType = ExecutionFrequency.PerOwnerAction, check = "true",
-				effects = { new AbilityEffect { Type = AbilityEffectType.PhysicalDamage, ApplicationValue = new ApplicationValue { MinValue = 4, MaxValue = 4 }, RunFunctionOnLoad = "true" } } });
-		}
 	}
 
 	static HexGridItemData Unit(int id, Team team, int q, int r)

@@ -49,6 +49,24 @@ public class MissionTests : PlayerTest
 		SceneLoader.LoadGame();
 	}
 
+	/// <summary>The player closes the tutorial's welcome message with its button.</summary>
+	static void CloseWelcomeMessage()
+	{
+		Object.FindObjectOfType<WelcomeMessageMentor>().SendMessage("SM_Continue");
+		PlayerLoop.RunFrames(30);
+	}
+
+	static Tile At(int q, int r) { return GridManager.Instance.Grid.GetTileByGridPosition(q, r); }
+
+	/// <summary>A tap on the tile, as GridManager reports it, then frames until the action has played.</summary>
+	static void Tap(int q, int r)
+	{
+		MessageManager.SendWithArgument(EventNames.OnUnitSelect, At(q, r));
+		PlayerLoop.RunFrames(60);
+	}
+
+	static bool PointerAt(int q, int r) { return At(q, r).GetUnits().Exists(unit => unit is UnitPointer); }
+
 	/// <summary>The mission's teacher popup, whose button enters it.</summary>
 	static void EnterFromTeacher(int uid)
 	{
@@ -105,19 +123,51 @@ public class MissionTests : PlayerTest
 	}
 
 	[Fact]
-	public void TutorialStartedIsPlayedByTheTutorialAIAndMarkedCompleted()
+	public void TutorialShowsItsStepAndIsWonAndMarkedCompletedWhenThePlayerMakesTheScriptedAttack()
 	{
 		OpenMissionMap();
-
 		StartTutorial(1);
 		RunUntilGameLoaded();
 		PlayerLoop.RunFrames(60);
+		var step = TutorialsConfigCacheManager.Instance.GetTutorialByUID(1).gameData2.tutorialTurns[0].Actions[0];
+		var enemy = At(2, 2).GetUnit();
+		Assert.Same(step, TutorialAI.Instance.CurrentAction);
 
-		Assert.NotNull(TutorialAI.Instance);
-		Assert.Same(TutorialsConfigCacheManager.Instance.GetTutorialByUID(1).gameData2, GameController.Instance.gameData2);
+		CloseWelcomeMessage();
+		Assert.Equal("tutorial_1_attack", HUD.Instance.speechBoard.GetComponentInChildren<UILabel>().text);
+		Assert.True(PointerAt(1, 2));
+		Tap(1, 2);
+		Assert.True(PointerAt(2, 2));
+		Tap(2, 2);
+
+		Assert.True(enemy.IsDead);
+		Assert.False(PointerAt(2, 2));
+		Assert.Equal(1, step.CurrentTurn);
+		Assert.Null(TutorialAI.Instance.CurrentAction);
 		Assert.Equal(GameState.Won, GameController.Instance.CurrentGameState);
 		Assert.True(TutorialsConfigCacheManager.Instance.IsCompleted(1));
 		Assert.Equal(1, TutorialsConfigCacheManager.Instance.GetCompletedCount());
+	}
+
+	[Fact]
+	public void TutorialIgnoresTapsOffItsScriptBeforeTheWelcomeMessageIsClosedAndOnATileItsStepDoesNotName()
+	{
+		OpenMissionMap();
+		StartTutorial(1);
+		RunUntilGameLoaded();
+		PlayerLoop.RunFrames(60);
+		var knight = At(1, 2).GetUnit();
+
+		Tap(1, 2);
+		Assert.False(knight.IsSelected);
+
+		CloseWelcomeMessage();
+		Tap(1, 2);
+		Tap(0, 2);
+
+		Assert.Same(At(1, 2), knight.GetTile());
+		Assert.Equal(0, GameController.Instance.GetActionsCount());
+		Assert.Equal(GameState.Playing, GameController.Instance.CurrentGameState);
 	}
 
 	[Fact]
