@@ -168,12 +168,6 @@ namespace UnityEngine
 
         public AnimationState this[string name] { get { return m_States.FirstOrDefault(s => s.name == name); } }
 
-        /// <summary>Adds a clip under a name, as a prefab's clip list would hold it.</summary>
-        public void AddClip(AnimationClip clip, string newName)
-        {
-            m_States.RemoveAll(s => s.name == newName);
-            m_States.Add(new AnimationState { name = newName, clip = clip, wrapMode = clip.wrapMode != WrapMode.Default ? clip.wrapMode : wrapMode });
-        }
         public AnimationClip GetClip(string name) { return this[name]?.clip; }
 
         public bool Play() { return clip != null && Play(clip.name); }
