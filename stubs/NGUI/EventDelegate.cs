@@ -13,8 +13,6 @@ public class EventDelegate
 
 	public EventDelegate (Callback call) { mCallback = call; }
 
-	public bool isValid { get { return mCallback != null; } }
-
 	public bool Execute ()
 	{
 		if (mCallback == null) return false;

@@ -46,7 +46,6 @@ namespace UnityEngine
         public static string[] LevelNames = new string[0];
 
         public static void LoadLevel(string name) { PlayerLoop.RequestLevel(name); }
-        public static void LoadLevel(int index) { PlayerLoop.RequestLevel(LevelNames[index]); }
         public static AsyncOperation LoadLevelAsync(string name) { return PlayerLoop.RequestLevel(name); }
 
         /// <summary>Calls a function of the web page that hosts a web player: there is none here.</summary>

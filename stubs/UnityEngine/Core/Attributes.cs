@@ -13,14 +13,11 @@ namespace UnityEngine
     public sealed class AddComponentMenu : Attribute
     {
         public AddComponentMenu(string menuName) { }
-        public AddComponentMenu(string menuName, int order) { }
     }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
         public RequireComponent(Type requiredComponent) { }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { }
     }
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute

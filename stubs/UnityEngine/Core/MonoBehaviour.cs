@@ -9,8 +9,6 @@ namespace UnityEngine
     {
         internal bool m_Awoken, m_EnabledFired, m_Started;
 
-        public bool useGUILayout { get; set; } = true;
-
         internal override void ResetCopy(GameObject owner)
         {
             base.ResetCopy(owner);
@@ -35,9 +33,7 @@ namespace UnityEngine
             var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
             return PlayerLoop.StartCoroutine(this, routine, methodName);
         }
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 
-        public void StopCoroutine(IEnumerator routine) { PlayerLoop.StopCoroutines(this, c => c.m_Root == routine); }
         public void StopCoroutine(Coroutine routine) { PlayerLoop.StopCoroutines(this, c => c == routine); }
         public void StopCoroutine(string methodName) { PlayerLoop.StopCoroutines(this, c => c.m_MethodName == methodName); }
         public void StopAllCoroutines() { PlayerLoop.StopCoroutines(this, c => true); }
@@ -46,7 +42,6 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) { PlayerLoop.AddInvoke(this, methodName, time, repeatRate); }
         public void CancelInvoke() { PlayerLoop.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { PlayerLoop.CancelInvoke(this, methodName); }
-        public bool IsInvoking() { return PlayerLoop.IsInvoking(this, null); }
         public bool IsInvoking(string methodName) { return PlayerLoop.IsInvoking(this, methodName); }
 
         public static void print(object message) { Debug.Log(message); }

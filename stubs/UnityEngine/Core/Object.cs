@@ -47,7 +47,6 @@ namespace UnityEngine
             if (!IsNull(obj)) obj.DestroyNow();
         }
         public static void DestroyObject(Object obj) { Destroy(obj); }
-        public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 
         internal virtual void DestroyNow() { m_Destroyed = true; }
 
@@ -67,7 +66,6 @@ namespace UnityEngine
         }
 
         public static Object Instantiate(Object original) { return Clone(original, null, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, position, rotation); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, null); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, position, rotation); }
 

@@ -15,7 +15,6 @@ namespace UnityEngine
         /// <summary>Wall-clock seconds since the player started, as in Unity.</summary>
         public static float realtimeSinceStartup { get { return (float)s_Clock.Elapsed.TotalSeconds; } }
         public static float timeSinceLevelLoad { get { return time - s_LevelLoadTime; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
         public static int frameCount { get; private set; }
         public static int renderedFrameCount { get { return frameCount; } }
         public static float timeScale { get; set; } = 1f;

@@ -82,7 +82,6 @@ namespace UnityEngine
                 System.Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time));
             }
         }
-        public int length { get { return m_Keys.Length; } }
 
         public float Evaluate(float time)
         {

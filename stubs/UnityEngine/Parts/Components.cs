@@ -67,7 +67,6 @@ namespace UnityEngine
     {
         bool m_Playing = true;
 
-        public bool isPlaying { get { return m_Playing; } }
         public void Play() { m_Playing = true; }
         public void Stop() { m_Playing = false; }
         public bool IsAlive() { return IsAlive(true); }
@@ -163,7 +162,6 @@ namespace UnityEngine
 
         public AnimationClip clip { get; set; }
         public bool playAutomatically { get; set; } = true;
-        public WrapMode wrapMode { get; set; }
         public bool isPlaying { get { return m_States.Any(s => s.IsPlaying); } }
 
         public AnimationState this[string name] { get { return m_States.FirstOrDefault(s => s.name == name); } }
@@ -180,7 +178,6 @@ namespace UnityEngine
             if (!state.IsPlaying) state.m_Start = Time.time;
             return true;
         }
-        public void CrossFade(string animation) { Play(animation); }
         public void CrossFade(string animation, float fadeLength) { Play(animation); }
         /// <summary>Starts the clip once the clips playing on its layer have run out.</summary>
         public AnimationState CrossFadeQueued(string animation, float fadeLength)
