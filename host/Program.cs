@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
-public static class GameHost
+public static partial class GameHost
 {
 	public const string MainScene = "Main", GameScene = "Game", WheelScene = "WheelOfFortune";
 

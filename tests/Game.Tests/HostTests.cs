@@ -3,30 +3,8 @@ using GameServerStandIn;
 using UnityEngine;
 using Xunit;
 
-public class HostTests : PlayerTest
+public class HostTests : ServerTest
 {
-	readonly GameServer server = GameServer.Start(0);
-
-	public HostTests()
-	{
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
-	}
-
-	public override void Dispose()
-	{
-		base.Dispose();
-		server.Stop();
-	}
-
-	static void RunUntil(Func<bool> done, int frames = 600)
-	{
-		for (int i = 0; i < frames && !done(); i++)
-		{
-			PlayerLoop.RunFrame();
-			System.Threading.Thread.Sleep(2);
-		}
-	}
-
 	[Fact]
 	public void TheMainSceneConnectsShowsTheSplashAndASignedUpPlayerIsAuthenticated()
 	{

@@ -7,87 +7,8 @@ using GameServerStandIn;
 using UnityEngine;
 using Xunit;
 
-public class MenuTests : PlayerTest
+public class MenuTests : ServerTest
 {
-	readonly GameServer server = GameServer.Start(0);
-
-	public MenuTests()
-	{
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
-	}
-
-	public override void Dispose()
-	{
-		base.Dispose();
-		server.Stop();
-	}
-
-	static void RunUntil(Func<bool> done, int frames = 600)
-	{
-		for (int i = 0; i < frames && !done(); i++)
-		{
-			PlayerLoop.RunFrame();
-			System.Threading.Thread.Sleep(2);
-		}
-	}
-
-	/// <summary>The menu scene started by the host, connected to the server.</summary>
-	GUIController StartMenu()
-	{
-		GameHost.Start(DataPath);
-		RunUntil(() => GUIController.Instance != null && NetworkController.IsConnected);
-		return GUIController.Instance;
-	}
-
-	/// <summary>The menu with a player signed up and named, as the sign-up and name screens leave it.</summary>
-	GUIController SignIn(string name)
-	{
-		var gui = StartMenu();
-		var signup = gui.viewSignup.GetComponent<LoginForm>();
-		signup.Mode = LoginForm.Methods.Signup;
-		signup.email = "player@example.org";
-		signup.password = "secret";
-		signup.SM_OnSubmit();
-		RunUntil(() => PlayerPrefsExt.GetEncryptedInt("userId") != 0);
-		if (name.Length > 0)
-		{
-			gui.viewName.GetComponent<NameForm>().Username.value = name;
-			gui.viewName.GetComponent<NameForm>().SM_OnSubmit();
-			RunUntil(() => NetworkController.IsComplete && NicknamesController.GetPlayerNickname() == name);
-		}
-		return gui;
-	}
-
-	/// <summary>Another player on an installation of its own, calling the server's methods with plain forms.</summary>
-	class OtherPlayer
-	{
-		static readonly HttpClient http = new HttpClient();
-		readonly string url;
-		readonly string install = Guid.NewGuid().ToString("N");
-
-		public OtherPlayer(GameServer server, string name)
-		{
-			url = server.BaseUrl;
-			Call("user/signup", "email", name + "@example.org", "password", "secret");
-			Call("user/name", "userName", name);
-		}
-
-		/// <summary>An account's own player on another installation, signed in by e-mail and password.</summary>
-		public OtherPlayer(GameServer server, string email, string password)
-		{
-			url = server.BaseUrl;
-			Call("user/login", "email", email, "password", password);
-		}
-
-		public JsonElement Call(string method, params string[] fields)
-		{
-			var form = new Dictionary<string, string> { { StringTable.Get(1168641522), install } };
-			for (int i = 0; i < fields.Length; i += 2) form[fields[i]] = fields[i + 1];
-			var reply = http.PostAsync(url + method, new FormUrlEncodedContent(form)).Result;
-			return JsonDocument.Parse(reply.Content.ReadAsStringAsync().Result).RootElement;
-		}
-	}
-
 	static string Screen() { return GlobalController.Instance.GetCurrentView(); }
 
 	/// <summary>The lobby's row prefab: a LobbyGame whose team icons hold their sprite.</summary>
@@ -312,7 +233,7 @@ public class MenuTests : PlayerTest
 		N.AddListener<WheelResponse>("WheelFortuneReceived", r => answer = r);
 		N.AddListener("EndOfWheelAnimation", () => stopped = true);
 		wheel.SM_Spin();
-		RunUntil(() => stopped, 1200);
+		RunUntil(() => stopped);
 
 		// The wheel turns clockwise from segment 8 at the pointer and stops at the middle of the first segment of the prize.
 		float turned = (360f - wheel.wheel.transform.eulerAngles.z) % 360f;

@@ -10,13 +10,10 @@ using GameServerStandIn;
 using UnityEngine;
 using Xunit;
 
-public class NetworkTests : PlayerTest
+public class NetworkTests : ServerTest
 {
-	readonly GameServer server = GameServer.Start(0);
-
 	public NetworkTests()
 	{
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
 		ScenePopups();
 	}
 
@@ -42,34 +39,7 @@ public class NetworkTests : PlayerTest
 		popups.SetActive(true);
 	}
 
-	/// <summary>A popup prefab as the scene gives PopupStack: a Popup with its text label.</summary>
-	static GameObject PopupPrefab(string name)
-	{
-		var prefab = new GameObject(name);
-		prefab.AddComponent<Popup>();
-		new GameObject("text").AddComponent<UILabel>().transform.parent = prefab.transform;
-		return prefab;
-	}
-
-	public override void Dispose()
-	{
-		base.Dispose();
-		server.Stop();
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-	}
-
 	static NetworkController Net { get { return NetworkController.Instance; } }
-
-	static bool RunUntil(Func<bool> done)
-	{
-		var clock = Stopwatch.StartNew();
-		while (!done() && clock.Elapsed.TotalSeconds < 20)
-		{
-			PlayerLoop.RunFrame();
-			System.Threading.Thread.Sleep(1);
-		}
-		return done();
-	}
 
 	/// <summary>Signs up through the game's sign-up and returns the new player's id.</summary>
 	static int SignUp(string email)

@@ -2,9 +2,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Net.Http;
+using System.Text.Json;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using GameServerStandIn;
 using UnityEngine;
 using Xunit;
 
@@ -71,5 +74,101 @@ public abstract class PlayerTest : IDisposable
 				restored = new GameObject(c.GetType().Name).AddComponent(c.GetType());
 			field.SetValue(null, restored);
 		}
+	}
+}
+
+/// <summary>A test against the game's server stand-in, started on a free loopback port; the game reads its address from GAME_SERVER_URL.</summary>
+public abstract class ServerTest : PlayerTest
+{
+	protected readonly GameServer server = GameServer.Start(0);
+
+	protected ServerTest()
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
+	}
+
+	public override void Dispose()
+	{
+		base.Dispose();
+		server.Stop();
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+	}
+
+	/// <summary>Runs frames until done, for 20 seconds at most; answers whether it is done.</summary>
+	protected static bool RunUntil(Func<bool> done)
+	{
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!done() && clock.Elapsed.TotalSeconds < 20)
+		{
+			PlayerLoop.RunFrame();
+			System.Threading.Thread.Sleep(1);
+		}
+		return done();
+	}
+
+	/// <summary>A popup prefab as the scene gives PopupStack: a Popup with its text label.</summary>
+	protected static GameObject PopupPrefab(string name)
+	{
+		var prefab = new GameObject(name);
+		prefab.AddComponent<Popup>();
+		new GameObject("text").AddComponent<UILabel>().transform.parent = prefab.transform;
+		return prefab;
+	}
+
+	/// <summary>The menu scene started by the host, connected to the server.</summary>
+	protected GUIController StartMenu()
+	{
+		GameHost.Start(DataPath);
+		RunUntil(() => GUIController.Instance != null && NetworkController.IsConnected);
+		return GUIController.Instance;
+	}
+
+	/// <summary>The menu with a player signed up and named, as the sign-up and name screens leave it.</summary>
+	protected GUIController SignIn(string name)
+	{
+		var gui = StartMenu();
+		var signup = gui.viewSignup.GetComponent<LoginForm>();
+		signup.Mode = LoginForm.Methods.Signup;
+		signup.email = "player@example.org";
+		signup.password = "secret";
+		signup.SM_OnSubmit();
+		RunUntil(() => PlayerPrefsExt.GetEncryptedInt("userId") != 0);
+		if (name.Length > 0)
+		{
+			gui.viewName.GetComponent<NameForm>().Username.value = name;
+			gui.viewName.GetComponent<NameForm>().SM_OnSubmit();
+			RunUntil(() => NetworkController.IsComplete && NicknamesController.GetPlayerNickname() == name);
+		}
+		return gui;
+	}
+}
+
+/// <summary>Another player on an installation of its own, calling the server's methods with plain forms.</summary>
+public class OtherPlayer
+{
+	static readonly HttpClient http = new HttpClient();
+	readonly string url;
+	readonly string install = Guid.NewGuid().ToString("N");
+
+	public OtherPlayer(GameServer server, string name)
+	{
+		url = server.BaseUrl;
+		Call("user/signup", "email", name + "@example.org", "password", "secret");
+		Call("user/name", "userName", name);
+	}
+
+	/// <summary>An account's own player on another installation, signed in by e-mail and password.</summary>
+	public OtherPlayer(GameServer server, string email, string password)
+	{
+		url = server.BaseUrl;
+		Call("user/login", "email", email, "password", password);
+	}
+
+	public JsonElement Call(string method, params string[] fields)
+	{
+		var form = new Dictionary<string, string> { { StringTable.Get(1168641522), install } };
+		for (int i = 0; i < fields.Length; i += 2) form[fields[i]] = fields[i + 1];
+		var reply = http.PostAsync(url + method, new FormUrlEncodedContent(form)).Result;
+		return JsonDocument.Parse(reply.Content.ReadAsStringAsync().Result).RootElement;
 	}
 }

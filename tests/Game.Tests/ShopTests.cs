@@ -4,13 +4,10 @@ using GameServerStandIn;
 using UnityEngine;
 using Xunit;
 
-public class ShopTests : PlayerTest
+public class ShopTests : ServerTest
 {
-	readonly GameServer server = GameServer.Start(0);
-
 	public ShopTests()
 	{
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
 		var popups = PlayerLoop.CreateSceneObject("PopupStack", typeof(PopupStack));
 		popups.GetComponent<PopupStack>().blocker = PopupPrefab("Blocker");
 		popups.GetComponent<PopupStack>().message = PopupPrefab("Message");
@@ -18,32 +15,6 @@ public class ShopTests : PlayerTest
 		popups.SetActive(true);
 	}
 
-	/// <summary>A popup prefab as the scene gives PopupStack: a Popup with its text label.</summary>
-	static GameObject PopupPrefab(string name)
-	{
-		var prefab = new GameObject(name);
-		prefab.AddComponent<Popup>();
-		new GameObject("text").AddComponent<UILabel>().transform.parent = prefab.transform;
-		return prefab;
-	}
-
-	public override void Dispose()
-	{
-		base.Dispose();
-		server.Stop();
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-	}
-
-	static bool RunUntil(Func<bool> done)
-	{
-		var clock = Stopwatch.StartNew();
-		while (!done() && clock.Elapsed.TotalSeconds < 20)
-		{
-			PlayerLoop.RunFrame();
-			System.Threading.Thread.Sleep(1);
-		}
-		return done();
-	}
 
 	const string Rod = "card_lightning_rod_pirates";
 
