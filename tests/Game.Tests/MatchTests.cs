@@ -33,12 +33,6 @@ public class MatchTests : PlayerTest
 		GameController.SaveGame(data);
 	}
 
-	/// <summary>The knight's prefab, as the shipped unit cache names it (its move and attack ship in the ability data): the unit type it is.</summary>
-	static void MatchData()
-	{
-		Resources.Load<GameObject>("Prefabs/BaseCharacter").GetComponent<BaseUnit>().UID = Knight;
-	}
-
 	static HexGridItemData Unit(int id, Team team, int q, int r)
 	{
 		var data = new HexGridItemData { id = id, typeID = Knight, Team = team, pos = new Point(q, r), maxHealth = 10, currentHealth = 10, isObstacle = true };
@@ -74,7 +68,6 @@ public class MatchTests : PlayerTest
 	/// <summary>The Game scene as the program builds it, with the match's data.</summary>
 	static void LoadGameScene()
 	{
-		MatchData();
 		GameHost.BuildScene(GameHost.GameScene);
 	}
 
@@ -97,12 +90,6 @@ public class MatchTests : PlayerTest
 		popups.shaderSimple.AddComponent<TweenColor>();
 		popups.gameObject.SetActive(true);
 		Object.DontDestroyOnLoad(popups.gameObject);
-		var intro = Resources.Load<GameObject>(ResourcesPath.TUTORIALS_CHALLENGES);
-		if (intro.GetComponent<Popup>() == null)
-		{
-			intro.AddComponent<Popup>();
-			new GameObject("image", typeof(UITexture)).transform.parent = intro.transform;
-		}
 		StartMatch();
 	}
 
@@ -111,7 +98,7 @@ public class MatchTests : PlayerTest
 		var unit = new BaseUnitData { HP = health };
 		unit.abilities.Add(new Ability { UID = MoveAbility });
 		unit.abilities.Add(new Ability { UID = AttackAbility });
-		return new GridItem { pattern = "Prefabs/BaseCharacter", size = new[] { new Point(q, r) }, team = team, mirroring = Mirroring.none, unit = unit };
+		return new GridItem { pattern = "Units/Character", size = new[] { new Point(q, r) }, team = team, mirroring = Mirroring.none, unit = unit };
 	}
 
 	static BaseUnit UnitAt(int q, int r) { return At(q, r).GetUnits().Find(unit => unit is BaseCharacter); }
