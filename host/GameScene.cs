@@ -1,21 +1,22 @@
-// The match's parts of the Game scene and its prefabs: the tiles' atlases and reticle, the units' prefabs
-// (their type's UID, health bar and mesh), the HUD's sliding popups, a challenge's opening popup.
+// The prefabs a match is played with, as the built game ships them: the tiles' atlases and reticle, each
+// unit type's prefab (its type's UID, health bar and mesh), the teams' decks and their cards, the HUD's
+// sliding popups, a challenge's opening popup.
 using System.Collections.Generic;
 using UnityEngine;
 
 public static partial class GameHost
 {
-	/// <summary>
-	/// The tile prefab: its four atlases with their material, and the reticle it shows over an attack or a special
-	/// target. Each unit type's prefab, as the unit cache names it: its type's UID, the health bar over it and the
-	/// skinned mesh its submeshes are built on.
-	/// </summary>
-	static void BoardPrefabs(GridManager grid)
+	/// <summary>Each team's deck (by team id): the UIDs of its cards, whose data ships in Resources.</summary>
+	static readonly Dictionary<int, int[]> DeckCards = new Dictionary<int, int[]> { { 1, new[] { 11, 12 } }, { 2, new[] { 21, 22 } } };
+
+	static void MatchPrefabs()
 	{
-		var hex = grid.Hex.GetComponent<TileBehaviour>();
+		// The tile prefab: its four atlases with their material, and the reticle it shows over an attack or a special target.
+		var hex = Resources.Load<GameObject>("Prefabs/TileBehaviour").GetComponent<TileBehaviour>();
 		foreach (var atlas in new[] { hex.defaultAtlas, hex.moveAtlas, hex.selectAtlas, hex.attackAtlas })
 			if (atlas.spriteMaterial == null) atlas.spriteMaterial = new Material((Shader)null);
 		hex.reticlePrefab = Resources.Load<GameObject>("Prefabs/HUDReticle");
+		// Each unit type's prefab, as the unit cache names it: its type's UID, the health bar over it, the skinned mesh its submeshes are built on.
 		foreach (var type in ResourcesHelper.LoadJsonToList<BaseUnitCache>(Config.BASE_UNIT_CACHE_PATH))
 		{
 			var unit = Resources.Load<GameObject>(type.path).GetComponent<BaseUnit>();
@@ -24,12 +25,23 @@ public static partial class GameHost
 			if (unit.subMeshController.GetComponent<SkinnedMeshRenderer>() == null)
 				unit.subMeshController.gameObject.AddComponent<SkinnedMeshRenderer>();
 		}
-	}
-
-	/// <summary>The HUD's sliding popups slide a panel of their own; a challenge's or tutorial's opening popup is a popup with its picture.</summary>
-	static void MatchHud(GameObject hud)
-	{
-		foreach (var popup in hud.GetComponentsInChildren<SlidingPopup>(true))
+		// The decks: each card a prefab of its own, its view's picture and the mark of its selected state (the HUD makes the view and its slot).
+		foreach (var team in DeckCards)
+		{
+			var deck = ResourcesHelper.TeamDeckPrefab(team.Key).GetComponent<Deck>();
+			if (deck.cards.Count > 0) continue;
+			foreach (int uid in team.Value)
+			{
+				var card = (Card)PlayerLoop.AddSceneComponent(Resources.Load<GameObject>("Prefabs/Cards/Card" + uid), typeof(Card));
+				card.uid = uid;
+				card.viewObj = card.slot = null;
+				new GameObject("body", typeof(UISprite)).transform.parent = card.cardView.transform;
+				new GameObject("TweenTargetForSelectedState").transform.parent = card.cardView.transform;
+				deck.cards.Add(card);
+			}
+		}
+		// The HUD's sliding popups slide a panel of their own; a challenge's or tutorial's opening popup is a popup with its picture.
+		foreach (var popup in Resources.Load<GameObject>("Prefabs/HUD").GetComponentsInChildren<SlidingPopup>(true))
 			if (popup.GetComponent<UIPanel>() == null) popup.gameObject.AddComponent<UIPanel>();
 		var intro = Resources.Load<GameObject>(ResourcesPath.TUTORIALS_CHALLENGES);
 		if (intro.GetComponent<Popup>() != null) return;

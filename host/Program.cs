@@ -54,6 +54,7 @@ public static partial class GameHost
 		Application.persistentDataPath = dataPath;
 		Application.LevelNames = new[] { MainScene, GameScene, WheelScene };
 		PlayerLoop.SceneBuilder = BuildScene;
+		MatchPrefabs();
 		Application.LoadLevel(MainScene);
 	}
 
@@ -137,7 +138,6 @@ public static partial class GameHost
 		initializer.gameHUDPrefab = HudPrefab();
 		var grid = PlayerLoop.CreateSceneObject("GridManager", typeof(GridManager)).GetComponent<GridManager>();
 		grid.Hex = Resources.Load<GameObject>("Prefabs/TileBehaviour");
-		BoardPrefabs(grid);
 		go.SetActive(true);
 		grid.gameObject.SetActive(true);
 	}
@@ -154,7 +154,6 @@ public static partial class GameHost
 		var hud = Resources.Load<GameObject>("Prefabs/HUD");
 		var layout = hud.GetComponent<HUD>();
 		if (layout.buttonSubmit.GetComponent<UIToggleButton>() != null) return hud;
-		MatchHud(hud);
 		layout.buttonSubmit.gameObject.AddComponent<BoxCollider>();
 		PlayerLoop.AddSceneComponent(layout.buttonSubmit.gameObject, typeof(UIToggleButton));
 		layout.cardBack.AddComponent<UISprite>();
