@@ -11,7 +11,8 @@ public static class Constants
 	public const string EventBackOnSplashScreen = "EventBackOnSplashScreen";
 	public const string EventBlitzMatchAccepted = "EventBlitzMatchAccepted";
 	public const string EventBlitzResponseResult = "EventBlitzResponseResult";
-	public const string EventBoosterPackPurchased = "EventBoosterPackPurchased";
+	// The shop announces a bought booster, its cards to open, as EventId.CardBoosterOpened.
+	public const string EventBoosterPackPurchased = EventId.CardBoosterOpened;
 	public const string EventCardsPurchased = "EventCardsPurchased";
 	public const string EventCreateTutorialCompletedBuyCardsPopup = "EVENT_QUEST_PROCESSED";
 	public const string EventDuelStatusUpdated = "EventDuelStatusUpdated";

@@ -204,7 +204,7 @@ public class CraftCardPrefab : MonoBehaviour
             return;
         }
 
-        EventBus.SendEvent("EVENT_CRAFT_CARD_CLICKED", this);
+        EventBus.SendEvent("CraftCardPrefab_Click", this);
     }
 
     /// <summary>

@@ -141,7 +141,8 @@ public static class EventId
 	public const string ResetAllAchiv = "ResetAllAchiv";
 	public const string SelectedCard = "SelectedCard";
 	public const string ShiftPopupsPosition = "ShiftPopupsPosition";
-	public const string ShopMessage = "ShopMessage";
+	/// <summary>The shop's message to the player: PopupStack shows it (EventTypes.SHOW_MESSAGE).</summary>
+	public const string ShopMessage = EventTypes.SHOW_MESSAGE;
 	public const string ShopResponse = "ShopResponse";
 	public const string ShopUpdated = "ShopUpdated";
 	public const string ShowAllTeamsChanged = "ShowAllTeamsChanged";
@@ -287,7 +288,8 @@ public static class MessageId
 
 public static class NotificationNames
 {
-	public const string PROCESS_STORE_ACTION = "PROCESS_STORE_ACTION";
+	/// <summary>A store row's click: TeamInfoForm opens the product's description (AppEvent.SELECT_ITEM_IN_SHOP).</summary>
+	public const string PROCESS_STORE_ACTION = AppEvent.SELECT_ITEM_IN_SHOP;
 	public const string RETURN_TO_SOMEWHERE = "RETURN_TO_SOMEWHERE";
 	public const string STORE_BUY_COFFER = "STORE_BUY_COFFER";
 	public const string STORE_SHOW_TAB_AVATARS = "STORE_SHOW_TAB_AVATARS";
@@ -358,7 +360,8 @@ public static class Hash
 {
 	public const string ON_FB_INGAME_FRIENDS_RECEIVED = "ON_FB_INGAME_FRIENDS_RECEIVED";
 	public const string ON_PREFERENCES_RECEIVED = "ON_PREFERENCES_RECEIVED";
-	public const string ON_SHOP_CARDS_RECEIVED = "ON_SHOP_CARDS_RECEIVED";
+	/// <summary>The shop's card list, loaded or changed, is announced as EventId.CraftUpdateView.</summary>
+	public const string ON_SHOP_CARDS_RECEIVED = EventId.CraftUpdateView;
 }
 
 public static class ShopEvent

@@ -59,6 +59,18 @@ public class StoreForm : MonoBehaviour {
 	
 
 	
+	/// <summary>
+	/// The rows are made once, from the configs; the booster rows again whenever the shop's data
+	/// arrives (ShopUpdated), since the packs come from the server's catalogue.
+	/// </summary>
+	void Start()
+	{
+		SetTeamPrefabs();
+		SetBoosterPacksPrefabs();
+		SetAvatarPackPrefabs();
+		SetFeaturePrefabs();
+	}
+	
 	public void OnEnable()
 	{
 		ReLocalize();
@@ -76,6 +88,7 @@ public class StoreForm : MonoBehaviour {
 		Messenger.AddListener(NotificationNames.STORE_SHOW_TAB_AVATARS, SM_ShowTabAvatars);
 		Messenger.AddListener(NotificationNames.STORE_SHOW_TAB_FEATURES, SM_ShowTabFeatures);
 		Messenger.AddListener(NotificationNames.STORE_SHOW_TAB_CARDS, SM_ShowTabCards);
+		Messenger.AddListener(EventId.ShopUpdated, SetBoosterPacksPrefabs);
 	}
 	
 	public void HideAllTabs()
@@ -105,6 +118,7 @@ public class StoreForm : MonoBehaviour {
 		Messenger.RemoveListener(NotificationNames.STORE_SHOW_TAB_AVATARS, SM_ShowTabAvatars);
 		Messenger.RemoveListener(NotificationNames.STORE_SHOW_TAB_FEATURES, SM_ShowTabFeatures);
 		Messenger.RemoveListener(NotificationNames.STORE_SHOW_TAB_CARDS, SM_ShowTabCards);
+		Messenger.RemoveListener(EventId.ShopUpdated, SetBoosterPacksPrefabs);
 	}
 	
 	void SetTeamPrefabs()

@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the shop (shop/…): the catalogue, balances, and purchases with coins or crystals; purchases with real money are refused.
+// Stand-in for the game's server: the shop (shop/…): the catalogue, balances, purchases with coins or crystals, and crafting the player's own cards; purchases with real money are refused.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,15 +13,17 @@ public sealed partial class GameServer
         Add("shop/cards", ShopCards);
         Add("shop/ping", ShopPing);
         Add("shop/purchase", Purchase);
-        Add("shop/craft", call => Error(NotAcceptable, "crafting is not offered"));
+        Add("shop/craft", Craft);
         // The crystals a watched video grants (NetworkController.GetGemsAfterVideo): the ads
         // stand-ins show no video, so none is granted.
         Add("shop/video", call => Error(NotAcceptable, "no video was watched"));
         // Store and Steam purchases are paid with real money: this server grants none of them.
-        foreach (string method in new[] { "shop/steam/init", "shop/steam/finalize", "shop/google", "shop/googleverify", "shop/googleorder", "shop/googleconsume" })
+        foreach (string method in new[] { "shop/steam/finalize", "shop/google", "shop/googleverify", "shop/googleorder", "shop/googleconsume" })
         {
             Add(method, call => Error(Forbidden, "purchases with real money are not offered"));
         }
+        // Steam's cart: the client shows the refusal's message only on code 500 (ShopController.UpdateCartOnServerSuccessfully).
+        Add("shop/steam/init", call => Error(InternalServerError, "purchases with real money are not offered"));
     }
 
     /// <summary>ShopResponse: crystals as "gold", coins, and the catalogue with the units the player owns.</summary>
@@ -56,16 +58,54 @@ public sealed partial class GameServer
     /// <summary>deck, level, blitz: the card products the player owns (CardProfile), all of which it may take into a game.</summary>
     Json ShopCards(Call call)
     {
-        var cards = store.Products.Where(p => p.Category == "card" && call.User.Owned.ContainsKey(p.Sku)).ToList();
         Json answer = Answer(Ok);
-        answer["cards"] = cards.Select(p => (object)new Json
+        answer["cards"] = CardEntries(call.User);
+        answer["allowed"] = store.Products.Where(p => p.Category == "card" && call.User.Owned.ContainsKey(p.Sku)).Sum(p => call.User.Owned[p.Sku]);
+        return answer;
+    }
+
+    List<object> CardEntries(User me)
+    {
+        return store.Products.Where(p => p.Category == "card" && me.Owned.GetValueOrDefault(p.Sku) > 0).Select(p => (object)new Json
         {
             { "card_id", p.Sku },
-            { "available", call.User.Owned[p.Sku] },
+            { "available", me.Owned[p.Sku] },
             { "in_use", 0 },
             { "card_category", p.Category }
         }).ToList();
-        answer["allowed"] = cards.Sum(p => call.User.Owned[p.Sku]);
+    }
+
+    /// <summary>
+    /// cards (a JSON list of skus, CraftCardsForm.SM_CraftCard): two or more cards the player owns
+    /// are spent, and the player gets one card of the catalogue: the first card product, in the
+    /// catalogue's order, that is none of those posted (when every card was posted, the first).
+    /// Answers id_card and shop_cards, the cards the player owns after the craft (CraftResponse).
+    /// </summary>
+    Json Craft(Call call)
+    {
+        User me = call.User;
+        List<string> posted;
+        try { posted = System.Text.Json.JsonSerializer.Deserialize<List<string>>(call.Text("cards")) ?? new List<string>(); }
+        catch (System.Text.Json.JsonException) { return Error(NotAcceptable, "no cards were posted"); }
+        if (posted.Count < 2)
+        {
+            return Error(NotAcceptable, "crafting takes two cards or more");
+        }
+        if (posted.GroupBy(sku => sku).Any(g => me.Owned.GetValueOrDefault(g.Key) < g.Count()))
+        {
+            return Error(NotAcceptable, "the cards are not the player's");
+        }
+        var catalogue = store.Products.Where(p => p.Category == "card").ToList();
+        var made = catalogue.FirstOrDefault(p => !posted.Contains(p.Sku)) ?? catalogue.First();
+        foreach (string sku in posted)
+        {
+            me.Owned[sku]--;
+        }
+        me.Owned[made.Sku] = me.Owned.GetValueOrDefault(made.Sku) + 1;
+        store.TouchProfile(me);
+        Json answer = Answer(Ok);
+        answer["id_card"] = made.Sku;
+        answer["shop_cards"] = CardEntries(me);
         return answer;
     }
 

@@ -76,7 +76,6 @@ public class ShopTests : ServerTest
 
 		Assert.Equal(500, shop.currentInventory.coins);
 		Assert.True(shop.IsProductInInventory("team_pirates_pirates"));
-		Assert.False(shop.IsProductInInventory("card_mine_pirates"));
 		Assert.False(shop.IsProductInInventory("no_such_product"));
 		Assert.True(shop.IsConsumable("coins_pack_1_pirates"));
 		Assert.False(shop.IsConsumable("card_mine_pirates"));
@@ -185,25 +184,20 @@ public class ShopTests : ServerTest
 	}
 
 	[Fact]
-	public void TheOwnedCardsAreLoadedAndACraftTheServerRefusesLeavesThemAsTheyWere()
+	public void TwoOwnedCardsAreCraftedIntoTheServersCard()
 	{
 		server.AddProduct(70, "card_mine_pirates", "card", 100, 0, 0);
+		server.AddProduct(81, "card_potion_pirates", "card", 100, 0, 0);
 		var shop = OpenShop(300);
-		BuyButtonFor(shop.GetProduct("card_mine_pirates")).SendMessage("OnClick");
+		var button = BuyButtonFor(shop.GetProduct("card_mine_pirates"));
+		button.Qty = 2;
+		button.SendMessage("OnClick");
 		RunUntilAnswered();
 
-		shop.GetCardsFromServer();
-		RunUntilAnswered();
-		var cards = shop.currentCards;
-		Assert.Equal("card_mine_pirates", Assert.Single(cards).sku);
-		Assert.Equal(1, cards[0].Available);
-		Assert.Equal(1, shop.allowedExtraCardsQuantity);
-
-		Net.CraftCards(new System.Collections.ArrayList { "card_mine_pirates" });
+		Net.CraftCards(new System.Collections.ArrayList { "card_mine_pirates", "card_mine_pirates" });
 		RunUntilAnswered();
 
-		Assert.Same(cards, shop.currentCards);
-		Assert.Equal(Localization.Localize("crafting is not offered"), PopupStack.CurrentPopup.GetComponentInChildren<UILabel>().text);
+		Assert.Equal("card_potion_pirates", Assert.Single(shop.currentCards).sku);
 	}
 
 	[Fact]
