@@ -67,25 +67,19 @@ public static partial class GameHost
 	}
 
 	/// <summary>
-	/// The menu scene: an NGUI root (UIRoot, UIPanel, its UI camera) with GUIController, PopupStack and
-	/// SceneLoader, and each screen under it, hidden, a panel of its own; the background a panel too.
+	/// The menu scene: PopupStack and SceneLoader on objects of their own; an NGUI root (UIRoot, UIPanel, its UI
+	/// camera) with GUIController, and each screen under it, hidden, a panel of its own; the background a panel too.
 	/// </summary>
 	static void BuildMain()
 	{
-		var root = PlayerLoop.CreateSceneObject("GUI", typeof(UIRoot), typeof(UIPanel), typeof(GUIController), typeof(PopupStack), typeof(SceneLoader));
+		BuildMainKeptParts();
+		var root = PlayerLoop.CreateSceneObject("GUI", typeof(UIRoot), typeof(UIPanel), typeof(GUIController));
 		var camera = new GameObject("Camera", typeof(Camera), typeof(UICamera)).GetComponent<Camera>();
 		camera.isOrthoGraphic = true;
 		camera.orthographicSize = 1f;
 		camera.transform.parent = root.transform;
 		var gui = root.GetComponent<GUIController>();
 		gui.background.AddComponent<UIPanel>();
-		// PopupStack's popup prefabs: a blank popup carrying the confirm popup and its labels.
-		var popups = root.GetComponent<PopupStack>();
-		popups.blocker = popups.blockerTimer = popups.message = popups.confirmSimple = popups.confirmTimer = popups.alert = Resources.Load<GameObject>("ConfirmPopup");
-		// The shade behind popups: a sprite that closes the popup on a click and fades in and out.
-		popups.shaderSimple.AddComponent<UISprite>();
-		popups.shaderSimple.AddComponent<UIButtonMessage>();
-		popups.shaderSimple.AddComponent<TweenColor>().enabled = false;
 		foreach (var (field, screen) in Screens)
 		{
 			var view = (GameObject)typeof(GUIController).GetField(field).GetValue(gui);

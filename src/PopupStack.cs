@@ -272,7 +272,7 @@ public class PopupStack : MonoBehaviour {
     }
     void SM_ClosePopup() {
         if(popupsOpen) {
-            popups.Peek().SendMessage("ClosePopup");
+            popups.Peek().SendMessage("SM_ClosePopup");
         }
     }
     #region public

@@ -1,4 +1,8 @@
-// Stand-in for Unity's Screen and Input: a desktop screen of a set size; no input device, so nothing is pressed.
+// Stand-in for Unity's Screen and Input: a desktop screen of a set size; Input is the device: it answers the keys,
+// mouse buttons, touches and axes the host or a test sets for the next frame (cleared when the frame ends), and the
+// mouse position last set.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public struct Resolution
@@ -38,13 +42,32 @@ namespace UnityEngine
 
     public static class Input
     {
-        public static Touch[] touches { get { return new Touch[0]; } }
-        public static int touchCount { get { return 0; } }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        static readonly HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
+        static readonly HashSet<int> s_ButtonsDown = new HashSet<int>(), s_ButtonsUp = new HashSet<int>();
+        static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
+
+        /// <summary>The fingers on the screen this frame.</summary>
+        public static Touch[] touches { get; set; } = new Touch[0];
+        public static int touchCount { get { return touches.Length; } }
+        public static Vector3 mousePosition { get; set; }
         public static Touch GetTouch(int index) { return touches[index]; }
-        public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
-        public static float GetAxis(string axisName) { return 0f; }
+        public static bool GetKeyDown(KeyCode key) { return s_KeysDown.Contains(key); }
+        public static bool GetMouseButtonDown(int button) { return s_ButtonsDown.Contains(button); }
+        public static bool GetMouseButtonUp(int button) { return s_ButtonsUp.Contains(button); }
+        public static float GetAxis(string axisName) { return s_Axes.TryGetValue(axisName, out var v) ? v : 0f; }
+
+        /// <summary>The key is pressed in the next frame.</summary>
+        public static void SetKeyDown(KeyCode key) { s_KeysDown.Add(key); }
+        /// <summary>The mouse button goes down (or, with up, is released) in the next frame.</summary>
+        public static void SetMouseButton(int button, bool up) { (up ? s_ButtonsUp : s_ButtonsDown).Add(button); }
+        /// <summary>The axis (e.g. "Mouse ScrollWheel") reads the value in the next frame.</summary>
+        public static void SetAxis(string axisName, float value) { s_Axes[axisName] = value; }
+
+        /// <summary>At the end of a frame: nothing is pressed, no finger is down, the axes are at rest.</summary>
+        internal static void EndFrame()
+        {
+            s_KeysDown.Clear(); s_ButtonsDown.Clear(); s_ButtonsUp.Clear(); s_Axes.Clear();
+            touches = new Touch[0];
+        }
     }
 }

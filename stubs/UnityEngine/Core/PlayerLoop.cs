@@ -49,6 +49,7 @@ namespace UnityEngine
             foreach (var b in s_Behaviours.ToList())
                 if (b.m_Started && b.m_EnabledFired && !b.m_Destroyed) CallMessage(b, "LateUpdate");
             RunDestroys();
+            Input.EndFrame();
             if (s_PendingLevel != null) LoadPendingLevel();
         }
 
@@ -65,6 +66,8 @@ namespace UnityEngine
             s_Objects.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_DestroyQueue.Clear();
             s_PendingLevel = null; s_PendingOperation = null; s_FixedTime = 0f;
             QuitRequested = false;
+            Input.EndFrame();
+            Input.mousePosition = Vector3.zero;
             Time.ResetClock();
             Application.loadedLevelName = "";
         }
