@@ -53,6 +53,7 @@ public sealed partial class GameServer
         AddSocialMethods();
         AddScoreMethods();
         AddShopMethods();
+        LoadCatalogue();
     }
 
     /// <summary>Starts a server on 127.0.0.1 at the port; 0 picks a free port.</summary>

@@ -78,7 +78,7 @@ public sealed partial class GameServer
     /// <summary>
     /// check, mode, amount, quantity, sku, user (ShopController.ShowPurchasePopup): a product with a
     /// coin price is paid in coins, one with a crystal price in crystals, when the player has
-    /// enough; one with only a cash price needs real money and is refused.
+    /// enough; a free one is taken at no cost; one with only a cash price needs real money and is refused.
     /// </summary>
     Json Purchase(Call call)
     {
@@ -109,6 +109,10 @@ public sealed partial class GameServer
             }
             me.Gems -= cost;
             currency = "crystals";
+        }
+        else if (product.Free && product.CashPrice == 0)
+        {
+            currency = "coins";
         }
         else
         {

@@ -134,6 +134,10 @@ internal sealed class Product
     public double CashPrice;
     public int OwnLimit;
     public bool Consumable;
+    /// <summary>Free to every player (the bundled catalogue's IsFree): taken at no cost.</summary>
+    public bool Free;
+    /// <summary>Units a new player owns: those the bundled catalogue holds.</summary>
+    public int Starting;
 }
 
 internal sealed class Store
@@ -164,6 +168,7 @@ internal sealed class Store
     {
         var user = new User { Id = ++lastUserId, Email = email, PasswordHash = passwordHash, Token = token };
         user.Revision = Tick();
+        foreach (var product in Products.Where(p => p.Starting > 0)) user.Owned[product.Sku] = product.Starting;
         Users.Add(user);
         return user;
     }

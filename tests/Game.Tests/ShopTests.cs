@@ -65,7 +65,7 @@ public class ShopTests : ServerTest
 		var product = shop.GetProduct(ShopController.ProductIDs.CardLightingRod);
 		Assert.Equal(Rod, product.sku);
 		Assert.Equal(120, product.coinCost);
-		Assert.Single(shop.cards);
+		Assert.Contains(product, shop.cards);
 		Assert.Equal(300, shop.currentInventory.coins);
 	}
 
@@ -75,7 +75,7 @@ public class ShopTests : ServerTest
 		var shop = ShopController.Instance;
 
 		Assert.Equal(500, shop.currentInventory.coins);
-		Assert.True(shop.IsProductInInventory("team_pirates_pirates"));
+		Assert.True(shop.IsProductInInventory("avatars_pack_1_pirates"));
 		Assert.False(shop.IsProductInInventory("card_mine_pirates"));
 		Assert.False(shop.IsProductInInventory("no_such_product"));
 		Assert.True(shop.IsConsumable("coins_pack_1_pirates"));
