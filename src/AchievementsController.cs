@@ -1191,4 +1191,23 @@ public class AchievementsController : MonoBehaviour
 		});
 		GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 	}
+
+	/// <summary>
+	/// Adds the health a unit healed to the "HealthHealed" count, undoably like the other counters.
+	/// </summary>
+	public void RegisterHealing(BaseUnit healer, BaseUnit target, int oldHp, int newHp)
+	{
+		if (IgnoreCounters() || newHp <= oldHp || !target.ShouldAffectStats())
+		{
+			return;
+		}
+		IntPropertyChangeCommand intPropertyChangeCommand = new IntPropertyChangeCommand();
+		intPropertyChangeCommand.Previous = Read("HealthHealed");
+		intPropertyChangeCommand.Current = Read("HealthHealed") + newHp - oldHp;
+		intPropertyChangeCommand.Setter(delegate(int val)
+		{
+			Register("HealthHealed", val);
+		});
+		GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
+	}
 }

@@ -24,6 +24,11 @@ public class BaseCharacter : BaseUnit
 	public readonly StateBase stateSpecialStomp = new SpecialStompState();
 
 	private bool mActiveOnSpawn = false;
+
+	/// <summary>
+	/// The character's state events: a state sent through them is heard by this character's listeners of its name.
+	/// </summary>
+	public BaseMessenger SCEvents { get { return this; } }
 	
 	public float removeDelay;
     public float removeTweenTime;

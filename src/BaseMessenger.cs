@@ -43,4 +43,12 @@ public class BaseMessenger : MonoBehaviour
 		EventBus.SendEvent<object, BaseUnit>(MessageKey(message), sender, target);
 		EventBus.SendEvent<BaseUnit>(MessageKey(message), target);
 	}
+
+	/// <summary>
+	/// Sends the state's name to this object's listeners (the game runs on one thread, the main one).
+	/// </summary>
+	public void SendStateInMainThread(string state)
+	{
+		SendMessage(state, this, this as BaseUnit);
+	}
 }

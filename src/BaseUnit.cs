@@ -1555,7 +1555,7 @@ public partial class BaseUnit : BaseMessenger
     {
         if (killer != null)
             killer.ReportAboutKill();
-        // The stats counted the kill when the damage took the unit down (TrackKill).
+        StatsController.Instance.RegisterDeath(killer, this);
         AchievementsController.Instance.RegisterUnitKilled(killer, this, 0, 0);
         //Sending unit dead event
         EventBus.Local.Send<BaseUnit>("unitDead", this);
@@ -1704,13 +1704,14 @@ public partial class BaseUnit : BaseMessenger
 
     private void Heal(EffectTarget target, ModifierOperation op)
     {
-        if (target.unit != null && target.obj is ApplicationValue)
+        if (target.unit != null)
         {
+            int oldHp = target.unit.CurrentHealth;
             target.unit.HealUnit(op, (ApplicationValue) target.obj);
             if (_registerHealingStats)
             {
-                // Achievements count no healing; only the stats do.
                 StatsController.Instance.TrackScoreChange(this, target.unit);
+                AchievementsController.Instance.RegisterHealing(this, target.unit, oldHp, target.unit.CurrentHealth);
             }
         }
     }

@@ -67,6 +67,10 @@ public class BaseUnitData : JsonInterface
 	public bool canBeUpgraded = true;
 	public bool gainImmortality;
 	public int savedCurrentHealth = -1;
+	/// <summary>
+	/// Set on the data a placed unit is loaded from: the unit's copy of the cached data, not saved.
+	/// </summary>
+	public bool UnitGUIDisCacheAICopy;
 
 	/// <summary>
 	/// Only keys that are present are read; all other fields keep their current values. The keys

@@ -37,6 +37,17 @@ public partial class BaseUnit
     }
 
     /// <summary>
+    /// A unit placed from a prefab starts afresh: at its base's full health, not yet created, with
+    /// no knockout count.
+    /// </summary>
+    public void ResetUnit()
+    {
+        CurrentHealth = HealthBase;
+        created = false;
+        _knockoutDeathTurnCounter = 0;
+    }
+
+    /// <summary>
     /// After a grid load no unit is left selected.
     /// </summary>
     public static void MakeUnitsPassive()

@@ -346,6 +346,18 @@ public partial class ChallengesConfigCacheManager
     }
 
 
+	/// <summary>
+	/// Gives the stars to the challenge of that uid; a plain tutorial's uid names no challenge and
+	/// gets none.
+	/// </summary>
+	public void CallingChallengeMethod(int uid, int stars)
+	{
+		if (GetChallengeByUID(uid) != null)
+		{
+			SetTutorialStars(uid, stars);
+		}
+	}
+
 	public void SendAchievementIncrements(){
 		var request = NetworkController.Instance.CreateRequest();
 		request.AddParameter("Events", MiniJSON.jsonEncode(AchievementsController.registeredEvents));

@@ -286,11 +286,11 @@ public partial class CharacterAnimation : MonoBehaviour
 		
 		FrameNumber frameNumber = ( jumpToLastFrame ) ? FrameNumber.LAST : FrameNumber.NONE;
 		bool skipReplayCheck = false;
-		// During a skipped replay, death jumps to the last frame so the character still ends up
+		// During skip or auto battle, death jumps to the last frame so the character still ends up
 		// dead while other clips are skipped below.
 		if( type == AnimationType.DIE )
 		{
-			if( GameController.Instance.SkipReplay )
+			if( GameController.Instance.SkipReplay || GameController.Instance.HasAutoBattleStarted () )
 			{
 				// Do not skip per turn OnEnd die because it might cause inconsistency.
 				if( !GameController.Instance.IsPerTurnEndActionDoing )
@@ -405,6 +405,9 @@ public partial class CharacterAnimation : MonoBehaviour
 		
 		if( bc.IsLoading )
 			return ;
+		
+		if (GameController.Instance.HasAutoBattleStarted ())
+			return;
 		
 		if( GameController.Instance.SkipReplay )
 		{

@@ -36,6 +36,14 @@ public abstract class GameCommand {
     public bool IsInstantaneous = true;
 
     /// <summary>
+    /// True if the command goes onto the current action's stack (pushed and executed at once, so
+    /// undoing the action takes it back): the instantaneous ones.
+    /// </summary>
+    public bool CanBeQueued {
+        get { return IsInstantaneous; }
+    }
+
+    /// <summary>
     /// Listeners that listen to an execute and undo state.
     /// </summary>
     public Callback<GameCommand> Execute;

@@ -2813,9 +2813,9 @@ public partial class GameController : MonoBehaviour
 	 */
 	public void ExecuteCommand(GameCommand command)
 	{
-		// A command made while the turn has an action goes onto that action's stack (executed at
-		// once), so undoing the action takes it back; with no action it just executes.
-		if (currentTurn != null && currentTurn.ActionToDo != null)
+		// Commands that can be queued wait behind the current action, and the rest execute
+		// immediately.
+		if (currentTurn != null && currentTurn.ActionToDo != null && command.CanBeQueued)
 		{
 			currentTurn.ActionToDo.executeCommand(command);
 		}
@@ -3419,6 +3419,7 @@ public partial class GameController : MonoBehaviour
 	 */
 	private IEnumerator AutoEndTurnCoroutine()
 	{
+		isAutoBattle = true;
 		CheckGameState();
 		while (!CanEndTurn())
 		{
@@ -3426,6 +3427,7 @@ public partial class GameController : MonoBehaviour
 		}
 		yield return new WaitForSeconds(1f);
 		EventController.SendMessage(EventNames.OnMaximumTurnTimerReached);
+		isAutoBattle = false;
 		EndTurn();
 	}
 
@@ -3449,7 +3451,8 @@ public partial class GameController : MonoBehaviour
 		if (gameMode == GameMode.Tutorial || gameMode == GameMode.Challenge)
 		{
 			bool playerGoalReached = gameData2.IsPlayerGoalReached();
-			if (playerGoalReached)
+			bool aiGoalReached = gameData2.IsAIGoalReached();
+			if (!IsAITurn && playerGoalReached || IsAITurn && aiGoalReached)
 			{
 				Challenge challengeByUID = ChallengesConfigCacheManager.Instance.GetChallengeByUID(MapUID);
 				// Challenges score max(3 - turn/2, 1) using integer division. For example, turns
@@ -3472,9 +3475,7 @@ public partial class GameController : MonoBehaviour
 			{
 				bool playerGoalReached = gameData2.IsPlayerGoalReached();
 				bool aiGoalReached = gameData2.IsAIGoalReached();
-				// The player's goal wins and the AI's goal loses, on whichever side's turn it is
-				// reached.
-				if (playerGoalReached)
+				if (!IsAITurn && playerGoalReached)
 				{
 					Challenge challengeByUID = ChallengesConfigCacheManager.Instance.GetChallengeByUID(MapUID);
 					int stars = (challengeByUID != null && challengeByUID.MissionType != TypeOfMission.Tutorial) ? Mathf.Max(3 - numberCurrentTurn / 2, 1) : 3;
@@ -3490,11 +3491,34 @@ public partial class GameController : MonoBehaviour
 					Victory();
 					EventController.SendMessage(EventNames.OnCloseEndGamePopup);
 				}
+				else if (playerGoalReached)
+				{
+					Invoke("IM_ShowLoseChallengeMessage", 1f);
+					CurrentGameState = GameState.Won;
+					HUD.Instance.OnPauseButtonClicked(null);
+					Lose();
+				}
+				else if (IsAITurn && aiGoalReached)
+				{
+					Challenge challengeByUID = ChallengesConfigCacheManager.Instance.GetChallengeByUID(MapUID);
+					int stars = (challengeByUID != null && challengeByUID.MissionType != TypeOfMission.Tutorial) ? Mathf.Max(3 - numberCurrentTurn / 2, 1) : 3;
+					if (gameMode == GameMode.Tutorial && challengeByUID == null)
+					{
+						TutorialsConfigCacheManager.Instance.MarkCompleted(MapUID);
+					}
+					if (gameMode == GameMode.Challenge || challengeByUID != null)
+					{
+						ChallengesConfigCacheManager.Instance.SetTutorialStars(MapUID, stars);
+					}
+					CurrentGameState = GameState.Lost;
+					Victory();
+					EventController.SendMessage(EventNames.OnCloseEndGamePopup);
+				}
 				else if (aiGoalReached)
 				{
 					Invoke("IM_ShowLoseChallengeMessage", 1f);
 					CurrentGameState = GameState.Lost;
-					HUD.Instance.SM_ShowPausePopup();
+					HUD.Instance.OnPauseButtonClicked(null);
 					Lose();
 				}
 			}

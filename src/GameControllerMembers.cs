@@ -7,6 +7,16 @@ using UnityEngine;
 public partial class GameController
 {
 	/**
+	 * True while the turn plays on by itself, its actions used up, until it ends on its own
+	 */
+	private bool isAutoBattle;
+
+	public bool HasAutoBattleStarted()
+	{
+		return isAutoBattle;
+	}
+
+	/**
 	 * True while a game scene's controller exists
 	 */
 	public static bool IsGame()

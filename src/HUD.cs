@@ -2112,8 +2112,13 @@ public class HUD : MonoBehaviour
 			}
 		}
 
-		// Leaving unwon stores nothing: stars (and the missions they open) come only from a win in
-		// GameController.CheckChallengeEnd.
+		Challenge challange = ChallengesConfigCacheManager.Instance.GetChallengeByUID(GameController.MapUID);
+		// Tutorial, or a challenge with no stars, reports progress step 1 before leaving.
+		if(GameController.gameMode == GameMode.Tutorial || (challange != null && challange.CurrentStar == 0))
+		{
+			ChallengesConfigCacheManager.Instance.CallingChallengeMethod (GameController.MapUID, 1);
+		}
+		
 		if(GameController.gameMode == GameMode.Challenge)
 		{
 			PopupStack.Instance.ClosePopUp();
@@ -2807,6 +2812,10 @@ public class HUD : MonoBehaviour
 	
 	public void SM_HidePausePopup(){
 		pausePopup.SM_HidePopup();
+	}
+
+	public void OnPauseButtonClicked(GameObject button){
+		SM_ShowPausePopup();
 	}
 	
 	#endregion

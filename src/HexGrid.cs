@@ -575,11 +575,16 @@ public class HexGrid
             return;
         }
 
+        baseUnit.ResetUnit();
         // Each editor-placed unit takes the next value of the shared counter, so IDs rise across
         // every load that uses it.
         baseUnit.ID = BaseUnit.lastUID = BaseUnit.lastUID + 1;
         baseUnit.team = team;
-        // The unit's Awake has loaded its defaults; the item's own data (if any) overrides them.
+        if (item.unit != null)
+        {
+            // The AI data is flagged as a cache copy before LoadJsonData reads it.
+            item.unit.UnitGUIDisCacheAICopy = true;
+        }
         baseUnit.Load_BaseUnitData(item.unit);
         // GetTileByGridPosition returns null when the mirrored point has no tile, and that null is
         // passed to SetTile.

@@ -33,12 +33,16 @@ public class SpawnState : StateBase
 
         if (owner.spawnTweenTime != 0 && !GameController.Instance.SkipReplay)
         {
-            // The fade-in runs on the owner's own tweener, which Begin sets up (or restarts) on
-            // the owner; the spawn goes on to idle when the SPAWN clip ends, not when the fade
-            // does.
             BaseUnitTweener.Begin(owner, owner.spawnTweenTime, owner.spawnDelay, true);
             // The tween is set to linear easing after Begin has set it up.
             owner.GetComponent<BaseUnitTweener>().method = UITweener.Method.Linear;
+            Utils.SetTweenTarget(owner);
+            // One-shot handler: when the tween ends, the owner is sent to FadeInState through the
+            // main thread.
+            EventDelegate.Add(owner.GetComponent<BaseUnitTweener>().onFinished, () =>
+            {
+                owner.SCEvents.SendStateInMainThread("FadeInState");
+            }, true);
         }
 
         // Needs both a non-empty effect name and an EffectsContainer; a name with no data creates

@@ -357,6 +357,32 @@ public class StatsController : MonoBehaviour
 		}
 	}
 
+	private int GetUnitsLost()
+	{
+		return GetStat("unitsLost");
+	}
+
+	private void SetUnitsLost(int newValue)
+	{
+		registeredEvents["unitsLost"] = newValue;
+	}
+
+	/// <summary>
+	/// A character of the player's own side that dies counts as lost; the enemies' deaths count as
+	/// kills in TrackKill.
+	/// </summary>
+	public void RegisterDeath(BaseUnit killer, BaseUnit unit)
+	{
+		if (!ShouldIgnoreEvent() && unit is BaseCharacter && !unit.IsHostile(null))
+		{
+			IntPropertyChangeCommand intPropertyChangeCommand = new IntPropertyChangeCommand();
+			intPropertyChangeCommand.Previous = GetUnitsLost();
+			intPropertyChangeCommand.Current = GetUnitsLost() + 1;
+			intPropertyChangeCommand.Setter(SetUnitsLost);
+			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
+		}
+	}
+
 	private int GetCollectedBoostsCount()
 	{
 		return GetStat("collectedBoostsCount");

@@ -201,4 +201,11 @@ public static class Utils {
         int fitted = (int)Math.Round(angle / 60.0) * 60;
         return ((fitted % 360) + 360) % 360;
     }
+
+    /// <summary>
+    /// Makes the unit the receiver of its own tweener's end.
+    /// </summary>
+    public static void SetTweenTarget(BaseUnit unit) {
+        unit.GetComponent<BaseUnitTweener>().eventReceiver = unit.gameObject;
+    }
 } //end static class Utils

@@ -226,7 +226,7 @@ public class MatchTests : PlayerTest
 	}
 
 	[Fact]
-	public void AChallengeIsLostWhenTheAIKillsThePlayersLastUnitWithNoStarGiven()
+	public void AChallengeIsLostWhenTheAIKillsThePlayersLastUnit()
 	{
 		StartChallenge(KnightAt(Team.TEAM_1, 0, 1, 4), KnightAt(Team.TEAM_2, 4, 1, 10));
 		Tap(0, 1); Tap(1, 1);
@@ -236,7 +236,6 @@ public class MatchTests : PlayerTest
 
 		Assert.True(UnitAt(1, 1) == null || UnitAt(1, 1).IsDead);
 		Assert.Equal(GameState.Lost, Game.CurrentGameState);
-		Assert.Equal(0, ChallengesConfigCacheManager.Instance.GetChallengeStars(901));
 	}
 
 	[Fact]

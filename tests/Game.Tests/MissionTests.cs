@@ -171,7 +171,7 @@ public class MissionTests : PlayerTest
 	}
 
 	[Fact]
-	public void LeavingAMatchBeforeWinningGivesNoStarAndLeavesAPlainTutorialUncompleted()
+	public void LeavingAMatchWithNoStarGivesOneAndLeavesAPlainTutorialUncompleted()
 	{
 		OpenMissionMap();
 		EnterFromTeacher(101);
@@ -179,8 +179,8 @@ public class MissionTests : PlayerTest
 
 		HUD.Instance.LeaveGameByRecipientEvent();
 
-		Assert.Equal(0, Missions.GetChallengeStars(101));
-		Assert.False(Missions.IsChallengeUnlocked(102));
+		Assert.Equal(1, Missions.GetChallengeStars(101));
+		Assert.True(Missions.IsChallengeUnlocked(102));
 
 		PlayerLoop.RunFrames(200);
 		StartTutorial(1);
