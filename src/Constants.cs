@@ -25,7 +25,8 @@ public static class Constants
 	// NetworkController sends the lobby's games under this key.
 	public const string EventListOfGames = "NET_GAMES_UPDATE";
 	public const string EventMatchJoined = "EventMatchJoined";
-	public const string EventOnDailyQuestsActive = "EventOnDailyQuestsActive";
+	// NetworkController sends the daily quests fetched at sign-in (OnDailyQuestsT) under this key.
+	public const string EventOnDailyQuestsActive = "NET_UPDATE_DQC";
 	// ShopController's answer to a shop ping: it sends EventId.ShopUpdated.
 	public const string EventOnShopResponse = "ShopUpdated";
 	public const string EventPlayerAcceptsDuel = "EventPlayerAcceptsDuel";
@@ -147,13 +148,16 @@ public static class Constants
 
 public static class Consts
 {
-	public const string TRANSACTIONS_LIST_LOADED = "TRANSACTIONS_LIST_LOADED";
+	// ShopController announces the shop's products and balance loaded as EventId.BankInited.
+	public const string TRANSACTIONS_LIST_LOADED = EventId.BankInited;
 	public const string USER_PURCHASES_LOADED = "USER_PURCHASES_LOADED";
 	public const string PREFERENCES = "PREFERENCES";
 	public const string TROPHIES_LIST_LOADED = "TROPHIES_LIST_LOADED";
 	public const string USER_SCORES_UPDATED = "USER_SCORES_UPDATED";
-	public const string USER_SCORE_LOADED = "USER_SCORE_LOADED";
-	public const string DAILY_QUESTS_RESPONCE = "DAILY_QUESTS_RESPONCE";
+	// NetworkController announces the profile's scores saved (SaveUserPreferences) as Network_Profile_Updated.
+	public const string USER_SCORE_LOADED = "Network_Profile_Updated";
+	// NetworkController sends the daily quests (OnDailyQuests) under this key.
+	public const string DAILY_QUESTS_RESPONCE = "NET_DAILYQUESTS";
 	public const string GO_TO_SHOP = "GO_TO_SHOP";
 	public const string EventUserPrefs = "EventUserPrefs";
 	public const string MSG_END_ANIM_ONCE = "MSG_END_ANIM_ONCE";

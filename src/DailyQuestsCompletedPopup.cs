@@ -8,6 +8,14 @@ public partial class DailyQuestsCompletedPopup
 	int shownIndex;
 
 	/// <summary>
+	/// The coroutine Show starts and stops under its id's token: the completed quests shown one by one.
+	/// </summary>
+	IEnumerator _1168686303()
+	{
+		return SC_ShowingQuests();
+	}
+
+	/// <summary>
 	/// Runs when the fade-out ends: puts the next completed quest on the popup and fades it back in.
 	/// </summary>
 	void ShowNextQuest()

@@ -351,7 +351,8 @@ public static class EM
 {
 	public const string OnClosePopup = "OnClosePopup";
 	public const string OnRateUs = "OnRateUs";
-	public const string UpdateRanksAnalysticReq = "UpdateRanksAnalysticReq";
+	// NetworkController sends the ranks answer's rank under this key.
+	public const string UpdateRanksAnalysticReq = "NET_RANKS";
 }
 
 public static class Hash

@@ -2351,6 +2351,10 @@ public partial class NetworkController : MonoBehaviour
         PlayerPrefsExt.SetEncryptedInt("gamesPlayed", pResponse.gamesplayed);
         PlayerPrefsExt.SetEncryptedInt("lastBlitzPing", pResponse.lastblitzping);
         PlayerPrefsExt.SetEncryptedInt("rank", pResponse.rank);
+        PlayerPrefsExt.SetInt(Consts.UserData.twoWinsPoints, pResponse.twoWinsPoints);
+        PlayerPrefsExt.SetInt(Consts.UserData.pointsPrevLevel, pResponse.pointsPrevLevel);
+        PlayerPrefsExt.SetInt(Consts.UserData.pointsNextLevel, pResponse.pointsNextLevel);
+        PlayerPrefsExt.SetInt(Consts.UserData.skillRatingLevel, pResponse.skillRatingLevel);
         PlayerPrefsExt.Save();
     }
 

@@ -12,7 +12,8 @@ public static class PrefsStrings
 public static class PrefsKeys
 {
 	public const string CurrentUserName = "CurrentUserName";
-	public const string CurrentUserRank = "CurrentUserRank";
+	// The player's rank, kept encrypted by NetworkController.SaveUserPreferences.
+	public const string CurrentUserRank = "rank";
 	public const string LevelCount = "LevelCount";
 	public const string RateUsCount = "RateUsCount";
 	public const string RateUsNextPopup = "RateUsNextPopup";

@@ -95,6 +95,14 @@ public class PreferencesResponse : CommonResponse {
   public int lastupdate;
   public int messageCount;
   public PreferencesResponse[] friends = new PreferencesResponse[0];
+  /// <summary>
+  /// The profile's XP bar: the player's points, the points its level starts and the next level
+  /// starts at; and the band its skill rating falls in (Consts.UserData keeps them).
+  /// </summary>
+  public int twoWinsPoints;
+  public int pointsPrevLevel;
+  public int pointsNextLevel;
+  public int skillRatingLevel;
 
   public PreferencesResponse ()
   {
@@ -364,6 +372,13 @@ public class PreferencesResponse : CommonResponse {
     if (response.Contains("connectionTime"))
     {
       this.connectionTime = (int)response["connectionTime"];
+    }
+    if (response.Contains(Consts.UserData.twoWinsPoints))
+    {
+      this.twoWinsPoints = (int)response[Consts.UserData.twoWinsPoints];
+      this.pointsPrevLevel = (int)response[Consts.UserData.pointsPrevLevel];
+      this.pointsNextLevel = (int)response[Consts.UserData.pointsNextLevel];
+      this.skillRatingLevel = (int)response[Consts.UserData.skillRatingLevel];
     }
   }
 }

@@ -123,7 +123,7 @@ public class RankColumn : MonoBehaviour {
 
     public void ShowCurrentAvatar() {
         // Must use the same stored rank that RanksForm scrolls to.
-        if (PlayerPrefsExt.GetInt(PrefsKeys.CurrentUserRank) == this.rankID) {
+        if (PlayerPrefsExt.GetEncryptedInt(PrefsKeys.CurrentUserRank) == this.rankID) {
             avatar.transform.localScale = new Vector3(0.0001f, 0.0001f, 0.0001f);
             // Alpha was zeroed in OnEnable, so it is restored before the pop-in.
             avatar.GetComponent<UIWidget>().alpha = 1;

@@ -82,7 +82,7 @@ public class RanksForm : MonoBehaviour {
         // 0 and 2 is the panel centre.
         Vector3   offset  = (corners[2] + corners[0]) * 0.5f;
 
-        var ownId = PlayerPrefsExt.GetInt(PrefsKeys.CurrentUserRank);
+        var ownId = PlayerPrefsExt.GetEncryptedInt(PrefsKeys.CurrentUserRank);
 
         foreach (var c in columns) {
             if (c.rankID == ownId) {

@@ -193,6 +193,7 @@ public sealed partial class GameServer
         {
             entry["coins"] = user.Coins;
             entry["gems"] = user.Gems;
+            AddProgress(entry, user);
             entry["tickets"] = user.Tickets;
             if (user.Preferences.Length > 0) entry["technology"] = user.Preferences;
             entry["firstmatchwon"] = user.Wins > 0 ? 1 : 0;

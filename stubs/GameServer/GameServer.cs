@@ -250,6 +250,7 @@ public sealed partial class GameServer
                         try
                         {
                             answer = handler(call);
+                            AnnounceQuests(call, answer);
                         }
                         catch (Exception e)
                         {

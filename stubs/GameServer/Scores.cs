@@ -1,4 +1,4 @@
-// Stand-in for the game's server: scoreboards and ranks from the games played (elo/…), and the smaller methods (achievements, quests, missions, wheel, news, rewards, reports, push channel settings).
+// Stand-in for the game's server: scoreboards and ranks from the games played (elo/…), the profile's level, the day's quests, and the smaller methods (achievements, missions, wheel, news, rewards, reports, push channel settings).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -118,15 +118,71 @@ public sealed partial class GameServer
         return answer;
     }
 
-    /// <summary>DailyQuestsResponse: this server sets no quests.</summary>
+    /// <summary>
+    /// The day's quests (UTC), the same for every player: finish games, win games. Each counts the
+    /// games the player finished that day; a quest done gives its coins once, and is announced once,
+    /// as "acquiredDailyQuests" on the player's next answer (CommonResponse).
+    /// </summary>
+    static readonly (int Id, string Title, string Description, string Icon, bool Wins, int Target, int Coins)[] QuestKinds =
+    {
+        (1, "Player", "Finish two games", "Textures/DailyQuests/games", false, 2, 50),
+        (2, "Winner", "Win a game", "Textures/DailyQuests/wins", true, 1, 100)
+    };
+
+    /// <summary>The quests announced done, per player: the day and the quest's id.</summary>
+    readonly Dictionary<int, HashSet<(long, int)>> questsAnnounced = new Dictionary<int, HashSet<(long, int)>>();
+
+    List<Json> Quests(User user)
+    {
+        long day = Store.Now() / (24 * 3600);
+        var finished = store.Games.Where(g => g.Status == GameStatus.Finished && g.Has(user.Id) && g.Updated / (24 * 3600) == day).ToList();
+        return QuestKinds.Select(q => new Json
+        {
+            { Tokens.QuestId, q.Id }, { Tokens.QuestTitle, q.Title }, { Tokens.QuestDescription, q.Description }, { Tokens.QuestIcon, q.Icon },
+            { Tokens.QuestProgress, Math.Min(q.Target, finished.Count(g => !q.Wins || g.WinnerId == user.Id)) }, { Tokens.QuestTarget, q.Target },
+            { Tokens.QuestReward, new Json { { Tokens.RewardCoins, q.Coins }, { Tokens.RewardElo, 0 } } }
+        }).ToList();
+    }
+
+    static bool Done(Json quest) { return (int)quest[Tokens.QuestProgress] == (int)quest[Tokens.QuestTarget]; }
+
+    /// <summary>DailyQuestsResponse: the day's quests, and the seconds left until the next day's.</summary>
     Json DailyQuests(Call call)
     {
+        var quests = Quests(call.User);
         Json answer = Answer(Ok);
-        answer[Tokens.QuestsCompletedCount] = 0;
-        answer[Tokens.QuestsTotalCount] = 0;
-        answer[Tokens.QuestsList] = new List<object>();
-        answer["server_time"] = (int)Store.Now();
+        answer[Tokens.QuestsCompletedCount] = quests.Count(Done);
+        answer[Tokens.QuestsTotalCount] = quests.Count;
+        answer[Tokens.QuestsList] = quests.Cast<object>().ToList();
+        answer["server_time"] = (int)(24 * 3600 - Store.Now() % (24 * 3600));
         return answer;
+    }
+
+    /// <summary>Adds the quests the player has newly done to an answer, and gives their coins.</summary>
+    void AnnounceQuests(Call call, Json answer)
+    {
+        if (call.User == null || !call.User.IsComplete || (int)answer["code"] != Ok) return;
+        long day = Store.Now() / (24 * 3600);
+        if (!questsAnnounced.TryGetValue(call.User.Id, out var announced)) questsAnnounced[call.User.Id] = announced = new HashSet<(long, int)>();
+        var done = Quests(call.User).Where(q => Done(q) && announced.Add((day, (int)q[Tokens.QuestId]))).ToList();
+        if (done.Count == 0) return;
+        call.User.Coins += done.Sum(q => QuestKinds.First(k => k.Id == (int)q[Tokens.QuestId]).Coins);
+        store.TouchProfile(call.User);
+        answer["acquiredDailyQuests"] = done.Cast<object>().ToList();
+    }
+
+    /// <summary>
+    /// The profile's level and XP bar (PreferencesResponse): two points a win and one a loss, a level
+    /// every ten points; and the band of 100 Elo points the rating falls in, from 1.
+    /// </summary>
+    static void AddProgress(Json entry, User user)
+    {
+        int points = 2 * user.Wins + user.Losses;
+        entry["LEVEL"] = points / 10 + 1;
+        entry["twoWinsPoints"] = points;
+        entry["pointsPrevLevel"] = points / 10 * 10;
+        entry["pointsNextLevel"] = points / 10 * 10 + 10;
+        entry["skillRatingLevel"] = Math.Max(1, (user.Elo - 900) / 100);
     }
 
     /// <summary>

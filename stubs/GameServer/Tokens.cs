@@ -34,6 +34,17 @@ internal static class Tokens
     public const string QuestsTotalCount = "_1168686234";
     public const string QuestsList = "_1168686434";
 
+    // DailyQuest: one quest, and its reward (DailyReward).
+    public const string QuestId = "_1168675292";
+    public const string QuestTitle = "_1168686331";
+    public const string QuestDescription = "_1168686274";
+    public const string QuestIcon = "_1168686285";
+    public const string QuestProgress = "_1168686292";
+    public const string QuestTarget = "_1168675098";
+    public const string QuestReward = "_1168683642";
+    public const string RewardCoins = "_1168686445";
+    public const string RewardElo = "_1168686452";
+
     // GameDetails (GameReference's "GameDetails"): the opponent's profile, read as PreferencesResponse.
     public const string DetailsPreferences = "_1168675225";
 }

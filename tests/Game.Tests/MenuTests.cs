@@ -134,27 +134,6 @@ public class MenuTests : ServerTest
 	}
 
 	[Fact]
-	public void TheProfileShowsThePlayersNameChosenAvatarAndStats()
-	{
-		var gui = SignIn("Portrait");
-		// A rated game won on another device: the rival gives it up.
-		var rival = new OtherPlayer(server, "Sitter");
-		string game = rival.Call("lobby/setup", "opponentId", PlayerPrefsExt.GetEncryptedInt("userId").ToString(), "team", "1", "gameType", "0", "rated", "1").GetProperty("playerTurn").ToString();
-		new OtherPlayer(server, "player@example.org", "secret").Call("lobby/setup", "challengeId", game, "team", "2");
-		rival.Call("game/quit", "challengeId", game);
-		RunUntil(() => !NetworkController.Instance.UpdatePreferences() && PlayerPrefsExt.GetEncryptedInt("wins") == 1);
-		var profile = gui.viewProfile.GetComponent<ProfileForm>();
-		PlayerPrefsExt.SetInt(Constants.KeySelectedAvatarID, 2);
-		gui.SM_ShowProfile();
-		PlayerLoop.RunFrames(10);
-
-		Assert.Equal("Portrait", profile.nickName.text);
-		Assert.Same(AvatarsConfig.Instance.GetAvatarByUID(2).BigIconTexture, profile.avatar.mainTexture);
-		Assert.NotSame(AvatarsConfig.Instance.GetAvatarByUID(1).BigIconTexture, profile.avatar.mainTexture);
-		Assert.Equal(new[] { "1", "0", "1016" }, new[] { profile.gamesWon.text, profile.gamesLost.text, profile.skillRatingLabel.text });
-	}
-
-	[Fact]
 	public void TheLobbyListsTheGamesOfTheLobbyResponse()
 	{
 		var gui = SignIn("Host");

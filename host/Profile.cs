@@ -1,0 +1,70 @@
+// The menu scene's profile, leaderboards, ranks and daily quests: the parts of their layout the screens read that blanks don't give.
+using UnityEngine;
+
+public static partial class GameHost
+{
+	/// <summary>The ranks screen's columns: one for each of the first places on the board.</summary>
+	public const int RankColumns = 10;
+
+	/// <summary>
+	/// The leaderboard's row; the ranks screen's scrolled panel and its columns (icon, name and amount
+	/// labels, the player's avatar with its label); the profile's avatar and colour popups, its trophies
+	/// and daily quests lists each under a scroll view, and the quest row; the daily quests popups.
+	/// </summary>
+	static void ProfileLayout(GUIController gui)
+	{
+		var leaderboards = gui.viewLeaderboards.GetComponent<LeaderboardsForm>();
+		leaderboards.leaderboardPrefab = Resources.Load<GameObject>("ProfileLeaderboardNew");
+		if (leaderboards.leaderboardPrefab.GetComponent<UIDragScrollView>() == null) leaderboards.leaderboardPrefab.AddComponent<UIDragScrollView>();
+
+		var ranks = gui.viewRanks.GetComponent<RanksForm>();
+		ranks.dragablePanel.gameObject.AddComponent<UIScrollView>();
+		ranks.columns = new RankColumn[RankColumns];
+		for (int i = 0; i < RankColumns; i++)
+		{
+			var column = PlayerLoop.CreateSceneObject("Rank" + (i + 1), typeof(RankColumn)).GetComponent<RankColumn>();
+			column.transform.parent = ranks.dragablePanel.transform;
+			column.rankID = i + 1;
+			column.icon.AddComponent<UITexture>();
+			column.labelName.AddComponent<UILabel>();
+			column.labelAmount.AddComponent<UILabel>();
+			column.avatar.AddComponent<UITexture>();
+			new GameObject("name", typeof(UILabel)).transform.parent = column.avatar.transform;
+			ranks.columns[i] = column;
+			column.gameObject.SetActive(true);
+		}
+
+		var profile = gui.viewProfile.GetComponent<ProfileForm>();
+		profile.changeAvatarPopup = Resources.Load<GameObject>("ChangeAvatarPopup");
+		profile.changeColorPopup = Resources.Load<GameObject>("ChangeColorPopup");
+		var avatars = profile.changeAvatarPopup.GetComponent<ChangeAvatarPopup>();
+		if (profile.changeAvatarPopup.GetComponent<Popup>() == null)
+		{
+			profile.changeAvatarPopup.AddComponent<Popup>();
+			profile.changeColorPopup.AddComponent<Popup>();
+			InScrollView(avatars.grid.gameObject);
+			// An avatar's button: a toggle that, checked, sends SM_OnActivate to the button it is on.
+			avatars.smallAvatar = Resources.Load<GameObject>("AvatarProfileButton");
+			var toggle = avatars.smallAvatar.AddComponent<UIToggle>();
+			EventDelegate.Add(toggle.onChange, () => UIToggle.current.SendMessage("SM_OnActivate"));
+			avatars.smallAvatar.AddComponent<UIDragScrollView>();
+			avatars.smallAvatar.AddComponent<UIButtonScale>();
+			avatars.smallAvatar.AddComponent<UIButton>();
+		}
+		InScrollView(profile.trophiesList.gameObject);
+		InScrollView(profile.dailyQuestsList.gameObject);
+		profile.dailyQuestPrefab = Resources.Load<GameObject>("DailyQuestPrefab");
+
+		gui.dailyQuestsPopup = Resources.Load<GameObject>("DailyQuestsPopup");
+		if (gui.dailyQuestsPopup.GetComponent<Popup>() == null) gui.dailyQuestsPopup.AddComponent<Popup>();
+		gui.dailyQuestsCompleatedPopup = Resources.Load<GameObject>("DailyQuestsCompletedPopup");
+	}
+
+	/// <summary>Puts a list under a scroll view of its own, in the list's place.</summary>
+	static void InScrollView(GameObject list)
+	{
+		var view = new GameObject("Scroll View", typeof(UIScrollView));
+		view.transform.parent = list.transform.parent;
+		list.transform.parent = view.transform;
+	}
+}

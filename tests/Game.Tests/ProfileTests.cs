@@ -1,0 +1,101 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ProfileTests : ServerTest
+{
+	static string Id(OtherPlayer player) { return player.Call("user/preferences").GetProperty("id").ToString(); }
+
+	/// <summary>A rated game the winner's challenge opens and the loser gives up.</summary>
+	static void RatedGame(OtherPlayer winner, OtherPlayer loser)
+	{
+		string game = winner.Call("lobby/setup", "opponentId", Id(loser), "team", "1", "gameType", "0", "rated", "1").GetProperty("playerTurn").ToString();
+		loser.Call("lobby/setup", "challengeId", game, "team", "2");
+		loser.Call("game/quit", "challengeId", game);
+	}
+
+	/// <summary>Ace beats Novice in a rated game, with the player (signed in first, 1000 Elo) between them; all three friends.</summary>
+	void Rivals()
+	{
+		var ace = new OtherPlayer(server, "Ace");
+		var novice = new OtherPlayer(server, "Novice");
+		RatedGame(ace, novice);
+		var me = new OtherPlayer(server, "player@example.org", "secret");
+		foreach (var rival in new[] { ace, novice })
+		{
+			me.Call("friend/add", "t", Id(rival));
+			rival.Call("friend/add", "t", Id(me));
+		}
+	}
+
+	static bool Refreshed(Func<bool> done) { return RunUntil(() => !NetworkController.Instance.UpdatePreferences() && done()); }
+
+	[Fact]
+	public void TheLeaderboardsListThePlayersInOrderOnEachTab()
+	{
+		var gui = SignIn("Middle");
+		Rivals();
+		var form = gui.viewLeaderboards.GetComponent<LeaderboardsForm>();
+		Func<string[]> names = () => form.leaderboardGrid.GetComponentsInChildren<ProfileLeaderboardNew>(false).Select(row => row.username.text).ToArray();
+		gui.SM_ShowLeaderboards();
+		foreach (Action tab in new Action[] { () => { }, form.SM_ShowFriends, form.SM_ShowWeekly })
+		{
+			tab();
+			RunUntil(() => names().Length == 3);
+			Assert.Equal(new[] { "Ace", "Middle", "Novice" }, names());
+		}
+	}
+
+	[Fact]
+	public void TheRanksScreenShowsThePlayerAtItsPlace()
+	{
+		var gui = SignIn("Middle");
+		Rivals();
+		Assert.True(Refreshed(() => PlayerPrefsExt.GetEncryptedInt("rank") == 2));
+		gui.SM_ShowRanks();
+		var columns = gui.viewRanks.GetComponent<RanksForm>().columns;
+
+		Assert.True(RunUntil(() => columns[1].avatar.GetComponent<UIWidget>().alpha == 1f));
+		Assert.Equal(2, RanksForm.lastUpdateRanks);
+		Assert.All(columns.Where(c => c.rankID != 2), c => Assert.Equal(0f, c.avatar.GetComponent<UIWidget>().alpha));
+	}
+
+	[Fact]
+	public void TheProfileShowsThePlayersNameStatsAndLevelFromTheServer()
+	{
+		var gui = SignIn("Portrait");
+		RatedGame(new OtherPlayer(server, "player@example.org", "secret"), new OtherPlayer(server, "Sitter"));
+		Assert.True(Refreshed(() => PlayerPrefsExt.GetEncryptedInt("wins") == 1));
+		var profile = gui.viewProfile.GetComponent<ProfileForm>();
+		gui.SM_ShowProfile();
+		PlayerLoop.RunFrames(10);
+
+		Assert.Equal("Portrait", profile.nickName.text);
+		Assert.Equal(new[] { "1", "0", "1016" }, new[] { profile.gamesWon.text, profile.gamesLost.text, profile.skillRatingLabel.text });
+		// Two points a win, a level every ten points.
+		Assert.Equal(new[] { "1", "2/10" }, new[] { profile.XPLevelLabel.text, profile.XPScoresLabel.text });
+		Assert.Equal(0.2f, profile.XPScoresSlider.value, 3);
+	}
+
+	[Fact]
+	public void TheDailyQuestsTabListsTheDaysQuestsAndAQuestDoneShowsTheCompletedPopup()
+	{
+		var gui = SignIn("Quester");
+		var profile = gui.viewProfile.GetComponent<ProfileForm>();
+		gui.SM_ShowProfile();
+		PlayerLoop.RunFrames(10);
+		profile.SM_ShowTabTrophies();
+		Func<DailyQuestPrefab[]> rows = () => profile.dailyQuestsList.GetComponentsInChildren<DailyQuestPrefab>(false);
+
+		Assert.True(RunUntil(() => rows().Length == 2));
+		Assert.True(profile.tabDailyQuests.activeSelf);
+		Assert.Equal(new[] { "Player", "Winner" }, rows().Select(r => r.title.text));
+		Assert.All(rows(), r => Assert.False(r.isCompleated.activeSelf));
+
+		RatedGame(new OtherPlayer(server, "player@example.org", "secret"), new OtherPlayer(server, "Loser"));
+		Assert.True(Refreshed(() => UnityEngine.Object.FindObjectOfType<DailyQuestsCompletedPopup>() != null));
+		var popup = UnityEngine.Object.FindObjectOfType<DailyQuestsCompletedPopup>();
+		Assert.True(RunUntil(() => popup.titleQuest.text == "Winner"));
+	}
+}
