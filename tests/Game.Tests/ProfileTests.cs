@@ -79,6 +79,33 @@ public class ProfileTests : ServerTest
 	}
 
 	[Fact]
+	public void AnAvatarChosenInThePopupIsShownOnTheProfileAndUnownedColoursOpenTheShop()
+	{
+		var gui = SignIn("Portrait");
+		var profile = gui.viewProfile.GetComponent<ProfileForm>();
+		gui.SM_ShowProfile();
+		Assert.True(RunUntil(() => ShopController.Instance.GetProduct("avatars_pack_1_pirates") != null));
+		profile.SM_ShowChangeAvatarPopup();
+		PlayerLoop.RunFrames(2);
+		var popup = PopupStack.CurrentPopup.GetComponent<ChangeAvatarPopup>();
+		var buttons = popup.grid.GetComponentsInChildren<UIToggle>(false);
+		Assert.Equal(3, buttons.Length);
+		Assert.True(buttons[1].enabled);
+		Assert.False(buttons[2].enabled);
+		buttons[1].value = true;
+		popup.OnAcceptChangesEvent();
+		PlayerLoop.RunFrames(2);
+		profile.SM_ShowTabProfile();
+
+		Assert.False(PopupStack.popupsOpen);
+		Assert.Same(AvatarsConfig.Instance.GetAvatarByUID(2).BigIconTexture, profile.avatar.mainTexture);
+
+		profile.SM_ShowChangeColorPopup();
+		PlayerLoop.RunFrames(10);
+		Assert.Equal("Shop", GlobalController.Instance.GetCurrentView());
+	}
+
+	[Fact]
 	public void TheDailyQuestsTabListsTheDaysQuestsAndAQuestDoneShowsTheCompletedPopup()
 	{
 		var gui = SignIn("Quester");
