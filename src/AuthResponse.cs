@@ -11,8 +11,32 @@ public class AuthResponse:PreferencesResponse
 {
 	//	Токен
 	//	Предоставлять при последующих запросах
-	public string token = null;
+	public string Session = null;
 		
+	//	Много полезного о контакте
+	public Hashtable Details;
+		
+	//	Идентификатор
+	public int Id = 0;
+	
+	//	Ник
+	public string Nickname = null;
+		
+	//	Адрес
+	public string Address = null;
+
+	//	Уровень
+	public int Level = 0;
+
+	//	Количество монет
+	public int Coins = 0;
+
+	//	Количество кристаллов
+	public int Gems = 0;
+
+	//	Токен сессии, под ключом "token"
+	public string token = null;
+
 	//	Данные для объединения аккаунтов: блоки "user" и "merge" и флаг "user_created"
 	public Hashtable v;
 
@@ -24,9 +48,6 @@ public class AuthResponse:PreferencesResponse
 
 	//	Предложенный сервером ник, когда выбранный занят (код 300)
 	public string code;
-		
-	//	Адрес
-	public string Address = null;
 
 	//	Версия
 	public int Version = 1;
@@ -42,6 +63,36 @@ public class AuthResponse:PreferencesResponse
 		base.FromJson(args);
 		
 		//	Читаем токен
+		if (args.Contains("Token"))
+		{
+			this.Session = (string)args["Token"];
+		}
+		
+		//	Читаем конфиг
+		if (args.Contains("Preferences"))
+		{
+			this.Details = (Hashtable)args["Preferences"];
+		}
+		
+		//	Логин
+		if (args.Contains("Login"))
+		{
+			this.Nickname = (string)args["Login"];
+		}
+		
+		//	Иконка
+		if (args.Contains("Icon"))
+		{
+			this.Address = (string)args["Icon"];
+		}
+		
+		//	Идентификатор
+		if (args.Contains("VotingScore"))
+		{
+			// Id comes from the "VotingScore" key.
+			this.Id = (int)args["VotingScore"];
+		}
+		
 		if (args.Contains("token"))
 		{
 			this.token = (string)args["token"];
@@ -66,12 +117,6 @@ public class AuthResponse:PreferencesResponse
 		if (args.Contains("suggest"))
 		{
 			this.code = (string)args["suggest"];
-		}
-		
-		//	Иконка
-		if (args.Contains("Icon"))
-		{
-			this.Address = (string)args["Icon"];
 		}
 		
 		//	Энергия

@@ -201,9 +201,9 @@ public class BaseCharacter : BaseUnit
     {
         base.AttackCallback(dd);
 		// Check if powered up
-		if(GetTile() != null && dd.autoStomp)
+		if(GetTileMap() != null && dd.autoStomp)
 		{
-			List<BaseUnit> targets = GetTile().GetUnits();
+			List<BaseUnit> targets = GetTileMap().GetUnits();
 			for(int i = 0; i < targets.Count; i++)
 			{
 				BaseUnit unit = targets[i];
@@ -225,9 +225,9 @@ public class BaseCharacter : BaseUnit
 		base.OnUnitStep(unit);
 		// Each of these movement hooks makes a moved character finish off all knocked-out
 		// characters on the map. Unlike AttackCallback, this loop does not skip this unit.
-		if(unit == this && GetTile() != null)
+		if(unit == this && GetTileMap() != null)
 		{
-			List<BaseUnit> targets = GetTile().GetUnits();
+			List<BaseUnit> targets = GetTileMap().GetUnits();
             for (int i = 0; i < targets.Count; i++)
             {
                 BaseUnit target = targets[i];
@@ -241,9 +241,9 @@ public class BaseCharacter : BaseUnit
 	protected override void OnUnitKnockback(BaseUnit unit, Tile origin, Tile destination)
 	{
 		base.OnUnitKnockback(unit, origin, destination);
-        if (unit == this && GetTile() != null)
+        if (unit == this && GetTileMap() != null)
         {
-            List<BaseUnit> targets = GetTile().GetUnits();
+            List<BaseUnit> targets = GetTileMap().GetUnits();
             for (int i = 0; i < targets.Count; i++)
             {
                 BaseUnit target = targets[i];
@@ -257,9 +257,9 @@ public class BaseCharacter : BaseUnit
     protected override void OnUnitBeforeTeleport(BaseUnit unit, Tile origin, Tile destination)
     {
         base.OnUnitBeforeTeleport(unit, origin, destination);
-        if (unit == this && GetTile() != null)
+        if (unit == this && GetTileMap() != null)
         {
-            List<BaseUnit> targets = GetTile().GetUnits();
+            List<BaseUnit> targets = GetTileMap().GetUnits();
             for (int i = 0; i < targets.Count; i++)
             {
                 BaseUnit target = targets[i];

@@ -37,6 +37,14 @@ public partial class BaseUnit
     }
 
     /// <summary>
+    /// The grid of the tile the unit stands on; null off the board.
+    /// </summary>
+    public HexGrid GetTileMap()
+    {
+        return GetTile() != null ? GetTile().GetGrid() : null;
+    }
+
+    /// <summary>
     /// A unit placed from a prefab starts afresh: at its base's full health, not yet created, with
     /// no knockout count.
     /// </summary>

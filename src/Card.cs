@@ -362,6 +362,24 @@ public class Card : MonoBehaviour
     {
         Destroy(gameObject);
     }
+
+    private CardState _keptState;
+
+    /// <summary>
+    /// Remembers the state HealCard puts the card back in.
+    /// </summary>
+    public void KeepState(CardState state)
+    {
+        _keptState = state;
+    }
+
+    /// <summary>
+    /// Puts the card back in the state kept by Deck.CloneCardList.
+    /// </summary>
+    public void HealCard()
+    {
+        SetCardState(_keptState);
+    }
     
     public int GetUID()
     {

@@ -587,6 +587,7 @@ public partial class ChallengesForm : MonoBehaviour
 						eCard = card;
 				}
 				
+				ExtraCardsConfig.Instance.recentlyUnlockedCards.Add(reward.id);
 				reward.contentConfig = eCard;
 				
 				GameObject rPopup = (GameObject)Instantiate(missionRewardCard);

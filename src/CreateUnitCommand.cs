@@ -21,6 +21,11 @@ public class CreateUnitCommand : GameCommand
 	/// </summary>
 	public bool updateNetworkOrder = true;
 
+	/// <summary>
+	/// False for a placement that asks nothing of the player's funds (a tutorial's pointer).
+	/// </summary>
+	public bool checkForSufficientFunds = true;
+
 	/// <summary>True once executeCommand gave the unit an id from lastUID.</summary>
 	private bool tookNetworkId;
 

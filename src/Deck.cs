@@ -485,6 +485,22 @@ public class Deck : MonoBehaviour {
         return false;
     }
 
+	/// <summary>
+	/// A new list of the deck's cards: with keepStates each remembers its state now, for HealCard
+	/// to put back; with cloneCards the list holds copies of the cards, not the deck's own.
+	/// </summary>
+	public List<Card> CloneCardList(bool keepStates, bool cloneCards){
+		List<Card> list = new List<Card>();
+		foreach (Card card in cards){
+			Card c = cloneCards ? Card.Clone(card) : card;
+			if (keepStates){
+				c.KeepState(card.GetCardState());
+			}
+			list.Add(c);
+		}
+		return list;
+	}
+
 	public static Deck GetDeckCopy(Deck prefab){
 		
 		Deck deck = ((GameObject) Instantiate(prefab.gameObject)).GetComponent<Deck>();

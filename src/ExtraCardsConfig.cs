@@ -45,6 +45,12 @@ public class ExtraCardsConfig
     [XmlArray("ExtraCards"), XmlArrayItem("ExtraCard")]
     public List<ExtraCardConfig> extras = new List<ExtraCardConfig>();
 
+    /// <summary>
+    /// The ids of the cards the missions' rewards unlocked in this run.
+    /// </summary>
+    [XmlIgnore]
+    public List<int> recentlyUnlockedCards = new List<int>();
+
     public int GetExtrasCount()
     {
         return extras.Count;

@@ -12,7 +12,7 @@ public class GameSubmitState : StateBase
 
     private GameSubmitState.SubmitStatus currentStatus;
 
-    private Dictionary<Card, Card.CardState> cardRestoreReference;
+    private List<Card> cardRestoreReference;
 
     private bool isTopRankPlayer;
 
@@ -64,16 +64,10 @@ public class GameSubmitState : StateBase
     {
         base.OnUpdate(fsa);
         GameController gameController = (GameController)fsa.Owner;
-        // The deck's card states are snapshotted before sending so RunExitCallback can put them
-        // back if the submit fails.
-        this.cardRestoreReference = new Dictionary<Card, Card.CardState>();
-        foreach (Card card in gameController.CurrentDeck.cards)
-        {
-            this.cardRestoreReference[card] = card.GetCardState();
-        }
-        // The map sent and kept is a copy, so a failed submit leaves the live map as it was.
-        this._tempMap = gameController.CurrentMap != null ? gameController.CurrentMap.Clone() : new Map();
-        this._tempMap.lastUID = BaseUnit.lastUID;
+        // The deck is snapshotted before sending so its cards can be healed in End if the submit
+        // fails.
+        this.cardRestoreReference = gameController.CurrentDeck.CloneCardList(true, false);
+        this._tempMap = gameController.CurrentMap.Clone();
         if (this.isTopRankPlayer)
         {
             GameResponse currentGame = NetworkController.Instance.currentGame;
@@ -88,9 +82,10 @@ public class GameSubmitState : StateBase
             // The map carries the turn's actions, which the opponent replays.
             this._tempMap.actions = gameController.CurrentTurn.GetActionsData();
             request.AddParameter("Map", MiniJSON.jsonEncode(this._tempMap));
+            Deck deck = Deck.GetDeckCopy(gameController.CurrentDeck);
             Hand hand = new Hand();
-            hand.deck = gameController.CurrentDeck.GetData();
-            request.AddParameter("Turns", MiniJSON.jsonEncode(this._tempMap.actions));
+            hand.deck = deck.GetData();
+            request.AddParameter("Turns", MiniJSON.jsonEncode(gameController.CurrentTurn.GetActionsData()));
             request.AddParameter("Status", "submitted");
             request.AddParameter("Deck", MiniJSON.jsonEncode(hand));
             request.AddParameter("Players", currentGame.playerProfiles);
@@ -126,6 +121,7 @@ public class GameSubmitState : StateBase
             {
                 this.OnGameSubmitFail();
             }
+            deck.DestroyDeck();
         }
         else
         {
@@ -200,14 +196,14 @@ public class GameSubmitState : StateBase
             EventMessenger.RemoveListener(GameEvent.GAME_SUBMITED_FAIL, new Callback(this.OnGameSubmitFail));
             EventMessenger.RemoveListener(GameEvent.GAME_SUBMITED_FAIL_CONNECTION, new Callback(this.OnGameSubmitFailConnection));
         }
-        // On failure, the cards go back to the states they had before the submit.
+        // On failure, healing the cards rolls back damage done during the turn.
         if (this.currentStatus == GameSubmitState.SubmitStatus.Fail && this.cardRestoreReference != null)
         {
-            foreach (KeyValuePair<Card, Card.CardState> entry in this.cardRestoreReference)
+            using (List<Card>.Enumerator enumerator = this.cardRestoreReference.GetEnumerator())
             {
-                if (entry.Key != null)
+                while (enumerator.MoveNext())
                 {
-                    entry.Key.SetCardState(entry.Value);
+                    enumerator.Current.HealCard();
                 }
             }
         }

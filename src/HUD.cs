@@ -84,6 +84,7 @@ public class HUD : MonoBehaviour
 	public GameObject undoPointer;
 	public GameObject helpPointer;
 	public GameObject submitPointer;
+	public GameObject attackButtonPointer;
 	public GameObject switcherPointer;
 	public GameObject trophiesPopup;
 	public GameObject gameoverPopup;
@@ -3222,6 +3223,12 @@ public class HUD : MonoBehaviour
 		}
 	}
 	
+	public void ShowAttackButtonPointer() {
+		if(attackButtonPointer != null) {
+			attackButtonPointer.SetActive(true);
+		}
+	}
+
 	public void SM_HideSubmitPointer() {
 		if(submitPointer != null) {
 			submitPointer.SetActive(false);

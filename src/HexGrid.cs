@@ -341,6 +341,19 @@ public class HexGrid
     }
 
     /// <summary>
+    /// The units standing on the grid's tiles, tile by tile.
+    /// </summary>
+    public List<BaseUnit> GetUnits()
+    {
+        List<BaseUnit> units = new List<BaseUnit>();
+        for (int i = 0; i < tiles.Count; i++)
+        {
+            units.AddRange(tiles[i].GetUnits());
+        }
+        return units;
+    }
+
+    /// <summary>
     /// Gets the tile by grid position.
     /// </summary>
     /// <returns>The tile by grid position.</returns>

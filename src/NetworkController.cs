@@ -197,12 +197,9 @@ public partial class NetworkController : MonoBehaviour
 
     }
 
-    /// <summary>
-    /// False from a lost connection or failed login until the next good login.
-    /// </summary>
     public bool IsAppUnblocked
     {
-        get { return !m_AppBlocked; }
+        get { return m_AppBlocked; }
     }
 
     public static bool IsConnected
@@ -535,15 +532,8 @@ public partial class NetworkController : MonoBehaviour
             
             IsProfileDirty = false;
         }
-        else if (isAuthenticated)
+        else
         {
-            // A good login lifts the block a lost connection or failed login set.
-            m_AppBlocked = false;
-        }
-        else if (!m_isConnected)
-        {
-            // Only an unreached server blocks: connected with no stored account (a fresh install)
-            // there is nothing to block.
             EventSystem.DispatchEvent("NET_NOT_REACHABLE");
             m_AppBlocked = true;
         }
@@ -3196,7 +3186,7 @@ public partial class NetworkController : MonoBehaviour
     {
         Fail(request);
         // The not-reachable event fires only once, until the app is unblocked.
-        if (IsAppUnblocked)
+        if (!IsAppUnblocked)
         {
             EventSystem.DispatchEvent("NET_NOT_REACHABLE");
             m_AppBlocked = true;

@@ -18,8 +18,8 @@ public static class PathFinder
 	}
 	
 	/// <summary>
-	/// Expands through walkable tiles only; IndNeighbours lets it through every neighbour, walkable
-	/// or not.
+	/// IndNeighbours switches expansion from Neighbours to AllNeighbours; tiles are never tested
+	/// for walkability here, so the neighbour set alone decides reachability.
 	/// </summary>
 	static public Path<Tile> FindPath2(Tile start, Tile destination, bool IndNeighbours)
 	{
@@ -46,10 +46,18 @@ public static class PathFinder
 			closed.Add(path.LastStep);
 
 			// From here we will be getting all possible steps that can be taken next
-			foreach (var next in path.LastStep.AllNeighbours)
+			IEnumerable<Tile> neighbours;
+			if (IndNeighbours) 
 			{
-				if (!IndNeighbours && !next.IsWalkable)
-					continue;
+				neighbours = path.LastStep.AllNeighbours;
+			}
+			else
+			{
+				neighbours = path.LastStep.Neighbours;
+			}
+
+			foreach (var next in neighbours)
+			{
 				double stepCost = PathCost(path.LastStep, next); // Determine cost to move to “next”
 				var newPath = path.AddStep(next, stepCost);
 				// Priority is cost so far plus the hex estimate; with step cost 1 the estimate

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Tutorial action that points at the submit button, the HUD's attack button (the soldier toggle
-/// that ends the turn).
+/// Tutorial action that points at both the attack button and the submit button.
 /// </summary>
 public class ShowSubmitPointer : UnitEventAction 
 {
@@ -11,6 +10,7 @@ public class ShowSubmitPointer : UnitEventAction
         base.Execute(unit);
         if(HUD.Instance != null)
         {
+            HUD.Instance.ShowAttackButtonPointer();
             HUD.Instance.SM_ShowSubmitPointer();
         }
         

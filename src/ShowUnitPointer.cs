@@ -16,6 +16,8 @@ public class ShowUnitPointer : UnitEventAction
         CreateUnitCommand command = new CreateUnitCommand();
         command.unitName = ScriptFunctions.EMPTY_CARD;
         command.tile = GridManager.Instance.Grid.GetTileByGridPosition(unitIndexX, unitIndexY);
+        // Skips the funds check so the placement works regardless of the player's resources.
+        command.checkForSufficientFunds = false;
         GameController.Instance.ExecuteCommand(command);
     }
     

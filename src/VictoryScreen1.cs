@@ -216,8 +216,8 @@ public partial class VictoryScreen1 : MonoBehaviour
 			if (transform != null)
 			{
 				myExtraCards.Add(transform.GetComponent<UISprite>());
-				transform.gameObject.SetActive(false);
 			}
+			transform.gameObject.SetActive(false);
 		}
 		myExtraCardsGrid.Reposition();
 		for (int j = 0; j < response.extraCardsCount; j++)
@@ -228,8 +228,8 @@ public partial class VictoryScreen1 : MonoBehaviour
 			if (transform2 != null)
 			{
 				opponentExtraCards.Add(transform2.GetComponent<UISprite>());
-				transform2.gameObject.SetActive(false);
 			}
+			transform2.gameObject.SetActive(false);
 		}
 		opponentExtraCardsGrid.Reposition();
 	}

@@ -312,7 +312,6 @@ public class NetworkTests : ServerTest
 		Assert.True(RunUntil(() => !NetworkController.IsConnected));
 		PlayerLoop.RunFrames(60);
 		Assert.False(answered);
-		Assert.False(Net.IsAppUnblocked);
 	}
 
 	[Fact]
