@@ -48,4 +48,26 @@ public static partial class GameHost
 		intro.AddComponent<Popup>();
 		new GameObject("image", typeof(UITexture)).transform.parent = intro.transform;
 	}
+
+	/// <summary>The match's camera: a rig carrying InGameCamera over the board, its camera under it, the shake animation on the rig; the target it orbits is made when the board is built.</summary>
+	static void GameCamera(GameObject hud)
+	{
+		var ui = hud.transform.Find("Camera").GetComponent<Camera>();
+		ui.orthographicSize = Screen.height / 2f;
+		ui.cullingMask = 1 << 16;
+		var rig = new GameObject("InGameCamera");
+		rig.SetActive(false);
+		// Above the board's near edge, looking down on its centre at 45 degrees.
+		rig.transform.position = new Vector3(0f, 30f, -30f);
+		rig.transform.eulerAngles = new Vector3(45f, 0f, 0f);
+		var camera = rig.AddComponent<InGameCamera>();
+		camera.envCamera = new GameObject("Camera", typeof(Camera)).GetComponent<Camera>();
+		camera.envCamera.transform.parent = rig.transform;
+		camera.cameraTransform = camera.envCamera.transform;
+		camera.animationShakeCamera = rig.AddComponent<Animation>();
+		// The tween that brings it to its framing of the board; the HUD's UI camera (layer 16) is sized in pixels, as its icons are measured.
+		rig.AddComponent<TweenPosition>().enabled = false;
+		camera.envCamera.cullingMask = ~(1 << 16);
+		rig.SetActive(true);
+	}
 }

@@ -134,6 +134,7 @@ public static partial class GameHost
 		initializer.gameHUDPrefab = HudPrefab();
 		var grid = PlayerLoop.CreateSceneObject("GridManager", typeof(GridManager)).GetComponent<GridManager>();
 		grid.Hex = Resources.Load<GameObject>("Prefabs/TileBehaviour");
+		GameCamera(initializer.gameHUDPrefab);
 		go.SetActive(true);
 		grid.gameObject.SetActive(true);
 	}

@@ -253,9 +253,10 @@ public static class EventEnum
 	public const string GAME_LAUNCHED = "GAME_LAUNCHED";
 	public const string ON_GAME_ACTION = "ON_GAME_ACTION";
 	public const string SCALE_UPDATE = "SCALE_UPDATE";
-	public const string SET_500 = "SET_500";
+	/// <summary>The in-game camera centres on the board, then frames it, once it is built: GridManager sends GridLoaded.</summary>
+	public const string SET_500 = EventNames.GridLoaded;
 	public const string SHOW_UI = "SHOW_UI";
-	public const string UPDATE_TARGET_CAMERA = "UPDATE_TARGET_CAMERA";
+	public const string UPDATE_TARGET_CAMERA = EventNames.GridLoaded;
 }
 
 public static class MessageName

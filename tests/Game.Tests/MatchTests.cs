@@ -285,4 +285,43 @@ public class MatchTests : ServerTest
 		Assert.Null(GameController.Instance);
 		Assert.Equal("Splash", GlobalController.Instance.GetCurrentView());
 	}
+
+	[Fact]
+	public void TheCameraFollowsAMovingUnitAndTheMouseDragsAndZoomsIt()
+	{
+		NewHotSeatGame();
+		GameSettings.Instance.isCameraFollowingActionsActive = true;
+		var camera = InGameCamera.Instance;
+		var knight = UnitAt(1, 1);
+		Tap(1, 1);
+		MessageManager.SendWithArgument(EventNames.OnUnitSelect, At(3, 1));
+		PlayerLoop.RunFrames(25);
+		Assert.True(camera.IsCameraFollowing());
+		Assert.Equal(knight.transform.position, camera.target.position);
+		Assert.NotEqual(At(1, 1).GetPosition(), knight.transform.position);
+		PlayerLoop.RunFrames(100);
+		Assert.False(camera.IsCameraFollowing());
+
+		// A drag to the right with the left button held pulls the board along: the point looked at moves left.
+		float x = camera.target.position.x;
+		Input.mousePosition = new Vector3(600, 300, 0);
+		Input.SetMouseButton(0, false);
+		PlayerLoop.RunFrame();
+		for (int i = 1; i <= 5; i++)
+		{
+			Input.mousePosition = new Vector3(600 + 20 * i, 300, 0);
+			PlayerLoop.RunFrame();
+		}
+		Assert.True(camera.target.position.x < x);
+		Input.SetMouseButton(0, true);
+		PlayerLoop.RunFrames(60);
+
+		float distance = Vector3.Distance(camera.transform.position, camera.target.position);
+		for (int i = 0; i < 20; i++)
+		{
+			Input.SetAxis("Mouse ScrollWheel", 0.1f);
+			PlayerLoop.RunFrame();
+		}
+		Assert.True(Vector3.Distance(camera.transform.position, camera.target.position) < distance);
+	}
 }
