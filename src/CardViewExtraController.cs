@@ -24,15 +24,16 @@ public class CardViewExtraController : MonoBehaviour
 
 		void OnEnable()
 		{
-				// "ExtraCardSelected" opens the popup and "ExtraCardDeselected" closes it.
-				EventManager.AddListener<Card>("ExtraCardSelected", OnCardSelected);
-				EventManager.AddListener<Card>("ExtraCardDeselected", OnCardDeselected);
+				// The event names are wired crosswise: "ExtraCardDeselected" opens the popup and
+				// "ExtraCardSelected" closes it.
+				EventManager.AddListener<Card>("ExtraCardDeselected", OnCardSelected);
+				EventManager.AddListener<Card>("ExtraCardSelected", OnCardDeselected);
 		}
 
 		void OnDisable()
 		{
-				EventManager.RemoveListener<Card>("ExtraCardSelected", OnCardSelected);
-				EventManager.RemoveListener<Card>("ExtraCardDeselected", OnCardDeselected);
+				EventManager.RemoveListener<Card>("ExtraCardDeselected", OnCardSelected);
+				EventManager.RemoveListener<Card>("ExtraCardSelected", OnCardDeselected);
 		}
 
 		public void LinkToCard()

@@ -84,8 +84,9 @@ public class Carousel : MonoBehaviour
     }
     public void SortObjectsArray()
     {
-        // Higher items come first; CompareTo gives -1, 0 or 1, so the order is a consistent sort.
-        items.Sort((left, right) => right.transform.position.y.CompareTo(left.transform.position.y));
+        // The comparer returns only 0 or 1 and never -1, so the resulting order is not a
+        // consistent sort.
+        items.Sort((left, right) => Convert.ToInt32(left.transform.position.y < right.transform.position.y));
     }
     /// <summary>
     /// Adds the amount in degrees to every item's counter, places the item on the half circle, then

@@ -30,8 +30,9 @@ public class GameTurn {
 	/// Swaps the top two actions, so the one just below the top becomes the next to undo.
 	/// </summary>
 	public void UndoMoveAction() {
-		// Two actions must be on the stack to swap them.
-		if(actions.Count>1) {
+		// ActionCount skips per-turn and artifact damage actions, so the raw stack can hold fewer
+		// than two entries when this passes and Pop would throw.
+		if(ActionsCount>0) {
 			GameAction m = actions.Pop();
 			GameAction k = actions.Pop();	
 			actions.Push(m);

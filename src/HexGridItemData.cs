@@ -108,7 +108,6 @@ public class HexGridItemData : JsonInterface
 		hexGridItemData.callTakeDamage = callTakeDamage;
 		hexGridItemData.maxSpawnCount = maxSpawnCount;
 		hexGridItemData.isByHimself = isByHimself;
-		hexGridItemData.displayUnit = displayUnit;
 		hexGridItemData.id = id;
 		hexGridItemData.rotation = rotation;
 		hexGridItemData.immortal = immortal;

@@ -167,7 +167,9 @@ public class LoadingScreen : MonoBehaviour
 	}
 	
 	public void SetMenuSprite( string iconPath ) {
-		if(iconEnteringTexture != null)
+		// Only backSprite is checked here, yet iconEnteringTexture is the one used, so it must be
+		// assigned too.
+		if(backSprite != null)
 		{
 			// Reloads only when no icon is shown or the shown texture's name differs from the file
 			// name without extension, e.g. "icons/duel.png" matches a texture named "duel".

@@ -13,10 +13,10 @@ public static class MapHelper
 		Map map = new Map();
 		MapEnvironment mapEnv		= team.GetRandomEnvironment();
 		MapConfig randomMapInfo	= mapEnv.GetRandomHintMap();
-		// The picked config's id is the map's idMapInfo, and the team environment's id its
-		// idMapEnvironment (GridManager and GameController read them so).
-		map.idMapEnvironment = mapEnv.UID;
-		map.idMapInfo = randomMapInfo.UID;
+		// The picked config's environment id is stored in idMapEnvironment, and the team
+		// environment's id is stored in idMapInfo.
+		map.idMapEnvironment = randomMapInfo.idClientMapEnvironment;
+		map.idMapInfo = mapEnv.UID;
 		
 		return map;
 	}

@@ -31,7 +31,8 @@ public class MissionMapMentorPopup : MonoBehaviour
 
     public void SM_CreateAccount()
     {
-        // SM_LogIn hides the popup.
+        SendMessage("SM_HidePopup");
+        // SM_LogIn sends SM_HidePopup again, so the hide message goes out twice.
         SM_LogIn();
     }
 

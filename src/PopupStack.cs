@@ -488,7 +488,7 @@ public class PopupStack : MonoBehaviour {
         ShowConfirmPopup(null, text, txtCancel, txtYes, onCancel, onChoice1);
     }
     public void ShowConfirmPopup(string title, string text, string txtCancel, string txtYes, Callback onCancel, Callback onChoice1) {
-        ShowConfirmPopup(title, text, txtCancel, txtYes, onCancel, onChoice1, true);
+        ShowConfirmPopup(null, text, txtCancel, txtYes, onCancel, onChoice1, true);
     }
     public void ShowConfirmPopup(string title, string text, string txtCancel, string txtYes, Callback onCancel, Callback onChoice1, bool localize) {
 

@@ -375,11 +375,15 @@ public partial class VictoryScreen1 : MonoBehaviour
 		}
 		List<Level> levels = experience.GetLevelRewards();
 		int newLevel = 0;
-		// Each entry is a level the match's experience reached, as the server lists them; newLevel
-		// ends as the last one. A result of 0 (no level reached) means no popup is shown.
-		for (int i = 0; i < levels.Count; i++)
+		// Starts at index 1, so the first entry never counts as a level-up. newLevel ends as the
+		// last listed level whose ReqXP the current XP reaches. A result of 0 means no popup is
+		// shown.
+		for (int i = 1; i < levels.Count; i++)
 		{
-			newLevel = levels[i].level_up;
+			if (experience.after >= levels[i].before)
+			{
+				newLevel = levels[i].level_up;
+			}
 		}
 		if (newLevel > 0)
 		{
