@@ -97,6 +97,7 @@ public static partial class GameHost
 			if (TabPages.TryGetValue(screen, out var pages))
 				foreach (var page in pages) ((GameObject)screen.GetField(page).GetValue(form)).AddComponent<UIPanel>();
 		}
+		BuildSettings(gui);
 		// A sliding popup slides a panel of its own; an input shows its text on its label.
 		foreach (var popup in root.GetComponentsInChildren<SlidingPopup>(true))
 			if (popup.GetComponent<UIPanel>() == null) popup.gameObject.AddComponent<UIPanel>();

@@ -384,7 +384,8 @@ public static class GameEvent
 	public const string GAME_SUBMITED_FAIL = "GAME_SUBMITED_FAIL";
 	public const string GAME_SUBMITED_FAIL_CONNECTION = "GAME_SUBMITED_FAIL_CONNECTION";
 	public const string GAME_SUBMITED_SUCCESSFULLY = "GAME_SUBMITED_SUCCESSFULLY";
-	public const string GUIController_Index_BackEvent = "GUIController_Index_BackEvent";
+	/// <summary>A language checkbox turned on (LanguageCheckboxValue raises it as Events.OnLanguageChanged).</summary>
+	public const string GUIController_Index_BackEvent = "OnLanguageChanged";
 	public const string GameController_EndGameRequestReceived = "GameController_EndGameRequestReceived";
 	/// <summary>The submit-status event, one key with GameEvents.SM_GameSubmitStateDidChange.</summary>
 	public const string GameController_GameSubmitStateChange = "SM_GameSubmitStateDidChange";

@@ -197,6 +197,9 @@ public partial class GameSettings {
 				// A fresh install takes the device's language when the game has it (the language
 				// configs load from its folder); a stored choice is kept.
 				_instance.isDeviceLanguageAvailable ();
+				// The texts show the stored language, and a language chosen in the settings is stored.
+				Localization.instance.currentLanguage = _instance.getLanguage ();
+				EventBus.AddListener<string> (GameEvent.SettingsForm_ChangedLanguage, language => _instance.setOption (Options.LANGUAGE, language));
 				
 				if (!_instance._optionSettings.Contains (Options.SOUND_MUTE.ToString ())) {
 					_instance._optionSettings [Options.SOUND_MUTE.ToString ()] = false;

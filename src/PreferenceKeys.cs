@@ -13,7 +13,8 @@ public static class PrefsKeys
 {
 	public const string CurrentUserName = "CurrentUserName";
 	public const string CurrentUserRank = "CurrentUserRank";
-	public const string LevelCount = "LevelCount";
+	/// <summary>The games the player has played, as the server's preferences give them (NetworkController keeps them encrypted).</summary>
+	public const string LevelCount = "gamesPlayed";
 	public const string RateUsCount = "RateUsCount";
 	public const string RateUsNextPopup = "RateUsNextPopup";
 }

@@ -23,7 +23,7 @@ public class RTLSupport : MonoBehaviour
 
     public static bool IsArabic(string language)
     {
-        return language == "Arabic";
+        return language == "ar";
     }
 
     public static bool IsArabicCurrent()

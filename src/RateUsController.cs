@@ -41,7 +41,7 @@ public class RateUsController : MonoBehaviour {
 	}
 
     public bool IsUnlocked() {
-        return PlayerPrefsExt.GetInt(PrefsKeys.LevelCount) >= 1;
+        return PlayerPrefsExt.GetEncryptedInt(PrefsKeys.LevelCount) >= 1;
     }
 
 	public void OnRateUsAccepted() {

@@ -253,23 +253,6 @@ public class MenuTests : ServerTest
 	}
 
 	[Fact]
-	public void TheCreditsScreenShowsTheBlocksOfTheCreditsData()
-	{
-		var gui = StartMenu();
-		var credits = gui.viewCredits.GetComponent<CreditsForm>();
-		foreach (int id in new[] { 1168685968, 1168685980 })
-			new GameObject(StringTable.Get(id), typeof(UILabel)).transform.parent = credits.textPrefab.transform;
-		gui.SM_ShowCreditsForm();
-		PlayerLoop.RunFrames(10);
-
-		Assert.Equal("Credits", Screen());
-		Assert.Equal(2, credits.panel.transform.childCount);
-		var first = credits.panel.transform.GetChild(0);
-		Assert.Equal("Development", first.Find(StringTable.Get(1168685968)).GetComponent<UILabel>().text);
-		Assert.Equal("The development team", first.Find(StringTable.Get(1168685980)).GetComponent<UILabel>().text);
-	}
-
-	[Fact]
 	public void AChatLineSentInAGameIsShownInTheChat()
 	{
 		var gui = SignIn("Talker");

@@ -31,6 +31,14 @@ public abstract class PlayerTest : IDisposable
 		Application.persistentDataPath = DataPath;
 	}
 
+	/// <summary>The player quit and started again on this device: its files kept, its objects and static state new.</summary>
+	protected void RestartPlayer()
+	{
+		PlayerLoop.Reset();
+		RestoreStatics();
+		Application.persistentDataPath = DataPath;
+	}
+
 	public virtual void Dispose()
 	{
 		PlayerLoop.Reset();
@@ -70,6 +78,8 @@ public abstract class PlayerTest : IDisposable
 				continue;
 			}
 			object restored = Copy(value);
+			// A singleton its class makes when first asked for (through Instance) is made again, from this player's prefs.
+			if (field.IsPrivate && value != null && value.GetType() == field.DeclaringType && !(value is UnityEngine.Object) && field.DeclaringType.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static) != null) restored = null;
 			if (value is Component c && c == null)
 				restored = new GameObject(c.GetType().Name).AddComponent(c.GetType());
 			field.SetValue(null, restored);

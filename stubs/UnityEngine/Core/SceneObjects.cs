@@ -43,7 +43,7 @@ namespace UnityEngine
         /// one of the game's component types refers to the object of that type the scene already holds,
         /// else to a blank object carrying it.
         /// </summary>
-        internal static void FillBlanks(Component c)
+        public static void FillBlanks(Component c)
         {
             if (IsEngineType(c.GetType()) || s_Filling.Contains(c.GetType())) return;
             s_Filling.Push(c.GetType());
