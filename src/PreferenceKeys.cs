@@ -12,7 +12,8 @@ public static class PrefsStrings
 public static class PrefsKeys
 {
 	public const string CurrentUserName = "CurrentUserName";
-	public const string CurrentUserRank = "CurrentUserRank";
+	// The player's rank, kept encrypted by NetworkController.SaveUserPreferences.
+	public const string CurrentUserRank = "rank";
 	/// <summary>The games the player has played, as the server's preferences give them (NetworkController keeps them encrypted).</summary>
 	public const string LevelCount = "gamesPlayed";
 	public const string RateUsCount = "RateUsCount";
