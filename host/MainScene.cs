@@ -62,4 +62,15 @@ public static partial class GameHost
 		}
 		go.SetActive(true);
 	}
+
+	/// <summary>GUIController's popup prefabs: the first-launch popup (FirstLaunchPopup, offering the tutorial or a login) and the new-version popup.</summary>
+	static void MainPopups(GUIController gui)
+	{
+		gui.firstLaunchPopup = Resources.Load<GameObject>("Prefabs/Popups/FirstLaunch");
+		gui.newVersionAvailablePopup = Resources.Load<GameObject>("Prefabs/Popups/NewVersionAvailable");
+		if (gui.firstLaunchPopup.GetComponent<Popup>() != null) return;
+		gui.firstLaunchPopup.AddComponent<FirstLaunchPopup>();
+		gui.firstLaunchPopup.AddComponent<Popup>();
+		gui.newVersionAvailablePopup.AddComponent<Popup>();
+	}
 }

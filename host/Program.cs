@@ -80,6 +80,7 @@ public static partial class GameHost
 		camera.transform.parent = root.transform;
 		var gui = root.GetComponent<GUIController>();
 		gui.background.AddComponent<UIPanel>();
+		MainPopups(gui);
 		foreach (var (field, screen) in Screens)
 		{
 			var view = (GameObject)typeof(GUIController).GetField(field).GetValue(gui);

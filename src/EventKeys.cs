@@ -10,7 +10,8 @@ public static class EventNames
 	public const string OnCardSelect = "OnCardSelect";
 	public const string OnChallengeSelect = "OnChallengeSelect";
 	public const string OnCheckCurrentGameFailed = "OnCheckCurrentGameFailed";
-	public const string OnCloseEndGamePopup = "OnCloseEndGamePopup";
+	/// <summary>Sent when a tutorial or challenge is won: the tutorial-completed event GUIController hears.</summary>
+	public const string OnCloseEndGamePopup = Constants.EventTutorialCompleted;
 	public const string OnCurrentGameReceived = "OnCurrentGameReceived";
 	public const string OnCurrentGameStateChange = "OnCurrentGameStateChange";
 	public const string OnDailyQuestsCompleted = Constants.EventCreateTutorialCompletedBuyCardsPopup;
@@ -239,7 +240,8 @@ public static class EventType
 
 public static class EventTypes
 {
-	public const string BACK_BTN_CLICK = "BACK_BTN_CLICK";
+	/// <summary>The back key in a match: the HUD's exit (GameEvents.SM_Exit).</summary>
+	public const string BACK_BTN_CLICK = nameof(GameEvents.SM_Exit);
 	public const string CLOSE_POPUP = "CLOSE_POPUP";
 	public const string MAIN_BACK_BTN_CLICK = "MAIN_BACK_BTN_CLICK";
 	public const string SHADOW_CLICK = "SHADOW_CLICK";
@@ -382,7 +384,8 @@ public static class GameEvent
 	public const string FreeTeamPopUp_ShowChallenge = "FreeTeamPopUp_ShowChallenge";
 	public const string FreeTeamPopUp_ShowDeck = "FreeTeamPopUp_ShowDeck";
 	public const string GAME_SUBMITED_FAIL = "GAME_SUBMITED_FAIL";
-	public const string GAME_SUBMITED_FAIL_CONNECTION = "GAME_SUBMITED_FAIL_CONNECTION";
+	/// <summary>A submit's connection failed: the server was not reached (NetworkController sends NET_NOT_REACHABLE).</summary>
+	public const string GAME_SUBMITED_FAIL_CONNECTION = "NET_NOT_REACHABLE";
 	public const string GAME_SUBMITED_SUCCESSFULLY = "GAME_SUBMITED_SUCCESSFULLY";
 	public const string GUIController_Index_BackEvent = "GUIController_Index_BackEvent";
 	public const string GameController_EndGameRequestReceived = "GameController_EndGameRequestReceived";

@@ -799,6 +799,7 @@ public partial class GUIController : MonoBehaviour
         EventManager.Instance.AddEventListener(Constants.EventShowShopBooster, SM_ShowShopBooster);
         EventManager.Instance.AddEventListener<GameReference>(Constants.EventUserHasActiveBlitz, OnUserHasActiveBlitz);
         EventManager.Instance.AddEventListener(Constants.EventBackButtonPushed, CheckButtonBackIsPushed);
+        EventManager.Instance.AddEventListener(EventTypes.MAIN_BACK_BTN_CLICK, DoBack);
         EventManager.Instance.AddEventListener<DailyQuestsResponse>(Constants.EventOnDailyQuestsActive, OnDailyQuestsActive);
         EventManager.Instance.AddEventListener(Constants.EventCreateTutorialCompletedBuyCardsPopup, CreateTutorialCompletedBuyCardsPopup);
         EventManager.Instance.AddEventListener(Constants.EventOnShopResponse, OnPingShopResponse);
@@ -854,6 +855,7 @@ public partial class GUIController : MonoBehaviour
         EventManager.Instance.RemoveEventListener(Constants.EventShowShopBooster, SM_ShowShopBooster);
         EventManager.Instance.RemoveEventListener<GameReference>(Constants.EventUserHasActiveBlitz, OnUserHasActiveBlitz);
         EventManager.Instance.RemoveEventListener(Constants.EventBackButtonPushed, CheckButtonBackIsPushed);
+        EventManager.Instance.RemoveEventListener(EventTypes.MAIN_BACK_BTN_CLICK, DoBack);
         EventManager.Instance.RemoveEventListener<DailyQuestsResponse>(Constants.EventOnDailyQuestsActive, OnDailyQuestsActive);
         EventManager.Instance.RemoveEventListener(Constants.EventCreateTutorialCompletedBuyCardsPopup, CreateTutorialCompletedBuyCardsPopup);
         EventManager.Instance.RemoveEventListener(Constants.EventOnShopResponse, OnPingShopResponse);

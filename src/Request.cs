@@ -448,6 +448,7 @@ public class Request : MonoBehaviour
             PopupStack.Instance.CancelBlocker(this);
             Destroy(this);
             NetworkController.IsConnected = false;
+            EventManager.Instance.DispatchEvent(Constants.EventShowNewVersionAvailablePopup);
             OpenURL.ExternalLink(E.lk(1168687799));
             yield break;
         }

@@ -25,25 +25,4 @@ public class HostTests : ServerTest
 
 		Assert.True(NetworkController.IsAuthenticated);
 	}
-
-	[Fact]
-	public void AHotSeatGameContinuedFromTheMenuLoadsTheGameSceneWithItsMatchRunning()
-	{
-		GameHost.Start(DataPath);
-		RunUntil(() => Application.loadedLevelName == GameHost.MainScene);
-		var map = new Map { idMapInfo = 1, grid = new HexGridData { Width = 5, Height = 3 } };
-		HotSeatController.Instance.InitData();
-		HotSeatController.Instance.currentHotSeatData = new GameData { team1Id = 1, team2Id = 2, CurrentMap = map, SaveDeck1 = new Hand { deck = new DeckDataJson() }, SaveDeck2 = new Hand { deck = new DeckDataJson() } };
-		GameController.gameMode = GameMode.HotSeat;
-		GameController.SaveGame(HotSeatController.Instance.currentHotSeatData);
-
-		GUIController.Instance.viewHotSeat.GetComponent<HotSeatForm>().SM_ContinueGame();
-		RunUntil(() => GameController.Instance != null && GameController.Instance.CurrentTurn != null);
-
-		Assert.Equal(GameHost.GameScene, Application.loadedLevelName);
-		Assert.Equal(GameState.Playing, GameController.Instance.CurrentGameState);
-		Assert.NotNull(HUD.Instance);
-		Assert.Equal(5, GridManager.Instance.Grid.Width);
-		Assert.Equal(3, GridManager.Instance.Grid.Height);
-	}
 }

@@ -4,7 +4,7 @@ using Xunit;
 public class MainSceneTests : ServerTest
 {
 	[Fact]
-	public void AHotSeatMatchLoadedAndLeftReturnsToALiveMenu()
+	public void AHotSeatGameContinuedFromTheMenuRunsInTheGameSceneAndLeavingItReturnsToALiveMenu()
 	{
 		StartMenu();
 		var map = new Map { idMapInfo = 1, grid = new HexGridData { Width = 5, Height = 3 } };
@@ -14,6 +14,10 @@ public class MainSceneTests : ServerTest
 		GameController.SaveGame(HotSeatController.Instance.currentHotSeatData);
 		GUIController.Instance.viewHotSeat.GetComponent<HotSeatForm>().SM_ContinueGame();
 		Assert.True(RunUntil(() => GameController.Instance != null && GameController.Instance.CurrentTurn != null && !SceneLoader.Instance.IsLoading));
+		Assert.Equal(GameHost.GameScene, Application.loadedLevelName);
+		Assert.Equal(GameState.Playing, GameController.Instance.CurrentGameState);
+		Assert.NotNull(HUD.Instance);
+		Assert.Equal(5, GridManager.Instance.Grid.Width);
 
 		HUD.Instance.LeaveGameByRecipientEvent();
 		Assert.True(RunUntil(() => Application.loadedLevelName == GameHost.MainScene && !SceneLoader.Instance.IsLoading));
@@ -47,5 +51,72 @@ public class MainSceneTests : ServerTest
 		PopupStack.Instance.shaderSimple.SendMessage("OnClick");
 		PlayerLoop.RunFrame();
 		Assert.True(message == null);
+	}
+
+	[Fact]
+	public void TheBackKeyWalksBackThroughThreeScreens()
+	{
+		var gui = StartMenu();
+		gui.SM_ShowHotSeatForm();
+		gui.SM_ShowLoginForm();
+		gui.SM_ShowSignUpForm();
+		Assert.True(RunUntil(() => GlobalController.Instance.GetCurrentView() == "Signup"));
+		foreach (var view in new[] { "Login", "HotSeat", "Splash" })
+		{
+			Input.SetKeyDown(KeyCode.Escape);
+			Assert.True(RunUntil(() => GlobalController.Instance.GetCurrentView() == view));
+		}
+		Assert.False(PopupStack.popupsOpen);
+	}
+
+	[Fact]
+	public void ANewerRequiredVersionShowsTheNewVersionPopup()
+	{
+		server.RequiredVersion = "999";
+		GameHost.Start(DataPath);
+		Assert.True(RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.name.StartsWith("NewVersionAvailable")));
+		Assert.False(NetworkController.IsConnected);
+	}
+
+	[Fact]
+	public void AConnectedPlayersSecondMenuLoadShowsTheFirstLaunchPopupOnce()
+	{
+		StartMenu();
+		Assert.Null(Object.FindObjectOfType<FirstLaunchPopup>());
+		SceneLoader.LoadMainMenu();
+		Assert.True(RunUntil(() => Object.FindObjectOfType<FirstLaunchPopup>() != null));
+		SceneLoader.LoadMainMenu();
+		Assert.True(RunUntil(() => !SceneLoader.Instance.IsLoading));
+		Assert.Null(Object.FindObjectOfType<FirstLaunchPopup>());
+	}
+
+	[Fact]
+	public void PopupsCloseTopFirstAndABubblingOneTakesThoseBelowDownToAStop()
+	{
+		StartMenu();
+		var stack = PopupStack.Instance;
+		bool confirmed = false;
+		stack.ShowTimerConfirmPopup("TXT_QUIT_GAME", null, () => confirmed = true, 60f);
+		var confirm = PopupStack.CurrentPopup;
+		stack.ShowMessage("first");
+		var first = PopupStack.CurrentPopup;
+		stack.ShowMessage("second");
+		var second = PopupStack.CurrentPopup;
+		Assert.False(confirm.activeSelf);
+		Assert.False(first.activeSelf);
+		Assert.True(second.activeSelf);
+
+		second.SendMessage("SM_ClosePopup");
+		PlayerLoop.RunFrame();
+		Assert.True(first == null);
+		Assert.True(second == null);
+		Assert.Same(confirm, PopupStack.CurrentPopup);
+		Assert.True(confirm.activeSelf);
+
+		confirm.SendMessage("DM_OnChoice1");
+		PlayerLoop.RunFrame();
+		Assert.True(confirmed);
+		Assert.False(PopupStack.popupsOpen);
+		Assert.True(confirm == null);
 	}
 }

@@ -18,7 +18,7 @@ public class NetworkTests : ServerTest
 	}
 
 	/// <summary>The player started again on this device: its prefs kept, its objects new and the controller neither connected nor signed in.</summary>
-	static void Restart()
+	void Restart()
 	{
 		PlayerLoop.Reset();
 		foreach (string name in new[] { "m_isConnected", "m_isAuthenticated" })
@@ -26,17 +26,11 @@ public class NetworkTests : ServerTest
 		ScenePopups();
 	}
 
-	/// <summary>PopupStack as the first scene holds it, with the prefabs a request's blocker and message need.</summary>
-	static void ScenePopups()
+	/// <summary>The host's Main scene, loaded: PopupStack with the prefabs a request's blocker and message need.</summary>
+	void ScenePopups()
 	{
-		var popups = PlayerLoop.CreateSceneObject("PopupStack", typeof(PopupStack));
-		var stack = popups.GetComponent<PopupStack>();
-		stack.blocker = PopupPrefab("Blocker");
-		stack.message = PopupPrefab("Message");
-		stack.shaderSimple.AddComponent<UISprite>();
-		stack.shaderSimple.AddComponent<UIButtonMessage>();
-		stack.shaderSimple.AddComponent<TweenColor>();
-		popups.SetActive(true);
+		GameHost.Start(DataPath);
+		PlayerLoop.RunFrame();
 	}
 
 	static NetworkController Net { get { return NetworkController.Instance; } }

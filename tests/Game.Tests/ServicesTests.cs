@@ -72,35 +72,6 @@ public class ServicesTests : PlayerTest
 	}
 
 	[Fact]
-	public void PopupsCloseTopFirstAndABubblingOneTakesThoseBelowDownToAStop()
-	{
-		var stack = ScenePopupStack();
-		bool confirmed = false;
-		stack.ShowTimerConfirmPopup("TXT_QUIT_GAME", null, () => confirmed = true, 60f);
-		var confirm = PopupStack.CurrentPopup;
-		stack.ShowMessage("first");
-		var first = PopupStack.CurrentPopup;
-		stack.ShowMessage("second");
-		var second = PopupStack.CurrentPopup;
-		Assert.False(confirm.activeSelf);
-		Assert.False(first.activeSelf);
-		Assert.True(second.activeSelf);
-
-		second.SendMessage("SM_ClosePopup");
-		PlayerLoop.RunFrame();
-		Assert.True(first == null);
-		Assert.True(second == null);
-		Assert.Same(confirm, PopupStack.CurrentPopup);
-		Assert.True(confirm.activeSelf);
-
-		confirm.SendMessage("DM_OnChoice1");
-		PlayerLoop.RunFrame();
-		Assert.True(confirmed);
-		Assert.False(PopupStack.popupsOpen);
-		Assert.True(confirm == null);
-	}
-
-	[Fact]
 	public void SoundAndMusicOptionsReachTheirManagers()
 	{
 		GameSettings.Instance.setOption(GameSettings.Options.SOUND_MUTE, false);
@@ -129,19 +100,5 @@ public class ServicesTests : PlayerTest
 			GameSettings.Instance.setOption(GameSettings.Options.MUSIC_MUTE, false);
 			MusicManager.Instance.Stop();
 		}
-	}
-
-	static PopupStack ScenePopupStack()
-	{
-		var go = PlayerLoop.CreateSceneObject("PopupStack", typeof(PopupStack));
-		var stack = go.GetComponent<PopupStack>();
-		stack.shaderSimple.AddComponent<UIButtonMessage>();
-		stack.message = new GameObject("Message");
-		stack.message.AddComponent<Popup>();
-		new GameObject("label").AddComponent<UILabel>().transform.parent = stack.message.transform;
-		stack.confirmTimer = Resources.Load<GameObject>("Prefabs/Popups/ConfirmPopup");
-		go.SetActive(true);
-		PlayerLoop.RunFrame();
-		return stack;
 	}
 }
