@@ -251,6 +251,7 @@ public sealed partial class GameServer
                         try
                         {
                             answer = handler(call);
+                            AnnounceQuests(call, answer);
                         }
                         catch (Exception e)
                         {
