@@ -125,4 +125,18 @@ public class ProfileTests : ServerTest
 		var popup = UnityEngine.Object.FindObjectOfType<DailyQuestsCompletedPopup>();
 		Assert.True(RunUntil(() => popup.titleQuest.text == "Winner"));
 	}
+
+	[Fact]
+	public void APlayerSigningInOnTheSplashIsShownTheDaysQuests()
+	{
+		new OtherPlayer(server, "Returner");
+		var login = StartMenu().viewLogin.GetComponent<LoginForm>();
+		login.Mode = LoginForm.Methods.Login;
+		login.email = "Returner@example.org";
+		login.password = "secret";
+		login.SM_OnSubmit();
+
+		Assert.True(RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.GetComponentInChildren<DailyQuestsPopup>() != null));
+		Assert.Equal("Player", PopupStack.CurrentPopup.GetComponentInChildren<DailyQuestsPopup>().titleQuest.text);
+	}
 }
