@@ -54,6 +54,7 @@ public static partial class GameHost
 		Application.persistentDataPath = dataPath;
 		Application.LevelNames = new[] { MainScene, GameScene, WheelScene };
 		PlayerLoop.SceneBuilder = BuildScene;
+		MatchPrefabs();
 		Application.LoadLevel(MainScene);
 	}
 
@@ -133,7 +134,6 @@ public static partial class GameHost
 		initializer.gameHUDPrefab = HudPrefab();
 		var grid = PlayerLoop.CreateSceneObject("GridManager", typeof(GridManager)).GetComponent<GridManager>();
 		grid.Hex = Resources.Load<GameObject>("Prefabs/TileBehaviour");
-		BoardPrefabs(grid);
 		go.SetActive(true);
 		grid.gameObject.SetActive(true);
 	}
@@ -150,7 +150,6 @@ public static partial class GameHost
 		var hud = Resources.Load<GameObject>("Prefabs/HUD");
 		var layout = hud.GetComponent<HUD>();
 		if (layout.buttonSubmit.GetComponent<UIToggleButton>() != null) return hud;
-		MatchHud(hud);
 		layout.buttonSubmit.gameObject.AddComponent<BoxCollider>();
 		PlayerLoop.AddSceneComponent(layout.buttonSubmit.gameObject, typeof(UIToggleButton));
 		layout.cardBack.AddComponent<UISprite>();
