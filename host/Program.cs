@@ -54,6 +54,7 @@ public static partial class GameHost
 		Application.persistentDataPath = dataPath;
 		Application.LevelNames = new[] { MainScene, GameScene, WheelScene };
 		PlayerLoop.SceneBuilder = BuildScene;
+		MatchPrefabs();
 		Application.LoadLevel(MainScene);
 	}
 
@@ -80,6 +81,7 @@ public static partial class GameHost
 		camera.transform.parent = root.transform;
 		var gui = root.GetComponent<GUIController>();
 		gui.background.AddComponent<UIPanel>();
+		MainPopups(gui);
 		foreach (var (field, screen) in Screens)
 		{
 			var view = (GameObject)typeof(GUIController).GetField(field).GetValue(gui);
@@ -91,6 +93,7 @@ public static partial class GameHost
 			if (TabPages.TryGetValue(screen, out var pages))
 				foreach (var page in pages) ((GameObject)screen.GetField(page).GetValue(form)).AddComponent<UIPanel>();
 		}
+		BuildSettings(gui);
 		ShopLayout(gui);
 		// A sliding popup slides a panel of its own; an input shows its text on its label.
 		foreach (var popup in root.GetComponentsInChildren<SlidingPopup>(true))
@@ -133,7 +136,6 @@ public static partial class GameHost
 		initializer.gameHUDPrefab = HudPrefab();
 		var grid = PlayerLoop.CreateSceneObject("GridManager", typeof(GridManager)).GetComponent<GridManager>();
 		grid.Hex = Resources.Load<GameObject>("Prefabs/TileBehaviour");
-		BoardPrefabs(grid);
 		go.SetActive(true);
 		grid.gameObject.SetActive(true);
 	}
@@ -150,7 +152,6 @@ public static partial class GameHost
 		var hud = Resources.Load<GameObject>("Prefabs/HUD");
 		var layout = hud.GetComponent<HUD>();
 		if (layout.buttonSubmit.GetComponent<UIToggleButton>() != null) return hud;
-		MatchHud(hud);
 		layout.buttonSubmit.gameObject.AddComponent<BoxCollider>();
 		PlayerLoop.AddSceneComponent(layout.buttonSubmit.gameObject, typeof(UIToggleButton));
 		layout.cardBack.AddComponent<UISprite>();
