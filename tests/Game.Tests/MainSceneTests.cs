@@ -4,7 +4,7 @@ using Xunit;
 public class MainSceneTests : ServerTest
 {
 	[Fact]
-	public void AHotSeatGameContinuedFromTheMenuRunsInTheGameSceneAndLeavingItReturnsToALiveMenu()
+	public void AHotSeatGameContinuedFromTheMenuRunsInTheGameSceneAndTheBackKeyReturnsToALiveMenu()
 	{
 		StartMenu();
 		var map = new Map { idMapInfo = 1, grid = new HexGridData { Width = 5, Height = 3 } };
@@ -19,7 +19,7 @@ public class MainSceneTests : ServerTest
 		Assert.NotNull(HUD.Instance);
 		Assert.Equal(5, GridManager.Instance.Grid.Width);
 
-		HUD.Instance.LeaveGameByRecipientEvent();
+		Input.SetKeyDown(KeyCode.Escape);
 		Assert.True(RunUntil(() => Application.loadedLevelName == GameHost.MainScene && !SceneLoader.Instance.IsLoading));
 
 		var gui = GUIController.Instance;
