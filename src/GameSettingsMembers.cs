@@ -22,7 +22,7 @@ public partial class GameSettings {
     public const string sectionContainer = "sectionContainer";
     public const string ChallengeTitleLabelName = "ChallengeTitleLabelName";
     public const string ChallengeTitleIcon = "ChallengeTitleIcon";
-    public const string PopupCloseMessageForController = "PopupCloseMessageForController";
+    public const string PopupCloseMessageForController = "SM_ClosePopup";
     public const string acceptOrDeclinePopup = "acceptOrDeclinePopup";
     public const string challengeConfirmationPopup = "challengeConfirmationPopup";
     public const string popupTemplate = "popupTemplate";

@@ -33,6 +33,15 @@ public class TeacherChallenges : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The teacher has done showing the mission (the map's right button, or the map closing): the
+	/// popup closes as its cancel closes it.
+	/// </summary>
+	private void ShowHimDone()
+	{
+		this.GetComponent<Popup>().SM_ClosePopup();
+	}
+
+	/// <summary>
 	/// Releases the textures loaded in UpdateView when the view goes away.
 	/// </summary>
 	private void OnDestroy()
