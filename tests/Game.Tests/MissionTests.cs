@@ -58,7 +58,11 @@ public class MissionTests : ServerTest
 
 		EnterNextMission(map);
 		Assert.Equal(GameMode.Challenge, GameController.gameMode);
-		Tap(1, 2); Tap(2, 2); Tap(3, 2);
+		System.Console.WriteLine("popup " + PopupStack.CurrentPopup + " units " + string.Join(",", BaseUnit.GetAllUnits().ConvertAll(u => u.name + u.team + "@" + u.GetTile()?.Location.q + "," + u.GetTile()?.Location.r + " hp" + u.CurrentHealth)) + " locked " + HUD.IsInputLocked + " team " + GameController.Instance.CurrentTeam);
+		Tap(1, 2);
+		System.Console.WriteLine("sel " + GameController.Instance.SelectedUnit);
+		Tap(2, 2); Tap(2, 2); Tap(3, 2);
+		System.Console.WriteLine("popup " + PopupStack.CurrentPopup + " units " + string.Join(",", BaseUnit.GetAllUnits().ConvertAll(u => u.name + u.team + "@" + u.GetTile()?.Location.q + "," + u.GetTile()?.Location.r + " hp" + u.CurrentHealth)) + " locked " + HUD.IsInputLocked);
 
 		Assert.Equal(GameState.Won, GameController.Instance.CurrentGameState);
 		Assert.Equal(3, Missions.GetChallengeStars(101));
