@@ -187,9 +187,10 @@ public static partial class GameHost
 			buttonHolder.transform.parent = hud.transform;
 			button.transform.parent = buttonHolder.transform;
 		}
-		// The tutorial's welcome message is a popup, and its unit pointer follows the unit.
+		// The tutorial's welcome message is a popup, and its unit pointer follows the unit; the pointer is a unit with a mesh.
 		Resources.Load<GameObject>(ResourcesPath.WELCOME).AddComponent<Popup>();
 		Resources.Load<GameObject>("Scenes/PvE/Info/PointerOnUnitPrefab").AddComponent<UIFollow2>();
+		Resources.Load<GameObject>(UnitPointer.UNIT_POINTER).GetComponent<UnitPointer>().subMeshController.gameObject.AddComponent<SkinnedMeshRenderer>();
 		return hud;
 	}
 }

@@ -5,17 +5,15 @@ public class MissionTests : ServerTest
 {
 	static ChallengesConfigCacheManager Missions { get { return ChallengesConfigCacheManager.Instance; } }
 
-	/// <summary>From the host's start, the player opens the packs screen and taps the shipped pack's row.</summary>
+	/// <summary>From the host's start, the player opens the packs screen once the shop's catalogue is in, and taps the shipped pack's row.</summary>
 	ChallengesForm OpenMissionMap()
 	{
-		System.Console.SetOut(new System.IO.StreamWriter("/tmp/i22.log") { AutoFlush = true });
-		server.AddProduct(2, "team_2_pirates", "deck", 120, 0, 0, 1);
-		var gui = SignIn("Ann");
+		System.Console.SetOut(new System.IO.StreamWriter("/tmp/i22.log", true) { AutoFlush = true });
+		var gui = StartMenu();
 		RunUntil(() => ShopController.Instance.GetProduct("team_2_pirates") != null);
 		gui.SM_ShowMissionsPack();
 		var rows = gui.viewMissionsPacks.GetComponent<MissionPacksScreen>().missionContainer.transform;
-		RunUntil(() => rows.childCount > 0);
-		System.Console.WriteLine("view " + GlobalController.Instance.GetCurrentView() + " sku " + TeamsConfig.Instance.GetTeamSetup(1).sku + " products " + string.Join(",", System.Array.ConvertAll(ShopController.Instance.currentInventory.products, p => p.sku + ":" + p.quantity)));
+		Assert.Equal(1, rows.childCount);
 		rows.GetChild(0).GetComponent<ChallengePackPrefab>().SM_ButtonClicked();
 		RunUntil(() => GlobalController.Instance.GetCurrentView() == "SubChallenges" && !gui.IsSubChallengesloading);
 		return gui.viewSubChallenges.GetComponent<ChallengesForm>();
@@ -26,6 +24,11 @@ public class MissionTests : ServerTest
 	{
 		map.buttonNextMission.SendMessage("OnClick");
 		PopupStack.CurrentPopup.GetComponent<TeacherChallenges>().SM_EnterChallenge();
+		RunUntilLoaded();
+	}
+
+	static void RunUntilLoaded()
+	{
 		RunUntil(() => GameController.Instance != null && GameController.Instance.CurrentTurn != null);
 		PlayerLoop.RunFrames(60);
 	}
@@ -37,6 +40,13 @@ public class MissionTests : ServerTest
 	{
 		MessageManager.SendWithArgument(EventNames.OnUnitSelect, At(q, r));
 		PlayerLoop.RunFrames(60);
+	}
+
+	/// <summary>Mission 101: the player's knight steps beside the AI's and strikes it down.</summary>
+	static void WinTheFirstMission()
+	{
+		Tap(1, 2); Tap(2, 2);
+		Tap(2, 2); Tap(3, 2);
 	}
 
 	static string[] Markers(ChallengesForm form)
@@ -51,21 +61,59 @@ public class MissionTests : ServerTest
 	}
 
 	[Fact]
-	public void ThePackOpensItsMapAndItsFirstMissionIsWonWithItsStarsAndRewardAndOpensTheNext()
+	public void ThePackOpensItsMapWhoseFirstMissionIsWonWithItsStarsAndRewardAndOpensTheNext()
 	{
 		var map = OpenMissionMap();
 		Assert.Equal(new[] { "missionOpenedPrefab(Clone) 101", "missionTreasureClosePrefab(Clone) 102" }, Markers(map));
 
 		EnterNextMission(map);
 		Assert.Equal(GameMode.Challenge, GameController.gameMode);
-		System.Console.WriteLine("popup " + PopupStack.CurrentPopup + " units " + string.Join(",", BaseUnit.GetAllUnits().ConvertAll(u => u.name + u.team + "@" + u.GetTile()?.Location.q + "," + u.GetTile()?.Location.r + " hp" + u.CurrentHealth)) + " locked " + HUD.IsInputLocked + " team " + GameController.Instance.CurrentTeam);
-		Tap(1, 2);
-		System.Console.WriteLine("sel " + GameController.Instance.SelectedUnit);
-		Tap(2, 2); Tap(2, 2); Tap(3, 2);
-		System.Console.WriteLine("popup " + PopupStack.CurrentPopup + " units " + string.Join(",", BaseUnit.GetAllUnits().ConvertAll(u => u.name + u.team + "@" + u.GetTile()?.Location.q + "," + u.GetTile()?.Location.r + " hp" + u.CurrentHealth)) + " locked " + HUD.IsInputLocked);
+		WinTheFirstMission();
 
 		Assert.Equal(GameState.Won, GameController.Instance.CurrentGameState);
 		Assert.Equal(3, Missions.GetChallengeStars(101));
-		Assert.True(Missions.IsChallengeUnlocked(102));
+		var reward = Missions.GetChallengeByUID(101).challengeReward.challengeExtraReward;
+		Assert.Equal((40, 20), (reward.gold, reward.tput));
+		GameController.Instance.OnMainButtonClick();
+		RunUntil(() => Application.loadedLevelName == GameHost.MainScene && GlobalController.Instance.GetCurrentView() == "SubChallenges");
+		Assert.Equal(new[] { "missionPassedPrefab(Clone) 101", "missionTreasureOpenPrefab(Clone) 102" }, Markers(GUIController.Instance.viewSubChallenges.GetComponent<ChallengesForm>()));
+	}
+
+	[Fact]
+	public void TheFirstMissionIsLostWhenThePlayerEndsTheTurnBesideTheAIsKnightWhichStrikesFirst()
+	{
+		EnterNextMission(OpenMissionMap());
+		Tap(1, 2); Tap(2, 2);
+
+		GameController.Instance.OnMainButtonClick();
+		PlayerLoop.RunFrames(300);
+
+		Assert.True(At(2, 2).GetUnit().IsDead);
+		Assert.Equal(GameState.Lost, GameController.Instance.CurrentGameState);
+	}
+
+	[Fact]
+	public void AfterTheFirstMissionTheNextTutorialShowsItsStepRefusesAnotherMoveAcceptsTheScriptedAttackAndCompletes()
+	{
+		EnterNextMission(OpenMissionMap());
+		WinTheFirstMission();
+
+		GameController.Instance.ToNextTutorial();
+		RunUntil(() => GameController.gameMode == GameMode.Tutorial && GameController.Instance != null && TutorialAI.Instance != null);
+		PlayerLoop.RunFrames(60);
+		var knight = At(1, 2).GetUnit();
+		var enemy = At(2, 2).GetUnit();
+		Object.FindObjectOfType<WelcomeMessageMentor>().SendMessage("SM_Continue");
+		PlayerLoop.RunFrames(30);
+		Assert.Equal("tutorial_1_attack", HUD.Instance.speechBoard.GetComponentInChildren<UILabel>().text);
+		Assert.Contains(At(1, 2).GetUnits(), unit => unit is UnitPointer);
+
+		Tap(1, 2); Tap(0, 2);
+		Assert.Same(At(1, 2), knight.GetTile());
+		Tap(2, 2);
+
+		Assert.True(enemy.IsDead);
+		Assert.Equal(GameState.Won, GameController.Instance.CurrentGameState);
+		Assert.True(TutorialsConfigCacheManager.Instance.IsCompleted(1));
 	}
 }

@@ -21,6 +21,8 @@ namespace UnityEngine
 
         public static Object Load(string path, Type systemTypeInstance)
         {
+            // Missing art asked for untyped is the blank prefab asked for as a GameObject: one asset, one object.
+            if (systemTypeInstance == typeof(Object) && FindFile(path) == null) systemTypeInstance = typeof(GameObject);
             string key = path + "|" + systemTypeInstance.Name;
             if (s_Cache.TryGetValue(key, out var cached) && cached) return cached;
             var obj = LoadFile(path, systemTypeInstance);
