@@ -73,7 +73,9 @@ public class MissionTests : ServerTest
 		Assert.Equal(3, Missions.GetChallengeStars(101));
 		var reward = Missions.GetChallengeByUID(101).challengeReward.challengeExtraReward;
 		Assert.Equal((40, 20), (reward.gold, reward.tput));
-		Assert.True(Missions.IsChallengeUnlocked(102));
+		GameController.Instance.OnMainButtonClick();
+		RunUntil(() => Application.loadedLevelName == GameHost.MainScene && GUIController.Instance.viewSubChallenges.activeInHierarchy);
+		Assert.Equal(new[] { "missionPassedPrefab(Clone) 101", "missionTreasureOpenPrefab(Clone) 102" }, Markers(GUIController.Instance.viewSubChallenges.GetComponent<ChallengesForm>()));
 	}
 
 	[Fact]
