@@ -391,7 +391,8 @@ public static class GameEvent
 	/// <summary>A submit's connection failed: the server was not reached (NetworkController sends NET_NOT_REACHABLE).</summary>
 	public const string GAME_SUBMITED_FAIL_CONNECTION = "NET_NOT_REACHABLE";
 	public const string GAME_SUBMITED_SUCCESSFULLY = "GAME_SUBMITED_SUCCESSFULLY";
-	public const string GUIController_Index_BackEvent = "GUIController_Index_BackEvent";
+	/// <summary>A language checkbox turned on (LanguageCheckboxValue raises it as Events.OnLanguageChanged).</summary>
+	public const string GUIController_Index_BackEvent = "OnLanguageChanged";
 	public const string GameController_EndGameRequestReceived = "GameController_EndGameRequestReceived";
 	/// <summary>The submit-status event, one key with GameEvents.SM_GameSubmitStateDidChange.</summary>
 	public const string GameController_GameSubmitStateChange = "SM_GameSubmitStateDidChange";
