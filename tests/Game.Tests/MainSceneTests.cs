@@ -119,4 +119,19 @@ public class MainSceneTests : ServerTest
 		Assert.False(PopupStack.popupsOpen);
 		Assert.True(confirm == null);
 	}
+
+	[Fact]
+	public void AnOnlineSubmitFailsWhenTheServerCannotBeReached()
+	{
+		StartMenu();
+		NetworkController.Instance.currentGame = new GameResponse();
+		var submit = new GameSubmitState();
+		submit.OnStart(null);
+		Assert.True(submit.IsSubmitting);
+
+		server.Stop();
+		NetworkController.Instance.UpdateProfile();
+		Assert.True(RunUntil(() => !submit.IsSubmitting));
+		Assert.False(NetworkController.IsConnected);
+	}
 }
