@@ -151,9 +151,7 @@ public static class Consts
 {
 	// ShopController announces the shop's products and balance loaded as EventId.BankInited.
 	public const string TRANSACTIONS_LIST_LOADED = EventId.BankInited;
-	public const string USER_PURCHASES_LOADED = "USER_PURCHASES_LOADED";
 	public const string PREFERENCES = "PREFERENCES";
-	public const string TROPHIES_LIST_LOADED = "TROPHIES_LIST_LOADED";
 	public const string USER_SCORES_UPDATED = "USER_SCORES_UPDATED";
 	// NetworkController announces the profile's scores saved (SaveUserPreferences) as Network_Profile_Updated.
 	public const string USER_SCORE_LOADED = "Network_Profile_Updated";
@@ -265,11 +263,6 @@ public static class ProductCategory
 	public const string COMMON = "COMMON";
 	public const string RARE = "RARE";
 	public const string EPIC = "EPIC";
-}
-
-public enum AbilityActivationType
-{
-	Manual
 }
 
 public enum PlayerSide

@@ -262,7 +262,6 @@ public static class EventEnum
 
 public static class MessageName
 {
-	public const string ON_CARD_INFO_SHOW_UP = "ON_CARD_INFO_SHOW_UP";
 	public const string ON_CARD_SWAPPED = "ON_CARD_SWAPPED";
 	public const string ON_CARD_TO_USE = "ON_CARD_TO_USE";
 	public const string ON_CARD_USED = "ON_CARD_USED";

@@ -1461,7 +1461,7 @@ public partial class GUIController : MonoBehaviour
             blitzConfirmationPopup.GetComponentInChildren<BlitzConfirmationPopup>().HideTimer();
             ConfirmPopup confirmingPopup = blitzConfirmationPopup.GetComponent<ConfirmPopup>();
             confirmingPopup.onCancel = () => BlitzRequestDeclined(reference);
-            confirmingPopup.onChoice1 = () => BlitzRequestAccepted(reference);
+            confirmingPopup.onChoice1 = () => AcceptActiveBlitz();
             confirmingPopup.Lifetime = 0;
             confirmingPopup.stopBubble = true;
             PopupStack.Instance.AddPopUp(blitzConfirmationPopup);
@@ -1740,7 +1740,7 @@ public partial class GUIController : MonoBehaviour
                     challengePopup.GetComponentInChildren<BlitzChallengeHasBeenMadePopup>().ShowFor(reference);
                     ConfirmPopup confirmingPopup = challengePopup.GetComponent<ConfirmPopup>();
                     confirmingPopup.onCancel = () => BlitzRequestDeclined(reference);
-                    confirmingPopup.onChoice1 = () => BlitzRequestAccepted(reference);
+                    confirmingPopup.onChoice1 = () => AcceptActiveBlitz();
                     confirmingPopup.Lifetime = closePopupSeconds;
                     confirmingPopup.stopBubble = true;
                     PopupStack.Instance.AddPopUp(challengePopup);
@@ -2436,23 +2436,6 @@ public partial class GUIController : MonoBehaviour
     public static class DeckType
     {
         public const int InChallenge = 2;
-    }
-
-    /// <summary>
-    /// The player took up a timed match another player asked for: the game is accepted on the
-    /// server and team setup opens for a timed match. As in AcceptActiveBlitz, the opponent id is
-    /// cleared so setup does not treat it as a new direct challenge.
-    /// </summary>
-    void BlitzRequestAccepted(GameReference reference)
-    {
-        NetworkController.Instance.EnterGame(reference);
-        accepted = reference;
-        challengedUser = reference.OpponentPreferences;
-        if (challengedUser != null)
-        {
-            challengedUser.id = 0;
-        }
-        SM_ShowSetupForm(OnlineGameMode.Blitz);
     }
 
     /// <summary>

@@ -95,11 +95,9 @@ public partial class GameSettings {
     public string tutorialType = string.Empty;
 
     /// <summary>
-    /// The message the menu shows for a challenge scored for the first time, and the index of
-    /// the pack that holds it (-1 while there is none).
+    /// The message the menu shows for a challenge scored for the first time.
     /// </summary>
     public string messageState = string.Empty;
-    public int messageStatePackIndex = -1;
 
     /// <summary>
     /// Whether each move waits for the player's confirmation; set from the settings screen.
@@ -125,7 +123,6 @@ public partial class GameSettings {
 
     public void SetMessageState(string message, int packIndex) {
         messageState = message;
-        messageStatePackIndex = packIndex;
     }
 
     public void OpenNewsPage() {

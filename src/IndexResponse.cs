@@ -16,14 +16,6 @@ public class IndexResponse : CommonResponse
     public IndexResponse(Hashtable json) : base(json)
     {}
 
-    /// <summary>
-    /// The request's own result code, as the sender checks it.
-    /// </summary>
-    public int response_status_code
-    {
-        get { return type; }
-    }
-
     public override void FromJson(Hashtable json)
     {
         base.FromJson(json);

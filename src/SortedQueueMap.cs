@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 
-internal sealed class SortedQueueMap<T0, T1>
+internal sealed class PriorityQueue<T0, T1>
 {
 	private readonly SortedDictionary<T0, Queue<T1>> queues = new SortedDictionary<T0, Queue<T1>>();
 
-	public SortedQueueMap()
+	public PriorityQueue()
 	{
 	}
 

@@ -14,13 +14,6 @@ public class UIAtlas : MonoBehaviour
 		set { mMaterial = value; }
 	}
 
-	/// <summary>The atlas's sprites.</summary>
-	public List<UISpriteData> spriteList
-	{
-		get { return mSprites; }
-		set { mSprites = value ?? new List<UISpriteData>(); }
-	}
-
 	/// <summary>Size of one atlas pixel in widget units.</summary>
 	public float pixelSize
 	{

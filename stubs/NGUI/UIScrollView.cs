@@ -11,12 +11,10 @@ public class UIScrollView : MonoBehaviour
 		Unrestricted,
 	}
 
-	public delegate void OnDragNotification ();
-
 	public Movement movement = Movement.Horizontal;
 	public UIProgressBar verticalScrollBar;
 	/// <summary>Called when a drag of the content has ended.</summary>
-	public OnDragNotification onDragFinished;
+	public System.Action onDragFinished;
 
 	UIPanel mPanel;
 

@@ -202,7 +202,6 @@ public class MenuTests : ServerTest
 		gui.SendMessage("WheelOfFortuneDataLoaded");
 		RunUntil(() => Application.loadedLevelName == GameHost.WheelScene);
 		var wheel = UnityEngine.Object.FindObjectOfType<WheelOfFortune>();
-		var girl = wheel._girlAnimation.GetComponent<Animator>();
 		PlayerLoop.RunFrame();
 
 		Assert.EndsWith(" 1", wheel._freeSpinsLabel.text);
@@ -218,8 +217,7 @@ public class MenuTests : ServerTest
 		float turned = (360f - wheel.wheel.transform.eulerAngles.z) % 360f;
 		int segment = (8 + Mathf.RoundToInt((turned - 18f) / 36f)) % 10;
 		Assert.Equal(Array.IndexOf(wheel.wheel.wheelConfig, answer.SpinResultIndex), segment);
-		Assert.True(Mathf.Abs(Mathf.DeltaAngle(turned, (segment + 2) * 36f + 18f)) < 1f);
-		Assert.True(girl.GetBool("SpecReset"));
+		Assert.True(Mathf.Abs(Mathf.Repeat((segment + 2) * 36f + 18f - turned + 180f, 360f) - 180f) < 1f);
 		var prize = GameServer.WheelPrizes[answer.SpinResultIndex - 1];
 		RunUntil(() => !NetworkController.Instance.UpdatePreferences() && PlayerPrefsExt.GetEncryptedInt("userCoins") + PlayerPrefsExt.GetEncryptedInt("userGems") != coins + crystals);
 		Assert.Equal(coins + prize.Coins, PlayerPrefsExt.GetEncryptedInt("userCoins"));

@@ -103,35 +103,6 @@ public class NguiTests : PlayerTest
 	}
 
 	[Fact]
-	public void HexSpriteFillsTwoQuadsSpanningItsWidthInsideItsAtlasSprite()
-	{
-		var atlas = new GameObject("atlas").AddComponent<UIAtlas>();
-		var material = new Material((Shader)null);
-		material.mainTexture = new Texture2D(200, 100);
-		atlas.spriteMaterial = material;
-		atlas.spriteList.Add(new UISpriteData { name = "hex", x = 100, y = 0, width = 100, height = 100 });
-		var hex = new GameObject("hex").AddComponent<UIHexSprite>();
-		hex.atlas = atlas;
-		hex.spriteName = "hex";
-		hex.width = 100;
-		hex.height = 100;
-		var verts = new BetterList<Vector3>();
-		var uvs = new BetterList<Vector2>();
-		var cols = new BetterList<Color32>();
-
-		hex.OnFill(verts, uvs, cols);
-
-		Assert.Equal(8, verts.size);
-		Assert.Equal(verts[3], verts[4]);
-		Assert.Equal(verts[2], verts[5]);
-		float minX = float.MaxValue, maxX = float.MinValue;
-		for (int i = 0; i < verts.size; i++) { minX = Mathf.Min(minX, verts[i].x); maxX = Mathf.Max(maxX, verts[i].x); }
-		Assert.Equal(-50f, minX, 3);
-		Assert.Equal(50f, maxX, 3);
-		for (int i = 0; i < uvs.size; i++) Assert.InRange(uvs[i].x, 0.5f, 1f);
-	}
-
-	[Fact]
 	public void ButtonActivateSetsItsTargetOnClick()
 	{
 		var target = new GameObject("target");

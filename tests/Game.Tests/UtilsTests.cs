@@ -8,7 +8,7 @@ public class UtilsTests
 	[Fact]
 	public void SortedQueueMapServesTheLowestKeyFirstAndEachKeyInArrivalOrder()
 	{
-		var map = new SortedQueueMap<int, string>();
+		var map = new PriorityQueue<int, string>();
 		map.Enqueue(5, "late");
 		map.Enqueue(1, "first");
 		map.Enqueue(1, "second");

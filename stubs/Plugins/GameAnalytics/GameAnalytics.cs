@@ -11,13 +11,11 @@ public class GA_Settings : Object
     public bool OverrideUnique32BitUserID;
     public bool LogInformation;
     public bool DebugMode;
-    public string GameKey;
     public string SecretKey;
     public string CustomUserID;
 
     public void SetKeys(string gameKey, string secretKey)
     {
-        GameKey = gameKey;
         SecretKey = secretKey;
     }
 

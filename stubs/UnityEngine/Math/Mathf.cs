@@ -45,13 +45,8 @@ namespace UnityEngine
 
         public static float LerpAngle(float a, float b, float t)
         {
-            return a + DeltaAngle(a, b) * Clamp01(t);
-        }
-
-        public static float DeltaAngle(float current, float target)
-        {
-            float delta = Repeat(target - current, 360f);
-            return delta > 180f ? delta - 360f : delta;
+            float delta = Repeat(b - a, 360f);
+            return a + (delta > 180f ? delta - 360f : delta) * Clamp01(t);
         }
 
         public static float Repeat(float t, float length)

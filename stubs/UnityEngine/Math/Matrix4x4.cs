@@ -87,7 +87,6 @@ namespace UnityEngine
         }
 
         public Vector4 GetColumn(int index) => new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
-        public Vector4 GetRow(int index) => new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
 
         public void SetColumn(int index, Vector4 column)
         {
@@ -120,14 +119,6 @@ namespace UnityEngine
                 m20 * point.x + m21 * point.y + m22 * point.z + m23);
         }
 
-        public Vector3 MultiplyVector(Vector3 vector)
-        {
-            return new Vector3(
-                m00 * vector.x + m01 * vector.y + m02 * vector.z,
-                m10 * vector.x + m11 * vector.y + m12 * vector.z,
-                m20 * vector.x + m21 * vector.y + m22 * vector.z);
-        }
-
         public static Matrix4x4 Rotate(Quaternion q)
         {
             // Columns are the rotated unit axes.
@@ -150,27 +141,6 @@ namespace UnityEngine
             m.SetColumn(2, m.GetColumn(2) * s.z);
             m.SetColumn(3, new Vector4(pos.x, pos.y, pos.z, 1f));
             return m;
-        }
-
-        public void SetTRS(Vector3 pos, Quaternion q, Vector3 s)
-        {
-            this = TRS(pos, q, s);
-        }
-
-        public Matrix4x4 transpose
-        {
-            get
-            {
-                Matrix4x4 t = new Matrix4x4();
-                for (int row = 0; row < 4; row++)
-                {
-                    for (int col = 0; col < 4; col++)
-                    {
-                        t[col, row] = this[row, col];
-                    }
-                }
-                return t;
-            }
         }
 
         // Gauss-Jordan elimination with partial pivoting; a singular matrix gives zero.

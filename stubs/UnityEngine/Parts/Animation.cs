@@ -114,7 +114,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { m_Parameters[name] = value; }
         public void SetInteger(string name, int value) { m_Parameters[name] = value; }
         public void SetFloat(string name, float value) { m_Parameters[name] = value; }
-        public bool GetBool(string name) { return m_Parameters.TryGetValue(name, out var v) && v is bool b && b; }
 
         /// <summary>No controller, so only the base layer exists.</summary>
         public string GetLayerName(int layerIndex) { return layerIndex == 0 ? "Base Layer" : ""; }
