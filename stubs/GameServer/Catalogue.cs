@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the shop's catalogue, made at start from the game's own configs in Resources/ (teams, team colours, avatar packs, extra cards, currency packs) and priced from the game's bundled catalogue (shopsettings.xml).
+// Stand-in for the game's server: the shop's catalogue, made at start from the game's own configs in Resources/ (teams, team colours, avatar packs, extra cards, the spyglass, currency packs; booster packs from the bundled catalogue) and priced from the game's bundled catalogue (shopsettings.xml).
 using System;
 using System.Globalization;
 using System.IO;
@@ -40,7 +40,10 @@ public sealed partial class GameServer
                 OwnLimit = (int)number("quantity_own_limit"),
                 Consumable = entry != null ? number("consumable") == 1 : (int?)config.Element("Consumable") == 1,
                 Free = number("IsFree") == 1,
-                Starting = (int)number("quantity")
+                Starting = (int)number("quantity"),
+                Name = (string)entry?.Element("name"),
+                Description = (string)entry?.Element("description"),
+                Asset = (string)entry?.Element("asset")
             });
         };
         foreach (var team in load("Configs/Shop/Teams/TeamsConfig.xml").Element("Teams").Elements("Team"))
@@ -56,6 +59,13 @@ public sealed partial class GameServer
         foreach (var card in load("extracardsconfig.xml").Element("ExtraCards").Elements("ExtraCard"))
         {
             add((int)card.Element("UID"), card.Element("SKU").Value + SkuSuffix, "card", card);
+        }
+        var spyglass = load("Configs/Spyglasses.xml");
+        add(0, spyglass.Element("SKU").Value + SkuSuffix, "misc", spyglass);
+        // Booster packs have no config of their own: the client makes them from the catalogue (BoosterPacksConfig.LoadFromProducts).
+        foreach (var booster in bundled.Values.Where(p => (string)p.Element("category") == "booster"))
+        {
+            add(0, booster.Element("SKU").Value, "booster", booster);
         }
         // The currency packs' config (CurrencyPacksConfig), under its hidden resource name.
         foreach (var pack in load("_1168686305.xml").Elements().SelectMany(packs => packs.Elements("CurrencyPack")))

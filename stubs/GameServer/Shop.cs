@@ -41,7 +41,7 @@ public sealed partial class GameServer
     {
         int owned;
         me.Owned.TryGetValue(product.Sku, out owned);
-        return new Json
+        var entry = new Json
         {
             { "ID", product.Id },
             { "SKU", product.Sku },
@@ -53,6 +53,11 @@ public sealed partial class GameServer
             { "QUANTITY_OWN_LIMIT", product.OwnLimit },
             { "CONSUMABLE", product.Consumable ? 1 : 0 }
         };
+        foreach (var (key, text) in new[] { ("NAME", product.Name), ("DESCRIPTION", product.Description), ("ASSET", product.Asset) })
+        {
+            if (text != null) entry[key] = text;
+        }
+        return entry;
     }
 
     /// <summary>deck, level, blitz: the card products the player owns (CardProfile), all of which it may take into a game.</summary>
@@ -64,6 +69,7 @@ public sealed partial class GameServer
         return answer;
     }
 
+    /// <summary>The cards the player owns; card_category is the card's rarity (ProductCategory), and the game's configs give none: every card is common.</summary>
     List<object> CardEntries(User me)
     {
         return store.Products.Where(p => p.Category == "card" && me.Owned.GetValueOrDefault(p.Sku) > 0).Select(p => (object)new Json
@@ -71,7 +77,7 @@ public sealed partial class GameServer
             { "card_id", p.Sku },
             { "available", me.Owned[p.Sku] },
             { "in_use", 0 },
-            { "card_category", p.Category }
+            { "card_category", "COMMON" }
         }).ToList();
     }
 
@@ -119,6 +125,8 @@ public sealed partial class GameServer
     /// check, mode, amount, quantity, sku, user (ShopController.ShowPurchasePopup): a product with a
     /// coin price is paid in coins, one with a crystal price in crystals, when the player has
     /// enough; a free one is taken at no cost; one with only a cash price needs real money and is refused.
+    /// A booster pack bought is opened at once: it gives one of each card product of the catalogue
+    /// (productsForActivation), and is not kept.
     /// </summary>
     Json Purchase(Call call)
     {
@@ -158,11 +166,18 @@ public sealed partial class GameServer
         {
             return Error(Forbidden, "purchases with real money are not offered");
         }
-        int owned;
-        me.Owned.TryGetValue(product.Sku, out owned);
-        me.Owned[product.Sku] = owned + quantity;
+        // A booster pack is opened as it is bought: the player gets one of each card of the catalogue.
+        var opened = product.Category == "booster" ? store.Products.Where(p => p.Category == "card").ToList() : new List<Product> { product };
+        foreach (var got in opened)
+        {
+            me.Owned[got.Sku] = me.Owned.GetValueOrDefault(got.Sku) + quantity;
+        }
         store.TouchProfile(me);
         Json answer = ShopAnswer(me);
+        if (product.Category == "booster")
+        {
+            answer["productsForActivation"] = opened.Select(p => (object)ProductEntry(p, me)).ToList();
+        }
         answer["purchaseType"] = currency;
         answer["shopPrdName"] = product.Sku;
         return answer;

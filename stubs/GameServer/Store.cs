@@ -138,6 +138,8 @@ internal sealed class Product
     public bool Free;
     /// <summary>Units a new player owns: those the bundled catalogue holds.</summary>
     public int Starting;
+    /// <summary>The name and description keys and the picture the shop shows (a booster pack's).</summary>
+    public string Name, Description, Asset;
 }
 
 internal sealed class Store

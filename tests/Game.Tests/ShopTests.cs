@@ -1,72 +1,208 @@
-using System;
-using System.Diagnostics;
-using GameServerStandIn;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
+/// <summary>The shop's jobs from the host's start, against the server stand-in's catalogue (made from the game's configs).</summary>
 public class ShopTests : ServerTest
 {
-	public ShopTests()
-	{
-		var popups = PlayerLoop.CreateSceneObject("PopupStack", typeof(PopupStack));
-		popups.GetComponent<PopupStack>().blocker = PopupPrefab("Blocker");
-		popups.GetComponent<PopupStack>().message = PopupPrefab("Message");
-		popups.GetComponent<PopupStack>().shaderSimple.AddComponent<UIButtonMessage>();
-		popups.SetActive(true);
-	}
+	GUIController gui;
+	StoreForm store;
 
-
-	const string Rod = "card_lightning_rod_pirates";
-
-	static NetworkController Net { get { return NetworkController.Instance; } }
-
-	/// <summary>Runs frames until every request in flight has been answered.</summary>
-	static void RunUntilAnswered()
-	{
-		Assert.True(RunUntil(() => Net.GetComponent<Request>() == null));
-	}
+	static ShopController Shop { get { return ShopController.Instance; } }
 
 	/// <summary>
-	/// Connects and signs a new player up through the game's own calls, uploads the coins the
-	/// player earned to the profile, then opens the shop as the game does.
+	/// A signed-in player whose coins and crystals (earned by the game's rules, kept in the player's
+	/// prefs) reach the server with the profile, then opens the shop.
 	/// </summary>
-	ShopController OpenShop(int coins)
+	void OpenShop(int coins, int crystals = 0)
 	{
-		Net.Connect(string.Empty);
-		Assert.True(RunUntil(() => NetworkController.IsConnected));
-		Net.ConfirmLogin("shopper@example.org", "secret");
-		Assert.True(RunUntil(() => NetworkController.IsAuthenticated));
-		RunUntilAnswered();
+		gui = SignIn("Shopper");
 		PlayerPrefsExt.SetEncryptedInt("userCoins", coins);
-		Net.UpdateProfile();
-		RunUntilAnswered();
-		var shop = ShopController.Instance;
-		RunUntilAnswered();
-		return shop;
+		PlayerPrefsExt.SetEncryptedInt("userGems", crystals);
+		NetworkController.Instance.UpdateProfile();
+		Assert.True(RunUntil(() => NetworkController.Instance.GetComponent<Request>() == null));
+		gui.SendMessage("SM_ShowShop");
+		Assert.True(RunUntil(() => Shop.currentInventory.coins == coins && NetworkController.Instance.GetComponent<Request>() == null));
+		store = gui.viewShop.GetComponent<StoreForm>();
 	}
 
-	/// <summary>A shop item's buy button, set from the product as the store screens set it.</summary>
-	static BuyButton BuyButtonFor(Product product)
+	static T Row<T>(UIGrid grid) where T : Component
 	{
-		var go = PlayerLoop.CreateSceneObject("BuyButton", typeof(BuyButton));
-		var button = go.GetComponent<BuyButton>();
-		button.labelPrice.gameObject.AddComponent<UITablePositioned>();
-		go.SetActive(true);
-		button.UpdateData(product, null);
-		return button;
+		return grid.GetComponentsInChildren<T>(true).First();
+	}
+
+	/// <summary>The description popup a row's click opened, under the shop's TeamInfoForm.</summary>
+	T Description<T>() where T : Component
+	{
+		return gui.viewShop.GetComponentInChildren<TeamInfoForm>().GetComponentsInChildren<T>(false).Last();
+	}
+
+	static void Buy(BuyButton button)
+	{
+		button.SendMessage("OnClick");
+		Assert.True(RunUntil(() => NetworkController.Instance.GetComponent<Request>() == null));
+	}
+
+	static string Message()
+	{
+		return PopupStack.CurrentPopup.GetComponentInChildren<UILabel>().text;
 	}
 
 	[Fact]
-	public void TheShopLoadsTheServersCatalogue()
+	public void TheShopShowsRowsForTeamsBoostersAvatarsAndFeaturesAtTheCataloguesPrices()
 	{
-		server.AddProduct(57, Rod, "card", 120, 0, 0);
-		var shop = OpenShop(300);
+		OpenShop(1500);
 
-		var product = shop.GetProduct(ShopController.ProductIDs.CardLightingRod);
-		Assert.Equal(Rod, product.sku);
-		Assert.Equal(120, product.coinCost);
-		Assert.Contains(product, shop.cards);
-		Assert.Equal(300, shop.currentInventory.coins);
+		var team = store.gridTeams.GetComponentsInChildren<StoreTeamPrefab>(false).Single(r => r.team.sku == "team_2_pirates");
+		Assert.Equal("1000", team.labelPrice.labelCommon.text);
+		Assert.True(team.buttonBuy.activeSelf);
+		Assert.Equal("300", Row<StoreBoosterPrefab>(store.gridBoosters).labelPrice.labelCommon.text);
+		Assert.Contains(store.gridAvatars.GetComponentsInChildren<StoreAvatarsPrefab>(false), r => r.config.sku == "avatars_pack_2_pirates");
+		var spyglass = store.gridFeatures.GetComponentsInChildren<StoreFeaturePrefab>(false).Single(r => r.config is SpyglassConfig);
+		Assert.Equal("200", spyglass.labelPrice.labelCommon.text);
+	}
+
+	[Fact]
+	public void ATeamBoughtWithCoinsAndColoursWithCrystalsAreOwnedAndPaidForAndTheTeamBecomesThePlayers()
+	{
+		OpenShop(1500, 100);
+
+		store.gridTeams.GetComponentsInChildren<StoreTeamPrefab>(false).Single(r => r.team.sku == "team_2_pirates").SM_ButtonBuyClicked();
+		Buy(Description<TeamDescriptionPopup>().buttonBuy);
+		store.SM_ShowTabFeatures();
+		var colors = store.gridFeatures.GetComponentsInChildren<StoreFeaturePrefab>(false).Single(r => r.config is TeamColorsConfig);
+		colors.SM_ButtonBuyClicked();
+		Buy(Description<ColorsPackDescriptionPopup>().buttonBuy);
+
+		Assert.True(Shop.IsProductInInventory("team_2_pirates"));
+		Assert.True(Shop.IsProductInInventory("team_colors_pirates"));
+		Assert.Equal(500, Shop.currentInventory.coins);
+		Assert.Equal(50, Shop.currentInventory.accountBalance);
+		Assert.Equal(2, PlayerPrefsExt.GetInt(GeneralController.TEAM_KEY));
+		// Owned, the row shows no price and no buy button.
+		store.SM_ShowTabTeams();
+		store.SM_ShowTabFeatures();
+		Assert.True(colors.labelOwned.activeSelf);
+		Assert.False(colors.buttonBuy.activeSelf);
+	}
+
+	[Fact]
+	public void AnItemTooDearIsRefusedWithTheShopsMessage()
+	{
+		OpenShop(100);
+
+		store.SM_ShowTabFeatures();
+		store.gridFeatures.GetComponentsInChildren<StoreFeaturePrefab>(false).Single(r => r.config is SpyglassConfig).SM_ButtonBuyClicked();
+		Buy(Description<SpyglassDescriptionPopup>().buttonBuyAllGames);
+
+		Assert.Equal(Localization.Localize("not enough coins"), Message());
+		Assert.False(Shop.IsProductInInventory(SpyglassConfig.Instance.sku));
+		Assert.Equal(100, Shop.currentInventory.coins);
+	}
+
+	[Fact]
+	public void ARealMoneyBuyIsLeftUnpaidByTheStoreAndRefusedThroughSteamWithAMessage()
+	{
+		OpenShop(300);
+		store.gridTeams.GetComponentsInChildren<StoreTeamPrefab>(false).Single(r => r.team.sku == "team_2_pirates").SM_ButtonBuyClicked();
+		var button = Description<TeamDescriptionPopup>().buttonBuy;
+		// A product sold for real money only: its buy button goes to the store.
+		button.UpdateData(Shop.GetProduct("crystals_pack_1_pirates"), null);
+		Assert.True(button.VIP);
+
+		button.Mode = BuyButton.Methods.Google;
+		button.SendMessage("OnClick");
+		Assert.Null(NetworkController.Instance.GetComponent<Request>());
+		// Paid in the store (the test's own say-so), the server does not accept the receipt.
+		GoogleIAB.paid = true;
+		try { Buy(button); }
+		finally { GoogleIAB.paid = false; }
+		Assert.Equal(Localization.Localize("purchases with real money are not offered"), Message());
+		PopupStack.Instance.ClosePopUp();
+		button.Mode = BuyButton.Methods.Steam;
+		Buy(button);
+
+		Assert.Equal(Localization.Localize("purchases with real money are not offered"), Message());
+		Shop.UpdateNow();
+		Assert.True(RunUntil(() => NetworkController.Instance.GetComponent<Request>() == null));
+		Assert.False(Shop.IsProductInInventory("crystals_pack_1_pirates"));
+		Assert.Equal(0, Shop.currentInventory.accountBalance);
+	}
+
+	[Fact]
+	public void RestoringPurchasesFindsNone()
+	{
+		OpenShop(0);
+
+		store.SM_RestorePurchases();
+
+		Assert.Equal(Localization.Localize("Not_found_restorable_purchases"), Message());
+	}
+
+	[Fact]
+	public void ABoughtBoosterOpensTheBoosterScreenAndGivesItsCards()
+	{
+		OpenShop(500);
+
+		store.SM_ShowTabCards();
+		Row<StoreBoosterPrefab>(store.gridBoosters).SM_ButtonBuyClicked();
+		Buy(Description<BoosterPackDescriptionPopup>().buttonBuy);
+
+		Assert.Equal("BoosterPurchased", GlobalController.Instance.GetCurrentView());
+		Assert.Equal("booster_gold_name", gui.viewBoosterPackPurchased.GetComponent<BoosterPurchased>().namePack.text);
+		Assert.Equal(200, Shop.currentInventory.coins);
+		Assert.True(Shop.IsProductInInventory("card_mine_pirates") && Shop.IsProductInInventory("card_potion_pirates"));
+	}
+
+	/// <summary>Buys the booster (one of each card) as often as asked.</summary>
+	void BuyBoosters(int count)
+	{
+		OpenShop(300 * count);
+		store.SM_ShowTabCards();
+		for (int i = 0; i < count; i++)
+		{
+			gui.SendMessage("SM_ShowShop");
+			Row<StoreBoosterPrefab>(store.gridBoosters).SM_ButtonBuyClicked();
+			Buy(Description<BoosterPackDescriptionPopup>().buttonBuy);
+		}
+	}
+
+	[Fact]
+	public void TheExtraCardsAndPowerCardsScreensListTheOwnedCards()
+	{
+		BuyBoosters(1);
+
+		gui.ShowExtraCardsForm();
+		var extras = gui.viewExtraCards.GetComponent<ExtraCardsScreen>();
+		Assert.True(RunUntil(() => extras.grid.GetComponentsInChildren<ExtraCardViewPrefab>(false).Length == 2));
+		gui.SM_ShowPowerCardsForm();
+
+		var power = gui.viewPowerCards.GetComponent<PowerCardsForm>();
+		Assert.True(RunUntil(() => power.gridCards.GetComponentsInChildren<CardPrefab>(false).Length == 2));
+	}
+
+	[Fact]
+	public void TwoOwnedCardsCraftedGiveTheServersCard()
+	{
+		BuyBoosters(2);
+		gui.SM_ShowPowerCardsForm();
+		Assert.True(RunUntil(() => Shop.currentCards != null && Shop.currentCards.Length == 2));
+
+		gui.SM_ShowCraftCardsForm();
+		var craft = gui.viewCraftCards.GetComponent<CraftCardsForm>();
+		var mine = craft.gridCards.GetComponentsInChildren<CraftCardPrefab>(false).Single(c => c.GetProduct().sku == "card_mine_pirates");
+		for (int i = 1; i <= 2; i++)
+		{
+			mine.SM_CardClicked();
+			Assert.True(RunUntil(() => craft.GetOccupiedSlotsCount() == i));
+		}
+		craft.SM_CraftCard();
+		Assert.True(RunUntil(() => PopupStack.CurrentPopup != null && PopupStack.CurrentPopup.GetComponent<NewExtraCardDescriptionPopup>() != null));
+
+		var potion = Assert.Single(Shop.currentCards);
+		Assert.Equal("card_potion_pirates", potion.sku);
+		Assert.Equal(3, potion.Available);
+		Assert.Equal(Localization.Localize("card_potion_name"), PopupStack.CurrentPopup.GetComponent<NewExtraCardDescriptionPopup>().nameLabel.text);
 	}
 
 	[Fact]
@@ -82,149 +218,18 @@ public class ShopTests : ServerTest
 		Assert.False(shop.IsConsumable("card_mine_pirates"));
 		// An incremental card is blocked from being bought again as a whole.
 		Assert.True(shop.IsCardBlocked("card_mine_pirates"));
-		Assert.False(shop.IsCardBlocked("colors_pack_pirates"));
+		Assert.False(shop.IsCardBlocked("team_colors_pirates"));
 	}
 
 	[Fact]
 	public void TheServersCatalogueIsKeptForTheNextStart()
 	{
-		server.AddProduct(57, Rod, "card", 120, 0, 0);
 		OpenShop(300);
 
 		PlayerLoop.Reset();
 		Application.persistentDataPath = DataPath;
-		var shop = ShopController.Instance;
 
-		Assert.Equal(120, shop.GetProduct(Rod).coinCost);
-		Assert.Equal(300, shop.currentInventory.coins);
-	}
-
-	[Fact]
-	public void ATeamBoughtWithCoinsIsOwnedTheCoinsGoDownAndItBecomesThePlayersTeam()
-	{
-		server.AddProduct(2, "team_2_pirates", "deck", 120, 0, 0, 1);
-		var shop = OpenShop(300);
-
-		BuyButtonFor(shop.GetProduct("team_2_pirates")).SendMessage("OnClick");
-		RunUntilAnswered();
-
-		Assert.True(shop.IsProductInInventory("team_2_pirates"));
-		Assert.Equal(180, shop.currentInventory.coins);
-		Assert.Equal(2, PlayerPrefsExt.GetInt(GeneralController.TEAM_KEY));
-	}
-
-	[Fact]
-	public void APurchaseIsRefusedForWantOfCoins()
-	{
-		server.AddProduct(57, Rod, "card", 120, 0, 0);
-		var shop = OpenShop(100);
-		string message = null;
-		Callback<string, int> heard = (text, code) => message = text;
-		Messenger.AddListener(EventId.ShopMessage, heard);
-
-		BuyButtonFor(shop.GetProduct(Rod)).SendMessage("OnClick");
-		RunUntilAnswered();
-		Messenger.RemoveListener(EventId.ShopMessage, heard);
-
-		Assert.Equal("not enough coins", message);
-		Assert.False(shop.IsProductInInventory(Rod));
-		Assert.Equal(100, shop.currentInventory.coins);
-	}
-
-	[Fact]
-	public void AStorePurchaseIsLeftUnpaidByTheBillingStandIn()
-	{
-		server.AddProduct(24, "coins_pack_1_pirates", "balance", 0, 0, 0.99);
-		var shop = OpenShop(300);
-		var button = BuyButtonFor(shop.GetProduct("coins_pack_1_pirates"));
-		button.Mode = BuyButton.Methods.Google;
-		Assert.True(button.VIP);
-
-		button.SendMessage("OnClick");
-
-		// No receipt reached the server, and after a fresh look at the catalogue nothing is owned.
-		Assert.Null(Net.GetComponent<Request>());
-		shop.UpdateNow();
-		RunUntilAnswered();
-		Assert.False(shop.IsProductInInventory("coins_pack_1_pirates"));
-		Assert.Equal(300, shop.currentInventory.coins);
-	}
-
-	[Fact]
-	public void StorePurchasesAreGrantedOnlyOnTheServersWord()
-	{
-		server.AddProduct(18, "crystals_pack_1_pirates", "balance", 0, 0, 1.99);
-		var shop = OpenShop(300);
-		var button = BuyButtonFor(shop.GetProduct("crystals_pack_1_pirates"));
-		string message = null;
-		Callback<string, int> heard = (text, code) => message = text;
-		Messenger.AddListener(EventId.ShopMessage, heard);
-
-		// Paid in the store (the test's own say-so), but the server does not accept the receipt.
-		button.Mode = BuyButton.Methods.Google;
-		GoogleIAB.paid = true;
-		try
-		{
-			button.SendMessage("OnClick");
-			RunUntilAnswered();
-		}
-		finally
-		{
-			GoogleIAB.paid = false;
-		}
-		Assert.False(string.IsNullOrEmpty(message));
-		// Through Steam, the desktop build's store, the server opens no cart.
-		button.Mode = BuyButton.Methods.Steam;
-		button.SendMessage("OnClick");
-		RunUntilAnswered();
-		Messenger.RemoveListener(EventId.ShopMessage, heard);
-
-		shop.UpdateNow();
-		RunUntilAnswered();
-		Assert.False(shop.IsProductInInventory("crystals_pack_1_pirates"));
-	}
-
-	[Fact]
-	public void TwoOwnedCardsAreCraftedIntoTheServersCard()
-	{
-		server.AddProduct(70, "card_mine_pirates", "card", 100, 0, 0);
-		server.AddProduct(81, "card_potion_pirates", "card", 100, 0, 0);
-		var shop = OpenShop(300);
-		var button = BuyButtonFor(shop.GetProduct("card_mine_pirates"));
-		button.Qty = 2;
-		button.SendMessage("OnClick");
-		RunUntilAnswered();
-
-		Net.CraftCards(new System.Collections.ArrayList { "card_mine_pirates", "card_mine_pirates" });
-		RunUntilAnswered();
-
-		Assert.Equal("card_potion_pirates", Assert.Single(shop.currentCards).sku);
-	}
-
-	[Fact]
-	public void AStoreEntryShowsItsPriceUntilOwnedThenShowsItOwned()
-	{
-		server.AddProduct(14, TeamColorsConfig.Instance.sku, "colors", 200, 0, 0, 1);
-		var shop = OpenShop(300);
-		var grid = new GameObject("grid");
-		var go = PlayerLoop.CreateSceneObject("StoreColorsPrefab", typeof(StoreColorsPrefab));
-		go.transform.parent = grid.transform;
-		var entry = go.GetComponent<StoreColorsPrefab>();
-		entry.labelPrice.gameObject.AddComponent<UITablePositioned>();
-		PlayerLoop.AddSceneComponent(entry.buttonBuy, typeof(BuyButton));
-		go.SetActive(true);
-		entry.config = TeamColorsConfig.Instance;
-
-		entry.UpdatePanel();
-		Assert.True(entry.labelPrice.labelCommon.gameObject.activeSelf);
-		Assert.Equal("200", entry.labelPrice.labelCommon.text);
-		Assert.False(entry.labelPrice.labelVIP.gameObject.activeSelf);
-		Assert.True(entry.buttonBuy.activeInHierarchy);
-
-		entry.buttonBuy.SendMessage("OnClick");
-		RunUntilAnswered();
-		entry.UpdatePanel();
-		Assert.False(entry.labelPrice.labelCommon.gameObject.activeSelf);
-		Assert.False(entry.buttonBuy.activeSelf);
+		Assert.Equal(300, Shop.currentInventory.coins);
+		Assert.Equal("booster_gold_pirates", Shop.GetProduct("booster_gold_pirates").sku);
 	}
 }
