@@ -105,6 +105,7 @@ public static partial class GameHost
 				input.label.transform.parent = input.transform;
 			}
 		ProfileLayout(gui);
+		AccountParts(root);
 		MissionsLayout(gui);
 		root.SetActive(true);
 	}

@@ -16,7 +16,8 @@ using System.Runtime.ExceptionServices;
 public static class EventBus
 {
 	public const string START_MISSION_PACK = "START_MISSION_PACK";
-	public const string USER_LOGGED_IN = "USER_LOGGED_IN";
+	// NetworkController's answer to a merge that linked the account.
+	public const string USER_LOGGED_IN = "User_Merge_Success";
 	public const string ENTER_CHALLENGE = "ENTER_CHALLENGE";
 	public const string CHALLENGE_COMPLETE_BLOCKER = "CHALLENGE_COMPLETE_BLOCKER";
 	public const string CARD_TO_DECK = "CARD_TO_DECK";

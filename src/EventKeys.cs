@@ -337,7 +337,8 @@ public static class ClientProcessingEvents
 	public const string ApplicationStart = "ApplicationStart";
 	public const string FallThroughClick = "FallThroughClick";
 	public const string HandleUrlOpened = "HandleUrlOpened";
-	public const string LoginSuccess = "LoginSuccess";
+	// NetworkController's signed-in event.
+	public const string LoginSuccess = "NET_LOGGED_IN";
 	public const string PurchaseComplete = "PurchaseComplete";
 }
 

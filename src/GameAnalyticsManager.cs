@@ -20,13 +20,13 @@ public class GameAnalyticsManager : MonoBehaviour {
     /// </summary>
     void OnEnable()
     {
-        EventManager.listenTo("PlayerController.SignInSucceeded", onSignInSucceeded);
+        EventManager.listenTo(ClientProcessingEvents.LoginSuccess, onSignInSucceeded);
         EventManager.listenTo<bool>("PlayerController.GotPurchaseSuccess", onPurchaseSuccess);
     }
 
     void OnDisable()
     {
-        EventManager.stopListeningTo("PlayerController.SignInSucceeded", onSignInSucceeded);
+        EventManager.stopListeningTo(ClientProcessingEvents.LoginSuccess, onSignInSucceeded);
         EventManager.stopListeningTo<bool>("PlayerController.GotPurchaseSuccess", onPurchaseSuccess);
     }
 

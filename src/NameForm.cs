@@ -71,6 +71,7 @@ public class NameForm : MonoBehaviour
 		Messenger.AddListener<Boolean>("NET_COMPLETE", SM_OnUsernameSubmitted);
 		Messenger.AddListener<int>("onPlayerRegistrated", SM_OnPlayerAuthorized);
 		Messenger.AddListener("NET_MERGEFORM", SM_OnMergeNeeded);
+		Messenger.AddListener<string>("NET_NAME_SUGGEST", SetUsername);
 	}
 	void OnDisable()
 	{
@@ -78,6 +79,7 @@ public class NameForm : MonoBehaviour
 		Messenger.RemoveListener<Boolean>("NET_COMPLETE", SM_OnUsernameSubmitted);
 		Messenger.RemoveListener<int>("onPlayerRegistrated", SM_OnPlayerAuthorized);
 		Messenger.RemoveListener("NET_MERGEFORM", SM_OnMergeNeeded);
+		Messenger.RemoveListener<string>("NET_NAME_SUGGEST", SetUsername);
 	}
 
 	/// <summary>

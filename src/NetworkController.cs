@@ -2268,7 +2268,7 @@ public partial class NetworkController : MonoBehaviour
                         ChallengesConfigCacheManager.Instance.LoadTutorialStars();
                     }
                 }
-                // Only a plain poll (showMessage false) raises User_TypeUpdated. It must compare
+                // Only a plain poll (showMessage false) raises onPlayerRegistrated. It must compare
                 // against the stored userType before SaveUserPreferences overwrites it a few lines
                 // below.
                 if (!showMessage)
@@ -2277,7 +2277,7 @@ public partial class NetworkController : MonoBehaviour
                     int userTypeResponse = response.userType;
                     if (userTypeResponse > userType)
                     {
-                        EventSystem.DispatchEvent("User_TypeUpdated", userTypeResponse);
+                        EventSystem.DispatchEvent("onPlayerRegistrated", userTypeResponse);
                     }
                 }
 

@@ -17,11 +17,11 @@ public class TapjoyPluginController : MonoBehaviour
 
 	private void OnEnable()
 	{
-		// Both the bool and the parameterless "NetworkProfileLoaded" messages are listened to, and
-		// each is removed in OnDisable.
-		MessageController.AddListener<bool>("ConnectToNetworkFinished", OnConnectedToNetworkFinished);
+		// Both the bool "NetworkProfileLoaded" message and the parameterless profile update are
+		// listened to, and each is removed in OnDisable.
+		MessageController.AddListener<bool>(GameEvent.NetworkController_IsConnectedChange, OnConnectedToNetworkFinished);
 		MessageController.AddListener<bool>("NetworkProfileLoaded", OnNetworkProfileLoaded);
-		MessageController.AddListener("NetworkProfileLoaded", OnNetworkProfileLoaded);
+		MessageController.AddListener(Consts.USER_SCORE_LOADED, OnNetworkProfileLoaded);
 		DebugUtils.Log(new object[]
 		{
 			"Tapjoy :::: "
@@ -36,9 +36,9 @@ public class TapjoyPluginController : MonoBehaviour
 
 	private void OnDisable()
 	{
-		MessageController.RemoveListener<bool>("ConnectToNetworkFinished", OnConnectedToNetworkFinished);
+		MessageController.RemoveListener<bool>(GameEvent.NetworkController_IsConnectedChange, OnConnectedToNetworkFinished);
 		MessageController.RemoveListener<bool>("NetworkProfileLoaded", OnNetworkProfileLoaded);
-		MessageController.RemoveListener("NetworkProfileLoaded", OnNetworkProfileLoaded);
+		MessageController.RemoveListener(Consts.USER_SCORE_LOADED, OnNetworkProfileLoaded);
 		TapjoyPlugin.viewClosed -= this.viewClosed;
 		TapjoyPlugin.connectCallSucceeded -= this.connectCallSucceeded;
 		TapjoyPlugin.videoAdCompleted -= this.onVideoAdComplete;

@@ -95,7 +95,7 @@ public sealed partial class GameServer
         return Answer(Ok);
     }
 
-    /// <summary>userName: 409 when another player has it (NetworkController.OnSetName).</summary>
+    /// <summary>userName: when another player has it, 300 with a free name made of it and a number under "suggest" (NetworkController.OnSetName).</summary>
     Json SetName(Call call)
     {
         string name = call.Text("userName").Trim();
@@ -106,7 +106,11 @@ public sealed partial class GameServer
         var holder = store.FindByName(name);
         if (holder != null && holder != call.User)
         {
-            return Error(Conflict, "the name is taken");
+            Json taken = Answer(NameTaken);
+            int n = 2;
+            while (store.FindByName(name + n) != null) n++;
+            taken["suggest"] = name + n;
+            return taken;
         }
         call.User.Nickname = name;
         store.TouchProfile(call.User);

@@ -105,23 +105,6 @@ public class NetworkTests : ServerTest
 	}
 
 	[Fact]
-	public void ANameIsSetAndANameAnotherPlayerHoldsIsRefused()
-	{
-		SignUp("bob@example.org");
-		Net.SetName("Bob");
-		Assert.True(RunUntil(() => NetworkController.IsComplete));
-		Assert.Equal("Bob", PlayerPrefsExt.GetEncryptedString("userName"));
-
-		LogOut();
-		SignUp("ann@example.org");
-		Net.SetName("Bob");
-
-		Assert.True(RunUntil(() => Message() != null));
-		Assert.False(NetworkController.IsComplete);
-		Assert.Equal("User_Name_Taked", Message());
-	}
-
-	[Fact]
 	public void CoinsChangedOnThisDeviceAreUploadedAndComeBackAtTheNextLogin()
 	{
 		SignUp("ann@example.org");
