@@ -106,6 +106,7 @@ public static partial class GameHost
 				input.label = new GameObject("Label", typeof(UILabel)).GetComponent<UILabel>();
 				input.label.transform.parent = input.transform;
 			}
+		FriendsLayout(gui);
 		root.SetActive(true);
 	}
 
@@ -192,6 +193,7 @@ public static partial class GameHost
 		// The tutorial's welcome message is a popup, and its unit pointer follows the unit.
 		Resources.Load<GameObject>(ResourcesPath.WELCOME).AddComponent<Popup>();
 		Resources.Load<GameObject>("Scenes/PvE/Info/PointerOnUnitPrefab").AddComponent<UIFollow2>();
+		ChatLayout(hud, layout);
 		return hud;
 	}
 }

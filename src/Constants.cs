@@ -59,7 +59,8 @@ public static class Constants
 	public const string ON_CHAT_MESSAGE_POST = "NET_MESSAGE";
 	public const string ON_PING_GET = "NET_PING";
 	public const string ON_LEAVE_MATCH = "ON_LEAVE_MATCH";
-	public const string ON_NEW_MESSAGE_UPDATE = "ON_NEW_MESSAGE_UPDATE";
+	// The unread count, which the chat button's badge (ShowChat) hears.
+	public const string ON_NEW_MESSAGE_UPDATE = "Chat.Received";
 	public const string ON_REQUEST_ERROR = "ON_REQUEST_ERROR";
 
 	// Analytics events (KontagentEventTracker) and their descriptions.

@@ -120,7 +120,8 @@ public static class EventSystem
 /// </summary>
 public static class Events
 {
-	public const string SHOW_USER_PROFILE = "SHOW_USER_PROFILE";
+	// A player to show: a friend's row clicked, or the player NetworkController's search found.
+	public const string SHOW_USER_PROFILE = "NET_SEARCH_FRIENDS";
 	public const string UPDATE_FRIEND_LIST = "UPDATE_FRIEND_LIST";
 	// The friends list's answer: the new list, or none changed since the last one.
 	public const string SUCCESS_FRIEND_REQUEST = "NET_FRIENDS";

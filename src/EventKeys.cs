@@ -79,14 +79,16 @@ public static class EventConstants
 	public const string GAME_ACTION = "GAME_ACTION";
 	public const string GAME_OVER = "GAME_OVER";
 	public const string GIFT_COLLECTED_SUCCESS = "GIFT_COLLECTED_SUCCESS";
-	public const string INDEX_RESPONSE = "INDEX_RESPONSE";
+	// A chat message pushed on the socket: the chat reads it as NetworkController's index answer.
+	public const string INDEX_RESPONSE = "NET_INDEX";
 	public const string INTRO_DESTROYED = "INTRO_DESTROYED";
 	public const string LOBBY_FINISHED = "LOBBY_FINISHED";
 	// NetworkController sends the lobby's games under this key.
 	public const string LOBBY_GET_GAMES_COMPLETE = "NET_GAMES_UPDATE";
 	public const string LOBBY_HIDE_LABELS = "LOBBY_HIDE_LABELS";
 	public const string NEW_UNIT_Created = "NEW_UNIT_Created";
-	public const string PLAYER_BACK_FROM_BACKGROUND = "PLAYER_BACK_FROM_BACKGROUND";
+	// The push channel (re)connects when the player is signed in: at the start's login and each later one.
+	public const string PLAYER_BACK_FROM_BACKGROUND = "NET_LOGGED_IN";
 	public const string PLAYER_IN_BACKGROUND = "PLAYER_IN_BACKGROUND";
 	public const string PLAYER_UPDATE_PREFERENCES = "PLAYER_UPDATE_PREFERENCES";
 	public const string RELEASE_DRAGGED_CARD = "RELEASE_DRAGGED_CARD";

@@ -139,7 +139,7 @@ public class WebSocketController : MonoBehaviour
     {
         DebugUtils.Log(EventConstants.PLAYER_BACK_FROM_BACKGROUND);
 
-        playerId = PlayerPrefsExt.GetInt("PlayerID");
+        playerId = PlayerPrefsExt.GetEncryptedInt("userId");
 
         if (_xmppCon != null)
         {

@@ -204,7 +204,7 @@ public sealed partial class GameServer
         {
             // friendStatus 1 friends, 2 a request to the viewer, 3 a request from the viewer; state
             // 2 marks a request waiting for the viewer's answer; friendRequestState 0 friends, 1 the
-            // viewer's request pending, 3 a request to the viewer (PreferencesResponse).
+            // viewer's request pending, 3 a request to the viewer, -1 none (PreferencesResponse).
             var link = store.FindLink(viewer.Id, user.Id);
             if (link != null && link.Accepted)
             {
@@ -225,6 +225,7 @@ public sealed partial class GameServer
             else
             {
                 entry["friendStatus"] = 0;
+                entry["friendRequestState"] = -1;
             }
         }
         return entry;

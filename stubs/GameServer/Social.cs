@@ -49,7 +49,7 @@ public sealed partial class GameServer
     }
 
     /// <summary>
-    /// userName: players whose name holds the text; without it, the accepted friends (the lobby's
+    /// userName: the player of that name; without it, the accepted friends (the lobby's
     /// list, NetworkController.GetFriends and SearchFriends).
     /// </summary>
     Json FriendsOrSearch(Call call)
@@ -65,17 +65,16 @@ public sealed partial class GameServer
         return FriendsAnswer(call.User, false);
     }
 
+    /// <summary>userName: the player of that name (PreferencesResponse, as NetworkController.OnSearchFriends shows it); 404 when there is none.</summary>
     Json SearchPlayers(Call call)
     {
-        string text = call.Text("userName").Trim();
-        if (text.Length == 0)
+        var found = store.FindByName(call.Text("userName").Trim());
+        if (found == null || found == call.User)
         {
-            return Answer(Forbidden);
+            return Error(NotFound, "no such user");
         }
-        var found = store.Users.Where(u => u != call.User && u.IsComplete && u.Nickname.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0)
-            .OrderBy(u => u.Nickname, StringComparer.OrdinalIgnoreCase).Take(50);
-        Json answer = Answer(Ok);
-        answer["friends"] = found.Select(u => (object)Entry(u, call.User)).ToList();
+        Json answer = Entry(found, call.User);
+        answer["code"] = Ok;
         return answer;
     }
 

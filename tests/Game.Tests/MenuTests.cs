@@ -20,15 +20,6 @@ public class MenuTests : ServerTest
 			if (icon.transform.Find("Icon") == null) new GameObject("Icon", typeof(UISprite)).transform.parent = icon.transform;
 	}
 
-	/// <summary>Puts the list under a scroll view, as the scene holds it.</summary>
-	static void InScrollView(GameObject list)
-	{
-		var view = new GameObject("Scroll View");
-		view.transform.parent = list.transform.parent;
-		view.AddComponent<UIScrollView>();
-		list.transform.parent = view.transform;
-	}
-
 	[Fact]
 	public void AScreenOpensOverTheLobbyAndBackReturnsToTheLobby()
 	{
@@ -189,33 +180,6 @@ public class MenuTests : ServerTest
 	}
 
 	[Fact]
-	public void AFriendRequestIsListedAndAcceptedFromTheList()
-	{
-		var gui = SignIn("Sociable");
-		var friend = new OtherPlayer(server, "Asker");
-		friend.Call("friend/add", "t", PlayerPrefsExt.GetEncryptedInt("userId").ToString());
-		var form = gui.viewChallenge.GetComponent<ChallengeForm>();
-		form.challengeFriendPrefab = Resources.Load<GameObject>("ChallengeFriendPrefab");
-		InScrollView(form.grid);
-		gui.SM_ShowLobby();
-		gui.SM_ShowChallengeForm();
-		RunUntil(() => form.gridRequestedFriends.transform.childCount > 0);
-
-		Assert.True(form.labelRequestedFriend.activeSelf);
-		var row = form.gridRequestedFriends.transform.GetChild(0).GetComponent<ChallengeFriendPrefab>();
-		Assert.Equal("Asker", row.nickName.text);
-
-		row.SM_OnChallenge();
-		Assert.True(form.friendDescription.buttonAcceptFriend.activeSelf);
-		form.SendMessage("AddToFriend");
-		RunUntil(() => form.grid.transform.childCount > 0 && form.gridRequestedFriends.transform.childCount == 0);
-
-		Assert.Equal("Asker", form.grid.transform.GetChild(0).GetComponent<ChallengeFriendPrefab>().nickName.text);
-		Assert.False(form.labelRequestedFriend.activeSelf);
-		Assert.Equal(1, friend.Call("friend").GetProperty("friends")[0].GetProperty("friendStatus").GetInt32());
-	}
-
-	[Fact]
 	public void TheWheelOpensWithTheDaysFreeSpinTurnsToThePrizeTheServerChoseAndRefusesASecondSpin()
 	{
 		var gui = SignIn("Spinner");
@@ -267,40 +231,5 @@ public class MenuTests : ServerTest
 		var first = credits.panel.transform.GetChild(0);
 		Assert.Equal("Development", first.Find(StringTable.Get(1168685968)).GetComponent<UILabel>().text);
 		Assert.Equal("The development team", first.Find(StringTable.Get(1168685980)).GetComponent<UILabel>().text);
-	}
-
-	[Fact]
-	public void AChatLineSentInAGameIsShownInTheChat()
-	{
-		var gui = SignIn("Talker");
-		var rival = new OtherPlayer(server, "Listener");
-		rival.Call("lobby/setup", "opponentId", PlayerPrefsExt.GetEncryptedInt("userId").ToString(), "team", "1", "gameType", "0");
-		var lobby = gui.viewLobby.GetComponent<LobbyForm>();
-		LobbyRows(lobby);
-		gui.SM_ShowLobby();
-		RunUntil(() => lobby.waitingGames.size > 0);
-		NetworkController.Instance.EnterGame(lobby.waitingGames[0]);
-		RunUntil(() => GameController.IsInOnlineMode());
-
-		var chat = PlayerLoop.CreateSceneObject("Chat", typeof(ChatMessageReader), typeof(ChatMessageSender));
-		var reader = chat.GetComponent<ChatMessageReader>();
-		reader.hostMessagePrefab = Resources.Load<GameObject>("MessagePrefabsController");
-		new GameObject("avatar", typeof(UITexture)).transform.parent = reader.hostMessagePrefab.GetComponent<MessagePrefabsController>().avatar.transform;
-		reader.avatarHost.material = new Material(reader.avatarHost.shader);
-		reader.containerForMessage.AddComponent<UITablePositioned>();
-		InScrollView(reader.containerForMessage);
-		chat.SetActive(true);
-		PlayerLoop.RunFrame();
-		var sender = chat.GetComponent<ChatMessageSender>();
-		sender.input.value = "good luck";
-		sender.OnSendEvent();
-		RunUntil(() => reader.containerForMessage.transform.childCount > 0);
-
-		Assert.Equal(1, reader.containerForMessage.transform.childCount);
-		var line = reader.containerForMessage.transform.GetChild(0).GetComponent<MessagePrefabsController>();
-		Assert.Equal("good luck", line.TextMessage);
-		Assert.Equal("Talker:", line.nickName.text);
-		Assert.Equal("", sender.input.value);
-		Assert.False(reader.noMessages.activeSelf);
 	}
 }

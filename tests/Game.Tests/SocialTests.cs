@@ -1,0 +1,69 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class SocialTests : ServerTest
+{
+	static string MyId() { return PlayerPrefsExt.GetEncryptedInt("userId").ToString(); }
+
+	static string[] Names(GameObject list)
+	{
+		return Enumerable.Range(0, list.transform.childCount).Select(i => list.transform.GetChild(i).GetComponent<ChallengeFriendPrefab>().nickName.text).ToArray();
+	}
+
+	ChallengeForm OpenFriends(GUIController gui)
+	{
+		var form = gui.viewChallenge.GetComponent<ChallengeForm>();
+		gui.SM_ShowLobby();
+		gui.SM_ShowChallengeForm();
+		return form;
+	}
+
+	[Fact]
+	public void TheFriendsScreenListsFriendsAndRequestsAndARequestAcceptedFromTheListJoinsTheFriends()
+	{
+		var gui = SignIn("Sociable");
+		new OtherPlayer(server, "Oldfriend").Call("friend/add", "t", MyId());
+		new OtherPlayer(server, "player@example.org", "secret").Call("lobby/invite", "userName", "Oldfriend");
+		new OtherPlayer(server, "Asker").Call("friend/add", "t", MyId());
+		var form = OpenFriends(gui);
+		RunUntil(() => form.gridRequestedFriends.transform.childCount > 0);
+
+		Assert.Equal(new[] { "Asker" }, Names(form.gridRequestedFriends));
+		Assert.Equal(new[] { "Oldfriend" }, Names(form.grid));
+		Assert.True(form.labelRequestedFriend.activeSelf);
+
+		form.gridRequestedFriends.transform.GetChild(0).GetComponent<ChallengeFriendPrefab>().SM_OnChallenge();
+		Assert.True(form.friendDescription.buttonAcceptFriend.activeSelf);
+		form.SendMessage("AddToFriend");
+		RunUntil(() => form.grid.transform.childCount == 2);
+
+		Assert.Equal(new[] { "Asker", "Oldfriend" }, Names(form.grid));
+		Assert.Equal(0, form.gridRequestedFriends.transform.childCount);
+		Assert.False(form.labelRequestedFriend.activeSelf);
+	}
+
+	[Fact]
+	public void ASearchShowsThePlayerOfThatNameWhoCanBeAskedAndASearchForNobodySaysSo()
+	{
+		var gui = SignIn("Seeker");
+		var found = new OtherPlayer(server, "Hidden");
+		var form = OpenFriends(gui);
+		PlayerLoop.RunFrame();
+		form.Username.value = "hidden";
+		form.SM_OnSubmit();
+		RunUntil(() => form.friendDescription.nickName.text == "Hidden");
+
+		Assert.True(form.slidingPopup.slidePanel.activeSelf);
+		Assert.True(form.friendDescription.buttonAddFriend.activeSelf);
+
+		form.SendMessage("RequestPlayer");
+		Assert.True(RunUntil(() => found.Call("friend").GetProperty("friends").GetArrayLength() > 0));
+		Assert.Equal(2, found.Call("friend").GetProperty("friends")[0].GetProperty("friendStatus").GetInt32());
+
+		form.Username.value = "Nobody";
+		form.SM_OnSubmit();
+		RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.GetComponentInChildren<UILabel>().text == "no such user");
+		Assert.Equal("no such user", PopupStack.CurrentPopup.GetComponentInChildren<UILabel>().text);
+	}
+}
