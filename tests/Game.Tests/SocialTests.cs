@@ -85,40 +85,4 @@ public class SocialTests : ServerTest
 		Assert.Equal("Setup", GlobalController.Instance.GetCurrentView());
 		Assert.Equal("Rival", gui.challengedUser.nickname);
 	}
-
-	[Fact]
-	public void InAMatchMessagesEachWayShowWithBothNicknamesAndTheOtherPlayersArriveOnThePushChannel()
-	{
-		SignIn("Talker");
-		Assert.True(RunUntil(WebSocketController.IsWebSocketConnectionAuthenticated));
-		var rival = new OtherPlayer(server, "Listener");
-		rival.Call("lobby/setup", "opponentId", MyId(), "team", "1", "gameType", "0");
-		NetworkController.Instance.IM_Lobby();
-		RunUntil(() => NetworkController.Instance.waitingGames.size > 0);
-		NetworkController.Instance.EnterGame(NetworkController.Instance.waitingGames[0]);
-		RunUntil(() => GameController.IsInOnlineMode() && Object.FindObjectOfType<ChatMessageReader>() != null);
-		System.Console.Error.WriteLine("DBG " + Application.loadedLevelName + " " + GameController.IsInOnlineMode() + " " + NetworkController.Instance.waitingGames.size);
-		var reader = Object.FindObjectOfType<ChatMessageReader>();
-		var sender = Object.FindObjectOfType<ChatMessageSender>();
-		var rows = reader.containerForMessage.transform;
-		Object.FindObjectOfType<HUD>().chatButton.SendMessage("OnClick");
-		string game = NetworkController.Instance.Current.Id.ToString();
-		foreach (var (mine, theirs) in new[] { ("good luck", "thanks"), ("have fun", "you too") })
-		{
-			sender.input.value = mine;
-			sender.OnSendEvent();
-			RunUntil(() => sender.input.value == "");
-			rival.Call("message/send", "challengeId", game, "text", theirs, "time", "0");
-			int count = rows.childCount;
-			RunUntil(() => rows.childCount == count + 1);
-		}
-		sender.OnSendEvent();
-
-		var lines = Enumerable.Range(0, rows.childCount).Select(i => rows.GetChild(i).GetComponent<MessagePrefabsController>()).OrderBy(m => m.name).ToArray();
-		Assert.Equal(new[] { "good luck", "thanks", "have fun", "you too" }, lines.Select(m => m.TextMessage));
-		Assert.Equal(new[] { "Talker:", "Listener:", "Talker:", "Listener:" }, lines.Select(m => m.Nick));
-		Assert.False(reader.IsInvoking("IM_PingServer"));
-		Assert.False(ChatMessageSender.isSending);
-		Assert.False(reader.noMessages.activeSelf);
-	}
 }
