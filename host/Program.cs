@@ -102,6 +102,7 @@ public static partial class GameHost
 				input.label.transform.parent = input.transform;
 			}
 		FriendsLayout(gui);
+		ProfileLayout(gui);
 		root.SetActive(true);
 	}
 
