@@ -11,15 +11,6 @@ public static partial class GameHost
 		InScrollView(form.grid);
 	}
 
-	/// <summary>Puts the list under a scroll view in its place.</summary>
-	static void InScrollView(GameObject list)
-	{
-		var view = new GameObject("Scroll View");
-		view.transform.parent = list.transform.parent;
-		view.AddComponent<UIScrollView>();
-		list.transform.parent = view.transform;
-	}
-
 	/// <summary>
 	/// The HUD's chat: the chat button (ShowChat, in the HUD's button table) opens a panel holding the
 	/// reader (its message rows in a table under a scroll view, the avatars' materials, the collider it
