@@ -106,6 +106,7 @@ public static partial class GameHost
 			}
 		FriendsLayout(gui);
 		ProfileLayout(gui);
+		AccountParts(root);
 		MissionsLayout(gui);
 		root.SetActive(true);
 	}
