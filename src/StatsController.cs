@@ -357,28 +357,28 @@ public class StatsController : MonoBehaviour
 		}
 	}
 
-	private int GetUnitsLost()
+	private int GetUnitsDied()
 	{
-		return GetStat("unitsLost");
+		return GetStat("unitsDied");
 	}
 
-	private void SetUnitsLost(int newValue)
+	private void SetUnitsDied(int newValue)
 	{
-		registeredEvents["unitsLost"] = newValue;
+		registeredEvents["unitsDied"] = newValue;
 	}
 
 	/// <summary>
-	/// A character of the player's own side that dies counts as lost; the enemies' deaths count as
-	/// kills in TrackKill.
+	/// Each character that dies (taken off the board, not just knocked out) counts once, whichever
+	/// side it was on.
 	/// </summary>
 	public void RegisterDeath(BaseUnit killer, BaseUnit unit)
 	{
-		if (!ShouldIgnoreEvent() && unit is BaseCharacter && !unit.IsHostile(null))
+		if (!ShouldIgnoreEvent() && unit is BaseCharacter)
 		{
 			IntPropertyChangeCommand intPropertyChangeCommand = new IntPropertyChangeCommand();
-			intPropertyChangeCommand.Previous = GetUnitsLost();
-			intPropertyChangeCommand.Current = GetUnitsLost() + 1;
-			intPropertyChangeCommand.Setter(SetUnitsLost);
+			intPropertyChangeCommand.Previous = GetUnitsDied();
+			intPropertyChangeCommand.Current = GetUnitsDied() + 1;
+			intPropertyChangeCommand.Setter(SetUnitsDied);
 			GameController.Instance.ExecuteCommand(intPropertyChangeCommand);
 		}
 	}

@@ -225,7 +225,7 @@ public class BoardTests : PlayerTest
 	}
 
 	[Fact]
-	public void ACharacterSteppingOnAKnockedOutUnitFinishesItOff()
+	public void ACharacterSteppingOnAKnockedOutUnitFinishesItOffAndTheDeathIsCounted()
 	{
 		Board(Unit(1, 2, Team.TEAM_1, 30) + "," + Unit(2, 2, Team.TEAM_2, 5) + "," + Unit(5, 5, Team.TEAM_2, 20));
 		var attacker = UnitAt(1, 2);
@@ -238,6 +238,7 @@ public class BoardTests : PlayerTest
 		RunUntil(() => done > 1);
 
 		Assert.True(target.IsMarkedAsRemoved);
+		Assert.Equal(1, StatsController.Instance.GetStat("unitsDied"));
 		Assert.False(target.gameObject.activeSelf);
 		Assert.Same(attacker, At(2, 2).GetUnit());
 		Assert.False(At(2, 2).IsWalkable);
