@@ -84,6 +84,7 @@ public sealed partial class GameServer
         return answer;
     }
 
+    /// <summary>UserScoreboard: one entry, with the player's level and skill band as its profile has them.</summary>
     static Json ScoreEntry(Standing standing, int place)
     {
         return new Json
@@ -93,7 +94,9 @@ public sealed partial class GameServer
             { Tokens.ScoreUserName, standing.User.Nickname },
             { Tokens.ScoreWins, standing.Wins },
             { Tokens.ScoreLosses, standing.Losses },
-            { "id", standing.User.Id }
+            { "id", standing.User.Id },
+            { "level", Points(standing.User) / 10 + 1 },
+            { "rank", SkillBand(standing.User) }
         };
     }
 
@@ -177,13 +180,17 @@ public sealed partial class GameServer
     /// </summary>
     static void AddProgress(Json entry, User user)
     {
-        int points = 2 * user.Wins + user.Losses;
+        int points = Points(user);
         entry["LEVEL"] = points / 10 + 1;
         entry["twoWinsPoints"] = points;
         entry["pointsPrevLevel"] = points / 10 * 10;
         entry["pointsNextLevel"] = points / 10 * 10 + 10;
-        entry["skillRatingLevel"] = Math.Max(1, (user.Elo - 900) / 100);
+        entry["skillRatingLevel"] = SkillBand(user);
     }
+
+    static int Points(User user) { return 2 * user.Wins + user.Losses; }
+
+    static int SkillBand(User user) { return Math.Max(1, (user.Elo - 900) / 100); }
 
     /// <summary>
     /// preferences: a JSON object of mission id to value (NetworkController.CompleteMission), kept
