@@ -104,6 +104,7 @@ public static partial class GameHost
 				input.label = new GameObject("Label", typeof(UILabel)).GetComponent<UILabel>();
 				input.label.transform.parent = input.transform;
 			}
+		FriendsLayout(gui);
 		ProfileLayout(gui);
 		AccountParts(root);
 		MissionsLayout(gui);
@@ -194,6 +195,7 @@ public static partial class GameHost
 		Resources.Load<GameObject>(ResourcesPath.WELCOME).AddComponent<Popup>();
 		Resources.Load<GameObject>("Scenes/PvE/Info/PointerOnUnitPrefab").AddComponent<UIFollow2>();
 		Resources.Load<GameObject>(UnitPointer.UNIT_POINTER).GetComponent<UnitPointer>().subMeshController.gameObject.AddComponent<SkinnedMeshRenderer>();
+		ChatLayout(hud, layout);
 		return hud;
 	}
 }
