@@ -81,6 +81,7 @@ public static partial class GameHost
 		camera.transform.parent = root.transform;
 		var gui = root.GetComponent<GUIController>();
 		gui.background.AddComponent<UIPanel>();
+		MainPopups(gui);
 		foreach (var (field, screen) in Screens)
 		{
 			var view = (GameObject)typeof(GUIController).GetField(field).GetValue(gui);
@@ -92,6 +93,7 @@ public static partial class GameHost
 			if (TabPages.TryGetValue(screen, out var pages))
 				foreach (var page in pages) ((GameObject)screen.GetField(page).GetValue(form)).AddComponent<UIPanel>();
 		}
+		BuildSettings(gui);
 		ShopLayout(gui);
 		// A sliding popup slides a panel of its own; an input shows its text on its label.
 		foreach (var popup in root.GetComponentsInChildren<SlidingPopup>(true))
@@ -102,7 +104,10 @@ public static partial class GameHost
 				input.label = new GameObject("Label", typeof(UILabel)).GetComponent<UILabel>();
 				input.label.transform.parent = input.transform;
 			}
+		FriendsLayout(gui);
 		ProfileLayout(gui);
+		AccountParts(root);
+		MissionsLayout(gui);
 		root.SetActive(true);
 	}
 
@@ -187,9 +192,11 @@ public static partial class GameHost
 			buttonHolder.transform.parent = hud.transform;
 			button.transform.parent = buttonHolder.transform;
 		}
-		// The tutorial's welcome message is a popup, and its unit pointer follows the unit.
+		// The tutorial's welcome message is a popup, and its unit pointer follows the unit; the pointer is a unit with a mesh.
 		Resources.Load<GameObject>(ResourcesPath.WELCOME).AddComponent<Popup>();
 		Resources.Load<GameObject>("Scenes/PvE/Info/PointerOnUnitPrefab").AddComponent<UIFollow2>();
+		Resources.Load<GameObject>(UnitPointer.UNIT_POINTER).GetComponent<UnitPointer>().subMeshController.gameObject.AddComponent<SkinnedMeshRenderer>();
+		ChatLayout(hud, layout);
 		return hud;
 	}
 }

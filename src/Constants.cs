@@ -61,7 +61,8 @@ public static class Constants
 	public const string ON_CHAT_MESSAGE_POST = "NET_MESSAGE";
 	public const string ON_PING_GET = "NET_PING";
 	public const string ON_LEAVE_MATCH = "ON_LEAVE_MATCH";
-	public const string ON_NEW_MESSAGE_UPDATE = "ON_NEW_MESSAGE_UPDATE";
+	// The unread count, which the chat button's badge (ShowChat) hears.
+	public const string ON_NEW_MESSAGE_UPDATE = "Chat.Received";
 	public const string ON_REQUEST_ERROR = "ON_REQUEST_ERROR";
 
 	// Analytics events (KontagentEventTracker) and their descriptions.
@@ -151,9 +152,7 @@ public static class Consts
 {
 	// ShopController announces the shop's products and balance loaded as EventId.BankInited.
 	public const string TRANSACTIONS_LIST_LOADED = EventId.BankInited;
-	public const string USER_PURCHASES_LOADED = "USER_PURCHASES_LOADED";
 	public const string PREFERENCES = "PREFERENCES";
-	public const string TROPHIES_LIST_LOADED = "TROPHIES_LIST_LOADED";
 	public const string USER_SCORES_UPDATED = "USER_SCORES_UPDATED";
 	// NetworkController announces the profile's scores saved (SaveUserPreferences) as Network_Profile_Updated.
 	public const string USER_SCORE_LOADED = "Network_Profile_Updated";
@@ -265,11 +264,6 @@ public static class ProductCategory
 	public const string COMMON = "COMMON";
 	public const string RARE = "RARE";
 	public const string EPIC = "EPIC";
-}
-
-public enum AbilityActivationType
-{
-	Manual
 }
 
 public enum PlayerSide

@@ -10,7 +10,8 @@ public static class EventNames
 	public const string OnCardSelect = "OnCardSelect";
 	public const string OnChallengeSelect = "OnChallengeSelect";
 	public const string OnCheckCurrentGameFailed = "OnCheckCurrentGameFailed";
-	public const string OnCloseEndGamePopup = "OnCloseEndGamePopup";
+	/// <summary>Sent when a tutorial or challenge is won: the tutorial-completed event GUIController hears.</summary>
+	public const string OnCloseEndGamePopup = Constants.EventTutorialCompleted;
 	public const string OnCurrentGameReceived = "OnCurrentGameReceived";
 	public const string OnCurrentGameStateChange = "OnCurrentGameStateChange";
 	public const string OnDailyQuestsCompleted = Constants.EventCreateTutorialCompletedBuyCardsPopup;
@@ -79,14 +80,16 @@ public static class EventConstants
 	public const string GAME_ACTION = "GAME_ACTION";
 	public const string GAME_OVER = "GAME_OVER";
 	public const string GIFT_COLLECTED_SUCCESS = "GIFT_COLLECTED_SUCCESS";
-	public const string INDEX_RESPONSE = "INDEX_RESPONSE";
+	// A chat message pushed on the socket: the chat reads it as NetworkController's index answer.
+	public const string INDEX_RESPONSE = "NET_INDEX";
 	public const string INTRO_DESTROYED = "INTRO_DESTROYED";
 	public const string LOBBY_FINISHED = "LOBBY_FINISHED";
 	// NetworkController sends the lobby's games under this key.
 	public const string LOBBY_GET_GAMES_COMPLETE = "NET_GAMES_UPDATE";
 	public const string LOBBY_HIDE_LABELS = "LOBBY_HIDE_LABELS";
 	public const string NEW_UNIT_Created = "NEW_UNIT_Created";
-	public const string PLAYER_BACK_FROM_BACKGROUND = "PLAYER_BACK_FROM_BACKGROUND";
+	// The push channel (re)connects when the player is signed in: at the start's login and each later one.
+	public const string PLAYER_BACK_FROM_BACKGROUND = "NET_LOGGED_IN";
 	public const string PLAYER_IN_BACKGROUND = "PLAYER_IN_BACKGROUND";
 	public const string PLAYER_UPDATE_PREFERENCES = "PLAYER_UPDATE_PREFERENCES";
 	public const string RELEASE_DRAGGED_CARD = "RELEASE_DRAGGED_CARD";
@@ -240,7 +243,8 @@ public static class EventType
 
 public static class EventTypes
 {
-	public const string BACK_BTN_CLICK = "BACK_BTN_CLICK";
+	/// <summary>The back key in a match: the HUD's exit (GameEvents.SM_Exit).</summary>
+	public const string BACK_BTN_CLICK = nameof(GameEvents.SM_Exit);
 	public const string CLOSE_POPUP = "CLOSE_POPUP";
 	public const string MAIN_BACK_BTN_CLICK = "MAIN_BACK_BTN_CLICK";
 	public const string SHADOW_CLICK = "SHADOW_CLICK";
@@ -261,7 +265,6 @@ public static class EventEnum
 
 public static class MessageName
 {
-	public const string ON_CARD_INFO_SHOW_UP = "ON_CARD_INFO_SHOW_UP";
 	public const string ON_CARD_SWAPPED = "ON_CARD_SWAPPED";
 	public const string ON_CARD_TO_USE = "ON_CARD_TO_USE";
 	public const string ON_CARD_USED = "ON_CARD_USED";
@@ -336,7 +339,8 @@ public static class ClientProcessingEvents
 	public const string ApplicationStart = "ApplicationStart";
 	public const string FallThroughClick = "FallThroughClick";
 	public const string HandleUrlOpened = "HandleUrlOpened";
-	public const string LoginSuccess = "LoginSuccess";
+	// NetworkController's signed-in event.
+	public const string LoginSuccess = "NET_LOGGED_IN";
 	public const string PurchaseComplete = "PurchaseComplete";
 }
 
@@ -387,9 +391,11 @@ public static class GameEvent
 	public const string FreeTeamPopUp_ShowChallenge = "FreeTeamPopUp_ShowChallenge";
 	public const string FreeTeamPopUp_ShowDeck = "FreeTeamPopUp_ShowDeck";
 	public const string GAME_SUBMITED_FAIL = "GAME_SUBMITED_FAIL";
-	public const string GAME_SUBMITED_FAIL_CONNECTION = "GAME_SUBMITED_FAIL_CONNECTION";
+	/// <summary>A submit's connection failed: the server was not reached (NetworkController sends NET_NOT_REACHABLE).</summary>
+	public const string GAME_SUBMITED_FAIL_CONNECTION = "NET_NOT_REACHABLE";
 	public const string GAME_SUBMITED_SUCCESSFULLY = "GAME_SUBMITED_SUCCESSFULLY";
-	public const string GUIController_Index_BackEvent = "GUIController_Index_BackEvent";
+	/// <summary>A language checkbox turned on (LanguageCheckboxValue raises it as Events.OnLanguageChanged).</summary>
+	public const string GUIController_Index_BackEvent = "OnLanguageChanged";
 	public const string GameController_EndGameRequestReceived = "GameController_EndGameRequestReceived";
 	/// <summary>The submit-status event, one key with GameEvents.SM_GameSubmitStateDidChange.</summary>
 	public const string GameController_GameSubmitStateChange = "SM_GameSubmitStateDidChange";

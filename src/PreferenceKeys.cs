@@ -14,7 +14,8 @@ public static class PrefsKeys
 	public const string CurrentUserName = "CurrentUserName";
 	// The player's rank, kept encrypted by NetworkController.SaveUserPreferences.
 	public const string CurrentUserRank = "rank";
-	public const string LevelCount = "LevelCount";
+	/// <summary>The games the player has played, as the server's preferences give them (NetworkController keeps them encrypted).</summary>
+	public const string LevelCount = "gamesPlayed";
 	public const string RateUsCount = "RateUsCount";
 	public const string RateUsNextPopup = "RateUsNextPopup";
 }
