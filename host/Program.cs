@@ -106,6 +106,7 @@ public static partial class GameHost
 				input.label = new GameObject("Label", typeof(UILabel)).GetComponent<UILabel>();
 				input.label.transform.parent = input.transform;
 			}
+		OnlineLayout(gui);
 		root.SetActive(true);
 	}
 

@@ -10,9 +10,9 @@ public static class Constants
 	public const string EventBackButtonPushed = "EventBackButtonPushed";
 	public const string EventBackOnSplashScreen = "EventBackOnSplashScreen";
 	public const string EventBlitzMatchAccepted = "EventBlitzMatchAccepted";
-	public const string EventBlitzResponseResult = "EventBlitzResponseResult";
+	public const string EventBlitzResponseResult = "play_local_opponent_match";
 	public const string EventBoosterPackPurchased = "EventBoosterPackPurchased";
-	public const string EventCardsPurchased = "EventCardsPurchased";
+	public const string EventCardsPurchased = "SM_BroadcastStartMatch";
 	public const string EventCreateTutorialCompletedBuyCardsPopup = "EVENT_QUEST_PROCESSED";
 	public const string EventDuelStatusUpdated = "EventDuelStatusUpdated";
 	public const string EventExtraCardInfoRequested = "EventExtraCardInfoRequested";
@@ -32,7 +32,7 @@ public static class Constants
 	public const string EventPlayerDeclinesDuel = "EventPlayerDeclinesDuel";
 	public const string EventPlayerNotificationHide = "EventPlayerNotificationHide";
 	public const string EventPlayerProfileInfoRequested = "EventPlayerProfileInfoRequested";
-	public const string EventPlayerQueued = "EventPlayerQueued";
+	public const string EventPlayerQueued = "NET_GAME_CREATED";
 	public const string EventScreenStuffUpdated = "EventScreenStuffUpdated";
 	public const string EventSetupFormShown = "EventSetupFormShown";
 	public const string EventSetupSceneActivated = "EventSetupSceneActivated";

@@ -453,7 +453,7 @@ public static class MatchHandler
 
 public static class Protocol
 {
-	public const string FreeTeamSelected = "FreeTeamSelected";
-	public const string FreeTeamTry = "FreeTeamTry";
+	public const string FreeTeamSelected = GameEvent.FreeTeamPopUp_ShowDeck;
+	public const string FreeTeamTry = GameEvent.FreeTeamPopUp_ShowChallenge;
 	public const string FriendChallenge = "FriendChallenge";
 }

@@ -1662,10 +1662,10 @@ public partial class GUIController : MonoBehaviour
             return;
         }
         
-        if (NetworkController.Instance.CreateGame (teamId, purchasedCards, this.accepted, this.challengedUser, onlineGameMode, addToFriends, gameType, deckType)) 
+        if (NetworkController.Instance.JoinGameFindOrCreate (teamId, purchasedCards, this.accepted, this.challengedUser, onlineGameMode, addToFriends, gameType, deckType)) 
         {
         } else {
-            DebugUtils.LogError ("NetworkController.Instance.CreateGame() failed!");
+            DebugUtils.LogError ("NetworkController.Instance.JoinGameFindOrCreate() failed!");
         }
 		// Reset even when the join call failed, so the next card request does not build a boost.
 		boostIsSetup = false;// don't create boost on next cards will request
@@ -2184,7 +2184,7 @@ public partial class GUIController : MonoBehaviour
     {
         challengedUser = reference;
         // The final flag is false here and true in the retry after a failed find-or-create.
-        NetworkController.Instance.CreateGame(teamId, new List<Card>(), this.accepted, this.challengedUser, onlineGameMode, addToFriends, gameType, deckType, false);
+        NetworkController.Instance.JoinGameFindOrCreate(teamId, new List<Card>(), this.accepted, this.challengedUser, onlineGameMode, addToFriends, gameType, deckType, false);
     }
     
     /// <summary>
@@ -2192,7 +2192,7 @@ public partial class GUIController : MonoBehaviour
     /// </summary>
     private void JoinGameFindOrCreateFailed()
     {
-        NetworkController.Instance.CreateGame (teamId, new List<Card>(), this.accepted, this.challengedUser, onlineGameMode, addToFriends, gameType, deckType, true);
+        NetworkController.Instance.JoinGameFindOrCreate (teamId, new List<Card>(), this.accepted, this.challengedUser, onlineGameMode, addToFriends, gameType, deckType, true);
     }
     
     /// <summary>

@@ -157,16 +157,16 @@ public partial class LobbyForm : MonoBehaviour {
 		finishedGames.Clear();
 		unseenGames.Clear();
 
-		// The states are grouped as NetworkController groups them.
+		// The states are grouped as the rows read them (LobbyGame.UpdateUpdatedLabel): a turn of
+		// either player, a random game waiting for an opponent, and the rest ended or canceled.
 		foreach (GameReference game in games) {
 			switch (game.state) {
-			case 2:
-			case 3:
+			case 1:
+			case 5:
+			case 6:
 				currentGames.Add(game);
 				break;
 			case 0:
-			case 1:
-			case 4:
 				waitingGames.Add(game);
 				break;
 			default:

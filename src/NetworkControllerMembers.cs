@@ -12,6 +12,17 @@ public partial class NetworkController
     private GameReference m_PendingChallenge;
 
     /// <summary>
+    /// Sets up a game with setup's choices as GUIController keeps them (SetupForm: gameType 1
+    /// ranked, deckType 1 quick): a game offered to the player is joined as it was offered; a new
+    /// one, against the chosen opponent or a random one, takes the quick choice as its type.
+    /// </summary>
+    public bool JoinGameFindOrCreate(int team, System.Collections.Generic.List<Card> cards, GameReference accepted, PreferencesResponse opponent, OnlineGameMode mode, bool addToFriends, int gameType, int deckType, bool showBlocker = true)
+    {
+        GameReference reference = accepted != null && accepted.Id != 0 ? accepted : new GameReference { type = deckType };
+        return CreateGame(team, cards, reference, opponent, mode, gameType == 1, reference.turnTime, 0, showBlocker);
+    }
+
+    /// <summary>
     /// The signed-in player's id; 0 before the first login.
     /// </summary>
     public static int playerUID

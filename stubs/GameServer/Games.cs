@@ -108,7 +108,11 @@ public sealed partial class GameServer
             }
             else
             {
-                game = store.AddGame(NewGame(call, GameStatus.Waiting));
+                // A game against a random opponent is matched here and counts for the rating: the
+                // client posts "rated" only with a chosen opponent (NetworkController.CreateGame).
+                game = NewGame(call, GameStatus.Waiting);
+                game.Rated = true;
+                store.AddGame(game);
                 created = true;
             }
         }
@@ -119,7 +123,8 @@ public sealed partial class GameServer
         answer["playerTurn"] = game.Id;
         answer["opponentName"] = store.Name(other);
         answer["opponentId"] = other;
-        answer["state"] = game.StateFor(me.Id);
+        // GUIController.ShowChallengeAcceptedFormOrDeclineForm: 1 waiting for the other player, 3 begun.
+        answer["state"] = game.Status == GameStatus.Playing ? 3 : 1;
         answer["gameType"] = game.GameType;
         answer["isNew"] = created ? 1 : 0;
         answer["created"] = (int)game.Created;
@@ -224,6 +229,7 @@ public sealed partial class GameServer
         }
         if (game.Status == GameStatus.Playing)
         {
+            game.LastMoverId = call.User.Id;
             store.Finish(game, game.OtherOf(call.User.Id));
         }
         else if (game.Status == GameStatus.Offered || game.Status == GameStatus.Waiting)
@@ -272,6 +278,7 @@ public sealed partial class GameServer
             return Error(Forbidden, "not this player's turn");
         }
         game.Move++;
+        game.LastMoverId = me;
         game.MoveData = call.Text("moves");
         if (call.Has("deck"))
         {
@@ -299,7 +306,7 @@ public sealed partial class GameServer
     {
         int other = game.OtherOf(me.Id);
         var opponent = store.FindUser(other);
-        int state = game.StateFor(me.Id);
+        int state = game.LobbyStateFor(me.Id);
         var entry = new Json();
         entry["IdGame"] = game.Id;
         entry["GameProfileUID"] = me.Id;
@@ -321,10 +328,15 @@ public sealed partial class GameServer
         entry["state"] = state;
         entry["type"] = game.GameType;
         entry["unseen"] = game.Unseen.Contains(me.Id) ? 1 : 0;
-        entry["isNew"] = state == 0 ? 1 : 0;
+        entry["isNew"] = game.Status == GameStatus.Offered && game.OpponentId == me.Id ? 1 : 0;
         entry["team"] = game.ChallengerId == me.Id ? game.ChallengerTeam : game.OpponentTeam;
         entry["opponentTeam"] = game.ChallengerId == me.Id ? game.OpponentTeam : game.ChallengerTeam;
         entry["turnTime"] = game.TimeLimit;
+        entry["turnNumber"] = game.Move;
+        // The teams the loading screen shows (SceneLoader.PrepareOnlineGame): the player's own
+        // (the requester's) and the opponent's.
+        entry["requesterMissionParam"] = entry["team"];
+        entry["opponentMissionParam"] = entry["opponentTeam"];
         return entry;
     }
 

@@ -75,6 +75,8 @@ internal sealed class Game
     /// <summary>The mark the game began with.</summary>
     public string InitialServerData = string.Empty;
     public int WinnerId;
+    /// <summary>The player who made the last move (or gave the game up).</summary>
+    public int LastMoverId;
     /// <summary>Players who have not looked at the game since it ended.</summary>
     public readonly HashSet<int> Unseen = new HashSet<int>();
 
@@ -96,6 +98,23 @@ internal sealed class Game
             case GameStatus.Playing: return TurnUserId == userId ? 3 : 2;
             case GameStatus.Finished: return WinnerId == userId ? 5 : 6;
             default: return 8;
+        }
+    }
+
+    /// <summary>
+    /// The game's state as a lobby row reads it (LobbyGame.UpdateUpdatedLabel): 0 a random game
+    /// waiting for an opponent, 1 this player's turn (to accept an offer or to move), 5 the
+    /// opponent's, 2 canceled, 7 ended with this player's move, 8 with the opponent's.
+    /// </summary>
+    public int LobbyStateFor(int userId)
+    {
+        switch (Status)
+        {
+            case GameStatus.Waiting: return 0;
+            case GameStatus.Offered: return OpponentId == userId ? 1 : 5;
+            case GameStatus.Playing: return TurnUserId == userId ? 1 : 5;
+            case GameStatus.Finished: return LastMoverId == userId ? 7 : 8;
+            default: return 2;
         }
     }
 
