@@ -6,6 +6,8 @@ public static partial class GameHost
 {
 	/// <summary>
 	/// The lobby's row prefab (a LobbyGame whose team icons hold their sprite) and its unseen-game row;
+	/// the team selection's tile (FreeTeamPrefab, its picture and text) and the team description's
+	/// Try and Choose buttons (FreeTeamSelector) and its price's layout;
 	/// setup's team row prefab (TeamSetupPrefab with the sprite its toggle lights) and its option
 	/// toggles (their marker, their sprite and collider, a group a pair), the grid centring on the chosen team; the
 	/// start button's collider and UIButton; the popup telling a challenge is made.
@@ -18,6 +20,14 @@ public static partial class GameHost
 		foreach (var icon in new[] { row.iconMy, row.iconOpponent })
 			new GameObject("Icon", typeof(UISprite)).transform.parent = icon.transform;
 		PlayerLoop.AddSceneComponent(lobby.unseenGameLabel, typeof(LobbyUnseenGame));
+
+		var select = gui.viewSelectTeam.GetComponent<SelectTeamForm>();
+		PlayerLoop.AddSceneComponent(select.freeTeamPrefab, typeof(FreeTeamPrefab));
+		new GameObject("picture", typeof(UITexture)).transform.parent = select.freeTeamPrefab.transform;
+		new GameObject("unlock", typeof(UILabel)).transform.parent = select.freeTeamPrefab.transform;
+		var description = Resources.Load<GameObject>("UI/Windows/TeamDescriptionPopup");
+		description.AddComponent<FreeTeamSelector>();
+		description.GetComponent<TeamDescriptionPopup>().buttonBuy.labelPrice.gameObject.AddComponent<UITablePositioned>();
 
 		var setup = gui.viewSetup.GetComponent<SetupForm>();
 		var team = Resources.Load<GameObject>(AppConst.sf9103bdb0a464469cab9311ee14c5545);

@@ -178,12 +178,12 @@ public static partial class GameHost
 		new GameObject("name", typeof(UILabel)).transform.parent = layout.playerLabel.transform;
 		new GameObject("avatar", typeof(UITexture)).transform.parent = layout.playerLabel.transform;
 		new GameObject("Camera", typeof(Camera), typeof(UICamera)).transform.parent = hud.transform;
-		// A tutorial's speech board (its text and guide picture) and the reinforcement buttons, each in a holder a tutorial hides.
+		// A tutorial's speech board (its text and guide picture) and the reinforcement buttons, each in a holder a tutorial hides that carries its help.
 		new GameObject("label", typeof(UILabel)).transform.parent = layout.speechBoard.transform;
 		new GameObject("guide", typeof(UITexture)).transform.parent = layout.speechBoard.transform;
 		foreach (var button in new[] { layout.reinforcment1Button, layout.reinforcment2Button })
 		{
-			var buttonHolder = new GameObject("holder");
+			var buttonHolder = new GameObject("holder", typeof(ControllInfo));
 			buttonHolder.transform.parent = hud.transform;
 			button.transform.parent = buttonHolder.transform;
 		}

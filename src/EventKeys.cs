@@ -341,7 +341,9 @@ public static class ClientProcessingEvents
 
 public static class DataDownloadServices
 {
-	public const string MSG_CHALLENGES_DOWNLOAD_ICON_FINISHED = "MSG_CHALLENGES_DOWNLOAD_ICON_FINISHED";
+	// An online game the server has opened (NetworkController.OnCurrentGameResponse): SceneLoader
+	// goes on to load the scene the loading screen waits on.
+	public const string MSG_CHALLENGES_DOWNLOAD_ICON_FINISHED = "NET_GAME_OPENED";
 	public const string MSG_CHALLENGE_DOWNLOAD_JSON_FINISHED = "MSG_CHALLENGE_DOWNLOAD_JSON_FINISHED";
 	// SceneLoader takes the scene of the mission or tutorial about to be loaded from these: the
 	// restart of a mission and the move to the next tutorial send them just before loading.

@@ -340,6 +340,8 @@ public sealed partial class GameServer
         return entry;
     }
 
+    static string Hand(string deck) { return deck.StartsWith("{") ? "{\"deck\":" + deck + "}" : "{}"; }
+
     /// <summary>
     /// A game as GameResponse reads it. The game's own code (posted as "code" with a move) is not
     /// sent back: "code" is the answer's result code.
@@ -362,6 +364,11 @@ public sealed partial class GameServer
         answer["initialServerData"] = game.InitialServerData;
         answer["moveData"] = game.MoveData;
         answer["deck"] = first ? game.ChallengerDeck : game.OpponentDeck;
+        // The map the challenger set the game up on (NetworkController.CreateGame's "map"), and
+        // each player's hand: the deck its last move posted (none before its first move).
+        answer["currentRoundDataMap"] = game.Map;
+        answer["hand"] = Hand(first ? game.ChallengerDeck : game.OpponentDeck);
+        answer["opponentHand"] = Hand(first ? game.OpponentDeck : game.ChallengerDeck);
         answer["playerTurn"] = game.TurnUserId;
         answer["winCode"] = game.ResultFor(me.Id).ToString();
         return answer;

@@ -11,15 +11,6 @@ public class MenuTests : ServerTest
 {
 	static string Screen() { return GlobalController.Instance.GetCurrentView(); }
 
-	/// <summary>The lobby's row prefab: a LobbyGame whose team icons hold their sprite.</summary>
-	static void LobbyRows(LobbyForm lobby)
-	{
-		lobby.lobbyGamePrefab = Resources.Load<GameObject>("LobbyGame");
-		var row = lobby.lobbyGamePrefab.GetComponent<LobbyGame>();
-		foreach (var icon in new[] { row.iconMy, row.iconOpponent })
-			if (icon.transform.Find("Icon") == null) new GameObject("Icon", typeof(UISprite)).transform.parent = icon.transform;
-	}
-
 	/// <summary>Puts the list under a scroll view, as the scene holds it.</summary>
 	static void InScrollView(GameObject list)
 	{
@@ -155,40 +146,6 @@ public class MenuTests : ServerTest
 	}
 
 	[Fact]
-	public void TheLobbyListsTheGamesOfTheLobbyResponse()
-	{
-		var gui = SignIn("Host");
-		var rival = new OtherPlayer(server, "Rival");
-		rival.Call("lobby/setup", "opponentId", PlayerPrefsExt.GetEncryptedInt("userId").ToString(), "team", "1", "gameType", "0");
-		var lobby = gui.viewLobby.GetComponent<LobbyForm>();
-		LobbyRows(lobby);
-		gui.SM_ShowLobby();
-		RunUntil(() => lobby.grid.transform.childCount > 0);
-
-		Assert.Equal(1, lobby.grid.transform.childCount);
-		var row = lobby.grid.transform.GetChild(0).GetComponent<LobbyGame>();
-		Assert.Equal("Rival", row.game.Name);
-		Assert.Equal(1, lobby.waitingGames.size);
-		Assert.True(lobby.labelWaiting.activeSelf);
-		Assert.False(lobby.labelCurrent.activeSelf);
-		Assert.False(lobby.startFirstGame.activeSelf);
-	}
-
-	[Fact]
-	public void AnEmptyLobbyOffersTheFirstGameInPlaceOfTheList()
-	{
-		var gui = SignIn("Newcomer");
-		var lobby = gui.viewLobby.GetComponent<LobbyForm>();
-		gui.SM_ShowLobby();
-		RunUntil(() => !lobby.gamesList.activeSelf);
-
-		Assert.False(lobby.gamesList.activeSelf);
-		Assert.True(lobby.startFirstGame.activeSelf);
-		Assert.False(lobby.labelWaiting.activeSelf);
-		Assert.Equal(0, lobby.grid.transform.childCount);
-	}
-
-	[Fact]
 	public void AFriendRequestIsListedAndAcceptedFromTheList()
 	{
 		var gui = SignIn("Sociable");
@@ -276,10 +233,9 @@ public class MenuTests : ServerTest
 		var rival = new OtherPlayer(server, "Listener");
 		rival.Call("lobby/setup", "opponentId", PlayerPrefsExt.GetEncryptedInt("userId").ToString(), "team", "1", "gameType", "0");
 		var lobby = gui.viewLobby.GetComponent<LobbyForm>();
-		LobbyRows(lobby);
 		gui.SM_ShowLobby();
-		RunUntil(() => lobby.waitingGames.size > 0);
-		NetworkController.Instance.EnterGame(lobby.waitingGames[0]);
+		RunUntil(() => lobby.currentGames.size > 0);
+		NetworkController.Instance.EnterGame(lobby.currentGames[0]);
 		RunUntil(() => GameController.IsInOnlineMode());
 
 		var chat = PlayerLoop.CreateSceneObject("Chat", typeof(ChatMessageReader), typeof(ChatMessageSender));

@@ -1,13 +1,18 @@
-using System;
 using System.Linq;
-using System.Text.Json;
-using GameServerStandIn;
 using UnityEngine;
 using Xunit;
 
 public class OnlineTests : ServerTest
 {
 	static string Screen() { return GlobalController.Instance.GetCurrentView(); }
+
+	static LobbyGame[] LobbyRows(GUIController gui, int count)
+	{
+		var lobby = gui.viewLobby.GetComponent<LobbyForm>();
+		gui.SM_ShowLobby();
+		RunUntil(() => lobby.grid.transform.childCount == count);
+		return Enumerable.Range(0, lobby.grid.transform.childCount).Select(i => lobby.grid.transform.GetChild(i).GetComponent<LobbyGame>()).ToArray();
+	}
 
 	/// <summary>A player with a team: the free team taken on another device, seen by this one's shop.</summary>
 	GUIController SignInWithTeam(string name)
@@ -22,44 +27,105 @@ public class OnlineTests : ServerTest
 	/// <summary>Setup's choices as the player clicks them, then Next and the extra cards screen's start.</summary>
 	static void SetUpAndStart(GUIController gui, bool ranked, bool quick)
 	{
+		gui.SM_ShowSetupForm();
+		RunUntil(() => Screen() == "Setup");
 		var setup = gui.viewSetup.GetComponent<SetupForm>();
 		(ranked ? setup.rankedToggle : setup.casualToggle).value = true;
 		setup.SM_TypeGameChanged();
 		(quick ? setup.quickToggle : setup.standardToggle).value = true;
 		setup.SM_TypeDeckChanged();
-		Console.WriteLine("deck " + typeof(SetupForm).GetField("deck", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance).GetValue(setup) + " quick " + setup.quickToggle.value + " std " + setup.standardToggle.value + " acc " + (gui.accepted == null));
 		setup.SM_NextGame();
 		PlayerLoop.RunFrames(5);
 		gui.viewExtraCards.GetComponent<ExtraCardsScreen>().SM_PlayGame();
+		RunUntil(() => PopupStack.popupsOpen);
 	}
 
 	[Fact]
-	public void APlayerSetsUpARankedQuickGameAgainstARandomOpponentAndOneAgainstANamedFriend()
+	public void ANewPlayerChoosesATeamOnOfferAndStartsAGameWithIt()
 	{
-		server.Log = Console.Out;
-		var friend = new OtherPlayer(server, "Friend");
-		var gui = SignInWithTeam("Setter");
-		gui.SM_ShowLobby();
+		var gui = SignIn("Novice");
 		gui.SM_ShowSetupForm();
-		RunUntil(() => Screen() == "Setup");
-		SetUpAndStart(gui, true, true);
+		RunUntil(() => Screen() == "SelectTeam");
+		var select = gui.viewSelectTeam.GetComponent<SelectTeamForm>();
+
+		Assert.Equal(2, select.grid.transform.childCount);
+
+		select.grid.transform.GetChild(1).GetComponent<FreeTeamPrefab>().SM_ShowInfo();
+		select.infoHolder.GetComponentInChildren<FreeTeamSelector>().SM_ChooseTeam();
+		PlayerLoop.RunFrames(5);
+
+		Assert.Equal("ExtraCards", Screen());
+
+		gui.viewExtraCards.GetComponent<ExtraCardsScreen>().SM_PlayGame();
 		RunUntil(() => PopupStack.popupsOpen);
 
-		var challenge = gui.viewChallenge.GetComponent<ChallengeForm>();
-		gui.SM_ShowChallengeForm();
-		challenge.Username.value = "Friend";
-		challenge.SM_OnSubmit();
-		RunUntil(() => gui.challengedUser != null);
-		challenge.SM_CreateGame();
-		RunUntil(() => Screen() == "Setup");
-		SetUpAndStart(gui, true, true);
+		Assert.Equal(2, LobbyRows(gui, 1)[0].game.team);
+	}
 
+	[Fact]
+	public void ARankedQuickGameAgainstARandomOpponentShowsInBothLobbies()
+	{
+		var gui = SignInWithTeam("Setter");
+		SetUpAndStart(gui, true, true);
+		var mine = LobbyRows(gui, 1)[0];
+
+		Assert.Equal("A new game", mine.labelName.text);
+		Assert.True(mine.game.IsRanked);
+		Assert.Equal(1, mine.game.type);
+
+		var rival = new OtherPlayer(server, "Rival");
+		rival.Call("lobby/setup", "team", "2", "gameType", "1");
+		var theirs = rival.Call("lobby/index").GetProperty("games")[0];
+		RunUntil(() => { mine = LobbyRows(gui, 1)[0]; return mine.game.state != 0; });
+
+		Assert.Equal(("Rival", "YOUR TURN"), (mine.labelName.text, mine.labelUpdateAt.text));
+		Assert.Equal((5, 1, 1), (theirs.GetProperty("state").GetInt32(), theirs.GetProperty("IsRanked").GetInt32(), theirs.GetProperty("type").GetInt32()));
+	}
+
+	[Fact]
+	public void AfterTheOtherPlayerJoinsPlayOpensTheGameInTheGameScene()
+	{
+		var gui = SignInWithTeam("Opener");
+		SetUpAndStart(gui, false, false);
+		new OtherPlayer(server, "Joiner").Call("lobby/setup", "team", "2", "gameType", "0");
 		var lobby = gui.viewLobby.GetComponent<LobbyForm>();
 		gui.SM_ShowLobby();
-		RunUntil(() => lobby.grid.transform.childCount == 2);
-		var rows = Enumerable.Range(0, 2).Select(i => lobby.grid.transform.GetChild(i).GetComponent<LobbyGame>()).ToList();
-		foreach (var row in rows) Console.WriteLine(row.labelName.text + " | " + row.labelUpdateAt.text + " | " + row.game.state + " " + row.game.IsRanked + " " + row.game.type);
-		var games = friend.Call("lobby/index").GetProperty("games");
-		Console.WriteLine(games.ToString());
+		RunUntil(() => lobby.currentGames.size == 1);
+		lobby.grid.transform.GetChild(0).GetComponent<LobbyGame>().SM_PlayGame();
+		RunUntil(() => Application.loadedLevelName == GameHost.GameScene && GameController.Instance != null);
+
+		Assert.Equal(GameHost.GameScene, Application.loadedLevelName);
+		Assert.True(GameController.IsInOnlineMode());
+		Assert.Equal(2, NetworkController.Instance.currentGame.opponentTeamId);
+	}
+
+	[Fact]
+	public void AGameOfferedToThePlayerIsListedAsItsTurn()
+	{
+		var gui = SignIn("Host");
+		var rival = new OtherPlayer(server, "Rival");
+		rival.Call("lobby/setup", "opponentId", PlayerPrefsExt.GetEncryptedInt("userId").ToString(), "team", "1", "gameType", "0");
+		var row = LobbyRows(gui, 1)[0];
+		var lobby = gui.viewLobby.GetComponent<LobbyForm>();
+
+		Assert.Equal(("Rival", "YOUR TURN"), (row.labelName.text, row.labelUpdateAt.text));
+		Assert.Equal(1, lobby.currentGames.size);
+		Assert.True(lobby.labelCurrent.activeSelf);
+		Assert.False(lobby.labelWaiting.activeSelf);
+		Assert.False(lobby.startFirstGame.activeSelf);
+	}
+
+	[Fact]
+	public void AnEmptyLobbyOffersTheFirstGameInPlaceOfTheList()
+	{
+		var gui = SignIn("Newcomer");
+		var lobby = gui.viewLobby.GetComponent<LobbyForm>();
+		gui.SM_ShowLobby();
+		RunUntil(() => !lobby.gamesList.activeSelf);
+
+		Assert.False(lobby.gamesList.activeSelf);
+		Assert.True(lobby.startFirstGame.activeSelf);
+		Assert.False(lobby.labelWaiting.activeSelf);
+		Assert.Equal(0, lobby.grid.transform.childCount);
 	}
 }
