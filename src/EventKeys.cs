@@ -10,7 +10,8 @@ public static class EventNames
 	public const string OnCardSelect = "OnCardSelect";
 	public const string OnChallengeSelect = "OnChallengeSelect";
 	public const string OnCheckCurrentGameFailed = "OnCheckCurrentGameFailed";
-	public const string OnCloseEndGamePopup = "OnCloseEndGamePopup";
+	/// <summary>Sent when a tutorial or challenge is won: the tutorial-completed event GUIController hears.</summary>
+	public const string OnCloseEndGamePopup = Constants.EventTutorialCompleted;
 	public const string OnCurrentGameReceived = "OnCurrentGameReceived";
 	public const string OnCurrentGameStateChange = "OnCurrentGameStateChange";
 	public const string OnDailyQuestsCompleted = Constants.EventCreateTutorialCompletedBuyCardsPopup;
@@ -240,7 +241,8 @@ public static class EventType
 
 public static class EventTypes
 {
-	public const string BACK_BTN_CLICK = "BACK_BTN_CLICK";
+	/// <summary>The back key in a match: the HUD's exit (GameEvents.SM_Exit).</summary>
+	public const string BACK_BTN_CLICK = nameof(GameEvents.SM_Exit);
 	public const string CLOSE_POPUP = "CLOSE_POPUP";
 	public const string MAIN_BACK_BTN_CLICK = "MAIN_BACK_BTN_CLICK";
 	public const string SHADOW_CLICK = "SHADOW_CLICK";
@@ -355,7 +357,8 @@ public static class EM
 {
 	public const string OnClosePopup = "OnClosePopup";
 	public const string OnRateUs = "OnRateUs";
-	public const string UpdateRanksAnalysticReq = "UpdateRanksAnalysticReq";
+	// NetworkController sends the ranks answer's rank under this key.
+	public const string UpdateRanksAnalysticReq = "NET_RANKS";
 }
 
 public static class Hash
@@ -387,9 +390,11 @@ public static class GameEvent
 	public const string FreeTeamPopUp_ShowChallenge = "FreeTeamPopUp_ShowChallenge";
 	public const string FreeTeamPopUp_ShowDeck = "FreeTeamPopUp_ShowDeck";
 	public const string GAME_SUBMITED_FAIL = "GAME_SUBMITED_FAIL";
-	public const string GAME_SUBMITED_FAIL_CONNECTION = "GAME_SUBMITED_FAIL_CONNECTION";
+	/// <summary>A submit's connection failed: the server was not reached (NetworkController sends NET_NOT_REACHABLE).</summary>
+	public const string GAME_SUBMITED_FAIL_CONNECTION = "NET_NOT_REACHABLE";
 	public const string GAME_SUBMITED_SUCCESSFULLY = "GAME_SUBMITED_SUCCESSFULLY";
-	public const string GUIController_Index_BackEvent = "GUIController_Index_BackEvent";
+	/// <summary>A language checkbox turned on (LanguageCheckboxValue raises it as Events.OnLanguageChanged).</summary>
+	public const string GUIController_Index_BackEvent = "OnLanguageChanged";
 	public const string GameController_EndGameRequestReceived = "GameController_EndGameRequestReceived";
 	/// <summary>The submit-status event, one key with GameEvents.SM_GameSubmitStateDidChange.</summary>
 	public const string GameController_GameSubmitStateChange = "SM_GameSubmitStateDidChange";

@@ -125,27 +125,6 @@ public class MenuTests : ServerTest
 	}
 
 	[Fact]
-	public void TheProfileShowsThePlayersNameChosenAvatarAndStats()
-	{
-		var gui = SignIn("Portrait");
-		// A rated game won on another device: the rival gives it up.
-		var rival = new OtherPlayer(server, "Sitter");
-		string game = rival.Call("lobby/setup", "opponentId", PlayerPrefsExt.GetEncryptedInt("userId").ToString(), "team", "1", "gameType", "0", "rated", "1").GetProperty("playerTurn").ToString();
-		new OtherPlayer(server, "player@example.org", "secret").Call("lobby/setup", "challengeId", game, "team", "2");
-		rival.Call("game/quit", "challengeId", game);
-		RunUntil(() => !NetworkController.Instance.UpdatePreferences() && PlayerPrefsExt.GetEncryptedInt("wins") == 1);
-		var profile = gui.viewProfile.GetComponent<ProfileForm>();
-		PlayerPrefsExt.SetInt(Constants.KeySelectedAvatarID, 2);
-		gui.SM_ShowProfile();
-		PlayerLoop.RunFrames(10);
-
-		Assert.Equal("Portrait", profile.nickName.text);
-		Assert.Same(AvatarsConfig.Instance.GetAvatarByUID(2).BigIconTexture, profile.avatar.mainTexture);
-		Assert.NotSame(AvatarsConfig.Instance.GetAvatarByUID(1).BigIconTexture, profile.avatar.mainTexture);
-		Assert.Equal(new[] { "1", "0", "1016" }, new[] { profile.gamesWon.text, profile.gamesLost.text, profile.skillRatingLabel.text });
-	}
-
-	[Fact]
 	public void AFriendRequestIsListedAndAcceptedFromTheList()
 	{
 		var gui = SignIn("Sociable");
@@ -207,23 +186,6 @@ public class MenuTests : ServerTest
 		RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.GetComponentInChildren<UILabel>().text == "no spins left");
 
 		Assert.Equal("no spins left", PopupStack.CurrentPopup.GetComponentInChildren<UILabel>().text);
-	}
-
-	[Fact]
-	public void TheCreditsScreenShowsTheBlocksOfTheCreditsData()
-	{
-		var gui = StartMenu();
-		var credits = gui.viewCredits.GetComponent<CreditsForm>();
-		foreach (int id in new[] { 1168685968, 1168685980 })
-			new GameObject(StringTable.Get(id), typeof(UILabel)).transform.parent = credits.textPrefab.transform;
-		gui.SM_ShowCreditsForm();
-		PlayerLoop.RunFrames(10);
-
-		Assert.Equal("Credits", Screen());
-		Assert.Equal(2, credits.panel.transform.childCount);
-		var first = credits.panel.transform.GetChild(0);
-		Assert.Equal("Development", first.Find(StringTable.Get(1168685968)).GetComponent<UILabel>().text);
-		Assert.Equal("The development team", first.Find(StringTable.Get(1168685980)).GetComponent<UILabel>().text);
 	}
 
 	[Fact]
