@@ -104,11 +104,8 @@ public static partial class GameHost
 				input.label = new GameObject("Label", typeof(UILabel)).GetComponent<UILabel>();
 				input.label.transform.parent = input.transform;
 			}
-<<<<<<< HEAD
-		OnlineLayout(gui);
-=======
 		ProfileLayout(gui);
->>>>>>> main
+		OnlineLayout(gui);
 		root.SetActive(true);
 	}
 
