@@ -243,17 +243,23 @@ public class LoadingScreen : MonoBehaviour
 
 
 	/// <summary>
-	/// t1 and t2 are team ids for host and guest; all four team widgets must be assigned.
+	/// t1 and t2 are team ids for host and guest; all four team widgets must be assigned. A game
+	/// reference made from a set-up answer (NetworkController.OnGameCreated) carries none (0): that
+	/// side keeps its picture and name.
 	/// </summary>
 	public void UpdateMissionStuff(int t1, int t2) {
 		
 		TeamConfig team = TeamsConfig.Instance.getTeamById(t1);
-		hostTeam.mainTexture = (Texture2D)ResourcesHelper.Load(team.largeIcon, typeof(Texture2D));
-		hostTeamName.text = Localization.Localize(team.name);
+		if (team != null) {
+			hostTeam.mainTexture = (Texture2D)ResourcesHelper.Load(team.largeIcon, typeof(Texture2D));
+			hostTeamName.text = Localization.Localize(team.name);
+		}
 		
 		team = TeamsConfig.Instance.getTeamById(t2);
-		guestTeam.mainTexture = (Texture2D)ResourcesHelper.Load(team.largeIcon, typeof(Texture2D));
-		guestTeamName.text = Localization.Localize(team.name);
+		if (team != null) {
+			guestTeam.mainTexture = (Texture2D)ResourcesHelper.Load(team.largeIcon, typeof(Texture2D));
+			guestTeamName.text = Localization.Localize(team.name);
+		}
 	}	
 	
 	// Shows the current turn number of the game.
@@ -270,10 +276,12 @@ public class LoadingScreen : MonoBehaviour
 		gameTypeIndicator.SetType(game.type == 1, game.IsRanked);
 	}
 
-	// Fills the stats of both players.
+	// Fills the stats of both players; a game reference made from a set-up answer carries no
+	// opponent's profile, and the stats stay as they are.
 	public void ShowLoadingScreenNpc (GameReference game)
 	{
 		PreferencesResponse prefs = game.OpponentPreferences;
+		if (prefs == null) return;
 		
 		// When myIndex is 1 the opponent fills the guest side and the local stats the host side;
 		// otherwise the sides swap.

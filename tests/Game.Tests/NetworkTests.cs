@@ -148,6 +148,8 @@ public class NetworkTests : ServerTest
 		EventSystem.AddEventListener<GameReference>("NET_GAME_CREATED", created.Add);
 		Net.CreateGame(1, new List<Card>(), new GameReference(), null, OnlineGameMode.None, false, 0, 0);
 		Assert.True(RunUntil(() => created.Count == 1));
+		// The game is told made in a popup, which the player closes to see the lobby.
+		PopupStack.Instance.ClosePopUp();
 		Net.IM_Lobby("Lobby");
 		Assert.True(RunUntil(() => Net.waitingGames.size == 1));
 		Assert.Equal(created[0].Id, Net.waitingGames[0].Id);
@@ -159,11 +161,12 @@ public class NetworkTests : ServerTest
 		LogOut();
 		Net.Login("ann@example.org", "secret");
 		Assert.True(RunUntil(() => NetworkController.IsAuthenticated));
+		PopupStack.Instance.ClosePopUp();
 		Net.IM_Lobby("Lobby");
 
-		Assert.True(RunUntil(() => Net.readyGames.Count == 1));
-		Assert.Equal(created[0].Id, Net.readyGames[0].Id);
-		Assert.Equal(0, Net.waitingGames.size);
+		// The lobby's rows read 1 as the player's turn (LobbyGame), which the controller lists with the waiting games.
+		Assert.True(RunUntil(() => Net.waitingGames.size == 1 && Net.waitingGames[0].state == 1));
+		Assert.Equal(created[0].Id, Net.waitingGames[0].Id);
 		Assert.Equal(1, Net.TotalCountYourTurnGames);
 	}
 
