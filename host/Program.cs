@@ -104,7 +104,10 @@ public static partial class GameHost
 				input.label = new GameObject("Label", typeof(UILabel)).GetComponent<UILabel>();
 				input.label.transform.parent = input.transform;
 			}
+		FriendsLayout(gui);
 		ProfileLayout(gui);
+		AccountParts(root);
+		MissionsLayout(gui);
 		OnlineLayout(gui);
 		root.SetActive(true);
 	}
@@ -189,9 +192,11 @@ public static partial class GameHost
 			buttonHolder.transform.parent = hud.transform;
 			button.transform.parent = buttonHolder.transform;
 		}
-		// The tutorial's welcome message is a popup, and its unit pointer follows the unit.
+		// The tutorial's welcome message is a popup, and its unit pointer follows the unit; the pointer is a unit with a mesh.
 		Resources.Load<GameObject>(ResourcesPath.WELCOME).AddComponent<Popup>();
 		Resources.Load<GameObject>("Scenes/PvE/Info/PointerOnUnitPrefab").AddComponent<UIFollow2>();
+		Resources.Load<GameObject>(UnitPointer.UNIT_POINTER).GetComponent<UnitPointer>().subMeshController.gameObject.AddComponent<SkinnedMeshRenderer>();
+		ChatLayout(hud, layout);
 		return hud;
 	}
 }

@@ -4,7 +4,7 @@ using Xunit;
 public class MainSceneTests : ServerTest
 {
 	[Fact]
-	public void AHotSeatGameContinuedFromTheMenuRunsInTheGameSceneAndLeavingItReturnsToALiveMenu()
+	public void AHotSeatGameContinuedFromTheMenuRunsInTheGameSceneAndTheBackKeyReturnsToALiveMenu()
 	{
 		StartMenu();
 		var map = new Map { idMapInfo = 1, grid = new HexGridData { Width = 5, Height = 3 } };
@@ -19,7 +19,7 @@ public class MainSceneTests : ServerTest
 		Assert.NotNull(HUD.Instance);
 		Assert.Equal(5, GridManager.Instance.Grid.Width);
 
-		HUD.Instance.LeaveGameByRecipientEvent();
+		Input.SetKeyDown(KeyCode.Escape);
 		Assert.True(RunUntil(() => Application.loadedLevelName == GameHost.MainScene && !SceneLoader.Instance.IsLoading));
 
 		var gui = GUIController.Instance;
@@ -118,5 +118,20 @@ public class MainSceneTests : ServerTest
 		Assert.True(confirmed);
 		Assert.False(PopupStack.popupsOpen);
 		Assert.True(confirm == null);
+	}
+
+	[Fact]
+	public void AnOnlineSubmitFailsWhenTheServerCannotBeReached()
+	{
+		StartMenu();
+		NetworkController.Instance.currentGame = new GameResponse();
+		var submit = new GameSubmitState();
+		submit.OnStart(null);
+		Assert.True(submit.IsSubmitting);
+
+		server.Stop();
+		NetworkController.Instance.UpdateProfile();
+		Assert.True(RunUntil(() => !submit.IsSubmitting));
+		Assert.False(NetworkController.IsConnected);
 	}
 }
