@@ -7,7 +7,8 @@ public static partial class GameHost
 	/// <summary>
 	/// The packs list sits in a scroll view; a row shows the pack's name, progress, chest and picture.
 	/// The pack's title popup holds its title and icon. The map's markers carry MissionPassedPrefab; the
-	/// teacher popup carries TeacherChallenges, its buttons are a panel with a left and a right trigger;
+	/// teacher popup carries TeacherChallenges, its buttons are a panel with a left and a right trigger; the
+	/// mentor's, blocker's and rewards' popups slide in;
 	/// the next-mission button sends ShowNextMission to the map, and the next-mission label has a holder.
 	/// </summary>
 	static void MissionsLayout(GUIController gui)
@@ -36,12 +37,32 @@ public static partial class GameHost
 		map.teacherButtons.AddComponent<UIPanel>();
 		foreach (var side in new[] { "LeftTeacher", "RightTeacher" })
 			new GameObject(side, typeof(UIEventTrigger)).transform.parent = map.teacherButtons.transform;
+		foreach (var mentor in new[] { map.teacherChallengeRewardOffline, map.teacherChallengeRewardOnline, map.teacherChallengeRewardPreview, map.teacherChallengeRewardComeback, map.tutorialComplete, map.missionMapComplete })
+			SlidingPopup(mentor, typeof(MissionMapMentorPopup));
+		SlidingPopup(map.teacherBlockerPopup, typeof(MissionBlockerController));
+		SlidingPopup(map.missionRewardCard, typeof(RewardPopupController));
+		SlidingPopup(map.missionRewardCoins, typeof(RewardPopupController));
+		// The prefabs lie in the scene under a hidden holder, as assets the map copies, never awake themselves.
+		var prefabs = new GameObject("prefabs");
+		prefabs.transform.parent = map.transform;
+		prefabs.SetActive(false);
+		foreach (var prefab in new[] { map.missionPassedPrefab, map.missionOpenedPrefab, map.missionBlocker, map.missionTreasureOpenPrefab, map.missionTreasureClosePrefab, map.teacherPopup, map.teacherButtons,
+			map.teacherChallengeRewardOffline, map.teacherChallengeRewardOnline, map.teacherChallengeRewardPreview, map.teacherChallengeRewardComeback, map.tutorialComplete, map.missionMapComplete,
+			map.teacherBlockerPopup, map.missionRewardCard, map.missionRewardCoins, packs.missionPackPrefab })
+			prefab.transform.parent = prefabs.transform;
 		var next = map.buttonNextMission.AddComponent<UIButtonMessage>();
 		next.target = map.gameObject;
 		next.functionName = "ShowNextMission";
 		var holder = new GameObject("nextMission");
 		holder.transform.parent = map.transform;
 		map.NextMissionLable.transform.parent = holder.transform;
+	}
+
+	/// <summary>A popup of the map that slides in its panel (the mentor's, the blocker's, a reward's), carrying its controller.</summary>
+	static void SlidingPopup(GameObject popup, System.Type controller)
+	{
+		PlayerLoop.AddSceneComponent(popup, typeof(SlidingPopupForStack));
+		PlayerLoop.AddSceneComponent(popup, controller);
 	}
 
 	/// <summary>A widget's material with a blank picture: what the widget shows until its own texture is set.</summary>
