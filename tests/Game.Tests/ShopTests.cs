@@ -21,8 +21,10 @@ public class ShopTests : ServerTest
 		PlayerPrefsExt.SetEncryptedInt("userGems", crystals);
 		NetworkController.Instance.UpdateProfile();
 		Assert.True(RunUntil(() => NetworkController.Instance.GetComponent<Request>() == null));
+		Shop.UpdateNow();
+		Assert.True(RunUntil(() => Shop.currentInventory.coins == coins));
 		gui.SendMessage("SM_ShowShop");
-		Assert.True(RunUntil(() => Shop.currentInventory.coins == coins && NetworkController.Instance.GetComponent<Request>() == null));
+		Assert.True(RunUntil(() => NetworkController.Instance.GetComponent<Request>() == null));
 		store = gui.viewShop.GetComponent<StoreForm>();
 	}
 
