@@ -48,6 +48,16 @@ public class MissionTests : ServerTest
 		Tap(2, 2); Tap(3, 2);
 	}
 
+	/// <summary>After the first mission is won, the player goes on to the next tutorial.</summary>
+	void ToTheNextTutorial()
+	{
+		EnterNextMission(OpenMissionMap());
+		WinTheFirstMission();
+		GameController.Instance.ToNextTutorial();
+		RunUntil(() => GameController.gameMode == GameMode.Tutorial && GameController.Instance != null && TutorialAI.Instance != null);
+		PlayerLoop.RunFrames(60);
+	}
+
 	static string[] Markers(ChallengesForm form)
 	{
 		var names = new string[form.missionsContainer.transform.childCount];
@@ -94,12 +104,7 @@ public class MissionTests : ServerTest
 	[Fact]
 	public void AfterTheFirstMissionTheNextTutorialShowsItsStepRefusesAnotherMoveAcceptsTheScriptedAttackAndCompletes()
 	{
-		EnterNextMission(OpenMissionMap());
-		WinTheFirstMission();
-
-		GameController.Instance.ToNextTutorial();
-		RunUntil(() => GameController.gameMode == GameMode.Tutorial && GameController.Instance != null && TutorialAI.Instance != null);
-		PlayerLoop.RunFrames(60);
+		ToTheNextTutorial();
 		var knight = At(1, 2).GetUnit();
 		var enemy = At(2, 2).GetUnit();
 		Object.FindObjectOfType<WelcomeMessageMentor>().SendMessage("SM_Continue");
@@ -114,5 +119,58 @@ public class MissionTests : ServerTest
 		Assert.True(enemy.IsDead);
 		Assert.Equal(GameState.Won, GameController.Instance.CurrentGameState);
 		Assert.True(TutorialsConfigCacheManager.Instance.IsCompleted(1));
+	}
+
+	[Fact]
+	public void LeavingAMissionWithNoStarGivesItOne()
+	{
+		EnterNextMission(OpenMissionMap());
+		HUD.Instance.LeaveGameByRecipientEvent();
+
+		Assert.Equal(1, Missions.GetChallengeStars(101));
+		Assert.True(Missions.IsChallengeUnlocked(102));
+	}
+
+	[Fact]
+	public void LeavingAPlainTutorialLeavesItUncompleted()
+	{
+		ToTheNextTutorial();
+		HUD.Instance.LeaveGameByRecipientEvent();
+
+		Assert.False(TutorialsConfigCacheManager.Instance.IsCompleted(1));
+	}
+
+	[Fact]
+	public void StarsKeepTheBestResultAndTheRewardCoversOnlyTheStarsNewlyWon()
+	{
+		var reward = Missions.GetChallengeByUID(101).challengeReward.challengeExtraReward;
+
+		Missions.SetTutorialStars(101, 1);
+		Assert.Equal((10, 5), (reward.gold, reward.tput));
+
+		Missions.SetTutorialStars(101, 3);
+		Assert.Equal((30, 15), (reward.gold, reward.tput));
+
+		Missions.SetTutorialStars(101, 2);
+		Assert.Equal(3, Missions.GetChallengeStars(101));
+		Assert.Equal((0, 0), (reward.gold, reward.tput));
+
+		Missions.LoadTutorialStars();
+		Assert.Equal(3, Missions.GetChallengeStars(101));
+		Assert.Equal(0, Missions.GetChallengeStars(102));
+	}
+
+	[Fact]
+	public void CompletedTutorialCountCountsEachTutorialOnceAndIsKept()
+	{
+		var tutorials = TutorialsConfigCacheManager.Instance;
+
+		tutorials.MarkCompleted(1);
+		tutorials.MarkCompleted(1);
+		tutorials.LoadCompletedTutorials();
+
+		Assert.Equal(1, tutorials.GetCompletedCount());
+		Assert.True(tutorials.IsCompleted(1));
+		Assert.False(tutorials.IsCompleted(2));
 	}
 }
