@@ -40,11 +40,6 @@ public static partial class GameHost
 		booster.boosterIcon.transform.parent = holder.transform;
 		booster.spin.AddComponent<TweenAlpha>();
 		booster.cardViewObject = card.gameObject;
-		foreach (var button in new[] { gui.viewExtraCards.GetComponent<ExtraCardsScreen>().buttonStartGame, gui.viewCraftCards.GetComponent<CraftCardsForm>().buttonCraftCard })
-		{
-			button.AddComponent<BoxCollider>();
-			button.AddComponent<UIButton>().tweenTarget = Child(button, "background", typeof(UISprite));
-		}
 	}
 
 	/// <summary>The store's rows: a team, a booster pack, an avatar pack and a feature, each with its labels, price and buttons.</summary>
@@ -101,12 +96,15 @@ public static partial class GameHost
 	}
 
 	/// <summary>
-	/// The craft screen: two slots, the craft button, the card tile and its dragged copy, the crafted
+	/// The craft screen: two slots, the craft button (its collider and UIButton), the card tile and its dragged copy, the crafted
 	/// card's panel, the flash, and the popup showing the crafted card.
 	/// </summary>
 	static void CraftScreen(CraftCardsForm craft)
 	{
 		for (int i = craft.slots.Count; i < 2; i++) craft.slots.Add(Child(craft.gameObject, "slot" + i, typeof(CraftCardSlot)));
+		// The craft button fades its widgets in and out, its background (the tween target) the other way.
+		craft.buttonCraftCard.AddComponent<BoxCollider>();
+		craft.buttonCraftCard.AddComponent<UIButton>().tweenTarget = Child(craft.buttonCraftCard, "background", typeof(UISprite));
 		craft.animationContainer.AddComponent<UIPanel>();
 		craft.craftedCard.material = new Material((Shader)null);
 		if (Author("CraftCardPrefab", out CraftCardPrefab card))
