@@ -4,33 +4,22 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class BoardTests : PlayerTest
+public class BoardTests : ServerTest
 {
 	/// <summary>
-	/// The board of a match: the GameController (with the stats it carries) and the GridManager with
-	/// its hex prefab, building the map of the JSON given (a 6x6 grid, its blocked hexes and its units)
-	/// on its first frame, as the game builds a map it got from its config.
+	/// The board of a hot-seat match started from the host's menu on the map of the JSON given (a 6x6 grid, its
+	/// blocked hexes and its units), built from its config as a new game's map is.
 	/// </summary>
-	static GridManager Board(string items, string blocked = "")
+	GridManager Board(string items, string blocked = "")
 	{
 		const int id = 77;
+		StartMenu();
 		GameMapCacheManager.Instance.Add(("{\"idMapInfo\":" + id + ",\"gridConfig\":{\"width\":6,\"high\":6,\"hex\":true,\"items\":[" + items + "],\"blocked\":[" + blocked + "]}}").hashtableFromJson().toObject<MapConfig>());
-		var unit = Resources.Load<GameObject>("Units/Character").GetComponent<Character>();
-		unit.hudHealthbarPrefab = Resources.Load<GameObject>("Prefabs/HUDHealthbar");
-		if (unit.subMeshController.GetComponent<SkinnedMeshRenderer>() == null)
-			unit.subMeshController.gameObject.AddComponent<SkinnedMeshRenderer>();
-		PlayerLoop.CreateSceneObject("GameController", typeof(GameController), typeof(StatsController), typeof(AchievementsController)).SetActive(true);
-		var go = PlayerLoop.CreateSceneObject("GridManager", typeof(GridManager));
-		var grid = go.GetComponent<GridManager>();
-		grid.Hex = Resources.Load<GameObject>("Prefabs/TileBehaviour");
-		var hex = grid.Hex.GetComponent<TileBehaviour>();
-		foreach (var atlas in new[] { hex.defaultAtlas, hex.moveAtlas, hex.selectAtlas, hex.attackAtlas })
-			atlas.spriteMaterial = new Material((Shader)null);
-		hex.reticlePrefab = Resources.Load<GameObject>("Prefabs/HUDReticle");
-		grid.defaultMapId = id;
-		go.SetActive(true);
-		PlayerLoop.RunFrame();
-		return grid;
+		GameController.gameMode = GameMode.HotSeat;
+		GameController.SaveGame(new GameData { team1Id = 1, team2Id = 2, isFirstPlayer = true, CurrentMap = new Map { idMapInfo = id }, SaveDeck1 = new Hand { deck = new DeckDataJson() }, SaveDeck2 = new Hand { deck = new DeckDataJson() } });
+		SceneLoader.LoadGame();
+		RunUntil(() => GameController.Instance != null && GameController.Instance.CurrentTurn != null);
+		return GridManager.Instance;
 	}
 
 	static string Unit(int q, int r, Team team, int hp, string more = "")
@@ -44,7 +33,7 @@ public class BoardTests : PlayerTest
 
 	static BaseCharacter UnitAt(int q, int r) { return (BaseCharacter)At(q, r).GetUnit(); }
 
-	static void RunUntil(Func<bool> done)
+	static void RunUntilDone(Func<bool> done)
 	{
 		for (int i = 0; i < 300 && !done(); i++)
 			PlayerLoop.RunFrame();
@@ -172,6 +161,7 @@ public class BoardTests : PlayerTest
 		var moved = new List<BaseCharacter>();
 		EventManager.AddObserver<BaseCharacter>(EventId.OnUsersMoved, moved.Add);
 
+		float started = Time.time;
 		walker.MoveToTile(At(2, 2), false, () => arrived++);
 		PlayerLoop.RunFrames(20);
 
@@ -180,7 +170,7 @@ public class BoardTests : PlayerTest
 		Assert.NotEqual(At(2, 2).GetPosition(), walker.transform.position);
 		Assert.Equal(0, arrived);
 
-		RunUntil(() => arrived > 0);
+		RunUntilDone(() => arrived > 0);
 		PlayerLoop.RunFrames(5);
 		Assert.Equal(1, arrived);
 		Assert.Same(At(2, 2), walker.GetTile());
@@ -190,7 +180,7 @@ public class BoardTests : PlayerTest
 		Assert.IsType<IdleState>(walker.CurrentState);
 		Assert.Equal(new List<BaseCharacter> { walker }, moved);
 		// Round the unit at (1,2): three steps at the unit's speed of two tiles a second.
-		Assert.InRange(Time.time, 1.5f, 1.8f);
+		Assert.InRange(Time.time - started, 1.5f, 1.8f);
 	}
 
 	[Fact]
@@ -204,14 +194,14 @@ public class BoardTests : PlayerTest
 		int done = 0;
 
 		attacker.AttackTo(Targets(attacker.GetTile(), target, Damage(8)), AttackType.Physical, () => done++);
-		RunUntil(() => done > 0);
+		RunUntilDone(() => done > 0);
 
 		Assert.Equal(12, target.CurrentHealth);
 		Assert.True(target.IsAlive);
 		Assert.IsType<IdleState>(attacker.CurrentState);
 
 		attacker.AttackTo(Targets(attacker.GetTile(), target, Damage(15)), AttackType.Physical, () => done++);
-		RunUntil(() => done > 1);
+		RunUntilDone(() => done > 1);
 		PlayerLoop.RunFrame();
 
 		Assert.Equal(0, target.CurrentHealth);
@@ -232,10 +222,10 @@ public class BoardTests : PlayerTest
 		var target = UnitAt(2, 2);
 		int done = 0;
 		attacker.AttackTo(Targets(attacker.GetTile(), target, Damage(9)), AttackType.Physical, () => done++);
-		RunUntil(() => done > 0);
+		RunUntilDone(() => done > 0);
 
 		attacker.MoveToTile(At(2, 2), false, () => done++);
-		RunUntil(() => done > 1);
+		RunUntilDone(() => done > 1);
 
 		Assert.True(target.IsMarkedAsRemoved);
 		Assert.Equal(1, StatsController.Instance.GetStat("unitsDied"));
@@ -256,7 +246,7 @@ public class BoardTests : PlayerTest
 
 		pushed.DoKnockBack(Targets(At(1, 2), pushed, At(3, 2)), () => done++);
 		rooted.DoKnockBack(Targets(At(1, 2), rooted, At(3, 4)), () => done++);
-		RunUntil(() => done == 2);
+		RunUntilDone(() => done == 2);
 
 		Assert.Same(At(3, 2), pushed.GetTile());
 		Assert.Equal(At(3, 2).GetPosition(), pushed.transform.position);
@@ -276,7 +266,7 @@ public class BoardTests : PlayerTest
 		EventBus.Global.Subscribe<BaseUnit>("unitOnRisen", risen.Add);
 		int done = 0;
 		attacker.AttackTo(Targets(attacker.GetTile(), target, Damage(25)), AttackType.Physical, () => done++);
-		RunUntil(() => done > 0);
+		RunUntilDone(() => done > 0);
 		PlayerLoop.RunFrame();
 		Assert.True(target.IsDead);
 

@@ -9,12 +9,13 @@ using Xunit;
 /// </summary>
 public class MatchTests : ServerTest
 {
-	/// <summary>The menu's hot-seat screen, as its button opens it; each player picks a team and a name on the setup screen and plays with no extra card.</summary>
+	/// <summary>The menu's hot-seat screen, as its button opens it, and its New game confirmed; each player picks a team and a name on the setup screen and plays with no extra card.</summary>
 	GUIController NewHotSeatGame()
 	{
 		var gui = StartMenu();
 		gui.SendMessage("SM_MilitaryPatches");
-		gui.viewHotSeat.SendMessage("InitNewGame");
+		gui.viewHotSeat.GetComponent<HotSeatForm>().SM_StartNewGame();
+		Object.FindObjectOfType<ConfirmPopup>().SendMessage("DM_OnChoice1");
 		for (int team = 1; team <= 2; team++)
 		{
 			HotSeatController.Instance.SetTeamID(team);
