@@ -18,6 +18,14 @@ public class FirstLaunchPopup : MonoBehaviour
 		SceneLoader.LoadChallenge(challenge);
 	}
 
+	/// <summary>
+	/// The popup leaves the stack before the tutorial or the login it offers starts.
+	/// </summary>
+	private void HidePopup()
+	{
+		PopupStack.Instance.ClosePopUp();
+	}
+
 	public void SM_LogIn()
 	{
 		SendMessage("HidePopup");
