@@ -27,7 +27,7 @@ public class OnlineTests : ServerTest
 	/// <summary>Setup's choices as the player clicks them, then Next and the extra cards screen's start.</summary>
 	static void SetUpAndStart(GUIController gui, bool ranked, bool quick)
 	{
-		gui.SM_ShowSetupForm();
+		if (Screen() != "Setup") gui.SM_ShowSetupForm();
 		RunUntil(() => Screen() == "Setup");
 		var setup = gui.viewSetup.GetComponent<SetupForm>();
 		(ranked ? setup.rankedToggle : setup.casualToggle).value = true;
@@ -63,23 +63,31 @@ public class OnlineTests : ServerTest
 	}
 
 	[Fact]
-	public void ARankedQuickGameAgainstARandomOpponentShowsInBothLobbies()
+	public void RankedQuickGamesAgainstARandomOpponentAndANamedFriendShowInBothPlayersLobbies()
 	{
+		var friend = new OtherPlayer(server, "Friend");
 		var gui = SignInWithTeam("Setter");
 		SetUpAndStart(gui, true, true);
-		var mine = LobbyRows(gui, 1)[0];
-
-		Assert.Equal("A new game", mine.labelName.text);
-		Assert.True(mine.game.IsRanked);
-		Assert.Equal(1, mine.game.type);
-
+		PopupStack.Instance.ClosePopUp();
+		var friends = gui.viewChallenge.GetComponent<ChallengeForm>();
+		gui.SM_ShowChallengeForm();
+		friends.Username.value = "Friend";
+		friends.SM_OnSubmit();
+		RunUntil(() => friends.friendDescription.nickName.text == "Friend");
+		friends.SM_CreateGame();
+		SetUpAndStart(gui, true, true);
 		var rival = new OtherPlayer(server, "Rival");
 		rival.Call("lobby/setup", "team", "2", "gameType", "1");
-		var theirs = rival.Call("lobby/index").GetProperty("games")[0];
-		RunUntil(() => { mine = LobbyRows(gui, 1)[0]; return mine.game.state != 0; });
+		LobbyGame[] mine = null;
+		RunUntil(() => (mine = LobbyRows(gui, 2)).All(row => row.game.state != 0));
 
-		Assert.Equal(("Rival", "YOUR TURN"), (mine.labelName.text, mine.labelUpdateAt.text));
-		Assert.Equal((5, 1, 1), (theirs.GetProperty("state").GetInt32(), theirs.GetProperty("IsRanked").GetInt32(), theirs.GetProperty("type").GetInt32()));
+		Assert.Equal(new[] { ("Friend", "Waiting for %@ to move since %@"), ("Rival", "YOUR TURN") }, mine.Select(row => (row.labelName.text, row.labelUpdateAt.text)).OrderBy(x => x.Item1));
+		Assert.All(mine, row => Assert.True(row.game.IsRanked && row.game.type == 1));
+		foreach (var (other, state) in new[] { (friend, 1), (rival, 5) })
+		{
+			var theirs = other.Call("lobby/index").GetProperty("games")[0];
+			Assert.Equal((state, 1, 1), (theirs.GetProperty("state").GetInt32(), theirs.GetProperty("IsRanked").GetInt32(), theirs.GetProperty("type").GetInt32()));
+		}
 	}
 
 	[Fact]
