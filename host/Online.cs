@@ -10,7 +10,8 @@ public static partial class GameHost
 	/// Try and Choose buttons (FreeTeamSelector) and its price's layout;
 	/// setup's team row prefab (TeamSetupPrefab with the sprite its toggle lights) and its option
 	/// toggles (their marker, their sprite and collider, a group a pair), the grid centring on the chosen team; the
-	/// start button's collider and UIButton; the popup telling a challenge is made.
+	/// start button's collider and UIButton; the blitz match listener and the blitz screen's
+	/// first-visit message; the popup telling a challenge is made.
 	/// </summary>
 	static void OnlineLayout(GUIController gui)
 	{
@@ -47,6 +48,11 @@ public static partial class GameHost
 		var start = gui.viewExtraCards.GetComponent<ExtraCardsScreen>().buttonStartGame;
 		start.AddComponent<BoxCollider>();
 		start.AddComponent<UIButton>();
+
+		PlayerLoop.CreateSceneObject("BlitzMatchListener", typeof(BlitzMatchListener)).SetActive(true);
+		var mentor = Resources.Load<GameObject>("Prefabs/Popups/InfoMessagePopup");
+		mentor.AddComponent<Popup>();
+		PlayerLoop.AddSceneComponent(mentor, typeof(InfoMessageMentor));
 
 		var made = Resources.Load<GameObject>(GameSettings.challengeConfirmationPopup);
 		made.AddComponent<Popup>();

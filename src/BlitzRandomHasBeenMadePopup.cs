@@ -171,8 +171,7 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 
 	public void OnBlitzChallengeCancelEvent()
 	{
-		// Raised with no argument; the listener's handler expects a GameReference.
-		FrameSnapshot.Call(FrameSnapshot.Event.BlitzMatchListener);
+		FrameSnapshot.Call(FrameSnapshot.Event.BlitzMatchListener, gameRef);
 	}
 	
 	public void OnBlitzCancelEvent()

@@ -4,7 +4,8 @@ public static class Constants
 {
 	public const string EventActiveBlitzBackPushed = "EventActiveBlitzBackPushed";
 	public const string EventActiveBlitzCancel = "EventActiveBlitzCancel";
-	public const string EventActiveBlitzCreated = "EventActiveBlitzCreated";
+	// The blitz index's answers (NetworkController.OnBlitzIndex): the player's blitz game, or none.
+	public const string EventActiveBlitzCreated = "NET_BLITZ_MESSAGE";
 	public const string EventAlreadyOnProfile = "EventAlreadyOnProfile";
 	public const string EventAvatarChanged = "EventAvatarChanged";
 	public const string EventBackButtonPushed = "EventBackButtonPushed";
@@ -46,9 +47,10 @@ public static class Constants
 	public const string EventShowShopBooster = "EventShowShopBooster";
 	public const string EventSplashAuthenticated = "EventSplashAuthenticated";
 	public const string EventSubChallengesIsLoaded = "EventSubChallengesIsLoaded";
-	public const string EventTriggerGoToBlitzForm = "EventTriggerGoToBlitzForm";
+	public const string EventTriggerGoToBlitzForm = "NET_BLITZ_UNAVAILABLE";
 	public const string EventTutorialCompleted = "EventTutorialCompleted";
-	public const string EventUserHasActiveBlitz = "EventUserHasActiveBlitz";
+	// The blitz game a player has going, as its pending counts carry it (NetworkController.OnPendingResponse).
+	public const string EventUserHasActiveBlitz = "NET_CHALLENGE_CONFIRM";
 	public const string EventWheelDataLoaded = "NET_WHEEL";
 
 	public const string ClosePopup = "ClosePopup";

@@ -196,6 +196,7 @@ public static class FrameSnapshot
 	public static void Remove(Enum key, Callback listener) { EventBus.RemoveListener(EventBus.Key(key), listener); }
 	public static void Remove<T>(Enum key, Callback<T> listener) { EventBus.RemoveListener(EventBus.Key(key), listener); }
 	public static void Call(Enum key) { EventBus.SendEvent(EventBus.Key(key)); }
+	public static void Call<T>(Enum key, T first) { EventBus.SendEvent(EventBus.Key(key), first); }
 }
 
 public static class GameEventManager

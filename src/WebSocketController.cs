@@ -859,7 +859,7 @@ public class WebSocketController : MonoBehaviour
                                 }
                                 else
                                 {
-                                    NetworkController.Instance.SendMessage("BlitzInitialResponse", response);
+                                    NetworkController.Instance.SendMessage("OnBlitzIndex", response);
                                 }
                                 break;
                             }

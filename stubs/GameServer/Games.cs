@@ -18,9 +18,7 @@ public sealed partial class GameServer
         Add("game/last", LastGame);
         Add("game/quit", QuitGame);
         Add("game/cleanupunseen", CleanupUnseen);
-        // Real-time (blitz) matchmaking is not served: the lobby reports it unavailable, and an
-        // accepted challenge opens like any other game.
-        Add("blitz/index", call => Answer(NotModified));
+        Add("blitz/index", BlitzIndex);
         Add("blitz/ping", call => Error(NotAcceptable, "real-time games are not offered"));
         Add("blitz/confirm", call => Answer(NotAcceptable));
         Add("blitz/accept", OpenGame);
@@ -59,10 +57,6 @@ public sealed partial class GameServer
     Json Setup(Call call)
     {
         User me = call.User;
-        if (call.Int("blitz") == 1)
-        {
-            return Error(NotAcceptable, "real-time games are not offered");
-        }
         Game game;
         bool created = false;
         int challengeId = call.Int("challengeId");
@@ -99,8 +93,10 @@ public sealed partial class GameServer
         }
         else
         {
-            game = store.Games.Where(g => g.Status == GameStatus.Waiting && g.ChallengerId != me.Id
-                && g.GameType == call.Int("gameType") && g.Variant == call.Int("variant")).OrderBy(g => g.Id).FirstOrDefault();
+            // A blitz game pairs the player with one who asked for blitz and still waits.
+            bool blitz = call.Int("blitz") == 1;
+            game = store.Games.Where(g => g.Status == GameStatus.Waiting && g.ChallengerId != me.Id && g.Blitz == blitz
+                && (blitz || (g.GameType == call.Int("gameType") && g.Variant == call.Int("variant")))).OrderBy(g => g.Id).FirstOrDefault();
             if (game != null)
             {
                 game.OpponentId = me.Id;
@@ -112,6 +108,7 @@ public sealed partial class GameServer
                 // client posts "rated" only with a chosen opponent (NetworkController.CreateGame).
                 game = NewGame(call, GameStatus.Waiting);
                 game.Rated = true;
+                game.Blitz = blitz;
                 store.AddGame(game);
                 created = true;
             }
@@ -164,6 +161,26 @@ public sealed partial class GameServer
     {
         var game = store.FindGame(call.Int("challengeId"));
         return game != null && game.Has(call.User.Id) ? game : null;
+    }
+
+    /// <summary>
+    /// The player's blitz game, waiting or paired (BlitzIndexResponse: the game's entry, its state
+    /// as GUIController.ActiveBlitzCreated reads it: 1 waiting, 3 paired); 304 when it has none.
+    /// </summary>
+    Json BlitzIndex(Call call)
+    {
+        var game = store.Games.LastOrDefault(g => g.Blitz && g.Has(call.User.Id) && (g.Status == GameStatus.Waiting || g.Status == GameStatus.Playing));
+        if (game == null)
+        {
+            return Answer(NotModified);
+        }
+        Json answer = Answer(Ok);
+        foreach (var pair in Reference(game, call.User))
+        {
+            answer[pair.Key] = pair.Value;
+        }
+        answer["state"] = game.Status == GameStatus.Playing ? 3 : 1;
+        return answer;
     }
 
     /// <summary>challengeId, gameType: declines a game offered to the player, or withdraws one it opened; answers the games list.</summary>
@@ -318,7 +335,8 @@ public sealed partial class GameServer
         entry["BattlesWithThisOpponent"] = other == 0 ? 0 : store.Games.Count(g => g.Status == GameStatus.Finished && g.Has(me.Id) && g.Has(other));
         entry["IsRanked"] = game.Rated ? 1 : 0;
         entry["IsChallenge"] = game.Invited ? 1 : 0;
-        entry["blitz"] = false;
+        entry["blitz"] = game.Blitz;
+        entry["matchState"] = game.Blitz && game.Status == GameStatus.Playing ? 1 : 0;
         entry["canUndo"] = false;
         entry["currentPlayerId"] = game.TurnUserId;
         if (opponent != null)

@@ -61,6 +61,8 @@ internal sealed class Game
     public int Variant;
     public int TimeLimit;
     public bool Rated;
+    /// <summary>A real-time (blitz) game: two players who asked at the same time.</summary>
+    public bool Blitz;
     /// <summary>True when the challenger chose the opponent; false for a random game.</summary>
     public bool Invited;
     public GameStatus Status;

@@ -108,6 +108,26 @@ public class OnlineTests : ServerTest
 	}
 
 	[Fact]
+	public void APlayerAskingForBlitzAloneIsToldAndIsPairedWithTheNextAskerAndTheMatchOpens()
+	{
+		var gui = SignInWithTeam("Quick");
+		gui.SM_ButtonNewBlitz();
+		SetUpAndStart(gui, false, true);
+		gui.SM_ShowBlitz();
+		RunUntil(() => Screen() == "Blitz");
+
+		// Told: the blitz screen waits for an opponent.
+		Assert.True(gui.viewBlitz.GetComponent<BlitzForm>().tabWaiting.activeSelf);
+
+		new OtherPlayer(server, "Racer").Call("lobby/setup", "team", "2", "blitz", "1");
+		gui.SM_ShowBlitz();
+		RunUntil(() => Application.loadedLevelName == GameHost.GameScene && GameController.Instance != null);
+
+		Assert.Equal(GameHost.GameScene, Application.loadedLevelName);
+		Assert.Equal(OnlineGameMode.Blitz, GameController.onlineGameMode);
+	}
+
+	[Fact]
 	public void AGameOfferedToThePlayerIsListedAsItsTurn()
 	{
 		var gui = SignIn("Host");
