@@ -85,4 +85,24 @@ public class SocialTests : ServerTest
 		Assert.Equal("Setup", GlobalController.Instance.GetCurrentView());
 		Assert.Equal("Rival", gui.challengedUser.nickname);
 	}
+
+	[Fact]
+	public void AFriendRemovedAfterTheConfirmationLeavesTheList()
+	{
+		var gui = SignIn("Parting");
+		var friend = new OtherPlayer(server, "Leaving");
+		friend.Call("friend/add", "t", MyId());
+		new OtherPlayer(server, "player@example.org", "secret").Call("lobby/invite", "userName", "Leaving");
+		var form = OpenFriends(gui);
+		RunUntil(() => form.grid.transform.childCount > 0);
+		form.grid.transform.GetChild(0).GetComponent<ChallengeFriendPrefab>().SM_OnChallenge();
+		Assert.True(form.friendDescription.buttonUnfriend.activeSelf);
+		form.SM_Unfriend();
+		Assert.True(PopupStack.popupsOpen);
+		PopupStack.CurrentPopup.SendMessage("DM_OnChoice1");
+		RunUntil(() => form.grid.transform.childCount == 0);
+
+		Assert.Equal(0, form.grid.transform.childCount);
+		Assert.Equal(0, friend.Call("friend").GetProperty("friends").GetArrayLength());
+	}
 }
