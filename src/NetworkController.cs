@@ -1349,6 +1349,8 @@ public partial class NetworkController : MonoBehaviour
                 currentGameReference = m_GameReferenceTemp;
 
                 currentGameReference.lastRequest = PlayerPrefsExt.GetEncryptedInt("userId");
+                // The chat names the other player's messages by the opponent's name.
+                PlayerPrefsExt.SetString(Constants.GUEST_NICK, NicknamesController.GetOpponentNickname());
 
                 unseenGames.Remove(currentGameReference);
 

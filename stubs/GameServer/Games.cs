@@ -316,7 +316,9 @@ public sealed partial class GameServer
         entry["currentPlayerId"] = game.TurnUserId;
         if (opponent != null)
         {
-            entry["GameDetails"] = new Json { { Tokens.DetailsPreferences, Entry(opponent, me) } };
+            // The opponent as GameReference.OpponentName reads it (GameDetails.Profile).
+            var profile = new Json { { "_Name", opponent.Nickname }, { "CurrentElo", opponent.Elo } };
+            entry["GameDetails"] = new Json { { Tokens.DetailsPreferences, Entry(opponent, me) }, { "OpponentProfile", profile } };
         }
         entry["state"] = state;
         entry["type"] = game.GameType;
