@@ -10,10 +10,10 @@ public static class Constants
 	public const string EventBackButtonPushed = "EventBackButtonPushed";
 	public const string EventBackOnSplashScreen = "EventBackOnSplashScreen";
 	public const string EventBlitzMatchAccepted = "EventBlitzMatchAccepted";
-	public const string EventBlitzResponseResult = "EventBlitzResponseResult";
+	public const string EventBlitzResponseResult = "play_local_opponent_match";
 	// The shop announces a bought booster, its cards to open, as EventId.CardBoosterOpened.
 	public const string EventBoosterPackPurchased = EventId.CardBoosterOpened;
-	public const string EventCardsPurchased = "EventCardsPurchased";
+	public const string EventCardsPurchased = "SM_BroadcastStartMatch";
 	public const string EventCreateTutorialCompletedBuyCardsPopup = "EVENT_QUEST_PROCESSED";
 	public const string EventDuelStatusUpdated = "EventDuelStatusUpdated";
 	public const string EventExtraCardInfoRequested = "EventExtraCardInfoRequested";
@@ -34,7 +34,7 @@ public static class Constants
 	public const string EventPlayerDeclinesDuel = "EventPlayerDeclinesDuel";
 	public const string EventPlayerNotificationHide = "EventPlayerNotificationHide";
 	public const string EventPlayerProfileInfoRequested = "EventPlayerProfileInfoRequested";
-	public const string EventPlayerQueued = "EventPlayerQueued";
+	public const string EventPlayerQueued = "NET_GAME_CREATED";
 	public const string EventScreenStuffUpdated = "EventScreenStuffUpdated";
 	public const string EventSetupFormShown = "EventSetupFormShown";
 	public const string EventSetupSceneActivated = "EventSetupSceneActivated";
@@ -152,9 +152,7 @@ public static class Consts
 {
 	// ShopController announces the shop's products and balance loaded as EventId.BankInited.
 	public const string TRANSACTIONS_LIST_LOADED = EventId.BankInited;
-	public const string USER_PURCHASES_LOADED = "USER_PURCHASES_LOADED";
 	public const string PREFERENCES = "PREFERENCES";
-	public const string TROPHIES_LIST_LOADED = "TROPHIES_LIST_LOADED";
 	public const string USER_SCORES_UPDATED = "USER_SCORES_UPDATED";
 	// NetworkController announces the profile's scores saved (SaveUserPreferences) as Network_Profile_Updated.
 	public const string USER_SCORE_LOADED = "Network_Profile_Updated";
@@ -266,11 +264,6 @@ public static class ProductCategory
 	public const string COMMON = "COMMON";
 	public const string RARE = "RARE";
 	public const string EPIC = "EPIC";
-}
-
-public enum AbilityActivationType
-{
-	Manual
 }
 
 public enum PlayerSide

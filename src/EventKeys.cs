@@ -257,14 +257,14 @@ public static class EventEnum
 	public const string GAME_LAUNCHED = "GAME_LAUNCHED";
 	public const string ON_GAME_ACTION = "ON_GAME_ACTION";
 	public const string SCALE_UPDATE = "SCALE_UPDATE";
-	public const string SET_500 = "SET_500";
+	/// <summary>The in-game camera centres on the board, then frames it, once it is built: GridManager sends GridLoaded.</summary>
+	public const string SET_500 = EventNames.GridLoaded;
 	public const string SHOW_UI = "SHOW_UI";
-	public const string UPDATE_TARGET_CAMERA = "UPDATE_TARGET_CAMERA";
+	public const string UPDATE_TARGET_CAMERA = EventNames.GridLoaded;
 }
 
 public static class MessageName
 {
-	public const string ON_CARD_INFO_SHOW_UP = "ON_CARD_INFO_SHOW_UP";
 	public const string ON_CARD_SWAPPED = "ON_CARD_SWAPPED";
 	public const string ON_CARD_TO_USE = "ON_CARD_TO_USE";
 	public const string ON_CARD_USED = "ON_CARD_USED";
@@ -346,7 +346,9 @@ public static class ClientProcessingEvents
 
 public static class DataDownloadServices
 {
-	public const string MSG_CHALLENGES_DOWNLOAD_ICON_FINISHED = "MSG_CHALLENGES_DOWNLOAD_ICON_FINISHED";
+	// An online game the server has opened (NetworkController.OnCurrentGameResponse): SceneLoader
+	// goes on to load the scene the loading screen waits on.
+	public const string MSG_CHALLENGES_DOWNLOAD_ICON_FINISHED = "NET_GAME_OPENED";
 	public const string MSG_CHALLENGE_DOWNLOAD_JSON_FINISHED = "MSG_CHALLENGE_DOWNLOAD_JSON_FINISHED";
 	// SceneLoader takes the scene of the mission or tutorial about to be loaded from these: the
 	// restart of a mission and the move to the next tutorial send them just before loading.
@@ -464,7 +466,7 @@ public static class MatchHandler
 
 public static class Protocol
 {
-	public const string FreeTeamSelected = "FreeTeamSelected";
-	public const string FreeTeamTry = "FreeTeamTry";
+	public const string FreeTeamSelected = GameEvent.FreeTeamPopUp_ShowDeck;
+	public const string FreeTeamTry = GameEvent.FreeTeamPopUp_ShowChallenge;
 	public const string FriendChallenge = "FriendChallenge";
 }

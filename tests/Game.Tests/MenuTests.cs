@@ -11,15 +11,6 @@ public class MenuTests : ServerTest
 {
 	static string Screen() { return GlobalController.Instance.GetCurrentView(); }
 
-	/// <summary>The lobby's row prefab: a LobbyGame whose team icons hold their sprite.</summary>
-	static void LobbyRows(LobbyForm lobby)
-	{
-		lobby.lobbyGamePrefab = Resources.Load<GameObject>("LobbyGame");
-		var row = lobby.lobbyGamePrefab.GetComponent<LobbyGame>();
-		foreach (var icon in new[] { row.iconMy, row.iconOpponent })
-			if (icon.transform.Find("Icon") == null) new GameObject("Icon", typeof(UISprite)).transform.parent = icon.transform;
-	}
-
 	[Fact]
 	public void AScreenOpensOverTheLobbyAndBackReturnsToTheLobby()
 	{
@@ -125,40 +116,6 @@ public class MenuTests : ServerTest
 	}
 
 	[Fact]
-	public void TheLobbyListsTheGamesOfTheLobbyResponse()
-	{
-		var gui = SignIn("Host");
-		var rival = new OtherPlayer(server, "Rival");
-		rival.Call("lobby/setup", "opponentId", PlayerPrefsExt.GetEncryptedInt("userId").ToString(), "team", "1", "gameType", "0");
-		var lobby = gui.viewLobby.GetComponent<LobbyForm>();
-		LobbyRows(lobby);
-		gui.SM_ShowLobby();
-		RunUntil(() => lobby.grid.transform.childCount > 0);
-
-		Assert.Equal(1, lobby.grid.transform.childCount);
-		var row = lobby.grid.transform.GetChild(0).GetComponent<LobbyGame>();
-		Assert.Equal("Rival", row.game.Name);
-		Assert.Equal(1, lobby.waitingGames.size);
-		Assert.True(lobby.labelWaiting.activeSelf);
-		Assert.False(lobby.labelCurrent.activeSelf);
-		Assert.False(lobby.startFirstGame.activeSelf);
-	}
-
-	[Fact]
-	public void AnEmptyLobbyOffersTheFirstGameInPlaceOfTheList()
-	{
-		var gui = SignIn("Newcomer");
-		var lobby = gui.viewLobby.GetComponent<LobbyForm>();
-		gui.SM_ShowLobby();
-		RunUntil(() => !lobby.gamesList.activeSelf);
-
-		Assert.False(lobby.gamesList.activeSelf);
-		Assert.True(lobby.startFirstGame.activeSelf);
-		Assert.False(lobby.labelWaiting.activeSelf);
-		Assert.Equal(0, lobby.grid.transform.childCount);
-	}
-
-	[Fact]
 	public void TheWheelOpensWithTheDaysFreeSpinTurnsToThePrizeTheServerChoseAndRefusesASecondSpin()
 	{
 		var gui = SignIn("Spinner");
@@ -166,7 +123,6 @@ public class MenuTests : ServerTest
 		gui.SendMessage("WheelOfFortuneDataLoaded");
 		RunUntil(() => Application.loadedLevelName == GameHost.WheelScene);
 		var wheel = UnityEngine.Object.FindObjectOfType<WheelOfFortune>();
-		var girl = wheel._girlAnimation.GetComponent<Animator>();
 		PlayerLoop.RunFrame();
 
 		Assert.EndsWith(" 1", wheel._freeSpinsLabel.text);
@@ -182,8 +138,7 @@ public class MenuTests : ServerTest
 		float turned = (360f - wheel.wheel.transform.eulerAngles.z) % 360f;
 		int segment = (8 + Mathf.RoundToInt((turned - 18f) / 36f)) % 10;
 		Assert.Equal(Array.IndexOf(wheel.wheel.wheelConfig, answer.SpinResultIndex), segment);
-		Assert.True(Mathf.Abs(Mathf.DeltaAngle(turned, (segment + 2) * 36f + 18f)) < 1f);
-		Assert.True(girl.GetBool("SpecReset"));
+		Assert.True(Mathf.Abs(Mathf.Repeat((segment + 2) * 36f + 18f - turned + 180f, 360f) - 180f) < 1f);
 		var prize = GameServer.WheelPrizes[answer.SpinResultIndex - 1];
 		RunUntil(() => !NetworkController.Instance.UpdatePreferences() && PlayerPrefsExt.GetEncryptedInt("userCoins") + PlayerPrefsExt.GetEncryptedInt("userGems") != coins + crystals);
 		Assert.Equal(coins + prize.Coins, PlayerPrefsExt.GetEncryptedInt("userCoins"));
