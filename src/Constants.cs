@@ -26,7 +26,8 @@ public static class Constants
 	public const string EventListOfFriends = "EventListOfFriends";
 	// NetworkController sends the lobby's games under this key.
 	public const string EventListOfGames = "NET_GAMES_UPDATE";
-	public const string EventMatchJoined = "EventMatchJoined";
+	// A player joined or left the player's game, as the push channel tells it (WebSocketController's "[join]", "[leave]").
+	public const string EventMatchJoined = "ACCEPT_CHALLENGE";
 	// NetworkController sends the daily quests fetched at sign-in (OnDailyQuestsT) under this key.
 	public const string EventOnDailyQuestsActive = "NET_UPDATE_DQC";
 	// ShopController's answer to a shop ping: it sends EventId.ShopUpdated.

@@ -128,7 +128,7 @@ public class OnlineTests : ServerTest
 	}
 
 	[Fact]
-	public void AGameOfferedToThePlayerIsListedAsItsTurn()
+	public void AGameOfferedToThePlayerIsListedAsItsTurnAndOnceEndedAsUnseen()
 	{
 		var gui = SignIn("Host");
 		var rival = new OtherPlayer(server, "Rival");
@@ -141,6 +141,16 @@ public class OnlineTests : ServerTest
 		Assert.True(lobby.labelCurrent.activeSelf);
 		Assert.False(lobby.labelWaiting.activeSelf);
 		Assert.False(lobby.startFirstGame.activeSelf);
+
+		// The game ended on the other device: the unseen-game row shows it.
+		string game = rival.Call("lobby/index").GetProperty("games")[0].GetProperty("IdGame").ToString();
+		new OtherPlayer(server, "player@example.org", "secret").Call("lobby/setup", "challengeId", game, "team", "2");
+		rival.Call("game/quit", "challengeId", game);
+		gui.SM_ShowLobby();
+		RunUntil(() => lobby.unseenGameLabel.activeSelf);
+
+		Assert.Equal("%@ ended a game, please take a look", lobby.unseenGameLabel.GetComponent<LobbyUnseenGame>().infoLabel.text);
+		Assert.Equal("You won. %@ moved %@", LobbyRows(gui, 1)[0].labelUpdateAt.text);
 	}
 
 	[Fact]
