@@ -4,7 +4,8 @@ public static class Constants
 {
 	public const string EventActiveBlitzBackPushed = "EventActiveBlitzBackPushed";
 	public const string EventActiveBlitzCancel = "EventActiveBlitzCancel";
-	public const string EventActiveBlitzCreated = "EventActiveBlitzCreated";
+	// The blitz index's answers (NetworkController.OnBlitzIndex): the player's blitz game, or none.
+	public const string EventActiveBlitzCreated = "NET_BLITZ_MESSAGE";
 	public const string EventAlreadyOnProfile = "EventAlreadyOnProfile";
 	public const string EventAvatarChanged = "EventAvatarChanged";
 	public const string EventBackButtonPushed = "EventBackButtonPushed";
@@ -25,7 +26,8 @@ public static class Constants
 	public const string EventListOfFriends = "EventListOfFriends";
 	// NetworkController sends the lobby's games under this key.
 	public const string EventListOfGames = "NET_GAMES_UPDATE";
-	public const string EventMatchJoined = "EventMatchJoined";
+	// A player joined or left the player's game, as the push channel tells it (WebSocketController's "[join]", "[leave]").
+	public const string EventMatchJoined = "ACCEPT_CHALLENGE";
 	// NetworkController sends the daily quests fetched at sign-in (OnDailyQuestsT) under this key.
 	public const string EventOnDailyQuestsActive = "NET_UPDATE_DQC";
 	// ShopController's answer to a shop ping: it sends EventId.ShopUpdated.
@@ -46,9 +48,10 @@ public static class Constants
 	public const string EventShowShopBooster = "EventShowShopBooster";
 	public const string EventSplashAuthenticated = "EventSplashAuthenticated";
 	public const string EventSubChallengesIsLoaded = "EventSubChallengesIsLoaded";
-	public const string EventTriggerGoToBlitzForm = "EventTriggerGoToBlitzForm";
+	public const string EventTriggerGoToBlitzForm = "NET_BLITZ_UNAVAILABLE";
 	public const string EventTutorialCompleted = "EventTutorialCompleted";
-	public const string EventUserHasActiveBlitz = "EventUserHasActiveBlitz";
+	// The blitz game a player has going, as its pending counts carry it (NetworkController.OnPendingResponse).
+	public const string EventUserHasActiveBlitz = "NET_CHALLENGE_CONFIRM";
 	public const string EventWheelDataLoaded = "NET_WHEEL";
 
 	public const string ClosePopup = "ClosePopup";
