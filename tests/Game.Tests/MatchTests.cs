@@ -249,7 +249,7 @@ public class MatchTests : ServerTest
 	}
 
 	[Fact]
-	public void AContinuedHotSeatGameLoadsTheBoardItsLastTurnStartedFromAndReplaysThatTurn()
+	public void AContinuedHotSeatGameLoadsTheBoardItsLastTurnStartedFromReplaysThatTurnAndKeepsItsPlayers()
 	{
 		PlayATurnAndContinue(true);
 
@@ -258,6 +258,16 @@ public class MatchTests : ServerTest
 		Assert.True(Game.IsReplaying());
 		Assert.Equal(Team.TEAM_1, Game.CurrentTeam);
 		Assert.Equal(1, Game.numberCurrentTurn);
+
+		// The other player's turn is saved with the teams and names the game was set up with.
+		RunUntil(() => !Game.IsReplaying() && !HUD.IsReplayAnimationPlaying);
+		Tap(4, 1); Tap(4, 2);
+		Game.OnMainButtonClick();
+		PlayerLoop.RunFrames(10);
+		var saved = PlayerPrefsExt.GetString(PPConst.GameData).toObject<GameData>();
+		Assert.Equal(2, saved.team2Id);
+		Assert.Equal("Player 2", saved.storagePlayerName2);
+		Assert.True(saved.isFirstPlayer);
 	}
 
 	[Fact]
