@@ -105,4 +105,42 @@ public class SocialTests : ServerTest
 		Assert.Equal(0, form.grid.transform.childCount);
 		Assert.Equal(0, friend.Call("friend").GetProperty("friends").GetArrayLength());
 	}
+
+	[Fact]
+	public void InAMatchMessagesEachWayShowWithBothNicknamesAndTheOtherPlayersArriveOnThePushChannel()
+	{
+		var gui = SignIn("Talker");
+		Assert.True(RunUntil(WebSocketController.IsWebSocketConnectionAuthenticated));
+		// A game the rival offered (with the map its client posts), accepted on the player's other device, opened from the lobby.
+		var rival = new OtherPlayer(server, "Listener");
+		string map = MapHelper.GetMultiMapJson(TeamsConfig.Instance.getTeamById(2));
+		string game = rival.Call("lobby/setup", "opponentId", MyId(), "team", "2", "gameType", "0", "map", map).GetProperty("playerTurn").ToString();
+		new OtherPlayer(server, "player@example.org", "secret").Call("lobby/setup", "challengeId", game, "team", "1");
+		var lobby = gui.viewLobby.GetComponent<LobbyForm>();
+		gui.SM_ShowLobby();
+		RunUntil(() => lobby.currentGames.size == 1);
+		lobby.grid.transform.GetChild(0).GetComponent<LobbyGame>().SM_PlayGame();
+		RunUntil(() => GameController.Instance != null && Object.FindObjectOfType<ChatMessageReader>() != null);
+		var reader = Object.FindObjectOfType<ChatMessageReader>();
+		var sender = Object.FindObjectOfType<ChatMessageSender>();
+		var rows = reader.containerForMessage.transform;
+		Object.FindObjectOfType<HUD>().chatButton.SendMessage("OnClick");
+		foreach (var (mine, theirs) in new[] { ("good luck", "thanks"), ("have fun", "you too") })
+		{
+			sender.input.value = mine;
+			sender.OnSendEvent();
+			RunUntil(() => sender.input.value == "");
+			rival.Call("message/send", "challengeId", game, "text", theirs, "time", "0");
+			int count = rows.childCount;
+			RunUntil(() => rows.childCount == count + 1);
+		}
+		sender.OnSendEvent();
+
+		var lines = Enumerable.Range(0, rows.childCount).Select(i => rows.GetChild(i).GetComponent<MessagePrefabsController>()).OrderBy(m => m.name).ToArray();
+		Assert.Equal(new[] { "good luck", "thanks", "have fun", "you too" }, lines.Select(m => m.TextMessage));
+		Assert.Equal(new[] { "Talker:", "Listener:", "Talker:", "Listener:" }, lines.Select(m => m.Nick));
+		Assert.False(reader.IsInvoking("IM_PingServer"));
+		Assert.False(ChatMessageSender.isSending);
+		Assert.False(reader.noMessages.activeSelf);
+	}
 }
