@@ -444,6 +444,11 @@ public class PopupStack : MonoBehaviour {
         CameraClearFlag(false);
     }
 
+    /// <summary>The popup text a server's answer carries, shown as a message when there is one.</summary>
+    public void ShowPopup(string txt) {
+        if (!string.IsNullOrEmpty(txt)) ShowMessage(txt);
+    }
+
     public void ShowMessage(string txt) {
         ShowMessage(txt, 0);
     }

@@ -653,7 +653,7 @@ public class ShopController : MonoBehaviour {
                 break;
         }
         // The popup from the response is shown whatever the status.
-        PopupStack.Instance.ShowMessage(result.popup);
+        PopupStack.Instance.ShowPopup(result.popup);
     }
 
     /// <summary>
@@ -731,7 +731,7 @@ public class ShopController : MonoBehaviour {
 
     private void UpdateCartOnServerSuccessfully(ShopResponse result)
     {
-        PopupStack.Instance.ShowMessage(result.popup);
+        PopupStack.Instance.ShowPopup(result.popup);
         if (result.type == 500)
         {
             Messenger.Broadcast<string, int>(EventId.ShopMessage, result.exception, result.errorNumber);
@@ -821,7 +821,7 @@ public class ShopController : MonoBehaviour {
 		}
 
 		// The response popup is shown before any shop message, whatever the status.
-		PopupStack.Instance.ShowMessage(result.popup);
+		PopupStack.Instance.ShowPopup(result.popup);
 		if (!string.IsNullOrEmpty(errorMessage))
 		{
 			Messenger.Broadcast<string, int>(EventId.ShopMessage, errorMessage, result.errorNumber);
@@ -987,7 +987,7 @@ public class ShopController : MonoBehaviour {
                 errorMessage = result.exception;
                 break;
         }
-        PopupStack.Instance.ShowMessage(result.popup);
+        PopupStack.Instance.ShowPopup(result.popup);
         if (!string.IsNullOrEmpty(errorMessage))
         {
             Messenger.Broadcast<string, int>(EventId.ShopMessage, errorMessage, result.errorNumber);
