@@ -44,6 +44,8 @@ public static partial class GameHost
 		setup.casualToggle.group = setup.rankedToggle.group = 2;
 		setup.quickToggle.group = setup.standardToggle.group = 3;
 		setup.grid.gameObject.AddComponent<UICenterOnChild>();
+		// A hot-seat game shows the second player's avatar tinted through its material.
+		setup.avatarOpponent.material = new Material((Shader)null);
 
 		var start = gui.viewExtraCards.GetComponent<ExtraCardsScreen>().buttonStartGame;
 		start.AddComponent<BoxCollider>();

@@ -4,7 +4,8 @@ using System.Collections.Generic;
 
 public sealed class EventManager
 {
-	public const string SETUP_TEAM_CREATION = "SETUP_TEAM_CREATION";
+	/// <summary>The next hot-seat player's team is set up: GUIController shows the setup screen again.</summary>
+	public const string SETUP_TEAM_CREATION = Constants.EventSetupSceneActivated;
 
 	public static readonly EventManager Instance = new EventManager();
 

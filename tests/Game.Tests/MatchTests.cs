@@ -9,18 +9,28 @@ using Xunit;
 /// </summary>
 public class MatchTests : ServerTest
 {
-	/// <summary>The menu's hot-seat screen, as its button opens it, and its New game confirmed; each player picks a team and a name on the setup screen and plays with no extra card.</summary>
+	/// <summary>
+	/// A player with the free team (taken on another device), on the menu's hot-seat screen as its button opens it, its
+	/// New game confirmed; each player names themself on the setup screen, goes Next and plays with no extra card.
+	/// </summary>
 	GUIController NewHotSeatGame()
 	{
-		var gui = StartMenu();
+		var gui = SignIn("Anna");
+		new OtherPlayer(server, "player@example.org", "secret").Call("shop/purchase", "sku", "team_1_pirates", "quantity", "1");
+		ShopController.Instance.UpdateNow();
+		RunUntil(() => gui.isAnyTeamBought());
 		gui.SendMessage("SM_MilitaryPatches");
 		gui.viewHotSeat.GetComponent<HotSeatForm>().SM_StartNewGame();
 		Object.FindObjectOfType<ConfirmPopup>().SendMessage("DM_OnChoice1");
-		for (int team = 1; team <= 2; team++)
+		for (int player = 1; player <= 2; player++)
 		{
-			HotSeatController.Instance.SetTeamID(team);
-			HotSeatController.Instance.SetUserNameToPlayer("Player " + team);
-			HotSeatController.Instance.AddCardsToTeam(new List<Card>());
+			Assert.True(RunUntil(() => GlobalController.Instance.GetCurrentView() == "Setup"));
+			var setup = gui.viewSetup.GetComponent<SetupForm>();
+			setup.nickName.value = "Player " + player;
+			setup.SM_NextGame();
+			PlayerLoop.RunFrames(5);
+			gui.viewExtraCards.GetComponent<ExtraCardsScreen>().SM_PlayGame();
+			PlayerLoop.RunFrames(5);
 		}
 		RunUntil(() => Game != null && Game.CurrentTurn != null);
 		PlayerLoop.RunFrames(10);
@@ -265,7 +275,7 @@ public class MatchTests : ServerTest
 		Game.OnMainButtonClick();
 		PlayerLoop.RunFrames(10);
 		var saved = PlayerPrefsExt.GetString(PPConst.GameData).toObject<GameData>();
-		Assert.Equal(2, saved.team2Id);
+		Assert.Equal(1, saved.team2Id);
 		Assert.Equal("Player 2", saved.storagePlayerName2);
 		Assert.True(saved.isFirstPlayer);
 	}
