@@ -20,9 +20,7 @@ public class NetworkTests : ServerTest
 	/// <summary>The player started again on this device: its prefs kept, its objects new and the controller neither connected nor signed in.</summary>
 	void Restart()
 	{
-		PlayerLoop.Reset();
-		foreach (string name in new[] { "m_isConnected", "m_isAuthenticated" })
-			typeof(NetworkController).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		RestartPlayer();
 		ScenePopups();
 	}
 
