@@ -198,6 +198,7 @@ public static partial class GameHost
 		Resources.Load<GameObject>("Scenes/PvE/Info/PointerOnUnitPrefab").AddComponent<UIFollow2>();
 		Resources.Load<GameObject>(UnitPointer.UNIT_POINTER).GetComponent<UnitPointer>().subMeshController.gameObject.AddComponent<SkinnedMeshRenderer>();
 		ChatLayout(hud, layout);
+		layout.newVersionAvailablePopup.AddComponent<Popup>();
 		return hud;
 	}
 }

@@ -44,7 +44,8 @@ public static class Constants
 	public const string EventShopCardsTabSelected = "EventShopCardsTabSelected";
 	public const string EventShopPowerCardsTabSelected = "EventShopPowerCardsTabSelected";
 	public const string EventShowMessage = "EventShowMessage";
-	public const string EventShowNewVersionAvailablePopup = "EventShowNewVersionAvailablePopup";
+	// The menu (GUIController) and the match (HUD, as GameEvents.SM_NewVersionAvailable) both hear it.
+	public const string EventShowNewVersionAvailablePopup = "SM_NewVersionAvailable";
 	public const string EventShowShopBooster = "EventShowShopBooster";
 	public const string EventSplashAuthenticated = "EventSplashAuthenticated";
 	public const string EventSubChallengesIsLoaded = "EventSubChallengesIsLoaded";

@@ -295,6 +295,16 @@ public class MatchTests : ServerTest
 	}
 
 	[Fact]
+	public void ANewerRequiredVersionShowsTheNewVersionPopupInAMatch()
+	{
+		NewHotSeatGame();
+		server.RequiredVersion = "999";
+		NetworkController.Instance.UpdatePreferences();
+
+		Assert.True(RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.name.StartsWith("newVersionAvailablePopup")));
+	}
+
+	[Fact]
 	public void LeavingTheMatchReturnsToALiveMenu()
 	{
 		NewHotSeatGame();
