@@ -117,7 +117,7 @@ public class HotSeatController : MonoBehaviour
         // Reset first so that with no saved data the setup starts empty at the first player.
         InitData();
 
-        string hotseatJSON = PlayerPrefsExt.GetString(PPConst.GameData, null);
+        string hotseatJSON = PlayerPrefsExt.GetString("HotSeatData", null);
 
         // Saved data, when present, replaces the fresh data but keeps the counter at zero.
         if (!string.IsNullOrEmpty(hotseatJSON))

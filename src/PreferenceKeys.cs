@@ -32,13 +32,13 @@ public static class Prefs
 }
 
 /// <summary>
-/// GameData is the hot seat game, which GameSubmitState saves under "HotSeatGameData".
+/// GameData is the hot seat game, which GameSubmitState saves and HotSeatController reads under "HotSeatData".
 /// </summary>
 public static class PPConst
 {
 	public const string AdsDisabled = "AdsDisabled";
 	public const string ChallengesInfoKey = "ChallengesInfoKey";
-	public const string GameData = "HotSeatGameData";
+	public const string GameData = "HotSeatData";
 	public const string humiliationModeTurnTimer = "humiliationModeTurnTimer";
 }
 

@@ -116,15 +116,6 @@ public abstract class ServerTest : PlayerTest
 		return done();
 	}
 
-	/// <summary>A popup prefab as the scene gives PopupStack: a Popup with its text label.</summary>
-	protected static GameObject PopupPrefab(string name)
-	{
-		var prefab = new GameObject(name);
-		prefab.AddComponent<Popup>();
-		new GameObject("text").AddComponent<UILabel>().transform.parent = prefab.transform;
-		return prefab;
-	}
-
 	/// <summary>The menu scene started by the host, connected to the server.</summary>
 	protected GUIController StartMenu()
 	{
