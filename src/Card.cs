@@ -490,9 +490,6 @@ public class Card : MonoBehaviour
         }
     }
 
-    private bool _highlighted;
-    public bool IsHighlighted { get { return _highlighted; } }
-
     /// <summary>
     /// Marks the card for the player: its view is tinted while highlighted.
     /// </summary>
@@ -508,7 +505,6 @@ public class Card : MonoBehaviour
 
     private void SetHighlighted(bool on)
     {
-        _highlighted = on;
         if (viewObj != null && viewObj.GetComponentInChildren<UISprite>() != null)
         {
             viewObj.GetComponentInChildren<UISprite>().color = on ? Color.yellow : Color.white;

@@ -128,8 +128,8 @@ public sealed partial class GameServer
     }
 
     /// <summary>
-    /// The client's own profile: currencies it earned by the game's rules, its collection and its
-    /// preferences, kept as posted.
+    /// The client's own profile: currencies it earned by the game's rules and its preferences, kept
+    /// as posted.
     /// </summary>
     Json UpdateProfile(Call call)
     {
@@ -137,7 +137,6 @@ public sealed partial class GameServer
         if (call.Has("coins")) user.Coins = call.Int("coins");
         if (call.Has("gems")) user.Gems = call.Int("gems");
         if (call.Has("tickets")) user.Tickets = call.Int("tickets");
-        if (call.Has("collection")) user.Collection = call.Text("collection");
         if (call.Has("preferences")) user.Preferences = call.Text("preferences");
         store.TouchProfile(user);
         return Profile(user, user);

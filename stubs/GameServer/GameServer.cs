@@ -90,27 +90,6 @@ public sealed partial class GameServer
         try { listener.Stop(); listener.Close(); } catch (ObjectDisposedException) { }
     }
 
-    /// <summary>Forgets every signed-in installation, as a restart that keeps the accounts would: their next request answers 401.</summary>
-    public void DropSessions()
-    {
-        lock (storeLock) store.Sessions.Clear();
-    }
-
-    /// <summary>
-    /// Puts a product in the shop's catalogue. A product with a coin or crystal cost is sold for
-    /// that currency; one with only a cash price is a store purchase, which this server refuses.
-    /// ownLimit is how many units a player may own (0 for no more once owned); a consumable one is
-    /// used up as it is used.
-    /// </summary>
-    public void AddProduct(int id, string sku, string category, int coinCost, int crystalCost, double cashPrice, int ownLimit = 0, bool consumable = false)
-    {
-        lock (storeLock)
-        {
-            store.Products.RemoveAll(p => p.Sku == sku);
-            store.Products.Add(new Product { Id = id, Sku = sku, Category = category, CoinCost = coinCost, CrystalCost = crystalCost, CashPrice = cashPrice, OwnLimit = ownLimit, Consumable = consumable });
-        }
-    }
-
     static int FreePort()
     {
         var probe = new TcpListener(IPAddress.Loopback, 0);
@@ -276,7 +255,6 @@ public sealed partial class GameServer
     // The result codes the client reads (CommonResponse's constants).
     internal const int Ok = 200;
     internal const int NameTaken = 300;
-    internal const int PartialContent = 206;
     internal const int NotModified = 304;
     internal const int Forbidden = 403;
     internal const int AuthRequired = 401;

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 using System.Text.Json;
 
 namespace GameServerStandIn;
@@ -23,8 +22,8 @@ public sealed partial class GameServer
         Add("wheel", Wheel);
         AddOpen("news", call => Answer(Ok));
         AddOpen("challenges/rewards", call => Answer(Ok));
-        AddOpen("report/error", Report);
-        AddOpen("report/feedback", Report);
+        AddOpen("report/error", call => Answer(Ok));
+        AddOpen("report/feedback", call => Answer(Ok));
         AddOpen("ws", SocketConfig);
     }
 
@@ -259,25 +258,6 @@ public sealed partial class GameServer
         answer["requestAvailableWheelFortuneFreeSpinsCount"] = freeSpins;
         answer["requestAvailableSpinCount"] = 0;
         return answer;
-    }
-
-    /// <summary>data (base64 text, NetworkController.ReportError) or a feedback form: kept for the run.</summary>
-    Json Report(Call call)
-    {
-        string text = string.Join("&", call.Fields.Where(f => !f.Key.StartsWith("_")).Select(f => f.Key + "=" + f.Value));
-        if (call.Has("data"))
-        {
-            try
-            {
-                text = Encoding.UTF8.GetString(Convert.FromBase64String(call.Text("data")));
-            }
-            catch (FormatException)
-            {
-                text = call.Text("data");
-            }
-        }
-        store.Reports.Add(call.Method + ": " + text);
-        return Answer(Ok);
     }
 
     /// <summary>SocketConfigResponse: where WebSocketController signs in to the push channel.</summary>

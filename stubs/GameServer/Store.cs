@@ -19,7 +19,6 @@ internal sealed class User
     public int Tickets;
     /// <summary>The client's preferences JSON as user/update posts it ("technology" in the profile).</summary>
     public string Preferences = string.Empty;
-    public string Collection = string.Empty;
     public int Elo = Store.StartingElo;
     public int Wins;
     public int Losses;
@@ -177,7 +176,6 @@ internal sealed class Store
     /// <summary>The last message each user has read in each room, keyed "room:user".</summary>
     public readonly Dictionary<string, int> ReadMarks = new Dictionary<string, int>();
     public readonly List<Product> Products = new List<Product>();
-    public readonly List<string> Reports = new List<string>();
 
     int tick;
     int lastUserId, lastGameId, lastMessageId;

@@ -19,8 +19,6 @@ internal static class Tokens
     public const string ClientId = "_1168641522";
     /// <summary>Version.VersionName: the client's version.</summary>
     public const string AppVersion = "_1168675098";
-    /// <summary>Platform.GetName: the client's platform.</summary>
-    public const string Platform = "_1168675236";
 
     // UserScoreboard: one scoreboard entry.
     public const string ScorePlace = "_1168639205";

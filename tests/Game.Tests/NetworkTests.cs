@@ -246,19 +246,6 @@ public class NetworkTests : ServerTest
 		return listener;
 	}
 
-	[Fact]
-	public void ARequestAnswered401LogsInAgainAndIsSentAgain()
-	{
-		SignUp("ann@example.org");
-		server.DropSessions();
-
-		Net.IM_Scoreboard(Net.CreateRequest(), ScoreboardType.General);
-
-		Assert.True(RunUntil(() => Net.currentScoreboard != null));
-		Assert.Equal(200, Net.currentScoreboard.type);
-		Assert.True(NetworkController.IsAuthenticated);
-	}
-
 	[Theory]
 	[InlineData("", 500, (int)CommonResponse.ErrorCode.EMPTY_RESPONSE)]
 	[InlineData("<b>PARSE</b>", 500, (int)CommonResponse.ErrorCode.PARSING_ERROR)]

@@ -12,8 +12,6 @@ namespace Behave.Runtime
         BehaveResult Tick(Tree sender);
 
         void Reset(Tree sender);
-
-        int SelectTopPriority(Tree sender, params int[] IDs);
     }
 
     public class Tree

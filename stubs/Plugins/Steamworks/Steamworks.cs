@@ -71,12 +71,10 @@ namespace Steamworks
 
     public static class SteamAPI
     {
-        /// <summary>Set by a test to play a running Steam client; the user stays signed out.</summary>
-        public static bool steamRunning;
+        /// <summary>No Steam client is running.</summary>
+        public static bool IsSteamRunning() { return false; }
 
-        public static bool IsSteamRunning() { return steamRunning; }
-
-        public static bool Init() { return steamRunning; }
+        public static bool Init() { return false; }
 
         public static void Shutdown() { }
 
