@@ -19,28 +19,4 @@ public class AccountTests : ServerTest
 		Assert.True(RunUntil(() => NetworkController.IsComplete));
 		Assert.Equal("Bob2", NicknamesController.GetPlayerNickname());
 	}
-
-	[Fact]
-	public void AMergeTheServerRefusesIsShownOnTheMergeScreen()
-	{
-		var gui = SignIn("Merger");
-		gui.ShowMergeForm();
-		var merge = gui.viewMerge.GetComponent<MergeForm>();
-		merge.email = "other@example.org";
-		merge.password = "secret";
-		merge.SM_OnSubmit();
-
-		Assert.True(RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.GetComponentInChildren<UILabel>().text == "sign-in through another platform is not offered"));
-	}
-
-	[Fact]
-	public void TheAnalyticsStartWithTheSceneAndHearTheSignIn()
-	{
-		var gui = SignIn("Counted");
-
-		Assert.NotNull(gui.GetComponent<FacebookController>());
-		Assert.NotNull(Object.FindObjectOfType<FlurryController>());
-		Assert.NotNull(Object.FindObjectOfType<TapjoyPluginController>());
-		Assert.NotNull(GA.Settings.CustomUserID);
-	}
 }

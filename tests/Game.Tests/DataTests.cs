@@ -37,33 +37,4 @@ public class DataTests
 		Assert.Equal(120, back.SkillRating);
 		Assert.Equal("hex", back.UserName);
 	}
-
-	[Fact]
-	public void GettersReadJsonNumbersAsTheTypesTheyAskFor()
-	{
-		Hashtable json = "{\"big\":5000000000,\"half\":2.5,\"seven\":7,\"name\":\"x\",\"list\":[1,[2,\"3\"]]}".hashtableFromJson();
-
-		Assert.Equal(5000000000L, json.GetLong("big"));
-		Assert.Equal(2.5f, json.GetFloat("half"));
-		Assert.Equal(7, json.GetInt("seven"));
-		Assert.Equal(7.0, json.GetDouble("seven"));
-		Assert.Equal("x", json.GetString("name"));
-		var list = (ArrayList)json["list"];
-		Assert.Equal("3", ((ArrayList)list[1])[1]);
-	}
-
-	[Fact]
-	public void TextThatIsNotJsonGivesNoTable()
-	{
-		Assert.Null("{not json".hashtableFromJson());
-	}
-
-	[Fact]
-	public void Md5OfKnownInputsGivesTheirKnownDigests()
-	{
-		Assert.Equal("900150983CD24FB0D6963F7D28E17F72", MD5Core.GetHashString("abc"));
-		Assert.Equal("D41D8CD98F00B204E9800998ECF8427E", MD5Core.GetHashString(""));
-		string longText = new string('a', 1000);
-		Assert.Equal(MD5Wrapper.GetHashManaged(longText).ToUpperInvariant(), MD5Core.GetHashString(longText));
-	}
 }

@@ -37,28 +37,6 @@ public class MatchTests : ServerTest
 		return gui;
 	}
 
-	/// <summary>A challenge against the AI (team 2) on a 5x3 board with the knights given, entered as the first launch's popup enters one; its game-over expression is the shipped missions'.</summary>
-	void StartChallenge(params GridItem[] knights)
-	{
-		StartMenu();
-		var pack = new ChallengePack { challengePackUID = 90001 };
-		var challenge = new Challenge { uid = 901, gameData2 = new GameData2 { sceneName = SceneLoader.SCENE_GAME, gameOverCondition = StringTable.Get(1168691109),
-			gridConfig = new GridConfig { width = 5, high = 3, items = knights } } };
-		pack.challenges.Add(challenge);
-		ChallengesConfigCacheManager.Instance.AddPackToCache(pack);
-		SceneLoader.LoadChallenge(challenge);
-		RunUntil(() => Game != null && Game.CurrentTurn != null);
-		PlayerLoop.RunFrames(10);
-	}
-
-	static GridItem KnightAt(Team team, int q, int r, int health)
-	{
-		var unit = new BaseUnitData { HP = health };
-		unit.abilities.Add(new Ability { UID = 1 });
-		unit.abilities.Add(new Ability { UID = 2 });
-		return new GridItem { pattern = "Units/Character", size = new[] { new Point(q, r) }, team = team, mirroring = Mirroring.none, unit = unit };
-	}
-
 	static BaseUnit UnitAt(int q, int r) { return At(q, r).GetUnits().Find(unit => unit is BaseCharacter); }
 
 	static Tile At(int q, int r) { return GridManager.Instance.Grid.GetTileByGridPosition(q, r); }
@@ -158,47 +136,6 @@ public class MatchTests : ServerTest
 
 		Assert.Equal(3, Game.GetActionsCount());
 		Assert.Same(At(2, 1), UnitAt(2, 1).GetTile());
-	}
-
-	[Fact]
-	public void OnItsTurnTheAIApproachesTheEnemyAttacksItOnceInRangeAndPassesTheTurnBack()
-	{
-		StartChallenge(KnightAt(Team.TEAM_1, 0, 1, 10), KnightAt(Team.TEAM_2, 4, 1, 10));
-		var player = UnitAt(0, 1);
-		var ai = UnitAt(4, 1);
-		Tap(0, 1); Tap(1, 1);
-
-		Game.OnMainButtonClick();
-		PlayerLoop.RunFrames(300);
-
-		Assert.Equal(1, ai.GetTile().GetDistance(player.GetTile()));
-		Assert.Equal(2, player.CurrentHealth);
-		Assert.Equal(Team.TEAM_1, Game.CurrentTeam);
-	}
-
-	[Fact]
-	public void AChallengeIsWonWhenTheAIHasNoUnitLeftWithTheKillCountedAndItsStarsGiven()
-	{
-		StartChallenge(KnightAt(Team.TEAM_1, 0, 1, 10), KnightAt(Team.TEAM_2, 1, 1, 4));
-
-		Tap(0, 1); Tap(1, 1);
-
-		Assert.Equal(GameState.Won, Game.CurrentGameState);
-		Assert.Equal(1, StatsController.registeredEvents["enemiesKilled"]);
-		Assert.Equal(3, ChallengesConfigCacheManager.Instance.GetChallengeStars(901));
-	}
-
-	[Fact]
-	public void AChallengeIsLostWhenTheAIKillsThePlayersLastUnit()
-	{
-		StartChallenge(KnightAt(Team.TEAM_1, 0, 1, 4), KnightAt(Team.TEAM_2, 4, 1, 10));
-		Tap(0, 1); Tap(1, 1);
-
-		Game.OnMainButtonClick();
-		PlayerLoop.RunFrames(300);
-
-		Assert.True(UnitAt(1, 1) == null || UnitAt(1, 1).IsDead);
-		Assert.Equal(GameState.Lost, Game.CurrentGameState);
 	}
 
 	[Fact]

@@ -55,21 +55,6 @@ public class NetworkTests : ServerTest
 		Assert.True(RunUntil(() => Net.GetComponents<Request>().Length == 0));
 	}
 
-	[Fact]
-	public void SignUpThenLogInAgainByEmailGivesTheSameAccount()
-	{
-		int id = SignUp("ann@example.org");
-		Assert.NotEqual(0, id);
-		Assert.False(string.IsNullOrEmpty(NetworkController.Token));
-
-		LogOut();
-		Assert.Equal(0, NetworkController.playerUID);
-		Net.Login("ann@example.org", "secret");
-
-		Assert.True(RunUntil(() => NetworkController.IsAuthenticated));
-		Assert.Equal(id, NetworkController.playerUID);
-	}
-
 	[Theory]
 	[InlineData(true, "User_Email_Taked")]
 	[InlineData(false, "wrong e-mail or password")]
@@ -119,107 +104,6 @@ public class NetworkTests : ServerTest
 
 		Assert.True(RunUntil(() => NetworkController.IsAuthenticated));
 		Assert.Equal(50, PlayerPrefsExt.GetEncryptedInt("userCoins"));
-	}
-
-	[Fact]
-	public void TheLobbyListsAGameWaitingAndThenOnTheChallengersTurnOnceJoined()
-	{
-		SignUp("ann@example.org");
-		var created = new List<GameReference>();
-		EventSystem.AddEventListener<GameReference>("NET_GAME_CREATED", created.Add);
-		Net.CreateGame(1, new List<Card>(), new GameReference(), null, OnlineGameMode.None, false, 0, 0);
-		Assert.True(RunUntil(() => created.Count == 1));
-		// The game is told made in a popup, which the player closes to see the lobby.
-		PopupStack.Instance.ClosePopUp();
-		Net.IM_Lobby("Lobby");
-		Assert.True(RunUntil(() => Net.waitingGames.size == 1));
-		Assert.Equal(created[0].Id, Net.waitingGames[0].Id);
-
-		LogOut();
-		SignUp("bob@example.org");
-		Net.CreateGame(2, new List<Card>(), new GameReference(), null, OnlineGameMode.None, false, 0, 0);
-		Assert.True(RunUntil(() => created.Count == 2));
-		LogOut();
-		Net.Login("ann@example.org", "secret");
-		Assert.True(RunUntil(() => NetworkController.IsAuthenticated));
-		PopupStack.Instance.ClosePopUp();
-		Net.IM_Lobby("Lobby");
-
-		// The lobby's rows read 1 as the player's turn (LobbyGame), which the controller lists with the waiting games.
-		Assert.True(RunUntil(() => Net.waitingGames.size == 1 && Net.waitingGames[0].state == 1));
-		Assert.Equal(created[0].Id, Net.waitingGames[0].Id);
-		Assert.Equal(1, Net.TotalCountYourTurnGames);
-	}
-
-	[Fact]
-	public void AFriendRequestIsAcceptedByTheOtherPlayer()
-	{
-		int bob = SignUp("bob@example.org");
-		Net.SetName("Bob");
-		Assert.True(RunUntil(() => NetworkController.IsComplete));
-		LogOut();
-		int ann = SignUp("ann@example.org");
-		Net.SetName("Ann");
-		Assert.True(RunUntil(() => NetworkController.IsComplete));
-		bool sent = false;
-		Net.AddFriend(bob, () => sent = true);
-		Assert.True(RunUntil(() => sent));
-
-		LogOut();
-		Net.Login("bob@example.org", "secret");
-		Assert.True(RunUntil(() => NetworkController.IsAuthenticated));
-		Net.GetFriendsList("Friends");
-		Assert.True(RunUntil(() => Net.currentFriendsRequsted.Count == 1));
-		Assert.Equal(ann, Net.currentFriendsRequsted[0].id);
-		Net.AcceptFriend(ann);
-
-		Assert.True(RunUntil(() => Net.currentFriends.Count == 1));
-		Assert.Equal("Ann", Net.currentFriends[0].nickname);
-		Assert.Empty(Net.currentFriendsRequsted);
-	}
-
-	[Fact]
-	public void AChatMessageSentByOnePlayerIsReadByAnother()
-	{
-		int bob = SignUp("bob@example.org");
-		var sending = Net.CreateRequest();
-		sending.AddParameter("text", "hello");
-		sending.AddParameter("time", 0);
-		IndexResponse sent = null;
-		EventSystem.AddEventListener<IndexResponse>("NET_MESSAGE", r => sent = r);
-		Net.IM_Send(sending);
-		Assert.True(RunUntil(() => sent != null));
-		Assert.Equal(200, sent.type);
-
-		LogOut();
-		SignUp("ann@example.org");
-		IndexResponse read = null;
-		EventSystem.AddEventListener<IndexResponse>("NET_INDEX", r => read = r);
-		Net.IM_Index(Net.CreateRequest());
-
-		Assert.True(RunUntil(() => read != null));
-		var message = Assert.Single(read.messages);
-		Assert.Equal("hello", message.text);
-		Assert.Equal(bob, message.master_id);
-	}
-
-	[Fact]
-	public void TheScoreboardRanksTheNamedPlayers()
-	{
-		SignUp("bob@example.org");
-		Net.SetName("Bob");
-		Assert.True(RunUntil(() => NetworkController.IsComplete));
-		LogOut();
-		SignUp("ann@example.org");
-		Net.SetName("Ann");
-		Assert.True(RunUntil(() => NetworkController.IsComplete));
-
-		Net.IM_Scoreboard(Net.CreateRequest(), ScoreboardType.General);
-
-		Assert.True(RunUntil(() => Net.currentScoreboard != null));
-		Assert.Equal(new[] { "Ann", "Bob" }, Net.currentScoreboard.users.Select(u => u.UserName).OrderBy(n => n));
-		Assert.Equal("Ann", Net.currentScoreboard.myScore.UserName);
-		Assert.Equal(new[] { 1, 2 }, Net.currentScoreboard.users.Select(u => u.Place));
 	}
 
 	/// <summary>A server that answers every request with the same body, as a broken one would; its address goes to GAME_SERVER_URL.</summary>

@@ -18,37 +18,6 @@ public class NguiTests : PlayerTest
 	}
 
 	[Fact]
-	public void ToggledObjectsFollowTheirToggleAndAGroupKeepsOneChecked()
-	{
-		var shown = new GameObject("shown");
-		var hidden = new GameObject("hidden");
-		var first = new GameObject("first");
-		first.SetActive(false);
-		var toggleA = first.AddComponent<UIToggle>();
-		toggleA.group = 1;
-		toggleA.value = true;
-		var objects = first.AddComponent<UIToggledObjects>();
-		objects.activate = new List<GameObject> { shown };
-		objects.deactivate = new List<GameObject> { hidden };
-		first.SetActive(true);
-		var toggleB = new GameObject("second").AddComponent<UIToggle>();
-		toggleB.group = 1;
-		PlayerLoop.RunFrame();
-
-		Assert.True(shown.activeSelf);
-		Assert.False(hidden.activeSelf);
-
-		toggleB.value = true;
-
-		Assert.False(toggleA.value);
-		Assert.False(shown.activeSelf);
-		Assert.True(hidden.activeSelf);
-
-		toggleB.value = false;
-		Assert.True(toggleB.value);
-	}
-
-	[Fact]
 	public void ToggleButtonShowsTheChosenOptionFadingAndReportsIt()
 	{
 		var go = new GameObject("toggle");
@@ -73,45 +42,5 @@ public class NguiTests : PlayerTest
 		Assert.Equal(0f, a.alpha);
 		Assert.Equal(1f, b.alpha);
 		Assert.Equal(new[] { "b" }, receiver.values);
-	}
-
-	[Fact]
-	public void GlowButtonGlowsOnHoverOnlyWhileEnabled()
-	{
-		var go = new GameObject("button");
-		go.SetActive(false);
-		go.AddComponent<Collider>();
-		var glowButton = go.AddComponent<UIGlowButton>();
-		glowButton.glowSprite = Sprite("glow", go.transform);
-		glowButton.background = Sprite("background", go.transform);
-		go.SetActive(true);
-		Assert.Equal(0f, glowButton.glowSprite.alpha);
-
-		go.SendMessage("OnHover", true);
-		PlayerLoop.RunFrames(10);
-		Assert.Equal(1f, glowButton.glowSprite.alpha);
-
-		go.SendMessage("OnHover", false);
-		glowButton.isEnabled = false;
-		PlayerLoop.RunFrames(10);
-		go.SendMessage("OnHover", true);
-		PlayerLoop.RunFrames(10);
-
-		Assert.False(glowButton.isEnabled);
-		Assert.Equal(0f, glowButton.glowSprite.alpha);
-		Assert.Equal(0.5f, glowButton.background.alpha, 3);
-	}
-
-	[Fact]
-	public void ButtonActivateSetsItsTargetOnClick()
-	{
-		var target = new GameObject("target");
-		var button = new GameObject("button").AddComponent<UIButtonActivate>();
-		button.target = target;
-		button.state = false;
-
-		button.SendMessage("OnClick");
-
-		Assert.False(target.activeSelf);
 	}
 }

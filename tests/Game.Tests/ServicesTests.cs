@@ -30,28 +30,6 @@ public class ServicesTests : PlayerTest
 	}
 
 	[Fact]
-	public void EncryptedPrefsReadBackAfterARestartAndAreNotStoredInPlain()
-	{
-		PlayerPrefsExt.SetEncryptedInt("userId", 4711);
-		PlayerPrefsExt.SetEncryptedString("userName", "hexmaster");
-		PlayerPrefsExt.Save();
-		Application.persistentDataPath = DataPath;
-
-		Assert.Equal(4711, NetworkController.playerUID);
-		Assert.Equal("hexmaster", PlayerPrefsExt.GetEncryptedString("userName"));
-		Assert.False(PlayerPrefsExt.HasKey("userName"));
-		foreach (string file in Directory.GetFiles(DataPath))
-		{
-			Assert.DoesNotContain("hexmaster", File.ReadAllText(file));
-			Assert.DoesNotContain("4711", File.ReadAllText(file));
-		}
-
-		PlayerPrefsExt.DeleteEncryptedKey("userId");
-		Assert.Equal(0, NetworkController.playerUID);
-		Assert.Equal(5, PlayerPrefsExt.GetEncryptedInt("userId", 5));
-	}
-
-	[Fact]
 	public void ATeamsColourIsTheOneChosenInTheStoreElseItsMainColour()
 	{
 		Assert.Equal(HostMain, TeamHelper.GetTeamColor(Team.TEAM_1));

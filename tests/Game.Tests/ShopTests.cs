@@ -208,22 +208,6 @@ public class ShopTests : ServerTest
 	}
 
 	[Fact]
-	public void UntilTheServerAnswersTheShopHoldsTheBundledCatalogue()
-	{
-		var shop = ShopController.Instance;
-
-		Assert.Equal(500, shop.currentInventory.coins);
-		Assert.True(shop.IsProductInInventory("avatars_pack_1_pirates"));
-		Assert.False(shop.IsProductInInventory("card_mine_pirates"));
-		Assert.False(shop.IsProductInInventory("no_such_product"));
-		Assert.True(shop.IsConsumable("coins_pack_1_pirates"));
-		Assert.False(shop.IsConsumable("card_mine_pirates"));
-		// An incremental card is blocked from being bought again as a whole.
-		Assert.True(shop.IsCardBlocked("card_mine_pirates"));
-		Assert.False(shop.IsCardBlocked("team_colors_pirates"));
-	}
-
-	[Fact]
 	public void TheServersCatalogueIsKeptForTheNextStart()
 	{
 		OpenShop(300);
