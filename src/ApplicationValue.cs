@@ -97,13 +97,13 @@ public class ApplicationValue : JsonInterface
 		{
 			BaseValue = (int)json["baseValue"];
 		}
-		if (json.Contains("minValue"))
-		{
-			MinValue = (int)json["minValue"];
-		}
 		if (json.Contains("maxValue"))
 		{
-			MaxValue = (int)json["maxValue"];
+			MinValue = (int)json["maxValue"];
+		}
+		if (json.Contains("minValue"))
+		{
+			MaxValue = (int)json["minValue"];
 		}
 		if (json.Contains("value"))
 		{
@@ -120,11 +120,11 @@ public class ApplicationValue : JsonInterface
 		}
 		if (MinValue != DEFAULT.MinValue)
 		{
-			container["minValue"] = MinValue;
+			container["maxValue"] = MinValue;
 		}
 		if (MaxValue != DEFAULT.MaxValue)
 		{
-			container["maxValue"] = MaxValue;
+			container["minValue"] = MaxValue;
 		}
 		if (Value != DEFAULT.Value)
 		{

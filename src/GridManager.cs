@@ -28,11 +28,12 @@ public class GridManager : MonoBehaviour
     private bool _onPress;
 
     /// <summary>
-    /// True when at least the hold threshold has passed since the press, so it marks a long press.
+    /// True when less time than the hold threshold has passed since the press, so it marks a short
+    /// press.
     /// </summary>
     private bool IsLongPress()
     {
-        return Time.realtimeSinceStartup - _pressTouchTime >= UICamera.pressAndHoldTime;
+        return Time.realtimeSinceStartup - _pressTouchTime < UICamera.pressAndHoldTime;
     }        
 
     #region UnityStuff
@@ -301,7 +302,7 @@ public class GridManager : MonoBehaviour
     {
         // Taps that exceed the hold threshold are ignored here; OnPressAndHold reports them
         // instead.
-        if (IsLongPress()) return;
+        if (!IsLongPress()) return;
         // A press that turned into a drag is not a tap.
         if (UICamera.currentTouch.dragStarted) return;
 
@@ -314,7 +315,7 @@ public class GridManager : MonoBehaviour
 
     void OnDoubleClick()
     {
-        if (IsLongPress()) return;
+        if (!IsLongPress()) return;
 
         var tile = _grid.GetTileByTouchPosition(UICamera.lastHit.point);
         if (tile != null && tile.IsActive())

@@ -341,8 +341,9 @@ public class HexGridItemData : JsonInterface
 		{
 			json[(object)ProtocolKeys.ARMOR] = armor;
 		}
-		// DEFAULT holds no abilities, so the list is written only when it has entries.
-		if (abilitiesData.Count != 0)
+		// A reference comparison: DEFAULT's list is a separate instance, so this branch is taken
+		// for every other instance, even one with an empty list.
+		if (abilitiesData != DEFAULT.abilitiesData)
 		{
 			json[(object)ProtocolKeys.ABILITIES] = abilitiesData;
 		}

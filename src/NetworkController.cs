@@ -390,10 +390,6 @@ public partial class NetworkController : MonoBehaviour
         RemoveBlocker(request, message, 0);
     }
 
-    /// <summary>
-    /// The third argument is the popup's delay, not an error number: a response's error number is
-    /// already turned into its message by CommonResponse.exception.
-    /// </summary>
     private void RemoveBlocker(Request request, String message, int delay)
     {
         if (IsBlocked())
@@ -661,7 +657,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
         }
 
-        RemoveBlocker(response.request, onError);
+        RemoveBlocker(response.request, onError, response.errorNumber);
     }
 
     public void Login(LoginForm data)
@@ -834,7 +830,7 @@ public partial class NetworkController : MonoBehaviour
                 // Включен 2FA
                 if (response.errorNumber == 10148)
                 {
-                    RemoveBlocker(response.request, onError);
+                    RemoveBlocker(response.request, onError, response.errorNumber);
                     // The stored email and password are kept while the two-factor popup is open,
                     // because ConfirmTwoFactor resends them. Other results clear them below.
                     waitingForConfirmation = true;
@@ -862,7 +858,7 @@ public partial class NetworkController : MonoBehaviour
         {
             m_Email = null;
             m_Password = null;
-            RemoveBlocker(response.request, onError);
+            RemoveBlocker(response.request, onError, response.errorNumber);
         }
 
         EventSystem.DispatchEvent("NET_NOT_REACHABLE");
@@ -915,7 +911,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
         }
 
-        RemoveBlocker(response.request, onError);
+        RemoveBlocker(response.request, onError, response.errorNumber);
     }
 
     public void ConfirmLogin(LoginForm data)
@@ -994,7 +990,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
         }
 
-        RemoveBlocker(response.request, onError);
+        RemoveBlocker(response.request, onError, response.errorNumber);
     }
 
     public bool FacebookLogin(string facebookId, string name, string accessToken)
@@ -1259,7 +1255,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
         }
 
-        RemoveBlocker(response.request, onError);
+        RemoveBlocker(response.request, onError, response.errorNumber);
     }
 
     public int currentID
@@ -1377,7 +1373,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
         }
 
-        RemoveBlocker(response.request, onError);
+        RemoveBlocker(response.request, onError, response.errorNumber);
         SetIsEnteringGame(false);
     }
 
@@ -1436,7 +1432,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
         }
 
-        RemoveBlocker(response.request, onError);
+        RemoveBlocker(response.request, onError, response.errorNumber);
     }
 
     public bool InviteByName(string name)
@@ -1469,7 +1465,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
         }
 
-        RemoveBlocker(response.request, onError);
+        RemoveBlocker(response.request, onError, response.errorNumber);
     }
 
     public bool CreateGame(int team, List<Card> cards, GameReference reference, PreferencesResponse opponent, OnlineGameMode mode, bool rated, int timeLimit, int variant)
@@ -1549,17 +1545,17 @@ public partial class NetworkController : MonoBehaviour
                 {
                     // This error number comes with an offer to open the blitz lobby, which runs
                     // once the error popup is dismissed.
-                    RemoveBlocker(response.request, response.exception, OpenBlitz);
+                    RemoveBlocker(response.request, response.exception, OpenBlitz, response.errorNumber);
                 }
                 else
                 {
-                    RemoveBlocker(response.request, response.exception);
+                    RemoveBlocker(response.request, response.exception, response.errorNumber);
                 }
                 break;
             case 500:
             default:
                 DebugUtils.LogError(response.type);
-                RemoveBlocker(response.request, response.exception);
+                RemoveBlocker(response.request, response.exception, response.errorNumber);
                 break;
         }
     }
@@ -1609,7 +1605,7 @@ public partial class NetworkController : MonoBehaviour
             case 500:
             default:
                 DebugUtils.LogError(response.type);
-                RemoveBlocker(response.request, response.exception);
+                RemoveBlocker(response.request, response.exception, response.errorNumber);
                 break;
         }
     }
@@ -1636,7 +1632,7 @@ public partial class NetworkController : MonoBehaviour
             case 500:
             default:
                 DebugUtils.LogError(response.type);
-                RemoveBlocker(response.request, response.exception);
+                RemoveBlocker(response.request, response.exception, response.errorNumber);
                 break;
         }
     }
@@ -1671,7 +1667,7 @@ public partial class NetworkController : MonoBehaviour
             case 500:
             default:
                 DebugUtils.LogError(response.type);
-                RemoveBlocker(response.request, response.exception);
+                RemoveBlocker(response.request, response.exception, response.errorNumber);
                 break;
         }
     }
@@ -1749,7 +1745,7 @@ public partial class NetworkController : MonoBehaviour
             case 401:
             case 500:
             default:
-                RemoveBlocker(response.request, response.exception);
+                RemoveBlocker(response.request, response.exception, response.errorNumber);
                 EventSystem.DispatchEvent("NET_GAME_MOVE_FAILED");
                 break;
         }
@@ -1812,7 +1808,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
         }
 
-        RemoveBlocker(response.request, onError);
+        RemoveBlocker(response.request, onError, response.errorNumber);
     }
 
     public bool SearchFriendsByName(string name)
@@ -1959,7 +1955,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
         }
 
-        RemoveBlocker(response.request, onError);
+        RemoveBlocker(response.request, onError, response.errorNumber);
     }
 
 	private void FriendsListResponse2(PreferencesResponse response)
@@ -1987,7 +1983,7 @@ public partial class NetworkController : MonoBehaviour
 				break;
 		}
 
-		RemoveBlocker(response.request, onError);
+		RemoveBlocker(response.request, onError, response.errorNumber);
 	}
 
 	public bool RemoveFriend(int friendId)
@@ -2529,7 +2525,7 @@ public partial class NetworkController : MonoBehaviour
                 if (response.errorNumber == 10175)
                 {
                     onError = response.exception;
-                    RemoveBlocker(response.request, onError);
+                    RemoveBlocker(response.request, onError, response.errorNumber);
                     EventSystem.DispatchEvent("User_Facebook_Failed");
                 }
                 break;
@@ -2669,7 +2665,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
         }
 
-        RemoveBlocker(response.request, onError);
+        RemoveBlocker(response.request, onError, response.errorNumber);
     }
 
     public void UpdateRanks()
@@ -2704,7 +2700,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
         }
 
-        RemoveBlocker(response.request, onError);
+        RemoveBlocker(response.request, onError, response.errorNumber);
     }
 
 	public void GetTrophyList()
@@ -2735,7 +2731,7 @@ public partial class NetworkController : MonoBehaviour
 				break;
 		}
 
-		RemoveBlocker(response.request, onError);
+		RemoveBlocker(response.request, onError, response.errorNumber);
 	}
 
 	public void GetDailyQuests(int selType, string currentContext, Callback callback)
@@ -2788,7 +2784,7 @@ public partial class NetworkController : MonoBehaviour
 				break;
 		}
 
-		RemoveBlocker(response.request, onError);
+		RemoveBlocker(response.request, onError, response.errorNumber);
 	}
 
 	private void OnDailyQuestsT(DailyQuestsResponse response)
@@ -2805,7 +2801,7 @@ public partial class NetworkController : MonoBehaviour
 			break;
 		}
 
-		RemoveBlocker(response.request, onError);
+		RemoveBlocker(response.request, onError, response.errorNumber);
 	}
 
     private void OnApplicationPause(bool pauseStatus)
@@ -2961,7 +2957,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
             case 500:
                 onError = response.exception;
-                RemoveBlocker(response.request, onError);
+                RemoveBlocker(response.request, onError, response.errorNumber);
                 break;
             default:
                 onError = response.exception;
@@ -2998,7 +2994,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
             default:
                 onError = response.exception;
-                RemoveBlocker(response.request, onError);
+                RemoveBlocker(response.request, onError, response.errorNumber);
                 break;
         }
     }
@@ -3022,7 +3018,7 @@ public partial class NetworkController : MonoBehaviour
         }
 
         onError = response.exception;
-        RemoveBlocker(response.request, onError);
+        RemoveBlocker(response.request, onError, response.errorNumber);
     }
 
     public bool GetSocketConfig(Callback<SocketConfigResponse> success, Callback<Request> fail)

@@ -795,7 +795,7 @@ public class ShopController : MonoBehaviour {
 				{
 					Messenger.Broadcast<float, string>(EventId.BalanceVIPTrafficUpdate, result.adjustAmount, result.purchaseType);
 				}        
-				if (GameController.IsInOnlineMode() && result.stamina != null)
+				if (!GameController.IsInOnlineMode() && result.stamina != null)
 				{
 					NetworkController.Instance.currentGame.stamina = result.stamina;
 				}
