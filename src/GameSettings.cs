@@ -194,9 +194,9 @@ public partial class GameSettings {
 				if (_instance.isEditingMultiplayerOptions () && !_instance._optionSettings.Contains (Options.LANGUAGE.ToString ())) {
 					_instance._optionSettings [Options.LANGUAGE.ToString ()] = _instance.currentLanguage;
 				}
-				// A fresh install takes the device's language when the game has it (the language
-				// configs load from its folder); a stored choice is kept.
-				_instance.isDeviceLanguageAvailable ();
+				// A fresh install takes the device's language when the game has it, else the default
+				// (the language configs load from its folder); a stored choice is kept.
+				if (!_instance.isDeviceLanguageAvailable () && _instance.getLanguage () == string.Empty) _instance._optionSettings [Options.LANGUAGE.ToString ()] = _instance.currentLanguage;
 				// The texts show the stored language, and a language chosen in the settings is stored.
 				Localization.instance.currentLanguage = _instance.getLanguage ();
 				EventBus.AddListener<string> (GameEvent.SettingsForm_ChangedLanguage, language => _instance.setOption (Options.LANGUAGE, language));

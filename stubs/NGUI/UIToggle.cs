@@ -1,6 +1,6 @@
-// Stand-in for NGUI's UIToggle (the checkbox; formerly UICheckbox): keeps its value, shows it through activeSprite's
-// alpha and runs onChange with UIToggle.current set to it. Toggles sharing a non-zero group keep one checked; unless
-// optionCanBeNone is set, the last checked toggle of a group can't be unchecked.
+// Stand-in for NGUI's UIToggle (the checkbox; formerly UICheckbox): keeps its value, which a click flips, shows it through
+// activeSprite's alpha and runs onChange with UIToggle.current set to it. Toggles sharing a non-zero group keep one checked;
+// unless optionCanBeNone is set, the last checked toggle of a group can't be unchecked.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -39,6 +39,8 @@ public class UIToggle : MonoBehaviour
 	void OnEnable () { list.Add(this); }
 
 	void OnDisable () { list.Remove(this); }
+
+	void OnClick () { if (enabled) value = !value; }
 
 	void Start ()
 	{

@@ -23,7 +23,7 @@ public class SettingsTests : ServerTest
 		settings.buttonLanguage.SendMessage("OnClick");
 		PlayerLoop.RunFrames(2);
 		var arabic = settings.languageGrid.GetComponentsInChildren<LanguageCheckboxValue>().Single(c => c.language == "ar");
-		arabic.GetComponent<UIToggle>().value = true;
+		arabic.SendMessage("OnClick");
 		PlayerLoop.RunFrames(30);
 
 		Assert.True(RTLSupport.IsArabicCurrent());
@@ -41,19 +41,44 @@ public class SettingsTests : ServerTest
 		Assert.True(GameSettings.Instance.hasOptionActive(GameSettings.Options.MUSIC_MUTE));
 	}
 
-	[Fact]
-	public void TheCreditsScreenShowsTheBlocksOfTheCreditsData()
+	static string FirstCreditsTitle(GUIController gui)
 	{
-		var gui = StartMenu();
-		var credits = gui.viewCredits.GetComponent<CreditsForm>();
 		gui.SM_ShowCreditsForm();
 		PlayerLoop.RunFrames(10);
+		var panel = gui.viewCredits.GetComponent<CreditsForm>().panel.transform;
+		Assert.Equal(2, panel.childCount);
+		return panel.GetChild(0).Find(StringTable.Get(1168685968)).GetComponent<UILabel>().text;
+	}
 
+	[Fact]
+	public void TheCreditsShowTheBlocksOfTheCreditsDataInTheChosenLanguage()
+	{
+		var gui = StartMenu();
+		Assert.Equal("Development", FirstCreditsTitle(gui));
 		Assert.Equal("Credits", GlobalController.Instance.GetCurrentView());
-		Assert.Equal(2, credits.panel.transform.childCount);
-		var first = credits.panel.transform.GetChild(0);
-		Assert.Equal("Development", first.Find(StringTable.Get(1168685968)).GetComponent<UILabel>().text);
-		Assert.Equal("The development team", first.Find(StringTable.Get(1168685980)).GetComponent<UILabel>().text);
+
+		gui.ShowSplash();
+		var settings = OpenSettings(gui);
+		settings.buttonLanguage.SendMessage("OnClick");
+		PlayerLoop.RunFrames(2);
+		settings.languageGrid.GetComponentsInChildren<LanguageCheckboxValue>().Single(c => c.language == "de").SendMessage("OnClick");
+		Assert.Equal("Entwicklung", FirstCreditsTitle(gui));
+	}
+
+	[Fact]
+	public void ADeviceInALanguageTheGameLacksStartsInTheDefaultLanguage()
+	{
+		Application.systemLanguage = SystemLanguage.Dutch;
+		try
+		{
+			var settings = OpenSettings(StartMenu());
+			Assert.Equal("en", Localization.instance.currentLanguage);
+			Assert.Equal("English", settings.buttonLanguage.GetComponentInChildren<UILabel>().text);
+		}
+		finally
+		{
+			Application.systemLanguage = SystemLanguage.English;
+		}
 	}
 
 	static RateUsPopup Prompt() { return PopupStack.popupsOpen ? PopupStack.CurrentPopup.GetComponent<RateUsPopup>() : null; }
