@@ -819,7 +819,7 @@ public class WebSocketController : MonoBehaviour
                         case "[preferences]":
                             {
                                 PreferencesResponse response = new PreferencesResponse(_table);
-                                NetworkController.Instance.SendMessage("PreferencesResponse", response);
+                                NetworkController.Instance.SendMessage("OnPreferences", response);
                                 break;
                             }
                         case "[game]":

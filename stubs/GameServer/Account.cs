@@ -128,6 +128,15 @@ public sealed partial class GameServer
     }
 
     /// <summary>
+    /// Pushes the player's profile, as a preferences answer, on the push channel ("[preferences]",
+    /// WebSocketController): the client stops polling it while the channel is up.
+    /// </summary>
+    void PushProfile(User user)
+    {
+        channel.Push(user.Id, "[preferences] " + System.Text.Json.JsonSerializer.Serialize<Dictionary<string, object>>(Profile(user, user)));
+    }
+
+    /// <summary>
     /// The client's own profile: currencies it earned by the game's rules, its collection and its
     /// preferences, kept as posted.
     /// </summary>

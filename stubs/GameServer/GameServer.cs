@@ -48,6 +48,7 @@ public sealed partial class GameServer
     GameServer()
     {
         channel = new PushChannel(this);
+        store.ProfileChanged = PushProfile;
         AddAccountMethods();
         AddGameMethods();
         AddSocialMethods();

@@ -214,7 +214,15 @@ internal sealed class Store
         return user == null ? string.Empty : user.Nickname;
     }
 
-    public void TouchProfile(User user) { if (user != null) user.Revision = Tick(); }
+    /// <summary>Told of each change to a player's profile (the server pushes the profile).</summary>
+    public Action<User> ProfileChanged;
+
+    public void TouchProfile(User user)
+    {
+        if (user == null) return;
+        user.Revision = Tick();
+        if (ProfileChanged != null) ProfileChanged(user);
+    }
 
     public Game AddGame(Game game)
     {

@@ -140,7 +140,7 @@ public class MenuTests : ServerTest
 		Assert.Equal(Array.IndexOf(wheel.wheel.wheelConfig, answer.SpinResultIndex), segment);
 		Assert.True(Mathf.Abs(Mathf.Repeat((segment + 2) * 36f + 18f - turned + 180f, 360f) - 180f) < 1f);
 		var prize = GameServer.WheelPrizes[answer.SpinResultIndex - 1];
-		RunUntil(() => !NetworkController.Instance.UpdatePreferences() && PlayerPrefsExt.GetEncryptedInt("userCoins") + PlayerPrefsExt.GetEncryptedInt("userGems") != coins + crystals);
+		RunUntil(() => PlayerPrefsExt.GetEncryptedInt("userCoins") + PlayerPrefsExt.GetEncryptedInt("userGems") != coins + crystals);
 		Assert.Equal(coins + prize.Coins, PlayerPrefsExt.GetEncryptedInt("userCoins"));
 		Assert.Equal(crystals + prize.Crystals, PlayerPrefsExt.GetEncryptedInt("userGems"));
 
