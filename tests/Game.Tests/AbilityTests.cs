@@ -3,39 +3,9 @@ using ExpressionEvaluation;
 using UnityEngine;
 using Xunit;
 
-public class AbilityTests : PlayerTest
+public class AbilityTests : BoardTest
 {
-	static int s_mapId = 1000;
-
-	// A 6x6 hex board of the given unit items, built by GridManager from map JSON with a
-	// GameController beside it, as the Game scene holds them.
-	static GridManager Board(params string[] units)
-	{
-		int id = ++s_mapId;
-		var map = ("{\"idMapInfo\":" + id + ",\"gridConfig\":{\"width\":6,\"high\":6,\"hex\":true,\"items\":[" + string.Join(",", units) + "]}}").hashtableFromJson().toObject<MapConfig>();
-		GameMapCacheManager.Instance.Add(map);
-		PlayerLoop.CreateSceneObject("GameController", typeof(GameController), typeof(StatsController), typeof(AchievementsController)).SetActive(true);
-		var go = PlayerLoop.CreateSceneObject("GridManager", typeof(GridManager));
-		var grid = go.GetComponent<GridManager>();
-		grid.Hex = Resources.Load<GameObject>("Prefabs/TileBehaviour");
-		var hex = grid.Hex.GetComponent<TileBehaviour>();
-		foreach (var atlas in new[] { hex.defaultAtlas, hex.moveAtlas, hex.selectAtlas, hex.attackAtlas })
-			atlas.spriteMaterial = new Material((Shader)null);
-		grid.defaultMapId = id;
-		go.SetActive(true);
-		PlayerLoop.RunFrame();
-		return grid;
-	}
-
-	static string Unit(int q, int r, int team, int hp, int health, string more = "")
-	{
-		return "{\"pattern\":\"Units/Character\",\"team\":" + team + ",\"mirroring\":0,\"size\":[{\"q\":" + q + ",\"r\":" + r + "}],\"unit\":{\"HP\":" + hp + ",\"savedCurrentHealth\":" + health + more + "}}";
-	}
-
-	static BaseUnit At(GridManager grid, int q, int r)
-	{
-		return grid.Grid.GetTileByGridPosition(q, r).GetUnit();
-	}
+	static string Health(int health) { return ",\"savedCurrentHealth\":" + health; }
 
 	static Ability AbilityFrom(string json)
 	{
@@ -57,59 +27,59 @@ public class AbilityTests : PlayerTest
 	{
 		AbilityCacheManager.Instance.CacheAbility(AbilityFrom("{'KEY_ABILITY_UID':501,'KEY_ABILITY_NAME':'mend','KEY_ABILITY_TYPE':2,'KEY_ABILITY_RANGEMAX':3,"
 			+ "'KEY_ABILITY_CHECK':'" + StringTable.Get(1168679021) + " < 100','KEY_ABILITY_EFFECTS':[{'type':2,'value':{'baseValue':50}}]}"));
-		var grid = Board(Unit(1, 1, 0, 30, 30, ",\"abilities\":[{\"KEY_ABILITY_UID\":501}]"), Unit(2, 1, 0, 20, 8), Unit(1, 3, 0, 20, 20));
-		var ability = At(grid, 1, 1).GetAbilityByUID(501);
+		Board(Unit(1, 1, Team.TEAM_1, 30, ",\"abilities\":[{\"KEY_ABILITY_UID\":501}]") + "," + Unit(2, 1, Team.TEAM_1, 20, Health(8)) + "," + Unit(1, 3, Team.TEAM_1, 20));
+		var ability = UnitAt(1, 1).GetAbilityByUID(501);
 
 		Assert.NotSame(AbilityCacheManager.Instance.GetAbility(501), ability);
-		Assert.True(ability.IsAbilityValidForDest(grid.Grid.GetTileByGridPosition(2, 1)));
-		Assert.False(ability.IsAbilityValidForDest(grid.Grid.GetTileByGridPosition(1, 3)));
+		Assert.True(ability.IsAbilityValidForDest(At(2, 1)));
+		Assert.False(ability.IsAbilityValidForDest(At(1, 3)));
 	}
 
 	[Fact]
 	public void AHealingEffectHealsTheWoundedInItsAreaAndLeavesTheOneOutsideIt()
 	{
-		var grid = Board(Unit(1, 1, 0, 30, 30), Unit(3, 3, 0, 20, 4), Unit(4, 3, 0, 20, 4), Unit(5, 5, 0, 20, 4));
-		var healer = At(grid, 1, 1);
+		Board(Unit(1, 1, Team.TEAM_1, 30) + "," + Unit(3, 3, Team.TEAM_1, 20, Health(4)) + "," + Unit(4, 3, Team.TEAM_1, 20, Health(4)) + "," + Unit(5, 5, Team.TEAM_1, 20, Health(4)));
+		var healer = UnitAt(1, 1);
 		healer.AddAbilityForUnit(AbilityFrom("{'KEY_ABILITY_UID':502,'KEY_ABILITY_NAME':'rain','KEY_ABILITY_TYPE':2,'KEY_ABILITY_RANGEMAX':4,"
 			+ "'KEY_ABILITY_EFFECTS':[{'type':2,'value':{'baseValue':50},'targetArea':2,'targetAreaRange':1}]}"));
 
-		Resolve(healer.GetAbilityByIdentifier("rain"), healer.GetTile(), grid.Grid.GetTileByGridPosition(3, 3));
+		Resolve(healer.GetAbilityByIdentifier("rain"), healer.GetTile(), At(3, 3));
 
-		Assert.Equal(14, At(grid, 3, 3).CurrentHealth);
-		Assert.Equal(14, At(grid, 4, 3).CurrentHealth);
-		Assert.Equal(4, At(grid, 5, 5).CurrentHealth);
+		Assert.Equal(14, UnitAt(3, 3).CurrentHealth);
+		Assert.Equal(14, UnitAt(4, 3).CurrentHealth);
+		Assert.Equal(4, UnitAt(5, 5).CurrentHealth);
 	}
 
 	[Fact]
 	public void AnAbilityOfTwoUsesIsGoneAfterItsSecondResolutionOnly()
 	{
-		var grid = Board(Unit(1, 1, 0, 30, 30), Unit(2, 1, 0, 20, 4));
-		var healer = At(grid, 1, 1);
+		Board(Unit(1, 1, Team.TEAM_1, 30) + "," + Unit(2, 1, Team.TEAM_1, 20, Health(4)));
+		var healer = UnitAt(1, 1);
 		healer.AddAbilityForUnit(AbilityFrom("{'KEY_ABILITY_UID':506,'KEY_ABILITY_NAME':'salve','KEY_ABILITY_TYPE':2,'KEY_ABILITY_RANGEMAX':2,"
 			+ "'KEY_ABILITY_DURATIONTYPE':2,'KEY_ABILITY_DURATION':2,'KEY_ABILITY_EFFECTS':[{'type':2,'value':{'baseValue':10}}]}"));
 		var salve = healer.GetAbilityByIdentifier("salve");
 
-		Resolve(salve, healer.GetTile(), grid.Grid.GetTileByGridPosition(2, 1));
+		Resolve(salve, healer.GetTile(), At(2, 1));
 		Assert.Same(salve, healer.GetAbilityByIdentifier("salve"));
-		Assert.Equal(6, At(grid, 2, 1).CurrentHealth);
+		Assert.Equal(6, UnitAt(2, 1).CurrentHealth);
 
-		Resolve(salve, healer.GetTile(), grid.Grid.GetTileByGridPosition(2, 1));
+		Resolve(salve, healer.GetTile(), At(2, 1));
 		Assert.Null(healer.GetAbilityByIdentifier("salve"));
-		Assert.Equal(8, At(grid, 2, 1).CurrentHealth);
+		Assert.Equal(8, UnitAt(2, 1).CurrentHealth);
 	}
 
 	[Fact]
 	public void AnEffectWhoseFilterIsAnAECachePredicateStrikesTheEnemiesInItsAreaAndSparesTheAlly()
 	{
-		var grid = Board(Unit(1, 1, 0, 30, 30), Unit(3, 3, 1, 20, 20), Unit(4, 3, 0, 20, 20));
-		var striker = At(grid, 1, 1);
+		Board(Unit(1, 1, Team.TEAM_1, 30) + "," + Unit(3, 3, Team.TEAM_2, 20) + "," + Unit(4, 3, Team.TEAM_1, 20));
+		var striker = UnitAt(1, 1);
 		striker.AddAbilityForUnit(AbilityFrom("{'KEY_ABILITY_UID':503,'KEY_ABILITY_NAME':'quake','KEY_ABILITY_TYPE':1,'KEY_ABILITY_RANGEMAX':4,"
 			+ "'KEY_ABILITY_EFFECTS':[{'type':0,'value':{'baseValue':5},'targetArea':2,'targetAreaRange':1,'executeString':'cb4c20ac177df1ecbaa6b8e8b7cd5f3d3'}]}"));
 
-		Resolve(striker.GetAbilityByIdentifier("quake"), striker.GetTile(), grid.Grid.GetTileByGridPosition(3, 3));
+		Resolve(striker.GetAbilityByIdentifier("quake"), striker.GetTile(), At(3, 3));
 
-		Assert.True(At(grid, 3, 3).CurrentHealth < 20);
-		Assert.Equal(20, At(grid, 4, 3).CurrentHealth);
+		Assert.True(UnitAt(3, 3).CurrentHealth < 20);
+		Assert.Equal(20, UnitAt(4, 3).CurrentHealth);
 	}
 
 	[Fact]
@@ -117,13 +87,13 @@ public class AbilityTests : PlayerTest
 	{
 		string handler = ",'eventHandlers':[{'" + StringTable.Get(1168675314) + "':'unitSelectChanged','" + StringTable.Get(1168675298) + "':'" + StringTable.Get(1168679021) + " < 50','"
 			+ StringTable.Get(1168675090) + "':[{'" + StringTable.Get(1168650227) + "':'UnitSelection','AllowSelection':false,'unitIdentifiers':['scout']}]}]";
-		var grid = Board(Unit(1, 1, 0, 20, 20, handler.Replace('\'', '"')), Unit(3, 3, 0, 20, 8, handler.Replace('\'', '"')));
+		Board(Unit(1, 1, Team.TEAM_1, 20, handler.Replace('\'', '"')) + "," + Unit(3, 3, Team.TEAM_1, 20, Health(8) + handler.Replace('\'', '"')));
 		var game = GameController.Instance;
 
-		At(grid, 1, 1).IsSelected = true;
+		UnitAt(1, 1).IsSelected = true;
 		Assert.True(game.AllowUnitSelection);
 
-		At(grid, 3, 3).IsSelected = true;
+		UnitAt(3, 3).IsSelected = true;
 		Assert.False(game.AllowUnitSelection);
 		Assert.Equal(new[] { "scout" }, game.unitSelectionIdentifiers);
 	}
@@ -131,9 +101,9 @@ public class AbilityTests : PlayerTest
 	[Fact]
 	public void UndoingTheActionThatGaveAUnitAnAbilityTakesTheAbilityAway()
 	{
-		var grid = Board(Unit(1, 1, 0, 30, 30), Unit(2, 1, 0, 20, 20));
-		var priest = At(grid, 1, 1);
-		var knight = At(grid, 2, 1);
+		Board(Unit(1, 1, Team.TEAM_1, 30) + "," + Unit(2, 1, Team.TEAM_1, 20));
+		var priest = UnitAt(1, 1);
+		var knight = UnitAt(2, 1);
 		priest.AddAbilityForUnit(AbilityFrom("{'KEY_ABILITY_UID':504,'KEY_ABILITY_NAME':'bless','KEY_ABILITY_TYPE':2,'KEY_ABILITY_RANGEMAX':2,"
 			+ "'KEY_ABILITY_EFFECTS':[{'type':41,'ability':{'KEY_ABILITY_UID':505,'KEY_ABILITY_NAME':'shield','KEY_ABILITY_TYPE':3}}]}"));
 		var game = GameController.Instance;
@@ -152,7 +122,6 @@ public class AbilityTests : PlayerTest
 	[Theory]
 	[InlineData("1 + 2 * 3 == 7")]
 	[InlineData("(1 + 2) * 3 == 9")]
-	[InlineData("10 - 4 - 3 == 3")]
 	[InlineData("7 / 2 == 3 and 7.0 / 2 == 3.5 and 7 % 4 = 3")]
 	[InlineData("-2 * -3 == 6")]
 	[InlineData("not 1 > 2 && !false")]

@@ -4,41 +4,36 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class BoardTests : ServerTest
+/// <summary>Tests on the board of a hot-seat match started from the host's menu, played on a map of the JSON given.</summary>
+public abstract class BoardTest : ServerTest
 {
-	/// <summary>
-	/// The board of a hot-seat match started from the host's menu on the map of the JSON given (a 6x6 grid, its
-	/// blocked hexes and its units), built from its config as a new game's map is.
-	/// </summary>
-	GridManager Board(string items, string blocked = "")
+	/// <summary>The board of a new hot-seat match played on a 6x6 grid of the units and blocked hexes given.</summary>
+	protected GridManager Board(string items, string blocked = "")
 	{
-		const int id = 77;
-		StartMenu();
-		GameMapCacheManager.Instance.Add(("{\"idMapInfo\":" + id + ",\"gridConfig\":{\"width\":6,\"high\":6,\"hex\":true,\"items\":[" + items + "],\"blocked\":[" + blocked + "]}}").hashtableFromJson().toObject<MapConfig>());
-		GameController.gameMode = GameMode.HotSeat;
-		GameController.SaveGame(new GameData { team1Id = 1, team2Id = 2, isFirstPlayer = true, CurrentMap = new Map { idMapInfo = id }, SaveDeck1 = new Hand { deck = new DeckDataJson() }, SaveDeck2 = new Hand { deck = new DeckDataJson() } });
-		SceneLoader.LoadGame();
-		RunUntil(() => GameController.Instance != null && GameController.Instance.CurrentTurn != null);
+		NewHotSeatGame("{\"width\":6,\"high\":6,\"hex\":true,\"items\":[" + items + "],\"blocked\":[" + blocked + "]}");
 		return GridManager.Instance;
 	}
 
-	static string Unit(int q, int r, Team team, int hp, string more = "")
+	protected static string Unit(int q, int r, Team team, int hp, string more = "")
 	{
 		return "{\"pattern\":\"Units/Character\",\"team\":" + (int)team + ",\"mirroring\":0,\"size\":[{\"q\":" + q + ",\"r\":" + r + "}],\"unit\":{\"HP\":" + hp + more + "}}";
 	}
 
-	static string Hex(int q, int r) { return "{\"q\":" + q + ",\"r\":" + r + "}"; }
+	protected static Tile At(int q, int r) { return GridManager.Instance.Grid.GetTileByGridPosition(q, r); }
 
-	static Tile At(int q, int r) { return GridManager.Instance.Grid.GetTileByGridPosition(q, r); }
+	protected static BaseCharacter UnitAt(int q, int r) { return (BaseCharacter)At(q, r).GetUnit(); }
 
-	static BaseCharacter UnitAt(int q, int r) { return (BaseCharacter)At(q, r).GetUnit(); }
-
-	static void RunUntilDone(Func<bool> done)
+	protected static void RunUntilDone(Func<bool> done)
 	{
 		for (int i = 0; i < 300 && !done(); i++)
 			PlayerLoop.RunFrame();
 		Assert.True(done());
 	}
+}
+
+public class BoardTests : BoardTest
+{
+	static string Hex(int q, int r) { return "{\"q\":" + q + ",\"r\":" + r + "}"; }
 
 	/// <summary>What an ability effect hands a unit's action: each target unit with its value (the damage, or the tile it is pushed to).</summary>
 	static EffectTargets Targets(Tile source, BaseUnit target, object value)

@@ -9,34 +9,6 @@ using Xunit;
 /// </summary>
 public class MatchTests : ServerTest
 {
-	/// <summary>
-	/// A player with the free team (taken on another device), on the menu's hot-seat screen as its button opens it, its
-	/// New game confirmed; each player names themself on the setup screen, goes Next and plays with no extra card.
-	/// </summary>
-	GUIController NewHotSeatGame()
-	{
-		var gui = SignIn("Anna");
-		new OtherPlayer(server, "player@example.org", "secret").Call("shop/purchase", "sku", "team_1_pirates", "quantity", "1");
-		ShopController.Instance.UpdateNow();
-		RunUntil(() => gui.isAnyTeamBought());
-		gui.SendMessage("SM_MilitaryPatches");
-		gui.viewHotSeat.GetComponent<HotSeatForm>().SM_StartNewGame();
-		Object.FindObjectOfType<ConfirmPopup>().SendMessage("DM_OnChoice1");
-		for (int player = 1; player <= 2; player++)
-		{
-			Assert.True(RunUntil(() => GlobalController.Instance.GetCurrentView() == "Setup"));
-			var setup = gui.viewSetup.GetComponent<SetupForm>();
-			setup.nickName.value = "Player " + player;
-			setup.SM_NextGame();
-			PlayerLoop.RunFrames(5);
-			gui.viewExtraCards.GetComponent<ExtraCardsScreen>().SM_PlayGame();
-			PlayerLoop.RunFrames(5);
-		}
-		RunUntil(() => Game != null && Game.CurrentTurn != null);
-		PlayerLoop.RunFrames(10);
-		return gui;
-	}
-
 	static BaseUnit UnitAt(int q, int r) { return At(q, r).GetUnits().Find(unit => unit is BaseCharacter); }
 
 	static Tile At(int q, int r) { return GridManager.Instance.Grid.GetTileByGridPosition(q, r); }

@@ -142,6 +142,38 @@ public abstract class ServerTest : PlayerTest
 		}
 		return gui;
 	}
+
+	/// <summary>
+	/// A new hot-seat match: a player with the free team (taken on another device), on the menu's hot-seat screen as
+	/// its button opens it, its New game confirmed; each player names themself on the setup screen, goes Next and
+	/// plays with no extra card. It is played on the shipped map, or on the grid of the JSON given (width, high, items,
+	/// blocked), which the map the match picks (the team's environment's) is given first.
+	/// </summary>
+	protected GUIController NewHotSeatGame(string grid = null)
+	{
+		var gui = SignIn("Anna");
+		if (grid != null)
+			GameMapCacheManager.Instance.GetMapConfigByUID(MapEnvironment.DEFAULT_ENVIRONMENT_UID).gridConfig = grid.hashtableFromJson().toObject<GridConfig>();
+		new OtherPlayer(server, "player@example.org", "secret").Call("shop/purchase", "sku", "team_1_pirates", "quantity", "1");
+		ShopController.Instance.UpdateNow();
+		RunUntil(() => gui.isAnyTeamBought());
+		gui.SendMessage("SM_MilitaryPatches");
+		gui.viewHotSeat.GetComponent<HotSeatForm>().SM_StartNewGame();
+		UnityEngine.Object.FindObjectOfType<ConfirmPopup>().SendMessage("DM_OnChoice1");
+		for (int player = 1; player <= 2; player++)
+		{
+			Assert.True(RunUntil(() => GlobalController.Instance.GetCurrentView() == "Setup"));
+			var setup = gui.viewSetup.GetComponent<SetupForm>();
+			setup.nickName.value = "Player " + player;
+			setup.SM_NextGame();
+			PlayerLoop.RunFrames(5);
+			gui.viewExtraCards.GetComponent<ExtraCardsScreen>().SM_PlayGame();
+			PlayerLoop.RunFrames(5);
+		}
+		RunUntil(() => GameController.Instance != null && GameController.Instance.CurrentTurn != null);
+		PlayerLoop.RunFrames(10);
+		return gui;
+	}
 }
 
 /// <summary>Another player on an installation of its own, calling the server's methods with plain forms.</summary>
