@@ -34,6 +34,22 @@ public class AccountTests : ServerTest
 	}
 
 	[Fact]
+	public void TheMergeScreensOpenTheirPopupsWhenTheirEventsCome()
+	{
+		// The server stand-in refuses the platform sign-in that raises these events; they come as NetworkController sends them.
+		var gui = SignIn("");
+		gui.SM_ShowProfile();
+		gui.viewName.GetComponent<NameForm>().Username.value = "Joiner";
+		EventSystem.DispatchEvent("onPlayerRegistrated", 1);
+		Assert.Equal("Joiner", PopupStack.CurrentPopup.GetComponent<JoinAccounts>().userLoginLabel.text);
+
+		gui.ShowMergeWithFacebookForm();
+		PlayerLoop.RunFrames(2);
+		EventSystem.DispatchEvent("User_Merge_Success");
+		Assert.StartsWith("AccountMergedError", PopupStack.CurrentPopup.name);
+	}
+
+	[Fact]
 	public void TheAnalyticsStartWithTheSceneAndHearTheSignIn()
 	{
 		var gui = SignIn("Counted");
