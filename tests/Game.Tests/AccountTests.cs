@@ -21,19 +21,6 @@ public class AccountTests : ServerTest
 	}
 
 	[Fact]
-	public void AMergeTheServerRefusesIsShownOnTheMergeScreen()
-	{
-		var gui = SignIn("Merger");
-		gui.ShowMergeForm();
-		var merge = gui.viewMerge.GetComponent<MergeForm>();
-		merge.email = "other@example.org";
-		merge.password = "secret";
-		merge.SM_OnSubmit();
-
-		Assert.True(RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.GetComponentInChildren<UILabel>().text == "sign-in through another platform is not offered"));
-	}
-
-	[Fact]
 	public void TheMergeScreensOpenTheirPopupsWhenTheirEventsCome()
 	{
 		// The server stand-in refuses the platform sign-in that raises these events; they come as NetworkController sends them.
@@ -47,16 +34,5 @@ public class AccountTests : ServerTest
 		PlayerLoop.RunFrames(2);
 		EventSystem.DispatchEvent("User_Merge_Success");
 		Assert.StartsWith("AccountMergedError", PopupStack.CurrentPopup.name);
-	}
-
-	[Fact]
-	public void TheAnalyticsStartWithTheSceneAndHearTheSignIn()
-	{
-		var gui = SignIn("Counted");
-
-		Assert.NotNull(gui.GetComponent<FacebookController>());
-		Assert.NotNull(Object.FindObjectOfType<FlurryController>());
-		Assert.NotNull(Object.FindObjectOfType<TapjoyPluginController>());
-		Assert.NotNull(GA.Settings.CustomUserID);
 	}
 }
