@@ -269,8 +269,8 @@ public sealed partial class GameServer
     /// <summary>
     /// A turn (NetworkController.SendMove, GameSubmitState): t, challengeId, deck, moves,
     /// initialServerData, code, GameWonLostDraw (1 won, -1 lost, 0 the game goes on),
-    /// Achievements, TurnTimeUsed. The moves and the mover's deck are kept and the turn passes; a
-    /// won or lost game ends and counts. A real-time move (Request.InitMoveBlitz, with
+    /// Achievements, TurnTimeUsed. The moves and the mover's deck are kept, its achievement events
+    /// counted, and the turn passes; a won or lost game ends and counts. A real-time move (Request.InitMoveBlitz, with
     /// RequestParams' fields) is refused, as real-time games are not served.
     /// </summary>
     Json Move(Call call)
@@ -297,6 +297,7 @@ public sealed partial class GameServer
         game.Move++;
         game.LastMoverId = me;
         game.MoveData = call.Text("moves");
+        CountAchievements(call.User, call.Text("Achievements"));
         if (call.Has("deck"))
         {
             if (game.ChallengerId == me) game.ChallengerDeck = call.Text("deck");

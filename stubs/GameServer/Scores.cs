@@ -1,6 +1,7 @@
 // Stand-in for the game's server: scoreboards and ranks from the games played (elo/…), the profile's level, the day's quests, and the smaller methods (achievements, missions, wheel, news, rewards, reports, push channel settings).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.Json;
 
@@ -25,6 +26,7 @@ public sealed partial class GameServer
         AddOpen("report/error", call => Answer(Ok));
         AddOpen("report/feedback", call => Answer(Ok));
         AddOpen("ws", SocketConfig);
+        LoadMissionGold();
     }
 
     sealed class Standing
@@ -111,13 +113,33 @@ public sealed partial class GameServer
         return answer;
     }
 
-    /// <summary>TrophiesResponse: this server records no trophies, so the list is empty.</summary>
+    /// <summary>
+    /// Events (ChallengesConfigCacheManager.SendAchievementIncrements) or data
+    /// (TutorialsConfigCacheManager): the achievement events the client registered, counted to the
+    /// player. TrophiesResponse: a trophy for each event the player has counted, earned (State 1),
+    /// under the event's name.
+    /// </summary>
     Json Trophies(Call call)
     {
+        CountAchievements(call.User, call.Has("Events") ? call.Text("Events") : call.Text("data"));
         Json answer = Answer(Ok);
-        answer["Trophies"] = new List<object>();
-        answer["trophiesLastTime"] = 0;
+        answer["Trophies"] = call.User.Achievements.Where(a => a.Value > 0).Select(a => (object)new Json { { "Code", a.Key }, { "State", 1 } }).ToList();
         return answer;
+    }
+
+    /// <summary>A JSON object of event name to count (AchievementsController.registeredEvents): each count is added to the player's.</summary>
+    static void CountAchievements(User user, string events)
+    {
+        if (events.Length == 0) return;
+        using (var document = JsonDocument.Parse(events))
+        {
+            foreach (var e in document.RootElement.EnumerateObject())
+            {
+                int had;
+                user.Achievements.TryGetValue(e.Name, out had);
+                user.Achievements[e.Name] = had + e.Value.GetInt32();
+            }
+        }
     }
 
     /// <summary>
@@ -192,19 +214,31 @@ public sealed partial class GameServer
     static int SkillBand(User user) { return Math.Max(1, (user.Elo - 900) / 100); }
 
     /// <summary>
-    /// preferences: a JSON object of mission id to value (NetworkController.CompleteMission), kept
-    /// with the player. MissionsCompletedResponse: the missions the player completed, and no reward
-    /// (the server holds no mission table to give one from).
+    /// preferences: a JSON object of mission id to stars (NetworkController.CompleteMission), the best
+    /// kept with the player. The stars a mission newly gains give their coins, as the game's pack data
+    /// names them (its challengeReward, summed as ChallengeReward.UpdateReward sums them).
+    /// MissionsCompletedResponse: postChallengeRating the coins given, which ChallengesForm shows;
+    /// preChallengeRating the missions the player completed (TotalMissions); no card reward.
     /// </summary>
     Json CompleteMission(Call call)
     {
+        var user = call.User;
+        int coins = 0;
         try
         {
             using (var document = JsonDocument.Parse(call.Text("preferences")))
             {
                 foreach (var property in document.RootElement.EnumerateObject())
                 {
-                    call.User.Missions[property.Name] = property.Value.ToString();
+                    string kept;
+                    int from = user.Missions.TryGetValue(property.Name, out kept) ? int.Parse(kept) : 0;
+                    int to = int.Parse(property.Value.ToString());
+                    int[] gold;
+                    if (missionGold.TryGetValue(property.Name, out gold))
+                    {
+                        for (int star = from; star < to && star < gold.Length; star++) coins += gold[star];
+                    }
+                    user.Missions[property.Name] = Math.Max(from, to).ToString();
                 }
             }
         }
@@ -212,12 +246,28 @@ public sealed partial class GameServer
         {
             return Answer(Forbidden);
         }
-        store.TouchProfile(call.User);
+        user.Coins += coins;
+        store.TouchProfile(user);
         Json answer = Answer(Ok);
-        answer["postChallengeRating"] = call.User.Missions.Count;
-        answer["preChallengeRating"] = call.User.Missions.Count;
+        answer["postChallengeRating"] = coins;
+        answer["preChallengeRating"] = user.Missions.Count;
         answer["reward"] = new List<object>();
         return answer;
+    }
+
+    /// <summary>Each mission's coins for its first, second and third star, by mission id, from the game's pack data (PackListDatabaseData, under its hidden resource folder).</summary>
+    readonly Dictionary<string, int[]> missionGold = new Dictionary<string, int[]>();
+
+    void LoadMissionGold()
+    {
+        string path = Path.Combine(AppContext.BaseDirectory, "Resources", "_1168641787PackListDatabaseData.json");
+        using (var document = JsonDocument.Parse(File.ReadAllText(path)))
+        {
+            foreach (var mission in document.RootElement.EnumerateArray().SelectMany(pack => pack.GetProperty("challenges").EnumerateArray()))
+            {
+                missionGold[mission.GetProperty("id").ToString()] = mission.GetProperty("challengeReward").GetProperty("REWARDS").EnumerateArray().Select(r => r.GetProperty("gold").GetInt32()).ToArray();
+            }
+        }
     }
 
     /// <summary>

@@ -27,6 +27,8 @@ internal sealed class User
     public int LobbyRevision;
     public int FriendsRevision;
     public readonly Dictionary<string, string> Missions = new Dictionary<string, string>();
+    /// <summary>The achievement events the client posted, by name, counted.</summary>
+    public readonly Dictionary<string, int> Achievements = new Dictionary<string, int>();
     /// <summary>The UTC day (days since 1970) of the player's last free spin of the wheel; 0 never.</summary>
     public long WheelSpinDay;
     /// <summary>Units owned per product sku.</summary>

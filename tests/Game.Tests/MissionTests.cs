@@ -5,10 +5,10 @@ public class MissionTests : ServerTest
 {
 	static ChallengesConfigCacheManager Missions { get { return ChallengesConfigCacheManager.Instance; } }
 
-	/// <summary>From the host's start, the player opens the packs screen once the shop's catalogue is in, and taps the shipped pack's row.</summary>
-	ChallengesForm OpenMissionMap()
+	/// <summary>From the host's start (or the menu given), the player opens the packs screen once the shop's catalogue is in, and taps the shipped pack's row.</summary>
+	ChallengesForm OpenMissionMap(GUIController gui = null)
 	{
-		var gui = StartMenu();
+		gui = gui ?? StartMenu();
 		RunUntil(() => ShopController.Instance.GetProduct("team_2_pirates") != null);
 		gui.SM_ShowMissionsPack();
 		var rows = gui.viewMissionsPacks.GetComponent<MissionPacksScreen>().missionContainer.transform;
@@ -86,6 +86,29 @@ public class MissionTests : ServerTest
 		GameController.Instance.OnMainButtonClick();
 		RunUntil(() => Application.loadedLevelName == GameHost.MainScene && GUIController.Instance.viewSubChallenges.activeInHierarchy);
 		Assert.Equal(new[] { "missionPassedPrefab(Clone) 101", "missionTreasureOpenPrefab(Clone) 102" }, Markers(GUIController.Instance.viewSubChallenges.GetComponent<ChallengesForm>()));
+	}
+
+	[Fact]
+	public void TheRewardClaimedOnceThePacksMissionsAreWonIsTheTreasuresCoinsTheServerGives()
+	{
+		var map = OpenMissionMap(SignIn("Anna"));
+		EnterNextMission(map);
+		WinTheFirstMission();
+		GameController.Instance.OnMainButtonClick();
+		RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.GetComponent<MissionMapMentorPopup>() != null);
+		int coins = PlayerPrefsExt.GetEncryptedInt("userCoins");
+
+		PopupStack.CurrentPopup.GetComponent<MissionMapMentorPopup>().SM_ClaimReward();
+
+		// Mission 102's three stars in the pack data: 15 + 15 + 30 coins.
+		Assert.True(RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.GetComponent<RewardPopupController>() != null));
+		Assert.Equal("60", PopupStack.CurrentPopup.GetComponent<RewardPopupController>().description.text);
+		Assert.Equal(3, Missions.GetChallengeStars(102));
+
+		// The coins are the server's: the player's next start signs in with them.
+		RestartPlayer();
+		StartMenu();
+		Assert.True(RunUntil(() => PlayerPrefsExt.GetEncryptedInt("userCoins") == coins + 60));
 	}
 
 	[Fact]
