@@ -514,7 +514,7 @@ public class HexGrid
         emptyHexes = data.blocked;
         CalculateGridSizeParameters();
 
-        for (int i = 0; data.items != null && i < data.items.Length; i++)
+        for (int i = 0; i < data.items.Length; i++)
         {
             ReadTerrainTile(data.items[i]);
         }
@@ -534,7 +534,7 @@ public class HexGrid
             return;
         }
 
-        if (gridItem.size == null || gridItem.size.Length == 0)
+        if (gridItem.size.Length == 0)
         {
             DebugUtils.LogError("Grid item has no grid reference!");
             return;

@@ -323,7 +323,7 @@ public class TutorialAI : MonoBehaviour {
 	 */
 	private void OnTutorialActionComplete( GameAction action ) {
 		// check if we have more actions in list
-		if( GameController.Instance.IsAITurn || action is PerTurnAction || playingAction == null ) {
+		if( GameController.Instance.IsAITurn || action is PerTurnAction ) {
 			return;
 		}
 		TutorialAction tutorialAction = playingAction;
