@@ -8,8 +8,9 @@ public static partial class GameHost
 
 	/// <summary>
 	/// The leaderboard's row; the ranks screen's scrolled panel and its columns (icon, name and amount
-	/// labels, the player's avatar with its label); the profile's avatar and colour popups, its trophies
-	/// and daily quests lists each under a scroll view, and the quest row; the daily quests popups.
+	/// labels, the player's avatar with its label); the profile's avatar and colour popups (with the colours'
+	/// buttons), its trophies and daily quests lists each under a scroll view, and the quest row; the daily
+	/// quests popups.
 	/// </summary>
 	static void ProfileLayout(GUIController gui)
 	{
@@ -42,6 +43,7 @@ public static partial class GameHost
 		{
 			profile.changeAvatarPopup.AddComponent<Popup>();
 			profile.changeColorPopup.AddComponent<Popup>();
+			ColourButtons(profile.changeColorPopup.GetComponent<ChangeColorPopup>());
 			InScrollView(avatars.grid.gameObject);
 			// An avatar's button: a toggle that, checked, sends SM_OnActivate to the button it is on.
 			avatars.smallAvatar = Resources.Load<GameObject>("AvatarProfileButton");
@@ -58,6 +60,34 @@ public static partial class GameHost
 		gui.dailyQuestsPopup = Resources.Load<GameObject>("DailyQuestsPopup");
 		if (gui.dailyQuestsPopup.GetComponent<Popup>() == null) gui.dailyQuestsPopup.AddComponent<Popup>();
 		gui.dailyQuestsCompleatedPopup = Resources.Load<GameObject>("DailyQuestsCompletedPopup");
+	}
+
+	/// <summary>
+	/// The colour popup's buttons: for the home and the away team a radio group holding the button of its main
+	/// colour and one for each of its colours in TeamColorsConfig, in the config's order.
+	/// </summary>
+	static void ColourButtons(ChangeColorPopup popup)
+	{
+		Object.DestroyImmediate(popup.mainHostColorSprite.gameObject);
+		var host = new GameObject("Host").transform;
+		var guest = new GameObject("Guest").transform;
+		host.parent = guest.parent = popup.transform;
+		popup.mainHostColorSprite = ColourButton(host, "Main");
+		popup.mainGuestColorSprite = ColourButton(guest, "Main");
+		foreach (var colour in TeamColorsConfig.Instance.GetTeamColorsList(Team.TEAM_1)) popup.hostColorSprites.Add(ColourButton(host, "Colour" + colour.uid));
+		foreach (var colour in TeamColorsConfig.Instance.GetTeamColorsList(Team.TEAM_2)) popup.guestColorSprites.Add(ColourButton(guest, "Colour" + colour.uid));
+	}
+
+	/// <summary>A colour's button: a toggle of its side's group that tells the TeamColorProfileButton it is on when it is checked or unchecked.</summary>
+	static TeamColorProfileButton ColourButton(Transform side, string name)
+	{
+		var go = new GameObject(name, typeof(BoxCollider), typeof(UIToggle), typeof(TeamColorProfileButton));
+		go.transform.parent = side;
+		var toggle = go.GetComponent<UIToggle>();
+		toggle.group = side.GetInstanceID();
+		EventDelegate.Add(toggle.onChange, () => UIToggle.current.SendMessage("SM_OnActivate", UIToggle.current.value));
+		PlayerLoop.FillBlanks(go.GetComponent<TeamColorProfileButton>());
+		return go.GetComponent<TeamColorProfileButton>();
 	}
 
 	/// <summary>Puts a list under a scroll view of its own, in the list's place.</summary>

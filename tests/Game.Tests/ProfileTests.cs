@@ -79,7 +79,7 @@ public class ProfileTests : ServerTest
 	}
 
 	[Fact]
-	public void AnAvatarChosenInThePopupIsShownOnTheProfileAndUnownedColoursOpenTheShop()
+	public void AnAvatarChosenInThePopupIsShownOnTheProfile()
 	{
 		var gui = SignIn("Portrait");
 		var profile = gui.viewProfile.GetComponent<ProfileForm>();
@@ -92,17 +92,66 @@ public class ProfileTests : ServerTest
 		Assert.Equal(3, buttons.Length);
 		Assert.True(buttons[1].enabled);
 		Assert.False(buttons[2].enabled);
-		buttons[1].value = true;
+		buttons[1].SendMessage("OnClick");
 		popup.OnAcceptChangesEvent();
 		PlayerLoop.RunFrames(2);
 		profile.SM_ShowTabProfile();
 
 		Assert.False(PopupStack.popupsOpen);
 		Assert.Same(AvatarsConfig.Instance.GetAvatarByUID(2).BigIconTexture, profile.avatar.mainTexture);
+	}
 
+	/// <summary>The profile's colour popup, opened by a player who bought the team colours in the shop with 50 crystals earned by the game's rules (kept in its prefs, they reach the server with the profile).</summary>
+	ChangeColorPopup OpenColourPopup(out ProfileForm profile)
+	{
+		var gui = SignIn("Painter");
+		PlayerPrefsExt.SetEncryptedInt("userGems", 50);
+		NetworkController.Instance.UpdateProfile();
+		profile = gui.viewProfile.GetComponent<ProfileForm>();
+		gui.SM_ShowProfile();
+		Assert.True(RunUntil(() => NetworkController.Instance.GetComponent<Request>() == null && ShopController.Instance.GetProduct("team_colors_pirates") != null));
 		profile.SM_ShowChangeColorPopup();
 		PlayerLoop.RunFrames(10);
 		Assert.Equal("Shop", GlobalController.Instance.GetCurrentView());
+		var store = gui.viewShop.GetComponent<StoreForm>();
+		store.SM_ShowTabFeatures();
+		store.gridFeatures.GetComponentsInChildren<StoreFeaturePrefab>(false).Single(r => r.config is TeamColorsConfig).SM_ButtonBuyClicked();
+		gui.viewShop.GetComponentInChildren<ColorsPackDescriptionPopup>().buttonBuy.SendMessage("OnClick");
+		Assert.True(RunUntil(() => ShopController.Instance.IsProductInInventory("team_colors_pirates")));
+
+		gui.SM_ShowProfile();
+		profile.SM_ShowChangeColorPopup();
+		PlayerLoop.RunFrames(2);
+		return PopupStack.CurrentPopup.GetComponent<ChangeColorPopup>();
+	}
+
+	static readonly Color32 HostGreen = new Color32(50, 170, 70, 255);
+
+	[Fact]
+	public void TeamColoursBoughtInTheShopArePickedOnTheProfile()
+	{
+		var popup = OpenColourPopup(out var profile);
+		popup.hostColorSprites[1].SendMessage("OnClick");
+		popup.OnAcceptChangesEvent();
+		PlayerLoop.RunFrames(2);
+
+		Assert.False(PopupStack.popupsOpen);
+		Assert.Equal(HostGreen, (Color32)profile.hostColor.color);
+		// The away team keeps its main colour.
+		Assert.Equal(new Color32(200, 50, 40, 255), (Color32)profile.guestColor.color);
+	}
+
+	[Fact]
+	public void AHiddenColourPopupNoLongerHearsThePicks()
+	{
+		var popup = OpenColourPopup(out _);
+		popup.hostColorSprites[1].SendMessage("OnClick");
+		popup.gameObject.SetActive(false);
+		popup.mainHostColorSprite.SM_OnActivate(true);
+		popup.gameObject.SetActive(true);
+		popup.OnAcceptChangesEvent();
+
+		Assert.Equal(HostGreen, (Color32)TeamHelper.GetTeamColor(Team.TEAM_1));
 	}
 
 	[Fact]

@@ -5,10 +5,6 @@ using Xunit;
 
 public class ServicesTests : PlayerTest
 {
-	static readonly Color HostMain = new Color32(40, 90, 200, 255);
-	static readonly Color GuestMain = new Color32(200, 50, 40, 255);
-	static readonly Color HostGreen = new Color32(50, 170, 70, 255);
-
 	[Fact]
 	public void ConfigsLoadFromResourcesAndThePlatformPartOfAPathFollowsTheDevice()
 	{
@@ -27,26 +23,6 @@ public class ServicesTests : PlayerTest
 			Application.platform = RuntimePlatform.LinuxPlayer;
 		}
 		Assert.Equal(StringTable.Get(1168641690) + "bg", ResourcesHelper.Load(path, typeof(Texture2D)).name);
-	}
-
-	[Fact]
-	public void ATeamsColourIsTheOneChosenInTheStoreElseItsMainColour()
-	{
-		Assert.Equal(HostMain, TeamHelper.GetTeamColor(Team.TEAM_1));
-		Assert.Equal(GuestMain, TeamHelper.GetTeamColor(Team.TEAM_2));
-		Assert.Equal(Color.white, TeamHelper.GetTeamColor(Team.NONE));
-
-		var go = PlayerLoop.CreateSceneObject("colour", typeof(TeamColorButton), typeof(UIToggle));
-		go.SetActive(true);
-		var button = go.GetComponent<TeamColorButton>();
-		button.TeamColor = TeamColorsConfig.Instance.GetTeamColorsList(Team.TEAM_1).Find(c => !c.main);
-		Assert.False(go.GetComponent<UIToggle>().value);
-		button.SM_OnActivate(true);
-
-		Assert.Equal(HostGreen, TeamHelper.GetTeamColor(Team.TEAM_1));
-		Assert.Equal(GuestMain, TeamHelper.GetTeamColor(Team.TEAM_2));
-		button.TeamColor = button.TeamColor;
-		Assert.True(go.GetComponent<UIToggle>().value);
 	}
 
 	[Fact]
