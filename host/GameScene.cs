@@ -1,6 +1,6 @@
 // The prefabs a match is played with, as the built game ships them: the tiles' atlases and reticle, each
 // unit type's prefab (its type's UID, health bar and mesh), the teams' decks and their cards, the HUD's
-// sliding popups, a challenge's opening popup.
+// sliding popups, a challenge's opening popup with its close button.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -40,13 +40,18 @@ public static partial class GameHost
 				deck.cards.Add(card);
 			}
 		}
-		// The HUD's sliding popups slide a panel of their own; a challenge's or tutorial's opening popup is a popup with its picture.
+		// The HUD's sliding popups slide a panel of their own; a challenge's or tutorial's opening popup is a popup with its picture and close button.
 		foreach (var popup in Resources.Load<GameObject>("Prefabs/HUD").GetComponentsInChildren<SlidingPopup>(true))
 			if (popup.GetComponent<UIPanel>() == null) popup.gameObject.AddComponent<UIPanel>();
 		var intro = Resources.Load<GameObject>(ResourcesPath.TUTORIALS_CHALLENGES);
 		if (intro.GetComponent<Popup>() != null) return;
 		intro.AddComponent<Popup>();
 		new GameObject("image", typeof(UITexture)).transform.parent = intro.transform;
+		// Its button closes it (Popup.SM_ClosePopup).
+		var close = new GameObject("close", typeof(UIButtonMessage)).GetComponent<UIButtonMessage>();
+		close.transform.parent = intro.transform;
+		close.target = intro;
+		close.functionName = "SM_ClosePopup";
 	}
 
 	/// <summary>The match's camera: a rig carrying InGameCamera over the board, its camera under it, the shake animation on the rig; the target it orbits is made when the board is built.</summary>

@@ -147,11 +147,12 @@ public partial class GameController
 	}
 
 	/**
-	 * The side to act: the enemy while the AI has actions left in its turn, else the ally
+	 * The side to act: the enemy while the AI has actions left in its turn and a unit to act with
+	 * (besides its victory units), else the ally
 	 */
 	public PlayerSide GetActiveSide()
 	{
-		return IsAITurn && GetActionsLeft() > 0 ? PlayerSide.Enemy : PlayerSide.Ally;
+		return IsAITurn && GetActionsLeft() > 0 && BaseUnit.HasUnits(aiTeam) ? PlayerSide.Enemy : PlayerSide.Ally;
 	}
 
 	/**

@@ -173,4 +173,67 @@ public class MissionTests : ServerTest
 		Assert.True(tutorials.IsCompleted(1));
 		Assert.False(tutorials.IsCompleted(2));
 	}
+
+	/// <summary>After the first mission is won, the player closes the map's reward popup, taps the treasure mission's marker and enters it from the popup it opens.</summary>
+	void EnterTheTreasureMission()
+	{
+		EnterNextMission(OpenMissionMap());
+		WinTheFirstMission();
+		GameController.Instance.OnMainButtonClick();
+		RunUntil(() => Application.loadedLevelName == GameHost.MainScene && GUIController.Instance.viewSubChallenges.activeInHierarchy);
+		PopupStack.CurrentPopup.GetComponent<MissionMapMentorPopup>().SM_Continue();
+		GUIController.Instance.viewSubChallenges.GetComponent<ChallengesForm>().missionsContainer.transform.GetChild(1).GetComponent<MissionPassedPrefab>().SM_ShowMissionBlocker();
+		PopupStack.CurrentPopup.SendMessage("SM_CloseClick");
+		RunUntilLoaded();
+	}
+
+	[Fact]
+	public void TheTreasureMissionIsWonWhenTheAIWithOnlyItsTreasureLeftEndsItsTurn()
+	{
+		EnterTheTreasureMission();
+		Tap(1, 2); Tap(3, 2);
+		Tap(3, 2); Tap(4, 2);
+		GameController.Instance.OnMainButtonClick();
+		Assert.True(RunUntil(() => GameController.Instance.IsAITurn));
+		Assert.True(RunUntil(() => !GameController.Instance.IsAITurn));
+
+		Tap(3, 2); Tap(4, 1);
+		Tap(4, 1); Tap(5, 2);
+		Assert.Equal(GameState.Won, GameController.Instance.CurrentGameState);
+	}
+
+	[Fact]
+	public void TheTreasureMissionIsLostWhenTheAIsKnightStrikesThePlayersTreasure()
+	{
+		EnterTheTreasureMission();
+		Tap(1, 2); Tap(2, 0);
+		GameController.Instance.OnMainButtonClick();
+		PlayerLoop.RunFrames(600);
+
+		Assert.True(At(0, 2).GetUnit().IsDead);
+		Assert.Equal(GameState.Lost, GameController.Instance.CurrentGameState);
+	}
+
+	[Fact]
+	public void AMissionsOpeningPopupIsClosedByItsButtonAndTheCameraThenPans()
+	{
+		EnterNextMission(OpenMissionMap());
+		var intro = PopupStack.CurrentPopup;
+		Assert.NotNull(intro.GetComponent<TutorialasChallengesPopup>());
+		intro.transform.Find("close").SendMessage("OnClick");
+		PlayerLoop.RunFrames(30);
+		Assert.False(PopupStack.popupsOpen);
+
+		var camera = InGameCamera.Instance;
+		float x = camera.target.position.x;
+		Input.mousePosition = new Vector3(600, 300, 0);
+		Input.SetMouseButton(0, false);
+		PlayerLoop.RunFrame();
+		for (int i = 1; i <= 5; i++)
+		{
+			Input.mousePosition = new Vector3(600 + 20 * i, 300, 0);
+			PlayerLoop.RunFrame();
+		}
+		Assert.True(camera.target.position.x < x);
+	}
 }
