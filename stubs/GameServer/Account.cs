@@ -128,8 +128,17 @@ public sealed partial class GameServer
     }
 
     /// <summary>
-    /// The client's own profile: currencies it earned by the game's rules, its collection and its
-    /// preferences, kept as posted.
+    /// Pushes the player's profile, as a preferences answer, on the push channel ("[preferences]",
+    /// WebSocketController): the client stops polling it while the channel is up.
+    /// </summary>
+    void PushProfile(User user)
+    {
+        channel.Push(user.Id, "[preferences] " + System.Text.Json.JsonSerializer.Serialize<Dictionary<string, object>>(Profile(user, user)));
+    }
+
+    /// <summary>
+    /// The client's own profile: currencies it earned by the game's rules and its preferences, kept
+    /// as posted.
     /// </summary>
     Json UpdateProfile(Call call)
     {
@@ -137,7 +146,6 @@ public sealed partial class GameServer
         if (call.Has("coins")) user.Coins = call.Int("coins");
         if (call.Has("gems")) user.Gems = call.Int("gems");
         if (call.Has("tickets")) user.Tickets = call.Int("tickets");
-        if (call.Has("collection")) user.Collection = call.Text("collection");
         if (call.Has("preferences")) user.Preferences = call.Text("preferences");
         store.TouchProfile(user);
         return Profile(user, user);
