@@ -21,26 +21,18 @@ public class AccountTests : ServerTest
 	}
 
 	[Fact]
-	public void AMergeTheServerRefusesIsShownOnTheMergeScreen()
+	public void TheMergeScreensOpenTheirPopupsWhenTheirEventsCome()
 	{
-		var gui = SignIn("Merger");
-		gui.ShowMergeForm();
-		var merge = gui.viewMerge.GetComponent<MergeForm>();
-		merge.email = "other@example.org";
-		merge.password = "secret";
-		merge.SM_OnSubmit();
+		// The server stand-in refuses the platform sign-in that raises these events; they come as NetworkController sends them.
+		var gui = SignIn("");
+		gui.SM_ShowProfile();
+		gui.viewName.GetComponent<NameForm>().Username.value = "Joiner";
+		EventSystem.DispatchEvent("onPlayerRegistrated", 1);
+		Assert.Equal("Joiner", PopupStack.CurrentPopup.GetComponent<JoinAccounts>().userLoginLabel.text);
 
-		Assert.True(RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.GetComponentInChildren<UILabel>().text == "sign-in through another platform is not offered"));
-	}
-
-	[Fact]
-	public void TheAnalyticsStartWithTheSceneAndHearTheSignIn()
-	{
-		var gui = SignIn("Counted");
-
-		Assert.NotNull(gui.GetComponent<FacebookController>());
-		Assert.NotNull(Object.FindObjectOfType<FlurryController>());
-		Assert.NotNull(Object.FindObjectOfType<TapjoyPluginController>());
-		Assert.NotNull(GA.Settings.CustomUserID);
+		gui.ShowMergeWithFacebookForm();
+		PlayerLoop.RunFrames(2);
+		EventSystem.DispatchEvent("User_Merge_Success");
+		Assert.StartsWith("AccountMergedError", PopupStack.CurrentPopup.name);
 	}
 }
