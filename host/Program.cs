@@ -123,8 +123,8 @@ public static partial class GameHost
 	}
 
 	/// <summary>
-	/// The match scene: GameInitializer with the GameController prefab (with its stats and achievements)
-	/// and the HUD prefab, and the board's GridManager with its tile prefab.
+	/// The match scene: AchievementsController, GameInitializer with the GameController prefab (with its
+	/// stats) and the HUD prefab, and the board's GridManager with its tile prefab.
 	/// </summary>
 	static void BuildGame()
 	{
@@ -134,13 +134,14 @@ public static partial class GameHost
 		if (controller.GetComponent<StatsController>() == null)
 		{
 			PlayerLoop.AddSceneComponent(controller, typeof(StatsController));
-			PlayerLoop.AddSceneComponent(controller, typeof(AchievementsController));
 		}
 		initializer.gameControllerPrefab = controller;
 		initializer.gameHUDPrefab = HudPrefab();
 		var grid = PlayerLoop.CreateSceneObject("GridManager", typeof(GridManager)).GetComponent<GridManager>();
 		grid.Hex = Resources.Load<GameObject>("Prefabs/TileBehaviour");
 		GameCamera(initializer.gameHUDPrefab);
+		// Awake before the GameController, whose Awake starts the match's achievements on it.
+		PlayerLoop.CreateSceneObject("Achievements", typeof(AchievementsController)).SetActive(true);
 		go.SetActive(true);
 		grid.gameObject.SetActive(true);
 	}

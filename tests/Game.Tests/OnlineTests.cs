@@ -108,6 +108,32 @@ public class OnlineTests : ServerTest
 	}
 
 	[Fact]
+	public void TheAchievementsPostedWithAMoveComeBackAsTheServersTrophies()
+	{
+		var gui = SignInWithTeam("Mover");
+		SetUpAndStart(gui, false, false);
+		new OtherPlayer(server, "Joiner").Call("lobby/setup", "team", "2", "gameType", "0");
+		var lobby = gui.viewLobby.GetComponent<LobbyForm>();
+		gui.SM_ShowLobby();
+		RunUntil(() => lobby.currentGames.size == 1);
+		lobby.grid.transform.GetChild(0).GetComponent<LobbyGame>().SM_PlayGame();
+		RunUntil(() => GameController.Instance != null && GameController.Instance.CurrentTurn != null);
+		Assert.Equal(1, AchievementsController.registeredEvents["BestPlayer"]);
+
+		// The surrender is the player's last move; it carries the match's achievements.
+		int move = NetworkController.Instance.currentGame.move;
+		GameController.Instance.Surrender();
+		Assert.True(RunUntil(() => NetworkController.Instance.currentGame.move > move));
+		TrophiesResponse trophies = null;
+		EventSystem.AddEventListener<TrophiesResponse>("NET_TROPHIES", r => trophies = r);
+		NetworkController.Instance.GetTrophyList();
+
+		Assert.True(RunUntil(() => trophies != null));
+		Assert.Equal(new[] { "BestPlayer" }, trophies.trophiesDetails.Select(t => t.trophyCode));
+		Assert.True(trophies.trophiesDetails[0].IsOpened);
+	}
+
+	[Fact]
 	public void APlayerAskingForBlitzAloneIsToldAndIsPairedWithTheNextAskerAndTheMatchOpens()
 	{
 		var gui = SignInWithTeam("Quick");
