@@ -188,7 +188,7 @@ public class FacebookController : MonoBehaviour
   void SM_SendFreeItemToFriend()
   {
     GameResponse last = NetworkController.Instance.currentGame;
-    string uid = last != null ? NetworkController.Instance.Current.OpponentUID.ToString() : null;
+    string uid = NetworkController.Instance.Current.OpponentUID.ToString();
   }
 
   void FacebookAndroid_graphRequestCompleted(string error, object result)

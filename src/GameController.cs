@@ -2916,7 +2916,7 @@ public partial class GameController : MonoBehaviour
 		{
 			return true;
 		}
-		if (isReplaying || gameStateAutomaton.CurrentState is GameSubmitState || isShowingTutorialMessage || HUD.IsInputLocked)
+		if (isReplaying || gameStateAutomaton.CurrentState is GameSubmitState || isShowingTutorialMessage)
 		{
 			return true;
 		}

@@ -1906,7 +1906,7 @@ public partial class NetworkController : MonoBehaviour
         request.SendRequest<PreferencesResponse>(BASE_URL + METHOD_FRIENDS_DECLINE, (r) =>
         {
             OnDeclineFriend(r);
-            if (r.type == 200 && callback != null)
+            if (r.type == 200)
             {
                 callback.Invoke();
             }
@@ -3059,7 +3059,7 @@ public partial class NetworkController : MonoBehaviour
         if (SceneLoader.IsGameLoaded())
         {
             report.AppendLine("Game: " + m_Instance.Current.Id);
-            report.AppendLine("Server data: " + (m_Instance.currentGame != null ? m_Instance.currentGame.serverData : null));
+            report.AppendLine("Server data: " + m_Instance.currentGame.serverData);
             report.AppendLine("Game mode: " + GameController.gameMode.ToString());
             report.AppendLine("Online game mode: " + GameController.onlineGameMode.ToString());
         }
