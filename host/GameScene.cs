@@ -1,6 +1,6 @@
 // The prefabs a match is played with, as the built game ships them: the tiles' atlases and reticle, each
 // unit type's prefab (its type's UID, health bar and mesh), the teams' decks and their cards, the HUD's
-// sliding popups, a challenge's opening popup with its close button.
+// sliding popups, a challenge's opening popup with its close button and its victory screen with its next button.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -52,6 +52,17 @@ public static partial class GameHost
 		close.transform.parent = intro.transform;
 		close.target = intro;
 		close.functionName = "SM_ClosePopup";
+	}
+
+	/// <summary>A challenge's or tutorial's victory screen: a popup with its stars, and the next button that goes on to the next tutorial.</summary>
+	static void VictoryScreenChallenges(GameObject prefab)
+	{
+		var screen = (VictoryScreenChallenges)PlayerLoop.AddSceneComponent(prefab, typeof(VictoryScreenChallenges));
+		prefab.AddComponent<Popup>();
+		screen.stars = new UISprite[3];
+		for (int i = 0; i < screen.stars.Length; i++)
+			screen.stars[i] = Child(prefab, "star", typeof(UISprite)).GetComponent<UISprite>();
+		EventDelegate.Add(Child(prefab, "next", typeof(UIEventTrigger)).GetComponent<UIEventTrigger>().onClick, () => GameController.Instance.ToNextTutorial());
 	}
 
 	/// <summary>The match's camera: a rig carrying InGameCamera over the board, its camera under it, the shake animation on the rig; the target it orbits is made when the board is built.</summary>

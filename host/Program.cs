@@ -199,6 +199,7 @@ public static partial class GameHost
 		Resources.Load<GameObject>(UnitPointer.UNIT_POINTER).GetComponent<UnitPointer>().subMeshController.gameObject.AddComponent<SkinnedMeshRenderer>();
 		ChatLayout(hud, layout);
 		layout.newVersionAvailablePopup.AddComponent<Popup>();
+		VictoryScreenChallenges(layout.victoryScreenChallenges);
 		return hud;
 	}
 }

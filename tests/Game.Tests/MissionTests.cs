@@ -48,12 +48,13 @@ public class MissionTests : ServerTest
 		Tap(2, 2); Tap(3, 2);
 	}
 
-	/// <summary>After the first mission is won, the player goes on to the next tutorial.</summary>
+	/// <summary>After the first mission is won, the player taps the submit button and goes on to the next tutorial by the victory screen's next button.</summary>
 	void ToTheNextTutorial()
 	{
 		EnterNextMission(OpenMissionMap());
 		WinTheFirstMission();
-		GameController.Instance.ToNextTutorial();
+		HUD.Instance.SM_SubmitTurn();
+		PopupStack.CurrentPopup.transform.Find("next").SendMessage("OnClick");
 		RunUntil(() => GameController.gameMode == GameMode.Tutorial && GameController.Instance != null && TutorialAI.Instance != null);
 		PlayerLoop.RunFrames(60);
 	}
