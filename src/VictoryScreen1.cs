@@ -357,7 +357,7 @@ public partial class VictoryScreen1 : MonoBehaviour
 
 	private IEnumerator DrawCoinsAndCheckLevelUp()
 	{
-		RewardExpirience experience = response.ReceivedReward.Expirience ?? new RewardExpirience();
+		RewardExpirience experience = response.RewardPlayerExpirience;
 		int coinsGot = experience.by;
 		int nextLevel = 1;
 		if (experience.by != 0)
@@ -420,7 +420,7 @@ public partial class VictoryScreen1 : MonoBehaviour
 	{
 		current = TabSecond;
 		// The rating is the reward's elo: after the match, and the change it made.
-		RewardElo elo = response.ReceivedReward.Elo ?? new RewardElo();
+		RewardElo elo = response.RewardPlayerElo;
 		skillRatingLabel.text = elo.after.ToString();
 		if (elo.by > 0)
 		{
