@@ -19,7 +19,9 @@ public static partial class GameHost
 		// Each unit type's prefab, as the unit cache names it: its type's UID, the health bar over it, the skinned mesh its submeshes are built on.
 		foreach (var type in ResourcesHelper.LoadJsonToList<BaseUnitCache>(Config.BASE_UNIT_CACHE_PATH))
 		{
-			var unit = Resources.Load<GameObject>(type.path).GetComponent<BaseUnit>();
+			// A type with no unit class of its name (the time-out's DeadKing) is a plain BaseUnit.
+			var prefab = Resources.Load<GameObject>(type.path);
+			var unit = prefab.GetComponent<BaseUnit>() ?? (BaseUnit)PlayerLoop.AddSceneComponent(prefab, typeof(BaseUnit));
 			unit.UID = type.UID;
 			unit.hudHealthbarPrefab = Resources.Load<GameObject>("Prefabs/HUDHealthbar");
 			if (unit.subMeshController.GetComponent<SkinnedMeshRenderer>() == null)

@@ -137,6 +137,8 @@ public static partial class GameHost
 			PlayerLoop.AddSceneComponent(controller, typeof(AchievementsController));
 		}
 		initializer.gameControllerPrefab = controller;
+		// The popup a daily quest done in the match shows (the menu's, host/Profile.cs).
+		controller.GetComponent<GameController>().dailyQuestsCompleatedPopup = Resources.Load<GameObject>("DailyQuestsCompletedPopup");
 		initializer.gameHUDPrefab = HudPrefab();
 		var grid = PlayerLoop.CreateSceneObject("GridManager", typeof(GridManager)).GetComponent<GridManager>();
 		grid.Hex = Resources.Load<GameObject>("Prefabs/TileBehaviour");

@@ -186,7 +186,7 @@ public class BaseCharacter : BaseUnit
 
 	protected void Update()
     {
-		if(GameController.IsInOnlineMode())
+		if(GameController.IsNetworkGame())
 		{
 			return;
 		}

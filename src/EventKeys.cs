@@ -12,7 +12,8 @@ public static class EventNames
 	public const string OnCheckCurrentGameFailed = "OnCheckCurrentGameFailed";
 	/// <summary>Sent when a tutorial or challenge is won: the tutorial-completed event GUIController hears.</summary>
 	public const string OnCloseEndGamePopup = Constants.EventTutorialCompleted;
-	public const string OnCurrentGameReceived = "OnCurrentGameReceived";
+	/// <summary>A poll of the current game answered with a change (NetworkController.OnEnterInCurrentGame sends NET_GAME_UPDATE).</summary>
+	public const string OnCurrentGameReceived = "NET_GAME_UPDATE";
 	public const string OnCurrentGameStateChange = "OnCurrentGameStateChange";
 	public const string OnDailyQuestsCompleted = Constants.EventCreateTutorialCompletedBuyCardsPopup;
 	public const string OnDeselectCard = "OnDeselectCard";
@@ -22,8 +23,10 @@ public static class EventNames
 	public const string OnGameActionApplied = "OnGameActionApplied";
 	public const string OnGameListReceived = "OnGameListReceived";
 	public const string OnGamePauseStateChange = "OnGamePauseStateChange";
-	public const string OnGameResponseReceived = "OnGameResponseReceived";
-	public const string OnGameWasCheked = "OnGameWasCheked";
+	/// <summary>The game asked again for its moves answered (NetworkController.ReplayGame's answer, NET_GAME_OPEN).</summary>
+	public const string OnGameResponseReceived = "NET_GAME_OPEN";
+	/// <summary>The current game as the server answered it applied (NetworkController.OnCurrentGameResponse sends NET_GAME_OPENED).</summary>
+	public const string OnGameWasCheked = "NET_GAME_OPENED";
 	public const string OnGetDallyQuests = "OnGetDallyQuests";
 	public const string OnHaveNotActionsForUndo = "OnHaveNotActionsForUndo";
 	public const string OnInterstitialClosed = "OnInterstitialClosed";
@@ -66,7 +69,8 @@ public static class EventConstants
 {
 	public const string BLITZ_LEVEL_UP_BUTTON_TAPPED = "BLITZ_LEVEL_UP_BUTTON_TAPPED";
 	public const string BLITZ_RANDOM_POPUP_LOADED = "BLITZ_RANDOM_POPUP_LOADED";
-	public const string BLITZ_START_MOVE = "BLITZ_START_MOVE";
+	// The opponent's real-time move pushed as "[blitz_start]" reaches GameController as a blitz move's answer.
+	public const string BLITZ_START_MOVE = EventNames.OnMoveBlitzResponseReceive;
 	public const string BLITZ_TYPE1_BUTTON_TAPPED = "BLITZ_TYPE1_BUTTON_TAPPED";
 	public const string BLITZ_TYPE2_BUTTON_TAPPED = "BLITZ_TYPE2_BUTTON_TAPPED";
 	public const string BLITZ_WHAT_HAPPENS_BUTTON_TAPPED = "BLITZ_WHAT_HAPPENS_BUTTON_TAPPED";
@@ -392,10 +396,12 @@ public static class GameEvent
 	public const string FacebookController_FacebookStatus = "ON_FACEBOOK_AVAILABILITY_CHANGED";
 	public const string FreeTeamPopUp_ShowChallenge = "FreeTeamPopUp_ShowChallenge";
 	public const string FreeTeamPopUp_ShowDeck = "FreeTeamPopUp_ShowDeck";
-	public const string GAME_SUBMITED_FAIL = "GAME_SUBMITED_FAIL";
+	/// <summary>A submitted turn refused (NetworkController.OnMove sends NET_GAME_MOVE_FAILED).</summary>
+	public const string GAME_SUBMITED_FAIL = "NET_GAME_MOVE_FAILED";
 	/// <summary>A submit's connection failed: the server was not reached (NetworkController sends NET_NOT_REACHABLE).</summary>
 	public const string GAME_SUBMITED_FAIL_CONNECTION = "NET_NOT_REACHABLE";
-	public const string GAME_SUBMITED_SUCCESSFULLY = "GAME_SUBMITED_SUCCESSFULLY";
+	/// <summary>A submitted turn taken and the game played on with the answer's state (NetworkController.OnMove sends NET_GAME_MOVE).</summary>
+	public const string GAME_SUBMITED_SUCCESSFULLY = "NET_GAME_MOVE";
 	/// <summary>A language checkbox turned on (LanguageCheckboxValue raises it as Events.OnLanguageChanged).</summary>
 	public const string GUIController_Index_BackEvent = "OnLanguageChanged";
 	public const string GameController_EndGameRequestReceived = "GameController_EndGameRequestReceived";

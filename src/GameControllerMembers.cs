@@ -79,6 +79,16 @@ public partial class GameController
 	}
 
 	/**
+	 * True while the other player's turn of an online game is played over the network and not
+	 * replayed here: the units stand as the server's board holds them. On the player's own turn and
+	 * in a replay they act (walk, attack) on the board.
+	 */
+	public static bool IsNetworkGame()
+	{
+		return IsInOnlineMode() && !IsPlayerTurn() && !Instance.IsReplaying();
+	}
+
+	/**
 	 * True in an online blitz game, played in real time
 	 */
 	public static bool IsMultiplayerRealTime()

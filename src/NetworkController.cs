@@ -1384,8 +1384,8 @@ public partial class NetworkController : MonoBehaviour
     private void OnEnterInCurrentGame(GameResponse response)
     {
         // A poll result is dropped when no game is loaded, when nothing changed (same serverData
-        // and move), or when the turn owner differs from the loaded game. Only a real change is
-        // forwarded as NET_GAME_UPDATE and applied.
+        // and move), or when it is another game's (playerTurn carries the game's id, as in a
+        // set-up's LobbyResponse). Only a real change is forwarded as NET_GAME_UPDATE and applied.
         if (currentGame == null || (response.type == 200 && response.serverData == currentGame.serverData && response.move == currentGame.move) || 
             (response.type == 200 && currentGame.playerTurn != response.playerTurn))
         {

@@ -19,7 +19,9 @@ public partial class NetworkController
     public bool JoinGameFindOrCreate(int team, System.Collections.Generic.List<Card> cards, GameReference accepted, PreferencesResponse opponent, OnlineGameMode mode, bool addToFriends, int gameType, int deckType, bool showBlocker = true)
     {
         GameReference reference = accepted != null && accepted.Id != 0 ? accepted : new GameReference { type = deckType };
-        return CreateGame(team, cards, reference, opponent, mode, gameType == 1, reference.turnTime, 0, showBlocker);
+        // A new blitz game's turn lasts the blitz turn time (BlitzForm: the timers', else the default).
+        int turnTime = mode == OnlineGameMode.Blitz && reference.turnTime == 0 ? (reference.Timers == null ? GameSettings.TurnBasedTimerDefault : reference.Timers.TurnBasedTimer) : reference.turnTime;
+        return CreateGame(team, cards, reference, opponent, mode, gameType == 1, turnTime, 0, showBlocker);
     }
 
     /// <summary>

@@ -129,7 +129,8 @@ public sealed partial class GameServer
 
     /// <summary>
     /// Pushes the player's profile, as a preferences answer, on the push channel ("[preferences]",
-    /// WebSocketController): the client stops polling it while the channel is up.
+    /// WebSocketController; the client stops polling it while the channel is up) when the server
+    /// changed it: a game's end, the wheel, a quest reward, a purchase.
     /// </summary>
     void PushProfile(User user)
     {

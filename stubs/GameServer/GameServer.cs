@@ -48,7 +48,6 @@ public sealed partial class GameServer
     GameServer()
     {
         channel = new PushChannel(this);
-        store.ProfileChanged = PushProfile;
         AddAccountMethods();
         AddGameMethods();
         AddSocialMethods();

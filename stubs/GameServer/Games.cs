@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the games (lobby/…, api/ moves, game/…, blitz/…): setting up, accepting, listing, opening and playing turn-based games between two players.
+// Stand-in for the game's server: the games (lobby/…, api/ moves, game/…, blitz/…): setting up, accepting, listing, opening and playing turn-based and real-time (blitz) games between two players.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -19,8 +19,8 @@ public sealed partial class GameServer
         Add("game/quit", QuitGame);
         Add("game/cleanupunseen", CleanupUnseen);
         Add("blitz/index", BlitzIndex);
-        Add("blitz/ping", call => Error(NotAcceptable, "real-time games are not offered"));
-        Add("blitz/confirm", call => Answer(NotAcceptable));
+        Add("blitz/ping", BlitzPing);
+        Add("blitz/confirm", BlitzConfirm);
         Add("blitz/accept", OpenGame);
     }
 
@@ -101,6 +101,9 @@ public sealed partial class GameServer
             {
                 game.OpponentId = me.Id;
                 Begin(game, call);
+                // The waiting player is told on the push channel, as the blitz index answers it
+                // (WebSocketController's "ping"), and its match opens.
+                if (blitz) channel.Push(game.ChallengerId, "ping " + System.Text.Json.JsonSerializer.Serialize<Dictionary<string, object>>(BlitzAnswer(game, store.FindUser(game.ChallengerId))));
             }
             else
             {
@@ -174,13 +177,45 @@ public sealed partial class GameServer
         {
             return Answer(NotModified);
         }
+        return BlitzAnswer(game, call.User);
+    }
+
+    Json BlitzAnswer(Game game, User me)
+    {
         Json answer = Answer(Ok);
-        foreach (var pair in Reference(game, call.User))
+        foreach (var pair in Reference(game, me))
         {
             answer[pair.Key] = pair.Value;
         }
         answer["state"] = game.Status == GameStatus.Playing ? 3 : 1;
         return answer;
+    }
+
+    /// <summary>The player's blitz game of the challengeId while it waits or is played; null for any other.</summary>
+    Game LiveBlitz(Call call)
+    {
+        var game = PlayersGame(call);
+        return game != null && game.Blitz && (game.Status == GameStatus.Waiting || game.Status == GameStatus.Playing) ? game : null;
+    }
+
+    /// <summary>challengeId (NetworkController.CheckBlitzChallengePing): BlitzPingResponse, the seconds the game has been asked for (queueTimer).</summary>
+    Json BlitzPing(Call call)
+    {
+        var game = LiveBlitz(call);
+        if (game == null)
+        {
+            return Error(NotAcceptable, "no such blitz game");
+        }
+        Json answer = Answer(Ok);
+        answer["queueTimer"] = (int)(Store.Now() - game.Created);
+        return answer;
+    }
+
+    /// <summary>challengeId (NetworkController.ConfirmBlitzChallenge): the game as the blitz index answers it; 406 when it is gone.</summary>
+    Json BlitzConfirm(Call call)
+    {
+        var game = LiveBlitz(call);
+        return game == null ? Error(NotAcceptable, "no such blitz game") : BlitzAnswer(game, call.User);
     }
 
     /// <summary>challengeId, gameType: declines a game offered to the player, or withdraws one it opened; answers the games list.</summary>
@@ -247,13 +282,21 @@ public sealed partial class GameServer
         if (game.Status == GameStatus.Playing)
         {
             game.LastMoverId = call.User.Id;
-            store.Finish(game, game.OtherOf(call.User.Id));
+            EndGame(game, game.OtherOf(call.User.Id));
         }
         else if (game.Status == GameStatus.Offered || game.Status == GameStatus.Waiting)
         {
             Withdraw(call);
         }
         return GameAnswer(game, call.User);
+    }
+
+    /// <summary>Ends the game with its winner, and pushes both players' profiles.</summary>
+    void EndGame(Game game, int winnerId)
+    {
+        store.Finish(game, winnerId);
+        PushProfile(store.FindUser(game.ChallengerId));
+        PushProfile(store.FindUser(game.OpponentId));
     }
 
     Json CleanupUnseen(Call call)
@@ -270,14 +313,13 @@ public sealed partial class GameServer
     /// A turn (NetworkController.SendMove, GameSubmitState): t, challengeId, deck, moves,
     /// initialServerData, code, GameWonLostDraw (1 won, -1 lost, 0 the game goes on),
     /// Achievements, TurnTimeUsed. The moves and the mover's deck are kept and the turn passes; a
-    /// won or lost game ends and counts. A real-time move (Request.InitMoveBlitz, with
-    /// RequestParams' fields) is refused, as real-time games are not served.
+    /// won or lost game ends and counts. A real-time move goes to RealTimeMove.
     /// </summary>
     Json Move(Call call)
     {
         if (call.Has("LAST_ACTION"))
         {
-            return Error(NotAcceptable, "real-time games are not offered");
+            return RealTimeMove(call);
         }
         var game = PlayersGame(call);
         if (game == null)
@@ -296,6 +338,7 @@ public sealed partial class GameServer
         }
         game.Move++;
         game.LastMoverId = me;
+        if (game.Blitz) game.TimeUsed[me] = game.TimeUsed.GetValueOrDefault(me) + call.Int("TurnTimeUsed");
         game.MoveData = call.Text("moves");
         if (call.Has("deck"))
         {
@@ -305,17 +348,61 @@ public sealed partial class GameServer
         switch (call.Int("GameWonLostDraw"))
         {
             case 1:
-                store.Finish(game, me);
+                EndGame(game, me);
                 break;
             case -1:
-                store.Finish(game, game.OtherOf(me));
+                EndGame(game, game.OtherOf(me));
                 break;
             default:
                 game.TurnUserId = game.OtherOf(me);
                 store.TouchGame(game);
                 break;
         }
-        return GameAnswer(game, call.User);
+        Json answer = GameAnswer(game, call.User);
+        // A blitz game is played on in the match: 206 and its new state (NetworkController.OnMove).
+        if (game.Blitz) answer["code"] = PartialContent;
+        return answer;
+    }
+
+    /// <summary>
+    /// A real-time move in a blitz game (GameController.SendBlitzMove: ELIGIBLE_MOVE, ACTIONS_COUNT,
+    /// LAST_ACTION, GAME_ID) on the player's turn in its blitz game: the action is kept with the
+    /// turn's others (the game's moveDataList), answered and pushed to the opponent as
+    /// MoveBlitzResponce reads it ("[blitz_start]": newEnergy the action's number in the turn,
+    /// actionData the action), which replays it as it comes.
+    /// </summary>
+    Json RealTimeMove(Call call)
+    {
+        int me = call.User.Id;
+        var game = store.Games.LastOrDefault(g => g.Blitz && g.Status == GameStatus.Playing && g.Has(me));
+        if (game == null)
+        {
+            return Error(NotFound, "no blitz game is played");
+        }
+        if (game.TurnUserId != me)
+        {
+            return Error(Forbidden, "not this player's turn");
+        }
+        System.Text.Json.JsonElement action;
+        try
+        {
+            action = System.Text.Json.JsonDocument.Parse(call.Text("LAST_ACTION")).RootElement.Clone();
+        }
+        catch (System.Text.Json.JsonException)
+        {
+            return Error(NotAcceptable, "the action is not JSON");
+        }
+        if (game.RealTimeTurn != game.Move)
+        {
+            game.RealTimeMoves.Clear();
+            game.RealTimeTurn = game.Move;
+        }
+        game.RealTimeMoves.Add(action);
+        Json answer = Answer(Ok);
+        answer["newEnergy"] = game.RealTimeMoves.Count;
+        answer["actionData"] = action;
+        channel.Push(game.OtherOf(me), "[blitz_start] " + System.Text.Json.JsonSerializer.Serialize<Dictionary<string, object>>(answer));
+        return answer;
     }
 
     /// <summary>A game entry of the lobby list, under the keys GameReference.FromJson reads.</summary>
@@ -360,6 +447,8 @@ public sealed partial class GameServer
         return entry;
     }
 
+    const int BlitzClockTurns = 10;
+
     static string Hand(string deck) { return deck.StartsWith("{") ? "{\"deck\":" + deck + "}" : "{}"; }
 
     /// <summary>
@@ -376,8 +465,17 @@ public sealed partial class GameServer
         answer["isInitiator"] = first;
         answer["eligibleMoveForCurrentUser"] = game.TurnUserId == me.Id ? 1 : 0;
         answer["winner"] = game.ResultFor(me.Id);
-        answer["movesCount"] = game.Move;
+        // The real-time moves of the blitz turn last moved in (GameController.OnGameResponse).
+        answer["movesCount"] = game.RealTimeMoves.Count;
+        answer["moveDataList"] = game.RealTimeMoves.Cast<object>().ToList();
         answer["maximumTimePerTurn"] = game.TimeLimit;
+        if (game.Blitz)
+        {
+            // A blitz player's clock (GameController.GameTimeLeft): ten turns' time, less the time
+            // its turns used; the hourglass runs over a turn's time.
+            answer["totalTimeLimit"] = System.Math.Max(0, BlitzClockTurns * game.TimeLimit - game.TimeUsed.GetValueOrDefault(me.Id));
+            answer["turnTimeout"] = game.TimeLimit;
+        }
         answer["gameState"] = game.StateFor(me.Id);
         answer["move"] = game.Move;
         answer["serverData"] = game.ServerData;
@@ -389,7 +487,9 @@ public sealed partial class GameServer
         answer["currentRoundDataMap"] = game.Map;
         answer["hand"] = Hand(first ? game.ChallengerDeck : game.OpponentDeck);
         answer["opponentHand"] = Hand(first ? game.OpponentDeck : game.ChallengerDeck);
-        answer["playerTurn"] = game.TurnUserId;
+        // The game's id, as a set-up answer carries it (NetworkController.OnEnterInCurrentGame
+        // drops a poll's answer for another game than the one loaded).
+        answer["playerTurn"] = game.Id;
         answer["winCode"] = game.ResultFor(me.Id).ToString();
         return answer;
     }

@@ -171,6 +171,7 @@ public sealed partial class GameServer
         if (done.Count == 0) return;
         call.User.Coins += done.Sum(q => QuestKinds.First(k => k.Id == (int)q[Tokens.QuestId]).Coins);
         store.TouchProfile(call.User);
+        PushProfile(call.User);
         answer["acquiredDailyQuests"] = done.Cast<object>().ToList();
     }
 
@@ -253,6 +254,7 @@ public sealed partial class GameServer
             call.User.Gems += WheelPrizes[number - 1].Crystals;
             call.User.WheelSpinDay = today;
             store.TouchProfile(call.User);
+            PushProfile(call.User);
             freeSpins = 0;
             answer["wheelFortuneResultPosition"] = number;
         }

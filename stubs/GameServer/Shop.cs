@@ -173,6 +173,7 @@ public sealed partial class GameServer
             me.Owned[got.Sku] = me.Owned.GetValueOrDefault(got.Sku) + quantity;
         }
         store.TouchProfile(me);
+        PushProfile(me);
         Json answer = ShopAnswer(me);
         if (product.Category == "booster")
         {

@@ -63,6 +63,11 @@ internal sealed class Game
     public bool Rated;
     /// <summary>A real-time (blitz) game: two players who asked at the same time.</summary>
     public bool Blitz;
+    /// <summary>A blitz game's clock: the seconds each player's turns used (TurnTimeUsed), by player.</summary>
+    public readonly Dictionary<int, int> TimeUsed = new Dictionary<int, int>();
+    /// <summary>A blitz game's real-time moves (the actions as posted) of the turn RealTimeTurn, the last one moved in.</summary>
+    public readonly List<System.Text.Json.JsonElement> RealTimeMoves = new List<System.Text.Json.JsonElement>();
+    public int RealTimeTurn;
     /// <summary>True when the challenger chose the opponent; false for a random game.</summary>
     public bool Invited;
     public GameStatus Status;
@@ -214,15 +219,7 @@ internal sealed class Store
         return user == null ? string.Empty : user.Nickname;
     }
 
-    /// <summary>Told of each change to a player's profile (the server pushes the profile).</summary>
-    public Action<User> ProfileChanged;
-
-    public void TouchProfile(User user)
-    {
-        if (user == null) return;
-        user.Revision = Tick();
-        if (ProfileChanged != null) ProfileChanged(user);
-    }
+    public void TouchProfile(User user) { if (user != null) user.Revision = Tick(); }
 
     public Game AddGame(Game game)
     {

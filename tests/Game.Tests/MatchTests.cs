@@ -59,12 +59,12 @@ public class MatchTests : ServerTest
 		return new GridItem { pattern = "Units/Character", size = new[] { new Point(q, r) }, team = team, mirroring = Mirroring.none, unit = unit };
 	}
 
-	static BaseUnit UnitAt(int q, int r) { return At(q, r).GetUnits().Find(unit => unit is BaseCharacter); }
+	internal static BaseUnit UnitAt(int q, int r) { return At(q, r).GetUnits().Find(unit => unit is BaseCharacter); }
 
-	static Tile At(int q, int r) { return GridManager.Instance.Grid.GetTileByGridPosition(q, r); }
+	internal static Tile At(int q, int r) { return GridManager.Instance.Grid.GetTileByGridPosition(q, r); }
 
 	/// <summary>A tap on the tile, as GridManager reports it, then frames until the action has played.</summary>
-	static void Tap(int q, int r)
+	internal static void Tap(int q, int r)
 	{
 		MessageManager.SendWithArgument(EventNames.OnUnitSelect, At(q, r));
 		PlayerLoop.RunFrames(60);

@@ -108,7 +108,7 @@ public class OnlineTests : ServerTest
 	}
 
 	[Fact]
-	public void APlayerAskingForBlitzAloneIsToldAndIsPairedWithTheNextAskerAndTheMatchOpens()
+	public void TwoPlayersAskingForBlitzArePairedTheWaitingOnesMatchOpensTheirMovesReachEachOtherAndItEndsWhenOneGivesUp()
 	{
 		var gui = SignInWithTeam("Quick");
 		gui.SM_ButtonNewBlitz();
@@ -119,12 +119,28 @@ public class OnlineTests : ServerTest
 		// Told: the blitz screen waits for an opponent.
 		Assert.True(gui.viewBlitz.GetComponent<BlitzForm>().tabWaiting.activeSelf);
 
-		new OtherPlayer(server, "Racer").Call("lobby/setup", "team", "2", "blitz", "1");
-		gui.SM_ShowBlitz();
-		RunUntil(() => Application.loadedLevelName == GameHost.GameScene && GameController.Instance != null);
+		var racer = new OtherPlayer(server, "Racer");
+		string game = racer.Call("lobby/setup", "team", "2", "blitz", "1").GetProperty("playerTurn").ToString();
 
-		Assert.Equal(GameHost.GameScene, Application.loadedLevelName);
+		// The waiting player's match opens by itself, its turn timed by the blitz turn.
+		Assert.True(RunUntil(() => GameController.Instance != null && GameController.Instance.IsTurnTimerStarted));
 		Assert.Equal(OnlineGameMode.Blitz, GameController.onlineGameMode);
+		Assert.InRange(GameController.Instance.TurnTimer, 20f, GameSettings.TurnBasedTimerDefault);
+
+		MatchTests.Tap(1, 1); MatchTests.Tap(3, 1);
+		GameController.Instance.OnMainButtonClick();
+		Assert.True(RunUntil(() => GameController.Instance.IsRealTimeReplaying));
+		var seen = racer.Call("game/replay", "challengeId", game);
+		Assert.Equal(1, seen.GetProperty("eligibleMoveForCurrentUser").GetInt32());
+		Assert.Equal(3, seen.GetProperty("moveDataList")[0].GetProperty("destinationPoint").GetProperty("q").GetInt32());
+
+		// The other player's move, as it is made, on the waiting player's board.
+		var enemy = MatchTests.UnitAt(4, 1);
+		racer.Call("api", "ELIGIBLE_MOVE", "1", "ACTIONS_COUNT", "1", "LAST_ACTION", new ApplyUnitAbilitiesAction(MatchTests.At(4, 1), MatchTests.At(3, 2)).ToData().ToJsonString());
+		Assert.True(RunUntil(() => enemy.GetTile() == MatchTests.At(3, 2)));
+
+		racer.Call("game/quit", "challengeId", game);
+		Assert.True(RunUntil(() => GameController.Instance.CurrentGameState == GameState.Won));
 	}
 
 	[Fact]
