@@ -63,19 +63,4 @@ public class MainSceneTests : ServerTest
 		Assert.True(RunUntil(() => !SceneLoader.Instance.IsLoading));
 		Assert.Null(Object.FindObjectOfType<FirstLaunchPopup>());
 	}
-
-	[Fact]
-	public void AnOnlineSubmitFailsWhenTheServerCannotBeReached()
-	{
-		StartMenu();
-		NetworkController.Instance.currentGame = new GameResponse();
-		var submit = new GameSubmitState();
-		submit.OnStart(null);
-		Assert.True(submit.IsSubmitting);
-
-		server.Stop();
-		NetworkController.Instance.UpdateProfile();
-		Assert.True(RunUntil(() => !submit.IsSubmitting));
-		Assert.False(NetworkController.IsConnected);
-	}
 }

@@ -49,7 +49,8 @@ public abstract class PlayerTest : IDisposable
 	static List<(FieldInfo, object)> Snapshot()
 	{
 		var list = new List<(FieldInfo, object)>();
-		var types = typeof(GUIController).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters).ToList();
+		// The game's own types and the plugins' (a purchase the billing stand-in holds is owned only in the process that made it).
+		var types = typeof(GUIController).Assembly.GetTypes().Concat(typeof(GoogleIAB).Assembly.GetTypes()).Where(t => !t.ContainsGenericParameters).ToList();
 		// Every static initializer runs first, so one that subscribes to the bus is in the bus's first contents.
 		foreach (var type in types) RuntimeHelpers.RunClassConstructor(type.TypeHandle);
 		foreach (var type in types)
