@@ -114,7 +114,7 @@ public class OnlineTests : ServerTest
 		gui.SM_ButtonNewBlitz();
 		SetUpAndStart(gui, false, true);
 		gui.SM_ShowBlitz();
-		RunUntil(() => Screen() == "Blitz");
+		RunUntil(() => Screen() == "Blitz" && gui.viewBlitz.GetComponent<BlitzForm>().tabWaiting.activeSelf);
 
 		// Told: the blitz screen waits for an opponent.
 		Assert.True(gui.viewBlitz.GetComponent<BlitzForm>().tabWaiting.activeSelf);

@@ -139,7 +139,9 @@ public abstract class ServerTest : PlayerTest
 		{
 			gui.viewName.GetComponent<NameForm>().Username.value = name;
 			gui.viewName.GetComponent<NameForm>().SM_OnSubmit();
-			RunUntil(() => NetworkController.IsComplete && NicknamesController.GetPlayerNickname() == name);
+			// The name's answer sends the profile up again; it is answered before the player goes on, or the
+			// server could take it after a later upload and keep its older values.
+			RunUntil(() => NetworkController.IsComplete && NicknamesController.GetPlayerNickname() == name && NetworkController.Instance.GetComponent<Request>() == null);
 		}
 		return gui;
 	}

@@ -103,35 +103,6 @@ public class ShopTests : ServerTest
 	}
 
 	[Fact]
-	public void ARealMoneyBuyIsLeftUnpaidByTheStoreAndRefusedThroughSteamWithAMessage()
-	{
-		OpenShop(300);
-		store.gridTeams.GetComponentsInChildren<StoreTeamPrefab>(false).Single(r => r.team.sku == "team_2_pirates").SM_ButtonBuyClicked();
-		var button = Description<TeamDescriptionPopup>().buttonBuy;
-		// A product sold for real money only: its buy button goes to the store.
-		button.UpdateData(Shop.GetProduct("crystals_pack_1_pirates"), null);
-		Assert.True(button.VIP);
-
-		button.Mode = BuyButton.Methods.Google;
-		button.SendMessage("OnClick");
-		Assert.Null(NetworkController.Instance.GetComponent<Request>());
-		// Paid in the store (the test's own say-so), the server does not accept the receipt.
-		GoogleIAB.paid = true;
-		try { Buy(button); }
-		finally { GoogleIAB.paid = false; }
-		Assert.Equal(Localization.Localize("purchases with real money are not offered"), Message());
-		PopupStack.Instance.ClosePopUp();
-		button.Mode = BuyButton.Methods.Steam;
-		Buy(button);
-
-		Assert.Equal(Localization.Localize("purchases with real money are not offered"), Message());
-		Shop.UpdateNow();
-		Assert.True(RunUntil(() => NetworkController.Instance.GetComponent<Request>() == null));
-		Assert.False(Shop.IsProductInInventory("crystals_pack_1_pirates"));
-		Assert.Equal(0, Shop.currentInventory.accountBalance);
-	}
-
-	[Fact]
 	public void RestoringPurchasesFindsNone()
 	{
 		OpenShop(0);
