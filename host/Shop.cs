@@ -19,6 +19,8 @@ public static partial class GameHost
 		info.AddComponent<UIPanel>();
 		info.AddComponent<TeamInfoForm>().slidingPopup = gui.viewShop.GetComponent<StoreForm>().slidingPopup = sliding;
 		CraftScreen(gui.viewCraftCards.GetComponent<CraftCardsForm>());
+		// An extra card's info popup (asked for by its double tap) is the craft screen's.
+		gui.extraCardInfoPopup = gui.viewCraftCards.GetComponent<CraftCardsForm>().extraCardInfoPopup;
 		// The card tiles of the power-cards and extra-cards screens.
 		if (Author("CardPrefab", out CardPrefab card))
 		{

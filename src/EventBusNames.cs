@@ -138,7 +138,8 @@ public static class Events
 	public const string SM_loadFriends = "SM_loadFriends";
 	public const string SM_RequestServerCallback = "SM_RequestServerCallback";
 	public const string SM_GetShopCards = "SM_GetShopCards";
-	public const string SM_CardInfo = "SM_CardInfo";
+	// An extra card's info asked for (its double tap): the event GUIController shows the card's info popup on.
+	public const string SM_CardInfo = Constants.EventExtraCardInfoRequested;
 	public const string SM_BroadcastBlitzAnowser = "SM_BroadcastBlitzAnowser";
 	public const string SM_BroadcastBlitzAnowserProgress = "SM_BroadcastBlitzAnowserProgress";
 	public const string SM_BroadcastStartMatch = "SM_BroadcastStartMatch";

@@ -184,6 +184,21 @@ public class ShopTests : ServerTest
 	}
 
 	[Fact]
+	public void ADoubleTapOnAnExtraCardShowsItsInfoPopup()
+	{
+		BuyBoosters(1);
+		gui.ShowExtraCardsForm();
+		var extras = gui.viewExtraCards.GetComponent<ExtraCardsScreen>();
+		Assert.True(RunUntil(() => extras.grid.GetComponentsInChildren<ExtraCardViewPrefab>(false).Length == 2));
+
+		var card = extras.grid.GetComponentsInChildren<ExtraCardViewPrefab>(false)[0];
+		card.SM_CardSelected();
+		card.SM_CardSelected();
+		Assert.True(RunUntil(() => PopupStack.CurrentPopup != null && PopupStack.CurrentPopup.GetComponent<NewExtraCardDescriptionPopup>() != null));
+		Assert.Equal(Localization.Localize(card.config.Name), PopupStack.CurrentPopup.GetComponent<NewExtraCardDescriptionPopup>().nameLabel.text);
+	}
+
+	[Fact]
 	public void TwoOwnedCardsCraftedGiveTheServersCard()
 	{
 		BuyBoosters(2);
