@@ -312,8 +312,9 @@ public sealed partial class GameServer
     /// <summary>
     /// A turn (NetworkController.SendMove, GameSubmitState): t, challengeId, deck, moves,
     /// initialServerData, code, GameWonLostDraw (1 won, -1 lost, 0 the game goes on),
-    /// Achievements, TurnTimeUsed. The moves and the mover's deck are kept and the turn passes; a
-    /// won or lost game ends and counts. A real-time move goes to RealTimeMove.
+    /// Achievements, TurnTimeUsed. The moves and the mover's deck are kept, its achievement events
+    /// counted, and the turn passes; a won or lost game ends and counts. A real-time move goes to
+    /// RealTimeMove.
     /// </summary>
     Json Move(Call call)
     {
@@ -340,6 +341,7 @@ public sealed partial class GameServer
         game.LastMoverId = me;
         if (game.Blitz) game.TimeUsed[me] = game.TimeUsed.GetValueOrDefault(me) + call.Int("TurnTimeUsed");
         game.MoveData = call.Text("moves");
+        CountAchievements(call.User, call.Text("Achievements"));
         if (call.Has("deck"))
         {
             if (game.ChallengerId == me) game.ChallengerDeck = call.Text("deck");

@@ -19,7 +19,6 @@ internal sealed class User
     public int Tickets;
     /// <summary>The client's preferences JSON as user/update posts it ("technology" in the profile).</summary>
     public string Preferences = string.Empty;
-    public string Collection = string.Empty;
     public int Elo = Store.StartingElo;
     public int Wins;
     public int Losses;
@@ -28,6 +27,8 @@ internal sealed class User
     public int LobbyRevision;
     public int FriendsRevision;
     public readonly Dictionary<string, string> Missions = new Dictionary<string, string>();
+    /// <summary>The achievement events the client posted, by name, counted.</summary>
+    public readonly Dictionary<string, int> Achievements = new Dictionary<string, int>();
     /// <summary>The UTC day (days since 1970) of the player's last free spin of the wheel; 0 never.</summary>
     public long WheelSpinDay;
     /// <summary>Units owned per product sku.</summary>
@@ -182,7 +183,6 @@ internal sealed class Store
     /// <summary>The last message each user has read in each room, keyed "room:user".</summary>
     public readonly Dictionary<string, int> ReadMarks = new Dictionary<string, int>();
     public readonly List<Product> Products = new List<Product>();
-    public readonly List<string> Reports = new List<string>();
 
     int tick;
     int lastUserId, lastGameId, lastMessageId;

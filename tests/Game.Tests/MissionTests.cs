@@ -5,10 +5,10 @@ public class MissionTests : ServerTest
 {
 	static ChallengesConfigCacheManager Missions { get { return ChallengesConfigCacheManager.Instance; } }
 
-	/// <summary>From the host's start, the player opens the packs screen once the shop's catalogue is in, and taps the shipped pack's row.</summary>
-	ChallengesForm OpenMissionMap()
+	/// <summary>From the host's start (or the menu given), the player opens the packs screen once the shop's catalogue is in, and taps the shipped pack's row.</summary>
+	ChallengesForm OpenMissionMap(GUIController gui = null)
 	{
-		var gui = StartMenu();
+		gui = gui ?? StartMenu();
 		RunUntil(() => ShopController.Instance.GetProduct("team_2_pirates") != null);
 		gui.SM_ShowMissionsPack();
 		var rows = gui.viewMissionsPacks.GetComponent<MissionPacksScreen>().missionContainer.transform;
@@ -48,12 +48,13 @@ public class MissionTests : ServerTest
 		Tap(2, 2); Tap(3, 2);
 	}
 
-	/// <summary>After the first mission is won, the player goes on to the next tutorial.</summary>
+	/// <summary>After the first mission is won, the player taps the submit button and goes on to the next tutorial by the victory screen's next button.</summary>
 	void ToTheNextTutorial()
 	{
 		EnterNextMission(OpenMissionMap());
 		WinTheFirstMission();
-		GameController.Instance.ToNextTutorial();
+		HUD.Instance.SM_SubmitTurn();
+		PopupStack.CurrentPopup.transform.Find("next").SendMessage("OnClick");
 		RunUntil(() => GameController.gameMode == GameMode.Tutorial && GameController.Instance != null && TutorialAI.Instance != null);
 		PlayerLoop.RunFrames(60);
 	}
@@ -86,6 +87,29 @@ public class MissionTests : ServerTest
 		GameController.Instance.OnMainButtonClick();
 		RunUntil(() => Application.loadedLevelName == GameHost.MainScene && GUIController.Instance.viewSubChallenges.activeInHierarchy);
 		Assert.Equal(new[] { "missionPassedPrefab(Clone) 101", "missionTreasureOpenPrefab(Clone) 102" }, Markers(GUIController.Instance.viewSubChallenges.GetComponent<ChallengesForm>()));
+	}
+
+	[Fact]
+	public void TheRewardClaimedOnceThePacksMissionsAreWonIsTheTreasuresCoinsTheServerGives()
+	{
+		var map = OpenMissionMap(SignIn("Anna"));
+		EnterNextMission(map);
+		WinTheFirstMission();
+		GameController.Instance.OnMainButtonClick();
+		RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.GetComponent<MissionMapMentorPopup>() != null);
+		int coins = PlayerPrefsExt.GetEncryptedInt("userCoins");
+
+		PopupStack.CurrentPopup.GetComponent<MissionMapMentorPopup>().SM_ClaimReward();
+
+		// Mission 102's three stars in the pack data: 15 + 15 + 30 coins.
+		Assert.True(RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.GetComponent<RewardPopupController>() != null));
+		Assert.Equal("60", PopupStack.CurrentPopup.GetComponent<RewardPopupController>().description.text);
+		Assert.Equal(3, Missions.GetChallengeStars(102));
+
+		// The coins are the server's: the player's next start signs in with them.
+		RestartPlayer();
+		StartMenu();
+		Assert.True(RunUntil(() => PlayerPrefsExt.GetEncryptedInt("userCoins") == coins + 60));
 	}
 
 	[Fact]
@@ -172,5 +196,68 @@ public class MissionTests : ServerTest
 		Assert.Equal(1, tutorials.GetCompletedCount());
 		Assert.True(tutorials.IsCompleted(1));
 		Assert.False(tutorials.IsCompleted(2));
+	}
+
+	/// <summary>After the first mission is won, the player closes the map's reward popup, taps the treasure mission's marker and enters it from the popup it opens.</summary>
+	void EnterTheTreasureMission()
+	{
+		EnterNextMission(OpenMissionMap());
+		WinTheFirstMission();
+		GameController.Instance.OnMainButtonClick();
+		RunUntil(() => Application.loadedLevelName == GameHost.MainScene && GUIController.Instance.viewSubChallenges.activeInHierarchy);
+		PopupStack.CurrentPopup.GetComponent<MissionMapMentorPopup>().SM_Continue();
+		GUIController.Instance.viewSubChallenges.GetComponent<ChallengesForm>().missionsContainer.transform.GetChild(1).GetComponent<MissionPassedPrefab>().SM_ShowMissionBlocker();
+		PopupStack.CurrentPopup.SendMessage("SM_CloseClick");
+		RunUntilLoaded();
+	}
+
+	[Fact]
+	public void TheTreasureMissionIsWonWhenTheAIWithOnlyItsTreasureLeftEndsItsTurn()
+	{
+		EnterTheTreasureMission();
+		Tap(1, 2); Tap(3, 2);
+		Tap(3, 2); Tap(4, 2);
+		GameController.Instance.OnMainButtonClick();
+		Assert.True(RunUntil(() => GameController.Instance.IsAITurn));
+		Assert.True(RunUntil(() => !GameController.Instance.IsAITurn));
+
+		Tap(3, 2); Tap(4, 1);
+		Tap(4, 1); Tap(5, 2);
+		Assert.Equal(GameState.Won, GameController.Instance.CurrentGameState);
+	}
+
+	[Fact]
+	public void TheTreasureMissionIsLostWhenTheAIsKnightStrikesThePlayersTreasure()
+	{
+		EnterTheTreasureMission();
+		Tap(1, 2); Tap(2, 0);
+		GameController.Instance.OnMainButtonClick();
+		PlayerLoop.RunFrames(600);
+
+		Assert.True(At(0, 2).GetUnit().IsDead);
+		Assert.Equal(GameState.Lost, GameController.Instance.CurrentGameState);
+	}
+
+	[Fact]
+	public void AMissionsOpeningPopupIsClosedByItsButtonAndTheCameraThenPans()
+	{
+		EnterNextMission(OpenMissionMap());
+		var intro = PopupStack.CurrentPopup;
+		Assert.NotNull(intro.GetComponent<TutorialasChallengesPopup>());
+		intro.transform.Find("close").SendMessage("OnClick");
+		PlayerLoop.RunFrames(30);
+		Assert.False(PopupStack.popupsOpen);
+
+		var camera = InGameCamera.Instance;
+		float x = camera.target.position.x;
+		Input.mousePosition = new Vector3(600, 300, 0);
+		Input.SetMouseButton(0, false);
+		PlayerLoop.RunFrame();
+		for (int i = 1; i <= 5; i++)
+		{
+			Input.mousePosition = new Vector3(600 + 20 * i, 300, 0);
+			PlayerLoop.RunFrame();
+		}
+		Assert.True(camera.target.position.x < x);
 	}
 }

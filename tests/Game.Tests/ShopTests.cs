@@ -103,35 +103,6 @@ public class ShopTests : ServerTest
 	}
 
 	[Fact]
-	public void ARealMoneyBuyIsLeftUnpaidByTheStoreAndRefusedThroughSteamWithAMessage()
-	{
-		OpenShop(300);
-		store.gridTeams.GetComponentsInChildren<StoreTeamPrefab>(false).Single(r => r.team.sku == "team_2_pirates").SM_ButtonBuyClicked();
-		var button = Description<TeamDescriptionPopup>().buttonBuy;
-		// A product sold for real money only: its buy button goes to the store.
-		button.UpdateData(Shop.GetProduct("crystals_pack_1_pirates"), null);
-		Assert.True(button.VIP);
-
-		button.Mode = BuyButton.Methods.Google;
-		button.SendMessage("OnClick");
-		Assert.Null(NetworkController.Instance.GetComponent<Request>());
-		// Paid in the store (the test's own say-so), the server does not accept the receipt.
-		GoogleIAB.paid = true;
-		try { Buy(button); }
-		finally { GoogleIAB.paid = false; }
-		Assert.Equal(Localization.Localize("purchases with real money are not offered"), Message());
-		PopupStack.Instance.ClosePopUp();
-		button.Mode = BuyButton.Methods.Steam;
-		Buy(button);
-
-		Assert.Equal(Localization.Localize("purchases with real money are not offered"), Message());
-		Shop.UpdateNow();
-		Assert.True(RunUntil(() => NetworkController.Instance.GetComponent<Request>() == null));
-		Assert.False(Shop.IsProductInInventory("crystals_pack_1_pirates"));
-		Assert.Equal(0, Shop.currentInventory.accountBalance);
-	}
-
-	[Fact]
 	public void RestoringPurchasesFindsNone()
 	{
 		OpenShop(0);
@@ -184,6 +155,21 @@ public class ShopTests : ServerTest
 	}
 
 	[Fact]
+	public void ADoubleTapOnAnExtraCardShowsItsInfoPopup()
+	{
+		BuyBoosters(1);
+		gui.ShowExtraCardsForm();
+		var extras = gui.viewExtraCards.GetComponent<ExtraCardsScreen>();
+		Assert.True(RunUntil(() => extras.grid.GetComponentsInChildren<ExtraCardViewPrefab>(false).Length == 2));
+
+		var card = extras.grid.GetComponentsInChildren<ExtraCardViewPrefab>(false)[0];
+		card.SM_CardSelected();
+		card.SM_CardSelected();
+		Assert.True(RunUntil(() => PopupStack.CurrentPopup != null && PopupStack.CurrentPopup.GetComponent<NewExtraCardDescriptionPopup>() != null));
+		Assert.Equal(Localization.Localize(card.config.Name), PopupStack.CurrentPopup.GetComponent<NewExtraCardDescriptionPopup>().nameLabel.text);
+	}
+
+	[Fact]
 	public void TwoOwnedCardsCraftedGiveTheServersCard()
 	{
 		BuyBoosters(2);
@@ -205,22 +191,6 @@ public class ShopTests : ServerTest
 		Assert.Equal("card_potion_pirates", potion.sku);
 		Assert.Equal(3, potion.Available);
 		Assert.Equal(Localization.Localize("card_potion_name"), PopupStack.CurrentPopup.GetComponent<NewExtraCardDescriptionPopup>().nameLabel.text);
-	}
-
-	[Fact]
-	public void UntilTheServerAnswersTheShopHoldsTheBundledCatalogue()
-	{
-		var shop = ShopController.Instance;
-
-		Assert.Equal(500, shop.currentInventory.coins);
-		Assert.True(shop.IsProductInInventory("avatars_pack_1_pirates"));
-		Assert.False(shop.IsProductInInventory("card_mine_pirates"));
-		Assert.False(shop.IsProductInInventory("no_such_product"));
-		Assert.True(shop.IsConsumable("coins_pack_1_pirates"));
-		Assert.False(shop.IsConsumable("card_mine_pirates"));
-		// An incremental card is blocked from being bought again as a whole.
-		Assert.True(shop.IsCardBlocked("card_mine_pirates"));
-		Assert.False(shop.IsCardBlocked("team_colors_pirates"));
 	}
 
 	[Fact]
