@@ -255,6 +255,7 @@ public sealed partial class GameServer
     // The result codes the client reads (CommonResponse's constants).
     internal const int Ok = 200;
     internal const int NameTaken = 300;
+    internal const int PartialContent = 206;
     internal const int NotModified = 304;
     internal const int Forbidden = 403;
     internal const int AuthRequired = 401;
