@@ -1721,7 +1721,7 @@ public partial class BaseUnit : BaseMessenger
     /// </summary>
     public virtual void PowerHealth(EffectTargets et, ModifierOperation op, Callback c)
     {
-        for (int i = 0; et != null && i < et.size; i++)
+        for (int i = 0; i < et.size; i++)
             Heal(et[i], op);
         if (c != null)
             c();

@@ -174,10 +174,8 @@ public partial class LobbyForm : MonoBehaviour {
 				break;
 			}
 		}
-		if (NetworkController.Instance != null) {
-			foreach (GameReference game in NetworkController.Instance.unseenGames) {
-				unseenGames.Add(game);
-			}
+		foreach (GameReference game in NetworkController.Instance.unseenGames) {
+			unseenGames.Add(game);
 		}
 
 		startFirstGame.SetActive(games.Length == 0);

@@ -177,7 +177,7 @@ public class StatsController : MonoBehaviour
 			return;
 		}
 		// An ability another unit puts on one that can still be hurt counts as a cast.
-		if (abilityUsed.ownerUnit != null && abilityUsed.ownerUnit != abilityUsed.attachedUnit && abilityUsed.attachedUnit != null && abilityUsed.attachedUnit.CanTakeDamage(null))
+		if (abilityUsed.ownerUnit != abilityUsed.attachedUnit && abilityUsed.attachedUnit.CanTakeDamage(null))
 		{
 			IntPropertyChangeCommand intPropertyChangeCommand = new IntPropertyChangeCommand();
 			intPropertyChangeCommand.Previous = GetAbilityCastCount();
