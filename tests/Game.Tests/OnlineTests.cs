@@ -37,7 +37,7 @@ public class OnlineTests : ServerTest
 		setup.SM_NextGame();
 		PlayerLoop.RunFrames(5);
 		gui.viewExtraCards.GetComponent<ExtraCardsScreen>().SM_PlayGame();
-		RunUntil(() => PopupStack.popupsOpen);
+		RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.GetComponent<RequestBlocker>() == null);
 	}
 
 	[Fact]
@@ -57,7 +57,7 @@ public class OnlineTests : ServerTest
 		Assert.Equal("ExtraCards", Screen());
 
 		gui.viewExtraCards.GetComponent<ExtraCardsScreen>().SM_PlayGame();
-		RunUntil(() => PopupStack.popupsOpen);
+		RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.GetComponent<RequestBlocker>() == null);
 
 		Assert.Equal(2, LobbyRows(gui, 1)[0].game.team);
 	}
