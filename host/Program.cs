@@ -136,6 +136,8 @@ public static partial class GameHost
 			PlayerLoop.AddSceneComponent(controller, typeof(StatsController));
 		}
 		initializer.gameControllerPrefab = controller;
+		// The popup a daily quest done in the match shows (the menu's, host/Profile.cs).
+		controller.GetComponent<GameController>().dailyQuestsCompleatedPopup = Resources.Load<GameObject>("DailyQuestsCompletedPopup");
 		initializer.gameHUDPrefab = HudPrefab();
 		var grid = PlayerLoop.CreateSceneObject("GridManager", typeof(GridManager)).GetComponent<GridManager>();
 		grid.Hex = Resources.Load<GameObject>("Prefabs/TileBehaviour");
@@ -200,6 +202,7 @@ public static partial class GameHost
 		Resources.Load<GameObject>(UnitPointer.UNIT_POINTER).GetComponent<UnitPointer>().subMeshController.gameObject.AddComponent<SkinnedMeshRenderer>();
 		ChatLayout(hud, layout);
 		layout.newVersionAvailablePopup.AddComponent<Popup>();
+		VictoryScreenChallenges(layout.victoryScreenChallenges);
 		return hud;
 	}
 }

@@ -1380,8 +1380,8 @@ public partial class NetworkController : MonoBehaviour
     private void OnEnterInCurrentGame(GameResponse response)
     {
         // A poll result is dropped when no game is loaded, when nothing changed (same serverData
-        // and move), or when the turn owner differs from the loaded game. Only a real change is
-        // forwarded as NET_GAME_UPDATE and applied.
+        // and move), or when it is another game's (playerTurn carries the game's id, as in a
+        // set-up's LobbyResponse). Only a real change is forwarded as NET_GAME_UPDATE and applied.
         if (currentGame == null || (response.type == 200 && response.serverData == currentGame.serverData && response.move == currentGame.move) || 
             (response.type == 200 && currentGame.playerTurn != response.playerTurn))
         {
@@ -1906,7 +1906,7 @@ public partial class NetworkController : MonoBehaviour
         request.SendRequest<PreferencesResponse>(BASE_URL + METHOD_FRIENDS_DECLINE, (r) =>
         {
             OnDeclineFriend(r);
-            if (r.type == 200 && callback != null)
+            if (r.type == 200)
             {
                 callback.Invoke();
             }
@@ -3059,7 +3059,7 @@ public partial class NetworkController : MonoBehaviour
         if (SceneLoader.IsGameLoaded())
         {
             report.AppendLine("Game: " + m_Instance.Current.Id);
-            report.AppendLine("Server data: " + (m_Instance.currentGame != null ? m_Instance.currentGame.serverData : null));
+            report.AppendLine("Server data: " + m_Instance.currentGame.serverData);
             report.AppendLine("Game mode: " + GameController.gameMode.ToString());
             report.AppendLine("Online game mode: " + GameController.onlineGameMode.ToString());
         }

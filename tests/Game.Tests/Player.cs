@@ -49,7 +49,8 @@ public abstract class PlayerTest : IDisposable
 	static List<(FieldInfo, object)> Snapshot()
 	{
 		var list = new List<(FieldInfo, object)>();
-		var types = typeof(GUIController).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters).ToList();
+		// The game's own types and the plugins' (a purchase the billing stand-in holds is owned only in the process that made it).
+		var types = typeof(GUIController).Assembly.GetTypes().Concat(typeof(GoogleIAB).Assembly.GetTypes()).Where(t => !t.ContainsGenericParameters).ToList();
 		// Every static initializer runs first, so one that subscribes to the bus is in the bus's first contents.
 		foreach (var type in types) RuntimeHelpers.RunClassConstructor(type.TypeHandle);
 		foreach (var type in types)
@@ -138,7 +139,9 @@ public abstract class ServerTest : PlayerTest
 		{
 			gui.viewName.GetComponent<NameForm>().Username.value = name;
 			gui.viewName.GetComponent<NameForm>().SM_OnSubmit();
-			RunUntil(() => NetworkController.IsComplete && NicknamesController.GetPlayerNickname() == name);
+			// The name's answer sends the profile up again; it is answered before the player goes on, or the
+			// server could take it after a later upload and keep its older values.
+			RunUntil(() => NetworkController.IsComplete && NicknamesController.GetPlayerNickname() == name && NetworkController.Instance.GetComponent<Request>() == null);
 		}
 		return gui;
 	}
