@@ -3968,10 +3968,6 @@ public class HUD : MonoBehaviour
 	/// </summary>
 	private static bool inputLocked = false;
 
-	public static bool IsInputLocked {
-		get { return inputLocked; }
-	}
-
 	public static void LockInput()
 	{
 		inputLocked = true;
