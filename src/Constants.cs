@@ -58,7 +58,8 @@ public static class Constants
 	public const string ClosePopup = "ClosePopup";
 	public const string OnTrophiesLoaded = "OnTrophiesLoaded";
 	public const string OnTrophiesSynced = "OnTrophiesSynced";
-	public const string ServerTrophiesLoaded = "ServerTrophiesLoaded";
+	// The trophies the server answered (NetworkController.OnTrophies sends NET_TROPHIES).
+	public const string ServerTrophiesLoaded = "NET_TROPHIES";
 
 	// The chat's events are the ones NetworkController dispatches for its index, message and ping responses.
 	public const string ON_CHAT_MESSAGE_GET = "NET_INDEX";
@@ -229,7 +230,8 @@ public static class Config
 
 public static class Achievement
 {
-	public const string SUCCES_TUTORIALS = "SUCCES_TUTORIALS";
+	// The trophy of the tutorials won: the event AchievementsController.succesTutorials posts for it.
+	public const string SUCCES_TUTORIALS = "Tutorials";
 }
 
 public static class GameUnits

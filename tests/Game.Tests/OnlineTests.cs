@@ -124,13 +124,12 @@ public class OnlineTests : ServerTest
 		int move = NetworkController.Instance.currentGame.move;
 		GameController.Instance.Surrender();
 		Assert.True(RunUntil(() => NetworkController.Instance.currentGame.move > move));
-		TrophiesResponse trophies = null;
-		EventSystem.AddEventListener<TrophiesResponse>("NET_TROPHIES", r => trophies = r);
+		Assert.False(UserController.Instance.IsTrophyEarned("BestPlayer"));
 		NetworkController.Instance.GetTrophyList();
 
-		Assert.True(RunUntil(() => trophies != null));
-		Assert.Equal(new[] { "BestPlayer" }, trophies.trophiesDetails.Select(t => t.trophyCode));
-		Assert.True(trophies.trophiesDetails[0].IsOpened);
+		// The client's trophy list takes the server's: the match's BestPlayer is earned, nothing else.
+		Assert.True(RunUntil(() => UserController.Instance.IsTrophyEarned("BestPlayer")));
+		Assert.Equal(new[] { "BestPlayer" }, UserController.Instance.userTrophies.trophiesDetails.Where(t => t.IsOpened).Select(t => t.trophyCode));
 	}
 
 	[Fact]
