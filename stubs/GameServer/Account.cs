@@ -144,7 +144,8 @@ public sealed partial class GameServer
     Json UpdateProfile(Call call)
     {
         var user = call.User;
-        if (call.Has("coins")) user.Coins = call.Int("coins");
+        // A count from before the missions' coins comes from a client that hasn't taken them: they stay.
+        if (call.Has("coins") && call.Int("coins") != user.CoinsBeforeMission) { user.Coins = call.Int("coins"); user.CoinsBeforeMission = -1; }
         if (call.Has("gems")) user.Gems = call.Int("gems");
         if (call.Has("tickets")) user.Tickets = call.Int("tickets");
         if (call.Has("preferences")) user.Preferences = call.Text("preferences");

@@ -247,8 +247,10 @@ public sealed partial class GameServer
         {
             return Answer(Forbidden);
         }
+        if (coins > 0 && user.CoinsBeforeMission < 0) user.CoinsBeforeMission = user.Coins;
         user.Coins += coins;
         store.TouchProfile(user);
+        PushProfile(user);
         Json answer = Answer(Ok);
         answer["postChallengeRating"] = coins;
         answer["preChallengeRating"] = user.Missions.Count;

@@ -14,6 +14,8 @@ internal sealed class User
     public string Token;
     public string Nickname = string.Empty;
     public int Coins;
+    /// <summary>The coins before mission/complete gave coins the client hasn't taken (-1 none): the client marks its profile dirty with the claim, ignores the server's count and posts this one.</summary>
+    public int CoinsBeforeMission = -1;
     /// <summary>Crystals, the premium currency ("gems" in the profile, "gold" in the shop).</summary>
     public int Gems;
     public int Tickets;

@@ -97,6 +97,7 @@ public class MissionTests : ServerTest
 		WinTheFirstMission();
 		GameController.Instance.OnMainButtonClick();
 		RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.GetComponent<MissionMapMentorPopup>() != null);
+		RunUntil(() => NetworkController.Instance.GetComponent<Request>() == null);
 		int coins = PlayerPrefsExt.GetEncryptedInt("userCoins");
 
 		PopupStack.CurrentPopup.GetComponent<MissionMapMentorPopup>().SM_ClaimReward();
@@ -106,7 +107,11 @@ public class MissionTests : ServerTest
 		Assert.Equal("60", PopupStack.CurrentPopup.GetComponent<RewardPopupController>().description.text);
 		Assert.Equal(3, Missions.GetChallengeStars(102));
 
-		// The coins are the server's: the player's next start signs in with them.
+		// The coins are the server's: they outlast the profile the player's going back uploads (its own count), the shop's balance shows them, and the next start signs in with them.
+		GUIController.Instance.SM_OnBack();
+		Assert.True(RunUntil(() => !NetworkController.IsProfileDirty));
+		ShopController.Instance.UpdateNow();
+		Assert.True(RunUntil(() => ShopController.Instance.currentInventory.coins == coins + 60));
 		RestartPlayer();
 		StartMenu();
 		Assert.True(RunUntil(() => PlayerPrefsExt.GetEncryptedInt("userCoins") == coins + 60));
