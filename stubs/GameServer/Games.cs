@@ -361,8 +361,10 @@ public sealed partial class GameServer
                 break;
         }
         Json answer = GameAnswer(game, call.User);
-        // A blitz game is played on in the match: 206 and its new state (NetworkController.OnMove).
-        if (game.Blitz) answer["code"] = PartialContent;
+        // A turn taken is answered 206 and the game's new state, which the client adopts and its
+        // submit hears as a success (NetworkController.OnMove, GameSubmitState); a won or lost game
+        // tells its end by the answer's winner (GameController.OnTurnSubmitted).
+        answer["code"] = PartialContent;
         return answer;
     }
 

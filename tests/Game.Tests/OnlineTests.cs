@@ -133,6 +133,38 @@ public class OnlineTests : ServerTest
 	}
 
 	[Fact]
+	public void AMoveSubmittedInAnOnlineMatchPassesTheTurnToTheOtherPlayerWhoseMoveComesBack()
+	{
+		var gui = SignInWithTeam("Mover");
+		SetUpAndStart(gui, false, false);
+		var joiner = new OtherPlayer(server, "Joiner");
+		string game = joiner.Call("lobby/setup", "team", "2", "gameType", "0").GetProperty("playerTurn").ToString();
+		var lobby = gui.viewLobby.GetComponent<LobbyForm>();
+		gui.SM_ShowLobby();
+		RunUntil(() => lobby.currentGames.size == 1);
+		lobby.grid.transform.GetChild(0).GetComponent<LobbyGame>().SM_PlayGame();
+		RunUntil(() => GameController.Instance != null && GameController.Instance.CurrentTurn != null);
+		var submits = new System.Collections.Generic.List<GameSubmitState.SubmitStatus>();
+		EventBus.Register<GameSubmitState.SubmitStatus>(GameEvents.SM_GameSubmitStateDidChange.ToString(), submits.Add);
+
+		// The player's knight walks, then the HUD's submit, confirmed for a partly played hand.
+		var knight = MatchTests.UnitAt(1, 1);
+		MatchTests.Tap(1, 1); MatchTests.Tap(3, 1);
+		Assert.Equal(MatchTests.At(3, 1), knight.GetTile());
+		HUD.Instance.SM_SubmitTurn();
+		Object.FindObjectOfType<ConfirmPopup>().SendMessage("DM_OnChoice1");
+
+		Assert.True(RunUntil(() => submits.Contains(GameSubmitState.SubmitStatus.Success)));
+		Assert.False(GameController.IsPlayerTurn());
+		Assert.Equal(1, joiner.Call("game/replay", "challengeId", game).GetProperty("eligibleMoveForCurrentUser").GetInt32());
+
+		// The other player's move: the player's match polls it and the turn is the player's again.
+		joiner.Call("api", "challengeId", game, "GameWonLostDraw", "0");
+		Assert.True(RunUntil(() => GameController.IsPlayerTurn()));
+		Assert.Equal(2, NetworkController.Instance.currentGame.move);
+	}
+
+	[Fact]
 	public void TwoPlayersAskingForBlitzArePairedTheWaitingOnesMatchOpensTheirMovesReachEachOtherAndItEndsWhenOneGivesUp()
 	{
 		var gui = SignInWithTeam("Quick");
