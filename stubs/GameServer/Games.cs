@@ -312,7 +312,8 @@ public sealed partial class GameServer
     /// <summary>
     /// A turn (NetworkController.SendMove, GameSubmitState): t, challengeId, deck, moves,
     /// initialServerData, code, GameWonLostDraw (1 won, -1 lost, 0 the game goes on),
-    /// Achievements, TurnTimeUsed. The moves and the mover's deck are kept, its achievement events
+    /// Achievements, TurnTimeUsed, Map (the map with the turn's actions, which the opponent replays).
+    /// The moves, the map and the mover's deck are kept, its achievement events
     /// counted, and the turn passes; a won or lost game ends and counts. A real-time move goes to
     /// RealTimeMove.
     /// </summary>
@@ -341,6 +342,7 @@ public sealed partial class GameServer
         game.LastMoverId = me;
         if (game.Blitz) game.TimeUsed[me] = game.TimeUsed.GetValueOrDefault(me) + call.Int("TurnTimeUsed");
         game.MoveData = call.Text("moves");
+        game.Map = call.Text("Map");
         CountAchievements(call.User, call.Text("Achievements"));
         if (call.Has("deck"))
         {
@@ -486,8 +488,9 @@ public sealed partial class GameServer
         answer["initialServerData"] = game.InitialServerData;
         answer["moveData"] = game.MoveData;
         answer["deck"] = first ? game.ChallengerDeck : game.OpponentDeck;
-        // The map the challenger set the game up on (NetworkController.CreateGame's "map"), and
-        // each player's hand: the deck its last move posted (none before its first move).
+        // The map the challenger set the game up on (NetworkController.CreateGame's "map"), or the
+        // last turn's with its actions (GameController replays them), and each player's hand: the
+        // deck its last move posted (none before its first move).
         answer["currentRoundDataMap"] = game.Map;
         answer["hand"] = Hand(first ? game.ChallengerDeck : game.OpponentDeck);
         answer["opponentHand"] = Hand(first ? game.OpponentDeck : game.ChallengerDeck);

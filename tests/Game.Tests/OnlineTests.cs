@@ -158,10 +158,17 @@ public class OnlineTests : ServerTest
 		Assert.False(GameController.IsPlayerTurn());
 		Assert.Equal(1, joiner.Call("game/replay", "challengeId", game).GetProperty("eligibleMoveForCurrentUser").GetInt32());
 
-		// The other player's move: the player's match polls it and the turn is the player's again.
-		joiner.Call("api", "challengeId", game, "GameWonLostDraw", "0");
+		// The other player is given the map the player posted, its actions the knight's walk; its move
+		// posts it back with the enemy's strike, which the player's match polls and replays.
+		var map = joiner.Call("game/replay", "challengeId", game).GetProperty("currentRoundDataMap").GetString().toObject<Map>();
+		Assert.Equal(3, map.actions[0].destinationPoint.q);
+		var enemy = MatchTests.UnitAt(4, 1);
+		map.actions = new System.Collections.Generic.List<GameActionData> { new ApplyUnitAbilitiesAction(MatchTests.At(4, 1), MatchTests.At(3, 2)).ToData() };
+		joiner.Call("api", "challengeId", game, "GameWonLostDraw", "0", "Map", MiniJSON.jsonEncode(map));
 		Assert.True(RunUntil(() => GameController.IsPlayerTurn()));
 		Assert.Equal(2, NetworkController.Instance.currentGame.move);
+		Assert.True(RunUntil(() => enemy.GetTile() == MatchTests.At(3, 2)));
+		Assert.Equal(MatchTests.At(3, 1), knight.GetTile());
 	}
 
 	[Fact]
