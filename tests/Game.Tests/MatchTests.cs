@@ -244,14 +244,7 @@ public class MatchTests : ServerTest
 
 		// A drag to the right with the left button held pulls the board along: the point looked at moves left.
 		float x = camera.target.position.x;
-		Input.mousePosition = new Vector3(600, 300, 0);
-		Input.SetMouseButton(0, false);
-		PlayerLoop.RunFrame();
-		for (int i = 1; i <= 5; i++)
-		{
-			Input.mousePosition = new Vector3(600 + 20 * i, 300, 0);
-			PlayerLoop.RunFrame();
-		}
+		DragRight();
 		Assert.True(camera.target.position.x < x);
 		Input.SetMouseButton(0, true);
 		PlayerLoop.RunFrames(60);

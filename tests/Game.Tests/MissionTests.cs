@@ -255,14 +255,7 @@ public class MissionTests : ServerTest
 
 		var camera = InGameCamera.Instance;
 		float x = camera.target.position.x;
-		Input.mousePosition = new Vector3(600, 300, 0);
-		Input.SetMouseButton(0, false);
-		PlayerLoop.RunFrame();
-		for (int i = 1; i <= 5; i++)
-		{
-			Input.mousePosition = new Vector3(600 + 20 * i, 300, 0);
-			PlayerLoop.RunFrame();
-		}
+		DragRight();
 		Assert.True(camera.target.position.x < x);
 	}
 }

@@ -90,16 +90,24 @@ public class OnlineTests : ServerTest
 		}
 	}
 
-	[Fact]
-	public void AfterTheOtherPlayerJoinsPlayOpensTheGameInTheGameScene()
+	// The player sets up a game, another player joins it, and the player opens it from the lobby.
+	OtherPlayer OpenFromTheLobby(string name, out string game)
 	{
-		var gui = SignInWithTeam("Opener");
+		var gui = SignInWithTeam(name);
 		SetUpAndStart(gui, false, false);
-		new OtherPlayer(server, "Joiner").Call("lobby/setup", "team", "2", "gameType", "0");
+		var joiner = new OtherPlayer(server, "Joiner");
+		game = joiner.Call("lobby/setup", "team", "2", "gameType", "0").GetProperty("playerTurn").ToString();
 		var lobby = gui.viewLobby.GetComponent<LobbyForm>();
 		gui.SM_ShowLobby();
 		RunUntil(() => lobby.currentGames.size == 1);
 		lobby.grid.transform.GetChild(0).GetComponent<LobbyGame>().SM_PlayGame();
+		return joiner;
+	}
+
+	[Fact]
+	public void AfterTheOtherPlayerJoinsPlayOpensTheGameInTheGameScene()
+	{
+		OpenFromTheLobby("Opener", out _);
 		RunUntil(() => Application.loadedLevelName == GameHost.GameScene && GameController.Instance != null);
 
 		Assert.Equal(GameHost.GameScene, Application.loadedLevelName);
@@ -110,13 +118,7 @@ public class OnlineTests : ServerTest
 	[Fact]
 	public void TheAchievementsPostedWithAMoveComeBackAsTheServersTrophies()
 	{
-		var gui = SignInWithTeam("Mover");
-		SetUpAndStart(gui, false, false);
-		new OtherPlayer(server, "Joiner").Call("lobby/setup", "team", "2", "gameType", "0");
-		var lobby = gui.viewLobby.GetComponent<LobbyForm>();
-		gui.SM_ShowLobby();
-		RunUntil(() => lobby.currentGames.size == 1);
-		lobby.grid.transform.GetChild(0).GetComponent<LobbyGame>().SM_PlayGame();
+		OpenFromTheLobby("Mover", out _);
 		RunUntil(() => GameController.Instance != null && GameController.Instance.CurrentTurn != null);
 		Assert.Equal(1, AchievementsController.registeredEvents["BestPlayer"]);
 
@@ -135,14 +137,7 @@ public class OnlineTests : ServerTest
 	[Fact]
 	public void AMoveSubmittedInAnOnlineMatchPassesTheTurnToTheOtherPlayerWhoseMoveComesBack()
 	{
-		var gui = SignInWithTeam("Mover");
-		SetUpAndStart(gui, false, false);
-		var joiner = new OtherPlayer(server, "Joiner");
-		string game = joiner.Call("lobby/setup", "team", "2", "gameType", "0").GetProperty("playerTurn").ToString();
-		var lobby = gui.viewLobby.GetComponent<LobbyForm>();
-		gui.SM_ShowLobby();
-		RunUntil(() => lobby.currentGames.size == 1);
-		lobby.grid.transform.GetChild(0).GetComponent<LobbyGame>().SM_PlayGame();
+		var joiner = OpenFromTheLobby("Mover", out string game);
 		RunUntil(() => GameController.Instance != null && GameController.Instance.CurrentTurn != null);
 		var submits = new System.Collections.Generic.List<GameSubmitState.SubmitStatus>();
 		EventBus.Register<GameSubmitState.SubmitStatus>(GameEvents.SM_GameSubmitStateDidChange.ToString(), submits.Add);

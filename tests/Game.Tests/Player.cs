@@ -106,6 +106,19 @@ public abstract class ServerTest : PlayerTest
 	}
 
 	/// <summary>Runs frames until done, for 20 seconds at most; answers whether it is done.</summary>
+	// A drag to the right with the left button held down (released by the caller).
+	protected static void DragRight()
+	{
+		Input.mousePosition = new Vector3(600, 300, 0);
+		Input.SetMouseButton(0, false);
+		PlayerLoop.RunFrame();
+		for (int i = 1; i <= 5; i++)
+		{
+			Input.mousePosition = new Vector3(600 + 20 * i, 300, 0);
+			PlayerLoop.RunFrame();
+		}
+	}
+
 	protected static bool RunUntil(Func<bool> done)
 	{
 		var clock = System.Diagnostics.Stopwatch.StartNew();
