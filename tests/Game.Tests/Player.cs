@@ -105,7 +105,6 @@ public abstract class ServerTest : PlayerTest
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
 	}
 
-	/// <summary>Runs frames until done, for 20 seconds at most; answers whether it is done.</summary>
 	// A drag to the right with the left button held down (released by the caller).
 	protected static void DragRight()
 	{
@@ -119,6 +118,7 @@ public abstract class ServerTest : PlayerTest
 		}
 	}
 
+	/// <summary>Runs frames until done, for 20 seconds at most; answers whether it is done.</summary>
 	protected static bool RunUntil(Func<bool> done)
 	{
 		var clock = System.Diagnostics.Stopwatch.StartNew();

@@ -76,6 +76,8 @@ public class SocialTests : ServerTest
 		me.Call("lobby/invite", "userName", "Rival");
 		// The free team, taken on another device.
 		me.Call("shop/purchase", "sku", "team_1_pirates");
+		ShopController.Instance.UpdateNow();
+		RunUntil(() => gui.isAnyTeamBought());
 		var form = OpenFriends(gui);
 		RunUntil(() => form.grid.transform.childCount > 0);
 		form.grid.transform.GetChild(0).GetComponent<ChallengeFriendPrefab>().SM_OnChallenge();

@@ -18,18 +18,27 @@ namespace UnityEngine
         string m_Error;
 
         public string url { get; private set; }
-        public bool isDone { get { return m_Done; } }
-        public string error { get { return m_Done ? m_Error : null; } }
+        /// <summary>
+        /// Answered, and seen no sooner than a real server's answer can be: in a later frame, or a round trip's time
+        /// after the request (the loopback stand-in can answer before the caller's next line).
+        /// </summary>
+        public bool isDone { get { return m_Done && (Time.frameCount != m_Frame || m_Clock.ElapsedMilliseconds >= RoundTripMilliseconds); } }
+        public string error { get { return isDone ? m_Error : null; } }
         public byte[] bytes { get { return m_Bytes; } }
-        public string text { get { return m_Done ? Encoding.UTF8.GetString(m_Bytes) : ""; } }
+        public string text { get { return isDone ? Encoding.UTF8.GetString(m_Bytes) : ""; } }
         public Texture2D texture { get { return new Texture2D(2, 2); } }
 
         public WWW(string url) { Start(url, null, null); }
         public WWW(string url, WWWForm form) { Start(url, form.data, form.headers); }
 
+        const int RoundTripMilliseconds = 100;
+        int m_Frame;
+        readonly System.Diagnostics.Stopwatch m_Clock = System.Diagnostics.Stopwatch.StartNew();
+
         void Start(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
+            m_Frame = Time.frameCount;
             Task.Run(() => Fetch(url, postData, headers));
         }
 
