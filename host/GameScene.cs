@@ -32,15 +32,7 @@ public static partial class GameHost
 		{
 			var deck = ResourcesHelper.TeamDeckPrefab(team.Key).GetComponent<Deck>();
 			if (deck.cards.Count > 0) continue;
-			foreach (int uid in team.Value)
-			{
-				var card = (Card)PlayerLoop.AddSceneComponent(Resources.Load<GameObject>("Prefabs/Cards/Card" + uid), typeof(Card));
-				card.uid = uid;
-				card.viewObj = card.slot = null;
-				new GameObject("body", typeof(UISprite)).transform.parent = card.cardView.transform;
-				new GameObject("TweenTargetForSelectedState").transform.parent = card.cardView.transform;
-				deck.cards.Add(card);
-			}
+			foreach (int uid in team.Value) deck.cards.Add(CardPrefab("Prefabs/Cards/Card" + uid, uid));
 		}
 		// The HUD's sliding popups slide a panel of their own; a challenge's or tutorial's opening popup is a popup with its picture and close button.
 		foreach (var popup in Resources.Load<GameObject>("Prefabs/HUD").GetComponentsInChildren<SlidingPopup>(true))
@@ -54,6 +46,18 @@ public static partial class GameHost
 		close.transform.parent = intro.transform;
 		close.target = intro;
 		close.functionName = "SM_ClosePopup";
+	}
+
+	/// <summary>A card's prefab: its UID, its view's picture and the mark of its selected state, its icons' atlas with its material.</summary>
+	static Card CardPrefab(string path, int uid)
+	{
+		var card = (Card)PlayerLoop.AddSceneComponent(Resources.Load<GameObject>(path), typeof(Card));
+		card.uid = uid;
+		card.viewObj = card.slot = null;
+		new GameObject("body", typeof(UISprite)).transform.parent = card.cardView.transform;
+		new GameObject("TweenTargetForSelectedState").transform.parent = card.cardView.transform;
+		card.iconAtlas.spriteMaterial = new Material((Shader)null);
+		return card;
 	}
 
 	/// <summary>A challenge's or tutorial's victory screen: a popup with its stars, and the next button that goes on to the next tutorial.</summary>
@@ -82,6 +86,7 @@ public static partial class GameHost
 		camera.envCamera = new GameObject("Camera", typeof(Camera)).GetComponent<Camera>();
 		camera.envCamera.transform.parent = rig.transform;
 		camera.cameraTransform = camera.envCamera.transform;
+		camera.envCamera.gameObject.tag = "MainCamera";
 		camera.animationShakeCamera = rig.AddComponent<Animation>();
 		// The tween that brings it to its framing of the board; the HUD's UI camera (layer 16) is sized in pixels, as its icons are measured.
 		rig.AddComponent<TweenPosition>().enabled = false;

@@ -203,6 +203,7 @@ public static partial class GameHost
 		ChatLayout(hud, layout);
 		layout.newVersionAvailablePopup.AddComponent<Popup>();
 		VictoryScreenChallenges(layout.victoryScreenChallenges);
+		MatchPopups(layout);
 		return hud;
 	}
 }

@@ -102,12 +102,14 @@ public abstract class GameAction {
         ExecutionCompleteTime = -1f;
     }
 
-    // Bus keys about the undo button's state; RadialUndo listens to them.
-    public const string NoMoveAvaibleForAI = "NoMoveAvaibleForAI";
-    public const string MoveAvaibleForAI = "MoveAvaibleForAI";
-    public const string NoMoveAvailableForAI = "NoMoveAvailableForAI";
-    public const string curCubeColorChanged = "curCubeColorChanged";
-    public const string SetTurn = "SetTurn";
-    public const string Reset = "Reset";
+    // Bus keys about the undo button's state; RadialUndo listens to them: an action starts and
+    // finishes, the last action is undone, the teams swap, a turn starts, nothing is left to undo,
+    // and the count of actions the turn has left after an action.
+    public const string NoMoveAvaibleForAI = "GameAction.ActionStarted";
+    public const string MoveAvaibleForAI = "GameAction.ActionFinished";
+    public const string NoMoveAvailableForAI = EventNames.OnUndoLastAction;
+    public const string curCubeColorChanged = EventNames.OnTeamSwap;
+    public const string SetTurn = EventNames.OnTurnStarts;
+    public const string Reset = EventNames.OnCanNotUndo;
     public const string SetUndoMove = "SetUndoMove";
 }

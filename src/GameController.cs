@@ -3406,6 +3406,7 @@ public partial class GameController : MonoBehaviour
 		}
 
 		StartCoroutine(CheckChallengeEndCoroutine());
+		EventController.SendMessage<int>(GameAction.SetUndoMove, GetActionsLeft());
 
 		// A blitz turn that reaches the action limit ends itself.
 		if (IsInOnlineMode() && onlineGameMode == OnlineGameMode.Blitz && IsPlayerTurn() && GetActionsCount() == GameSettings.Instance.maxActionsPerTurn && isTurnTimerStarted)

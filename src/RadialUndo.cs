@@ -364,7 +364,7 @@ public class RadialUndo : MonoBehaviour
     /// </summary>
     private void SetRadialProgress()
     {
-        int remainingUndos = GameController.Instance.GetActionsCount();
+        int remainingUndos = GameController.Instance.GetActionsLeft();
         if (!GameController.IsTutorialMove() && !GameController.Instance.allTutorByPass())
         {
             for (int i = segmentsCount - 1; i >= 0; i--)

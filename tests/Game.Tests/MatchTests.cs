@@ -257,4 +257,32 @@ public class MatchTests : ServerTest
 		}
 		Assert.True(Vector3.Distance(camera.transform.position, camera.target.position) < distance);
 	}
+	/// <summary>A player's click (or clicks) that opens a popup carrying T, which the shade's click closes.</summary>
+	static T Opens<T>(System.Action click) where T : Component
+	{
+		click();
+		Assert.True(RunUntil(() => PopupStack.popupsOpen));
+		var popup = PopupStack.CurrentPopup.GetComponentInChildren<T>();
+		PopupStack.Instance.shaderSimple.SendMessage("OnClick");
+		PlayerLoop.RunFrames(5);
+		Assert.False(PopupStack.popupsOpen);
+		return popup;
+	}
+
+	[Fact]
+	public void ATeamsLabelAndAUnitShowTheirInfoAndTheUndoButtonTakesBackAMove()
+	{
+		NewHotSeatGame();
+		var hud = HUD.Instance;
+
+		Assert.Equal("Anna", Opens<UserInfoPopup>(hud.SM_Team1LabelClicked).labelNickName.text);
+		Assert.NotNull(Opens<UnitInfoPopup>(() => MessageManager.SendWithArgument(EventNames.OnUnitMouseOver, At(1, 1))));
+
+		Tap(1, 1); Tap(2, 1);
+		Assert.True(hud.undoButton.GetComponent<UIButton>().isEnabled);
+		hud.undoButton.SendMessage("OnClick");
+		PlayerLoop.RunFrames(5);
+		Assert.Equal(0, Game.GetActionsCount());
+		Assert.Same(At(1, 1), UnitAt(1, 1).GetTile());
+	}
 }

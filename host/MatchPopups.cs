@@ -1,0 +1,71 @@
+// The HUD's popups in a match: a team's info popup (and what its buttons open), a team's reinforcements
+// with their card cells, the spyglass offer, a unit's and a hand card's info, and the undo control on the
+// HUD's undo button.
+using UnityEngine;
+
+public static partial class GameHost
+{
+	static void MatchPopups(HUD layout)
+	{
+		// A team's info popup (a tap outside closes it); its reinforcement button fades its widgets, its background the other way.
+		if (Author("Prefabs/popup_userInfo", out UserInfoPopup info))
+		{
+			info.gameObject.AddComponent<Popup>().freeToClose = true;
+			info.gameObject.AddComponent<PopupIdentifier>().popupType = PopupIdentifier.PopupType.UserInfo;
+			FadingButton(info.reinforcementButton);
+		}
+		// A team's reinforcements: the deck's and extra cards' tab buttons, each a panel with its card back; a cell for each card.
+		foreach (var name in new[] { "Prefabs/popup_firstReinforcment", "PopupReinforcement" })
+			if (Author(name, out ReinforcementContentPrefab reinforcements))
+			{
+				reinforcements.gameObject.AddComponent<Popup>().freeToClose = true;
+				foreach (var button in new[] { reinforcements.cardsButton, reinforcements.extraCardsButton })
+				{
+					button.AddComponent<BoxCollider>();
+					button.AddComponent<UIPanel>();
+					Child(button, "image", typeof(UITexture));
+				}
+				reinforcements.card.AddComponent<UISprite>();
+			}
+		var cell = Resources.Load<GameObject>("Prefabs/GUI/Reinforcement/CardCellGUI");
+		if (cell.GetComponent<ReinforcementCardPrefab>() == null)
+		{
+			cell.AddComponent<ReinforcementCardPrefab>();
+			cell.AddComponent<UIDragScrollView>();
+			Child(Child(cell, "blur", typeof(UIWidget)), "sprite", typeof(UISprite));
+			Child(cell, "count", typeof(UILabel));
+		}
+		// The spyglass offer in a sliding popup, for all games and for this one.
+		foreach (var name in new[] { "Prefabs/popup_buyProduct_description", "PopupPurchaseConfirmDescription" })
+			if (Author(name, out SpyglassDescriptionPopup spyglass))
+			{
+				Priced(spyglass.buttonBuyAllGames.labelPrice);
+				Priced(spyglass.buttonBuyOneGameOnly.labelPrice);
+			}
+		// A unit's and a card's info.
+		foreach (var name in new[] { "Prefabs/popup_unitInfo", "Prefabs/popup_unitWithControllInfo" })
+			if (Author(name, out UnitInfoPopup unit))
+			{
+				unit.gameObject.AddComponent<Popup>().freeToClose = true;
+				unit.hexagonSprite.gameObject.SetActive(false);
+			}
+		// The undo control on the HUD's undo button: a segment for each action a turn may take back, its click undoes the last.
+		var undo = layout.undoButton.AddComponent<RadialUndo>();
+		undo.buttonUndo = layout.undoButton;
+		undo.segmentsCount = GameSettings.Instance.maxActionsPerTurn;
+		PlayerLoop.FillBlanks(undo);
+		FadingButton(layout.undoButton);
+		layout.undoButton.AddComponent<UIButtonSound>();
+		var click = layout.undoButton.AddComponent<UIButtonMessage>();
+		click.target = layout.undoButton;
+		click.functionName = "undoClick";
+		undo.backgroundButton.AddComponent<UISprite>();
+	}
+
+	/// <summary>A button (collider, UIButton) whose background is its tween target.</summary>
+	static void FadingButton(GameObject button)
+	{
+		button.AddComponent<BoxCollider>();
+		button.AddComponent<UIButton>().tweenTarget = Child(button, "background", typeof(UISprite));
+	}
+}
