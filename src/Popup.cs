@@ -33,6 +33,12 @@ public class Popup : MonoBehaviour {
 		}
 	}
 	
+	/// <summary>Takes this popup off the stack, wherever it stands in it (AcceptOrDeclinePrefabController's answers).</summary>
+	void RemoveWindow()
+	{
+		PopupStack.Instance.RemovePopup(gameObject);
+	}
+	
 	private void SM_Choice1()
 	{
 		if(onChoice1 != null)
