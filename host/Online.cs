@@ -11,7 +11,7 @@ public static partial class GameHost
 	/// setup's team row prefab (TeamSetupPrefab with the sprite its toggle lights) and its option
 	/// toggles (their marker, their sprite and collider, a group a pair), the grid centring on the chosen team; the
 	/// start button's collider and UIButton; the blitz match listener and the blitz screen's
-	/// first-visit message; the popup telling a challenge is made.
+	/// first-visit message; the popup telling a challenge is made and the one a friend's challenge asks to accept or decline.
 	/// </summary>
 	static void OnlineLayout(GUIController gui)
 	{
@@ -56,9 +56,12 @@ public static partial class GameHost
 		mentor.AddComponent<Popup>();
 		PlayerLoop.AddSceneComponent(mentor, typeof(InfoMessageMentor));
 
-		var made = Resources.Load<GameObject>(GameSettings.challengeConfirmationPopup);
-		made.AddComponent<Popup>();
-		PlayerLoop.AddSceneComponent(made, typeof(AcceptOrDeclinePrefabController));
-		new GameObject("avatar", typeof(UITexture)).transform.parent = made.transform;
+		foreach (var name in new[] { GameSettings.challengeConfirmationPopup, GameSettings.acceptOrDeclinePopup })
+		{
+			var made = Resources.Load<GameObject>(name);
+			made.AddComponent<Popup>();
+			PlayerLoop.AddSceneComponent(made, typeof(AcceptOrDeclinePrefabController));
+			new GameObject("avatar", typeof(UITexture)).transform.parent = made.transform;
+		}
 	}
 }

@@ -117,6 +117,7 @@ public sealed partial class GameServer
             }
         }
 
+        if (created) PushChallenge(game, game.OpponentId, "[join]", 2);
         int other = game.OtherOf(me.Id);
         Json answer = Answer(Ok);
         // LobbyResponse: the game's id comes as playerTurn (NetworkController.OnGameCreated).
@@ -158,6 +159,7 @@ public sealed partial class GameServer
         game.TurnUserId = game.ChallengerId;
         store.TouchGame(game);
         game.InitialServerData = game.ServerData;
+        PushChallenge(game, game.ChallengerId, "[join]", 3);
     }
 
     Game PlayersGame(Call call)
@@ -245,6 +247,7 @@ public sealed partial class GameServer
             return Error(Conflict, "the game has begun");
         }
         game.Status = GameStatus.Canceled;
+        if (game.OpponentId == call.User.Id) PushChallenge(game, game.ChallengerId, "[leave]", 7);
         if (game.OpponentId != 0) game.Unseen.Add(game.OtherOf(call.User.Id));
         store.TouchGame(game);
         return null;
@@ -451,6 +454,19 @@ public sealed partial class GameServer
         entry["requesterMissionParam"] = entry["team"];
         entry["opponentMissionParam"] = entry["opponentTeam"];
         return entry;
+    }
+
+    /// <summary>
+    /// A friend's turn-based challenge told on the push channel as WebSocketController's "[join]" and
+    /// "[leave]" hand it to GUIController.ShowChallengeAcceptedFormOrDeclineForm: the game's entry
+    /// with the state that reads (2 offered to the player, 3 accepted, 7 declined).
+    /// </summary>
+    void PushChallenge(Game game, int to, string push, int state)
+    {
+        if (!game.Invited || game.Blitz) return;
+        Json entry = Reference(game, store.FindUser(to));
+        entry["state"] = state;
+        channel.Push(to, push + " " + System.Text.Json.JsonSerializer.Serialize<Dictionary<string, object>>(entry));
     }
 
     const int BlitzClockTurns = 10;

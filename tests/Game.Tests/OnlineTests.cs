@@ -37,7 +37,7 @@ public class OnlineTests : ServerTest
 		setup.SM_NextGame();
 		PlayerLoop.RunFrames(5);
 		gui.viewExtraCards.GetComponent<ExtraCardsScreen>().SM_PlayGame();
-		RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.GetComponent<RequestBlocker>() == null);
+		RunUntil(() => (PopupStack.popupsOpen && PopupStack.CurrentPopup.GetComponent<RequestBlocker>() == null) || GameController.Instance != null);
 	}
 
 	[Fact]
@@ -113,6 +113,29 @@ public class OnlineTests : ServerTest
 		Assert.Equal(GameHost.GameScene, Application.loadedLevelName);
 		Assert.True(GameController.IsInOnlineMode());
 		Assert.Equal(2, NetworkController.Instance.currentGame.opponentTeamId);
+	}
+
+	[Fact]
+	public void AFriendsChallengeAsksThePlayerInAPopupWhoseAcceptanceOpensTheGame()
+	{
+		var gui = SignInWithTeam("Challenged");
+		RunUntil(WebSocketController.IsWebSocketConnectionAuthenticated);
+		var friend = new OtherPlayer(server, "Friend");
+		string map = MapHelper.GetMultiMapJson(TeamsConfig.Instance.getTeamById(2));
+		friend.Call("lobby/setup", "opponentId", PlayerPrefsExt.GetEncryptedInt("userId").ToString(), "team", "2", "gameType", "0", "map", map);
+		Assert.True(RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.GetComponent<AcceptOrDeclinePrefabController>() != null));
+		var popup = PopupStack.CurrentPopup.GetComponent<AcceptOrDeclinePrefabController>();
+
+		Assert.Equal("Friend", popup.NickName.text);
+
+		popup.SM_OnAccepted();
+		SetUpAndStart(gui, false, false);
+
+		Assert.True(popup == null);
+		Assert.True(RunUntil(() => Application.loadedLevelName == GameHost.GameScene && GameController.Instance != null));
+
+		Assert.Equal(2, NetworkController.Instance.currentGame.opponentTeamId);
+		Assert.Equal(1, friend.Call("lobby/index").GetProperty("games")[0].GetProperty("state").GetInt32());
 	}
 
 	[Fact]
