@@ -10,8 +10,9 @@ public class ProfileTests : ServerTest
 	/// <summary>A rated game the winner's challenge opens and the loser gives up.</summary>
 	static void RatedGame(OtherPlayer winner, OtherPlayer loser)
 	{
-		string game = winner.Call("lobby/setup", "opponentId", Id(loser), "team", "1", "gameType", "0", "rated", "1").GetProperty("playerTurn").ToString();
-		loser.Call("lobby/setup", "challengeId", game, "team", "2");
+		// The loser challenges: a challenger's client opens the game once it is accepted.
+		string game = loser.Call("lobby/setup", "opponentId", Id(winner), "team", "1", "gameType", "0", "rated", "1").GetProperty("playerTurn").ToString();
+		winner.Call("lobby/setup", "challengeId", game, "team", "2");
 		loser.Call("game/quit", "challengeId", game);
 	}
 
