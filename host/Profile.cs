@@ -10,7 +10,7 @@ public static partial class GameHost
 	/// The leaderboard's row; the ranks screen's scrolled panel and its columns (icon, name and amount
 	/// labels, the player's avatar with its label); the profile's avatar and colour popups (with the colours'
 	/// buttons), its trophies and daily quests lists each under a scroll view, and the quest row; the daily
-	/// quests popups.
+	/// quests popups; another player's profile popup.
 	/// </summary>
 	static void ProfileLayout(GUIController gui)
 	{
@@ -60,6 +60,8 @@ public static partial class GameHost
 		gui.dailyQuestsPopup = Resources.Load<GameObject>("DailyQuestsPopup");
 		if (gui.dailyQuestsPopup.GetComponent<Popup>() == null) gui.dailyQuestsPopup.AddComponent<Popup>();
 		gui.dailyQuestsCompleatedPopup = Resources.Load<GameObject>("DailyQuestsCompletedPopup");
+		// Another player's profile, opened from a lobby, friends or leaderboard row: its labels and avatar.
+		if (Author(GameSettings.playerProfilePopup, out PlayerProfileInfo player)) player.gameObject.AddComponent<Popup>();
 	}
 
 	/// <summary>

@@ -81,6 +81,8 @@ public static partial class GameHost
 		camera.transform.parent = root.transform;
 		var gui = root.GetComponent<GUIController>();
 		gui.background.AddComponent<UIPanel>();
+		// The splash's play-online button, enabled while the player is signed in.
+		gui.btnPlayOnline.AddComponent<UIButton>();
 		MainPopups(gui);
 		foreach (var (field, screen) in Screens)
 		{

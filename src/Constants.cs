@@ -35,7 +35,8 @@ public static class Constants
 	public const string EventPlayerAcceptsDuel = "EventPlayerAcceptsDuel";
 	public const string EventPlayerDeclinesDuel = "EventPlayerDeclinesDuel";
 	public const string EventPlayerNotificationHide = "EventPlayerNotificationHide";
-	public const string EventPlayerProfileInfoRequested = "EventPlayerProfileInfoRequested";
+	// Another player's profile answered (NetworkController.OnUserInfo sends NET_USER_INFO): GUIController opens its popup.
+	public const string EventPlayerProfileInfoRequested = "NET_USER_INFO";
 	public const string EventPlayerQueued = "NET_GAME_CREATED";
 	public const string EventScreenStuffUpdated = "EventScreenStuffUpdated";
 	public const string EventSetupFormShown = "EventSetupFormShown";
@@ -43,11 +44,12 @@ public static class Constants
 	public const string EventShopBoosterTabSelected = "EventShopBoosterTabSelected";
 	public const string EventShopCardsTabSelected = "EventShopCardsTabSelected";
 	public const string EventShopPowerCardsTabSelected = "EventShopPowerCardsTabSelected";
-	public const string EventShowMessage = "EventShowMessage";
+	// A game that could not be opened: NetworkController sends NET_GAME_OPEN_ERROR with the message to show.
+	public const string EventShowMessage = "NET_GAME_OPEN_ERROR";
 	// The menu (GUIController) and the match (HUD, as GameEvents.SM_NewVersionAvailable) both hear it.
 	public const string EventShowNewVersionAvailablePopup = "SM_NewVersionAvailable";
 	public const string EventShowShopBooster = "EventShowShopBooster";
-	public const string EventSplashAuthenticated = "EventSplashAuthenticated";
+	public const string EventSplashAuthenticated = "NET_AUTHENTICATED";
 	public const string EventSubChallengesIsLoaded = "EventSubChallengesIsLoaded";
 	public const string EventTriggerGoToBlitzForm = "NET_BLITZ_UNAVAILABLE";
 	public const string EventTutorialCompleted = "EventTutorialCompleted";
@@ -68,7 +70,8 @@ public static class Constants
 	public const string ON_LEAVE_MATCH = "ON_LEAVE_MATCH";
 	// The unread count, which the chat button's badge (ShowChat) hears.
 	public const string ON_NEW_MESSAGE_UPDATE = "Chat.Received";
-	public const string ON_REQUEST_ERROR = "ON_REQUEST_ERROR";
+	// A chat message the server did not take (NetworkController.MessageFail).
+	public const string ON_REQUEST_ERROR = "NET_MESSAGE_FAILED";
 
 	// Analytics events (KontagentEventTracker) and their descriptions.
 	public const string EventTypeEngag = "EventTypeEngag";
@@ -164,7 +167,8 @@ public static class Consts
 	// NetworkController sends the daily quests (OnDailyQuests) under this key.
 	public const string DAILY_QUESTS_RESPONCE = "NET_DAILYQUESTS";
 	public const string GO_TO_SHOP = "GO_TO_SHOP";
-	public const string EventUserPrefs = "EventUserPrefs";
+	// The opponent's profile UserInfoPopup asked for (NetworkController.OnUserInfo).
+	public const string EventUserPrefs = Constants.EventPlayerProfileInfoRequested;
 	public const string MSG_END_ANIM_ONCE = "MSG_END_ANIM_ONCE";
 	public const string DEFAULT_TARGET_INDICATION_ANIMATION = "DEFAULT_TARGET_INDICATION_ANIMATION";
 	public const string BorderColor = "BorderColor";

@@ -141,7 +141,8 @@ public static class Events
 	// An extra card's info asked for (its double tap): the event GUIController shows the card's info popup on.
 	public const string SM_CardInfo = Constants.EventExtraCardInfoRequested;
 	public const string SM_BroadcastBlitzAnowser = "SM_BroadcastBlitzAnowser";
-	public const string SM_BroadcastBlitzAnowserProgress = "SM_BroadcastBlitzAnowserProgress";
+	// The extra cards the player may take into a game, as ShopController learns it.
+	public const string SM_BroadcastBlitzAnowserProgress = EventId.ExtraСardsQuantityPlayerAvailable;
 	public const string SM_BroadcastStartMatch = "SM_BroadcastStartMatch";
 	public const string OnCardSelected = "OnCardSelected";
 
@@ -154,7 +155,7 @@ public static class Events
 	public static readonly EventBus.Hook OnAvatarChanged = new EventBus.Hook(Constants.EventAvatarChanged);
 	public static readonly EventBus.Hook<bool> OnProfileLoaded = new EventBus.Hook<bool>("OnProfileLoaded");
 	public static readonly EventBus.Hook<int> OnLevelUp = new EventBus.Hook<int>("OnLevelUp");
-	public static readonly EventBus.Hook<int, bool> OnCoinsChanged = new EventBus.Hook<int, bool>("OnCoinsChanged");
+	public static readonly EventBus.Hook<int, bool> OnCoinsChanged = new EventBus.Hook<int, bool>(EventId.GameBalanceChanged);
 	public static readonly EventBus.Hook<string> OnLanguageChanged = new EventBus.Hook<string>("OnLanguageChanged");
 
 	public static void AddListener(string key, Callback listener) { EventBus.AddListener(key, listener); }

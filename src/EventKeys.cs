@@ -240,7 +240,8 @@ public static class EventType
 	public const string Challenges_AttemptChallenge = EventBus.ENTER_CHALLENGE;
 	public const string Challenges_ChallengeCompleted = "Challenges_ChallengeCompleted";
 	public const string Challenges_Change_ChallengePack = EventBus.START_MISSION_PACK;
-	public const string MissionMap_PassedCardReward_fr_am = "MissionMap_PassedCardReward_fr_am";
+	// MissionPassedPrefab.SM_ClaimRewardClick sends it under StringResolver.Resolve(1168683142).
+	public const string MissionMap_PassedCardReward_fr_am = "_1168683142";
 	public const string MissionMap_TeacherRestart = "MissionMap_TeacherRestart";
 	public const string OpenMentor = "OpenMentor";
 }
@@ -273,7 +274,7 @@ public static class MessageName
 	public const string ON_CARD_TO_USE = "ON_CARD_TO_USE";
 	public const string ON_CARD_USED = "ON_CARD_USED";
 	public const string ON_SELECT_CARD = "ON_SELECT_CARD";
-	public const string ON_SHOP_PREVIEW_CARD = "ON_SHOP_PREVIEW_CARD";
+	public const string ON_SHOP_PREVIEW_CARD = Constants.EventExtraCardInfoRequested;
 }
 
 /// <summary>
@@ -301,7 +302,7 @@ public static class NotificationNames
 	public const string RETURN_TO_SOMEWHERE = "RETURN_TO_SOMEWHERE";
 	public const string STORE_BUY_COFFER = "STORE_BUY_COFFER";
 	public const string STORE_SHOW_TAB_AVATARS = "STORE_SHOW_TAB_AVATARS";
-	public const string STORE_SHOW_TAB_CARDS = "STORE_SHOW_TAB_CARDS";
+	public const string STORE_SHOW_TAB_CARDS = Constants.EventShopCardsTabSelected;
 	public const string STORE_SHOW_TAB_FEATURES = "STORE_SHOW_TAB_FEATURES";
 	public const string STORE_SHOW_TAB_FREECOINS = "STORE_SHOW_TAB_FREECOINS";
 }
@@ -332,9 +333,11 @@ public static class NotifyCode
 
 public static class AppEvent
 {
-	public const string CHANGE_PRODUCT_STATE = "CHANGE_PRODUCT_STATE";
+	// The team bought is owned now (ShopController.UnlockTeam).
+	public const string CHANGE_PRODUCT_STATE = EventId.TeamUnlocked;
 	public const string END_SCROLL_TEAM_SELECT_MENU = "END_SCROLL_TEAM_SELECT_MENU";
-	public const string SELECT_ITEM_IN_SHOP = "SELECT_ITEM_IN_SHOP";
+	// SetupForm.SM_ShowTeamInfo sends it under AppConst.s95f89449a07c864fc584c6e5b8ec4c8f.
+	public const string SELECT_ITEM_IN_SHOP = AppConst.s95f89449a07c864fc584c6e5b8ec4c8f;
 	public const string SELECT_NEW_TEAM_FROM_SELECT_MENU = "SELECT_NEW_TEAM_FROM_SELECT_MENU";
 }
 
@@ -370,7 +373,7 @@ public static class EM
 
 public static class Hash
 {
-	public const string ON_FB_INGAME_FRIENDS_RECEIVED = "ON_FB_INGAME_FRIENDS_RECEIVED";
+	public const string ON_FB_INGAME_FRIENDS_RECEIVED = Events.UPDATE_FRIEND_LIST;
 	public const string ON_PREFERENCES_RECEIVED = "ON_PREFERENCES_RECEIVED";
 	/// <summary>The shop's card list, loaded or changed, is announced as EventId.CraftUpdateView.</summary>
 	public const string ON_SHOP_CARDS_RECEIVED = EventId.CraftUpdateView;
@@ -474,5 +477,6 @@ public static class Protocol
 {
 	public const string FreeTeamSelected = GameEvent.FreeTeamPopUp_ShowDeck;
 	public const string FreeTeamTry = GameEvent.FreeTeamPopUp_ShowChallenge;
-	public const string FriendChallenge = "FriendChallenge";
+	// A friend challenged from the Facebook list: GUIController finds or creates the game with it.
+	public const string FriendChallenge = Constants.EventJoinGameFindOrCreate;
 }

@@ -19,7 +19,8 @@ public class PopupStack : MonoBehaviour {
     private static Stack<GameObject> popups = new Stack<GameObject>();
 
     public const string MSG_CHECK_UPPER_HUD = "MSG_CHECK_UPPER_HUD";
-    public const string MSG_LOADING_CANCELED = "MSG_LOADING_CANCELED";
+    // A game the server would not open (NetworkController.OnCurrentGameResponse).
+    public const string MSG_LOADING_CANCELED = "game_open_error";
 
     static public PopupStack Instance {
         get {

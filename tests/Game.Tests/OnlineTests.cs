@@ -229,6 +229,18 @@ public class OnlineTests : ServerTest
 	}
 
 	[Fact]
+	public void ATapOnTheOpponentInALobbyRowOpensThatPlayersProfile()
+	{
+		var gui = SignIn("Watcher");
+		new OtherPlayer(server, "Rival").Call("lobby/setup", "opponentId", PlayerPrefsExt.GetEncryptedInt("userId").ToString(), "team", "1", "gameType", "0");
+		LobbyRows(gui, 1)[0].OnShowUserProfilePopupEvent();
+
+		Assert.True(RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.GetComponent<PlayerProfileInfo>() != null));
+		var profile = PopupStack.CurrentPopup.GetComponent<PlayerProfileInfo>();
+		Assert.Equal(new[] { "Rival", "1000", "0" }, new[] { profile.username.text, profile.elo.text, profile.wins.text });
+	}
+
+	[Fact]
 	public void AnEmptyLobbyOffersTheFirstGameInPlaceOfTheList()
 	{
 		var gui = SignIn("Newcomer");
