@@ -1,6 +1,6 @@
 // The HUD's popups in a match: a team's info popup (and what its buttons open), a team's reinforcements
-// with their card cells, the spyglass offer, a unit's and a hand card's info, and the undo control on the
-// HUD's undo button.
+// with their card cells, the spyglass offer, a unit's and a hand card's info, the undo control on the
+// HUD's undo button, and the extra cards (their prefabs, their slot in the extra panel, the popup of one used).
 using UnityEngine;
 
 public static partial class GameHost
@@ -35,7 +35,8 @@ public static partial class GameHost
 			Child(Child(cell, "blur", typeof(UIWidget)), "sprite", typeof(UISprite));
 			Child(cell, "count", typeof(UILabel));
 		}
-		// The spyglass offer in a sliding popup, for all games and for this one.
+		// The spyglass offer in the HUD's sliding popup (a tap outside slides it out), for all games and for this one.
+		layout.slidingPopup.freeToClose = true;
 		foreach (var name in new[] { "Prefabs/popup_buyProduct_description", "PopupPurchaseConfirmDescription" })
 			if (Author(name, out SpyglassDescriptionPopup spyglass))
 			{
@@ -60,6 +61,20 @@ public static partial class GameHost
 		click.target = layout.undoButton;
 		click.functionName = "undoClick";
 		undo.backgroundButton.AddComponent<UISprite>();
+		// An extra card: its prefab as the decks' cards; its slot in the extra panel, a carousel item with the card's view (its picture,
+		// the mark of its selected state, its info); the popup that shows the opponent's extra card in a replay, its picture and text.
+		foreach (var extra in ExtraCardsConfig.Instance.GetAllExtras())
+			if (Resources.Load<GameObject>(extra.PrefabPath).GetComponent<Card>() == null) CardPrefab(extra.PrefabPath, extra.UID);
+		var view = Child(layout.extraCardPrefab, "card", typeof(CardViewExtraController)).GetComponent<CardViewExtraController>();
+		view.infoPopup = Child(view.gameObject, "info", typeof(UIWidget));
+		view.labelName = Child(view.infoPopup, "name", typeof(UILabel)).GetComponent<UILabel>();
+		view.labelType = Child(view.infoPopup, "type", typeof(UILabel)).GetComponent<UILabel>();
+		Child(view.gameObject, "body", typeof(UISprite)).GetComponent<UISprite>().atlas = Atlas(view.gameObject);
+		Child(view.gameObject, "TweenTargetForSelectedState", typeof(UIWidget));
+		layout.extraCardPrefab.AddComponent<RoundItemController>().cardController = view;
+		var used = (CardSwappedController)PlayerLoop.AddSceneComponent(layout.cardExtraUsingPopupPrefab, typeof(CardSwappedController));
+		used.cardTexture.material = new Material((Shader)null);
+		used.label.gameObject.AddComponent<UILocalize>();
 	}
 
 	/// <summary>A button (collider, UIButton) whose background is its tween target.</summary>

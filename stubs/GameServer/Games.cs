@@ -473,6 +473,13 @@ public sealed partial class GameServer
 
     static string Hand(string deck) { return deck.StartsWith("{") ? "{\"deck\":" + deck + "}" : "{}"; }
 
+    List<object> ExtraCards(User player)
+    {
+        var cards = player == null ? new List<object>() : CardEntries(player);
+        foreach (Json card in cards) card["in_use"] = card["available"];
+        return cards;
+    }
+
     /// <summary>
     /// A game as GameResponse reads it. The game's own code (posted as "code" with a move) is not
     /// sent back: "code" is the answer's result code.
@@ -510,6 +517,9 @@ public sealed partial class GameServer
         answer["currentRoundDataMap"] = game.Map;
         answer["hand"] = Hand(first ? game.ChallengerDeck : game.OpponentDeck);
         answer["opponentHand"] = Hand(first ? game.OpponentDeck : game.ChallengerDeck);
+        // The extra cards each player owns, every one of them taken into the game (CardProfile's in_use).
+        answer["extraCards"] = ExtraCards(me);
+        answer["opponentExtraCards"] = ExtraCards(store.FindUser(game.OtherOf(me.Id)));
         // The game's id, as a set-up answer carries it (NetworkController.OnEnterInCurrentGame
         // drops a poll's answer for another game than the one loaded).
         answer["playerTurn"] = game.Id;

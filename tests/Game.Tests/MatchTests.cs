@@ -257,15 +257,15 @@ public class MatchTests : ServerTest
 		}
 		Assert.True(Vector3.Distance(camera.transform.position, camera.target.position) < distance);
 	}
-	/// <summary>A player's click (or clicks) that opens a popup carrying T, which the shade's click closes.</summary>
-	static T Opens<T>(System.Action click) where T : Component
+	/// <summary>A player's click (or clicks) that opens a popup carrying T, which its close button closes.</summary>
+	internal static T Opens<T>(System.Action click) where T : Component
 	{
 		click();
 		Assert.True(RunUntil(() => PopupStack.popupsOpen));
+		PlayerLoop.RunFrames(10);
 		var popup = PopupStack.CurrentPopup.GetComponentInChildren<T>();
-		PopupStack.Instance.shaderSimple.SendMessage("OnClick");
-		PlayerLoop.RunFrames(5);
-		Assert.False(PopupStack.popupsOpen);
+		PopupStack.CurrentPopup.GetComponent<Popup>().SM_ClosePopup();
+		Assert.True(RunUntil(() => !PopupStack.popupsOpen));
 		return popup;
 	}
 

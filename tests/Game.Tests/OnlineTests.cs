@@ -90,10 +90,16 @@ public class OnlineTests : ServerTest
 		}
 	}
 
-	// The player sets up a game, another player joins it, and the player opens it from the lobby.
-	OtherPlayer OpenFromTheLobby(string name, out string game)
+	// The player sets up a game (owning the extra card given, bought on its other device), another player joins it, and the player opens it from the lobby.
+	OtherPlayer OpenFromTheLobby(string name, out string game, string extraCard = null)
 	{
 		var gui = SignInWithTeam(name);
+		if (extraCard != null)
+		{
+			var device = new OtherPlayer(server, "player@example.org", "secret");
+			device.Call("user/update", "coins", "150");
+			device.Call("shop/purchase", "sku", extraCard, "quantity", "1");
+		}
 		SetUpAndStart(gui, false, false);
 		var joiner = new OtherPlayer(server, "Joiner");
 		game = joiner.Call("lobby/setup", "team", "2", "gameType", "0").GetProperty("playerTurn").ToString();
@@ -275,5 +281,26 @@ public class OnlineTests : ServerTest
 		Assert.True(lobby.startFirstGame.activeSelf);
 		Assert.False(lobby.labelWaiting.activeSelf);
 		Assert.Equal(0, lobby.grid.transform.childCount);
+	}
+
+	[Fact]
+	public void AnOnlineMatchHoldsTheExtraCardsThePlayerOwnsOneIsPlayedAndTheOpponentsLabelOffersTheSpyglass()
+	{
+		OpenFromTheLobby("Extra", out _, "card_potion_pirates");
+		RunUntil(() => GameController.Instance != null && GameController.Instance.CurrentTurn != null);
+		var hud = HUD.Instance;
+		System.Action own = hud.SM_Team1LabelClicked, other = hud.SM_Team2LabelClicked;
+
+		// The player set the game up: its team is team 1. Its label's double click shows its cards, the opponent's offers the spyglass.
+		Assert.NotNull(MatchTests.Opens<ReinforcementContentPrefab>(() => { own(); own(); }));
+		Assert.NotNull(MatchTests.Opens<SpyglassDescriptionPopup>(() => { other(); other(); }));
+
+		// The potion the player owns is its one extra card; played on its knight, it is used up.
+		var potion = GameController.Instance.CurrentDeck.cards.Single(c => c.IsExtra);
+		Assert.Equal((81, 1), (potion.uid, potion.Counter));
+		MessageRouter.Broadcast(EventNames.OnCardSelect, potion);
+		MatchTests.Tap(1, 1);
+		Assert.Equal(0, potion.Counter);
+		Assert.Equal(1, GameController.Instance.GetActionsCount());
 	}
 }
