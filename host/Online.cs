@@ -1,5 +1,5 @@
 // The layout online play reads from the menu scene: the lobby's rows, setup's team rows and toggles,
-// the extra cards screen's start button, the popups a new game shows.
+// the extra cards screen's start button, the popups a new game and a blitz game show.
 using UnityEngine;
 
 public static partial class GameHost
@@ -11,7 +11,9 @@ public static partial class GameHost
 	/// setup's team row prefab (TeamSetupPrefab with the sprite its toggle lights) and its option
 	/// toggles (their marker, their sprite and collider, a group a pair), the grid centring on the chosen team; the
 	/// start button's collider and UIButton; the blitz match listener and the blitz screen's
-	/// first-visit message; the popup telling a challenge is made.
+	/// first-visit message; the popup telling a challenge is made; the blitz confirmation popups (a
+	/// friend's blitz challenge to answer, the reminder of a blitz game going: ConfirmPopup and
+	/// BlitzConfirmationPopup).
 	/// </summary>
 	static void OnlineLayout(GUIController gui)
 	{
@@ -60,5 +62,13 @@ public static partial class GameHost
 		made.AddComponent<Popup>();
 		PlayerLoop.AddSceneComponent(made, typeof(AcceptOrDeclinePrefabController));
 		new GameObject("avatar", typeof(UITexture)).transform.parent = made.transform;
+
+		foreach (var name in new[] { GameSettings.blitzConfirmationPopupName, GameSettings.userActiveBlitzPopupName })
+		{
+			var blitz = Resources.Load<GameObject>(name);
+			if (blitz.GetComponent<ConfirmPopup>() != null) continue;
+			PlayerLoop.AddSceneComponent(blitz, typeof(ConfirmPopup));
+			PlayerLoop.AddSceneComponent(blitz, typeof(BlitzConfirmationPopup));
+		}
 	}
 }

@@ -1461,7 +1461,7 @@ public partial class GUIController : MonoBehaviour
             blitzConfirmationPopup.GetComponentInChildren<BlitzConfirmationPopup>().HideTimer();
             ConfirmPopup confirmingPopup = blitzConfirmationPopup.GetComponent<ConfirmPopup>();
             confirmingPopup.onCancel = () => BlitzRequestDeclined(reference);
-            confirmingPopup.onChoice1 = () => AcceptActiveBlitz();
+            confirmingPopup.onChoice1 = () => BlitzRequestAccepted(reference);
             confirmingPopup.Lifetime = 0;
             confirmingPopup.stopBubble = true;
             PopupStack.Instance.AddPopUp(blitzConfirmationPopup);
@@ -1487,7 +1487,15 @@ public partial class GUIController : MonoBehaviour
 
     void AcceptActiveBlitz()
     {
-        GameReference reference = BlitzMatchListener.Instance.GetCurrentMatchState();
+        BlitzRequestAccepted(BlitzMatchListener.Instance.GetCurrentMatchState());
+    }
+
+    /// <summary>
+    /// Joins the timed match the player accepted (the listener's, or the challenge a popup showed):
+    /// setup in blitz mode, then the game.
+    /// </summary>
+    void BlitzRequestAccepted(GameReference reference)
+    {
         // No pending timed match is stored, so the player falls back to Splash.
         if(reference == null)
         {
@@ -1740,7 +1748,7 @@ public partial class GUIController : MonoBehaviour
                     challengePopup.GetComponentInChildren<BlitzChallengeHasBeenMadePopup>().ShowFor(reference);
                     ConfirmPopup confirmingPopup = challengePopup.GetComponent<ConfirmPopup>();
                     confirmingPopup.onCancel = () => BlitzRequestDeclined(reference);
-                    confirmingPopup.onChoice1 = () => AcceptActiveBlitz();
+                    confirmingPopup.onChoice1 = () => BlitzRequestAccepted(reference);
                     confirmingPopup.Lifetime = closePopupSeconds;
                     confirmingPopup.stopBubble = true;
                     PopupStack.Instance.AddPopUp(challengePopup);
@@ -2443,6 +2451,7 @@ public partial class GUIController : MonoBehaviour
     /// </summary>
     void BlitzRequestDeclined(GameReference reference)
     {
+        PopupStack.Instance.ClosePopUp();
         NetworkController.Instance.RejectGame(reference);
         accepted = null;
         challengedUser = null;

@@ -37,6 +37,7 @@ public class LobbyResponse : CommonResponse {
     public int team;
     public int opponentTeam;
     public int turnTime;
+    public bool blitz;
 
     public LobbyResponse() : base() { }
 
@@ -168,6 +169,10 @@ public class LobbyResponse : CommonResponse {
         if (hash.Contains("turnTime"))
         {
             this.turnTime = (int)hash["turnTime"];
+        }
+        if (hash.Contains("blitz"))
+        {
+            this.blitz = (bool)hash["blitz"];
         }
 
     }

@@ -1534,6 +1534,7 @@ public partial class NetworkController : MonoBehaviour
                 reference.team = response.team;
                 reference.opponentTeam = response.opponentTeam;
                 reference.turnTime = response.turnTime;
+                reference.blitz = response.blitz;
                 // Clears the game slot so the next game request is not held up by this finished
                 // one.
                 m_GameRequestBlocker = null;

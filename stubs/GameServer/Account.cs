@@ -164,7 +164,7 @@ public sealed partial class GameServer
         return Profile(user, call.User);
     }
 
-    /// <summary>UserPendingResponse: games on the player's turn and friend requests waiting for them.</summary>
+    /// <summary>UserPendingResponse: games on the player's turn, friend requests waiting for them and its blitz game going.</summary>
     Json Pending(Call call)
     {
         int me = call.User.Id;
@@ -173,6 +173,9 @@ public sealed partial class GameServer
         answer["countyourfriendrequests"] = store.Links.Count(l => !l.Accepted && l.To == me);
         answer["news"] = 0;
         answer["notifycations"] = new List<object>();
+        // The blitz game going, which the menu reminds the player of.
+        var blitz = BlitzGame(call.User);
+        if (blitz != null) answer["currentChallenge"] = Reference(blitz, call.User);
         return answer;
     }
 
@@ -225,6 +228,8 @@ public sealed partial class GameServer
             {
                 entry["friendStatus"] = 1;
                 entry["friendRequestState"] = 0;
+                // A friend can be asked for blitz while it has no blitz game going.
+                entry["blitz"] = BlitzGame(user) == null ? 1 : 0;
             }
             else if (link != null && link.From == viewer.Id)
             {

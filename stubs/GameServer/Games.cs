@@ -88,8 +88,10 @@ public sealed partial class GameServer
             game.OpponentId = opponent.Id;
             game.Invited = true;
             game.Rated = call.Int("rated") == 1;
+            game.Blitz = call.Int("blitz") == 1;
             store.AddGame(game);
             created = true;
+            if (game.Blitz) PushBlitz(game, opponent.Id);
         }
         else
         {
@@ -101,9 +103,6 @@ public sealed partial class GameServer
             {
                 game.OpponentId = me.Id;
                 Begin(game, call);
-                // The waiting player is told on the push channel, as the blitz index answers it
-                // (WebSocketController's "ping"), and its match opens.
-                if (blitz) channel.Push(game.ChallengerId, "ping " + System.Text.Json.JsonSerializer.Serialize<Dictionary<string, object>>(BlitzAnswer(game, store.FindUser(game.ChallengerId))));
             }
             else
             {
@@ -131,6 +130,7 @@ public sealed partial class GameServer
         answer["team"] = game.ChallengerId == me.Id ? game.ChallengerTeam : game.OpponentTeam;
         answer["opponentTeam"] = game.ChallengerId == me.Id ? game.OpponentTeam : game.ChallengerTeam;
         answer["turnTime"] = game.TimeLimit;
+        answer["blitz"] = game.Blitz;
         return answer;
     }
 
@@ -149,7 +149,10 @@ public sealed partial class GameServer
         };
     }
 
-    /// <summary>The second player's team and cards join the game, and the challenger is to move.</summary>
+    /// <summary>
+    /// The second player's team and cards join the game, and the challenger is to move; a blitz
+    /// game's challenger, waiting, is told and its match opens.
+    /// </summary>
     void Begin(Game game, Call call)
     {
         game.OpponentTeam = call.Int("team");
@@ -158,6 +161,13 @@ public sealed partial class GameServer
         game.TurnUserId = game.ChallengerId;
         store.TouchGame(game);
         game.InitialServerData = game.ServerData;
+        if (game.Blitz) PushBlitz(game, game.ChallengerId);
+    }
+
+    /// <summary>Tells the player of its blitz game on the push channel, as the blitz index answers it (WebSocketController's "ping").</summary>
+    void PushBlitz(Game game, int userId)
+    {
+        channel.Push(userId, "ping " + System.Text.Json.JsonSerializer.Serialize<Dictionary<string, object>>(BlitzAnswer(game, store.FindUser(userId))));
     }
 
     Game PlayersGame(Call call)
@@ -167,17 +177,23 @@ public sealed partial class GameServer
     }
 
     /// <summary>
-    /// The player's blitz game, waiting or paired (BlitzIndexResponse: the game's entry, its state
-    /// as GUIController.ActiveBlitzCreated reads it: 1 waiting, 3 paired); 304 when it has none.
+    /// The player's blitz game, waiting, offered or paired (BlitzIndexResponse: the game's entry, its state
+    /// as GUIController.ActiveBlitzCreated reads it: 1 waiting, 2 a friend's challenge to answer, 3 paired); 304 when it has none.
     /// </summary>
     Json BlitzIndex(Call call)
     {
-        var game = store.Games.LastOrDefault(g => g.Blitz && g.Has(call.User.Id) && (g.Status == GameStatus.Waiting || g.Status == GameStatus.Playing));
+        var game = BlitzGame(call.User);
         if (game == null)
         {
             return Answer(NotModified);
         }
         return BlitzAnswer(game, call.User);
+    }
+
+    /// <summary>The player's blitz game going (waiting, offered or played); null when it has none.</summary>
+    Game BlitzGame(User me)
+    {
+        return store.Games.LastOrDefault(g => g.Blitz && g.Has(me.Id) && (g.Status == GameStatus.Waiting || g.Status == GameStatus.Offered || g.Status == GameStatus.Playing));
     }
 
     Json BlitzAnswer(Game game, User me)
@@ -187,7 +203,7 @@ public sealed partial class GameServer
         {
             answer[pair.Key] = pair.Value;
         }
-        answer["state"] = game.Status == GameStatus.Playing ? 3 : 1;
+        answer["state"] = game.Status == GameStatus.Playing ? 3 : game.Status == GameStatus.Offered && game.OpponentId == me.Id ? 2 : 1;
         return answer;
     }
 
@@ -430,6 +446,10 @@ public sealed partial class GameServer
         entry["IsChallenge"] = game.Invited ? 1 : 0;
         entry["blitz"] = game.Blitz;
         entry["matchState"] = game.Blitz && game.Status == GameStatus.Playing ? 1 : 0;
+        // The blitz screen's tab (BlitzForm.FrameSnapshotBlitz): playerNew 1 the player's challenge
+        // waits, 2 one to answer; the session starts once both players are known.
+        entry["playerNew"] = game.Status != GameStatus.Offered ? 0 : game.ChallengerId == me.Id ? 1 : 2;
+        entry["playerUpdate"] = new Json { { "playerData", new Json { { "SessionState", game.OpponentId != 0 ? 1 : 0 } } } };
         entry["canUndo"] = false;
         entry["currentPlayerId"] = game.TurnUserId;
         if (opponent != null)

@@ -37,7 +37,7 @@ public class OnlineTests : ServerTest
 		setup.SM_NextGame();
 		PlayerLoop.RunFrames(5);
 		gui.viewExtraCards.GetComponent<ExtraCardsScreen>().SM_PlayGame();
-		RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.GetComponent<RequestBlocker>() == null);
+		RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.GetComponent<RequestBlocker>() == null || GameController.Instance != null);
 	}
 
 	[Fact]
@@ -200,6 +200,26 @@ public class OnlineTests : ServerTest
 
 		racer.Call("game/quit", "challengeId", game);
 		Assert.True(RunUntil(() => GameController.Instance.CurrentGameState == GameState.Won));
+	}
+
+	[Fact]
+	public void AFriendsBlitzChallengeIsConfirmedOnThePopupAndAcceptedBothPlayersMatchesAreBlitz()
+	{
+		var gui = SignInWithTeam("Challenged");
+		RunUntil(WebSocketController.IsWebSocketConnectionAuthenticated);
+		var friend = new OtherPlayer(server, "Challenger");
+		string map = MapHelper.GetMultiMapJson(TeamsConfig.Instance.getTeamById(2));
+		friend.Call("lobby/setup", "opponentId", PlayerPrefsExt.GetEncryptedInt("userId").ToString(), "team", "2", "map", map, "blitz", "1", "timeLimit", "30");
+
+		// The challenge reaches the player as the blitz confirmation popup; it accepts and chooses its team.
+		Assert.True(RunUntil(() => Object.FindObjectOfType<BlitzConfirmationPopup>() != null));
+		Object.FindObjectOfType<BlitzConfirmationPopup>().SendMessage("DM_OnChoice1");
+		SetUpAndStart(gui, false, true);
+
+		// The player's match opens in blitz mode, and the friend's game is paired.
+		Assert.True(RunUntil(() => GameController.Instance != null && GameController.Instance.CurrentTurn != null));
+		Assert.Equal(OnlineGameMode.Blitz, GameController.onlineGameMode);
+		Assert.Equal(3, friend.Call("blitz/index").GetProperty("state").GetInt32());
 	}
 
 	[Fact]
