@@ -11,9 +11,9 @@ public static partial class GameHost
 	/// setup's team row prefab (TeamSetupPrefab with the sprite its toggle lights) and its option
 	/// toggles (their marker, their sprite and collider, a group a pair), the grid centring on the chosen team; the
 	/// start button's collider and UIButton; the blitz match listener and the blitz screen's
-	/// first-visit message; the popup telling a challenge is made; the blitz confirmation popups (a
-	/// friend's blitz challenge to answer, the reminder of a blitz game going: ConfirmPopup and
-	/// BlitzConfirmationPopup).
+	/// first-visit message; the popup telling a challenge is made and the one a friend's challenge asks to accept or decline;
+	/// the blitz confirmation popups (a friend's blitz challenge to answer, the reminder of a blitz game going:
+	/// ConfirmPopup and BlitzConfirmationPopup).
 	/// </summary>
 	static void OnlineLayout(GUIController gui)
 	{
@@ -58,10 +58,13 @@ public static partial class GameHost
 		mentor.AddComponent<Popup>();
 		PlayerLoop.AddSceneComponent(mentor, typeof(InfoMessageMentor));
 
-		var made = Resources.Load<GameObject>(GameSettings.challengeConfirmationPopup);
-		made.AddComponent<Popup>();
-		PlayerLoop.AddSceneComponent(made, typeof(AcceptOrDeclinePrefabController));
-		new GameObject("avatar", typeof(UITexture)).transform.parent = made.transform;
+		foreach (var name in new[] { GameSettings.challengeConfirmationPopup, GameSettings.acceptOrDeclinePopup })
+		{
+			var made = Resources.Load<GameObject>(name);
+			made.AddComponent<Popup>();
+			PlayerLoop.AddSceneComponent(made, typeof(AcceptOrDeclinePrefabController));
+			new GameObject("avatar", typeof(UITexture)).transform.parent = made.transform;
+		}
 
 		foreach (var name in new[] { GameSettings.blitzConfirmationPopupName, GameSettings.userActiveBlitzPopupName })
 		{
