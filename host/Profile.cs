@@ -9,8 +9,8 @@ public static partial class GameHost
 	/// <summary>
 	/// The leaderboard's row; the ranks screen's scrolled panel and its columns (icon, name and amount
 	/// labels, the player's avatar with its label); the profile's avatar and colour popups (with the colours'
-	/// buttons), its trophies and daily quests lists each under a scroll view, and the quest row; the daily
-	/// quests popups.
+	/// buttons), its trophies and daily quests lists each under a scroll view, the quest row and the owned card's row
+	/// (the cards-usage screen's too); the daily quests popups.
 	/// </summary>
 	static void ProfileLayout(GUIController gui)
 	{
@@ -56,6 +56,15 @@ public static partial class GameHost
 		InScrollView(profile.trophiesList.gameObject);
 		InScrollView(profile.dailyQuestsList.gameObject);
 		profile.dailyQuestPrefab = Resources.Load<GameObject>("DailyQuestPrefab");
+		// An owned card's row, on the profile and the cards-usage screen; its icon is drawn from AtlasKeeper's card atlas.
+		if (Author("ProfileCard", out ProfileCard card))
+		{
+			card.nameLabel.gameObject.AddComponent<UILocalize>();
+			card.gameObject.AddComponent<UIDragScrollView>();
+			var keeper = Resources.Load<GameObject>("Prefabs/AtlasKeeper");
+			keeper.GetComponent<AtlasKeeper>().atlases.Add(Atlas(keeper, "ExtraCards"));
+		}
+		profile.cardInfoPrefab = gui.viewCardsUsage.GetComponent<CardsUsageForm>().cardInfoPrefab = card.gameObject;
 
 		gui.dailyQuestsPopup = Resources.Load<GameObject>("DailyQuestsPopup");
 		if (gui.dailyQuestsPopup.GetComponent<Popup>() == null) gui.dailyQuestsPopup.AddComponent<Popup>();

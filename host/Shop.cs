@@ -167,9 +167,9 @@ public static partial class GameHost
 	}
 
 	/// <summary>An atlas of the prefab's own, so that its sprites draw with a material the code can tint.</summary>
-	static UIAtlas Atlas(GameObject prefab)
+	static UIAtlas Atlas(GameObject prefab, string name = "atlas")
 	{
-		var atlas = Child(prefab, "atlas", typeof(UIAtlas)).GetComponent<UIAtlas>();
+		var atlas = Child(prefab, name, typeof(UIAtlas)).GetComponent<UIAtlas>();
 		atlas.spriteMaterial = new Material((Shader)null);
 		return atlas;
 	}

@@ -155,6 +155,20 @@ public class ShopTests : ServerTest
 	}
 
 	[Fact]
+	public void TheProfileAndTheCardsUsageScreenListTheOwnedCards()
+	{
+		BuyBoosters(1);
+
+		gui.SM_ShowProfile();
+		var profile = gui.viewProfile.GetComponent<ProfileForm>().cardsList;
+		Assert.True(RunUntil(() => profile.GetComponentsInChildren<ProfileCard>(false).Length == 2));
+		gui.SM_ShowCardsUsageForm();
+		var usage = gui.viewCardsUsage.GetComponent<CardsUsageForm>().cardsList;
+		Assert.True(RunUntil(() => usage.GetComponentsInChildren<ProfileCard>(false).Length == 2));
+		Assert.All(usage.GetComponentsInChildren<ProfileCard>(false), card => Assert.Equal("1", card.owned.text));
+	}
+
+	[Fact]
 	public void ADoubleTapOnAnExtraCardShowsItsInfoPopup()
 	{
 		BuyBoosters(1);
