@@ -123,7 +123,8 @@ public static partial class GameHost
 			drag.gameObject.AddComponent<UIPanel>();
 			drag.glow.AddComponent<UISprite>();
 		}
-		craft.dragableCraftCard = drag.gameObject;
+		// The copy a tile's drag or click puts in a slot.
+		craft.dragableCraftCard = card.DragableCraftCard = drag.gameObject;
 		craft.blikEffect = Resources.Load<GameObject>("BlikEffect");
 		if (craft.blikEffect.GetComponent<UIPanel>() == null) craft.blikEffect.AddComponent<UIPanel>();
 		if (Author("ExtraCardInfoPopup", out NewExtraCardDescriptionPopup popup))

@@ -168,6 +168,14 @@ public class CraftCardPrefab : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Turns the tile's press scaling on or off: a drag turns it off, as the dragged copy takes the touch.
+    /// </summary>
+    void DisableTouchScal(bool enabled)
+    {
+        gameObject.GetComponent<UIButtonScale>().enabled = enabled;
+    }
+
     public void SM_ShowCardInfo()
     {
         EventBus.SendEvent("EVENT_OPEN_EXTRACARD_POPUP", product.sku);

@@ -92,6 +92,14 @@ public class DragableCraftCard : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The copy a tile's drag made takes the touch over, as if pressed, and is dragged on to a slot.
+    /// </summary>
+    public void CardIsMovingToSlot(bool isMoving)
+    {
+        OnPress(isMoving);
+    }
+
     public void SM_DeleteObject()
     {
         view.ReturnDroppedCard(gameObject);

@@ -193,11 +193,14 @@ public class ShopTests : ServerTest
 		gui.SM_ShowCraftCardsForm();
 		var craft = gui.viewCraftCards.GetComponent<CraftCardsForm>();
 		var mine = craft.gridCards.GetComponentsInChildren<CraftCardPrefab>(false).Single(c => c.GetProduct().sku == "card_mine_pirates");
-		for (int i = 1; i <= 2; i++)
-		{
-			mine.SM_CardClicked();
-			Assert.True(RunUntil(() => craft.GetOccupiedSlotsCount() == i));
-		}
+		mine.SM_CardClicked();
+		Assert.True(RunUntil(() => craft.GetOccupiedSlotsCount() == 1));
+		// The second is dragged off the tile to the left and dropped on the empty slot, as the UI camera sends it.
+		UICamera.hoveredObject = mine.gameObject;
+		UICamera.currentTouch = new UICamera.MouseOrTouch { pressed = mine.gameObject, dragged = mine.gameObject };
+		mine.SendMessage("OnDrag", new Vector2(-1f, 0f));
+		craft.GetEmptySlot().SendMessage("OnDrop", UICamera.currentTouch.dragged);
+		Assert.Equal(2, craft.GetOccupiedSlotsCount());
 		craft.SM_CraftCard();
 		Assert.True(RunUntil(() => PopupStack.CurrentPopup != null && PopupStack.CurrentPopup.GetComponent<NewExtraCardDescriptionPopup>() != null));
 
