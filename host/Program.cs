@@ -112,13 +112,16 @@ public static partial class GameHost
 		root.SetActive(true);
 	}
 
-	/// <summary>The wheel of fortune's scene: the wheel, its turning speed (degrees a second), the girl animated by an Animator.</summary>
+	/// <summary>The wheel of fortune's scene: the wheel, its turning speed (degrees a second) and its segments' slots, the girl animated by an Animator.</summary>
 	static void BuildWheel()
 	{
 		var go = PlayerLoop.CreateSceneObject(WheelScene, typeof(WheelOfFortune));
 		var wheel = go.GetComponent<WheelOfFortune>();
 		wheel.wheel.maxSpeed = 720f;
 		wheel._girlAnimation.gameObject.AddComponent<Animator>();
+		// A slot on each of the wheel's segments, showing its prize's icon.
+		wheel.slots = new GameObject[wheel.wheel.wheelConfig.Length];
+		for (int i = 0; i < wheel.slots.Length; i++) wheel.slots[i] = Child(wheel.wheel.gameObject, "slot" + i, typeof(UISprite));
 		go.SetActive(true);
 	}
 

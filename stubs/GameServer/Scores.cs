@@ -283,11 +283,15 @@ public sealed partial class GameServer
         ("wheel_coins_50", 50, 0), ("wheel_coins_100", 100, 0), ("wheel_crystals_2", 0, 2), ("wheel_coins_250", 250, 0)
     };
 
+    /// <summary>The prize number of each of the wheel's segments, in the order the client's wheel holds them (WheelRotation.wheelConfig).</summary>
+    static readonly int[] WheelSegments = { 1, 2, 3, 4, 3, 2, 1, 2, 3, 4 };
+
     /// <summary>
     /// spin 1 asks for the wheel (WheelResponse), spin 0 spins it (NetworkController.GetWheelData,
     /// SM_RequestWheelFortune). Each player has one free spin a day (UTC); a spin picks one of the
     /// prizes at random, adds its coins or crystals to the player's balance and answers the prize's
-    /// number. Spins are not sold, so with the day's spin used a spin is refused.
+    /// number. Spins are not sold, so with the day's spin used a spin is refused. Each answer names
+    /// the segments' prizes (lastPrizeItems), which the wheel's slots show.
     /// </summary>
     Json Wheel(Call call)
     {
@@ -311,6 +315,7 @@ public sealed partial class GameServer
         }
         answer["requestAvailableWheelFortuneFreeSpinsCount"] = freeSpins;
         answer["requestAvailableSpinCount"] = 0;
+        answer["lastPrizeItems"] = WheelSegments.Select(n => WheelPrizes[n - 1].Sku).ToArray();
         return answer;
     }
 

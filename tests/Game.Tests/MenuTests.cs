@@ -126,6 +126,8 @@ public class MenuTests : ServerTest
 		PlayerLoop.RunFrame();
 
 		Assert.EndsWith(" 1", wheel._freeSpinsLabel.text);
+		// Each segment's slot shows its prize's icon.
+		Assert.Equal(wheel.wheel.wheelConfig.Select(n => GameServer.WheelPrizes[n - 1].Sku), wheel.slots.Select(s => s.GetComponent<UISprite>().spriteName));
 
 		WheelResponse answer = null;
 		bool stopped = false;
