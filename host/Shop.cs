@@ -1,5 +1,5 @@
 // The shop's layout in the menu scene: the store's row prefabs, the product description popups with
-// their buy buttons, TeamInfoForm under viewShop, the craft screen's parts, the power-card and
+// their buy buttons, TeamInfoForm under viewShop, the shop's tab buttons, the craft screen's parts, the power-card and
 // extra-card prefabs and the booster screen's parts.
 using System;
 using System.Collections.Generic;
@@ -18,6 +18,8 @@ public static partial class GameHost
 		var sliding = (SlidingPopup)PlayerLoop.AddSceneComponent(info, typeof(SlidingPopup));
 		info.AddComponent<UIPanel>();
 		info.AddComponent<TeamInfoForm>().slidingPopup = gui.viewShop.GetComponent<StoreForm>().slidingPopup = sliding;
+		// The shop's tab buttons that another screen checks as it opens the shop on its tab.
+		foreach (var tab in new[] { GameSettings.ShopHalfTab, GameSettings.ShopBoosterTab, GameSettings.ShopFullTab }) Child(gui.TabsInShopContainer, tab, typeof(UITab));
 		CraftScreen(gui.viewCraftCards.GetComponent<CraftCardsForm>());
 		// An extra card's info popup (asked for by its double tap) is the craft screen's.
 		gui.extraCardInfoPopup = gui.viewCraftCards.GetComponent<CraftCardsForm>().extraCardInfoPopup;

@@ -148,6 +148,10 @@ public class ShopTests : ServerTest
 		gui.ShowExtraCardsForm();
 		var extras = gui.viewExtraCards.GetComponent<ExtraCardsScreen>();
 		Assert.True(RunUntil(() => extras.grid.GetComponentsInChildren<ExtraCardViewPrefab>(false).Length == 2));
+		// Its shop button opens the shop on its cards tab.
+		extras.SM_ShowShopBooster();
+		Assert.Equal("Shop", GlobalController.Instance.GetCurrentView());
+		Assert.Equal(GameSettings.ShopHalfTab, UITab.current.name);
 		gui.SM_ShowPowerCardsForm();
 
 		var power = gui.viewPowerCards.GetComponent<PowerCardsForm>();
