@@ -71,6 +71,20 @@ public class MissionTests : ServerTest
 	}
 
 	[Fact]
+	public void TheTeamSelectionsTryOnTeamTwoOpensItsMissions()
+	{
+		var gui = SignIn("Trier");
+		gui.SM_ShowSetupForm();
+		RunUntil(() => GlobalController.Instance.GetCurrentView() == "SelectTeam");
+		var select = gui.viewSelectTeam.GetComponent<SelectTeamForm>();
+		select.grid.transform.GetChild(1).GetComponent<FreeTeamPrefab>().SM_ShowInfo();
+		select.infoHolder.GetComponentInChildren<FreeTeamSelector>().SM_TryTeam();
+
+		Assert.True(RunUntil(() => GlobalController.Instance.GetCurrentView() == "SubChallenges" && !gui.IsSubChallengesloading));
+		Assert.Equal(new[] { "missionTreasureOpenPrefab(Clone) 201" }, Markers(gui.viewSubChallenges.GetComponent<ChallengesForm>()));
+	}
+
+	[Fact]
 	public void ThePackOpensItsMapWhoseFirstMissionIsWonWithItsStarsAndRewardAndOpensTheNext()
 	{
 		var map = OpenMissionMap();
