@@ -208,6 +208,7 @@ public static partial class GameHost
 		ChatLayout(hud, layout);
 		layout.newVersionAvailablePopup.AddComponent<Popup>();
 		VictoryScreenChallenges(layout.victoryScreenChallenges);
+		MatchPopups(layout);
 		return hud;
 	}
 }
