@@ -152,6 +152,7 @@ public class ShopTests : ServerTest
 		extras.SM_ShowShopBooster();
 		Assert.Equal("Shop", GlobalController.Instance.GetCurrentView());
 		Assert.Equal(GameSettings.ShopHalfTab, UITab.current.name);
+		Assert.True(RunUntil(() => store.tabCards.activeSelf));
 		gui.SM_ShowPowerCardsForm();
 
 		var power = gui.viewPowerCards.GetComponent<PowerCardsForm>();
