@@ -23,7 +23,7 @@ public static class Constants
 	public const string EventFriendsListUpdated = "EventFriendsListUpdated";
 	public const string EventJoinGameFindOrCreate = "EventJoinGameFindOrCreate";
 	public const string EventJoinGameFindOrCreateFailed = "EventJoinGameFindOrCreateFailed";
-	public const string EventListOfFriends = "EventListOfFriends";
+	public const string EventListOfFriends = Events.SUCCESS_FRIEND_REQUEST;
 	// NetworkController sends the lobby's games under this key.
 	public const string EventListOfGames = "NET_GAMES_UPDATE";
 	// A player joined or left the player's game, as the push channel tells it (WebSocketController's "[join]", "[leave]").

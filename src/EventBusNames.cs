@@ -140,7 +140,8 @@ public static class Events
 	public const string SM_GetShopCards = "SM_GetShopCards";
 	// An extra card's info asked for (its double tap): the event GUIController shows the card's info popup on.
 	public const string SM_CardInfo = Constants.EventExtraCardInfoRequested;
-	public const string SM_BroadcastBlitzAnowser = "SM_BroadcastBlitzAnowser";
+	// The connection to the server made or lost (NetworkController.IsConnected).
+	public const string SM_BroadcastBlitzAnowser = GameEvent.NetworkController_IsConnectedChange;
 	// The extra cards the player may take into a game, as ShopController learns it.
 	public const string SM_BroadcastBlitzAnowserProgress = EventId.ExtraСardsQuantityPlayerAvailable;
 	public const string SM_BroadcastStartMatch = "SM_BroadcastStartMatch";
@@ -151,9 +152,9 @@ public static class Events
 	public static readonly EventBus.Hook OnSignOut = new EventBus.Hook("NET_LOGOUT");
 	public static readonly EventBus.Hook<GameReference[]> OnGamesList = new EventBus.Hook<GameReference[]>("NET_GAMES_UPDATE");
 	public static readonly EventBus.Hook<ScoreboardResponse, ScoreboardType> OnLeadersListLoaded = new EventBus.Hook<ScoreboardResponse, ScoreboardType>("NET_SCOREBOARD");
-	public static readonly EventBus.Hook OnPreferences = new EventBus.Hook("OnPreferences");
+	public static readonly EventBus.Hook OnPreferences = new EventBus.Hook(Consts.USER_SCORE_LOADED);
 	public static readonly EventBus.Hook OnAvatarChanged = new EventBus.Hook(Constants.EventAvatarChanged);
-	public static readonly EventBus.Hook<bool> OnProfileLoaded = new EventBus.Hook<bool>("OnProfileLoaded");
+	public static readonly EventBus.Hook<bool> OnProfileLoaded = new EventBus.Hook<bool>("NET_COMPLETE");
 	public static readonly EventBus.Hook<int> OnLevelUp = new EventBus.Hook<int>("OnLevelUp");
 	public static readonly EventBus.Hook<int, bool> OnCoinsChanged = new EventBus.Hook<int, bool>(EventId.GameBalanceChanged);
 	public static readonly EventBus.Hook<string> OnLanguageChanged = new EventBus.Hook<string>("OnLanguageChanged");

@@ -95,7 +95,8 @@ public static class EventConstants
 	// The push channel (re)connects when the player is signed in: at the start's login and each later one.
 	public const string PLAYER_BACK_FROM_BACKGROUND = "NET_LOGGED_IN";
 	public const string PLAYER_IN_BACKGROUND = "PLAYER_IN_BACKGROUND";
-	public const string PLAYER_UPDATE_PREFERENCES = "PLAYER_UPDATE_PREFERENCES";
+	// The player's preferences answered and saved (NetworkController.OnPreferences).
+	public const string PLAYER_UPDATE_PREFERENCES = Consts.USER_SCORE_LOADED;
 	public const string RELEASE_DRAGGED_CARD = "RELEASE_DRAGGED_CARD";
 	public const string RESEND_SHARED_ACTION_DEATH = "RESEND_SHARED_ACTION_DEATH";
 	public const string RESEND_SHARED_ACTION_DOUBLE = "RESEND_SHARED_ACTION_DOUBLE";

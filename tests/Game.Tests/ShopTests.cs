@@ -70,7 +70,10 @@ public class ShopTests : ServerTest
 		OpenShop(1500, 100);
 
 		store.gridTeams.GetComponentsInChildren<StoreTeamPrefab>(false).Single(r => r.team.sku == "team_2_pirates").SM_ButtonBuyClicked();
-		Buy(Description<TeamDescriptionPopup>().buttonBuy);
+		var team = Description<TeamDescriptionPopup>();
+		Buy(team.buttonBuy);
+		// The team unlocked: its description shows it owned.
+		Assert.True(RunUntil(() => team.labelOwned.gameObject.activeSelf && !team.buttonBuy.gameObject.activeSelf));
 		store.SM_ShowTabFeatures();
 		var colors = store.gridFeatures.GetComponentsInChildren<StoreFeaturePrefab>(false).Single(r => r.config is TeamColorsConfig);
 		colors.SM_ButtonBuyClicked();
