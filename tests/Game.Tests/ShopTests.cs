@@ -70,7 +70,10 @@ public class ShopTests : ServerTest
 		OpenShop(1500, 100);
 
 		store.gridTeams.GetComponentsInChildren<StoreTeamPrefab>(false).Single(r => r.team.sku == "team_2_pirates").SM_ButtonBuyClicked();
-		Buy(Description<TeamDescriptionPopup>().buttonBuy);
+		var team = Description<TeamDescriptionPopup>();
+		Buy(team.buttonBuy);
+		// The team unlocked: its description shows it owned.
+		Assert.True(RunUntil(() => team.labelOwned.gameObject.activeSelf && !team.buttonBuy.gameObject.activeSelf));
 		store.SM_ShowTabFeatures();
 		var colors = store.gridFeatures.GetComponentsInChildren<StoreFeaturePrefab>(false).Single(r => r.config is TeamColorsConfig);
 		colors.SM_ButtonBuyClicked();
@@ -148,10 +151,29 @@ public class ShopTests : ServerTest
 		gui.ShowExtraCardsForm();
 		var extras = gui.viewExtraCards.GetComponent<ExtraCardsScreen>();
 		Assert.True(RunUntil(() => extras.grid.GetComponentsInChildren<ExtraCardViewPrefab>(false).Length == 2));
+		// Its shop button opens the shop on its cards tab.
+		extras.SM_ShowShopBooster();
+		Assert.Equal("Shop", GlobalController.Instance.GetCurrentView());
+		Assert.Equal(GameSettings.ShopHalfTab, UITab.current.name);
+		Assert.True(RunUntil(() => store.tabCards.activeSelf));
 		gui.SM_ShowPowerCardsForm();
 
 		var power = gui.viewPowerCards.GetComponent<PowerCardsForm>();
 		Assert.True(RunUntil(() => power.gridCards.GetComponentsInChildren<CardPrefab>(false).Length == 2));
+	}
+
+	[Fact]
+	public void TheProfileAndTheCardsUsageScreenListTheOwnedCards()
+	{
+		BuyBoosters(1);
+
+		gui.SM_ShowProfile();
+		var profile = gui.viewProfile.GetComponent<ProfileForm>().cardsList;
+		Assert.True(RunUntil(() => profile.GetComponentsInChildren<ProfileCard>(false).Length == 2));
+		gui.SM_ShowCardsUsageForm();
+		var usage = gui.viewCardsUsage.GetComponent<CardsUsageForm>().cardsList;
+		Assert.True(RunUntil(() => usage.GetComponentsInChildren<ProfileCard>(false).Length == 2));
+		Assert.All(usage.GetComponentsInChildren<ProfileCard>(false), card => Assert.Equal("1", card.owned.text));
 	}
 
 	[Fact]
@@ -179,11 +201,14 @@ public class ShopTests : ServerTest
 		gui.SM_ShowCraftCardsForm();
 		var craft = gui.viewCraftCards.GetComponent<CraftCardsForm>();
 		var mine = craft.gridCards.GetComponentsInChildren<CraftCardPrefab>(false).Single(c => c.GetProduct().sku == "card_mine_pirates");
-		for (int i = 1; i <= 2; i++)
-		{
-			mine.SM_CardClicked();
-			Assert.True(RunUntil(() => craft.GetOccupiedSlotsCount() == i));
-		}
+		mine.SM_CardClicked();
+		Assert.True(RunUntil(() => craft.GetOccupiedSlotsCount() == 1));
+		// The second is dragged off the tile to the left and dropped on the empty slot, as the UI camera sends it.
+		UICamera.hoveredObject = mine.gameObject;
+		UICamera.currentTouch = new UICamera.MouseOrTouch { pressed = mine.gameObject, dragged = mine.gameObject };
+		mine.SendMessage("OnDrag", new Vector2(-1f, 0f));
+		craft.GetEmptySlot().SendMessage("OnDrop", UICamera.currentTouch.dragged);
+		Assert.Equal(2, craft.GetOccupiedSlotsCount());
 		craft.SM_CraftCard();
 		Assert.True(RunUntil(() => PopupStack.CurrentPopup != null && PopupStack.CurrentPopup.GetComponent<NewExtraCardDescriptionPopup>() != null));
 
