@@ -1,6 +1,7 @@
 // The prefabs a match is played with, as the built game ships them: the tiles' atlases and reticle, each
 // unit type's prefab (its type's UID, health bar and mesh), the teams' decks and their cards, the HUD's
-// sliding popups, a challenge's opening popup with its close button and its victory screen with its next button.
+// sliding popups, a challenge's opening popup with its close button and its victory screen with its next button,
+// an online match's submit-victory popup and victory screen.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -65,6 +66,18 @@ public static partial class GameHost
 		for (int i = 0; i < screen.stars.Length; i++)
 			screen.stars[i] = Child(prefab, "star", typeof(UISprite)).GetComponent<UISprite>();
 		EventDelegate.Add(Child(prefab, "next", typeof(UIEventTrigger)).GetComponent<UIEventTrigger>().onClick, () => GameController.Instance.ToNextTutorial());
+	}
+
+	/// <summary>An online match's end: the popup that offers to submit the won turn, and the victory screen (its extra card slots show their card's icon, its bonus in a row of its own).</summary>
+	static void OnlineVictory(HUD layout)
+	{
+		PlayerLoop.AddSceneComponent(Resources.Load<GameObject>("Prefabs/popup_confirm_defeat_novictoryscreen"), typeof(ConfirmPopup));
+		var screen = (VictoryScreen1)PlayerLoop.AddSceneComponent(layout.victoryScreen, typeof(VictoryScreen1));
+		layout.victoryScreen.AddComponent<Popup>();
+		Child(screen.extraCardsSlot, "ThumbsIconSprite", typeof(UISprite));
+		// A bonus's name and coins sit in a row of their own, shown while a bonus is counted.
+		var bonus = Child(layout.victoryScreen, "bonus", typeof(UIWidget)).transform;
+		screen.bonusNameLabel.transform.parent = screen.bonusLabel.transform.parent = bonus;
 	}
 
 	/// <summary>The match's camera: a rig carrying InGameCamera over the board, its camera under it, the shake animation on the rig; the target it orbits is made when the board is built.</summary>

@@ -136,8 +136,9 @@ public static partial class GameHost
 			PlayerLoop.AddSceneComponent(controller, typeof(StatsController));
 		}
 		initializer.gameControllerPrefab = controller;
-		// The popup a daily quest done in the match shows (the menu's, host/Profile.cs).
+		// The popups a daily quest done in the match and the day's quests asked for in it show (the menu's, host/Profile.cs).
 		controller.GetComponent<GameController>().dailyQuestsCompleatedPopup = Resources.Load<GameObject>("DailyQuestsCompletedPopup");
+		controller.GetComponent<GameController>().dailyQuestsPopup = Resources.Load<GameObject>("DailyQuestsPopup");
 		initializer.gameHUDPrefab = HudPrefab();
 		var grid = PlayerLoop.CreateSceneObject("GridManager", typeof(GridManager)).GetComponent<GridManager>();
 		grid.Hex = Resources.Load<GameObject>("Prefabs/TileBehaviour");
@@ -202,7 +203,23 @@ public static partial class GameHost
 		Resources.Load<GameObject>(UnitPointer.UNIT_POINTER).GetComponent<UnitPointer>().subMeshController.gameObject.AddComponent<SkinnedMeshRenderer>();
 		ChatLayout(hud, layout);
 		layout.newVersionAvailablePopup.AddComponent<Popup>();
+		// The Victory/Defeat banner: its text and the glory shown with a victory.
+		Child(layout.gameStateLabel, "label", typeof(UILabel));
+		new GameObject("HallAndGlory").transform.parent = layout.gameStateLabel.transform;
+		// The blitz countdown beside its hourglass, in a holder of their own; each player's clock, a widget with its time.
+		var countdown = Child(hud, "BlitzTimer", typeof(UIWidget));
+		layout.labelBlitzTimer.transform.parent = countdown.transform;
+		Child(countdown, "HourglassAnimated", typeof(UISprite));
+		foreach (var clock in new[] { layout.TimerLeft, layout.TimerRight })
+		{
+			clock.AddComponent<UISprite>();
+			Child(clock, "time", typeof(UILabel));
+		}
+		// The teams' life bars, each slider with its fill.
+		foreach (var bar in new[] { layout.team1HealthBar, layout.team2HealthBar })
+			bar.foregroundWidget = Child(bar.gameObject, "Foreground", typeof(UISprite)).GetComponent<UISprite>();
 		VictoryScreenChallenges(layout.victoryScreenChallenges);
+		OnlineVictory(layout);
 		return hud;
 	}
 }

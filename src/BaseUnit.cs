@@ -1165,7 +1165,7 @@ public partial class BaseUnit : BaseMessenger
             EventBus.Global.Send<BaseUnit>("unitOnDeath", this);
             OnDead(false);
         }
-        EventBus.Global.Send<BaseUnit>("unitOnHPChanged", this);
+        EventBus.Global.Send<BaseUnit>(GameEvents.SM_ShowUnit.ToString(), this);
         //Show damage info
         if (damageHealthText != null && !GameController.Instance.IsSimulating() && !GameController.Instance.SkipReplay)
         {
@@ -2180,8 +2180,10 @@ public partial class BaseUnit : BaseMessenger
     /// Sent on the global bus with the unit once it has its ID.
     /// </summary>
     public const string UNIT_INITIALIZED_EVENT = "unitUGotId";
-    public const string UNIT_ENVIRONMENT_CHANGED = "UNIT_ENVIRONMENT_CHANGED";
-    public const string UNIT_DESTROYED_EVENT = "UNIT_DESTROYED_EVENT";
+    // A unit built from the grid's data (HexGrid): an ability waiting for its owner finds it there.
+    public const string UNIT_ENVIRONMENT_CHANGED = EventConstants.NEW_UNIT_Created;
+    // The unit's own death (ReportAboutMyDeath sends unitDead on the Local channel, heard by its own listeners).
+    public const string UNIT_DESTROYED_EVENT = "unitDead";
     public const string UNIT_ATTACK_TILE = "UNIT_ATTACK_TILE";
     public const string UNIT_ATTACK_TILE_RESOLVED = "UNIT_ATTACK_TILE_RESOLVED";
 }

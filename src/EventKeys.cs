@@ -4,7 +4,8 @@ public static class EventNames
 {
 	public const string OnActionRandomizeFirstTurnEnd = "OnActionRandomizeFirstTurnEnd";
 	public const string OnActionsSubmitEnd = "OnActionsSubmitEnd";
-	public const string OnBattleIsDone = "OnBattleIsDone";
+	// A won or lost match: the HUD's Victory/Defeat banner.
+	public const string OnBattleIsDone = nameof(GameEvents.SM_ShowGameStateLabel);
 	public const string OnBattleReset = "OnBattleReset";
 	public const string OnCanNotUndo = "OnCanNotUndo";
 	public const string OnCardSelect = "OnCardSelect";
@@ -14,46 +15,54 @@ public static class EventNames
 	public const string OnCloseEndGamePopup = Constants.EventTutorialCompleted;
 	/// <summary>A poll of the current game answered with a change (NetworkController.OnEnterInCurrentGame sends NET_GAME_UPDATE).</summary>
 	public const string OnCurrentGameReceived = "NET_GAME_UPDATE";
-	public const string OnCurrentGameStateChange = "OnCurrentGameStateChange";
+	// The game state changed: the HUD (GameEvents.SM_GameStateDidChange) and the units (EventId.OnGameStateChanged) hear it.
+	public const string OnCurrentGameStateChange = nameof(GameEvents.SM_GameStateDidChange);
 	public const string OnDailyQuestsCompleted = Constants.EventCreateTutorialCompletedBuyCardsPopup;
-	public const string OnDeselectCard = "OnDeselectCard";
+	public const string OnDeselectCard = TutorialConstants.TUTORIAL_EVENT_ON_DESELECT_CARD;
 	public const string OnDeselectCardR = "OnDeselectCardR";
-	public const string OnExtraCardsRefresh = "OnExtraCardsRefresh";
+	public const string OnExtraCardsRefresh = nameof(GameEvents.SM_ReinforcementsDidAvailabelChange);
 	public const string OnForceDamageReplayed = "OnForceDamageReplayed";
 	public const string OnGameActionApplied = "OnGameActionApplied";
-	public const string OnGameListReceived = "OnGameListReceived";
+	public const string OnGameListReceived = EventConstants.LOBBY_GET_GAMES_COMPLETE;
 	public const string OnGamePauseStateChange = "OnGamePauseStateChange";
 	/// <summary>The game asked again for its moves answered (NetworkController.ReplayGame's answer, NET_GAME_OPEN).</summary>
 	public const string OnGameResponseReceived = "NET_GAME_OPEN";
 	/// <summary>The current game as the server answered it applied (NetworkController.OnCurrentGameResponse sends NET_GAME_OPENED).</summary>
 	public const string OnGameWasCheked = "NET_GAME_OPENED";
-	public const string OnGetDallyQuests = "OnGetDallyQuests";
+	public const string OnGetDallyQuests = Consts.DAILY_QUESTS_RESPONCE;
 	public const string OnHaveNotActionsForUndo = "OnHaveNotActionsForUndo";
 	public const string OnInterstitialClosed = "OnInterstitialClosed";
-	public const string OnInterstitialLoadFinished = "OnInterstitialLoadFinished";
+	// A submitted move refused as expired (NetworkController.OnMove): the turn is undone.
+	public const string OnInterstitialLoadFinished = "NET_GAME_MOVE_EXPIRED";
 	public const string GridLoaded = "GridLoaded";
 	public const string OnLoadNextTurn = "OnLoadNextTurn";
 	public const string OnMapSaved = "OnMapSaved";
-	public const string OnMaximumTurnTimerReached = "OnMaximumTurnTimerReached";
+	// The turn ended by its time: the HUD hides the blitz timers.
+	public const string OnMaximumTurnTimerReached = nameof(GameEvents.SM_StopTurnTimer);
 	public const string OnModeratorGive = "OnModeratorGive";
 	public const string OnMoveBlitzResponseReceive = "OnMoveBlitzResponseReceive";
 	public const string OnRealTimeReplayStarts = "OnRealTimeReplayStarts";
 	public const string OnReplayAction = "OnReplayAction";
 	public const string OnReplayStarts = "OnReplayStarts";
-	public const string OnSelectCard = "OnSelectCard";
-	public const string OnSelectCellArrow = "OnSelectCellArrow";
-	public const string OnSelectedCardChange = "OnSelectedCardChange";
-	public const string OnShowCustomAd = "OnShowCustomAd";
-	public const string OnShowRewards = "OnShowRewards";
+	public const string OnSelectCard = TutorialConstants.TUTORIAL_EVENT_ON_SELECT_CARD;
+	// The games list answered unchanged (NetworkController.OnGamesList).
+	public const string OnSelectCellArrow = "NET_SERVER_NOTUPDATE";
+	public const string OnSelectedCardChange = MessageType.OnCardSelected;
+	// The current game answered as expired (NetworkController.OnCurrentGameResponse): it is loaded again.
+	public const string OnShowCustomAd = "NET_GAME_EXPIRED";
+	// A finished online game's rewards: the HUD's victory screen with the reward's experience and rating.
+	public const string OnShowRewards = nameof(GameEvents.IM_ShowVictoryScreen);
 	public const string OnSubmitCanceled = "OnSubmitCanceled";
-	public const string OnTeamSwap = "OnTeamSwap";
+	public const string OnTeamSwap = EventId.OnTurnSwitched;
 	public const string OnToNextTutorialSelect = "OnToNextTutorialSelect";
-	public const string OnTurnEnds = "OnTurnEnds";
+	public const string OnTurnEnds = EventId.OnTurnEnded;
 	public const string OnTurnReady = "OnTurnReady";
-	public const string OnTurnStarts = "OnTurnStarts";
-	public const string OnTurnTimerChanged = "OnTurnTimerChanged";
-	public const string OnTurnTimerPausedChanged = "OnTurnTimerPausedChanged";
-	public const string OnTurnTimerStarted = "OnTurnTimerStarted";
+	// The turn's start, the end of a replayed turn and its team swap: the units' knockout count (EventId).
+	public const string OnTurnStarts = EventId.OnTurnStarted;
+	// The blitz turn timer's seconds: the HUD's countdown.
+	public const string OnTurnTimerChanged = nameof(GameEvents.IM_TurnTimerDidChange);
+	public const string OnTurnTimerPausedChanged = nameof(GameEvents.SM_PauseBlitzTimer);
+	public const string OnTurnTimerStarted = EventConstants.TIMER_START;
 	public const string OnUndoLastAction = "OnUndoLastAction";
 	public const string OnUnitDie = "OnUnitDie";
 	public const string OnUnitDying = "unitOnDeath";
@@ -135,7 +144,7 @@ public static class EventId
 	public const string LightFlash = "LightFlash";
 	public const string NetworkConnectionError = "NetworkConnectionError";
 	public const string NotEnoughWood = "NotEnoughWood";
-	public const string OnGameStateChanged = "OnGameStateChanged";
+	public const string OnGameStateChanged = EventNames.OnCurrentGameStateChange;
 	/// <summary>The submit-status event, one key with GameEvents.SM_GameSubmitStateDidChange.</summary>
 	public const string OnGameSubmitStatusChanged = "SM_GameSubmitStateDidChange";
 	public const string OnMineDestroyed = "OnMineDestroyed";
@@ -146,7 +155,7 @@ public static class EventId
 	public const string OnUsersMoved = "OnUsersMoved";
 	public const string PlaceCardToBoard = "PlaceCardToBoard";
 	public const string ResetAllAchiv = "ResetAllAchiv";
-	public const string SelectedCard = "SelectedCard";
+	public const string SelectedCard = TutorialConstants.TUTORIAL_EVENT_ON_SELECT_CARD;
 	public const string ShiftPopupsPosition = "ShiftPopupsPosition";
 	/// <summary>The shop's message to the player: PopupStack shows it (EventTypes.SHOW_MESSAGE).</summary>
 	public const string ShopMessage = EventTypes.SHOW_MESSAGE;
@@ -258,8 +267,10 @@ public static class EventTypes
 public static class EventEnum
 {
 	public const string CAMERA_INITIALISED = "CAMERA_INITIALISED";
-	public const string GAME_LAUNCHED = "GAME_LAUNCHED";
-	public const string ON_GAME_ACTION = "ON_GAME_ACTION";
+	// The camera placed over the board: the units' icons are scaled to it.
+	public const string GAME_LAUNCHED = CAMERA_INITIALISED;
+	// An action started (GameAction): the camera's place is kept with it, for its undo.
+	public const string ON_GAME_ACTION = TutorialConstants.TUTORIAL_EVENT_ACTION_STARTED;
 	public const string SCALE_UPDATE = "SCALE_UPDATE";
 	/// <summary>The in-game camera centres on the board, then frames it, once it is built: GridManager sends GridLoaded.</summary>
 	public const string SET_500 = EventNames.GridLoaded;
@@ -271,7 +282,7 @@ public static class MessageName
 {
 	public const string ON_CARD_SWAPPED = "ON_CARD_SWAPPED";
 	public const string ON_CARD_TO_USE = "ON_CARD_TO_USE";
-	public const string ON_CARD_USED = "ON_CARD_USED";
+	public const string ON_CARD_USED = nameof(GameEvents.SM_CardStatusChanged);
 	public const string ON_SELECT_CARD = "ON_SELECT_CARD";
 	public const string ON_SHOP_PREVIEW_CARD = "ON_SHOP_PREVIEW_CARD";
 }
@@ -282,8 +293,8 @@ public static class MessageName
 public static class MessageType
 {
 	public const string OnCardSelected = "OnCardSelected";
-	public const string OnSwitchToExtraCardDeck = "OnSwitchToExtraCardDeck";
-	public const string OnSwitchToNormalCardDeck = "OnSwitchToNormalCardDeck";
+	public const string OnSwitchToExtraCardDeck = nameof(GameEvents.SM_ShowExtraPanel);
+	public const string OnSwitchToNormalCardDeck = nameof(GameEvents.SM_HideExtraPanel);
 	public const string OnUpdateCardsButtonText = "OnUpdateCardsButtonText";
 	public const string OnUpdateDeckCardsPosition = "OnUpdateDeckCardsPosition";
 }
@@ -404,7 +415,8 @@ public static class GameEvent
 	public const string GAME_SUBMITED_SUCCESSFULLY = "NET_GAME_MOVE";
 	/// <summary>A language checkbox turned on (LanguageCheckboxValue raises it as Events.OnLanguageChanged).</summary>
 	public const string GUIController_Index_BackEvent = "OnLanguageChanged";
-	public const string GameController_EndGameRequestReceived = "GameController_EndGameRequestReceived";
+	// A game-ending move answered (NetworkController.OnMove sends NET_GAME_END).
+	public const string GameController_EndGameRequestReceived = "NET_GAME_END";
 	/// <summary>The submit-status event, one key with GameEvents.SM_GameSubmitStateDidChange.</summary>
 	public const string GameController_GameSubmitStateChange = "SM_GameSubmitStateDidChange";
 	public const string GameController_NotificationShow = "GameController_NotificationShow";
@@ -440,14 +452,17 @@ public static class TutorialConstants
 	public const string TUTORIAL_EVENT_ON_EXIT_HELP = "TUTORIAL_EVENT_ON_EXIT_HELP";
 	public const string TUTORIAL_EVENT_ON_EXIT_INFO_PANEL = "TUTORIAL_EVENT_ON_EXIT_INFO_PANEL";
 	public const string TUTORIAL_EVENT_ON_EXIT_MESSAGE = "TUTORIAL_EVENT_ON_EXIT_MESSAGE";
-	public const string TUTORIAL_EVENT_ON_MESSAGE_CLEANUP_NEXT = "TUTORIAL_EVENT_ON_MESSAGE_CLEANUP_NEXT";
+	// A tutorial message clicked: the next step's indicators are cleaned.
+	public const string TUTORIAL_EVENT_ON_MESSAGE_CLEANUP_NEXT = TUTORIAL_EVENT_ON_CLEAN_NEXT_ACTION;
 	public const string TUTORIAL_EVENT_ON_MESSAGE_CLEANUP_NEXT2 = "TUTORIAL_EVENT_ON_MESSAGE_CLEANUP_NEXT2";
 	public const string TUTORIAL_EVENT_ON_MESSAGE_CLEANUP_NEXT3 = "TUTORIAL_EVENT_ON_MESSAGE_CLEANUP_NEXT3";
-	public const string TUTORIAL_EVENT_ON_SELECT_CARD = "TUTORIAL_EVENT_ON_SELECT_CARD";
+	// A card selected (GameController.OnSelectCard): the tutorial's step, the HUD's turn splash and the units' small info hear it.
+	public const string TUTORIAL_EVENT_ON_SELECT_CARD = nameof(GameEvents.SM_CardSelected);
 	public const string TUTORIAL_EVENT_ON_TWO_CLICK_DIRECTION = "TUTORIAL_EVENT_ON_TWO_CLICK_DIRECTION";
 	// What a unit sends when it is selected or deselected (BaseUnit.IsSelected).
 	public const string TUTORIAL_EVENT_ON_UNIT_SELECTED = "unitSelectChanged";
-	public const string TUTORIAL_EVENT_ON_WAIT_FOR_GAME_INFO_CLOSE = "TUTORIAL_EVENT_ON_WAIT_FOR_GAME_INFO_CLOSE";
+	// The tutorial's panels closed: its indicators and speech board go.
+	public const string TUTORIAL_EVENT_ON_WAIT_FOR_GAME_INFO_CLOSE = TUTORIAL_EVENT_ON_EXIT_INFO_PANEL;
 	// What GameController sends when the tutorial's welcome message is closed.
 	public const string TUTORIAL_EVENT_ON_WELCOME_MESSAGE_CLOSED = EventNames.OnWelcomeMesageClosed;
 }

@@ -32,13 +32,13 @@ public class StatsController : MonoBehaviour
 	private void OnEnable()
 	{
 		EventBus.Register("OnRestart", OnRestart);
-		EventBus.Register<GameSubmitState.SubmitStatus>("SubmitStatus", OnSubmitStatusChanged);
+		EventBus.Register<GameSubmitState.SubmitStatus>(EventId.OnGameSubmitStatusChanged, OnSubmitStatusChanged);
 	}
 
 	private void OnDisable()
 	{
 		EventBus.Unregister("OnRestart", OnRestart);
-		EventBus.Unregister<GameSubmitState.SubmitStatus>("SubmitStatus", OnSubmitStatusChanged);
+		EventBus.Unregister<GameSubmitState.SubmitStatus>(EventId.OnGameSubmitStatusChanged, OnSubmitStatusChanged);
 		registeredEvents.Clear();
 	}
 

@@ -498,6 +498,17 @@ public sealed partial class GameServer
         // drops a poll's answer for another game than the one loaded).
         answer["playerTurn"] = game.Id;
         answer["winCode"] = game.ResultFor(me.Id).ToString();
+        if (game.Status == GameStatus.Finished)
+        {
+            // The player's reward for the game (GameResponse.rewards, and as text under "x" the one
+            // the victory screen reads): its Elo change and its points (two a win, one a loss).
+            int won = game.ResultFor(me.Id), elo = won * game.EloChange, points = won > 0 ? 2 : 1;
+            var reward = new Json { { "elo", new Json { { "before", me.Elo - elo }, { "by", elo }, { "after", me.Elo } } },
+                { "experience", new Json { { "before", Points(me) - points }, { "by", points }, { "after", Points(me) } } } };
+            answer["rewards"] = new List<object> { reward };
+            answer["x"] = System.Text.Json.JsonSerializer.Serialize<Dictionary<string, object>>(reward);
+            answer["goalsDiff"] = won;
+        }
         return answer;
     }
 }

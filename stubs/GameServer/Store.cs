@@ -85,6 +85,8 @@ internal sealed class Game
     /// <summary>The mark the game began with.</summary>
     public string InitialServerData = string.Empty;
     public int WinnerId;
+    /// <summary>The Elo points its end moved from the loser to the winner (0 unrated).</summary>
+    public int EloChange;
     /// <summary>The player who made the last move (or gave the game up).</summary>
     public int LastMoverId;
     /// <summary>Players who have not looked at the game since it ended.</summary>
@@ -264,6 +266,7 @@ internal sealed class Store
         {
             double expected = 1.0 / (1.0 + Math.Pow(10.0, (loser.Elo - winner.Elo) / 400.0));
             int change = (int)Math.Round(EloFactor * (1.0 - expected));
+            game.EloChange = change;
             winner.Elo += change;
             loser.Elo -= change;
         }

@@ -122,6 +122,19 @@ public class MatchTests : ServerTest
 	}
 
 	[Fact]
+	public void AHitOnTheEnemysVictoryUnitMovesItsTeamsLifeBar()
+	{
+		NewHotSeatGame();
+		Tap(1, 1); Tap(3, 1);
+		Tap(3, 1); Tap(5, 1);
+		Tap(5, 1); Tap(6, 2);
+
+		Assert.Equal(8, At(6, 2).GetUnit().CurrentHealth);
+		Assert.Equal(8f / 12f, HUD.Instance.team2HealthBar.value, 3);
+		Assert.Equal(1f, HUD.Instance.team1HealthBar.value);
+	}
+
+	[Fact]
 	public void SurrenderingLosesTheMatch()
 	{
 		NewHotSeatGame();

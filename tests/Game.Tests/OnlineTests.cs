@@ -167,6 +167,34 @@ public class OnlineTests : ServerTest
 	}
 
 	[Fact]
+	public void AWonOnlineMatchOffersToSubmitTheWinThenShowsTheVictoryAndTheVictoryScreenWithItsRewards()
+	{
+		var joiner = OpenFromTheLobby("Winner", out string game);
+		RunUntil(() => GameController.Instance != null && GameController.Instance.CurrentTurn != null);
+		// Turn one: the knight walks beside the enemy's victory unit and strikes it (12 to 8); the other player passes.
+		MatchTests.Tap(1, 1); MatchTests.Tap(3, 1);
+		MatchTests.Tap(3, 1); MatchTests.Tap(5, 1);
+		MatchTests.Tap(5, 1); MatchTests.Tap(6, 2);
+		HUD.Instance.SM_SubmitTurn();
+		RunUntil(() => !GameController.IsPlayerTurn());
+		var map = joiner.Call("game/replay", "challengeId", game).GetProperty("currentRoundDataMap").GetString().toObject<Map>();
+		map.actions = new System.Collections.Generic.List<GameActionData>();
+		joiner.Call("api", "challengeId", game, "GameWonLostDraw", "0", "Map", MiniJSON.jsonEncode(map));
+		Assert.True(RunUntil(() => GameController.IsPlayerTurn() && !GameController.Instance.IsReplaying()));
+
+		// Turn two: two more strikes fell it. The win is offered for submission; once submitted, the banner and the victory screen with the rated game's rewards.
+		MatchTests.Tap(5, 1); MatchTests.Tap(6, 2);
+		MatchTests.Tap(5, 1); MatchTests.Tap(6, 2);
+		Assert.True(RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.GetComponent<ConfirmPopup>() != null));
+		PopupStack.CurrentPopup.SendMessage("DM_OnChoice1");
+		Assert.True(RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.GetComponent<VictoryScreen1>() != null));
+		var screen = PopupStack.CurrentPopup.GetComponent<VictoryScreen1>();
+		Assert.Equal("Label_Victory", HUD.Instance.gameStateLabel.GetComponentInChildren<UILabel>().text);
+		Assert.True(RunUntil(() => screen.XPScoresLabel.text == "2"));
+		Assert.Equal(("1016", "(16)"), (screen.skillRatingLabel.text, screen.skillRatingDeltaLabel.text));
+	}
+
+	[Fact]
 	public void TwoPlayersAskingForBlitzArePairedTheWaitingOnesMatchOpensTheirMovesReachEachOtherAndItEndsWhenOneGivesUp()
 	{
 		var gui = SignInWithTeam("Quick");
