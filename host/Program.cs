@@ -81,6 +81,8 @@ public static partial class GameHost
 		camera.transform.parent = root.transform;
 		var gui = root.GetComponent<GUIController>();
 		gui.background.AddComponent<UIPanel>();
+		// The splash's play-online button, enabled while the player is signed in.
+		gui.btnPlayOnline.AddComponent<UIButton>();
 		MainPopups(gui);
 		foreach (var (field, screen) in Screens)
 		{
@@ -112,13 +114,16 @@ public static partial class GameHost
 		root.SetActive(true);
 	}
 
-	/// <summary>The wheel of fortune's scene: the wheel, its turning speed (degrees a second), the girl animated by an Animator.</summary>
+	/// <summary>The wheel of fortune's scene: the wheel, its turning speed (degrees a second) and its segments' slots, the girl animated by an Animator.</summary>
 	static void BuildWheel()
 	{
 		var go = PlayerLoop.CreateSceneObject(WheelScene, typeof(WheelOfFortune));
 		var wheel = go.GetComponent<WheelOfFortune>();
 		wheel.wheel.maxSpeed = 720f;
 		wheel._girlAnimation.gameObject.AddComponent<Animator>();
+		// A slot on each of the wheel's segments, showing its prize's icon.
+		wheel.slots = new GameObject[wheel.wheel.wheelConfig.Length];
+		for (int i = 0; i < wheel.slots.Length; i++) wheel.slots[i] = Child(wheel.wheel.gameObject, "slot" + i, typeof(UISprite));
 		go.SetActive(true);
 	}
 
@@ -220,6 +225,7 @@ public static partial class GameHost
 			bar.foregroundWidget = Child(bar.gameObject, "Foreground", typeof(UISprite)).GetComponent<UISprite>();
 		VictoryScreenChallenges(layout.victoryScreenChallenges);
 		OnlineVictory(layout);
+		MatchPopups(layout);
 		return hud;
 	}
 }
