@@ -49,8 +49,8 @@ public partial class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 	{
 		// The PREFERENCES_EVENT handler is the PreferencesResponse overload of OpponentAccept.
 		// TimerTryAgainPressed raises this event from this same popup.
-		EventBus.Subscribe("CONNECTION_TIMER_EVENT", new Callback<int>(this.ConnectionTimerUpdated));
-		EventBus.Subscribe("BLITZ_INVITE_ACCEPTED_EVENT", new Callback<GameReference>(this.OpponentAccept));
+		EventBus.Subscribe("NET_UPDATE_LOBBY_MODE", new Callback<int>(this.ConnectionTimerUpdated));
+		EventBus.Subscribe("NET_BLITZ_CONFIRM", new Callback<GameReference>(this.OpponentAccept));
 		EventBus.Subscribe("PREFERENCES_EVENT", new Callback<PreferencesResponse>(this.OpponentAccept));
 	}
 
@@ -58,8 +58,8 @@ public partial class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 	{
 		// Fresh delegates are passed here. C# delegates with the same target and method compare
 		// equal, so these match the ones added in OnEnable.
-		EventBus.Unsubscribe("CONNECTION_TIMER_EVENT", new Callback<int>(this.ConnectionTimerUpdated));
-		EventBus.Unsubscribe("BLITZ_INVITE_ACCEPTED_EVENT", new Callback<GameReference>(this.OpponentAccept));
+		EventBus.Unsubscribe("NET_UPDATE_LOBBY_MODE", new Callback<int>(this.ConnectionTimerUpdated));
+		EventBus.Unsubscribe("NET_BLITZ_CONFIRM", new Callback<GameReference>(this.OpponentAccept));
 		EventBus.Unsubscribe("PREFERENCES_EVENT", new Callback<PreferencesResponse>(this.OpponentAccept));
 	}
 

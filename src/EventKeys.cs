@@ -76,13 +76,16 @@ public static class EventConstants
 	public const string BLITZ_WHAT_HAPPENS_BUTTON_TAPPED = "BLITZ_WHAT_HAPPENS_BUTTON_TAPPED";
 	public const string CARD_CLICKED = "CARD_CLICKED";
 	public const string CARD_DRAW_START = "CARD_DRAW_START";
-	public const string CARD_PLACED = "CARD_PLACED";
+	// The blitz cheat check's reports to the opponent (WebSocketController) follow the match's own events:
+	// a card used on a tile, a card selected, an action applied, the battle's end, the turn timer's start
+	// and its maximum reached.
+	public const string CARD_PLACED = MessageName.ON_CARD_USED;
 	public const string CARD_REVEALED_UNPLACED = "CARD_REVEALED_UNPLACED";
-	public const string CARD_SELECTED = "CARD_SELECTED";
+	public const string CARD_SELECTED = EventNames.OnSelectCard;
 	public const string COIN_SHOWER_EXIT_FROM_LEFT = "COIN_SHOWER_EXIT_FROM_LEFT";
 	public const string COIN_SHOWER_EXIT_FROM_RIGHT = "COIN_SHOWER_EXIT_FROM_RIGHT";
-	public const string GAME_ACTION = "GAME_ACTION";
-	public const string GAME_OVER = "GAME_OVER";
+	public const string GAME_ACTION = EventNames.OnGameActionApplied;
+	public const string GAME_OVER = EventNames.OnBattleIsDone;
 	public const string GIFT_COLLECTED_SUCCESS = "GIFT_COLLECTED_SUCCESS";
 	// A chat message pushed on the socket: the chat reads it as NetworkController's index answer.
 	public const string INDEX_RESPONSE = "NET_INDEX";
@@ -94,7 +97,8 @@ public static class EventConstants
 	public const string NEW_UNIT_Created = "NEW_UNIT_Created";
 	// The push channel (re)connects when the player is signed in: at the start's login and each later one.
 	public const string PLAYER_BACK_FROM_BACKGROUND = "NET_LOGGED_IN";
-	public const string PLAYER_IN_BACKGROUND = "PLAYER_IN_BACKGROUND";
+	// ... and disconnects when the player signs out.
+	public const string PLAYER_IN_BACKGROUND = "NET_LOGOUT";
 	// The player's preferences answered and saved (NetworkController.OnPreferences).
 	public const string PLAYER_UPDATE_PREFERENCES = Consts.USER_SCORE_LOADED;
 	public const string RELEASE_DRAGGED_CARD = "RELEASE_DRAGGED_CARD";
@@ -113,8 +117,8 @@ public static class EventConstants
 	public const string RESEND_SHARED_ACTION_TRAP = "RESEND_SHARED_ACTION_TRAP";
 	public const string RESEND_SHARED_ACTION_WHEEL = "RESEND_SHARED_ACTION_WHEEL";
 	public const string SHOP_RESPONSE = "SHOP_RESPONSE";
-	public const string TIMER_FIRED = "TIMER_FIRED";
-	public const string TIMER_START = "TIMER_START";
+	public const string TIMER_FIRED = EventNames.OnMaximumTurnTimerReached;
+	public const string TIMER_START = EventNames.OnTurnTimerStarted;
 	public const string TOPUP_SUCCESS = "TOPUP_SUCCESS";
 }
 

@@ -871,12 +871,12 @@ public class WebSocketController : MonoBehaviour
                             }
                         case "blitz_start_ok":
                             {
-                                EventManager.SendEvent("BLITZ_TIMER_START");
+                                EventManager.SendEvent(GameEvents.SM_BlitzStart.ToString());
                                 break;
                             }
                         case "blitz_start_error":
                             {
-                                EventManager.SendEvent("BLITZ_TIMER_START");
+                                EventManager.SendEvent(GameEvents.SM_BlitzStart.ToString());
                                 break;
                             }
                         case "receive_message":
