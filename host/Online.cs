@@ -9,7 +9,7 @@ public static partial class GameHost
 	/// the team selection's tile (FreeTeamPrefab, its picture and text) and the team description's
 	/// Try and Choose buttons (FreeTeamSelector) and its price's layout;
 	/// setup's team row prefab (TeamSetupPrefab with the sprite its toggle lights) and its option
-	/// toggles (their marker, their sprite and collider, a group a pair), the grid centring on the chosen team; the
+	/// toggles (their marker, their sprite and collider, a group a pair), the grid centring on the chosen team, its TeamInfoForm; the
 	/// start button's collider and UIButton; the blitz match listener and the blitz screen's
 	/// first-visit message; the popup telling a challenge is made and the one a friend's challenge asks to accept or decline.
 	/// </summary>
@@ -44,6 +44,8 @@ public static partial class GameHost
 		setup.casualToggle.group = setup.rankedToggle.group = 2;
 		setup.quickToggle.group = setup.standardToggle.group = 3;
 		setup.grid.gameObject.AddComponent<UICenterOnChild>();
+		// A locked team's info, as the shop shows it.
+		TeamInfo(gui.viewSetup);
 		// A hot-seat game shows the second player's avatar tinted through its material.
 		setup.avatarOpponent.material = new Material((Shader)null);
 

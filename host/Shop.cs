@@ -12,12 +12,7 @@ public static partial class GameHost
 	{
 		StoreRows();
 		DescriptionPopups();
-		// TeamInfoForm opens a product's description in the store's sliding popup.
-		var info = new GameObject("TeamInfo");
-		info.transform.parent = gui.viewShop.transform;
-		var sliding = (SlidingPopup)PlayerLoop.AddSceneComponent(info, typeof(SlidingPopup));
-		info.AddComponent<UIPanel>();
-		info.AddComponent<TeamInfoForm>().slidingPopup = gui.viewShop.GetComponent<StoreForm>().slidingPopup = sliding;
+		gui.viewShop.GetComponent<StoreForm>().slidingPopup = TeamInfo(gui.viewShop);
 		// The shop's tab buttons that another screen checks as it opens the shop on its tab.
 		foreach (var tab in new[] { GameSettings.ShopHalfTab, GameSettings.ShopBoosterTab, GameSettings.ShopFullTab }) Child(gui.TabsInShopContainer, tab, typeof(UITab));
 		CraftScreen(gui.viewCraftCards.GetComponent<CraftCardsForm>());
@@ -149,6 +144,17 @@ public static partial class GameHost
 	}
 
 	static readonly HashSet<GameObject> s_Authored = new HashSet<GameObject>();
+
+	/// <summary>A screen's TeamInfoForm: it opens a product's description in a sliding popup of its own.</summary>
+	static SlidingPopup TeamInfo(GameObject view)
+	{
+		var info = new GameObject("TeamInfo");
+		info.transform.parent = view.transform;
+		var sliding = (SlidingPopup)PlayerLoop.AddSceneComponent(info, typeof(SlidingPopup));
+		info.AddComponent<UIPanel>();
+		info.AddComponent<TeamInfoForm>().slidingPopup = sliding;
+		return sliding;
+	}
 
 	/// <summary>A price lays its parts out with the UITablePositioned on its own object.</summary>
 	static void Priced(PricingLabel price)

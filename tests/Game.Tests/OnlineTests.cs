@@ -63,6 +63,23 @@ public class OnlineTests : ServerTest
 	}
 
 	[Fact]
+	public void ALockedTeamPickedInSetupShowsItsDescriptionToBuyAndTheOwnedTeamStaysChosen()
+	{
+		var gui = SignInWithTeam("Picker");
+		gui.SM_ShowSetupForm();
+		RunUntil(() => Screen() == "Setup");
+		PlayerLoop.RunFrames(5);
+		var teams = gui.viewSetup.GetComponent<SetupForm>().grid.GetComponentsInChildren<UIToggle>(false);
+		teams[1].value = true;
+		TeamDescriptionPopup description = null;
+		Assert.True(RunUntil(() => (description = gui.viewSetup.GetComponentInChildren<TeamDescriptionPopup>()) != null));
+
+		Assert.Equal(Localization.Localize(TeamsConfig.Instance.Teams[1].name), description.labelName.text);
+		Assert.True(description.buttonBuy.gameObject.activeSelf);
+		Assert.True(teams[0].value);
+	}
+
+	[Fact]
 	public void RankedQuickGamesAgainstARandomOpponentAndANamedFriendShowInBothPlayersLobbies()
 	{
 		var friend = new OtherPlayer(server, "Friend");
