@@ -127,7 +127,7 @@ public static class EventConstants
 	public const string RESEND_SHARED_ACTION_WHEEL = "RESEND_SHARED_ACTION_WHEEL";
 	public const string SHOP_RESPONSE = "SHOP_RESPONSE";
 	public const string TIMER_FIRED = EventNames.OnMaximumTurnTimerReached;
-	public const string TIMER_START = EventNames.OnTurnTimerStarted;
+	public const string TIMER_START = "TIMER_START";
 	public const string TOPUP_SUCCESS = "TOPUP_SUCCESS";
 }
 
