@@ -175,6 +175,18 @@ public class MissionTests : ServerTest
 	}
 
 	[Fact]
+	public void APassedMissionsRewardTappedOnTheMapShowsTheTeachersRewardPreview()
+	{
+		EnterNextMission(OpenMissionMap());
+		HUD.Instance.LeaveGameByRecipientEvent();
+		RunUntil(() => Application.loadedLevelName == GameHost.MainScene && GUIController.Instance.viewSubChallenges.activeInHierarchy);
+		var map = GUIController.Instance.viewSubChallenges.GetComponent<ChallengesForm>();
+		map.missionsContainer.GetComponentInChildren<MissionPassedPrefab>().SM_ClaimRewardClick();
+
+		Assert.Equal(map.teacherChallengeRewardPreview.name + "(Clone)", PopupStack.CurrentPopup.name);
+	}
+
+	[Fact]
 	public void LeavingAPlainTutorialLeavesItUncompleted()
 	{
 		ToTheNextTutorial();
