@@ -62,7 +62,7 @@ public static class EventNames
 	// The blitz turn timer's seconds: the HUD's countdown.
 	public const string OnTurnTimerChanged = nameof(GameEvents.IM_TurnTimerDidChange);
 	public const string OnTurnTimerPausedChanged = nameof(GameEvents.SM_PauseBlitzTimer);
-	public const string OnTurnTimerStarted = EventConstants.TIMER_START;
+	public const string OnTurnTimerStarted = "OnTurnTimerStarted";
 	public const string OnUndoLastAction = "OnUndoLastAction";
 	public const string OnUnitDie = "OnUnitDie";
 	public const string OnUnitDying = "unitOnDeath";
