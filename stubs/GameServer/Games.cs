@@ -493,6 +493,13 @@ public sealed partial class GameServer
 
     static string Hand(string deck) { return deck.StartsWith("{") ? "{\"deck\":" + deck + "}" : "{}"; }
 
+    List<object> ExtraCards(User player)
+    {
+        var cards = player == null ? new List<object>() : CardEntries(player);
+        foreach (Json card in cards) card["in_use"] = card["available"];
+        return cards;
+    }
+
     /// <summary>
     /// A game as GameResponse reads it. The game's own code (posted as "code" with a move) is not
     /// sent back: "code" is the answer's result code.
@@ -530,10 +537,24 @@ public sealed partial class GameServer
         answer["currentRoundDataMap"] = game.Map;
         answer["hand"] = Hand(first ? game.ChallengerDeck : game.OpponentDeck);
         answer["opponentHand"] = Hand(first ? game.OpponentDeck : game.ChallengerDeck);
+        // The extra cards each player owns, every one of them taken into the game (CardProfile's in_use).
+        answer["extraCards"] = ExtraCards(me);
+        answer["opponentExtraCards"] = ExtraCards(store.FindUser(game.OtherOf(me.Id)));
         // The game's id, as a set-up answer carries it (NetworkController.OnEnterInCurrentGame
         // drops a poll's answer for another game than the one loaded).
         answer["playerTurn"] = game.Id;
         answer["winCode"] = game.ResultFor(me.Id).ToString();
+        if (game.Status == GameStatus.Finished)
+        {
+            // The player's reward for the game (GameResponse.rewards, and as text under "x" the one
+            // the victory screen reads): its Elo change and its points (two a win, one a loss).
+            int won = game.ResultFor(me.Id), elo = won * game.EloChange, points = won > 0 ? 2 : 1;
+            var reward = new Json { { "elo", new Json { { "before", me.Elo - elo }, { "by", elo }, { "after", me.Elo } } },
+                { "experience", new Json { { "before", Points(me) - points }, { "by", points }, { "after", Points(me) } } } };
+            answer["rewards"] = new List<object> { reward };
+            answer["x"] = System.Text.Json.JsonSerializer.Serialize<Dictionary<string, object>>(reward);
+            answer["goalsDiff"] = won;
+        }
         return answer;
     }
 }

@@ -122,6 +122,19 @@ public class MatchTests : ServerTest
 	}
 
 	[Fact]
+	public void AHitOnTheEnemysVictoryUnitMovesItsTeamsLifeBar()
+	{
+		NewHotSeatGame();
+		Tap(1, 1); Tap(3, 1);
+		Tap(3, 1); Tap(5, 1);
+		Tap(5, 1); Tap(6, 2);
+
+		Assert.Equal(8, At(6, 2).GetUnit().CurrentHealth);
+		Assert.Equal(8f / 12f, HUD.Instance.team2HealthBar.value, 3);
+		Assert.Equal(1f, HUD.Instance.team1HealthBar.value);
+	}
+
+	[Fact]
 	public void SurrenderingLosesTheMatch()
 	{
 		NewHotSeatGame();
@@ -257,15 +270,15 @@ public class MatchTests : ServerTest
 		}
 		Assert.True(Vector3.Distance(camera.transform.position, camera.target.position) < distance);
 	}
-	/// <summary>A player's click (or clicks) that opens a popup carrying T, which the shade's click closes.</summary>
-	static T Opens<T>(System.Action click) where T : Component
+	/// <summary>A player's click (or clicks) that opens a popup carrying T, which its close button closes.</summary>
+	internal static T Opens<T>(System.Action click) where T : Component
 	{
 		click();
 		Assert.True(RunUntil(() => PopupStack.popupsOpen));
+		PlayerLoop.RunFrames(10);
 		var popup = PopupStack.CurrentPopup.GetComponentInChildren<T>();
-		PopupStack.Instance.shaderSimple.SendMessage("OnClick");
-		PlayerLoop.RunFrames(5);
-		Assert.False(PopupStack.popupsOpen);
+		PopupStack.CurrentPopup.GetComponent<Popup>().SM_ClosePopup();
+		Assert.True(RunUntil(() => !PopupStack.popupsOpen));
 		return popup;
 	}
 

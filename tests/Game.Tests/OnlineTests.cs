@@ -107,10 +107,16 @@ public class OnlineTests : ServerTest
 		}
 	}
 
-	// The player sets up a game, another player joins it, and the player opens it from the lobby.
-	OtherPlayer OpenFromTheLobby(string name, out string game)
+	// The player sets up a game (owning the extra card given, bought on its other device), another player joins it, and the player opens it from the lobby.
+	OtherPlayer OpenFromTheLobby(string name, out string game, string extraCard = null)
 	{
 		var gui = SignInWithTeam(name);
+		if (extraCard != null)
+		{
+			var device = new OtherPlayer(server, "player@example.org", "secret");
+			device.Call("user/update", "coins", "150");
+			device.Call("shop/purchase", "sku", extraCard, "quantity", "1");
+		}
 		SetUpAndStart(gui, false, false);
 		var joiner = new OtherPlayer(server, "Joiner");
 		game = joiner.Call("lobby/setup", "team", "2", "gameType", "0").GetProperty("playerTurn").ToString();
@@ -204,6 +210,34 @@ public class OnlineTests : ServerTest
 		Assert.Equal(2, NetworkController.Instance.currentGame.move);
 		Assert.True(RunUntil(() => enemy.GetTile() == MatchTests.At(3, 2)));
 		Assert.Equal(MatchTests.At(3, 1), knight.GetTile());
+	}
+
+	[Fact]
+	public void AWonOnlineMatchOffersToSubmitTheWinThenShowsTheVictoryAndTheVictoryScreenWithItsRewards()
+	{
+		var joiner = OpenFromTheLobby("Winner", out string game);
+		RunUntil(() => GameController.Instance != null && GameController.Instance.CurrentTurn != null);
+		// Turn one: the knight walks beside the enemy's victory unit and strikes it (12 to 8); the other player passes.
+		MatchTests.Tap(1, 1); MatchTests.Tap(3, 1);
+		MatchTests.Tap(3, 1); MatchTests.Tap(5, 1);
+		MatchTests.Tap(5, 1); MatchTests.Tap(6, 2);
+		HUD.Instance.SM_SubmitTurn();
+		RunUntil(() => !GameController.IsPlayerTurn());
+		var map = joiner.Call("game/replay", "challengeId", game).GetProperty("currentRoundDataMap").GetString().toObject<Map>();
+		map.actions = new System.Collections.Generic.List<GameActionData>();
+		joiner.Call("api", "challengeId", game, "GameWonLostDraw", "0", "Map", MiniJSON.jsonEncode(map));
+		Assert.True(RunUntil(() => GameController.IsPlayerTurn() && !GameController.Instance.IsReplaying()));
+
+		// Turn two: two more strikes fell it. The win is offered for submission; once submitted, the banner and the victory screen with the rated game's rewards.
+		MatchTests.Tap(5, 1); MatchTests.Tap(6, 2);
+		MatchTests.Tap(5, 1); MatchTests.Tap(6, 2);
+		Assert.True(RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.GetComponent<ConfirmPopup>() != null));
+		PopupStack.CurrentPopup.SendMessage("DM_OnChoice1");
+		Assert.True(RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.GetComponent<VictoryScreen1>() != null));
+		var screen = PopupStack.CurrentPopup.GetComponent<VictoryScreen1>();
+		Assert.Equal("Label_Victory", HUD.Instance.gameStateLabel.GetComponentInChildren<UILabel>().text);
+		Assert.True(RunUntil(() => screen.XPScoresLabel.text == "2"));
+		Assert.Equal(("1016", "(16)"), (screen.skillRatingLabel.text, screen.skillRatingDeltaLabel.text));
 	}
 
 	[Fact]
@@ -312,5 +346,26 @@ public class OnlineTests : ServerTest
 		Assert.True(lobby.startFirstGame.activeSelf);
 		Assert.False(lobby.labelWaiting.activeSelf);
 		Assert.Equal(0, lobby.grid.transform.childCount);
+	}
+
+	[Fact]
+	public void AnOnlineMatchHoldsTheExtraCardsThePlayerOwnsOneIsPlayedAndTheOpponentsLabelOffersTheSpyglass()
+	{
+		OpenFromTheLobby("Extra", out _, "card_potion_pirates");
+		RunUntil(() => GameController.Instance != null && GameController.Instance.CurrentTurn != null);
+		var hud = HUD.Instance;
+		System.Action own = hud.SM_Team1LabelClicked, other = hud.SM_Team2LabelClicked;
+
+		// The player set the game up: its team is team 1. Its label's double click shows its cards, the opponent's offers the spyglass.
+		Assert.NotNull(MatchTests.Opens<ReinforcementContentPrefab>(() => { own(); own(); }));
+		Assert.NotNull(MatchTests.Opens<SpyglassDescriptionPopup>(() => { other(); other(); }));
+
+		// The potion the player owns is its one extra card; played on its knight, it is used up.
+		var potion = GameController.Instance.CurrentDeck.cards.Single(c => c.IsExtra);
+		Assert.Equal((81, 1), (potion.uid, potion.Counter));
+		MessageRouter.Broadcast(EventNames.OnCardSelect, potion);
+		MatchTests.Tap(1, 1);
+		Assert.Equal(0, potion.Counter);
+		Assert.Equal(1, GameController.Instance.GetActionsCount());
 	}
 }
