@@ -13,6 +13,20 @@ public static partial class GameHost
 			info.gameObject.AddComponent<Popup>().freeToClose = true;
 			info.gameObject.AddComponent<PopupIdentifier>().popupType = PopupIdentifier.PopupType.UserInfo;
 			FadingButton(info.reinforcementButton);
+			// The friend request button shows once the opponent's profile tells its state; a request to the player
+			// opens the friend's description, its two buttons accepting and declining.
+			info.FriendRequestButton.SetActive(false);
+			info.friendDescription = Resources.Load<GameObject>("FriendDescription");
+			var buttons = Child(info.friendDescription, "FriendButtons", typeof(UIWidget));
+			foreach (var (name, function) in new[] { ("Button1", "OnAccept"), ("Button2", "OnDecline") })
+				Child(buttons, name, typeof(UIButtonMessage)).GetComponent<UIButtonMessage>().functionName = function;
+		}
+		// Its team's description (the shop's, host/Shop.cs), with its buy button's price and its units' rows.
+		if (Author("TeamDescriptionPopup", out TeamDescriptionPopup team))
+		{
+			Priced(team.buttonBuy.labelPrice);
+			team.labelTeamBonus.transform.parent = Child(team.gameObject, "bonus", typeof(UIWidget)).transform;
+			team.unitInfoPrefab = Resources.Load<GameObject>("UnitStoreDescription");
 		}
 		// A team's reinforcements: the deck's and extra cards' tab buttons, each a panel with its card back; a cell for each card.
 		foreach (var name in new[] { "Prefabs/popup_firstReinforcment", "PopupReinforcement" })
