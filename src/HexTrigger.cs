@@ -27,7 +27,7 @@ public class HexTrigger : BaseMessenger
 	/// </summary>
 	private void OnEnable()
 	{
-		EventManager.StartListening<BaseUnit>("CHANGETILE", OnChangeTile);
+		EventManager.StartListening<BaseUnit>("unitStep", OnChangeTile);
 		EventManager.StartListening<BaseUnit>("CHANGETILEWITHOUTTRIGGER", OnChangeTileWithoutTrigger);
 		EventManager.StartListening<BaseUnit>("TAKEDAMAGE", OnLetTakeDamage);
 		EventManager.StartListening<BaseUnit>("UNITFROMOUTGRID", OnMessageFromOut);
@@ -37,7 +37,7 @@ public class HexTrigger : BaseMessenger
 
 	private void OnDisable()
 	{
-		EventManager.StopListening<BaseUnit>("CHANGETILE", OnChangeTile);
+		EventManager.StopListening<BaseUnit>("unitStep", OnChangeTile);
 		EventManager.StopListening<BaseUnit>("CHANGETILEWITHOUTTRIGGER", OnChangeTileWithoutTrigger);
 		EventManager.StopListening<BaseUnit>("TAKEDAMAGE", OnLetTakeDamage);
 		EventManager.StopListening<BaseUnit>("UNITFROMOUTGRID", OnMessageFromOut);

@@ -167,8 +167,8 @@ public partial class NetworkController
     }
 
     /// <summary>
-    /// A failed background poll of the game only frees the game slot; a poll the player asked for
-    /// reports the failure.
+    /// A failed poll of the game frees the game slot and ends GameController's check of its current
+    /// game (OnCheckCurrentGameFailed); a poll the player asked for also reports the failure.
     /// </summary>
     private void OnUpdateGameFail(Request request, bool showBlocker)
     {
@@ -177,6 +177,7 @@ public partial class NetworkController
         {
             Fail(request);
         }
+        EventSystem.DispatchEvent(EventNames.OnCheckCurrentGameFailed, showBlocker);
     }
 
     private void OnReplayGameFail(Request request, Callback callback)

@@ -8,7 +8,7 @@ public class RemoveUnit : GameCommand {
 	Tile tile;
 
 	protected override void executeCommand(Callback onEndCallback) {
-		Event.TriggerEvent("RemoveUnit", unit);
+		Event.TriggerEvent("DESTROYED", unit);
 		unit.IsMarkedAsRemoved = true;
 		
 		// The tile is saved here so that undoCommand can put the unit back on it.
