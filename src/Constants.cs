@@ -67,7 +67,8 @@ public static class Constants
 	public const string ON_CHAT_MESSAGE_GET = "NET_INDEX";
 	public const string ON_CHAT_MESSAGE_POST = "NET_MESSAGE";
 	public const string ON_PING_GET = "NET_PING";
-	public const string ON_LEAVE_MATCH = "ON_LEAVE_MATCH";
+	// Leaving an online match (HUD.LeaveGameByRecipientEvent sends WSLogout).
+	public const string ON_LEAVE_MATCH = "WSLogout";
 	// The unread count, which the chat button's badge (ShowChat) hears.
 	public const string ON_NEW_MESSAGE_UPDATE = "Chat.Received";
 	// A chat message the server did not take (NetworkController.MessageFail).
