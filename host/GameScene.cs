@@ -49,7 +49,7 @@ public static partial class GameHost
 		close.functionName = "SM_ClosePopup";
 	}
 
-	/// <summary>A card's prefab: its UID, its view's picture and the mark of its selected state, its icons' atlas with its material.</summary>
+	/// <summary>A card's prefab: its UID, its view's picture, the mark of its selected state and its sound, its icons' atlas with its material.</summary>
 	static Card CardPrefab(string path, int uid)
 	{
 		var card = (Card)PlayerLoop.AddSceneComponent(Resources.Load<GameObject>(path), typeof(Card));
@@ -57,6 +57,7 @@ public static partial class GameHost
 		card.viewObj = card.slot = null;
 		new GameObject("body", typeof(UISprite)).transform.parent = card.cardView.transform;
 		new GameObject("TweenTargetForSelectedState").transform.parent = card.cardView.transform;
+		card.cardView.AddComponent<CardSoundController>();
 		card.iconAtlas.spriteMaterial = new Material((Shader)null);
 		return card;
 	}

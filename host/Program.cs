@@ -223,6 +223,13 @@ public static partial class GameHost
 		// The teams' life bars, each slider with its fill.
 		foreach (var bar in new[] { layout.team1HealthBar, layout.team2HealthBar })
 			bar.foregroundWidget = Child(bar.gameObject, "Foreground", typeof(UISprite)).GetComponent<UISprite>();
+		// The hand's slots, in the holder they slide in with.
+		layout.slots = new GameObject[GameSettings.Cards.MAX_HAND_CARDS_COUNT];
+		for (int i = 0; i < layout.slots.Length; i++)
+		{
+			layout.slots[i] = new GameObject("slot" + i);
+			layout.slots[i].transform.parent = layout.slotsObject.transform;
+		}
 		VictoryScreenChallenges(layout.victoryScreenChallenges);
 		OnlineVictory(layout);
 		MatchPopups(layout);

@@ -56,7 +56,8 @@ public static class EventNames
 	public const string OnTeamSwap = EventId.OnTurnSwitched;
 	public const string OnToNextTutorialSelect = "OnToNextTutorialSelect";
 	public const string OnTurnEnds = EventId.OnTurnEnded;
-	public const string OnTurnReady = "OnTurnReady";
+	// A turn's start after any replay: the HUD deals the hand into its slots and draws the extra panel (its deck in each mode).
+	public const string OnTurnReady = nameof(GameEvents.SM_SwapCardIsAvailableDidChange);
 	// The turn's start, the end of a replayed turn and its team swap: the units' knockout count (EventId).
 	public const string OnTurnStarts = EventId.OnTurnStarted;
 	// The blitz turn timer's seconds: the HUD's countdown.

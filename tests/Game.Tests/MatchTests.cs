@@ -290,6 +290,10 @@ public class MatchTests : ServerTest
 
 		Assert.Equal("Anna", Opens<UserInfoPopup>(hud.SM_Team1LabelClicked).labelNickName.text);
 		Assert.NotNull(Opens<UnitInfoPopup>(() => MessageManager.SendWithArgument(EventNames.OnUnitMouseOver, At(1, 1))));
+		// A press held on a hand card's view shows the card's info.
+		var card = Game.CurrentDeck.GetAllAliveInHandCards()[0];
+		Assert.NotNull(Opens<UnitInfoPopup>(() => card.viewObj.SendMessage("OnPress", true)));
+		card.viewObj.SendMessage("OnPress", false);
 
 		Tap(1, 1); Tap(2, 1);
 		Assert.True(hud.undoButton.GetComponent<UIButton>().isEnabled);

@@ -363,6 +363,7 @@ public class OnlineTests : ServerTest
 		// The potion the player owns is its one extra card; played on its knight, it is used up.
 		var potion = GameController.Instance.CurrentDeck.cards.Single(c => c.IsExtra);
 		Assert.Equal((81, 1), (potion.uid, potion.Counter));
+		Assert.Same(potion, potion.viewObj.GetComponent<CardViewExtraController>().card);
 		MessageRouter.Broadcast(EventNames.OnCardSelect, potion);
 		MatchTests.Tap(1, 1);
 		Assert.Equal(0, potion.Counter);
