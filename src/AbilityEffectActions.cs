@@ -4,8 +4,9 @@ public partial class AbilityEffect
 	/// Applies the effect to the targets Execute collected, through the executor's own action for
 	/// the effect's type (its attack, heal, knock-back, move …), and runs the sub-effects once that
 	/// action calls back. Passive types (modifiers, unit properties, absorption) act through the
-	/// unit's ability list rather than here, so they go straight on to the sub-effects, as does an
-	/// effect with no executor.
+	/// unit's ability list rather than here, so they go straight on to the sub-effects. A played
+	/// card's effect has no executor (UseCardAction resolves it with none): its first target unit
+	/// takes the effect in its place; on a tile with no unit it goes straight on.
 	/// </summary>
 	private void NextSubEffect(EffectTargets targets)
 	{
@@ -14,7 +15,7 @@ public partial class AbilityEffect
 			CreateUnits(targets);
 			return;
 		}
-		BaseUnit unit = this.Executor;
+		BaseUnit unit = this.Executor ?? targets[0].unit;
 		if (unit == null)
 		{
 			NextSubEffect();

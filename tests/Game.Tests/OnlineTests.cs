@@ -351,7 +351,7 @@ public class OnlineTests : ServerTest
 	[Fact]
 	public void AnOnlineMatchHoldsTheExtraCardsThePlayerOwnsOneIsPlayedAndTheOpponentsLabelOffersTheSpyglass()
 	{
-		OpenFromTheLobby("Extra", out _, "card_potion_pirates");
+		var joiner = OpenFromTheLobby("Extra", out string game, "card_potion_pirates");
 		RunUntil(() => GameController.Instance != null && GameController.Instance.CurrentTurn != null);
 		var hud = HUD.Instance;
 		System.Action own = hud.SM_Team1LabelClicked, other = hud.SM_Team2LabelClicked;
@@ -360,12 +360,25 @@ public class OnlineTests : ServerTest
 		Assert.NotNull(MatchTests.Opens<ReinforcementContentPrefab>(() => { own(); own(); }));
 		Assert.NotNull(MatchTests.Opens<SpyglassDescriptionPopup>(() => { other(); other(); }));
 
-		// The potion the player owns is its one extra card; played on its knight, it is used up.
+		// The player's knight walks; the other player's knight strikes it.
+		var knight = MatchTests.UnitAt(1, 1);
+		MatchTests.Tap(1, 1); MatchTests.Tap(3, 1);
+		hud.SM_SubmitTurn();
+		Object.FindObjectOfType<ConfirmPopup>().SendMessage("DM_OnChoice1");
+		RunUntil(() => !GameController.IsPlayerTurn());
+		var map = joiner.Call("game/replay", "challengeId", game).GetProperty("currentRoundDataMap").GetString().toObject<Map>();
+		map.actions = new System.Collections.Generic.List<GameActionData> { new ApplyUnitAbilitiesAction(MatchTests.At(4, 1), MatchTests.At(3, 1)).ToData() };
+		joiner.Call("api", "challengeId", game, "GameWonLostDraw", "0", "Map", MiniJSON.jsonEncode(map));
+		RunUntil(() => GameController.IsPlayerTurn() && !GameController.Instance.IsReplaying() && knight.CurrentHealth < 10);
+		int hurt = knight.CurrentHealth;
+
+		// The potion the player owns is its one extra card; played on its knight, it heals 40% of its health and is used up.
 		var potion = GameController.Instance.CurrentDeck.cards.Single(c => c.IsExtra);
 		Assert.Equal((81, 1), (potion.uid, potion.Counter));
 		MessageRouter.Broadcast(EventNames.OnCardSelect, potion);
-		MatchTests.Tap(1, 1);
+		MatchTests.Tap(3, 1);
 		Assert.Equal(0, potion.Counter);
 		Assert.Equal(1, GameController.Instance.GetActionsCount());
+		Assert.True(RunUntil(() => knight.CurrentHealth == hurt + 4));
 	}
 }
