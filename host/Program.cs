@@ -129,7 +129,7 @@ public static partial class GameHost
 
 	/// <summary>
 	/// The match scene: AchievementsController, GameInitializer with the GameController prefab (with its
-	/// stats) and the HUD prefab, and the board's GridManager with its tile prefab.
+	/// stats) and the HUD prefab, the board's GridManager with its tile prefab, and the fall-through object.
 	/// </summary>
 	static void BuildGame()
 	{
@@ -150,6 +150,8 @@ public static partial class GameHost
 		GameCamera(initializer.gameHUDPrefab);
 		// Awake before the GameController, whose Awake starts the match's achievements on it.
 		PlayerLoop.CreateSceneObject("Achievements", typeof(AchievementsController)).SetActive(true);
+		// NGUI's fall-through object: a tap that hits no widget.
+		PlayerLoop.CreateSceneObject("FallThrough", typeof(FallThroughTouchListener)).SetActive(true);
 		go.SetActive(true);
 		grid.gameObject.SetActive(true);
 	}
@@ -189,6 +191,12 @@ public static partial class GameHost
 		new GameObject("title", typeof(UILabel)).transform.parent = layout.yourTurnSplash.transform;
 		new GameObject("hint", typeof(UILabel)).transform.parent = layout.yourTurnSplash.transform;
 		layout.yourTurnSplash.AddComponent<BoxCollider>();
+		// The skip bubble and the turn splash each on its balloon, which they fade out with; both start hidden.
+		foreach (var bubble in new[] { layout.skipPopup, layout.yourTurnSplash })
+		{
+			new GameObject("balloon", typeof(UIBalloon)).transform.parent = bubble.transform;
+			foreach (var widget in bubble.GetComponentsInChildren<UIWidget>()) widget.alpha = 0f;
+		}
 		new GameObject("nickname", typeof(UILabel)).transform.parent = layout.BlackScreen.transform;
 		new GameObject("name", typeof(UILabel)).transform.parent = layout.playerLabel.transform;
 		new GameObject("avatar", typeof(UITexture)).transform.parent = layout.playerLabel.transform;

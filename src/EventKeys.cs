@@ -84,11 +84,12 @@ public static class EventConstants
 	public const string BLITZ_TYPE1_BUTTON_TAPPED = "BLITZ_TYPE1_BUTTON_TAPPED";
 	public const string BLITZ_TYPE2_BUTTON_TAPPED = "BLITZ_TYPE2_BUTTON_TAPPED";
 	public const string BLITZ_WHAT_HAPPENS_BUTTON_TAPPED = "BLITZ_WHAT_HAPPENS_BUTTON_TAPPED";
-	public const string CARD_CLICKED = "CARD_CLICKED";
+	// A card clicked (Card.SM_OnCardClick).
+	public const string CARD_CLICKED = EventNames.OnCardSelect;
 	public const string CARD_DRAW_START = "CARD_DRAW_START";
 	// The blitz cheat check's reports to the opponent (WebSocketController) follow the match's own events:
-	// a card used on a tile, a card selected, an action applied, the battle's end, the turn timer's start
-	// and its maximum reached.
+	// a card used on a tile, a card selected or clicked, an action applied, the battle's end, the turn
+	// timer's start and its maximum reached.
 	public const string CARD_PLACED = MessageName.ON_CARD_USED;
 	public const string CARD_REVEALED_UNPLACED = "CARD_REVEALED_UNPLACED";
 	public const string CARD_SELECTED = EventNames.OnSelectCard;
@@ -128,7 +129,7 @@ public static class EventConstants
 	public const string RESEND_SHARED_ACTION_WHEEL = "RESEND_SHARED_ACTION_WHEEL";
 	public const string SHOP_RESPONSE = "SHOP_RESPONSE";
 	public const string TIMER_FIRED = EventNames.OnMaximumTurnTimerReached;
-	public const string TIMER_START = "TIMER_START";
+	public const string TIMER_START = EventNames.OnTurnTimerStarted;
 	public const string TOPUP_SUCCESS = "TOPUP_SUCCESS";
 }
 
@@ -140,7 +141,8 @@ public static class EventId
 	public const string BlockerRemove = "BlockerRemove";
 	public const string BuyInStoreOpen = "BuyInStoreOpen";
 	public const string CardBoosterOpened = "CardBoosterOpened";
-	public const string CraftUpdateView = "CraftUpdateView";
+	// The shop's card list, loaded or changed: the cards usage screen hears it as CardCountReceived.
+	public const string CraftUpdateView = nameof(EventName.CardCountReceived);
 	public const string CurrencyBalancePurchaseOccurred = "CurrencyBalancePurchaseOccurred";
 	public const string ExtraСardsQuantityPlayerAvailable = "ExtraСardsQuantityPlayerAvailable";
 	public const string FinishLevel = "FinishLevel";
@@ -302,7 +304,8 @@ public static class MessageType
 	public const string OnCardSelected = "OnCardSelected";
 	public const string OnSwitchToExtraCardDeck = nameof(GameEvents.SM_ShowExtraPanel);
 	public const string OnSwitchToNormalCardDeck = nameof(GameEvents.SM_HideExtraPanel);
-	public const string OnUpdateCardsButtonText = "OnUpdateCardsButtonText";
+	// A card drawn or discarded in a turn (Deck): the HUD redraws the deck's slots.
+	public const string OnUpdateCardsButtonText = nameof(GameEvents.SM_OffensiveDeckInfoDidChange);
 	public const string OnUpdateDeckCardsPosition = "OnUpdateDeckCardsPosition";
 }
 
@@ -361,7 +364,8 @@ public static class AppEvent
 public static class ClientProcessingEvents
 {
 	public const string ApplicationStart = "ApplicationStart";
-	public const string FallThroughClick = "FallThroughClick";
+	// A tap that hits no widget: the HUD's click on the black screen, which closes the turn splash.
+	public const string FallThroughClick = nameof(GameEvents.SM_ClickOnBlackScreen);
 	public const string HandleUrlOpened = "HandleUrlOpened";
 	// NetworkController's signed-in event.
 	public const string LoginSuccess = "NET_LOGGED_IN";
@@ -465,7 +469,8 @@ public static class TutorialConstants
 	public const string TUTORIAL_EVENT_ON_MESSAGE_CLEANUP_NEXT = TUTORIAL_EVENT_ON_CLEAN_NEXT_ACTION;
 	public const string TUTORIAL_EVENT_ON_MESSAGE_CLEANUP_NEXT2 = "TUTORIAL_EVENT_ON_MESSAGE_CLEANUP_NEXT2";
 	public const string TUTORIAL_EVENT_ON_MESSAGE_CLEANUP_NEXT3 = "TUTORIAL_EVENT_ON_MESSAGE_CLEANUP_NEXT3";
-	// A card selected (GameController.OnSelectCard): the tutorial's step, the HUD's turn splash and the units' small info hear it.
+	// A card selected (GameController.OnSelectCard), sent with the card: the tutorial's step and the units' small info hear it;
+	// the HUD's turn splash listens with no argument, so the selection doesn't close it.
 	public const string TUTORIAL_EVENT_ON_SELECT_CARD = nameof(GameEvents.SM_CardSelected);
 	public const string TUTORIAL_EVENT_ON_TWO_CLICK_DIRECTION = "TUTORIAL_EVENT_ON_TWO_CLICK_DIRECTION";
 	// What a unit sends when it is selected or deselected (BaseUnit.IsSelected).

@@ -62,7 +62,7 @@ public sealed partial class GameServer
         }
         var spyglass = load("Configs/Spyglasses.xml");
         add(0, spyglass.Element("SKU").Value + SkuSuffix, "misc", spyglass);
-        // The spyglass bought for one game (the game's InAppId.REINFORSMENTS_SPYGLASS, no suffix), which the bundled catalogue doesn't price.
+        // The spyglass bought for one game (the game's InAppId.REINFORSMENTS_SPYGLASS, no suffix), unpriced in the bundled catalogue.
         add(0, "REINFORSMENTS_SPYGLASS", "misc", spyglass);
         // Booster packs have no config of their own: the client makes them from the catalogue (BoosterPacksConfig.LoadFromProducts).
         foreach (var booster in bundled.Values.Where(p => (string)p.Element("category") == "booster"))

@@ -95,6 +95,22 @@ public class MatchTests : ServerTest
 	}
 
 	[Fact]
+	public void TheSkipBubbleShowsWhileAWalkPlaysAndHidesOnceItEnds()
+	{
+		NewHotSeatGame();
+		var bubble = HUD.Instance.skipPopup.GetComponentInChildren<UIBalloon>();
+		Assert.Equal(0f, bubble.alpha);
+		MessageManager.SendWithArgument(EventNames.OnUnitSelect, At(1, 1));
+		MessageManager.SendWithArgument(EventNames.OnUnitSelect, At(3, 1));
+		PlayerLoop.RunFrames(5);
+		Assert.Equal(1f, bubble.alpha);
+
+		PlayerLoop.RunFrames(100);
+		Assert.Equal(0f, bubble.alpha);
+		Assert.Equal(0f, HUD.Instance.skipPopup.GetComponentInChildren<UILabel>().alpha);
+	}
+
+	[Fact]
 	public void ThreeActionsAreAllATurnMayDo()
 	{
 		NewHotSeatGame();

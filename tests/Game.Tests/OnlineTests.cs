@@ -259,6 +259,11 @@ public class OnlineTests : ServerTest
 		Assert.True(RunUntil(() => GameController.Instance != null && GameController.Instance.IsTurnTimerStarted));
 		Assert.Equal(OnlineGameMode.Blitz, GameController.onlineGameMode);
 		Assert.InRange(GameController.Instance.TurnTimer, 20f, GameSettings.TurnBasedTimerDefault);
+		// Its turn's splash shows; a tap that hits no widget fades it.
+		var splash = HUD.Instance.yourTurnSplash.GetComponentInChildren<UIBalloon>();
+		Assert.True(RunUntil(() => splash.alpha == 1f));
+		UICamera.fallThrough.SendMessage("OnClick");
+		Assert.True(RunUntil(() => splash.alpha == 0f));
 
 		MatchTests.Tap(1, 1); MatchTests.Tap(3, 1);
 		GameController.Instance.OnMainButtonClick();
@@ -332,6 +337,20 @@ public class OnlineTests : ServerTest
 		Assert.True(RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.GetComponent<PlayerProfileInfo>() != null));
 		var profile = PopupStack.CurrentPopup.GetComponent<PlayerProfileInfo>();
 		Assert.Equal(new[] { "Rival", "1000", "0" }, new[] { profile.username.text, profile.elo.text, profile.wins.text });
+	}
+
+	[Fact]
+	public void ANewPlayersMatchOpenedFromALobbyRowOffersTheSpyglassFromTheBundledCatalogue()
+	{
+		// The game a friend set up, joined on the player's other device; no shop screen has asked the server's catalogue.
+		var gui = SignIn("Newbie");
+		var rival = new OtherPlayer(server, "Rival");
+		rival.Call("lobby/setup", "opponentId", PlayerPrefsExt.GetEncryptedInt("userId").ToString(), "team", "1", "gameType", "0", "map", MapHelper.GetMultiMapJson(TeamsConfig.Instance.getTeamById(1)));
+		string game = rival.Call("lobby/index").GetProperty("games")[0].GetProperty("IdGame").ToString();
+		new OtherPlayer(server, "player@example.org", "secret").Call("lobby/setup", "challengeId", game, "team", "2");
+		LobbyRows(gui, 1)[0].SM_PlayGame();
+		Assert.True(RunUntil(() => GameController.Instance != null && GameController.Instance.CurrentTurn != null));
+		Assert.NotNull(MatchTests.Opens<SpyglassDescriptionPopup>(() => { HUD.Instance.SM_Team1LabelClicked(); HUD.Instance.SM_Team1LabelClicked(); }));
 	}
 
 	[Fact]

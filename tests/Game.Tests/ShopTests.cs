@@ -177,6 +177,19 @@ public class ShopTests : ServerTest
 	}
 
 	[Fact]
+	public void CardsBoughtOnTheOtherDeviceAreListedOnTheCardsUsageScreenOpenedFirst()
+	{
+		gui = SignIn("Collector");
+		var device = new OtherPlayer(server, "player@example.org", "secret");
+		device.Call("user/update", "coins", "150");
+		device.Call("shop/purchase", "sku", "card_potion_pirates", "quantity", "1");
+
+		gui.SM_ShowCardsUsageForm();
+		var usage = gui.viewCardsUsage.GetComponent<CardsUsageForm>().cardsList;
+		Assert.True(RunUntil(() => usage.GetComponentsInChildren<ProfileCard>(false).Length == 1));
+	}
+
+	[Fact]
 	public void ADoubleTapOnAnExtraCardShowsItsInfoPopup()
 	{
 		BuyBoosters(1);
