@@ -550,6 +550,7 @@ public class Ability : JsonInterface {
     public void Resolve(Tile source, Tile dest, Callback callback)
     {
         OnAbilityApplyStarted();
+        _callback = callback;
 
         if(!_resolved)
         {
