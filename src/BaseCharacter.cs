@@ -87,10 +87,10 @@ public class BaseCharacter : BaseUnit
 		EventManager.AddObserver(EventId.OnTurnStarted, HandleOnTurnStarted);
 		EventManager.AddObserver<GameState>(EventId.OnGameStateChanged, HandleOnGameStateChanged);
 		EventManager.AddObserver<GameSubmitState.SubmitStatus>(EventId.OnGameSubmitStatusChanged, HandleOnGameSubmitStatus);
-		// Turn end and turn switch reuse the turn-start handler, so the knockout counter can
-		// advance several times within one turn cycle.
-		EventManager.AddObserver(EventId.OnTurnEnded, HandleOnTurnStarted);
-		EventManager.AddObserver(EventId.OnTurnSwitched, HandleOnTurnStarted);
+		// Turn end and turn switch only check the knockout threshold, so the knockout counter
+		// advances once per turn cycle.
+		EventManager.AddObserver(EventId.OnTurnEnded, HandleOnMineDestroyed);
+		EventManager.AddObserver(EventId.OnTurnSwitched, HandleOnMineDestroyed);
 		EventManager.AddObserver(EventId.OnMineDestroyed, HandleOnMineDestroyed);
 	}
 
@@ -101,8 +101,8 @@ public class BaseCharacter : BaseUnit
 		EventManager.RemoveObserver(EventId.OnTurnStarted, HandleOnTurnStarted);
 		EventManager.RemoveObserver<GameState>(EventId.OnGameStateChanged, HandleOnGameStateChanged);
 		EventManager.RemoveObserver<GameSubmitState.SubmitStatus>(EventId.OnGameSubmitStatusChanged, HandleOnGameSubmitStatus);
-		EventManager.RemoveObserver(EventId.OnTurnEnded, HandleOnTurnStarted);
-		EventManager.RemoveObserver(EventId.OnTurnSwitched, HandleOnTurnStarted);
+		EventManager.RemoveObserver(EventId.OnTurnEnded, HandleOnMineDestroyed);
+		EventManager.RemoveObserver(EventId.OnTurnSwitched, HandleOnMineDestroyed);
 		EventManager.RemoveObserver(EventId.OnMineDestroyed, HandleOnMineDestroyed);
 	}
 
