@@ -123,7 +123,7 @@ public class BetterList<T>
 		}
 		for (int i = 0; i < this.size; i++)
 		{
-			if (this.items[i].Equals(item))
+			if (EqualityComparer<T>.Default.Equals(this.items[i], item))
 			{
 				return true;
 			}
