@@ -39,6 +39,12 @@ public class BoosterPurchased : MonoBehaviour
 		CancelInvoke("IM_UnpackFinished");		
 		
 		packTab.SetActive(true);
+		var tweenAlphaPack = packTab.GetComponent<TweenAlpha>();
+		if(tweenAlphaPack != null)
+		{
+			tweenAlphaPack.enabled = false;
+			tweenAlphaPack.alpha = 1;
+		}
 		unpackTab.SetActive(false);
 		
 		boosterIcon.FillAmount = 1;
