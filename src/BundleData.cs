@@ -65,7 +65,7 @@ public class BundleData: JsonInterface
 		
 		
 		if (v.Contains ("version"))
-			CacheVersion = (int)v ["version"];
+			CacheVersion = MiniJsonExtensions.GetInt32 (v, "version");
 	}
 	
 	public override void ToJsonObject (Hashtable v)
