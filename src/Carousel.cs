@@ -84,9 +84,8 @@ public class Carousel : MonoBehaviour
     }
     public void SortObjectsArray()
     {
-        // The comparer returns only 0 or 1 and never -1, so the resulting order is not a
-        // consistent sort.
-        items.Sort((left, right) => Convert.ToInt32(left.transform.position.y < right.transform.position.y));
+        // Items are ordered by height, highest first.
+        items.Sort((left, right) => right.transform.position.y.CompareTo(left.transform.position.y));
     }
     /// <summary>
     /// Adds the amount in degrees to every item's counter, places the item on the half circle, then
