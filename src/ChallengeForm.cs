@@ -213,7 +213,7 @@ public class ChallengeForm : MonoBehaviour
 			labelRequestedFriend.SetActive(false);
 		}
 		
-		for( int i = 0; i < friendsRequested.Count; ++i )
+		for( int i = 0; friendsRequested != null && i < friendsRequested.Count; ++i )
 		{
 			GameObject entry = Instantiate(challengeFriendPrefab) as GameObject;
 			entry.transform.parent = gridRequestedFriends.transform;
