@@ -337,7 +337,7 @@ public partial class ChallengesForm : MonoBehaviour
 
 			dragablePanelScrollView.panel.clipOffset = co;
 			
-			dragablePanelScrollView.panel.cachedGameObject.transform.position = panelTrans.localPosition - local;
+			dragablePanelScrollView.panel.cachedGameObject.transform.localPosition = panelTrans.localPosition - local;
 			dragablePanelScrollView.RestrictWithinBounds(true);
 		}
 	}
