@@ -20,6 +20,12 @@ public class ChangeAvatarPopup : MonoBehaviour
 
 	public void OnEnable()
 	{
+		for (int j = grid.transform.childCount - 1; j >= 0; j--)
+		{
+			Transform child = grid.transform.GetChild(j);
+			child.parent = null;
+			UnityEngine.Object.Destroy(child.gameObject);
+		}
 		GetAvatarsData();
 		// Registered on enable and removed on disable so a hidden popup never reacts to avatar
 		// selection.
