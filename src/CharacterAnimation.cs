@@ -738,7 +738,7 @@ public partial class CharacterAnimation : MonoBehaviour
 		
 		// A zero frame time, such as a paused frame, would make the loop run forever with a zero
 		// step and divide by zero in the lerp fraction.
-		if (UNITY_FRAMETIME > 0)
+		if (UNITY_FRAMETIME > 0 && UNITY_CACHED_FRAMETIME > 0)
 		{
 			curAngle = transform.eulerAngles;
 			curPosition = transform.position;
@@ -830,6 +830,12 @@ public partial class CharacterAnimation : MonoBehaviour
 	{
 		for (int i = 0; i < weaponTrails.size; ++i)
 		{
+			if((weaponTrails[i] as Object) == null)
+			{
+				weaponTrails.RemoveAt(i);
+				--i;
+				continue;
+			}
 			if(weaponTrails[i].name == name)
 			{
 				return weaponTrails[i];
