@@ -13,7 +13,8 @@ public class ClockTimer : MonoBehaviour
 		set {
 			startTime = value;
 			label.text = GetFormattedTime(startTime);
-			// Each assignment starts another tick coroutine without stopping running ones.
+			// Each assignment stops any running tick coroutine and starts a new one.
+			StopCoroutine("SC_TickTimer");
 			StartCoroutine("SC_TickTimer");
 		}
 	}

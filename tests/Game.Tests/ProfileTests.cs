@@ -170,6 +170,12 @@ public class ProfileTests : ServerTest
 		Assert.True(profile.tabDailyQuests.activeSelf);
 		Assert.Equal(new[] { "Player", "Winner" }, rows().Select(r => r.title.text));
 		Assert.All(rows(), r => Assert.False(r.isCompleated.activeSelf));
+		// Opened again, the time left to the next quests still counts down a second a second.
+		profile.SM_ShowTabTrophies();
+		Assert.True(RunUntil(() => NetworkController.Instance.GetComponent<Request>() == null));
+		var left = TimeSpan.Parse(profile.timerForDailyQuest.label.text);
+		PlayerLoop.RunFrames(45);
+		Assert.Equal(left - TimeSpan.FromSeconds(1), TimeSpan.Parse(profile.timerForDailyQuest.label.text));
 
 		RatedGame(new OtherPlayer(server, "player@example.org", "secret"), new OtherPlayer(server, "Loser"));
 		Assert.True(Refreshed(() => UnityEngine.Object.FindObjectOfType<DailyQuestsCompletedPopup>() != null));
