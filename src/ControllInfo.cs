@@ -51,6 +51,6 @@ public class ControllInfo : MonoBehaviour
         
         // Every "image_team" plus one digit becomes the own team's texture path. Text around it is
         // kept, and paths without a match are unchanged.
-        controllInfoData.ImageTexture = Regex.Replace(data.ImageTexture, @"image_team[0-9]", teamTextureString);
+        controllInfoData.ImageTexture = data.ImageTexture == null ? null : Regex.Replace(data.ImageTexture, @"image_team[0-9]", teamTextureString);
     } 
 }
