@@ -118,7 +118,8 @@ public class CraftCardPrefab : MonoBehaviour
         foreach (var widget in widgets)
         {
             // The button's tween target widget keeps its own alpha.
-            if(widget != gameObject.GetComponent<UIButton>().tweenTarget.GetComponent<UIWidget>())
+            // Fully transparent widgets stay hidden, as in DisableCard.
+            if(widget != gameObject.GetComponent<UIButton>().tweenTarget.GetComponent<UIWidget>() && widget.color.a != 0)
             {
                 Color tempColor = widget.color; 
                 tempColor.a = 1f;
