@@ -40,9 +40,9 @@ public class DecksSwitcher : MonoBehaviour {
 	public void UpdateCardExtraState(){
 		int extraCardsCount = 0;
 		if (GameController.Instance.CurrentDeck != null){
-			// Available extra cards = total minus hidden enemy ones plus the count already used;
-			// for example 5 - 1 + 0 lights the first 4 indicators.
-			extraCardsCount = NetworkController.Instance.currentGame.extraCardsCount - NetworkController.Instance.currentGame.hiddenEnemyExtraCardsCount + GameController.Instance.countUsedExtraCard;
+			// Available extra cards = total minus hidden enemy ones minus the count already used;
+			// for example 5 - 1 - 0 lights the first 4 indicators.
+			extraCardsCount = NetworkController.Instance.currentGame.extraCardsCount - NetworkController.Instance.currentGame.hiddenEnemyExtraCardsCount - GameController.Instance.countUsedExtraCard;
 		}
 		
 		for (int i = 0; i < cardGOList.size; i++){
