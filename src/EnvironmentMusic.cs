@@ -46,8 +46,8 @@ public class EnvironmentMusic : MonoBehaviour
 
     public static void BlockerRemoved()
     {
-        // Flags a replay only while the app still reports being blocked.
-        if (!NetworkController.Instance.IsAppUnblocked)
+        // Flags a replay once the app reports being unblocked, unless music already plays.
+        if (NetworkController.Instance.IsAppUnblocked && !MusicManager.Instance.IsPlaying)
         {
             reset = true;
         }
