@@ -54,6 +54,7 @@ public partial class ExtraCardsScreen : MonoBehaviour
         cardList.Clear();
     }
     private string descriptionKey = "ExtraCardsDescription";
+    private float tweenTargetAlpha = -1f;
 
     public void OnEnable()
     {
@@ -222,6 +223,7 @@ public partial class ExtraCardsScreen : MonoBehaviour
                 // The tween component is removed from the tween target so it cannot restore the
                 // colour while locked.
                 Destroy(wdg.gameObject.GetComponent<TweenColor>());
+                tweenTargetAlpha = color.a;
             }
             // The tween target is made fully transparent; every other widget is dimmed to half
             // alpha.
@@ -246,7 +248,14 @@ public partial class ExtraCardsScreen : MonoBehaviour
                 color.a = 1f;
                 wdg.color = color;
             }
+            else if (tweenTargetAlpha >= 0f)
+            {
+                var color = wdg.color;
+                color.a = tweenTargetAlpha;
+                wdg.color = color;
+            }
         }
+        tweenTargetAlpha = -1f;
         buttonStartGame.collider.enabled = true;
     }
 
