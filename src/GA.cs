@@ -69,6 +69,11 @@ public class GA
 		{
 			// Loaded from a Resources asset; a failure is only logged and leaves Settings null.
 			Settings = (GA_Settings)Resources.Load("GameAnalytics/Settings", typeof(GA_Settings));
+			if (settings == null)
+			{
+				Debug.LogWarning("GameAnalytics: Initializing GameAnalytics failed. Missing Settings object.");
+				return;
+			}
 
 			InitializeSubComponents();
 		}
