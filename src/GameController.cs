@@ -3911,6 +3911,7 @@ public partial class GameController : MonoBehaviour
 			isSurrendering = false;
 			IsUndoing = true;
 			gameTurns.Peek().Undo();
+			gameTurns.Pop();
 			IsUndoing = false;
 			int winner = NetworkController.Instance.currentGame.winner;
 			if (winner > 0)
