@@ -394,6 +394,32 @@ public partial class GridItems : MonoBehaviour
 
     }
 
+    // Moves cards that a tap scroll pushed past the limits to the other end, keeping list order matching X.
+    private void WrapAfterTap()
+    {
+        if (!boundScroll) return;
+
+        while (lineItems[0].localPosition.x < minX)
+        {
+            Transform t = lineItems[0];
+            lineItems.RemoveAt(0);
+            t.localPosition = lineItems[lineItems.size - 1].localPosition + new Vector3((float)stepX, 0, 0);
+            lineItems.Add(t);
+            indexActiveTransform--;
+            resets = resets + stepX;
+        }
+
+        while (lineItems[lineItems.size - 1].localPosition.x > maxX)
+        {
+            Transform t = lineItems[lineItems.size - 1];
+            lineItems.RemoveAt(lineItems.size - 1);
+            t.localPosition = lineItems[0].localPosition - new Vector3((float)stepX, 0, 0);
+            lineItems.Insert(0, t);
+            indexActiveTransform++;
+            resets = resets - stepX;
+        }
+    }
+
     // ‘ункци€ во врем€ отпускани€ петаскиемой €чейки
     public IEnumerator _LetterEvent(Transform trans)
     {
@@ -458,7 +484,7 @@ public partial class GridItems : MonoBehaviour
 
                 yield return new WaitForSeconds(0.25f * steps);
 
-                StartCoroutine(Reverse());
+                WrapAfterTap();
 
                 // This wait uses the tapped card's X after the snap, which is normally near 0, so
                 // it is short.
