@@ -856,8 +856,8 @@ public class HUD : MonoBehaviour
 		ht.Add(iT.MoveTo.delay, 0.1f);
 		ht.Add(iT.MoveTo.x, 0);
 		ht.Add(iT.MoveTo.ignoretimescale, true);
-		// Goes up by the label's height from its local Y, mirroring SM_ClosePopup.
-		ht.Add(iT.MoveTo.y, playerLabel.transform.localPosition.y + NGUIMath.CalculateAbsoluteWidgetBounds(playerLabel.transform).size.y);
+		// Goes up by the label's height from its world Y, mirroring SM_ClosePopup.
+		ht.Add(iT.MoveTo.y, playerLabel.transform.position.y + NGUIMath.CalculateAbsoluteWidgetBounds(playerLabel.transform).size.y);
 		ht.Add(iT.MoveTo.easetype, iTween.EaseType.easeOutQuint);
 		ht.Add(iT.MoveTo.time, 0.2f);
 		if(!String.IsNullOrEmpty(methodName))
@@ -1869,8 +1869,8 @@ public class HUD : MonoBehaviour
 		String opponentName = NicknamesController.GetOpponentNickname();
 		if(GameController.gameMode == GameMode.Online)
 		{
-			team1Label.text = !NetworkController.Instance.currentGame.isInitiator ? ownName : opponentName;
-			team2Label.text = !NetworkController.Instance.currentGame.isInitiator ? opponentName : ownName; 
+			team1Label.text = NetworkController.Instance.currentGame.isInitiator ? ownName : opponentName;
+			team2Label.text = NetworkController.Instance.currentGame.isInitiator ? opponentName : ownName; 
 		}
 		else
 		{
