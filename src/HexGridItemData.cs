@@ -107,6 +107,7 @@ public class HexGridItemData : JsonInterface
 		hexGridItemData.ignoreTrigger = ignoreTrigger;
 		hexGridItemData.callTakeDamage = callTakeDamage;
 		hexGridItemData.maxSpawnCount = maxSpawnCount;
+		hexGridItemData.displayUnit = displayUnit;
 		hexGridItemData.isByHimself = isByHimself;
 		hexGridItemData.id = id;
 		hexGridItemData.rotation = rotation;
