@@ -530,7 +530,7 @@ public class InGameCamera : MonoBehaviour
         }
         // The target tracks the followed object only after the approach tween finishes, so it does
         // not fight the tween.
-        if (isCameraFollowing && followGameObject != null && !followTween.enabled)
+        if (isCameraFollowing && followGameObject != null && (followTween == null || !followTween.enabled))
         {
             target.position = followGameObject.transform.position;
         }

@@ -286,6 +286,23 @@ public class MatchTests : ServerTest
 		}
 		Assert.True(Vector3.Distance(camera.transform.position, camera.target.position) < distance);
 	}
+	[Fact]
+	public void TheCameraFollowsAUnitWalkingAwayFromThePointItLooksAt()
+	{
+		NewHotSeatGame();
+		GameSettings.Instance.isCameraFollowingActionsActive = true;
+		PlayerLoop.RunFrames(60);
+		var camera = InGameCamera.Instance;
+		var knight = UnitAt(1, 1);
+		camera.target.position = knight.transform.position;
+		Tap(1, 1);
+		MessageManager.SendWithArgument(EventNames.OnUnitSelect, At(3, 1));
+		PlayerLoop.RunFrames(25);
+		Assert.True(camera.IsCameraFollowing());
+		Assert.NotEqual(At(1, 1).GetPosition(), knight.transform.position);
+		Assert.Equal(knight.transform.position, camera.target.position);
+	}
+
 	/// <summary>A player's click (or clicks) that opens a popup carrying T, which its close button closes.</summary>
 	internal static T Opens<T>(System.Action click) where T : Component
 	{
