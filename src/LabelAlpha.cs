@@ -45,10 +45,10 @@ public class LabelAlpha : MonoBehaviour {
 
         relative.Normalize();
 
-        // Rounded to whole degrees; the sign is taken from z, so the result is folded into 0 to
+        // Rounded to whole degrees; the sign is taken from x, so the result is folded into 0 to
         // 360 below.
         int angle = (int)(Vector3.Angle(relative, Vector3.forward) + 0.5f);
-		if (relative.z < 0)
+		if (relative.x < 0)
 			angle = -angle;
 		// adjust angle if needed to ensure that it falls between 0 - 360
 		angle = (angle + 360) % 360;
