@@ -42,9 +42,13 @@ public class MapEnvironment : JsonInterface
 
 	public MapConfig GetRandomHintMap()
 	{
-		// Only active configs are candidates. If none are active, the list is empty and indexing
-		// it throws.
+		// Only active configs are candidates. If none are active, the list is empty and no config
+		// is returned.
 		List<MapConfig> list = hintMapInfoList.FindAll(x => x.isActive);
+		if (list.Count == 0)
+		{
+			return default(MapConfig);
+		}
 		return list[UnityEngine.Random.Range(0, list.Count)];
 	}
 

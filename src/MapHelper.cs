@@ -13,9 +13,9 @@ public static class MapHelper
 		Map map = new Map();
 		MapEnvironment mapEnv		= team.GetRandomEnvironment();
 		MapConfig randomMapInfo	= mapEnv.GetRandomHintMap();
-		// The picked config's environment id is stored in idMapEnvironment, and the team
-		// environment's id is stored in idMapInfo.
-		map.idMapEnvironment = randomMapInfo.idClientMapEnvironment;
+		// The picked config's environment id (the team environment's when it has no active config)
+		// is stored in idMapEnvironment, and the team environment's id is stored in idMapInfo.
+		map.idMapEnvironment = randomMapInfo != null ? randomMapInfo.idClientMapEnvironment : mapEnv.UID;
 		map.idMapInfo = mapEnv.UID;
 		
 		return map;
