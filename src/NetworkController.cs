@@ -525,8 +525,6 @@ public partial class NetworkController : MonoBehaviour
             {
                 StartCoroutine(Relogin());
             }
-            
-            IsProfileDirty = false;
         }
         else
         {
@@ -929,6 +927,7 @@ public partial class NetworkController : MonoBehaviour
         OnTryBlock(request, "User_ActionLink");
 
         m_PreferencesRequestBlocker = request;
+        request.SetMethodPOST();
         request.AddParameter("email", username);
         request.AddParameter("password", password);
         request.SendRequest<AuthResponse>(BASE_URL + METHOD_SIGNUP, Authenticate, Fail);

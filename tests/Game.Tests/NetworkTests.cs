@@ -106,6 +106,22 @@ public class NetworkTests : ServerTest
 		Assert.Equal(50, PlayerPrefsExt.GetEncryptedInt("userCoins"));
 	}
 
+	[Fact]
+	public void CoinsNotYetUploadedOutliveTheLoginOfTheNextStart()
+	{
+		SignUp("ann@example.org");
+		Net.Authenticate(string.Empty);
+		Assert.True(RunUntil(() => NetworkController.IsConnected));
+		PlayerPrefsExt.SetEncryptedInt("userCoins", 50);
+		NetworkController.IsProfileDirty = true;
+
+		Restart();
+		Net.Authenticate(string.Empty);
+		Assert.True(RunUntil(() => NetworkController.IsAuthenticated));
+		PlayerLoop.RunFrames(30);
+		Assert.Equal(50, PlayerPrefsExt.GetEncryptedInt("userCoins"));
+	}
+
 	/// <summary>A server that answers every request with the same body, as a broken one would; its address goes to GAME_SERVER_URL.</summary>
 	static HttpListener Answering(string body)
 	{
