@@ -77,6 +77,7 @@ public class PopupStack : MonoBehaviour {
     }
 
     void OnEnable() {
+        if (instance != this) return;
         
         Camera cam = NGUITools.FindCameraForLayer(gameObject.layer);
         if(cam != null) {
@@ -95,9 +96,9 @@ public class PopupStack : MonoBehaviour {
             shaderGrid.SetActive(false);
         }
         Application.RegisterLogCallback(LogHandler);
-        Application.RegisterLogCallbackThreaded(LogHandler);
     }
     void OnDisable() {
+        if (instance != this) return;
         AppEventController.UnregisterEvent(EventTypes.CLOSE_POPUP, ClosePopUp);
         AppEventController.UnregisterEvent<string, int>(EventTypes.SHOW_MESSAGE, ShowMessage);
         AppEventController.UnregisterEvent<Callback>(EventTypes.SHADOW_CLICK, CallOnMouseDown);
@@ -168,7 +169,7 @@ public class PopupStack : MonoBehaviour {
             TweenColor.Begin(shaderSimple, .3f, new Color(0, 0, 0, .5f));
 
             if(shaderSimple.GetComponent<TweenColor>() != null) {
-                EventDelegate.Add(shaderSimple.GetComponent<TweenColor>().onFinished, IM_DeactivateSimpleShader);
+                EventDelegate.Remove(shaderSimple.GetComponent<TweenColor>().onFinished, IM_DeactivateSimpleShader);
             }
             if(CurrentPopup != null && CurrentPopup.GetComponent<Popup>().useSimpleShader) {
                 shaderSimple.SetActive(isChanging);
@@ -494,7 +495,7 @@ public class PopupStack : MonoBehaviour {
         ShowConfirmPopup(null, text, txtCancel, txtYes, onCancel, onChoice1);
     }
     public void ShowConfirmPopup(string title, string text, string txtCancel, string txtYes, Callback onCancel, Callback onChoice1) {
-        ShowConfirmPopup(null, text, txtCancel, txtYes, onCancel, onChoice1, true);
+        ShowConfirmPopup(title, text, txtCancel, txtYes, onCancel, onChoice1, true);
     }
     public void ShowConfirmPopup(string title, string text, string txtCancel, string txtYes, Callback onCancel, Callback onChoice1, bool localize) {
 

@@ -62,6 +62,22 @@ public class EventDelegate
 		return ed;
 	}
 
+	/// <summary>Removes the list's entry for the callback; true if there was one.</summary>
+	static public bool Remove (List<EventDelegate> list, Callback callback)
+	{
+		if (list == null) return false;
+		for (int i = 0; i < list.Count; ++i)
+		{
+			EventDelegate del = list[i];
+			if (del != null && del.mCallback == callback)
+			{
+				list.RemoveAt(i);
+				return true;
+			}
+		}
+		return false;
+	}
+
 	/// <summary>Appends the delegates of from that list doesn't hold yet (same callback), keeping their one-shot flag.</summary>
 	static internal void AddAll (List<EventDelegate> list, List<EventDelegate> from)
 	{

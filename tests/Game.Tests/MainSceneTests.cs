@@ -22,6 +22,8 @@ public class MainSceneTests : ServerTest
 
 		PopupStack.Instance.ShowMessage("TXT_MESSAGE");
 		var message = PopupStack.CurrentPopup;
+		PlayerLoop.RunFrames(30);
+		Assert.True(PopupStack.Instance.shaderSimple.activeInHierarchy);
 		PopupStack.Instance.shaderSimple.SendMessage("OnClick");
 		PlayerLoop.RunFrame();
 		Assert.True(message == null);
