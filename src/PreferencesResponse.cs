@@ -22,9 +22,9 @@ public class PreferencesResponse : CommonResponse {
   public string outBattleAuthAndId;
   public long banUnbanTimestamp;
   /// <summary>
-  /// Defaults to 1 when the server sends no developer mode key.
+  /// Defaults to 0 when the server sends no developer mode key.
   /// </summary>
-  public int isDeveloperMode = 1;
+  public int isDeveloperMode = 0;
 
   /// <summary>
   /// -1 stays when the response has no turret key.
