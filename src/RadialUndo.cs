@@ -358,14 +358,14 @@ public class RadialUndo : MonoBehaviour
     }
 
     /// <summary>
-    /// Redraws the ring from the controller's remaining undo count. Outside tutorial moves and
+    /// Redraws the ring from the controller's remaining undo count. During tutorial moves or
     /// tutorial bypass it marks every segment used and disables the button, returning before the
     /// count-based states below.
     /// </summary>
     private void SetRadialProgress()
     {
         int remainingUndos = GameController.Instance.GetActionsLeft();
-        if (!GameController.IsTutorialMove() && !GameController.Instance.allTutorByPass())
+        if (GameController.IsTutorialMove() || GameController.Instance.allTutorByPass())
         {
             for (int i = segmentsCount - 1; i >= 0; i--)
             {

@@ -328,11 +328,14 @@ public class MatchTests : ServerTest
 		Assert.NotNull(Opens<UnitInfoPopup>(() => card.viewObj.SendMessage("OnPress", true)));
 		card.viewObj.SendMessage("OnPress", false);
 
-		Tap(1, 1); Tap(2, 1);
+		Tap(1, 1); Tap(2, 1); PlayerLoop.RunFrames(60);
+		Tap(1, 3); Tap(2, 3); PlayerLoop.RunFrames(60);
 		Assert.True(hud.undoButton.GetComponent<UIButton>().isEnabled);
 		hud.undoButton.SendMessage("OnClick");
-		PlayerLoop.RunFrames(5);
-		Assert.Equal(0, Game.GetActionsCount());
-		Assert.Same(At(1, 1), UnitAt(1, 1).GetTile());
+		PlayerLoop.RunFrames(120);
+		Assert.Equal(1, Game.GetActionsCount());
+		Assert.Same(At(1, 3), UnitAt(1, 3).GetTile());
+		// Undo stays on offer for the move left.
+		Assert.True(hud.undoButton.GetComponent<UIButton>().isEnabled);
 	}
 }
