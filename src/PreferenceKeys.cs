@@ -11,7 +11,6 @@ public static class PrefsStrings
 
 public static class PrefsKeys
 {
-	public const string CurrentUserName = "CurrentUserName";
 	// The player's rank, kept encrypted by NetworkController.SaveUserPreferences.
 	public const string CurrentUserRank = "rank";
 	/// <summary>The games the player has played, as the server's preferences give them (NetworkController keeps them encrypted).</summary>

@@ -55,7 +55,7 @@ public class RankColumn : MonoBehaviour {
         // Writes to the material made or reused above.
         currentAvatar.material.SetColor(UniformKeys.BorderColor, TeamHelper.GetTeamColor(Team.TEAM_1));
         UIPanel.Find(currentAvatar.transform).Refresh();
-        avatar.GetComponentInChildren<UILabel>().text = PlayerPrefsExt.GetInt(PrefsKeys.CurrentUserName).ToString();
+        avatar.GetComponentInChildren<UILabel>().text = NicknamesController.GetPlayerNickname();
     }
 
     public void PlayProgressAnimation()

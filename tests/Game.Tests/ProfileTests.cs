@@ -58,6 +58,7 @@ public class ProfileTests : ServerTest
 		var columns = gui.viewRanks.GetComponent<RanksForm>().columns;
 
 		Assert.True(RunUntil(() => columns[1].avatar.GetComponent<UIWidget>().alpha == 1f));
+		Assert.Equal("Middle", columns[1].avatar.GetComponentInChildren<UILabel>().text);
 		// The ranks the server answered, which may come after the columns' animation.
 		Assert.True(RunUntil(() => RanksForm.lastUpdateRanks == 2));
 		Assert.All(columns.Where(c => c.rankID != 2), c => Assert.Equal(0f, c.avatar.GetComponent<UIWidget>().alpha));
