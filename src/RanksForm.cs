@@ -119,7 +119,7 @@ public class RanksForm : MonoBehaviour {
             clipOffs.y                       -= pos.y;
             _scrooll.panel.clipOffset        =  clipOffs;
 
-            _scrooll.panel.cachedGameObject.transform.position = mTrans.localPosition - cover;
+            _scrooll.panel.cachedGameObject.transform.localPosition = mTrans.localPosition - cover;
             // Pulls back inside the content bounds when centring an end tier would expose empty
             // space.
             _scrooll.RestrictWithinBounds(true);
