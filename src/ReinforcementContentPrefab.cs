@@ -51,6 +51,9 @@ public class ReinforcementContentPrefab : MonoBehaviour {
 	
 	private BetterList<UISprite> cardSprites = new BetterList<UISprite>();
 	
+	private Vector3 gridStartPos;
+	private bool gridStartSaved = false;
+	
 	/// <summary>
 	/// Builds one usage slot per reinforcement. The scene's own card object is slot one, so only
 	/// reinforceAmount-1 copies are made. For example, an amount of 4 gives the original plus 3
@@ -61,6 +64,7 @@ public class ReinforcementContentPrefab : MonoBehaviour {
 			cardsUsageObject.SetActive(false);
 			return;
 		}
+		for (int i = 1; i < cardSprites.size; i++) NGUITools.Destroy(cardSprites[i].gameObject);
 		cardSprites = new BetterList<UISprite>();
 		var needCellsNum = NetworkController.Instance.currentGame.reinforceAmount;
 		// With zero reinforcements even the template cell is hidden, and cardSprites stays empty.
@@ -115,7 +119,11 @@ public class ReinforcementContentPrefab : MonoBehaviour {
 	public void RepositionCardCell() {
 		Transform t = grid.transform.parent;
 		Bounds bounds = NGUIMath.CalculateRelativeWidgetBounds(t, grid.transform);
-		grid.transform.localPosition -= new Vector3(bounds.size.x,0,0);
+		if (!gridStartSaved) {
+			gridStartPos = grid.transform.localPosition;
+			gridStartSaved = true;
+		}
+		grid.transform.localPosition = gridStartPos - new Vector3(bounds.size.x,0,0);
 	
 	}
 	
