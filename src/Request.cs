@@ -350,6 +350,8 @@ public class Request : MonoBehaviour
             if (onFailure != null)
                 onFailure(this);
             DebugUtils.LogWarning(E.lk(1168640769));
+            if (PopupStack.Instance != null)
+                PopupStack.Instance.CancelBlocker(this);
             Destroy(this);
             yield break;
         }
@@ -368,6 +370,8 @@ public class Request : MonoBehaviour
                     DebugUtils.LogError(E.lk(1168641081) + www.error);
             }
 
+            if (PopupStack.Instance != null)
+                PopupStack.Instance.CancelBlocker(this);
             Destroy(this);
             yield break;
         }
@@ -457,6 +461,8 @@ public class Request : MonoBehaviour
         {
             onSuccess(response);
         }
+        if (PopupStack.Instance != null)
+            PopupStack.Instance.CancelBlocker(this);
         Destroy(this);
     }
 
@@ -492,6 +498,7 @@ public class Request : MonoBehaviour
         T response = new T();
         ((CommonResponse)(object)response).type = 304;
         onSuccess(response);
+        PopupStack.Instance.CancelBlocker(this);
         Destroy(this);
     }
 }

@@ -43,6 +43,8 @@ public class ShopTests : ServerTest
 	{
 		button.SendMessage("OnClick");
 		Assert.True(RunUntil(() => NetworkController.Instance.GetComponent<Request>() == null));
+		// The wait for the answer no longer blocks the screen.
+		Assert.Null(Object.FindObjectOfType<RequestBlocker>());
 	}
 
 	static string Message()
