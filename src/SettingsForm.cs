@@ -186,9 +186,7 @@ public class SettingsForm : MonoBehaviour
 	{
 		if (state)
 		{
-			DisableButton(buttonLogIn.transform);
-			DisableButton(buttonLogOut.transform);
-			logo.gameObject.SetActive(true);
+			UpdateButtonStates(NetworkController.IsAuthenticated);
 		}	
 	}
 
