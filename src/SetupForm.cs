@@ -137,6 +137,7 @@ public class SetupForm : MonoBehaviour
             if (!set && ShopController.Instance.IsProductInInventory(teams[i].sku) && (_type == -1 || _type == teams[i].id))
             {
                 selectedConfig = teams[i];
+                current = toggle;
                 toggle.value = true;
                 set = true;
                 selected = prefab;
@@ -275,9 +276,10 @@ public class SetupForm : MonoBehaviour
             }
             else
             {
-                // current is only set after an unlocked pick, so it is null if the first change
-                // lands on a locked team.
-                current.value = true;
+                // current holds the last unlocked pick, and is null while no unlocked team has
+                // been picked.
+                if(current != null)
+                    current.value = true;
                 SM_ShowTeamInfo(TeamsConfig.Instance.Teams[index]);
             }
         }
