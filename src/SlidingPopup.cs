@@ -266,8 +266,8 @@ public class SlidingPopup : MonoBehaviour
             }
             if (side == Side.Top) {
                 side2 = 0;
-                // Top uses +width here, while OpenPopup moves by -width on y.
-                side3 = 1;
+                // Top moves by -width on y, as in OpenPopup.
+                side3 = -1;
             }
             slidePanel.transform.position = GetGone() + new Vector3(side2 * width, side3 * width, 0);
         }
