@@ -100,8 +100,8 @@ public class SlidingPopupForStack : Popup
 			tween = slidePanel.GetComponent<TweenPosition>();
 		}
 		if (tween != null) {
-			tween.from=slidePanel.transform.position;
-			tween.to=slidePanel.transform.position+new Vector3(width*sideVal,0,0);
+			tween.from=slidePanel.transform.localPosition;
+			tween.to=slidePanel.transform.localPosition+new Vector3(width*sideVal,0,0);
 			tween.duration=0.1f;
 			tween.method=UITweener.Method.EaseOut;
 			// Added as one-shot, so repeated shows do not pile up finish handlers on the shared
@@ -135,7 +135,7 @@ public class SlidingPopupForStack : Popup
 		}
 		if (tween != null)
         {
-			tween.from = slidePanel.transform.position;
+			tween.from = slidePanel.transform.localPosition;
 			tween.to = this.GetHiddenPosition();
 			tween.method = UITweener.Method.EaseOut;
 			tween.duration=0.1f;
