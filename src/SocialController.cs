@@ -42,7 +42,10 @@ public class SocialController : MonoBehaviour
 
 	public void OnDisable()
 	{
-		
+		EventBus.RemoveListener(EventId.FinishLevel, new Callback(ReportUserTrophies));
+		EventBus.RemoveListener<Callback>(EventId.ShowSocialTrophies, new Callback<Callback>(ReportGameTrophies));
+		EventBus.RemoveListener(EventId.ShowSocialUI, new Callback(ShowAchievements));
+		EventBus.RemoveListener(EventId.ResetAllAchiv, new Callback(ResetAchievements));
 	}
 
 	public void ResetAchievements()
