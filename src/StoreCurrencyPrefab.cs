@@ -35,7 +35,7 @@ public class StoreCurrencyPrefab : MonoBehaviour
             if (product != null && product.quantity == 0)
             {
                 Normal();
-                if (this.GetComponent<BuyButton>() != null)
+                if (buttonBuy.GetComponent<BuyButton>() != null)
                 {
                     BuyButton lBuyButton = buttonBuy.GetComponent<BuyButton>();
                     lBuyButton.UpdateData(product, config);
