@@ -78,7 +78,7 @@ public static class StringFormatter
         if (reverseCurrencyLocaleMapping.ContainsKey(a))
             return reverseCurrencyLocaleMapping[a];
 
-        // The result is used as a format string, so a mapped value without {0} drops the amount.
+        // The result is used as a format string when it holds {0}; otherwise the amount stands alone.
         return string.Format("hu-{0}", a); // Example: 'hu-GBP'
 	}
 	
@@ -87,6 +87,8 @@ public static class StringFormatter
 		// decimalSpace sets the digits after the point, e.g. 2 gives "{0:c2}". The currency symbol
 		// comes from the current thread culture, not from locale.
 		string format = "{0:c" + decimalSpace + "}";
-		return string.Format(GetFormatting(locale), string.Format(format, money));
+		string formatting = GetFormatting(locale);
+		string amount = string.Format(format, money);
+		return formatting.Contains("{0}") ? string.Format(formatting, amount) : amount;
 	}
 }
