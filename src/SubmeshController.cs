@@ -79,6 +79,8 @@ public class SubMeshController : MonoBehaviour {
 	
 	[SerializeField]
 	private Mesh _sharedMesh;
+	
+	private Mesh _builtMesh;
 
     public static int rcount = 0;
     public static float rfloat = 0;
@@ -249,6 +251,14 @@ public class SubMeshController : MonoBehaviour {
 			tempSrcMesh.subMeshCount = materials.Count;
 			
             mr.sharedMesh = tempSrcMesh;
+			if (_builtMesh != null) {
+				if (Application.isPlaying) {
+					Destroy(_builtMesh);
+				} else {
+					DestroyImmediate(_builtMesh);
+				}
+			}
+			_builtMesh = tempSrcMesh;
 			mr.sharedMaterials = materials.ToArray();
 			
 			tempSrcMesh.Optimize();
