@@ -25,6 +25,10 @@ public class TeamCreateAccount : MonoBehaviour
 	public void OnEnable()
 	{
 		MessageController.AddListener("ResetToBaseState", new Callback(this.OnResetToBaseState));
+		if (this.centerOnChildScript != null)
+		{
+			this.centerOnChildScript.onFinished += new SpringPanel.OnFinished(this.SM_ChangeSelectedTeam);
+		}
 	}
 
 	public void OnDisable()
