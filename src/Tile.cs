@@ -675,7 +675,7 @@ public class Tile : GridObject, IHasNeighbours<Tile>
                 return false;
             }
 
-            b = IsPassable(tile, unit);
+            b = tile == end || IsPassable(tile, unit);
             if (attackExact)
             {
                 if (prevTile != null)
