@@ -47,5 +47,8 @@ public class Timer : MonoBehaviour {
 		    // one.
 		    lastFrame = Time.realtimeSinceStartup;
 		}
+		else {
+			lastFrame = Time.realtimeSinceStartup;
+		}
 	}
 }
