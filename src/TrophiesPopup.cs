@@ -8,6 +8,9 @@ public partial class TrophiesPopup : Popup
     public GameObject trophiePrefab;
 
     BetterList<GameObject> instances = new BetterList<GameObject>();
+
+    Vector3 trophiesListOrigin;
+    bool trophiesListOriginSet;
     
     /// <summary>
     /// Closes this popup and then runs the cancel callback, if one is set.
@@ -65,7 +68,12 @@ public partial class TrophiesPopup : Popup
         Vector3 panelViewSize = UIPanel.Find(trophiesList.transform).GetViewSize();
         
         // center trophies in scroll
-        this.trophiesList.transform.localPosition += new Vector3( (panelViewSize.x - trophyBounds.size.x)/2 - 5, 0, 0 );
+        if (!trophiesListOriginSet)
+        {
+            trophiesListOrigin = this.trophiesList.transform.localPosition;
+            trophiesListOriginSet = true;
+        }
+        this.trophiesList.transform.localPosition = trophiesListOrigin + new Vector3( (panelViewSize.x - trophyBounds.size.x)/2 - 5, 0, 0 );
     }
 
     /// <summary>
