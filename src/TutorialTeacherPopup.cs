@@ -99,7 +99,7 @@ public class TutorialTeacherPopup : MonoBehaviour
     void UpdateLayouts()
     {
         var bounds = GetElementBounds(content.transform);
-        var size = (Vector2)bounds.size;
+        var size = new Vector2(bounds.size.x / background.transform.lossyScale.x, bounds.size.y / background.transform.lossyScale.y);
         size.x = Mathf.Max(size.x, minSize.x);
         size.y = Mathf.Max(size.y, minSize.y);
         background.width = (int)(size.x + horizontalBorder.x + horizontalBorder.y);
