@@ -123,7 +123,7 @@ public class UIToggleButton:MonoBehaviour
                 TweenColor.Begin (sprite.gameObject, 0.05f, col);
             }
         }
-        gameObject.GetComponent<UIButton> ().isEnabled = false;
+        gameObject.GetComponent<UIButton> ().isEnabled = value;
         // The collider follows the active state, so clicks are ignored while deactivated.
         gameObject.collider.enabled = value;
         mActivate = value;
