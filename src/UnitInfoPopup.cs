@@ -288,7 +288,7 @@ public partial class UnitInfoPopup : MonoBehaviour {
     /// Draws at most 4 hexes, one per unit of zerro, laid out left to right with 3 px gaps, and
     /// puts the label just after the last hex. Hexes come before min-1 when min and max differ:
     /// with val 3 and zerro 4, hexes 0 and 1 use the reduced-range color and hexes 2 and 3 use the
-    /// given color. Each call adds new children without removing ones added earlier.
+    /// given color. Each call replaces the hexes added by earlier calls.
     /// </summary>
     public void Show(GameObject obj, int val, int zerro, UILabel label, Color color)
     {
@@ -303,6 +303,9 @@ public partial class UnitInfoPopup : MonoBehaviour {
         float zPos = 0;
 
         float spacing = 3;
+        foreach (Transform child in obj.transform)
+            if (child.name == hexagonSprite.gameObject.name + "(Clone)")
+                Destroy(child.gameObject);
         for (count = 0; count < zerroCount; count++)
         {
             hex = (GameObject)Instantiate(hexagonSprite.gameObject);
