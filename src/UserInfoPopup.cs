@@ -80,6 +80,7 @@ public class UserInfoPopup : MonoBehaviour {
 	public void SM_HideAllTabs() {
 		tabMatchInfo.SetActive(false);
 		tabPlayerProfile.SetActive(false);
+		tabLoading.SetActive(false);
 		// The field is cleared directly rather than through the setter. If it still held the old
 		// tab, selecting that tab again would be skipped and it would stay hidden.
 		selectedTab = null;
@@ -92,6 +93,9 @@ public class UserInfoPopup : MonoBehaviour {
 	private void OnPlayerPreferencesChanged(PreferencesResponse response) {
 		this.response = response;
 		InitializeWith(Team, this.response);
+		if (SelectedTab == tabLoading && this.response != null) {
+			OpponentTabPlayerProfile(this.response);
+		}
 	}
 
 	/// <summary>

@@ -139,6 +139,21 @@ public class OnlineTests : ServerTest
 	}
 
 	[Fact]
+	public void TheOpponentsProfileTabInAnOnlineMatchLoadsThenShowsTheOpponentsStats()
+	{
+		OpenFromTheLobby("Viewer", out _);
+		RunUntil(() => GameController.Instance != null && GameController.Instance.CurrentTurn != null);
+		HUD.Instance.SM_Team2LabelClicked();
+		Assert.True(RunUntil(() => PopupStack.popupsOpen && PopupStack.CurrentPopup.GetComponentInChildren<UserInfoPopup>() != null));
+		var info = PopupStack.CurrentPopup.GetComponentInChildren<UserInfoPopup>();
+		info.SM_ShowTabPlayerProfile();
+		Assert.True(info.tabLoading.activeSelf);
+		Assert.True(RunUntil(() => info.tabPlayerProfile.activeSelf));
+		Assert.False(info.tabLoading.activeSelf);
+		Assert.Equal("0", info.wins.text);
+	}
+
+	[Fact]
 	public void AFriendsChallengeAsksThePlayerInAPopupWhoseAcceptanceOpensTheGame()
 	{
 		var gui = SignInWithTeam("Challenged");
