@@ -126,9 +126,9 @@ public static class Utils {
     }
 
     public static void SaveBytesToDataPath(this WWW www, string fileName) {
-        // FileMode.Open needs the file to exist already and writes over it from the start without
-        // truncating.
-        FileStream fileStream = new FileStream(Application.dataPath + EB.ac.lk(1168674634) + fileName, FileMode.Open, FileAccess.Write);
+        // FileMode.Truncate needs the file to exist already and empties it before writing over it
+        // from the start.
+        FileStream fileStream = new FileStream(Application.dataPath + EB.ac.lk(1168674634) + fileName, FileMode.Truncate, FileAccess.Write);
         BinaryWriter binaryWriter = new BinaryWriter(fileStream);
         binaryWriter.Write(www.bytes);
         binaryWriter.Close();
