@@ -167,8 +167,8 @@ public class WaypointMove : MonoBehaviour {
         if (isActing) return;
 
         isActing = true;
-        gameObject.GetComponent<SheepBleater>().PlayActionSound();
-        StopCoroutine("PlaySpecialAnimation");
+        if (_sheepBleater != null) _sheepBleater.PlayActionSound();
+        StopAllCoroutines();
         // The backing field is set directly, so no bleat plays on top of the action sound.
         _isMoving = false;
         CancelInvoke();
