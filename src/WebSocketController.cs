@@ -784,7 +784,10 @@ public class WebSocketController : MonoBehaviour
     {
         DebugUtils.Log("Chat : Incoming Message " + msg.Body);
 
-        inboxList.Enqueue(msg);
+        lock (inboxList)
+        {
+            inboxList.Enqueue(msg);
+        }
     }
 
     IEnumerator CheckIncomingMessages()
@@ -793,11 +796,20 @@ public class WebSocketController : MonoBehaviour
 
         while (true)
         {
-            while (inboxList.Count > 0)
+            while (true)
             {
+                agsXMPP.protocol.client.Message message;
+                lock (inboxList)
+                {
+                    if (inboxList.Count == 0)
+                    {
+                        break;
+                    }
+                    message = inboxList.Dequeue();
+                }
+
                 try
                 {
-                    agsXMPP.protocol.client.Message message = inboxList.Dequeue();
 
                     if (message.Type != agsXMPP.protocol.client.MessageType.chat)
                     {
@@ -897,26 +909,26 @@ public class WebSocketController : MonoBehaviour
                                         if (messageAction.Contains("flash_piece_count"))
                                         {
                                             char[] splitChar = { '_' };
-                                            string[] wRaw = messageText.Trim().Split(splitChar, 2);
-                                            EventManager.SendEvent(EventConstants.RESEND_SHARED_ACTION_PLUS_COUNT, Single.Parse(wRaw[1]));
+                                            string[] wRaw = wRawChatParams[2].Trim().Split(splitChar);
+                                            EventManager.SendEvent(EventConstants.RESEND_SHARED_ACTION_PLUS_COUNT, Single.Parse(wRaw[wRaw.Length - 1]));
                                         }
                                         else if (messageAction.Contains("state_wheel"))
                                         {
                                             char[] splitChar = { '_' };
-                                            string[] wRaw = messageText.Trim().Split(splitChar, 2);
-                                            EventManager.SendEvent(EventConstants.RESEND_SHARED_ACTION_STATE, Int32.Parse(wRaw[1]));
+                                            string[] wRaw = wRawChatParams[2].Trim().Split(splitChar);
+                                            EventManager.SendEvent(EventConstants.RESEND_SHARED_ACTION_STATE, Int32.Parse(wRaw[wRaw.Length - 1]));
                                         }
                                         else if (messageAction.Contains("flash_wheels"))
                                         {
                                             char[] splitChar = { '_' };
-                                            string[] wRaw = messageText.Trim().Split(splitChar, 2);
-                                            EventManager.SendEvent(EventConstants.RESEND_SHARED_ACTION_WHEEL, Int32.Parse(wRaw[1]));
+                                            string[] wRaw = wRawChatParams[2].Trim().Split(splitChar);
+                                            EventManager.SendEvent(EventConstants.RESEND_SHARED_ACTION_WHEEL, Int32.Parse(wRaw[wRaw.Length - 1]));
                                         }
                                         else if (messageAction.Contains("daub_trap"))
                                         {
                                             char[] splitChar = { '_' };
-                                            string[] wRaw = messageText.Trim().Split(splitChar, 2);
-                                            EventManager.SendEvent(EventConstants.RESEND_SHARED_ACTION_TRAP, Int32.Parse(wRaw[1]));
+                                            string[] wRaw = wRawChatParams[2].Trim().Split(splitChar);
+                                            EventManager.SendEvent(EventConstants.RESEND_SHARED_ACTION_TRAP, Int32.Parse(wRaw[wRaw.Length - 1]));
                                         }
                                         else if (messageAction.Contains("flash_board_empty"))
                                         {
@@ -937,8 +949,8 @@ public class WebSocketController : MonoBehaviour
                                         else if (messageAction.Contains("scattered_piece"))
                                         {
                                             char[] splitChar = { '_' };
-                                            string[] wRaw = messageText.Trim().Split(splitChar, 2);
-                                            EventManager.SendEvent(EventConstants.RESEND_SHARED_ACTION_SCATTER, Int32.Parse(wRaw[1]));
+                                            string[] wRaw = wRawChatParams[2].Trim().Split(splitChar);
+                                            EventManager.SendEvent(EventConstants.RESEND_SHARED_ACTION_SCATTER, Int32.Parse(wRaw[wRaw.Length - 1]));
                                         }
                                         else if (messageAction.Contains("swap_piece"))
                                         {
