@@ -25,9 +25,9 @@ public class WheelRotation : MonoBehaviour
   private bool isFirst = true;
 
   /// <summary>
-  /// Static, so the last stopping segment is shared by every wheel and kept across scene loads.
+  /// Per wheel instance, so a newly loaded wheel starts from its initial stopping segment.
   /// </summary>
-  private static int _lastResult = 8;
+  private int _lastResult = 8;
 
   public void Reposition(int result)
   {
