@@ -133,7 +133,7 @@ public class BaseUnitTweener : UITweener
         // Reusing the previous tween's full shadow size keeps a restarted tween from treating a
         // half-shrunk shadow as full size.
         BaseUnitTweener unitFx = unit.GetComponent<BaseUnitTweener>();
-        bool tempWasFadingOut = unitFx != null && !unitFx.isUp;
+        bool wasFadingOut = unitFx != null && !unitFx.isUp;
         if (unitFx != null)
         {
             if (unitFx.isUp)
@@ -153,7 +153,7 @@ public class BaseUnitTweener : UITweener
         if (t.m_IsSaveOldShader)
         {
             t.m_OldShader = unit.mainRenderer.material.shader;
-            if (!tempWasFadingOut)
+            if (!wasFadingOut)
             {
                 t.m_OldAlpha = unit.mainRenderer.material.GetColor("_TintColor").a;
             }
