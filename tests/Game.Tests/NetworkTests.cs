@@ -87,14 +87,20 @@ public class NetworkTests : ServerTest
 		Assert.Equal(id, NetworkController.playerUID);
 	}
 
-	[Fact]
-	public void CoinsChangedOnThisDeviceAreUploadedAndComeBackAtTheNextLogin()
+	/// <summary>A signed-up, connected player whose coins changed to 50 on this device, not yet uploaded.</summary>
+	static void CoinsChangedOnThisDevice()
 	{
 		SignUp("ann@example.org");
 		Net.Authenticate(string.Empty);
 		Assert.True(RunUntil(() => NetworkController.IsConnected));
 		PlayerPrefsExt.SetEncryptedInt("userCoins", 50);
 		NetworkController.IsProfileDirty = true;
+	}
+
+	[Fact]
+	public void CoinsChangedOnThisDeviceAreUploadedAndComeBackAtTheNextLogin()
+	{
+		CoinsChangedOnThisDevice();
 
 		Net.UpdateProfile();
 		Assert.True(RunUntil(() => !NetworkController.IsProfileDirty));
@@ -109,11 +115,7 @@ public class NetworkTests : ServerTest
 	[Fact]
 	public void CoinsNotYetUploadedOutliveTheLoginOfTheNextStart()
 	{
-		SignUp("ann@example.org");
-		Net.Authenticate(string.Empty);
-		Assert.True(RunUntil(() => NetworkController.IsConnected));
-		PlayerPrefsExt.SetEncryptedInt("userCoins", 50);
-		NetworkController.IsProfileDirty = true;
+		CoinsChangedOnThisDevice();
 
 		Restart();
 		Net.Authenticate(string.Empty);
