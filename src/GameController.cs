@@ -4017,7 +4017,7 @@ public partial class GameController : MonoBehaviour
 			request.AddParameter(RequestParams.ELIGIBLE_MOVE, NetworkController.Instance.currentGame.eligibleMoveForCurrentUser);
 			request.AddParameter(RequestParams.ACTIONS_COUNT, actions.Count);
 			request.AddParameter(RequestParams.LAST_ACTION, actions[actions.Count - 1].ToJsonString());
-			request.AddParameter(RequestParams.GAME_ID, NetworkController.Instance.Current.currentPlayerId);
+			request.AddParameter(RequestParams.GAME_ID, NetworkController.Instance.Current.Id);
 			NetworkController.Instance.SendRequest(request);
 		}
 	}

@@ -391,7 +391,7 @@ public sealed partial class GameServer
 
     /// <summary>
     /// A real-time move in a blitz game (GameController.SendBlitzMove: ELIGIBLE_MOVE, ACTIONS_COUNT,
-    /// LAST_ACTION, GAME_ID) on the player's turn in its blitz game: the action is kept with the
+    /// LAST_ACTION, GAME_ID) on the player's turn in the blitz game GAME_ID names: the action is kept with the
     /// turn's others (the game's moveDataList), answered and pushed to the opponent as
     /// MoveBlitzResponce reads it ("[blitz_start]": newEnergy the action's number in the turn,
     /// actionData the action), which replays it as it comes.
@@ -399,10 +399,10 @@ public sealed partial class GameServer
     Json RealTimeMove(Call call)
     {
         int me = call.User.Id;
-        var game = store.Games.LastOrDefault(g => g.Blitz && g.Status == GameStatus.Playing && g.Has(me));
-        if (game == null)
+        var game = store.FindGame(call.Int("GAME_ID"));
+        if (game == null || !game.Blitz || game.Status != GameStatus.Playing || !game.Has(me))
         {
-            return Error(NotFound, "no blitz game is played");
+            return Error(NotFound, "no such blitz game is played");
         }
         if (game.TurnUserId != me)
         {

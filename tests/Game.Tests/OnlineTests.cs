@@ -259,6 +259,8 @@ public class OnlineTests : ServerTest
 	public void TwoPlayersAskingForBlitzArePairedTheWaitingOnesMatchOpensTheirMovesReachEachOtherAndItEndsWhenOneGivesUp()
 	{
 		var gui = SignInWithTeam("Quick");
+		// Another player's game comes first, so the blitz game's id is not the player's.
+		new OtherPlayer(server, "Early").Call("lobby/setup", "team", "2");
 		gui.SM_ButtonNewBlitz();
 		SetUpAndStart(gui, false, true);
 		gui.SM_ShowBlitz();
@@ -289,7 +291,7 @@ public class OnlineTests : ServerTest
 
 		// The other player's move, as it is made, on the waiting player's board.
 		var enemy = MatchTests.UnitAt(4, 1);
-		racer.Call("api", "ELIGIBLE_MOVE", "1", "ACTIONS_COUNT", "1", "LAST_ACTION", new ApplyUnitAbilitiesAction(MatchTests.At(4, 1), MatchTests.At(3, 2)).ToData().ToJsonString());
+		racer.Call("api", "GAME_ID", game, "ELIGIBLE_MOVE", "1", "ACTIONS_COUNT", "1", "LAST_ACTION", new ApplyUnitAbilitiesAction(MatchTests.At(4, 1), MatchTests.At(3, 2)).ToData().ToJsonString());
 		Assert.True(RunUntil(() => enemy.GetTile() == MatchTests.At(3, 2)));
 
 		racer.Call("game/quit", "challengeId", game);
