@@ -1428,15 +1428,15 @@ public partial class BaseUnit : BaseMessenger
         HealthBase = data.maxHealth;
         CurrentHealth = data.currentHealth;
         isObstacle = data.isObstacle;
-        // Goes through the property, so the change takes effect only for units on a team other
-        // than the player's own, and only when mainRenderer is set.
+        team = data.Team;
+        // Goes through the property, after the team, so the change takes effect only for units on
+        // a team other than the player's own, and only when mainRenderer is set.
         isVisibleForOpponent = data.isVisibleForOpponent;
         isKnockbackable = data.isKnockbackable;
         isPullable = data.isPullable;
         isEmpty = data.isEmpty;
         ignoreTrigger = data.ignoreTrigger;
         preventLoss = data.preventLoss;
-        team = data.Team;
         ID = data.id;
         knockoutDeathTurnCounter = data.knockoutDeathTurnCounter;
         autoStomp = data.autoStomp;
@@ -1820,12 +1820,14 @@ public partial class BaseUnit : BaseMessenger
         foreach (Ability ability in lst)
         {
             // Checked again because an earlier ability in this loop may have deactivated a later
-            // one.
+            // one; a skipped one still counts down.
             if (ability.isAbilityActive)
             {
                 ability.refVal = val;
                 ability.Resolve(unit, this, f);
             }
+            else
+                f();
         }
     }
 
