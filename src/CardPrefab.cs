@@ -31,9 +31,8 @@ public class CardPrefab : MonoBehaviour
             // The sprite name is the part after the first ':' in the config value; a value without
             // ':' throws.
             sprite.spriteName = config.iconName.Split(':')[1];   
+            sprite.material.SetColor("_Color", TeamHelper.GetTeamColor(Team.TEAM_1));
         }
-        // This runs even when sprite is null, unlike the sku overload.
-        sprite.material.SetColor("_Color", TeamHelper.GetTeamColor(Team.TEAM_1));
 
         
         if (indicatorAvailable != null)
