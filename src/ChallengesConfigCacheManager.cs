@@ -581,7 +581,9 @@ public partial class ChallengesConfigCacheManager
 			}
 			else
 				Debug.LogError(response.exception);
-			
+
+			if (onComplete != null)
+				onComplete();
 		}, isForce);
 	}
 	
