@@ -30,9 +30,9 @@ public class GameTurn {
 	/// Swaps the top two actions, so the one just below the top becomes the next to undo.
 	/// </summary>
 	public void UndoMoveAction() {
-		// ActionCount skips per-turn and artifact damage actions, so the raw stack can hold fewer
-		// than two entries when this passes and Pop would throw.
-		if(ActionsCount>0) {
+		// ActionsCount skips per-turn and artifact damage actions, so the raw stack is checked for
+		// two entries as well.
+		if(ActionsCount>0 && actions.Count>1) {
 			GameAction m = actions.Pop();
 			GameAction k = actions.Pop();	
 			actions.Push(m);
