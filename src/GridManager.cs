@@ -203,11 +203,10 @@ public class GridManager : MonoBehaviour
         {
             int distance = 0;
             var dist = pUnit.MoveRange;
-            // The else-if means SpecialRange is only considered when AttackRange does not exceed
-            // MoveRange.
+            // The widest of the move, attack and special ranges.
             if (pUnit.AttackRange > dist)
                 dist = pUnit.AttackRange;
-            else if (pUnit.SpecialRange > dist)
+            if (pUnit.SpecialRange > dist)
                 dist = pUnit.SpecialRange;
 
             List<Tile> tiles = GridHelper.GetTilesAround(pUnit.GetTile(), dist);
