@@ -27,12 +27,12 @@ public class LobbyUnseenGame : MonoBehaviour
 		// Only states 5, 6, 7 and 8 write infoLabel; other states keep the label's previous text.
 		if(this.game.state == 6)
 		{
-			this.infoLabel.text = Localization.Localize(this.lastOppMoveOwn);
+			this.infoLabel.text = string.Format(Localization.Localize(this.lastOppMoveOwn), this.game.Name);
 		}
 
 		if(this.game.state == 5 || this.game.state == 8 || this.game.state == 7)
 		{
-			this.infoLabel.text = Localization.Localize(this.lastOppMoveOpp);
+			this.infoLabel.text = string.Format(Localization.Localize(this.lastOppMoveOpp), this.game.Name);
 		}
 
 		if (this.GetComponent<UIPanel>() != null) {
