@@ -13,10 +13,10 @@ public static class MapHelper
 		Map map = new Map();
 		MapEnvironment mapEnv		= team.GetRandomEnvironment();
 		MapConfig randomMapInfo	= mapEnv.GetRandomHintMap();
-		// The picked config's environment id (the team environment's when it has no active config)
-		// is stored in idMapEnvironment, and the team environment's id is stored in idMapInfo.
+		// The picked config's environment id and its own id (the team environment's when it has no
+		// active config) are stored in idMapEnvironment and idMapInfo.
 		map.idMapEnvironment = randomMapInfo != null ? randomMapInfo.idClientMapEnvironment : mapEnv.UID;
-		map.idMapInfo = mapEnv.UID;
+		map.idMapInfo = randomMapInfo != null ? randomMapInfo.UID : mapEnv.UID;
 		
 		return map;
 	}
