@@ -18,7 +18,8 @@ public class PopupController : MonoBehaviour {
 	private static int popupStepDistance = 5;
 
 	/// <summary>
-	/// Each enabled popup raises the shared counter, which sets how close to the camera it sits.
+	/// Each enabled popup raises the shared counter, which sets how close to the camera it sits;
+	/// disabling it lowers the counter again.
 	/// </summary>
 	void OnEnable(){
     	isPopupOpen = true;
@@ -53,6 +54,7 @@ public class PopupController : MonoBehaviour {
 		// This flag is shared by all popups, so closing any one clears it while others may still
 		// be open.
 		isPopupOpen = false;
+		popupCounter--;
 		
 		Messenger.RemoveListener(Constants.ClosePopup, ClosePopup);
 	}
@@ -69,10 +71,9 @@ public class PopupController : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Lowering the counter before destroying keeps later popups at the right depth.
+	/// The counter is lowered in OnDisable, so later popups keep the right depth.
 	/// </summary>
 	private void ClosePopup(){
-		popupCounter--;
 		GameObject.Destroy(gameObject);
 	}
 }
