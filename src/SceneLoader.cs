@@ -351,8 +351,10 @@ public class SceneLoader : MonoBehaviour
 
     private void HideLoading()
     {
+        // Without the screen there is nothing to hide; the load is over.
         if (loadingScreenObj == null || loadingScreen == null)
         {
+            this.SetLoading(false);
             return;
         }
 
@@ -383,13 +385,13 @@ public class SceneLoader : MonoBehaviour
 
     /// <summary>
     /// This slides all shades from closed back to open. If any screen object is unassigned, it
-    /// returns early, so HideComplete and SetLoading(false) are never reached and IsLoading stays
-    /// true.
+    /// only ends the load, as HideComplete would.
     /// </summary>
     private void HideLoadingScreen()
     {
         if (loadingScreenObj == null || loadingScreen == null || loadingScreenBackgroundObj == null)
         {
+            this.SetLoading(false);
             return;
         }
 
