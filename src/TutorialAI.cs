@@ -323,7 +323,7 @@ public class TutorialAI : MonoBehaviour {
 	 */
 	private void OnTutorialActionComplete( GameAction action ) {
 		// check if we have more actions in list
-		if( GameController.Instance.IsAITurn || action is PerTurnAction ) {
+		if( GameController.Instance.IsAITurn || action is PerTurnAction || playingAction == null ) {
 			return;
 		}
 		TutorialAction tutorialAction = playingAction;
@@ -713,6 +713,10 @@ public class TutorialAI : MonoBehaviour {
 				}
 				OnInExitMessage( message );
 			}
+			else {
+				// Nothing to say: the chain goes on.
+				OnInExitMessage( message );
+			}
 		}
 		// check if speech should be shown
 		else if( message.Type == TutorialMessage.TutorialMessageType.SWITCHER ) {
@@ -733,6 +737,9 @@ public class TutorialAI : MonoBehaviour {
 			else if( !string.IsNullOrEmpty( message.MessageText ) && HUD.Instance != null && !HUD.Instance.IsExtraPanelActivated ) {
 				OnInExitMessage( message );
 			}
+			else {
+				OnInExitMessage( message );
+			}
 		}
 		// check if we need to show less messages
 		else if( message.Type == TutorialMessage.TutorialMessageType.SWITCHEREXTRA ) {
@@ -749,6 +756,9 @@ public class TutorialAI : MonoBehaviour {
 				onTwoDirClickCallback = OnInfoMessageClicked2;
 			}
 			else if( !string.IsNullOrEmpty( message.MessageText ) && HUD.Instance != null && HUD.Instance.IsExtraPanelActivated ) {
+				OnInExitMessage( message );
+			}
+			else {
 				OnInExitMessage( message );
 			}
 		}
