@@ -505,6 +505,8 @@ public class Deck : MonoBehaviour {
 		
 		Deck deck = ((GameObject) Instantiate(prefab.gameObject)).GetComponent<Deck>();
 
+        // The clone's Awake made its own card instances; they are replaced by the copies below.
+        foreach (Card card in deck.cards) card.Destroy();
         deck.cards.Clear();
 
 		foreach (Card card in prefab.cards){
