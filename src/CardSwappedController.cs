@@ -57,17 +57,16 @@ public class CardSwappedController : MonoBehaviour
 						cardTexture.material.mainTexture = ResourcesHelper.Load(teamConfig.RandomCardBackPath, typeof(Texture)) as Texture;
 				} else
 				{
-						cardTexture.material.mainTexture = ResourcesHelper.Load(PathTexture, typeof(Texture)) as Texture;
-						label.GetComponent<UILocalize>().key = DescriptionKey;
-
-						// Runs after the material has already been used above, so it only covers
-						// the tint step that follows.
+						// A texture with no material yet gets one before its texture is set.
 						if (cardTexture.material == null)
 						{
 								Material mtl = new Material(cardTexture.shader);
 								mtl.mainTexture = cardTexture.mainTexture;
 								cardTexture.material = mtl;
 						}
+						cardTexture.material.mainTexture = ResourcesHelper.Load(PathTexture, typeof(Texture)) as Texture;
+						label.GetComponent<UILocalize>().key = DescriptionKey;
+
 						cardTexture.material.SetColor("_Color", TeamHelper.GetTeamColor(GameController.Instance.CurrentTeam));
 				}
 				Vector3 originalScale = cardTexture.transform.localScale;
