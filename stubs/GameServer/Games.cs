@@ -391,8 +391,8 @@ public sealed partial class GameServer
 
     /// <summary>
     /// A real-time move in a blitz game (GameController.SendBlitzMove: ELIGIBLE_MOVE, ACTIONS_COUNT,
-    /// LAST_ACTION, GAME_ID) on the player's turn in the blitz game GAME_ID names: the action is kept with the
-    /// turn's others (the game's moveDataList), answered and pushed to the opponent as
+    /// LAST_ACTION, GAME_ID) on the player's turn in the blitz game GAME_ID names: the action is kept
+    /// with the turn's others (the game's moveDataList), answered and pushed to the opponent as
     /// MoveBlitzResponce reads it ("[blitz_start]": newEnergy the action's number in the turn,
     /// actionData the action), which replays it as it comes.
     /// </summary>
