@@ -178,7 +178,7 @@ public class SceneLoader : MonoBehaviour
 		Destroy(GameObject.FindWithTag(Tags.CAMERA_MAIN));
 
         AudioListener audioListener = FindObjectOfType(typeof(AudioListener)) as AudioListener;
-        Camera loadingScreenCam = NGUITools.FindCameraForLayer(loadingScreenObj.layer);
+        Camera loadingScreenCam = loadingScreenObj != null ? NGUITools.FindCameraForLayer(loadingScreenObj.layer) : null;
 
         // Only one AudioListener should stay active while the old cameras are gone, so the
         // listener is moved onto the loading-screen camera unless it is already there.
