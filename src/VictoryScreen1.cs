@@ -270,8 +270,8 @@ public partial class VictoryScreen1 : MonoBehaviour
 
 	/// <summary>
 	/// Counts from start up to start + finish, adding finish per second, so each segment lasts
-	/// about one second whatever its size. The first call passes the earned coins without bonuses,
-	/// and each bonus call starts from the previous total.
+	/// about one second whatever its size; a zero segment skips the count. The first call passes
+	/// the earned coins without bonuses, and each bonus call starts from the previous total.
 	/// </summary>
 	private IEnumerator DrawCoins(int start, int finish, bool isBonus)
 	{
@@ -295,7 +295,7 @@ public partial class VictoryScreen1 : MonoBehaviour
 		{
 			int num2 = 0;
 			float num3 = start;
-			while (num3 <= (float)num)
+			while (finish != 0 && num3 <= (float)num)
 			{
 				coinsLabel.text = ((int)num3).ToString();
 				if (isBonus)
