@@ -85,7 +85,7 @@ public partial class VictoryScreen1 : MonoBehaviour
 
 	/// <summary>
 	/// Entry point of the screen. Fading in the first tab triggers IM_EndClicked, which in turn
-	/// schedules the second tab's content.
+	/// schedules the second tab.
 	/// </summary>
 	public void UpdateData()
 	{
@@ -194,7 +194,7 @@ public partial class VictoryScreen1 : MonoBehaviour
 		DrawAddedCards();
 		UpdateWinner();
 		// Gives the winner animation time to play before the rating and coins appear.
-		Invoke("DrawWindowInfo", 1.3f);
+		Invoke("IM_ShowSecondTab", 1.3f);
 	}
 
 	public void IM_PlayEffect()
@@ -516,8 +516,8 @@ public partial class VictoryScreen1 : MonoBehaviour
 
 	public void SM_Exit()
 	{
-		// Stops the pending DrawWindowInfo that was scheduled by IM_EndClicked. Without this,
-		// skipping ahead would redraw the second tab late.
+		// Stops the pending IM_ShowSecondTab that was scheduled by IM_EndClicked. Without this,
+		// skipping ahead would show the second tab again late.
 		CancelInvoke();
 		// current tracks which tab is shown. Each exit press advances one tab, and only the last
 		// press leaves the screen.

@@ -253,6 +253,8 @@ public class OnlineTests : ServerTest
 		Assert.Equal("Label_Victory", HUD.Instance.gameStateLabel.GetComponentInChildren<UILabel>().text);
 		Assert.True(RunUntil(() => screen.XPScoresLabel.text == "2"));
 		Assert.Equal(("1016", "(16)"), (screen.skillRatingLabel.text, screen.skillRatingDeltaLabel.text));
+		// The rewards come with their own tab, the first one faded out.
+		Assert.Equal(0f, screen.TabFirst.GetComponent<TweenAlpha>().alpha);
 	}
 
 	[Fact]
