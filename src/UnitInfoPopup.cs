@@ -48,8 +48,7 @@ public partial class UnitInfoPopup : MonoBehaviour {
     }
 
     /// <summary>
-    /// Re-renders whichever unit or card was shown last when the popup is re-enabled; if both were
-    /// set, the card view is applied last and wins.
+    /// Re-renders whichever unit or card was shown last when the popup is re-enabled.
     /// </summary>
     private void OnEnable()
     {
@@ -139,6 +138,7 @@ public partial class UnitInfoPopup : MonoBehaviour {
     public void Show(BaseUnit unit)
     {
         this.unit = unit;
+        this.card = null;
 
 		hexagonSprite.gameObject.SetActive (false);
 
